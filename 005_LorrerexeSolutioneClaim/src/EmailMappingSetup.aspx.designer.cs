@@ -1,0 +1,15 @@
+namespace Lorrerex.eSolution.eClaim
+{
+    public partial class EmailMappingSetup
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected ucPageNavigation ucPageNavigation1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl divTop;
+
+        protected global::System.Web.UI.WebControls.GridView gvEmailMapping;
+
+        protected global::Lorrerex.eSolution.Controls.TSButton btnAddRow;
+    }
+}

@@ -1,0 +1,23 @@
+namespace Lorrerex.eSolution.eClaim
+{
+    public partial class GlEmpMappingSetting
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.ScriptManager ScriptManager1;
+
+        protected ucPageNavigation ucPageNavigation1;
+
+        protected global::System.Web.UI.WebControls.Button btnCreateAll;
+
+        protected global::System.Web.UI.WebControls.TextBox txtFilter;
+
+        protected global::System.Web.UI.UpdatePanel UpdatePanel3;
+
+        protected global::System.Web.UI.WebControls.GridView gvEmpMapping;
+
+        protected Pager custPager;
+
+        protected global::Lorrerex.eSolution.Controls.TSButton btnAddRow;
+    }
+}

@@ -1,0 +1,25 @@
+namespace Lorrerex.eSolution.eClaim
+{
+    public partial class YTDEntitlement
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::Lorrerex.eSolution.eClaim.ucPageNavigation ucPageNavigation1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTable tbControl;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTableCell tdClaimCode;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlClaimCode;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTableCell tdEmp;
+
+        protected global::System.Web.UI.WebControls.DropDownList ddlEmployee;
+
+        protected global::System.Web.UI.WebControls.GridView gvEntitlement;
+
+        protected global::System.Web.UI.HtmlControls.HtmlTable tbSub;
+
+        protected global::System.Web.UI.WebControls.GridView gvSubEntitlement;
+    }
+}

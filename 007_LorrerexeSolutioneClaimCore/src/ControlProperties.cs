@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lorrerex.eSolution.eClaim.Core
+{
+    /// <summary>
+    /// Control Properties
+    /// </summary>
+    public class ControlProperties
+    {
+        /// <summary>
+        /// Never read or written inside this class.
+        /// </summary>
+        IEnumerable<ControlProperties> _ControlProperties;
+
+        [DbUtil.Column("ColNum")]
+        public int ColNum
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("HeaderText")]
+        public string HeaderText
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("UseField")]
+        public string FieldName
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The ViewFolder column drives Visible and EditForm drives Editable; the property names
+        /// differ from the column names.
+        /// </summary>
+        [DbUtil.Column("ViewFolder")]
+        public bool Visible
+        {
+            get;
+            set;
+        }        
+
+        [DbUtil.Column("EditForm")]
+        public bool Editable
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("DefaultValue")]
+        public string DefaultValue
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Works only when sFieldType is non-null; a null value throws on the Equals call.
+        /// </summary>
+        public ControlTypeEnum? FieldType
+        {
+            get
+            {
+                // Any value other than "EXPENSES" must name a ControlTypeEnum member, ignoring
+                // case, or Enum.Parse throws ArgumentException. For example, "expenses" returns
+                // null and an empty string throws.
+                if (!sFieldType.Equals("EXPENSES", StringComparison.CurrentCultureIgnoreCase))
+                    return (ControlTypeEnum)Enum.Parse(typeof(ControlTypeEnum), sFieldType, true);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Raw text behind FieldType; assign only values that FieldType can parse, or "EXPENSES".
+        /// </summary>
+        [DbUtil.Column("FieldType")]
+        public string sFieldType
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("Required")]
+        public bool Required
+        {
+            get;
+            set;
+        }
+                
+        [DbUtil.Column("SelectCat")]
+        public string CodeCategory
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Width and Length are ints, so a missing column gives 0 unless DbUtil does something
+        /// else.
+        /// </summary>
+        [DbUtil.Column("Width")]
+        public int Width
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("Length")]
+        public int Length
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("Align")]
+        public string Align
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("Expression")]
+        public string Expression
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("SumTotal")]
+        public bool SumTotal
+        {
+            get;
+            set;
+        }
+
+        [DbUtil.Column("Example")]
+        public string Example
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Lorrerex.eSolution.eClaim.Core
+{
+    /// <summary>
+    /// Says whether a style event saves or sets.
+    /// </summary>
+    public enum VStyleEventType
+    {
+        Save = 0,
+        Set = 1
+    }
+}

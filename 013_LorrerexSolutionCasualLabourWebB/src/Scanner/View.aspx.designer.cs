@@ -1,0 +1,15 @@
+namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
+{
+    public partial class BaseView
+    {
+        protected global::System.Web.UI.WebControls.Panel Panel1;
+        protected global::System.Web.UI.UpdatePanel UpdatePanel1;
+        protected global::Lorrerex.Web.Controls.CustomTextBox txtStartDate;
+        protected global::Lorrerex.Web.Controls.BaseCustomTextBox txtEndDate;
+        protected global::System.Web.UI.WebControls.TextBox txtEmp;
+        protected global::System.Web.UI.WebControls.DropDownList ddlEmp;
+        protected global::System.Web.UI.WebControls.Button btnSearch;
+        protected global::System.Web.UI.WebControls.Button btnExport;
+        protected global::System.Web.UI.WebControls.GridView gvCasualLabour;
+    }
+}

@@ -1,0 +1,47 @@
+using Lorrerex.Misc;
+
+namespace Lorrerex.Solution.Claim.Core.Params
+{
+    /// <summary>
+    /// Selects mail headers by id or name; NotId leaves out one record, for example when checking
+    /// for a duplicate.
+    /// </summary>
+    public class MailHeaderParam : BaseParam
+    {
+        #region Field
+        public enum Fields
+        {
+            Default = 0,
+            Basic = 1,
+        }
+        public Fields Field = Fields.Default;
+        #endregion
+
+        #region GroupBy
+        public enum GroupBys
+        {
+            Default = 0,
+        }
+        public GroupBys GroupBy = GroupBys.Default;
+        #endregion
+
+        #region OrderBy
+        public enum OrderBys
+        {
+            Default = 0,
+            Id = 1,
+        }
+        public OrderBys OrderBy = OrderBys.Default;
+        #endregion
+
+        #region Querys
+        public class Querys
+        {
+            public int? Id = null;
+            public int? NotId = null;
+            public string Name = string.Empty;
+        }
+        public Querys Query = new Querys();
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace Lorrerex.Data.Helpers
+{
+    class MysqlHelper
+    {
+    }
+}

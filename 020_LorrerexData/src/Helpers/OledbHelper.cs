@@ -1,0 +1,6 @@
+namespace Lorrerex.Data.Helpers
+{
+    public class OledbHelper
+    {
+    }
+}

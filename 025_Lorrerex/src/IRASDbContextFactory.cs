@@ -1,0 +1,35 @@
+using Microsoft.EntityFrameworkCore;
+using Lorrerex.Enterprise.Epayroll.IRAS;
+using Lorrerex.Enterprise.Epayroll.IRAS.Dbcontext.Interface;
+
+public class IRASDbContextFactory
+{
+    private readonly ITenantProvider _tenantProvider;
+    private readonly SymmetricKeyInterceptor? _symmetricKeyInterceptor;
+
+    public IRASDbContextFactory(ITenantProvider tenantProvider, SymmetricKeyInterceptor? symmetricKeyInterceptor = null)
+    {
+        _tenantProvider = tenantProvider;
+        _symmetricKeyInterceptor = symmetricKeyInterceptor;
+    }
+
+    public async Task<IRASDbcontext> CreateAsync(string TenantId, string Dbinstance)
+    {
+        var connection = await _tenantProvider.GetSqlConnection(TenantId, Dbinstance);
+
+        var optionsBuilder = new DbContextOptionsBuilder<IRASDbcontext>();
+        optionsBuilder.UseSqlServer(connection, sql => { sql.EnableRetryOnFailure(3, TimeSpan.FromSeconds(10), null); });
+
+        if (_symmetricKeyInterceptor != null)
+        {
+            optionsBuilder.AddInterceptors(_symmetricKeyInterceptor);
+        }
+
+        return new IRASDbcontext(optionsBuilder.Options, connection.ConnectionString, connection.AccessToken);
+    }
+
+    public async Task<string> GetConnectionString(string tenantId, string dbInstance)
+    {
+        return await _tenantProvider.GetConnectionStringAsync(tenantId, dbInstance);
+    }
+}

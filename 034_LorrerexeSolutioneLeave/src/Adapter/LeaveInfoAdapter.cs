@@ -1,0 +1,367 @@
+using System.Data;
+using System.Data.Common;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eLeave.Class;
+
+namespace Lorrerex.eSolution.eLeave.Adapter
+{
+    public class LeaveInfoAdapter
+    {
+
+        protected string sErrMsg;
+
+        public string ErrMsg
+        {
+            get { return sErrMsg; }
+            set { sErrMsg = value; }
+        }
+
+        #region Lev Trx Method
+
+        public bool OpenLeavTrxTable(ref DbConnect dbConn, LeaveInfoItem liLeaveInfoItem, ref DataTable dtLeaveInfo)
+        {
+            try
+            {
+                string sSQL = "";
+                string sViewTable = liLeaveInfoItem.ViewTable;
+                string sQuery = "";
+                string sOrderby = "";
+
+                if (!GenerateQueryLeaveInfoTable(liLeaveInfoItem, ref sQuery))
+                {
+                    sErrMsg = "#error : GenerateQueryLeaveInfoTable.";
+                    return false;
+                }
+
+                if (sQuery.Trim() != "")
+                    sQuery = " WHERE " + sQuery + " ";
+
+                if (liLeaveInfoItem.OrderBy != "")
+                    sOrderby = " ORDER BY " + liLeaveInfoItem.OrderBy;
+
+                sSQL = "SELECT " + sViewTable + " FROM LEAV_TRX " + sQuery + " " + sOrderby;
+
+                bool blnReturn = dbConn.OpenTable(sSQL, ref dtLeaveInfo);
+                if (!blnReturn)
+                    ErrMsg = dbConn.ErrMsg;
+                return blnReturn;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public bool InsertLeavTrxTable(ref DbConnect dbConn, LeaveInfoItem liLeaveInfoItem)
+        {
+            try
+            {
+                string sSQL = "";
+                string sViewTable = "";
+                string sQuery = "";
+
+                if (!GenerateQueryInsertLeaveInfoTable(liLeaveInfoItem, ref sViewTable, ref sQuery))
+                {
+                    sErrMsg = "#error : GenerateQueryInsertLeaveInfoTable.";
+                    return false;
+                }
+
+                if (sViewTable != "")
+                    sViewTable = " ( " + sViewTable + " ) ";
+
+                if (sQuery != "")
+                    sQuery = " ( " + sQuery + " ) ";
+
+                sSQL = "INSERT INTO LEAV_TRX " + sViewTable + " VALUES " + sQuery;
+
+                bool blnReturn = dbConn.ExecuteNonQuery(sSQL, false);
+                if (!blnReturn)
+                    ErrMsg = dbConn.ErrMsg;
+                return blnReturn;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public bool UpdateLeavTrxTable(ref DbConnect dbConn, LeaveInfoItem liLeaveInfoItem)
+        {
+            try
+            {
+                string sSQL = "";
+
+                string sQuery = "";
+                string sQuery2 = "";
+
+                if (!GenerateQueryUpdateLeaveInfoTable(liLeaveInfoItem, ref sQuery))
+                {
+                    sErrMsg = "#error : GenerateQueryUpdateLeaveInfoTable.";
+                    return false;
+                }
+
+                bool blnReturn = true;
+
+                if (liLeaveInfoItem.ID != "" && sQuery != "")
+                {
+                    sQuery2 = " WHERE ID=" + liLeaveInfoItem.ID;
+                    sQuery = " " + sQuery + " ";
+
+                    sSQL = "UPDATE LEAV_TRX SET " + sQuery + " " + sQuery2;
+
+                    blnReturn = dbConn.ExecuteNonQuery(sSQL, false);
+                    if (!blnReturn)
+                        ErrMsg = dbConn.ErrMsg;
+                }
+
+                return blnReturn;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        public bool DeleteLeavTrxTable(ref DbConnect dbConn, LeaveInfoItem liLeaveInfoItem)
+        {
+            try
+            {
+                string sSQL = "";
+                string sQuery = "";
+
+                if (!GenerateQueryLeaveInfoTable(liLeaveInfoItem, ref sQuery))
+                {
+                    sErrMsg = "#error : GenerateQueryLeaveInfoTable.";
+                    return false;
+                }
+
+                bool blnReturn = true;
+
+                if (sQuery.Trim() != "")
+                    sQuery = " WHERE " + sQuery + " ";
+
+                sSQL = "DELETE FROM LEAV_TRX " + sQuery;
+
+                blnReturn = dbConn.ExecuteNonQuery(sSQL, false);
+                if (!blnReturn)
+                    ErrMsg = dbConn.ErrMsg;
+
+                return blnReturn;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        private bool GenerateQueryLeaveInfoTable(LeaveInfoItem liLeaveInfoItem, ref string sQuery)
+        {
+            sQuery = "";
+
+            try
+            {
+                if (liLeaveInfoItem.EmpCode != "")
+                    sQuery = " EMPCODE = '" + liLeaveInfoItem.EmpCode + "'";
+
+                if (liLeaveInfoItem.inEmpCode != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND EMPCODE IN (" + liLeaveInfoItem.inEmpCode + ") " : " EMPCODE IN (" + liLeaveInfoItem.inEmpCode + ") ");
+
+                if (liLeaveInfoItem.LeaveCode != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' " : " LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' ");
+
+                if (liLeaveInfoItem.inLeaveCode != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND LEAVE_CODE IN (" + liLeaveInfoItem.inLeaveCode + ") " : " LEAVE_CODE IN (" + liLeaveInfoItem.inLeaveCode + ") ");
+
+                if (liLeaveInfoItem.Date != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE='" + liLeaveInfoItem.Date + "' " : " DATE='" + liLeaveInfoItem.Date + "' ");
+
+                if (liLeaveInfoItem.meDate != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE >= '" + liLeaveInfoItem.meDate + "' " : " DATE >= '" + liLeaveInfoItem.meDate + "' ");
+
+                if (liLeaveInfoItem.leDate != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE <= '" + liLeaveInfoItem.leDate + "' " : " DATE <= '" + liLeaveInfoItem.leDate + "' ");
+
+                if (liLeaveInfoItem.Approved != "")
+                {
+                    //6/6/2011(1.0.0.2) For Reporting Display Item-Approval Status
+                    //6/6/2011(1.0.0.3) For Reporting Display Item-Approval Status
+                    if (liLeaveInfoItem.Approved == "APPROVED")
+                        sQuery = sQuery + (sQuery.Length > 0 ? " AND (APPROVED = 'Y' OR APPROVED = 'W') " : " (APPROVED = 'Y' OR APPROVED = 'W') ");
+                    else if (liLeaveInfoItem.Approved == "NOTAPPROVED")
+                        sQuery = sQuery + (sQuery.Length > 0 ? " AND APPROVED <> 'Y' AND APPROVED <> 'W' " : " APPROVED <> 'Y' AND APPROVED <> 'W' ");
+                    else
+                        sQuery = sQuery + (sQuery.Length > 0 ? " AND APPROVED = '" + liLeaveInfoItem.Approved + "' " : " APPROVED = '" + liLeaveInfoItem.Approved + "' ");
+                }
+
+                if (liLeaveInfoItem.Period != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND PERIOD = '" + liLeaveInfoItem.Period + "' " : " PERIOD = '" + liLeaveInfoItem.Period + "' ");
+
+                if (liLeaveInfoItem.Year != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND YEAR = " + liLeaveInfoItem.Year + " " : " YEAR = " + liLeaveInfoItem.Year + " ");
+
+                if (liLeaveInfoItem.Month != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND MONTH = " + liLeaveInfoItem.Month + " " : " MONTH = " + liLeaveInfoItem.Month + " ");
+
+                if (liLeaveInfoItem.Day != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DAY = " + liLeaveInfoItem.Day + " " : " DAY = " + liLeaveInfoItem.Day + " ");
+
+                if (liLeaveInfoItem.ID != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND ID = " + liLeaveInfoItem.ID + " " : " ID = " + liLeaveInfoItem.ID + " ");
+
+                //24/01/2014(OT/Shift for Half Day 2)
+                /****** Code Start ******/
+                //2/1/2014(4.0.0.2)
+                if (liLeaveInfoItem.AMPM != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND AM_PM = '" + liLeaveInfoItem.AMPM + "' " : " AM_PM = '" + liLeaveInfoItem.AMPM + "' ");
+                /****** Code End ******/
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        private bool GenerateQueryUpdateLeaveInfoTable(LeaveInfoItem liLeaveInfoItem, ref string sQuery)
+        {
+            sQuery = "";
+
+            try
+            {
+                if (liLeaveInfoItem.EmpCode != "")
+                    sQuery = "EMPCODE='" + liLeaveInfoItem.EmpCode + "'";
+
+                if (liLeaveInfoItem.LeaveCode != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " ,LEAVE_CODE= '" + liLeaveInfoItem.LeaveCode + "' " : " LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' ");
+
+                if (liLeaveInfoItem.Date != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE='" + liLeaveInfoItem.Date + "' " : " DATE='" + liLeaveInfoItem.Date + "' ");
+
+                if (liLeaveInfoItem.leDate != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE <= '" + liLeaveInfoItem.leDate + "' " : " DATE <= '" + liLeaveInfoItem.leDate + "' ");
+
+                if (liLeaveInfoItem.meDate != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE >= '" + liLeaveInfoItem.meDate + "' " : " DATE >= '" + liLeaveInfoItem.meDate + "' ");
+
+                if (liLeaveInfoItem.Approved != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , APPROVED='" + liLeaveInfoItem.Approved + "' " : " APPROVED='" + liLeaveInfoItem.Approved + "' ");
+
+                if (liLeaveInfoItem.Period != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , PERIOD='" + liLeaveInfoItem.Period + "' " : " PERIOD='" + liLeaveInfoItem.Period + "' ");
+
+                if (liLeaveInfoItem.Year != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , YEAR=" + liLeaveInfoItem.Year + " " : " YEAR=" + liLeaveInfoItem.Year + " ");
+
+                if (liLeaveInfoItem.Month != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , MONTH=" + liLeaveInfoItem.Month + " " : " MONTH=" + liLeaveInfoItem.Month + " ");
+
+                if (liLeaveInfoItem.Day != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DAY=" + liLeaveInfoItem.Day + " " : " DAY=" + liLeaveInfoItem.Day + " ");
+
+                if (liLeaveInfoItem.ID != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , ID=" + liLeaveInfoItem.ID + " " : " ID=" + liLeaveInfoItem.ID + " ");
+
+                //23/01/2014(OT/Shift for Half Day 1)
+                /****** Code Start ******/
+                if (liLeaveInfoItem.AMPM != "")
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , AM_PM='" + liLeaveInfoItem.AMPM + "' " : " AM_PM='" + liLeaveInfoItem.AMPM + "' ");
+                /****** Code End ******/
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        private bool GenerateQueryInsertLeaveInfoTable(LeaveInfoItem liLeaveInfoItem, ref string sViewTable, ref string sQuery)
+        {
+            sQuery = "";
+
+            try
+            {
+                if (liLeaveInfoItem.EmpCode != "")
+                {
+                    sViewTable = "EMPCODE";
+                    sQuery = "'" + liLeaveInfoItem.EmpCode + "'";
+                }
+
+                if (liLeaveInfoItem.LeaveCode != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , LEAVE_CODE " : " LEAVE_CODE ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.LeaveCode + "' " : " '" + liLeaveInfoItem.LeaveCode + "' ");
+                }
+
+                if (liLeaveInfoItem.Date != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , DATE " : " DATE ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Date + "' " : " '" + liLeaveInfoItem.Date + "' ");
+                }
+
+                if (liLeaveInfoItem.Approved != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , APPROVED " : " APPROVED ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Approved + "' " : " '" + liLeaveInfoItem.Approved + "' ");
+                }
+
+                if (liLeaveInfoItem.Period != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , PERIOD " : " PERIOD ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Period + "' " : " '" + liLeaveInfoItem.Period + "' ");
+                }
+
+                if (liLeaveInfoItem.Year != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , YEAR " : " YEAR ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , " + liLeaveInfoItem.Year + " " : " " + liLeaveInfoItem.Year + " ");
+                }
+
+                if (liLeaveInfoItem.Month != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , MONTH " : " MONTH ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , " + liLeaveInfoItem.Month + " " : " " + liLeaveInfoItem.Month + " ");
+                }
+
+                if (liLeaveInfoItem.Day != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , DAY " : " DAY ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , " + liLeaveInfoItem.Day + " " : " " + liLeaveInfoItem.Day + " ");
+                }
+
+                if (liLeaveInfoItem.ID != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , ID " : " ID ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , " + liLeaveInfoItem.ID + " " : " " + liLeaveInfoItem.ID + " ");
+                }
+
+                //24/01/2014(OT/Shift for Half Day 2)
+                /****** Code Start ******/
+                if (liLeaveInfoItem.AMPM != "")
+                {
+                    sViewTable = sViewTable +
+                                 (sViewTable.Length > 0 ? " , AM_PM " : " AM_PM ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.AMPM + "' " : " '" + liLeaveInfoItem.AMPM + "' ");
+                }
+                /****** Code End ******/
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorrerex.eSolution.eLeave.m
+{
+    public partial class LeaveItemView
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorrerex.eSolution.ePaySlip
+{
+    public partial class iframePaySlipViewer
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Data;
+using Lorrerex.Shared.Interfaces;
+using Lorrerex.Misc.Utils;
+using Lorrerex.Solution.Shared.Adapters;
+using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Solution.Shared.Params;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Solution.Shared.Handlers;
+using Lorrerex.Solution.Shared.PayrollMerge;
+
+namespace Lorrerex.Solution.Shared.Notify
+{
+    public class SendP2 : Notify
+    {
+        public SendP2(CredentialToken credential) : base(credential) { }
+
+        public SendP2(CredentialToken credential, BaseToken token) : base(credential, token) { }
+
+        public override string TemplateName
+        {
+            get { return "SendP2.aspx"; }
+        }
+
+        public override string GetTo(IItem iitem)
+        {
+            PItem item = (PItem)iitem;
+
+            string emailStr = EmpEmail[item.EmpNo];
+
+            if (!string.IsNullOrEmpty(ConfigUtil.Key(CredentialToken.Company + "-2FAEmail")))
+            {
+                emailStr = new EPayrollHandler(CredentialToken).GetTwoFaEmail(item.EmpNo, ConfigUtil.Key(CredentialToken.Company + "-2FAEmail"));
+            }
+
+            return emailStr;
+        }
+
+        public override object GetViewBag(IItem iitem)
+        {
+            PItem item = (PItem)iitem;
+            SignInToken token = (SignInToken)Token;
+            string empName = Emp[item.EmpNo].EmpName;
+            string empAlias = Emp[item.EmpNo].EmpAlias;
+            var vieweBag = base.GetViewBag(iitem);
+            dynamic dyViewBag = vieweBag;
+            dyViewBag.EmpNo = item.EmpNo;
+            dyViewBag.EmpName = empName;
+            dyViewBag.EmpAlias = empAlias;
+            dyViewBag.Expiry = token.ForgotPwdLinkExpiry;
+            return vieweBag;
+
+        }
+
+        public override void SetUrl(IItem iitem)
+        {
+            SignInToken token = (SignInToken)Token;
+            PItem item = (PItem)iitem;
+
+            base.SetUrl(iitem);
+            UrlItem url = ((BaseDataItem)iitem).Url;
+            url.Text = token.ForgotPwdLinkText;
+
+        }
+
+        public override string GetUrl(IItem iitem)
+        {
+            PItem item = (PItem)iitem;
+            UrlItem url = ((BaseDataItem)iitem).Url;
+
+            string solutionName = url.SolutionName;
+            if (ConfigUtil.Key(CredentialToken.Company + "-SolutionVersion") == "m2")
+            {
+                if (ConfigUtil.Key(CredentialToken.Company + "-TimeSolutionName") != "") solutionName = ConfigUtil.Key(CredentialToken.Company + "-TimeSolutionName");
+            }
+
+            string lnk = string.Format("{0}/{1}/{2}", url.Domain, solutionName, GetLink(item));
+            return lnk;
+        }
+
+        public override string GetUrl2(IItem iitem)
+        {
+            PItem item = (PItem)iitem;
+            UrlItem url = ((BaseDataItem)iitem).Url;
+
+
+            string solutionName = url.SolutionName;
+            if (ConfigUtil.Key(CredentialToken.Company + "-SolutionVersion") == "m2")
+            {
+                if (ConfigUtil.Key(CredentialToken.Company + "-TimeSolutionName") != "") solutionName = ConfigUtil.Key(CredentialToken.Company + "-TimeSolutionName");
+            }
+
+            string lnk = string.Format("{0}/{1}/{2}", url.Domain2, solutionName, GetLink(item));
+            return lnk;
+        }
+
+        public string GetLink(PItem item)
+        {
+            if (ConfigUtil.Key(CredentialToken.Company + "-SolutionVersion") == "m2")
+            {
+
+                string value = "e=" + item.EmpNo + "&c=" + CredentialToken.Company;
+                if (item.PasswordType == "Secondary") value += "&trans=type2";
+                value = EncryptUtil.AesEncrypt(value);
+
+                return "ChangePassword2.aspx?" + value;
+            }
+            else if (ConfigUtil.Key("SolutionVersion") == "3") {
+                string value = "e=" + item.EmpNo + "&c=" + CredentialToken.Company + "&o=" + item.Otp;
+                if (item.PasswordType == "Secondary") value += "&trans=type2";
+                value = EncryptUtil.AesEncrypt(value);
+
+                string title = "ChangePassword2/Page?";
+                if (CredentialToken.Language == "Zh") title = "Zh/ChangePassword2/Page?";
+
+                return title + value;
+            }
+            else
+            {
+
+                string value = "e=" + item.EmpNo + "&c=" + CredentialToken.Company;
+                if (item.PasswordType == "Secondary") value += "&trans=type2";
+                value = EncryptUtil.AesEncrypt(value);
+
+                return "ChangePassword2.aspx?" + value;
+            }
+        }
+
+        public int LoadMailConfig()
+        {
+            MailConfigAdapter adapter = new MailConfigAdapter(DbPointer);
+            MailConfigParam param = new MailConfigParam();
+            param.Query.Module = "System";
+            param.Query.Value = "Password";
+            DataTable dt = adapter.Open(param);
+            if (dt.Rows.Count > 0)
+                return 0;
+
+            int rowAffected = 0;
+            rowAffected += CreateMailConfig();
+
+            return rowAffected;
+        }
+
+        public int CreateMailConfig()
+        {
+            MailConfigEntity entity = new MailConfigEntity();
+            entity.Module = "System";
+            entity.Flow = "System".ToLower();
+            entity.Value = "Password2";
+            entity.Subject = "Credential Info";
+            entity.From = "postmaster@mailhost.example";
+            entity.Template = "SendP2.aspx";
+            entity.Active = "1";
+            MailConfigHandler handler = new MailConfigHandler(CredentialToken);
+            int rowAffected = handler.Insert<MailConfigEntity>(entity);
+            return rowAffected;
+        }
+
+    }
+}

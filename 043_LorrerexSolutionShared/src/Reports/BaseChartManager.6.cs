@@ -1,0 +1,6 @@
+namespace Lorrerex.Solution.Shared.Reports
+{
+    public partial class BaseChartManager : BaseReportManager
+    {
+    }
+}

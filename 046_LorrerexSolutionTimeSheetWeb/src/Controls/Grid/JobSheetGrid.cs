@@ -1,0 +1,13 @@
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace Lorrerex.Solution.TimeSheet.Web.Controls.Grid
+{
+    /// <summary>
+    /// This adds no members and uses the base job sheet grid as is.
+    /// </summary>
+    public class JobSheetGrid : Base.Controls.Grid.JobSheetGrid
+    {
+
+    }
+}

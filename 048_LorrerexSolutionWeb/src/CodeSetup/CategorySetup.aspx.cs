@@ -1,0 +1,8 @@
+using Lorrerex.Misc.Attributes;
+
+namespace Lorrerex.Solution.Web.CodeSetup
+{
+    public partial class CategorySetup : Base.CodeSetup.BaseCategorySetup
+    {
+    }
+}

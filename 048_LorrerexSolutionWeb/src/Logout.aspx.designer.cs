@@ -1,0 +1,7 @@
+namespace Lorrerex.Solution.Web
+{
+    public partial class Logout
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorrerex.Solution.Web
+{
+    public partial class Redirect
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm Form1;
+    }
+}

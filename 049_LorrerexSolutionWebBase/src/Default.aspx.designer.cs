@@ -1,0 +1,7 @@
+namespace Lorrerex.Solution.Web.Base
+{
+    public partial class Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl iFrame1;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lorrerex.Solution.Web.Base
+{
+    public enum RunType
+    {
+        All,
+        Load,
+        Init
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Web;
+
+namespace Lorrerex.Web.Controls
+{
+    /// <summary>
+    /// Places the plugin and its setup in a client script block emitted near the top of the form.
+    /// </summary>
+    public sealed class CustomDataGrid : BaseCustomDataGrid
+    {
+        protected override void OnPreRender(EventArgs e)
+        {
+            // The setup script is registered under a fixed key, so only the first grid of this
+            // type on a page gets its script added.
+            bool flag = this.FreezeHeader || this.FreezeColumns > 0;
+            if (flag) this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomDataGrid), "FreezeGridView", FrozenScript(), true);
+            base.OnPreRender(e);
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            // A frozen footer alone loads the plugin files, yet OnPreRender registers no setup
+            // script for it. The freeze flags are read here in OnInit, so they must already be set
+            // from markup.
+            if (this.FreezeColumns >= 1 || this.FreezeHeader || this.FreezeFooter)
+            {
+                string jsURL = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js");
+                this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomDataGrid), "Cdsjquery.ui.tinytbl.js", "\n<script src='" + HttpContext.Current.Server.HtmlEncode(jsURL) + "'></script>");
+                string tableCSS = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.css");
+                var cssLink = new System.Web.UI.LiteralControl(string.Format("<link rel='stylesheet' text='text/css' href='{0}' />", tableCSS));
+                // Page.Header is null unless the page head has runat="server", so this step needs
+                // a server-side head.
+                this.Page.Header.Controls.Add(cssLink); 
+            }
+            base.OnInit(e);
+        }
+    }
+
+    /// <summary>
+    /// Same as CustomDataGrid, but uses startup scripts, which are emitted at the end of the form
+    /// after the grid markup.
+    /// </summary>
+    public sealed class CustomDataGrid2 : BaseCustomDataGrid
+    {
+        protected override void OnPreRender(EventArgs e)
+        {
+            bool flag = this.FreezeHeader || this.FreezeColumns > 0;
+            if (flag) this.Page.ClientScript.RegisterStartupScript(typeof(CustomDataGrid2), "FreezeGridView", FrozenScript(), true);
+            base.OnPreRender(e);
+        }
+
+        protected override void OnInit(EventArgs e)
+        {
+            if (this.FreezeColumns >= 1 || this.FreezeHeader || this.FreezeFooter)
+            {
+                string jsURL = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js");
+                this.Page.ClientScript.RegisterStartupScript(typeof(CustomDataGrid2), "Cdsjquery.ui.tinytbl.js", "\n<script src='" + HttpContext.Current.Server.HtmlEncode(jsURL) + "'></script>");
+                string tableCSS = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.css");
+                var cssLink = new System.Web.UI.LiteralControl(string.Format("<link rel='stylesheet' text='text/css' href='{0}' />", tableCSS));
+                this.Page.Header.Controls.Add(cssLink);
+            }
+            base.OnInit(e);
+        }
+    }
+}
