@@ -1,0 +1,36 @@
+using System;
+using System.Text;
+
+namespace Lorrerex.DataUtil
+{
+    /// <summary>Value checks and the hex form of stored passwords.</summary>
+    public class Misc
+    {
+        public static bool IsDateTime(object value)
+        {
+            DateTime d;
+            return value != null && DateTime.TryParse(value.ToString(), out d);
+        }
+
+        public static bool IsDouble(object value)
+        {
+            double d;
+            return value != null && double.TryParse(value.ToString(), out d);
+        }
+
+        public static bool IsInteger(object value)
+        {
+            int i;
+            return value != null && int.TryParse(value.ToString(), out i);
+        }
+
+        /// <summary>Each character of the text as two hex digits.</summary>
+        public static string HexEncrypt(string text)
+        {
+            var sb = new StringBuilder();
+            foreach (byte b in Encoding.Default.GetBytes(text ?? ""))
+                sb.Append(b.ToString("X2"));
+            return sb.ToString();
+        }
+    }
+}

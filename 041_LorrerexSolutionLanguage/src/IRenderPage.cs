@@ -1,0 +1,9 @@
+namespace Lorrerex.Solution.Language
+{
+    /// <summary>
+    /// Marks a class that renders language resources on a page.
+    /// </summary>
+    public interface IRenderPage
+    {
+    }
+}

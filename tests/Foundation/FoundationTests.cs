@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using Lorrerex.Data.Helpers;
+using Lorrerex.DataUtil;
+using Lorrerex.Misc.Encryption;
+using Lorrerex.Solution.Language.Utils;
+using Xunit;
+
+namespace Lorrerex.Tests.Foundation
+{
+    public class EncryptionTests
+    {
+        [Fact]
+        public void Aes256RoundTripsAndRefusesAWrongPassword()
+        {
+            var aes = new AESEncrypt256();
+            string cipher = aes.Encrypt("S1234567D", "secret", "saltsalt", "SHA1", 2, "1234567890abcdef", 256);
+            Assert.NotEqual("S1234567D", cipher);
+            Assert.Equal("S1234567D", aes.Decrypt(cipher, "secret", "saltsalt", "SHA1", 2, "1234567890abcdef", 256));
+            string wrong = null;
+            try { wrong = aes.Decrypt(cipher, "other", "saltsalt", "SHA1", 2, "1234567890abcdef", 256); }
+            catch (CryptographicException) { }
+            Assert.NotEqual("S1234567D", wrong);
+        }
+
+        [Fact]
+        public void NricFieldsEncryptOnceAndShortValuesPassThrough()
+        {
+            var helper = new AESEncryptHelper(":") { Encryption = AESEncryptBase.EncryptType.Aes };
+            string cipher = helper.f_EncryptField("S1234567D");
+            Assert.True(cipher.Length > 15);
+            Assert.Equal("S1234567D", helper.f_DecryptField(cipher));
+            // cipher text is not encrypted a second time; a short value is taken as plain text
+            Assert.Throws<Exception>(() => helper.f_EncryptField(cipher));
+            Assert.Equal("S1234567D", helper.f_DecryptField("S1234567D"));
+
+            var param = new Dictionary<string, object> { { ":NEW_IC", "S1234567D" }, { ":NAME", "Tan" } };
+            helper.EncryptParamBeforeQuery(ref param);
+            Assert.Equal(cipher, param[":NEW_IC"]);
+            Assert.Equal("Tan", param[":NAME"]);
+        }
+    }
+
+    public class DateUtilTests
+    {
+        [Fact]
+        public void DateDiffCountsWholeFixedLengthUnits()
+        {
+            var start = new DateTime(2024, 1, 1);
+            var end = start.AddDays(100);
+            Assert.Equal(100, DateUtil.DateDiff(DateInterval.Day, start, end));
+            Assert.Equal(3, DateUtil.DateDiff(DateInterval.Month, start, end));
+            Assert.Equal(1, DateUtil.DateDiff(DateInterval.Quarter, start, end));
+            Assert.Equal(14, DateUtil.DateDiff(DateInterval.Week, start, end));
+            Assert.Equal(-100, DateUtil.DateDiff(DateInterval.Day, end, start));
+        }
+
+        [Fact]
+        public void WorkingDaysFollowTheWeekPattern()
+        {
+            double days = 0;
+            var monday = new DateTime(2024, 6, 3);
+            Assert.True(DateUtil.GetDaysWork(monday, monday.AddDays(6), 5, ref days));
+            Assert.Equal(5, days);
+            Assert.True(DateUtil.GetDaysWork(monday, monday.AddDays(6), 5.5, ref days));
+            Assert.Equal(5.5, days);
+            Assert.False(DateUtil.GetDaysWork(monday, monday.AddDays(6), 4, ref days));
+            Assert.Equal(0, days);
+        }
+    }
+
+    public class LanguageTests
+    {
+        [Fact]
+        public void LookupsFallBackWhenAKeyIsMissing()
+        {
+            var res = new LanguageResource();
+            res.Entities[LanguageResource.SHAREDFOLDERNAME] = new List<LanguageItem> { new LanguageItem { ID = "Save", Value = "Simpan" } };
+            Assert.Equal("Simpan", res.Eval("Save"));
+            Assert.Equal("", res.Eval("save"));
+            Assert.Equal("Default", res.Eval("Missing", "Default"));
+            Assert.Null(res.GetResource("NoSuchPage"));
+            Assert.Equal("", res.EvalByControlID("NoSuchPage", "btnSave"));
+        }
+    }
+}
