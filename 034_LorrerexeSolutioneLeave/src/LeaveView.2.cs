@@ -13,7 +13,6 @@ using Lorrerex.eSolution.Class;
 using System.Web.UI.HtmlControls;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Infragistics.WebUI.WebDateChooser;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.Engine.Leave.StaticMethod;

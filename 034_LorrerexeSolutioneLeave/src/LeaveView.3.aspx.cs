@@ -18,7 +18,6 @@ using Infragistics.WebUI.UltraWebGrid;
 using Infragistics.WebUI.Shared;
 using Lorrerex.eSolution.eLeave.Class;
 using Lorrerex.Engine.Leave;
-using Infragistics.WebUI.WebDateChooser;
 using System.Web.Services;
 
 using FlexCel.Core;

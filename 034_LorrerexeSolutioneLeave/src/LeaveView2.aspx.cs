@@ -17,7 +17,6 @@ using System.Web.UI.HtmlControls;
 
 using Infragistics.WebUI.Shared;
 using Infragistics.WebUI.UltraWebGrid;
-using Infragistics.WebUI.WebDateChooser;
 
 
 using AjaxControlToolkit;

@@ -11,7 +11,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
-using InfoSoftGlobal;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Xml;

@@ -10,7 +10,6 @@ using Lorrerex.eSolution.SqlEngine;
 using Lorrerex.eSolution.Class;
 using Lorrerex.DataUtil;
 using System.Web.UI.WebControls;
-using Infragistics.WebUI.WebDateChooser;
 using Lorrerex.eSolution.HolidayAdapter;
 using Lorrerex.Engine.Leave;
 
