@@ -114,14 +114,3 @@ public class Appendix8BRepository : IRepository<Appd8b>
         return await _context.SaveChangesAsync();
     }
 }
-
-namespace Lorrerex.Iras.Shared.Models
-{
-    public class ProxyModel
-    {
-        public string Uid { get; set; }
-        public string Pwd { get; set; }
-        public string Domain { get; set; }
-
-    }
-}

@@ -1,8 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using System.Collections;
 using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model;
-using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Request;
-using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Response;
 using Lorrerex.Enterprise.Epayroll.IRAS.Interface;
 
 namespace Lorrerex.Enterprise.Epayroll.IRAS.Repository

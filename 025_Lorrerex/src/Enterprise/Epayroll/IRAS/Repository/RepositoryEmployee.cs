@@ -63,5 +63,11 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Repository
             return _employee ?? new Employee();
 
         }
+
+        public Task<IEnumerable<Employee>> GetsAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public Task<int> AddAsync(Employee entity) => throw new NotSupportedException();
+        public Task<int> UpdateAsync(Employee entity) => throw new NotSupportedException();
+        public Task DeleteAsync(int id) => throw new NotSupportedException();
+        public Task<Employee> GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

@@ -1,5 +1,4 @@
 using Enterprise.PayrollApp.Common.Dto;
-using Enterprise.PayrollApp.Common.Utils;
 using Microsoft.EntityFrameworkCore;
 using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model;
 using Lorrerex.Enterprise.Epayroll.IRAS.Interface;

@@ -2,7 +2,6 @@ using Enterprise.PayrollApp.Common.Exceptions;
 using Enterprise.PayrollApp.Common.Extensions;
 using Lorrerex.Enterprise.Epayroll.IRAS.Dtos;
 using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model;
-using Lorrerex.Enterprise.Epayroll.IRAS.Extension;
 using Lorrerex.Enterprise.Epayroll.IRAS.Repository;
 using Lorrerex.Enterprise.Epayroll.IRAS.Utils;
 

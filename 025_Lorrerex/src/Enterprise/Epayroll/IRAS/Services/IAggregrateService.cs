@@ -1,4 +1,3 @@
-using Enterprise.PayrollApp.Common.Entities.Model;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Lorrerex.Enterprise.Epayroll.IRAS.Dbcontext;

@@ -1,7 +1,6 @@
 using AisApi2.Infrastructure.Logging;
 using Enterprise.PayrollApp.Common.Exceptions;
 using Enterprise.PayrollApp.Common.Extensions;
-using Enterprise.Security.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -23,7 +23,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
         {
             foreach (var EmpCode in Employees)
             {
-                await this._irasRepositoryService.RepositoryIRASApiDtl.AddAsync<IRASApiDtl>(new IRASApiDtl() { EmpCode = EmpCode, Active = "Y",Id = "0",RecordId=0  });
+                await this._irasRepositoryService.RepositoryIRASApiDtl.AddAsync(new IRASApiDtl() { EmpCode = EmpCode, Active = "Y",Id = "0",RecordId=0  });
             }
         }
     }

@@ -14,7 +14,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using Enterprise.PayrollApp.Common.Settings;
-using Lorrerex.Enterprise.AppData.Data;
 using Lorrerex.Enterprise.Epayroll.IRAS.Data;
 using Enterprise.PayrollApp.Common.Extensions;
 

@@ -2,7 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model;
 
-namespace Lorrerex.Enterprise.Epayroll.IRAS.Entities.Configurations;
+namespace Lorrerex.Enterprise.Epayroll.IRAS.Entities.Configuration;
 
 /// <summary>
 /// Properties not named here, such as Designation and TelNo, keep the column name EF Core derives
