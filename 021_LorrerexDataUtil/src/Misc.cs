@@ -24,6 +24,26 @@ namespace Lorrerex.DataUtil
             return value != null && int.TryParse(value.ToString(), out i);
         }
 
+        /// <summary>Rounded up (away from zero) to the given number of decimals.</summary>
+        public static double RoundUp(double value, int decimals)
+        {
+            decimal f = (decimal)Math.Pow(10, decimals);
+            return (double)(Math.Sign(value) * Math.Ceiling(Math.Abs((decimal)value) * f) / f);
+        }
+
+        /// <summary>Rounded down (toward zero) to the given number of decimals.</summary>
+        public static double RoundDown(double value, int decimals)
+        {
+            decimal f = (decimal)Math.Pow(10, decimals);
+            return (double)(Math.Sign(value) * Math.Floor(Math.Abs((decimal)value) * f) / f);
+        }
+
+        /// <summary>Rounded to the given number of decimals, halves away from zero.</summary>
+        public static double Round(double value, int decimals)
+        {
+            return (double)Math.Round((decimal)value, decimals, MidpointRounding.AwayFromZero);
+        }
+
         /// <summary>Each character of the text as two hex digits.</summary>
         public static string HexEncrypt(string text)
         {

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Web.Script.Serialization;
 using System.Security.Cryptography.X509Certificates;
 
-using Lorrerex.Enterprise.Payroll.IRAS;
-using Lorrerex.Enterprise.Payroll.IRAS.Domain;
 using Lorrerex.Excel;
 using Lorrerex.DbUtil;
 using Lorrerex.Dbcontext.IRAS;

@@ -9,11 +9,8 @@ namespace Lorrerex.IRASAPI
   using System.Text;
   using System.Web.Script.Serialization;
   using System.Windows.Forms;
-  using Lorrerex.Enterprise.Payroll.IRAS.BTM;
-  using Lorrerex.Enterprise.Payroll.IRAS.Domain;
   using Lorrerex.DbUtil;
   using Lorrerex.IRASAPI.DAL;
-  using Lorrerex.IRASAPI.Excel;
   using Lorrerex.IRASAPI.Items;
   using Lorrerex.Excel;
 

@@ -5,7 +5,6 @@ using System.Text;
 
 using Advantage.Data.Provider;
 
-using Lorrerex.Misc.Messages;
 
 namespace Lorrerex.Data.Api {
 	/// <summary>

@@ -54,11 +54,11 @@ namespace Lorrerex.Data.Helpers
             {
                 switch (DbSource)
                 {
-                    case DbSourceType.SqlServer:
+                    case (int)DbSourceType.Mssql:
                         return "select SCOPE_IDENTITY();";
-                    case DbSourceType.MSDataSource:
+                    case (int)DbSourceType.Oledb:
                         return "select SCOPE_IDENTITY();";
-                    case DbSourceType.AdsDataSource:
+                    case (int)DbSourceType.Advantage:
                         return "select LASTAUTOINC(STATEMENT) from system.iota;";
                 }
                 return string.Empty;
@@ -75,11 +75,11 @@ namespace Lorrerex.Data.Helpers
             {
                 switch (DbSource)
                 {
-                    case DbSourceType.SqlServer:
+                    case (int)DbSourceType.Mssql:
                         return "@";
-                    case DbSourceType.MSDataSource:
+                    case (int)DbSourceType.Oledb:
                         return "@";
-                    case DbSourceType.AdsDataSource:
+                    case (int)DbSourceType.Advantage:
                         return ":";
                 }
                 return string.Empty;
@@ -90,7 +90,7 @@ namespace Lorrerex.Data.Helpers
         {
             switch (DbSource)
             {
-                case DbSourceType.SqlServer:
+                case (int)DbSourceType.Mssql:
                     return "DATE";
             }
             return "SQL_DATE";
@@ -100,7 +100,7 @@ namespace Lorrerex.Data.Helpers
         {
             switch (DbSource)
             {
-                case DbSourceType.SqlServer:
+                case (int)DbSourceType.Mssql:
                     return "VARCHAR(MAX)";
             }
             return "SQL_VARCHAR";
@@ -110,7 +110,7 @@ namespace Lorrerex.Data.Helpers
         {
             switch (DbSource)
             {
-                case DbSourceType.SqlServer:
+                case (int)DbSourceType.Mssql:
                     return "INT";
             }
             return "SQL_INTEGER";
@@ -133,7 +133,7 @@ namespace Lorrerex.Data.Helpers
                 var value = startAt.Value;
                 switch (DbSource)
                 {
-                    case DbSourceType.SqlServer:
+                    case (int)DbSourceType.Mssql:
                         if (value > 0)
                             value--;
                         sql = string.Format("offset {0} rows fetch next {1} rows only", value, top);
@@ -155,7 +155,7 @@ namespace Lorrerex.Data.Helpers
         {
             switch (DbSource)
             {
-                case DbSourceType.SqlServer:
+                case (int)DbSourceType.Mssql:
                     return "IF (" + condition + ")  \n BEGIN \n ";
 
                 default:
@@ -167,7 +167,7 @@ namespace Lorrerex.Data.Helpers
         {
             switch (DbSource)
             {
-                case DbSourceType.SqlServer:
+                case (int)DbSourceType.Mssql:
                     return " END; ";
                 default:
                     return " END; ";
@@ -240,7 +240,7 @@ namespace Lorrerex.Data.Helpers
                     Database = isRoot ? advDbPath : $@"{advDbPath}\Company\{company}\{company}.ADD";
                     User = auth[0];
                     Password = auth[1];
-                    DbSource = DbSourceType.AdsDataSource;
+                    DbSource = (int)DbSourceType.Advantage;
                     break;
 
                 case "ADSOLEDB":
@@ -248,7 +248,7 @@ namespace Lorrerex.Data.Helpers
                     Database = $@"{advDbPath}\Company\{company}\{company}.ADD";
                     User = auth[0];
                     Password = auth[1];
-                    DbSource = DbSourceType.MSDataSource;
+                    DbSource = (int)DbSourceType.Oledb;
                     break;
 
                 case "SQL":
@@ -257,7 +257,7 @@ namespace Lorrerex.Data.Helpers
                     Database = company;
                     User = auth[0];
                     Password = auth[1];
-                    DbSource = DbSourceType.SqlServer;
+                    DbSource = (int)DbSourceType.Mssql;
                     var sqlServer = ConfigurationManager.AppSettings[company + "-SqlServer"];
                     if (!string.IsNullOrEmpty(sqlServer))
                         Server = sqlServer;
@@ -270,7 +270,7 @@ namespace Lorrerex.Data.Helpers
                     Database = company;
                     User = auth[0];
                     Password = auth[1];
-                    DbSource = DbSourceType.SqlServer;
+                    DbSource = (int)DbSourceType.Mssql;
                     break;
 
             }

@@ -176,7 +176,7 @@ namespace Lorrerex.Data.Helpers
 
         public object ExecuteDirectSqlNonQuery(string query)
         {
-            var connection = new SqlConnection(ConnectionString);
+            var connection = new Microsoft.Data.SqlClient.SqlConnection(ConnectionString);
             var serverConnection = new ServerConnection(connection);
             var server = new Server(serverConnection);
 

@@ -136,5 +136,10 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             // Empty, never null, when there is no match or the argument type does not fit.
             return reasons;
         }
+
+        public int AddAsync(CODETABLE entity) => throw new NotSupportedException();
+        public void UpdateAsync(CODETABLE entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public CODETABLE GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

@@ -113,5 +113,10 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
         {
             _DbConnect = DbConnect ?? throw new ArgumentNullException(nameof(DbConnect));
         }
+
+        public int AddAsync(Company entity) => throw new NotSupportedException();
+        public void UpdateAsync(Company entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public Company GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

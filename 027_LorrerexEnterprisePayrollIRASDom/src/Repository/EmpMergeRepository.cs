@@ -96,5 +96,11 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             // Null when no row matches or the argument was not an Ir8aParameter.
             return reasons.FirstOrDefault();
         }
+
+        public IEnumerable<EmpMerge> GetsAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public int AddAsync(EmpMerge entity) => throw new NotSupportedException();
+        public void UpdateAsync(EmpMerge entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public EmpMerge GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Lorrerex.Enterprise.Payroll.IRAS.Entities.Model;
-using Lorrerex.ERP.Entities.Common;
 
 namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
 {

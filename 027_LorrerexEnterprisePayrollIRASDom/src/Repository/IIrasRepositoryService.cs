@@ -2,7 +2,6 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
 {
     using Lorrerex.Enterprise.Payroll.IRAS.Entities.Model;
     using Lorrerex.Enterprise1.IRAS.Interface;
-    using Lorrerex.ERP.Entities.Common;
 
     /// <summary>
     /// Single access point to every repository the filing services use, so services depend on one

@@ -196,5 +196,10 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
                 throw ex;
             }
         }
+
+        public IR8AADJ GetAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public int AddAsync(IR8AADJ entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public IR8AADJ GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

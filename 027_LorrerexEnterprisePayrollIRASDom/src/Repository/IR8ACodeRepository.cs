@@ -80,5 +80,11 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             // Null when no nationality row matches or the argument is not an IR8ACODE.
             return reasons.FirstOrDefault();
         }
+
+        public IEnumerable<IR8ACODE> GetsAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public int AddAsync(IR8ACODE entity) => throw new NotSupportedException();
+        public void UpdateAsync(IR8ACODE entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public IR8ACODE GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

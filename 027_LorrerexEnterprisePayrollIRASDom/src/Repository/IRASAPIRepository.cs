@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.Enterprise.Payroll.IRAS.Entities.Define;
 using System.Linq.Expressions;
 using Lorrerex.Enterprise.Payroll.IRAS.Entities.Model;
 using System.Text;
@@ -259,5 +258,8 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             finally { }
 
         }
+
+        public IRASApi GetAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public IRASApi GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

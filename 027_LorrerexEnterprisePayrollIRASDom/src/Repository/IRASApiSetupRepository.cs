@@ -4,6 +4,7 @@ using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.Enterprise.Payroll.IRAS.Entities.Model;
 using Lorrerex.Enterprise1.IRAS.Interface;
+using Lorrerex.Enterprise.Payroll.IRAS.Domain.Repository;
 
 namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
 {

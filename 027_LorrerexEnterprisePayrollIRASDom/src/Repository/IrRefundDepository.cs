@@ -161,5 +161,10 @@ namespace Lorrerex.Enterprise.Payroll.IRAS.Domain.Repository
             {
             }
         }
+
+        public Irrefund GetAsync<TModel>(TModel Param) where TModel : class => throw new NotSupportedException();
+        public int AddAsync(Irrefund entity) => throw new NotSupportedException();
+        public void DeleteAsync(int id) => throw new NotSupportedException();
+        public Irrefund GetByIdAsync(int id) => throw new NotSupportedException();
     }
 }

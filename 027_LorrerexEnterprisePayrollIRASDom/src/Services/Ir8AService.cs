@@ -4,7 +4,6 @@ using System.Linq;
 using Lorrerex.Enterprise.Payroll.IRAS.Entities.Dtos;
 using Lorrerex.Enterprise.Payroll.IRAS.Entities.Model;
 using Lorrerex.Enterprise.payroll.IRAS.Domain.Data;
-using Lorrerex.Enterprise.payroll.IRAS.Domain.Enums;
 using Lorrerex.Enterprise.payroll.IRAS.Domain.Repository;
 using Lorrerex.Enterprise.payroll.IRAS.Domain.Utils;
 

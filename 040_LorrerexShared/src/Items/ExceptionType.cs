@@ -11,6 +11,11 @@ namespace Lorrerex.Shared.Items
         FailToDelete = 10008,
         FailToSave = 10009,
         BeingUsed = 10010,
-        RecordExist
+        RecordExist,
+        CannotRetrieveData,
+        ExceptionDataBase,
+        ExceptionWrite,
+        ExecutionFailed,
+        UpdateFail
     }
 }

@@ -21,6 +21,9 @@ namespace Lorrerex.DbUtil
 		Insert,
 		Update,
 		Delete,
-		None
+		None,
+		/// <summary>The adapters' names for Insert and Update.</summary>
+		Add = Insert,
+		Modify = Update
 	}
 }

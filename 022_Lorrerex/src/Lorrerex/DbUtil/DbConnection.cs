@@ -48,8 +48,8 @@ namespace Lorrerex.DbUtil
 
             // Opens only from the Closed state, so calling this repeatedly on an open connection
             // does nothing.
-            if (Connection.dbConn.State == System.Data.ConnectionState.Closed)
-                Connection.dbConn.Open();
+            if (Connection.dbConn == null || Connection.dbConn.State == System.Data.ConnectionState.Closed)
+                Connection.OpenConnection(dbToken);
         }
         // ----------------------------------------------------------------------------
         public Lorrerex.DbUtil.DbConnect GetConnection()

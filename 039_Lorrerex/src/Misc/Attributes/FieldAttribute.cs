@@ -42,6 +42,11 @@ namespace Lorrerex.Misc.Attributes
             set;
         }
         /// <summary>
+        /// The form property a column is shown in, and its place on the form.
+        /// </summary>
+        public string FormProperty { get; set; }
+        public int Order { get; set; }
+        /// <summary>
         /// Audit is on by default; ReadOnly stays false and CodeCategory stays null.
         /// </summary>
         public FieldAttribute(string name, bool audit = true, string description = "", int auditKey = 0)

@@ -35,16 +35,79 @@ namespace Lorrerex.Misc.Utils
             }
         }
 
+        /// <summary>
+        /// The plain text of AesEncrypt's result. Text that is not cipher text of this key comes back as it is.
+        /// </summary>
         public static string AesDecrypt(string cipher)
         {
-            if (string.IsNullOrEmpty(cipher)) return "";
-            if (cipher.Contains("%")) cipher = HttpUtility.UrlDecode(cipher);
-            using (var aes = CreateAes())
-            using (var dec = aes.CreateDecryptor())
+            string plain;
+            return TryDecrypt(cipher, out plain) ? plain : cipher;
+        }
+
+        private static bool TryDecrypt(string cipher, out string plain)
+        {
+            plain = "";
+            if (string.IsNullOrEmpty(cipher)) return true;
+            string text = cipher.Contains("%") ? HttpUtility.UrlDecode(cipher) : cipher;
+            try
             {
-                byte[] data = Convert.FromBase64String(cipher.Replace(' ', '+'));
-                return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+                using (var aes = CreateAes())
+                using (var dec = aes.CreateDecryptor())
+                {
+                    byte[] data = Convert.FromBase64String(text.Replace(' ', '+'));
+                    plain = Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+                    return true;
+                }
             }
+            catch (FormatException) { return false; }
+            catch (CryptographicException) { return false; }
+        }
+
+        /// <summary>
+        /// AesEncrypt of the text with an expiry activeMinutes from now ("&amp;expire=" ticks
+        /// appended); no expiry for 0.
+        /// </summary>
+        public static string AesUrlEncrypt(string plain, int activeMinutes)
+        {
+            if (activeMinutes <= 0) return AesEncrypt(plain);
+            return AesEncrypt(plain + "&expire=" + DateTime.Now.AddMinutes(activeMinutes).Ticks);
+        }
+
+        /// <summary>
+        /// The text of AesUrlEncrypt; throws once its expiry has passed.
+        /// </summary>
+        public static string AesUrlDecrypt(string cipher)
+        {
+            var plain = AesDecrypt(cipher);
+            int at = plain.LastIndexOf("&expire=", StringComparison.Ordinal);
+            if (at < 0) return plain;
+            if (new DateTime(long.Parse(plain.Substring(at + 8))) < DateTime.Now) throw new Exception("The page has expired.");
+            return plain.Substring(0, at);
+        }
+
+        /// <summary>
+        /// The text's UTF-8 bytes as hexadecimal digits.
+        /// </summary>
+        public static string HexEncrypt(string plain)
+        {
+            return BitConverter.ToString(Encoding.UTF8.GetBytes(plain ?? "")).Replace("-", "");
+        }
+
+        public static bool IsBase64String(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return false;
+            if (text.Contains("%")) text = HttpUtility.UrlDecode(text);
+            try { Convert.FromBase64String(text.Replace(' ', '+')); return true; }
+            catch (FormatException) { return false; }
+        }
+
+        /// <summary>
+        /// Whether the text is cipher text of this key (AesDecrypt takes it).
+        /// </summary>
+        public static bool Verify(string cipher)
+        {
+            string plain;
+            return TryDecrypt(cipher, out plain);
         }
     }
 }

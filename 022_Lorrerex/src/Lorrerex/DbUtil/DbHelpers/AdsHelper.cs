@@ -39,6 +39,7 @@ namespace Lorrerex.DbUtil.DbHelpers
                 }
                 return connstr;
             }
+            set { throw new NotSupportedException(); }
         }
         #endregion
 

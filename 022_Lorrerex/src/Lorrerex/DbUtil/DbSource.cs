@@ -1,0 +1,32 @@
+namespace Lorrerex.DbUtil
+{
+    /// <summary>
+    /// DbToken.DbSource values by the names the eSolution pages use (see DBSource): SQL Server 1,
+    /// Advantage through OLE DB 2, Advantage 3.
+    /// </summary>
+    public static class DbSource
+    {
+        public const int SQLServer = DBSource.MSSQL;
+        public const int ADSOLEDB = 2;
+        public const int ADS = DBSource.Advantage;
+    }
+
+    /// <summary>
+    /// The same values by the names the services and the leave engine use.
+    /// </summary>
+    public static class DbSourceType
+    {
+        public const int ADS = DBSource.Advantage;
+        public const int ADS_Local = DBSource.Advantage;
+        public const int ADSOLEDB = 2;
+        public const int ADS_OLEDB = 2;
+    }
+
+    /// <summary>
+    /// The same values by the names the grid helpers use.
+    /// </summary>
+    public static class DbConstant
+    {
+        public const int DB_SQL = DBSource.MSSQL;
+    }
+}

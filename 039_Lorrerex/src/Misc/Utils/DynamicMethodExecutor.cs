@@ -1,0 +1,22 @@
+using System.Reflection;
+
+namespace Lorrerex.Misc.Utils
+{
+    /// <summary>
+    /// Calls one method on any instance.
+    /// </summary>
+    public class DynamicMethodExecutor
+    {
+        private readonly MethodInfo _method;
+
+        public DynamicMethodExecutor(MethodInfo method)
+        {
+            _method = method;
+        }
+
+        public object Execute(object instance, object[] parameters)
+        {
+            return _method.Invoke(_method.IsStatic ? null : instance, parameters);
+        }
+    }
+}
