@@ -8,6 +8,11 @@ namespace Lorrerex.Engine.Leave
     {
         public String ErrMsg { get; set; }
 
+        /// <summary>
+        /// Sort choice of an adapter that offers none of its own.
+        /// </summary>
+        public enum OrderBy { Default }
+
         public void GetQueryToGenerate(ref Lorrerex.DbUtil.DbConnect DbConn, ref Dictionary<String, Object> dnParam, ref String sQuery,ref String sViewTable, String sField, String sDicField, Object sValue, String sProcess)
         {
             if (sDicField == "")

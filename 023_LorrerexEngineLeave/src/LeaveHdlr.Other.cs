@@ -622,7 +622,7 @@ namespace Lorrerex.Engine.Leave
                             return false;
                         }
                         if (dtAnnu.Rows.Count > 0)
-                            itmLv = dtAnnu.ToClass<LvCodeItem>();
+                            itmLv = TableConverter.ToClass<LvCodeItem>(dtAnnu);
                         itmLMisc = null;
                         dtAnnu.Clear();
                         dtAnnu.Dispose();

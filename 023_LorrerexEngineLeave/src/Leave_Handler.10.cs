@@ -12,7 +12,6 @@ using Lorrerex.eSolution.Adapter;
 
 using Lorrerex.Engine.Leave.Adapter;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.Engine.Leave.Control;
 using Lorrerex.Engine.Leave.Data;
 
 using Lorrerex.DbUtil;

@@ -13,7 +13,6 @@ using Lorrerex.eSolution.Class;
 
 using Lorrerex.Engine.Leave.Adapter;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.Engine.Leave.Email;
 
 namespace Lorrerex.Engine.Leave
 {

@@ -108,7 +108,7 @@ namespace Lorrerex.Engine.Leave
                 {
                     EmpleaveAdapter.Parameter parameter2 = new EmpleaveAdapter.Parameter();
                     parameter2.Field = EmpleaveAdapter.Field.CalLeaveItem;
-                    parameter2.Query.Id = Extensions.ToInt(id);
+                    parameter2.Query.Id = eSolution.Class.Extensions.ToInt(id);
                     DataTable dtb2 = new DataTable();
                     if (!this.adpEmpleave.Open(ref dtb2, parameter2))
                     {

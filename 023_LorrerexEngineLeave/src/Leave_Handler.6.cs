@@ -193,7 +193,7 @@ namespace Lorrerex.Engine.Leave
                 ErrMsg = adpCode.ErrMsg + "-07297";
                 return false;
             }
-            if (tbLvCode.Rows.Count > 0)      srcLvCode = tbLvCode.ToClass<LvCodeItem>();
+            if (tbLvCode.Rows.Count > 0)      srcLvCode = TableConverter.ToClass<LvCodeItem>(tbLvCode);
             tbLvCode.Clear(); tbLvCode.Dispose();
             //-------------------Get Record------------------------
             EmpNoApp = LoginSession.EmpNo;

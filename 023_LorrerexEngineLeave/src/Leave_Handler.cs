@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Engine.Leave.Data;
-using Lorrerex.Engine.Leave.Help;
 using Lorrerex.Engine.Leave.Adapter;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.DataUtil;

@@ -10,7 +10,6 @@ using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
 
-using Lorrerex.Engine.Leave.Session;
 
 
 namespace Lorrerex.Engine.Leave

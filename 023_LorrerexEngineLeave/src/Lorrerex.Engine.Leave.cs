@@ -1,21 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Adapter.WF;
-using Lorrerex.eSolution.Adapter.Claim;
-using Lorrerex.eSolution.Adapter.eService;
-using Lorrerex.eSolution.Adapter.eSp;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Class.WF;
-using Lorrerex.eSolution.Class.Claim;
-using Lorrerex.eSolution.Class.Admin.MU;
-using Lorrerex.eSolution.Class.Admin.Component;
-using Lorrerex.eSolution.Class.eService;
 using Lorrerex.DataUtil;
-using Lorrerex.Engine.Leave.EL;
 using Lorrerex.WebUtil;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.Engine.Leave.ML;
 using Lorrerex.DbUtil;
 using System.Web;
 

@@ -13,6 +13,7 @@ using Lorrerex.DbUtil.DbHelpers;
 using Lorrerex.eSolution;
 using Lorrerex.eSolution.Class;
 using Lorrerex.Engine.Shared.Class;
+using BaseItem = Lorrerex.Engine.Shared.Class.BaseItem;
 
 namespace Lorrerex.Engine.Shared
 {
@@ -64,6 +65,13 @@ namespace Lorrerex.Engine.Shared
         #region Entropy
 
         public abstract string TableName { get; }
+
+        /// <summary>
+        /// Column, grouping and sort choices of an adapter that offers none of its own.
+        /// </summary>
+        public enum Field { Default }
+        public enum GroupBy { Default }
+        public enum OrderBy { Default }
 
         public string ErrMsg { get; set; }
         public DbConnToken DbConnToken { get; set; }

@@ -1,4 +1,5 @@
 using Lorrerex.Engine.Shared.Class;
+using Lorrerex.WebUtil.Tokens;
 
 namespace Lorrerex.Engine.Shared
 {

@@ -5,7 +5,6 @@ using Lorrerex.DbUtil;
 using System.Data;
 using System.Web.UI;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Function;
 using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.Adapter
@@ -30,6 +29,10 @@ namespace Lorrerex.eSolution.Adapter
             public string EAppraisalAccess = string.Empty; 
 
         }
+
+        public enum Field { Default }
+        public enum GroupBy { Default }
+        public enum OrderBy { Default }
 
         public class Parameter
         {

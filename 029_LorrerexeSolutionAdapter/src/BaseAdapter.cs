@@ -111,6 +111,13 @@ namespace Lorrerex.eSolution.Adapter
             InsertKeys, InsertValues, Update, Where
         }
 
+        /// <summary>
+        /// Column, grouping and sort choices of an adapter that offers none of its own.
+        /// </summary>
+        public enum Field { Default }
+        public enum GroupBy { Default }
+        public enum OrderBy { Default }
+
         #region getsqlbyrole
         /// <summary>
         /// Fills a search item with only login, role, admin query, approval table, application and

@@ -43,6 +43,22 @@ namespace Lorrerex.eSolution.Class
             this.Name = name;
         }
 
+        /// <summary>
+        /// Marks the identity column.
+        /// </summary>
+        public bool IsIdentity { get; set; }
+
+        /// <summary>
+        /// "FieldGroup" marks a property holding a nested item; "DisplayField" one that is shown only.
+        /// </summary>
+        public string Category { get; set; }
+
+        public FieldAttribute(string name, bool isIdentity)
+        {
+            this.Name = name;
+            this.IsIdentity = isIdentity;
+        }
+
         public FieldAttribute(string name,int index)
         {
             this.Name = name;

@@ -14,6 +14,7 @@ using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Language;
 using Lorrerex.WebUtil;
+using WebControl = System.Web.UI.WebControls.WebControl;
 
 namespace Lorrerex.eSolution.Class
 {

@@ -13,6 +13,7 @@ using System.ComponentModel;
 
 using ClassControlUtil = Lorrerex.eSolution.Class.ControlUtil;
 using ConvertUtil = Lorrerex.DataUtil.ConvertUtil;
+using DateFormatType = Lorrerex.Web.Controls.DateFormatType;
 using Lorrerex.Misc;
 
 namespace Lorrerex.eSolution.Controls

@@ -10,6 +10,7 @@ using System.Web;
 using System.Web.Security;
 using System.Web.UI.HtmlControls;
 using System.Drawing.Design;
+using Lorrerex.WebUtil;
 
 
 namespace Lorrerex.Web.Controls

@@ -136,7 +136,7 @@ namespace Lorrerex.Web.Controls
             }
 
             // 開啟自動打開的對話盒
-            if (TriggerEventType != TriggerEventTypes.OnClick && !ConfirmDialog)
+            if (TriggerEventType != TriggerEventTypes.Click && !ConfirmDialog)
             {
                 var autoOpen = new StringBuilder().AppendLine("$(function () {")
                                 .Append(OpenDialogFunName)

@@ -82,7 +82,7 @@ namespace Lorrerex.Web.Controls
             }
 
             // 開啟自動打開的對話盒
-            if (TriggerEventType != TriggerEventTypes.OnClick && !ConfirmDialog)
+            if (TriggerEventType != TriggerEventTypes.Click && !ConfirmDialog)
             {
                 var urlOption = !string.IsNullOrEmpty(Url) ? "url:\"" + Url + "\"," : !string.IsNullOrEmpty(HtmlContent) ? "htmlContent:\"" + HtmlContent + "\"," : "";
                 var autoOpen = "$(function() { " + OpenDialogFunName + "(\"" + DialogId + "\", {" + urlOption + "});});";

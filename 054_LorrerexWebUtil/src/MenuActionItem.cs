@@ -85,7 +85,7 @@ namespace Lorrerex.WebUtil
         /// </summary>
         public List<MenuActionItem> Items
         {
-            get { return this.ToList<MenuActionItem>(); }
+            get { return this.Cast<MenuActionItem>().ToList(); }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Engine.Leave;
-using Lorrerex.Engine.Leave.Frame;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;

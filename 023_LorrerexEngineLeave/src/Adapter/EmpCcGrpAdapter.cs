@@ -5,7 +5,6 @@ using System.Linq;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.Util;
 
 namespace Lorrerex.Engine.Leave.Adapter
 {

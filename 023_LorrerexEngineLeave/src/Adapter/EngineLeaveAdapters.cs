@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Globalization;
 using Lorrerex.DbUtil;
-using Lorrerex.Engine.Leave.DbStore;
 
 namespace Lorrerex.Engine.Leave.Adapter
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.WebUtil.WebForm;
 
 namespace Lorrerex.Engine.Leave.Adapter
 {
@@ -101,7 +100,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                 string sOrderBy = " ";
                 // OrderBy has one member, equal to 0, so a Parameter that never sets OrderBy is
                 // still sorted by period.
-                if (prmLeaveSet.OrderBy == Adapter.LeaveSetAdapter.OrderBy.Period)
+                if (prmLeaveSet.OrderBy == LeaveSetAdapter.OrderBy.Period)
                 {
                     sOrderBy = " order by Period ";
                 }

@@ -1,5 +1,5 @@
 #region
-using Lorrerex.DbUtil.DbConnUtil;
+using Lorrerex.eSolution.Class;
 using Lorrerex.DbUtil.DbHelpers;
 using Lorrerex.Engine.Shared.Class;
 using System;

@@ -3,6 +3,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.DbUtil;
 using Lorrerex.DbUtil.DbHelpers;
 using System.Collections.Generic;
+using IntPassItem = Lorrerex.Engine.Shared.Class.IntPassItem;
 
 namespace Lorrerex.Engine.Shared.Adapter
 {

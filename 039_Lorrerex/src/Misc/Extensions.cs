@@ -218,6 +218,16 @@ namespace Lorrerex.Misc
             return table.Rows[0].ToClass<T>(convertField, raiseEvent, enableCache);
         }
 
+        /// <summary>
+        /// First column → second column of each row (a code → name list such as Menu\module.xml).
+        /// </summary>
+        public static Dictionary<string, object> ToDictionary(this DataTable table)
+        {
+            var dict = new Dictionary<string, object>();
+            foreach (DataRow row in table.Rows) dict[row[0].ToTrim()] = row[1];
+            return dict;
+        }
+
         public static IEnumerable<T> ToCollection<T>(this DataTable table, bool convertField = true, bool raiseEvent = false, bool enableCache = false)
         {
             var list = new List<T>();

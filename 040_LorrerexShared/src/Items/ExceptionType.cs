@@ -16,6 +16,25 @@ namespace Lorrerex.Shared.Items
         ExceptionDataBase,
         ExceptionWrite,
         ExecutionFailed,
-        UpdateFail
+        UpdateFail,
+        DbOpenIssue,
+        DbInsertIssue,
+        DbUpdateIssue,
+        DbDeleteIssue,
+        MethodException,
+        Select,
+        Insert,
+        Update,
+        Retrieving,
+        Inserting,
+        Updating,
+        Deleting,
+        AdapterError,
+        DA_DataAdapterTableAdapterError,
+        DA_DataAdapterInsertError,
+        DA_DataAdapterUpdateError,
+        DA_DataAdapterDeleteError,
+        GetJournalFailed,
+        SaveJournalFailed
     }
 }

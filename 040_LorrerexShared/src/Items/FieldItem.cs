@@ -10,5 +10,6 @@ namespace Lorrerex.Shared.Items
         public string DisplayField { get; set; }
         public bool HasChanges { get; set; }
         public object Value { get; set; }
+        public bool ReadOnly { get; set; }
     }
 }

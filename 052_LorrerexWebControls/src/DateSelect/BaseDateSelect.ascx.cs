@@ -14,12 +14,12 @@ namespace Lorrerex.Web.Controls.DateSelect
 	{
 		protected global::System.Web.UI.HtmlControls.HtmlGenericControl DatePicker;
 		protected global::System.Web.UI.WebControls.Label lblDateRange;
-		protected global::Lorrerex.Web.Controls.DateSelect.BaseUiDatePicker uiStartDate;
-		protected global::Lorrerex.Web.Controls.DateSelect.BaseUiDatePicker uiEndDate;
+		protected global::Lorrerex.Web.Controls.BaseUiDatePicker uiStartDate;
+		protected global::Lorrerex.Web.Controls.BaseUiDatePicker uiEndDate;
 		protected global::System.Web.UI.HtmlControls.HtmlGenericControl TimePicker;
 		protected global::System.Web.UI.WebControls.Label lblTimeRange;
-		protected global::Lorrerex.Web.Controls.DateSelect.BaseCustomTextBox txtStartTime;
-		protected global::Lorrerex.Web.Controls.DateSelect.BaseCustomTextBox txtEndTime;
+		protected global::Lorrerex.Web.Controls.BaseCustomTextBox txtStartTime;
+		protected global::Lorrerex.Web.Controls.BaseCustomTextBox txtEndTime;
 		protected global::System.Web.UI.HtmlControls.HtmlGenericControl dvSelection;
 		protected global::System.Web.UI.WebControls.Label lblRecurring;
 		protected global::System.Web.UI.WebControls.CheckBox chkMon;

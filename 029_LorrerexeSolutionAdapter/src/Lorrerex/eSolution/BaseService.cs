@@ -3,7 +3,6 @@ using System.Configuration;
 using Lorrerex.DbUtil;
 using System.Web.Script.Serialization;
 using System.Data;
-using Lorrerex.eSolution.Function;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 

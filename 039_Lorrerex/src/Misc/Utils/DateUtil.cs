@@ -19,5 +19,13 @@ namespace Lorrerex.Misc.Utils
         {
             return DateTime.Now.ToString("yyyyMMddHHmmssfff");
         }
+
+        public static bool IsMonday(DateTime date) { return date.DayOfWeek == DayOfWeek.Monday; }
+        public static bool IsTuesday(DateTime date) { return date.DayOfWeek == DayOfWeek.Tuesday; }
+        public static bool IsWednesday(DateTime date) { return date.DayOfWeek == DayOfWeek.Wednesday; }
+        public static bool IsThursday(DateTime date) { return date.DayOfWeek == DayOfWeek.Thursday; }
+        public static bool IsFriday(DateTime date) { return date.DayOfWeek == DayOfWeek.Friday; }
+        public static bool IsSaturday(DateTime date) { return date.DayOfWeek == DayOfWeek.Saturday; }
+        public static bool IsSunday(DateTime date) { return date.DayOfWeek == DayOfWeek.Sunday; }
     }
 }

@@ -23,6 +23,8 @@ namespace Lorrerex.Misc.Utils
         public bool IsCheckNull { get; set; }
         /// <summary>Comma-separated modules the column belongs to; blank for every module.</summary>
         public string Modules { get; set; }
+        /// <summary>InsertEmpty="Y": a blank cell is stored as blank text rather than NULL.</summary>
+        public bool IsInsertEmpty { get; set; }
     }
 
     /// <summary>
@@ -49,6 +51,13 @@ namespace Lorrerex.Misc.Utils
     public class XmlUtil
     {
         public bool GetCompanyFields(string path, ref List<XmlCompanyFieldEntity> fields, ref string tableName, ref string version,
+            ref Dictionary<string, object> queries, ref Dictionary<string, string> sorts, ref string errorMsg)
+        {
+            var extraField = new XmlExtraFieldEntity();
+            return GetCompanyFields(path, ref fields, ref tableName, ref version, ref queries, ref sorts, ref errorMsg, ref extraField);
+        }
+
+        public bool GetCompanyFields(string path, ref List<XmlCompanyFieldEntity> fields, ref string tableName, ref string version,
             ref Dictionary<string, object> queries, ref Dictionary<string, string> sorts, ref string errorMsg, ref XmlExtraFieldEntity extraField)
         {
             try
@@ -61,7 +70,7 @@ namespace Lorrerex.Misc.Utils
                 {
                     FieldName = attr(e, "Name"), Alias = attr(e, "Alias"), DataType = attr(e, "Type"), Format = attr(e, "Format"),
                     IsAutoInc = attr(e, "AutoInc").ToBoolean(), IsSkip = attr(e, "Skip").ToBoolean(), IsCompositeKey = attr(e, "Key").ToBoolean(),
-                    IsCheckNull = attr(e, "CheckNull").ToBoolean(), Modules = attr(e, "Modules")
+                    IsCheckNull = attr(e, "CheckNull").ToBoolean(), Modules = attr(e, "Modules"), IsInsertEmpty = attr(e, "InsertEmpty").ToBoolean()
                 }).ToList();
                 queries = root.Elements("Query").ToDictionary(e => attr(e, "Field"), e => (object)attr(e, "Value"));
                 sorts = root.Elements("Sort").ToDictionary(e => attr(e, "Field"), e => attr(e, "Value"));

@@ -1,0 +1,9 @@
+namespace Lorrerex.WebUtil
+{
+    /// <summary>
+    /// Result of a module's eSolutionProcess.ProcessIndexSearch.
+    /// </summary>
+    public class IndexSearchItem
+    {
+    }
+}

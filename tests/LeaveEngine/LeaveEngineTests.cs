@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using Lorrerex.DbUtil;
+using Lorrerex.Engine.Leave;
+using Lorrerex.Engine.Leave.Class;
+using Lorrerex.WebUtil;
+using Xunit;
+
+namespace Lorrerex.Tests.LeaveEngine
+{
+    /// <summary>
+    /// The leave engine's balance and entitlement rules, over a SQLite file reached through the
+    /// Advantage source (3) that the engine's adapters open from the session's DbToken.
+    /// </summary>
+    public class LeaveEngineTests : IDisposable
+    {
+        readonly string file = Path.GetTempFileName();
+
+        public LeaveEngineTests()
+        {
+            HttpContext.Current = null;
+            var token = new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" };
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(token), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("CREATE TABLE LEAV_TRX (ID INTEGER PRIMARY KEY, EMPCODE CHAR(10), LEAVE_CODE CHAR(10), [DATE] DATE, [YEAR] INTEGER, DAY DOUBLE, HOUR DOUBLE, AM_PM CHAR(2), APPROVED CHAR(1))"), db.ErrMsg);
+            foreach (var row in new[] { "'ANNU','2024-03-04',1,'','Y'", "'ANNU','2024-03-05',0.5,'AM','Y'", "'ANNU','2024-03-06',1,'','N'", "'SICK','2024-02-20',1,'','Y'" })
+                Assert.True(db.ExecuteNonQuery("INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], DAY, AM_PM, APPROVED, [YEAR], HOUR) VALUES ('E001'," + row + ",2024,0)"), db.ErrMsg);
+            db.CloseConnection();
+
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            context.Session["DbToken"] = token;
+            handler = new Leave_Handler();
+            HttpContext.Current = context;
+        }
+
+        readonly Leave_Handler handler;
+
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+            File.Delete(file);
+        }
+
+        static TokenItem Token(string probSickHosp = "") => new TokenItem { OILLvCode = "", CalYearLv = "", HospSick = "", ProbSickHosp = probSickHosp, Year = "2024", Month = "3" };
+
+        [Fact]
+        public void BalanceCountsApprovedHalfDayAsHalf()
+        {
+            double taken = 0, balance = 0;
+            var misc = new MiscItem { Date = "2024-03-10", Month = "3", Year = "2024" };
+            Assert.True(handler.GetTakenBalance(new List<EmpLvtxItem>(), misc, Token(), new LvCodeItem { Code = "ANNU", PH = "14" },
+                new EmployeeItem { EmpNo = "E001", HiredDate = "2015-01-01" }, ref taken, ref balance), handler.ErrMsg);
+            Assert.Equal(1.5, taken);
+            Assert.Equal(12.5, balance);
+            Assert.Equal(0.5, handler.GetWorkCodeValue("H"));
+        }
+
+        [Theory]
+        [InlineData("2024-02-01", 0)]
+        [InlineData("2024-05-01", 4)]
+        [InlineData("2024-07-01", 10)]
+        public void SickEntitlementDuringProbationFollowsMonthsOfService(string applyDate, double expected)
+        {
+            double taken = 0, balance = 0;
+            var misc = new MiscItem { Date = applyDate, Month = applyDate.Substring(5, 2), Year = "2024" };
+            Assert.True(handler.GetTakenBalance(new List<EmpLvtxItem>(), misc, Token("1"), new LvCodeItem { Code = "SICK" },
+                new EmployeeItem { EmpNo = "E001", HiredDate = "2024-01-10" }, ref taken, ref balance), handler.ErrMsg);
+            Assert.Equal(expected, balance);
+        }
+
+        [Theory]
+        [InlineData("A", 10.2, 11)]
+        [InlineData("Q", 3.6, 3.75)]
+        [InlineData("K", 2.75, 2.5)]
+        [InlineData("G", 4.5, 5)]
+        [InlineData("C", 7.9, 7)]
+        [InlineData("A", 7.0000000000000009, 7)]
+        public void TotalEntitlementIsRoundedByTheCodesMethod(string method, double total, double expected)
+        {
+            Assert.Equal(expected, handler.RoundingTotalEntitlement(method, total));
+        }
+
+        [Fact]
+        public void WebUtilEncryptionRoundTrips()
+        {
+            Assert.Equal("S3cret pwd", new AESEncryption().DecryptString(new AESEncryption().EncryptString("S3cret pwd")));
+            string cipher = CryptorEngine.Encrypt("S3cret pwd", true);
+            Assert.NotEqual("S3cret pwd", cipher);
+            Assert.Equal("S3cret pwd", CryptorEngine.Decrypt(cipher, true));
+        }
+    }
+}
