@@ -25,7 +25,7 @@ namespace Lorrerex.Solution.Claim.Core
             Approved = null;
         }
 
-        public Actor(String role, String action, String status, Boolean? approved)
+        public Actor(String role, String action, String status = null, Boolean? approved = null)
         {
             this.Role = role;
             this.Action = action;

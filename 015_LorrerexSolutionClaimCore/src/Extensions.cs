@@ -8,7 +8,6 @@ using System.Data;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Misc;
 using FlexCel.Core;
-using FlexCel.Xls;
 
 namespace Lorrerex.Solution.Claim.Core
 {

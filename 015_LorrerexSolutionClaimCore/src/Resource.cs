@@ -236,6 +236,8 @@ namespace Lorrerex.Solution.Claim.Core
             /// </summary>
             [EnumDesc("ParentChild")]
             ParentChild = 15,
+            FileUpload = SelectAttachFileForm,
+            RunningNo = AutoRunningNumber,
         }
 
         /// <summary>
@@ -421,7 +423,9 @@ namespace Lorrerex.Solution.Claim.Core
             Default,
             Mail,
             Report,
-            Ledger
+            Ledger,
+            Exception,
+            Error
         }
 
         public enum MailCcEvent
@@ -717,7 +721,7 @@ namespace Lorrerex.Solution.Claim.Core
         /// fields, each enum member can carry its own text.
         /// </summary>
         [AttributeUsage(AttributeTargets.Field | AttributeTargets.Enum)]
-        public sealed class EnumDescAttribute : Attribute
+        public sealed class EnumDescAttribute : System.Attribute
         {
             public String Description { get; private set; }
             public EnumDescAttribute(String description)

@@ -5,7 +5,6 @@ using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Shared.Items;
-using Lorrerex.Data.Adapters;
 using Lorrerex.Data.Helpers;
 using System.Data;
 using Lorrerex.Solution.Shared.Interfaces;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Data.Adapters;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

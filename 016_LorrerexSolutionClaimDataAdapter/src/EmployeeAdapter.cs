@@ -146,7 +146,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
         public override void JoinTableWithChild(IParam iparam)
         {
             EmployeeParam p = (EmployeeParam)iparam;
-            BaseParam.JoinTypes jt = p.JoinType;
+            Shared.Params.BaseParam.JoinTypes jt = p.JoinType;
             // On MSSQL, EMPLOYMT is grouped by employee, tenure and job level, with the latest
             // update date taken. An employee with several rows differing only in date then joins
             // once per tenure/level pair.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Data.Adapters;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Data.Adapters;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

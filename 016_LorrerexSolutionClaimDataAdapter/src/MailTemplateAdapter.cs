@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Data;
-using Lorrerex.Data.OleDb;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

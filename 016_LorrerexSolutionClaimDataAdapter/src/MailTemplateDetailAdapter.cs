@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Data;
-using Lorrerex.Data.OleDb;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

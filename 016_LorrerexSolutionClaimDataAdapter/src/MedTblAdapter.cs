@@ -6,6 +6,8 @@ using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
+using RecordEntity = Lorrerex.Solution.Shared.Entities.RecordEntity;
+using RecordDetailEntity = Lorrerex.Solution.Shared.Entities.RecordDetailEntity;
 
 namespace Lorrerex.Solution.Claim.Data.Adapters
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Data.Adapters;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;

@@ -10,7 +10,6 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Claim.Core.Interfaces;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Data.Source;
 
 namespace Lorrerex.Solution.Claim.Data.Adapters
 {

@@ -30,7 +30,11 @@ namespace Lorrerex.eSolution.Adapter
             LeaveCode,
             CertAppr,
             MapCodeList,
-            MapFieldList
+            MapFieldList,
+            // The names the eCrew pages use: the default columns (DESC, SUP1..SUP6), and every column.
+            Desc,
+            SupConfigField,
+            All_Field = ALL
         }
 
         public enum GroupBy

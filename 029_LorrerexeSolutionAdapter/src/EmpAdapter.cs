@@ -1548,6 +1548,22 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
             return this.OpenTableEmpBySearch(ref DbConn, itmEmpSearch);
         }
 
+        /// <summary>
+        /// The eLeave list: as above, with the admin's defined query; the search itself has no
+        /// company filter, so sAccessCompany narrows nothing.
+        /// </summary>
+        public bool OpenTableEmpBySearch(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sLoginEmpNo, string sEmpNo, string sICNo, string sEmpName,
+string sMode, string sGroupID, string sAccess, string sLoginDate, string sLoginUserQuery, string sSearchQuery, int iStartCount, int iEndCount, string sApprovalTbl,
+string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehalf, string isEntry, string sAccessCompany, string sAdminQuery)
+        {
+            EmpSearchItem itmEmpSearch = new EmpSearchItem { WithTrans = bWithTrans, TableName = sTableName, LoginEmpNo = sLoginEmpNo, EmpNo = sEmpNo, ICNo = sICNo, EmpName = sEmpName,
+                Mode = sMode, GroupID = sGroupID, LoginDate = sLoginDate, LoginUserQuery = sLoginUserQuery, SearchQuery = sSearchQuery, StartCount = iStartCount, EndCount = iEndCount,
+                GetCount = true, ApprovalTbl = sApprovalTbl, EApplication = sEApplication, MapCode = sMapCode, Access = sAccess, AllIsEntry = "", EmpDepartment = "", EntryQuery = "",
+                IsEntry = isEntry, IsEntryQuery = IsEntryQuery, LvGrpAppQuery2 = "", AdmAppBehalf = adminAppBehalf, IsProfileAdmin = "", AdminQuery = sAdminQuery, IsSA = "",
+                LvGrpAppQuery = "", SupAppBehalf = "" };
+            return this.OpenTableEmpBySearch(ref DbConn, itmEmpSearch);
+        }
+
         public bool OpenTableEmpBySearch(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sLoginEmpNo, string sEmpNo, string sICNo, string sEmpName,
      string sMode, string sGroupID, string sAccess, string sLoginDate, string sLoginUserQuery, string sSearchQuery, int iStartCount, int iEndCount, bool bGetCount, string sApprovalTbl,
      string sEApplication, string sMapCode)

@@ -5,7 +5,6 @@ using Lorrerex.Shared.Items;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.Misc.Entities;
 using Lorrerex.Misc.FastReflectionLib;
 using Lorrerex.Misc;
 using System.Reflection;
@@ -17,6 +16,16 @@ namespace Lorrerex.Solution.Shared
 {
     public static class Extensions
     {
+        public static string ToTrim(object value)
+        {
+            return Misc.Extensions.ToTrim(value);
+        }
+
+        public static bool Contain(string text, string value)
+        {
+            return Misc.Extensions.Contain(text, value);
+        }
+
         public static CustomExpando ToCustomExpando(this BaseEntity entity)
         {
             var eo = new CustomExpando();
@@ -39,7 +48,7 @@ namespace Lorrerex.Solution.Shared
             var adapter = new BaseAdapter(dbPointer);
             // Loading goes through the adapter with the requested T, so the runtime type of the
             // queryable rows is not needed.
-            return adapter.Open<T>(queryable).ToCollection<T>(false, true, false);
+            return adapter.Open<T>((Lorrerex.Shared.Interfaces.IParam)queryable).ToCollection<T>(false, true, false);
         }
 
         public static T ToChildClass<T>(this Lorrerex.Solution.Shared.Entities.BaseEntity child)

@@ -24,8 +24,10 @@ namespace Lorrerex.WebUtil
             public DbConnect DbConn;
             public bool IsSaveLog;
             public LogItem Log = new LogItem();
-            public string MailServerIP, MailServerPort, LoginId, LoginName, LoginPwd, From, To, Subject, Body;
+            public string MailServerIP, MailServerPort, LoginId, LoginName, LoginPwd, From, To, CC, Subject, Body;
             public bool EnableSSL, EnableAuthentication;
+            /// <summary>A file to attach when not empty; MailTool is the smtp_type setting (mail goes through System.Net.Mail whatever it names).</summary>
+            public string Attachment, MailTool;
         }
 
         public class EmailConfigItem
@@ -40,6 +42,20 @@ namespace Lorrerex.WebUtil
         public Email(Parameter prm)
         {
             this.prm = prm;
+        }
+
+        /// <summary>For Send(Parameter).</summary>
+        public Email() { }
+
+        public Email(string sMailServerIP, string sPort, string sTo, string sFrom, string sCc, string sSubject, string sBody, bool bAuthentication, string sLoginId, string sPassword)
+            : this(new Parameter { MailServerIP = sMailServerIP, MailServerPort = sPort, To = sTo, From = sFrom, CC = sCc, Subject = sSubject, Body = sBody, EnableAuthentication = bAuthentication, LoginId = sLoginId, LoginPwd = sPassword })
+        {
+        }
+
+        /// <summary>sAuth is the smtp_auth setting: "1" or "2" turns authentication on.</summary>
+        public Email(string sMailServerIP, string sPort, bool bSSL, string sFrom, string sTo, string sCc, string sSubject, string sBody, string sAuth, string sLoginId, string sLoginName, string sPassword)
+            : this(new Parameter { MailServerIP = sMailServerIP, MailServerPort = sPort, EnableSSL = bSSL, From = sFrom, To = sTo, CC = sCc, Subject = sSubject, Body = sBody, EnableAuthentication = sAuth == "1" || sAuth == "2", LoginId = sLoginId, LoginName = sLoginName, LoginPwd = sPassword })
+        {
         }
 
         public EmailConfigItem GetMailConfigItem()
@@ -66,6 +82,11 @@ namespace Lorrerex.WebUtil
             return item;
         }
 
+        public bool Send()
+        {
+            return Send(prm);
+        }
+
         public bool Send(Parameter p)
         {
             ErrMsg = "";
@@ -75,6 +96,8 @@ namespace Lorrerex.WebUtil
                 using (var smtp = new SmtpClient(p.MailServerIP, string.IsNullOrEmpty(p.MailServerPort) ? 25 : Convert.ToInt32(p.MailServerPort)) { EnableSsl = p.EnableSSL })
                 {
                     foreach (string to in p.To.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.To.Add(to.Trim());
+                    foreach (string cc in (p.CC ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.CC.Add(cc.Trim());
+                    if (!string.IsNullOrEmpty(p.Attachment)) mail.Attachments.Add(new Attachment(p.Attachment));
                     if (p.EnableAuthentication) smtp.Credentials = new NetworkCredential(p.LoginId, p.LoginPwd);
                     smtp.Send(mail);
                 }

@@ -44,6 +44,11 @@ namespace Lorrerex.WebUtil
         /// A read with no token and a read of a name LoginToken does not have both give
         /// string.Empty, so the caller cannot tell them apart.
         /// </summary>
+        public static string TwoFactorAuthenticated
+        {
+            get { return GetString("TwoFactorAuthenticated"); }
+            set { SetValue("TwoFactorAuthenticated", value); }
+        }
         public static string AccessColHide
         {
             get

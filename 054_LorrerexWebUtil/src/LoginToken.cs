@@ -723,5 +723,10 @@ namespace Lorrerex.WebUtil
         /// </summary>
         protected bool _isMasterUser = false;
         public bool IsMasterUser { get { return _isMasterUser; } set { _isMasterUser = value; } }
+
+        /// <summary>
+        /// The second sign-in factor just passed ("Email", "SMS" …), "" when none is pending.
+        /// </summary>
+        public string TwoFactorAuthenticated { get; set; } = "";
     }
 }

@@ -25,10 +25,12 @@ namespace Infragistics.WebUI.UltraWebGrid
     public class RowEventArgs : EventArgs { public UltraGridRow Row { get; internal set; } }
     public class CellEventArgs : EventArgs { public UltraGridCell Cell { get; internal set; } }
     public class PageEventArgs : EventArgs { public int NewPageIndex { get; internal set; } }
+    public class ClickEventArgs : EventArgs { public UltraGridCell Cell { get; internal set; } }
     public delegate void InitializeLayoutEventHandler(object sender, LayoutEventArgs e);
     public delegate void InitializeRowEventHandler(object sender, RowEventArgs e);
     public delegate void ClickCellButtonEventHandler(object sender, CellEventArgs e);
     public delegate void PageIndexChangedEventHandler(object sender, PageEventArgs e);
+    public delegate void ClickEventHandler(object sender, ClickEventArgs e);
 
     public class ColumnHeader { public string Caption { get; set; } public string Key { get; set; } public bool Fixed { get; set; } }
     public class ColumnFooter { public string Key { get; set; } }
@@ -52,6 +54,7 @@ namespace Infragistics.WebUI.UltraWebGrid
         public UltraGridColumn() { }
         internal ColumnsCollection Owner;
         public string Key { get; set; }
+        public string BaseColumnName => Key;
         public ColumnHeader Header { get; } = new ColumnHeader();
         public ColumnFooter Footer { get; } = new ColumnFooter();
         public string HeaderText { get => Header.Caption; set => Header.Caption = value; }
@@ -122,6 +125,7 @@ namespace Infragistics.WebUI.UltraWebGrid
         public object Value { get; set; }
         public string Text { get => Convert.ToString(Value); set => Value = value; }
         public string GetText() => Text;
+        public override string ToString() => Text;
         public AllowEditing AllowEditing { get; set; }
         public Style Style { get; } = new Style();
         internal CellItem Item;
@@ -149,7 +153,7 @@ namespace Infragistics.WebUI.UltraWebGrid
 
     public class GroupByRow : UltraGridRow { public GroupByRow() { } }
 
-    public class RowsCollection : List<UltraGridRow> { }
+    public class RowsCollection : List<UltraGridRow> { public void Clear(bool bDeleteFromDataSource) => Clear(); }
 
     /// <summary>
     /// The grid. Columns come from the markup (Bands/Columns) or, on DataBind, from the data columns not
@@ -168,6 +172,7 @@ namespace Infragistics.WebUI.UltraWebGrid
         public event InitializeRowEventHandler InitializeRow;
         public event ClickCellButtonEventHandler ClickCellButton;
         public event PageIndexChangedEventHandler PageIndexChanged;
+        public event ClickEventHandler DblClick;
 
         public override void DataBind()
         {
@@ -305,11 +310,12 @@ namespace Infragistics.WebUI.UltraWebGrid
 
         void IPostBackDataHandler.RaisePostDataChangedEvent() { }
 
-        /// <summary>Arguments: "page:N" from the pager, "cell:rowIndex:columnIndex" from a cell button (band 0).</summary>
+        /// <summary>Arguments: "page:N" from the pager, "cell:rowIndex:columnIndex" from a cell button, "dbl:rowIndex:columnIndex" from a double-clicked cell (band 0).</summary>
         void IPostBackEventHandler.RaisePostBackEvent(string arg)
         {
             string[] a = arg.Split(':');
             if (a[0] == "page") PageIndexChanged?.Invoke(this, new PageEventArgs { NewPageIndex = int.Parse(a[1]) });
+            else if (a[0] == "dbl") DblClick?.Invoke(this, new ClickEventArgs { Cell = Rows[int.Parse(a[1])].Cells[int.Parse(a[2])] });
             else ClickCellButton?.Invoke(this, new CellEventArgs { Cell = Rows[int.Parse(a[1])].Cells[int.Parse(a[2])] });
         }
 
@@ -337,6 +343,7 @@ namespace Infragistics.WebUI.UltraWebGrid
                 foreach (UltraGridCell c in r.Cells.Where(c => !c.Column.Hidden))
                 {
                     c.Style.AddAttributesToRender(w);
+                    if (DblClick != null && r.Band.Index == 0) w.AddAttribute("ondblclick", Page.ClientScript.GetPostBackEventReference(this, "dbl:" + r.Index + ":" + c.Column.Index));
                     if (c.Column.CellStyle.HorizontalAlign != HorizontalAlign.NotSet) w.AddAttribute(HtmlTextWriterAttribute.Align, c.Column.CellStyle.HorizontalAlign.ToString().ToLower());
                     w.RenderBeginTag(HtmlTextWriterTag.Td);
                     RenderCell(w, c);

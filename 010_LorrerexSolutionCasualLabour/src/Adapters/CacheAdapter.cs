@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Data.Core;
 using Lorrerex.Solution.CasualLabour.Params;
 
 namespace Lorrerex.Solution.CasualLabour.Adapters

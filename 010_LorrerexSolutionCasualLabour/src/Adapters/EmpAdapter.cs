@@ -37,7 +37,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                 case EmpParam.Fields.ServerDate:
                     // Chooses the server-date function by database source: GETDATE() on MSSQL and
                     // NOW() otherwise. Both use "top 1" so that only one row is returned.
-                    fields = DbConnToken.DbSource.Equals(DbSource.MSSQL) ? "top 1 GETDATE() as SERVER_DATE \n" : "top 1 NOW() as SERVER_DATE \n";
+                    fields = DbConnToken.DbSource.Equals((int)Lorrerex.Data.Helpers.DbSourceType.Mssql) ? "top 1 GETDATE() as SERVER_DATE \n" : "top 1 NOW() as SERVER_DATE \n";
                     break;
 
                 case EmpParam.Fields.Custom:
@@ -60,7 +60,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
             var param = (EmpParam)iparam;
 
             // Account for base query
-            base.GetQuery((object)iparam, queries, conditions);
+            base.GetQuery(iparam, ref queries, ref conditions);
             // Adds the employee-number condition after the base conditions.
             GetQuery((object)param, queries, conditions);
         }

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using Lorrerex.Misc.Items;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.CasualLabour.Params;
-using Lorrerex.Solution.Shared.Adaptors;
 using Lorrerex.Solution.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Params.Query.Enums;
 
 namespace Lorrerex.Solution.CasualLabour.Adapters
 {

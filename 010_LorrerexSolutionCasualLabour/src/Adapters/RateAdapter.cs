@@ -3,10 +3,8 @@ using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.CasualLabour.Params;
-using Lorrerex.Solution.Shared.Adaptors;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Params.Query.Enums;
 
 namespace Lorrerex.Solution.CasualLabour.Adapters
 {

@@ -11,6 +11,9 @@ namespace Lorrerex.Solution.CasualLabour.Entities
     /// </summary>
     public class CodeEntity : Shared.Entities.CodeEntity
     {
+        /// <summary>CLOCKS values: 1 marks a cost centre with its own (internal) clocks.</summary>
+        public enum ClockTypes { None, Internal }
+
         #region Declarations
         int? _clocks;
         string _rate;

@@ -1,4 +1,3 @@
-using Lorrerex.Data;
 using Lorrerex.Misc.Attributes;
 
 namespace Lorrerex.Solution.CasualLabour.Entities

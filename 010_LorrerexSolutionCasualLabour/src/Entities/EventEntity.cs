@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.Data;
 using Lorrerex.Misc.Attributes;
 
 namespace Lorrerex.Solution.CasualLabour.Entities

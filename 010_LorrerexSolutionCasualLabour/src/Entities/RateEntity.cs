@@ -1,4 +1,3 @@
-using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared.Attributes;

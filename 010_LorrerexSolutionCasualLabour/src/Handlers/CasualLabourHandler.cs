@@ -73,7 +73,7 @@ namespace Lorrerex.Solution.CasualLabour.Handlers
 
             // A role that IsValidRole accepts is checked before "sup" and "emp", so it wins even
             // if it has the same text as one of them.
-            if (Tokens.CasualLabourToken.Role.IsValidRole(this.CredentialToken.Role))
+            if (this.CasualLabourToken.Role.IsValidRole(this.CredentialToken.Role))
             {
                 dt = generic.OpenByRole(param, null);
             }

@@ -45,7 +45,7 @@ namespace Lorrerex.Solution.CasualLabour.Handlers
             var generic = new Generic.CasualLabourAdapter(this.DbPointer);
             DataTable dt = null;
 
-            if (Tokens.CasualLabourToken.Role.IsValidRole(this.CredentialToken.Role))
+            if (this.CasualLabourToken.Role.IsValidRole(this.CredentialToken.Role))
             {
                 dt = generic.OpenByRole(param, null);
             }

@@ -64,6 +64,12 @@ namespace Lorrerex.Solution.CasualLabour.Handlers
             return result;
         }
 
+        public int InsertReturnId(RateDetailEntity ent, bool audit = false)
+        {
+            PrepareRecordAudit(ent);
+            return new RateDetailAdapter(DbPointer).InsertReturnId(ent, audit);
+        }
+
         /// <summary>
         /// Unlike Delete, this does not check Id here.
         /// </summary>

@@ -20,6 +20,9 @@ using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.CasualLabour.Notify;
 using Lorrerex.Solution.CasualLabour.Tokens;
 using EventHandler = Lorrerex.Solution.CasualLabour.Handlers.EventHandler;
+using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
+using EmpHandler = Lorrerex.Solution.CasualLabour.Handlers.EmpHandler;
+using RouteManager = Lorrerex.Solution.CasualLabour.Managers.Approval.RouteManager;
 
 namespace Lorrerex.Solution.CasualLabour.Managers
 {
@@ -615,9 +618,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers
             return mails;
         }
 
-        public EmpEntity GetEmployee(string empNo)
+        public Shared.Entities.EmpEntity GetEmployee(string empNo)
         {
-            EmpHandler hnd = new EmpHandler(CredentialToken);
+            Shared.Handlers.EmpHandler hnd = new Shared.Handlers.EmpHandler(CredentialToken);
             return hnd.GetEntity(empNo);
         }
 
@@ -746,9 +749,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 case "Reject":
                     return hm.Reject(CredentialToken.Role, itm);
             }
-            // Any action other than the four handled ones returns null. Callers then read .Ok on
-            // null.
-            return null;
+            // Any action other than the four handled ones returns an empty result, whose Ok is
+            // false.
+            return new ResultItem();
         }
         #endregion
 

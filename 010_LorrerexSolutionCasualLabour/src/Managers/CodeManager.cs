@@ -7,7 +7,6 @@ using Lorrerex.Solution.Shared.Items;
 
 using Lorrerex.Shared;
 
-using Lorrerex.Shared.StringHelper;
 
 namespace Lorrerex.Solution.CasualLabour.Managers
 {

@@ -24,11 +24,15 @@ using Lorrerex.Solution.CasualLabour.Managers.Approval;
 using Lorrerex.Solution.CasualLabour.Interfaces;
 
 using EventHandler = Lorrerex.Solution.CasualLabour.Handlers.EventHandler;
+using RouteManager = Lorrerex.Solution.CasualLabour.Managers.Approval.RouteManager;
+using EmpHandler = Lorrerex.Solution.CasualLabour.Handlers.EmpHandler;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
+using CodeHandler = Lorrerex.Solution.CasualLabour.Handlers.CodeHandler;
 
 namespace Lorrerex.Solution.CasualLabour.Managers
 {
         [Handler("EventManager")]
-        public class EventManager : BaseHandler, IEventManager
+        public class EventManager : Handlers.BaseHandler, IEventManager
         {
             public EventManager(CredentialToken credentialToken) : base(credentialToken) { }
             public EventManager(CredentialToken credentialToken, CasualLabourToken casualLabourToken) : base(credentialToken, casualLabourToken) { }
@@ -623,7 +627,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
 
                 // The submit validator is loaded through LoadDll, so its rules can differ from the
                 // ValidateAdd rules used for HR.
-                IValidateManager validator = (IValidateManager)new ValidateManager(CredentialToken).LoadDll(this.CredentialToken);
+                IValidateManager validator = (IValidateManager)new ValidateManager(CredentialToken).LoadDll(this.CasualLabourToken);
                 return validator.ValidateApply(itm);
             }
 
@@ -749,7 +753,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 return new EventHandler(CredentialToken).GetEntity(param);
             }
 
-            public CodeEntity GetCostCentre(string costCentre)
+            public Entities.CodeEntity GetCostCentre(string costCentre)
             {
                 CodeParam param = new CodeParam
                 {
@@ -994,7 +998,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 }
 
                 // This is only reached for an action not listed above.
-                return null;
+                return new ResultItem();
             }
             #endregion Route
 

@@ -8,6 +8,10 @@ using Lorrerex.Solution.CasualLabour.Tokens;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
+using CodeHandler = Lorrerex.Solution.CasualLabour.Handlers.CodeHandler;
+using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
+using EmpHandler = Lorrerex.Solution.CasualLabour.Handlers.EmpHandler;
 
 namespace Lorrerex.Solution.CasualLabour.Managers
 {
@@ -15,7 +19,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
     /// Builds receipts for one casual labour record, either as filled text from configured header,
     /// content and footer templates or as a FlexCel spreadsheet.
     /// </summary>
-    public class PrinterManager : BaseHandler
+    public class PrinterManager : Handlers.BaseHandler
     {
         public PrinterManager(CredentialToken credentialToken) : base(credentialToken)
         { }

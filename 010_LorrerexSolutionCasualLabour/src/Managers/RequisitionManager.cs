@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Conditions;
 using Lorrerex.Solution.CasualLabour.Entities;
 using Lorrerex.Solution.CasualLabour.Handlers;
 using Lorrerex.Solution.CasualLabour.Interfaces;
@@ -12,6 +11,9 @@ using Lorrerex.Solution.CasualLabour.Tokens;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
+using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
+using EmploymentParam = Lorrerex.Solution.CasualLabour.Params.EmploymentParam;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
 
 namespace Lorrerex.Solution.CasualLabour.Managers
 {

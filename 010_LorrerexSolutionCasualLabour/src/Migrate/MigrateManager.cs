@@ -21,6 +21,8 @@ namespace Lorrerex.Solution.CasualLabour.Migrate
   using CodeParam = Params.CodeParam;
   using EventHandler = Handlers.EventHandler;
   using Params;
+using EmpHandler = Lorrerex.Solution.CasualLabour.Handlers.EmpHandler;
+using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
 
   /// <summary>
   /// Copies rate tables and approval groups, then rebuilds events, shifts, requisitions,

@@ -67,7 +67,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
             List<string> columnwithReferance = new List<string>();
             if (!string.IsNullOrEmpty(item.LayoutValue))
             {
-                var param = new LayoutParam() { Query = { Type = item.LayoutValue, Module = credential.Module }, OrderBy = LayoutParam.OrderBys.Order };
+                var param = new LayoutParam() { Query = { Type = item.LayoutValue, Module = credential.Module }, OrderBy = LayoutParam.OrderBys.SortNo };
                 var table = this.Get<LayoutEntity>(param);
                 // Role-specific layout rows win; only when the role has none does the filter fall
                 // back to rows with an empty or null role.
@@ -124,7 +124,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
 
                 var empNos = data.AsDataView().ToTable(true, "EMP_NO").AsEnumerable().Select(r => r["EMP_NO"].ToTrim()).ToList();
 
-                var requisitionQuery = new EmpParam() { Field = EmpParam.Fields.DistinctEmp, Query = { InEmpNo = empNos } };
+                var requisitionQuery = new EmpParam() { Field = EmpParam.Fields.Custom, Query = { InEmpNo = empNos } };
                 // These base columns are always fetched; layout reference columns are appended
                 // below.
                 requisitionQuery.Column.CustomField = "ID,EMP_NO,EMP_NAME,EMP_ALIAS,SEX,DOB,NEW_IC,EMAIL_AC_NO,HIRED_DATE,TERMINATION_DATE";

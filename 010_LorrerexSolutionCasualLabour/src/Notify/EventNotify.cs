@@ -7,7 +7,6 @@ using Lorrerex.Solution.CasualLabour.Tokens;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Notify;
-using Lorrerex.Solution.Shared.Records;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.CasualLabour.Notify

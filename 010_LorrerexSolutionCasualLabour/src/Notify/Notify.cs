@@ -29,7 +29,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
             dynamic viewbag = base.GetViewBag(iitem);
 
             viewbag.EmpNo = item.CasualLabour.EmpNo;
-            viewbag.EmpName = ((BaseEntity)item.Employee).EmpName;
+            viewbag.EmpName = item.Employee.EmpName;
             viewbag.EmpType = item.CasualLabour.EmpType;
             viewbag.Date = item.CasualLabour.Date?.ToString("dd/MM/yyyy");
             viewbag.EventCode = item.Event.EventCode;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
@@ -17,7 +16,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
     /// <summary>
     /// CasualLabour Pending for Approval , Recommend Approval
     /// </summary>
-    public class Recommend : Core.Notify
+    public class Recommend : Notify
     {
         /// <summary>
         /// Initializes a new instance of the Recommend class.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
@@ -16,7 +15,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
     /// <summary>
     /// CasualLabour Rejected
     /// </summary>
-    public class Reject : Core.Notify
+    public class Reject : Notify
     {
         /// <summary>
         /// Initializes a new instance of the Reject class.

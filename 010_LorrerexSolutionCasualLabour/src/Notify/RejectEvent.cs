@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
@@ -16,7 +15,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
     /// <summary>
     /// Event Rejected
     /// </summary>
-    public class RejectEvent : Core.EventNotify
+    public class RejectEvent : EventNotify
     {
         /// <summary>
         /// Initializes a new instance of the RejectEvent class.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
@@ -16,7 +15,7 @@ namespace Lorrerex.Solution.CasualLabour.Notify
     /// <summary>
     /// CasualLabour Requisition
     /// </summary>
-    public class Requisite : Core.Notify
+    public class Requisite : Notify
     {
         /// <summary>
         /// Initializes a new instance of the Requisite class.

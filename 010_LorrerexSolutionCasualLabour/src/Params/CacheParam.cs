@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.Misc.SQL;
 
 namespace Lorrerex.Solution.CasualLabour.Params
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.SQL;
 using Lorrerex.Solution.Shared.Items;
 namespace Lorrerex.Solution.CasualLabour.Params
 {

@@ -1,5 +1,4 @@
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.CasualLabour.Models;
 namespace Lorrerex.Solution.CasualLabour.Params
 {
     /// <summary>

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.SQL;
-using Lorrerex.Shared.SQL;
 namespace Lorrerex.Solution.CasualLabour.Params
 {
     /// <summary>

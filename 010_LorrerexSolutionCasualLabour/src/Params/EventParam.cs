@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lorrerex.Misc;
-using Lorrerex.Misc.SQL;
 using Lorrerex.Solution.Shared.Items;
 namespace Lorrerex.Solution.CasualLabour.Params
 {

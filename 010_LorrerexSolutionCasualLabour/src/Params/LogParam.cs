@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.Misc.SQL;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.CasualLabour.Params

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Data;
 using Lorrerex.Shared.Interfaces;
 
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Enums;
 
 namespace Lorrerex.Solution.CasualLabour.Params
 {

@@ -3,18 +3,10 @@ using System.Data;
 using System.Data.Odbc;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Shared.Sql.Interfaces;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.CasualLabour.Tokens;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Exceptions.Condition;
-using Lorrerex.Shared.Exceptions.Index;
-using Lorrerex.Shared.Exceptions.Invalid;
-using Lorrerex.Shared.Exceptions.Insert;
-using Lorrerex.Shared.Exceptions.Select;
-using Lorrerex.Shared.Exceptions.Sql;
-using Lorrerex.Shared.Exceptions.System;
 using FlexCel.Report;
 
 namespace Lorrerex.Solution.CasualLabour.Reports

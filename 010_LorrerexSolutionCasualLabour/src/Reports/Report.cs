@@ -19,6 +19,9 @@ using Lorrerex.Solution.CasualLabour.Params;
 using Lorrerex.Solution.CasualLabour.Managers;
 using Lorrerex.Solution.CasualLabour.Managers.Approval;
 using Lorrerex.Solution.CasualLabour.Items;
+using RouteManager = Lorrerex.Solution.CasualLabour.Managers.Approval.RouteManager;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
+using CodeHandler = Lorrerex.Solution.CasualLabour.Handlers.CodeHandler;
 
 namespace Lorrerex.Solution.CasualLabour.Reports
 {

@@ -72,7 +72,7 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                 return null;
 
             var miscHandler = new EmpMiscHandler(base.CredentialToken);
-            var miscParam = new EmpMiscParam() { Field = EmpMiscParam.Fields.Basic };
+            var miscParam = new EmpMiscParam() { Field = EmpMiscParam.Fields.Custom };
             // Reads only EMP_NO and CHAR1, so the merge adds CHAR1 to each casual labour row.
             miscParam.Column.CustomField = "EMP_NO, CHAR1";
            

@@ -24,6 +24,7 @@ namespace Lorrerex.Solution.Claim.Core.Entities
         private string _categoryName = string.Empty;
         private string _occupationName = string.Empty;
         private DateTime? _oriHiredDate = null;
+        private DateTime? _originalHiredDate = null;
 
         #endregion
 
@@ -196,6 +197,14 @@ namespace Lorrerex.Solution.Claim.Core.Entities
                 _oriHiredDate = value;
             }
         }
+        [Misc.Attributes.Field("ORIGINAL_HIRED_DATE", true, "", 0)]
+        public DateTime? OriginalHiredDate
+        {
+            get { return _originalHiredDate; }
+            set { Set("ORIGINAL_HIRED_DATE"); _originalHiredDate = value; }
+        }
+        [Misc.Attributes.Field("ID", true, "", 0)]
+        public int? Id { get; set; }
         #endregion
 
         #region Constructor.

@@ -7,6 +7,12 @@ namespace Lorrerex.Solution.Claim.Core.Entities
     /// </summary>
     public class MailCcDetailEntity : BaseEntity
     {
+        public enum FieldName { GroupId }
+        /// <summary>
+        /// The CC group a detail row belongs to, held in LINK_ID.
+        /// </summary>
+        [Field("LINK_ID", true, "")]
+        public int? GroupId { get => LinkId; set => LinkId = value; }
    		#region Table Structure
 		
 		[Field("ID", true, "")]

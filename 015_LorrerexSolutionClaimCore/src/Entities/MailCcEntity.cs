@@ -6,6 +6,7 @@ namespace Lorrerex.Solution.Claim.Core.Entities
     /// </summary>
     public class MailCcEntity : BaseEntity
     {
+        public enum FieldName { Id }
    		#region Table Structure
 		
 		[Field("ID", true, "")]

@@ -10,6 +10,7 @@ namespace Lorrerex.Solution.Claim.Core.Entities
     /// </summary>
     public class MailHeaderDetailEntity : BaseEntity
     {
+        public enum FieldName { LinkId }
         private const string _table = "CLM_MAIL_HEADER_DTL";
         private const string _key = "ID";
         

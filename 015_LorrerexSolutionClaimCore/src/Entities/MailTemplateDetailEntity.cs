@@ -10,6 +10,7 @@ namespace Lorrerex.Solution.Claim.Core.Entities
     /// </summary>
     public class MailTemplateDetailEntity : BaseEntity
     {
+        public enum FieldName { LinkId }
         private const string _table = "CLM_MAIL_TEMPLATE_DTL";
         private const string _key = "ID";
         

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Solution.Shared.Active;
 using Lorrerex.Solution.Shared.Managers.Approval;
 
 namespace Lorrerex.Solution.Claim.Core.Items

@@ -25,6 +25,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Claim = 1,
+            Summary = 2,
+            ClaimBalance = 3,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -34,6 +36,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Claim = 1,
+            Id = 2,
+            TransNo = 3,
         }
         public GroupBys GroupBy = GroupBys.Default;
         #endregion
@@ -47,6 +51,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// see.
             /// </summary>
             tRANS_NO = 1,
+            TransNoDesc = 2,
+            DateTimeDesc = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -18,6 +18,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             General = 1,
             Content = 2,
+            All = 3,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -40,6 +41,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// </summary>
             LinkId_dATE_tIME = 1,
             dATE_tIME = 2,
+            Id = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

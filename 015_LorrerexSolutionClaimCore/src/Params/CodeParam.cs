@@ -1,6 +1,5 @@
 using Lorrerex.Solution.Claim.Core.Params.Querys;
 using Lorrerex.Misc;
-using Lorrerex.Solution.Shared.Module;
 using FlexCel.Core;
 
 namespace Lorrerex.Solution.Claim.Core.Params
@@ -43,6 +42,35 @@ namespace Lorrerex.Solution.Claim.Core.Params
             TravelSetting = 20,
             ClaimCode = 21,
             Custom = 22,
+            IdCodeDesc = 23,
+            IdCodeDescMapcliam = 24,
+            IdCodeDescMapcliamRel = 25,
+            IdCodeDescTemplateFile1 = 26,
+            IdCodeDescTemplateFile2 = 27,
+            IdCodeDescTemplateFile3 = 28,
+            IdCodeDescCompany = 29,
+            IdCodeDescMapCode = 30,
+            IdCodeBenefitScheme = 31,
+            IdCodeDescCategory = 32,
+            IdCodeDescTemplateFile4 = 33,
+            IdCodeDescTemplateFile5 = 34,
+            OnlyTransportClaim = 35,
+            MapRel = 36,
+            Percents = 37,
+            CodeDescTemplateFile = 38,
+            CustomField = 39,
+            Category_Asc = 40,
+            Detail = 41,
+            Description = 42,
+            TravelExpenseSetting = 43,
+            Desc = 44,
+            mMapRel = 45,
+            Percent = 46,
+            CodeCategory = 47,
+            CodeOnLookUp = 48,
+            LookUp = 49,
+            All = 50,
+            MedicalDetail = 51,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -68,6 +96,12 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Sorts by code, then description, then flow group.
             /// </summary>
             Code_Description_FlowGroup = 6,
+            MapClaimCode = 7,
+            Company = 8,
+            FlowGroup = 9,
+            Seq_Asc = 10,
+            CodeAsc = 11,
+            DescAndCode = 12,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

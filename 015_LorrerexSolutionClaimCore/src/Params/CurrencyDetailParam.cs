@@ -36,13 +36,16 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default,
             Basic,
             ExchangeRate,
+            All,
+            RateOnly,
         }
 
         public enum OrderBys
         {
             Default,
             Id,
-            StartDate_EndDate
+            StartDate_EndDate,
+            Date,
         }
     }
 }

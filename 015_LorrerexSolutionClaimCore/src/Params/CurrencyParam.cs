@@ -24,6 +24,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default,
             Basic,
+            All,
         }
 
         public enum OrderBys

@@ -17,6 +17,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Entitlement picks the entitlement fields for each row.
             /// </summary>
             Entitlement = 2,
+            WithoutEmp = 3,
+            Full = 4,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -35,6 +37,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             EmpName_ClaimCode = 2,
+            EmpMedical = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -1,6 +1,5 @@
 using Lorrerex.Solution.Claim.Core.Params.Querys;
 using Lorrerex.Misc;
-using Lorrerex.Solution.Shared.Module;
 
 namespace Lorrerex.Solution.Claim.Core.Params
 {
@@ -23,6 +22,14 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Like EmpNoEmpName, but the IC number is also returned.
             /// </summary>
             EmpNoEmpNameIc = 7,
+            All = 8,
+            EmpNoName = 9,
+            CostCentreCode = 10,
+            DepartmentCode = 11,
+            SectionCode = 12,
+            EmpNoNameIc = 13,
+            LookUp = 14,
+            None = 15,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -42,6 +49,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Id = 1,
             EmpNo = 2,
             EmpName = 3,
+            Name = 4,
+            NameAndEmpNo = 5,
+            CompcodeEmpno = 6,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -30,6 +30,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Id = 1,
+            ID = Id,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

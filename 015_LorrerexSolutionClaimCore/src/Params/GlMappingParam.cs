@@ -12,6 +12,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            All = 2,
+            RecordCode_Asc = 3,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -35,6 +37,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// </summary>
             ClaimCode_SubClaim_Group_AccountCode = 3,
 
+            ID = Id,
+            ClaimCode = 4,
+            Seq_Asc = 5,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -16,6 +16,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            All = 2,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -33,6 +33,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Sorts by sort number first and then by header.
             /// </summary>
             SortNo_Header = 2,
+            ID = Id,
+            SortNo = 3,
+            Seq_Asc = 4,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

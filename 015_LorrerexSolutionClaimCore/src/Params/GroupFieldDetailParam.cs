@@ -13,6 +13,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            Detail = 2,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -34,6 +35,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Sorts by parent link first and then by column.
             /// </summary>
             LinkId_Column = 2,
+            ID = Id,
+            LinkId = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -16,6 +16,11 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Detail picks the detail fields along with each group.
             /// </summary>
             Detail = 2,
+            Suggestion = 3,
+            Base = 4,
+            CLAIMCODE_SUBCODE = 5,
+            IncludeAll = 6,
+            FieldName = 7,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -34,6 +39,12 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             ClaimCode_SubClaim = 2,
+            ID = Id,
+            Claim = 3,
+            SubClaim = 4,
+            Sequence = 5,
+            Desc = 6,
+            OrderBy = 7,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

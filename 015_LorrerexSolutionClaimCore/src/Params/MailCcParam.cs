@@ -14,6 +14,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             Mail = 2,
+            IdCodeDesc = 3,
+            CodeDescCc = 4,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -12,6 +12,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            NameCodeDesc = 2,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -33,6 +34,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Level sorts the routes in approval level order.
             /// </summary>
             Level = 2,
+            level_asc = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

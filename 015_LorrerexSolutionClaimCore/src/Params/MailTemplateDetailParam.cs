@@ -13,6 +13,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            NameCodeDesc = 2,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -34,6 +35,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Order sorts the detail rows by their stored order.
             /// </summary>
             Order = 2,
+            SortNo = 3,
+            sortno_asc = 4,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

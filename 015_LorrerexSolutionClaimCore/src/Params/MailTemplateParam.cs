@@ -12,6 +12,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            CodeDesc = 2,
         }
         public Fields Field = Fields.Default;
         #endregion

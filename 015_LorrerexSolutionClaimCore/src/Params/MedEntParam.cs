@@ -19,6 +19,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// amounts.
             /// </summary>
             Current = 3,
+            Entitlement = 4,
+            Full = 5,
+            Limit = 6,
         }
         public Fields Field = Fields.Default;
         #endregion

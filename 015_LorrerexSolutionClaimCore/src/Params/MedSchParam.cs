@@ -17,6 +17,13 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Range = 2,
             Yearly = 3,
             MaxTrn = 4,
+            Detail = 5,
+            Header = 6,
+            Overview = 7,
+            MaxTrnNo = 8,
+            Limit = 9,
+            Full = 10,
+            RangeType = 11,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -36,6 +43,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Id = 1,
             ClaimCode = 2,
             SchemeCode = 3,
+            ID = Id,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -14,6 +14,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             Range = 2,
+            Overview = 3,
+            Detail = 4,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -32,6 +34,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             TrnNo = 2,
+            ID = Id,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -31,6 +31,33 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ImportTransLog = 15,
             Trans = 16,
             ReceiptNo = 17,
+            Max = 18,
+            Count = 19,
+            CountStatus = 20,
+            TotalEmployerAmount = 21,
+            Id = 22,
+            CheckAmend = 23,
+            TransNoLatest = 24,
+            Othours = OtHours,
+            TravelRequestId = 25,
+            Dependant = 26,
+            Medical = 27,
+            DistinctReceiptNo = 28,
+            MasterTable = 29,
+            MonthlyTaken = 30,
+            CountClaim = 31,
+            CountClaimMonthly = 32,
+            EmpClaimCode = 33,
+            TtrIdStatus = 34,
+            IdsStatusTtrTransNo = 35,
+            TtrTransNo = 36,
+            ClaimCode = 37,
+            ExistsUpdate = 38,
+            Currency2 = 39,
+            StatusMAX = 40,
+            Mileage = 41,
+            ProcessedAmount = 42,
+            StatusCount = 43,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -53,7 +80,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Sorts by sort number, then sub claim, then record id.
             /// </summary>
             SortNo_SubClaim_RecordId = 3,
-
+            ClaimSub = 4,
+            IdAsc = 5,
+            SubCodeAsc = 6,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -21,7 +21,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
 
         public enum Fields
         {
-            Default
+            Default,
+            All,
+            News,
         }
 
         public enum OrderBys

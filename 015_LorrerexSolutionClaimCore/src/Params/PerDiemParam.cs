@@ -12,6 +12,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Basic = 1,
+            All = 2,
+            Search = 3,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -33,6 +35,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Sorts by date, then day, then time.
             /// </summary>
             Date_Day_Time = 2,
+            Detail = 3,
+            ID = Id,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

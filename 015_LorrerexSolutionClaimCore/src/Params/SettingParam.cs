@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Solution.Shared.Module;
 
 namespace Lorrerex.Solution.Claim.Core.Params
 {
@@ -14,6 +13,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             SettingValue = 2,
+            DEFAULT = Default,
+            KEYVALUE = 3,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -31,6 +32,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default = 0,
             Id = 1,
+            DEFAULT = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

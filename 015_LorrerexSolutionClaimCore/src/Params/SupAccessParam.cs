@@ -17,6 +17,10 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// DistinctClaimCode returns each claim code only once, not one row per record.
             /// </summary>
             DistinctClaimCode = 3,
+            StatusType = 4,
+            GroupClaimCode = 5,
+            ClaimCode = 6,
+            Setup = 7,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -35,6 +39,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             ClaimCode_Level = 2,
+            AutoId = 3,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

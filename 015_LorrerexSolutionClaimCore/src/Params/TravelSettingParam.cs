@@ -31,6 +31,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             SortNo = 2,
+            ID = Id,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

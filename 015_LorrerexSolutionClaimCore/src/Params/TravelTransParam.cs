@@ -31,6 +31,15 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// Count Distinct Trans No
             /// </summary>
             CountDistinctTransNo = 8,
+            All = 9,
+            AllWithoutEmp = 10,
+            ClaimApproved = 11,
+            AllForTravelRpt = 12,
+            CountTransNo = 13,
+            MasterTable = 14,
+            IdStatus = 15,
+            Id = 16,
+            StatusMAX = 17,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -53,6 +62,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             /// DescTransNo sorts by transaction number, highest first.
             /// </summary>
             DescTransNo = 3,
+            TransNoDesc = 4,
+            IdAsc = 5,
+            Date = 6,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -365,7 +365,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
             PropertyInfo[] propertyInfos = type.GetProperties();
             foreach (PropertyInfo propertyInfo in propertyInfos)
             {
-                Attribute[] attrs = Attribute.GetCustomAttributes(propertyInfo, typeof (FieldAttribute));
+                System.Attribute[] attrs = System.Attribute.GetCustomAttributes(propertyInfo, typeof (FieldAttribute));
                 columns.AddRange(attrs.Select(t => ((FieldAttribute) t).Name));
             }
 

@@ -167,7 +167,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         /// Builds a select statement, with an empty string returned when the table or columns are
         /// missing. The default order is REC_ID, so results come back in a stable order.
         /// </summary>
-        public static string GetSelectCommand(string[] columns, string table, string condition, string order, bool forApprover, string supNo)
+        public static string GetSelectCommand(string[] columns, string table, string condition, string order = null, bool forApprover = false, string supNo = null)
         {
             if (string.IsNullOrEmpty(table) || columns.Length == 0) return string.Empty;
             var sql = "select " + string.Join(",", columns) + " from " + table;

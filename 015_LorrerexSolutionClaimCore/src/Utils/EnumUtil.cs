@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 
 namespace Lorrerex.Solution.Claim.Core.Utils
 {

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Shared.Functions;
 using Lorrerex.Shared.Items;
 using System.Data.SqlClient;
-using Lorrerex.Solution.Shared.Tables;
 using System.Globalization;
-using Lorrerex.Shared.Bases;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {
@@ -153,6 +150,8 @@ namespace Lorrerex.Solution.Shared.Adapters
                 // Sorting by date and then time gives chronological order within a day.
                 order = "DATE, TIME";
             }
+            if (param.OrderBy == ActionParam.OrderBys.Latest)
+                order = "DATE desc, TIME desc";
             return order;
         }
     }

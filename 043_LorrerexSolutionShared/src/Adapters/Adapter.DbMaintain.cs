@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Values;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Shared.Functions;
 using Lorrerex.Shared.Items;
 using System.Data.SqlClient;
-using Lorrerex.Solution.Shared.Tables;
-using Lorrerex.Shared.Bases;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {

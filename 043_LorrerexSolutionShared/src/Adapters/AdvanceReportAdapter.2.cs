@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.Data;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Shared.Exceptions;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Solution.Shared.Cache;
-using Lorrerex.Solution.Shared.Globalization;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {

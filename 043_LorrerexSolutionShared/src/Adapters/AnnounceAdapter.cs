@@ -144,7 +144,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             AnnounceParam eParam = (AnnounceParam)iparam;
 
             // Inner is spelled out; other join types use the enum name as the SQL keyword.
-            string join = eParam.JoinType == JoinTypes.Inner ? "inner join" : eParam.JoinType.ToString() + " join";
+            string join = eParam.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : eParam.JoinType.ToString() + " join";
             // TableName grows on every call, so calling this twice repeats the join.
             TableName = TableName + string.Format(join + " {0} C ON T.{1} = C.{2}", eParam.Child.TableName, eParam.Child.ParentField, eParam.Child.ChildField);
         }

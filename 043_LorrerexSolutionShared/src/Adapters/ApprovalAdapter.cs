@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Shared.Utils;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared.Params;
@@ -81,7 +80,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             ApprovalParam param = (ApprovalParam)iparam;
 
-            string joinType = param.JoinType == Lorrerex.Shared.Enums.JoinTypes.Join ? string.Empty : param.JoinType.ToString();
+            string joinType = param.JoinType == BaseParam.JoinTypes.Default ? string.Empty : param.JoinType.ToString();
             if (param.Query.LinkBySup)
             {
                 TableName = TableName + string.Format("left {0} join EMPLOYEE E ON T.SUP_NO = E.EMP_NO", joinType);
@@ -110,7 +109,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             BaseParam param = (BaseParam)iparam;
 
-            string joinType = param.JoinType == Lorrerex.Shared.Enums.JoinTypes.Join ? string.Empty : param.JoinType.ToString();
+            string joinType = param.JoinType == BaseParam.JoinTypes.Default ? string.Empty : param.JoinType.ToString();
             TableName = TableName + string.Format("left {0} join CODE C ON E.{1} = C.CODE", joinType, param.Column.JoinField);
         }
 

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Data.Interfaces;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Items;

@@ -50,11 +50,11 @@ namespace Lorrerex.Solution.Shared.Adapters
 
             switch ((DbSourceType)DbConnToken.DbSource)
             {
-                case DbSourceType.MSAccess:
+                case DbSourceType.Advantage:
                     nresult = dbHelper.ExecuteScalar(query, null);
                     break;
 
-                case DbSourceType.SQLServer:
+                case DbSourceType.Mssql:
                     dbHelper.ExecuteDirectSqlNonQuery(query);
                     break;
             }

@@ -8,7 +8,6 @@ using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Enums;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.Data.DataBase;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Enums;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Shared.Items;

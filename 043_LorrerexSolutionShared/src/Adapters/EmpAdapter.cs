@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Shared.Io;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;

@@ -5,12 +5,9 @@ using System.Linq;
 using System.Text;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Solution.Language.Resources;
-using Lorrerex.Solution.Shared.Enums;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.Resources;
 using System.Reflection;
 
 namespace Lorrerex.Solution.Shared.Adapters
@@ -105,7 +102,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         public override void JoinTableWithCode(IParam iparam)
         {
             BaseParam param = (BaseParam)iparam;
-            var joinType = param.JoinType == Enums.JoinType.Normal ? string.Empty : param.JoinType.ToString();
+            var joinType = param.JoinType == BaseParam.JoinTypes.Default ? string.Empty : param.JoinType.ToString();
             this.TableName = this.TableName + string.Format("left {0} join CODE C ON E.{1} = C.CODE", joinType, param.Column.JoinField);
         }
 
@@ -118,7 +115,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         public override void JoinTableWithChild(IParam iparam)
         {
             BaseParam param = (BaseParam)iparam;
-            var joinType = param.JoinType == Enums.JoinType.Normal ? "inner join" : param.JoinType.ToString() + " join";
+            var joinType = param.JoinType == BaseParam.JoinTypes.Default ? "inner join" : param.JoinType.ToString() + " join";
             this.TableName = this.TableName + string.Format(joinType + " {0} C ON E.{1} = C.{2}", param.Child.TableName, param.Child.ParentField, param.Child.ChildField);
         }
 

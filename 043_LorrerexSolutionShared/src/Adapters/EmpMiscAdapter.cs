@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.Data.Accessors;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

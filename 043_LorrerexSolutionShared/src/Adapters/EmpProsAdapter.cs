@@ -21,7 +21,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             // This runs an UPDATE every time an adapter is constructed on SQL Server, so
             // construction needs write access.
-            if (DbConnToken.DbSource == Lorrerex.Data.DbSource.MsSql)
+            if (DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Mssql)
                 CopyColumnData();
         }
 

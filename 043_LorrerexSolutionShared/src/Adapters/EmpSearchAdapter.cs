@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Lorrerex.Data.Accessors;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Items;
@@ -103,11 +102,11 @@ namespace Lorrerex.Solution.Shared.Adapters
             {
                 // Paging is done in SQL only on SQL Server with a nonzero window. Npss gets every
                 // row here and is sliced in memory below.
-                if ((itm.EndCount == 0 && itm.StartCount == 0) || DbConnToken.DbSource == Lorrerex.Data.DbSource.Npss)
+                if ((itm.EndCount == 0 && itm.StartCount == 0) || DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage)
                 {
                     sqlOriginal = sql + (isByQuerySetup ? " " : " order by EMP_NAME ");
                 }
-                else if (DbConnToken.DbSource == Lorrerex.Data.DbSource.MsSql)
+                else if (DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Mssql)
                 {
                      
                     // ROWID is numbered in EMP_NAME order. "between" is inclusive, so StartCount 1
@@ -149,7 +148,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             // Slices an Npss result in memory. StartCount is 1-based, and EndCount is clamped to
             // the row count. The clamp writes back into itm. For example, with 5 rows, a window of
             // 3–10 returns rows 3 to 5. StartCount 0 would index -1 and throw.
-            if (!itm.GetCount && !itm.IgnorePaging && itm.EndCount > 0 && DbConnToken.DbSource == Lorrerex.Data.DbSource.Npss && dtSearch != null && dtSearch.Rows.Count > 0)
+            if (!itm.GetCount && !itm.IgnorePaging && itm.EndCount > 0 && DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage && dtSearch != null && dtSearch.Rows.Count > 0)
             {
                 if (dtSearchResult != null)
                 {
@@ -232,13 +231,13 @@ namespace Lorrerex.Solution.Shared.Adapters
             var strTempOri = string.Empty;
             if (!itm.GetCount && !itm.IgnorePaging)
             {
-                if ((itm.EndCount == 0 && itm.StartCount == 0) || DbConnToken.DbSource == Lorrerex.Data.DbSource.Npss)
+                if ((itm.EndCount == 0 && itm.StartCount == 0) || DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage)
                 {
                     // {0} is filled with the full query after role scoping is built, so paging
                     // wraps the final SQL.
                     strTempOri = " {0} order by EMP_NAME ";
                 }
-                else if (DbConnToken.DbSource == Lorrerex.Data.DbSource.MsSql)
+                else if (DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Mssql)
                 {
                     strTempOri = @"SELECT * FROM 
 (
@@ -351,7 +350,7 @@ namespace Lorrerex.Solution.Shared.Adapters
                 dtSearchResult = dtSearch.Copy();                
             }
                         
-            if (!itm.GetCount && !itm.IgnorePaging && itm.EndCount > 0 && DbConnToken.DbSource == Lorrerex.Data.DbSource.Npss && dtSearch != null && dtSearch.Rows.Count > 0)
+            if (!itm.GetCount && !itm.IgnorePaging && itm.EndCount > 0 && DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage && dtSearch != null && dtSearch.Rows.Count > 0)
             {
                 if (dtSearchResult!=null)
                 {

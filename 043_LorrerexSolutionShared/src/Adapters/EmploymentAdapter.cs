@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Lorrerex.Data.Accessors;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;

@@ -54,7 +54,7 @@ namespace Lorrerex.Solution.Shared.Adapters {
                     // Casting lets the empty test work on non-text columns; other sources test
                     // null only.
                     switch ((Data.Helpers.DbSourceType)DbConnToken.DbSource) {
-                        case Data.Helpers.DbSourceType.Msaccess:
+                        case Data.Helpers.DbSourceType.Advantage:
                             funcCompare = " CAST ( " + key + " AS [SQL_VARCHAR] ) = '' ";
                             break;
                         case Data.Helpers.DbSourceType.Mssql:
@@ -128,7 +128,7 @@ namespace Lorrerex.Solution.Shared.Adapters {
                 if (string.IsNullOrEmpty(cond.Value.ToString().Trim())) {
                     string funcCompare = "";
                     switch ((Data.Helpers.DbSourceType)DbConnToken.DbSource) {
-                        case Data.Helpers.DbSourceType.Msaccess:
+                        case Data.Helpers.DbSourceType.Advantage:
                             funcCompare = " CAST ( " + key + " AS [SQL_VARCHAR] ) = '' ";
                             break;
                         case Data.Helpers.DbSourceType.Mssql:

@@ -2,9 +2,7 @@ using System.Linq;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Shared.Const;
 using System.Data.SqlClient;
-using Lorrerex.Solution.Language.Const;
 
 namespace Lorrerex.Solution.Shared.Adapters
 {

@@ -29,10 +29,10 @@ namespace Lorrerex.Solution.Shared.Adapters
 
             switch ((DbSourceType)DbConnToken.DbSource)
             {
-                case DbSourceType.Oracle:
+                case DbSourceType.Advantage:
                     result = iDbHelper.ExecuteScalar(query, null);
                     break;
-                case DbSourceType.SqlServer:
+                case DbSourceType.Mssql:
                     iDbHelper.ExecuteDirectSqlNonQuery(query);
                     break;
             }

@@ -6,7 +6,6 @@ using Lorrerex.Data.Helpers;
 
 using Lorrerex.Shared.Interfaces;
 
-using Lorrerex.Solution.Language.Misc;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 

@@ -2,7 +2,6 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
-using Lorrerex.Data.Crud;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Misc;

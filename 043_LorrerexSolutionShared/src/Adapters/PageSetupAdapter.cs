@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Enums;
-using Lorrerex.Solution.Shared.Objects;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.Shared.Adapters

@@ -3,7 +3,6 @@ using Lorrerex.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Data.Crud;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Misc;

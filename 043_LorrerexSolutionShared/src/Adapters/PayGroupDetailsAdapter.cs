@@ -4,7 +4,6 @@ using Lorrerex.Misc;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Data.Crud;
 using System.Data.SqlClient;
 using Lorrerex.Shared;
 using System.Data.OleDb;

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Shared.Enums;
-using Lorrerex.Data.DataBase;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;

@@ -6,7 +6,6 @@ using Lorrerex.Misc;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Data.Crud;
 using System.Data.SqlClient;
 using System.Linq;
 using Lorrerex.Shared;
@@ -64,7 +63,7 @@ namespace Lorrerex.Solution.Shared.Adapters
 
             switch (param.OrderBy)
             {
-                case PayPara1Param.OrderBys.Year:
+                case PayPara1Param.OrderBys.YearDesc:
                     // Newest year first.
                     ret = "YEAR desc";
                     break;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.Shared.Enums;
-using Lorrerex.Data.DataBase;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;

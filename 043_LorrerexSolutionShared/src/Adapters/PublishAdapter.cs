@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Database;
 using System.Data.SqlClient;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Commands;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Solution.Main;
 using System.Data;
-using Lorrerex.Shared.Functions;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.Shared.Adapters

@@ -6,8 +6,6 @@ using System.Linq;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
-using Lorrerex.Solution.Language.Helper;
-using Lorrerex.Solution.Shared.Models;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.Shared.Adapters

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Exceptions;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Params;

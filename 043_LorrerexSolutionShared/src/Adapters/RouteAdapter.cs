@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Lorrerex.Shared.Exceptions;
 using Lorrerex.Shared.Items;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;

@@ -5,8 +5,6 @@ using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Data.Items;
-using Lorrerex.Data.Interfaces;
 using Lorrerex.Data.Helpers;
 
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Shared.Extensions;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Interfaces;

@@ -1,6 +1,6 @@
+using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;

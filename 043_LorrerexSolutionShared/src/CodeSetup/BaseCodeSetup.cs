@@ -1,8 +1,8 @@
+using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Solution.Shared.Entities;

@@ -26,7 +26,7 @@ namespace Lorrerex.Solution.Shared.Handlers
             // tableName is passed through as given; when null the adapter chooses the result table
             // name.
             AdvanceReportAdapter a = new AdvanceReportAdapter(DbPointer);
-            DataTable dt = a.OpenReport(param, tableName);
+            DataTable dt = a.OpenReport<AdvanceReportParam>(param, tableName);
             return dt;
         }
     }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Tokens.Interfaces;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Items;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Tokens.Interfaces;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;

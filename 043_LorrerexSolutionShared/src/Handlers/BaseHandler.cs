@@ -10,16 +10,12 @@ namespace Lorrerex.Solution.Shared.Handlers
     using Lorrerex.Misc.Attributes;
     using Lorrerex.Misc.FastReflectionLib;
     using Lorrerex.Misc.Utils;
-    using Lorrerex.Shared.Enums;
     using Lorrerex.Shared.Interfaces;
     using Language = Lorrerex.Solution.Language;
     using Lorrerex.Solution.Shared.Adapters;
     using Lorrerex.Solution.Shared.Entities;
-    using Lorrerex.Solution.Shared.Enums;
     using Lorrerex.Solution.Shared.Params;
     using Lorrerex.Solution.Shared.Tokens;
-    using Lorrerex.Misc.Exceptions;
-    using static Lorrerex.Solution.Shared.Adapters.RecordAuditAdapter;
     using Lorrerex.Solution.Shared.Items;
     using Lorrerex.Shared.Items;
 

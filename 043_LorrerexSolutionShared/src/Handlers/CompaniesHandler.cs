@@ -4,7 +4,6 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Providers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Misc;
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Shared.Tokens.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Shared.Handlers

@@ -10,12 +10,11 @@ using System.ServiceModel;
 using Lorrerex.Shared.Items;
 
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Utils;
 
 using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Adapters;
-using Language = Lorrerex.Solution.Language.Language;
 using System.Data.Linq.Mapping;
 
 using Lorrerex.Misc;

@@ -9,7 +9,6 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Views;
 
 namespace Lorrerex.Solution.Shared.Handlers
 {

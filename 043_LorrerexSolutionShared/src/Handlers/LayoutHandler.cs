@@ -1,10 +1,10 @@
+using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Providers;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Shared.Handlers

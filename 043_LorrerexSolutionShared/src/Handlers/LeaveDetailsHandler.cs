@@ -1,3 +1,4 @@
+using Lorrerex.Misc;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Shared.Items;

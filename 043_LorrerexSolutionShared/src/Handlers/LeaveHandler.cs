@@ -1,8 +1,8 @@
+using Lorrerex.Misc;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.DataAccess;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;

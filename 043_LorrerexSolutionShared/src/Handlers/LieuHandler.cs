@@ -3,7 +3,6 @@ using System.Data;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Providers;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Shared.Handlers

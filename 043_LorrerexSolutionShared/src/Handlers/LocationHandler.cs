@@ -4,7 +4,6 @@ using System;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Tokens.Interfaces;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;

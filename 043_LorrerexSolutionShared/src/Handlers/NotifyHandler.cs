@@ -31,12 +31,12 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// </summary>
         public DataTable GetData(NotifyItem item, string tableName = null, Dictionary<string, object> conditions = null)
         {
-            var dt = new NotifyAdapter(DbPointer).GetData(item, tableName);
+            var dt = new NotifyAdapter(DbPointer).GetData<NotifyItem>(item, tableName);
             return dt;
         }
         public DataTable GetVariable(NotifyItem item, string tableName = null, Dictionary<string, object> conditions = null)
         {
-            var dt = new NotifyAdapter(DbPointer).GetVariable(item, tableName);
+            var dt = new NotifyAdapter(DbPointer).GetVariable<NotifyItem>(item, tableName);
             return dt;
         }
 

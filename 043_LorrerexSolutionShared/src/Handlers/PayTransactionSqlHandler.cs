@@ -3,7 +3,6 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Providers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Misc;
 using System.Data.SqlClient;

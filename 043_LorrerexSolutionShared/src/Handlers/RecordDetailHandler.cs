@@ -1,7 +1,5 @@
 using System.Data;
 using Lorrerex.Misc;
-using Lorrerex.Misc2.Exts;
-using Lorrerex.Shared.Exts;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Params;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.BaseTypes;
-using Lorrerex.Solution.Shared.Defines;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;

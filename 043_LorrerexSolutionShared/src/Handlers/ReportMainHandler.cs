@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Data;
 using Lorrerex.Misc;
-using Lorrerex.Misc2.Exts;
-using Lorrerex.Shared.Exts;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Adapters;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Misc.Interfaces;
 using Lorrerex.Solution.Shared.Entities;
 
 namespace Lorrerex.Solution.Shared.Items

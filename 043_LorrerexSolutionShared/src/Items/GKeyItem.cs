@@ -1,6 +1,5 @@
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Solution.Language.Cms;
 
 namespace Lorrerex.Solution.Shared.Items
 {

@@ -1,4 +1,3 @@
-using Lorrerex.Solution.Language.Cms;
 
 namespace Lorrerex.Solution.Shared.Items
 {

@@ -1,4 +1,3 @@
-using Lorrerex.Solution.Language.Cms;
 using Lorrerex.Solution.Shared.Entities;
 
 namespace Lorrerex.Solution.Shared.Items

@@ -1,7 +1,6 @@
+using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.Extensions;
-using Lorrerex.Solution.Language.Cms;
 
 namespace Lorrerex.Solution.Shared.Items
 {

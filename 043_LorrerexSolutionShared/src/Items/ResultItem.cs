@@ -5,6 +5,11 @@ namespace Lorrerex.Solution.Shared.Items
     public struct ResultItem
     {
         /// <summary>
+        /// Status values: Error fails Ok, Ok passes both Ok and Success.
+        /// </summary>
+        public enum Statuses { Error = -1, Ok = 1 }
+
+        /// <summary>
         /// Is it save or retrieve success
         /// </summary>
         public bool Ok => Status >= 0;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Lorrerex.Misc.Interfaces;
 
 namespace Lorrerex.Solution.Shared.Items
 {

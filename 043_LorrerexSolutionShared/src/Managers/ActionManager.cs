@@ -1,8 +1,8 @@
+using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.SqlServer.Items;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
@@ -84,7 +84,7 @@ namespace Lorrerex.Solution.Shared.Managers
         /// Returns the new action id, or -1 if any insert fails; the failure is kept in
         /// CustomException rather than thrown.
         /// </summary>
-        public int Insert(string action, Dictionary<string, object> list)
+        public int Insert(string action, Dictionary<string, object> list = null)
         {
             var actionEntity = new ActionEntity
             {

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Lorrerex.Shared.Tables;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using WorkFlowType = Lorrerex.Solution.Shared.Tokens.WorkFlowType;
 
 namespace Lorrerex.Solution.Shared.Managers
 {

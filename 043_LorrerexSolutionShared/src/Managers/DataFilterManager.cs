@@ -4,7 +4,6 @@ using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using WorkFlowType = Lorrerex.Solution.Shared.Tokens.WorkFlowType;
 
 namespace Lorrerex.Solution.Shared.Managers
 {

@@ -7,12 +7,10 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Handlers.Approval;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Misc.FastReflectionLib;
 using Lorrerex.Misc.Utils;
@@ -393,7 +391,7 @@ namespace Lorrerex.Solution.Shared.Managers
 		{
 			var keyValues = new Dictionary<string, object>();
 			// On SQL Server the key column is EMP_NO; other sources use EMP_CODE.
-			if (DbConnToken.DbSource == (int)DbSourceType.SQLServer)
+			if (DbConnToken.DbSource == (int)DbSourceType.Mssql)
 			{
 				keyValues.Add("EMP_NO", empNo);
 			}
@@ -827,7 +825,7 @@ namespace Lorrerex.Solution.Shared.Managers
 				}
 			}
 			var iDbHelper = Lorrerex.Data.Helpers.DbHelperFactory.Instance(DbConnToken);
-			var dt = iDbHelper.OpenTable(strSql, conditions: conditions);
+			var dt = iDbHelper.OpenTable(strSql, dnParam: conditions);
 			
 			return dt;
 		}
@@ -845,7 +843,7 @@ namespace Lorrerex.Solution.Shared.Managers
 				case (int)DbSourceType.Advantage : 
 					strSql = "SELECT FIELD_CAN_BE_NULL AS IS_NULLABLE, NAME FROM SYSTEM.COLUMNS WHERE PARENT = " + DbConnToken.ParamSyntax + "TABLE_NAME AND FIELD_TYPE <> 15 ";
 					break;
-				case (int)DbSourceType.SQLServer:
+				case (int)DbSourceType.Mssql:
 					// Identity columns are dropped so the initialisation inserts never try to set
 					// them.
 					strSql = "SELECT IS_NULLABLE, NAME FROM SYS.COLUMNS WHERE OBJECT_ID = OBJECT_ID(" + DbConnToken.ParamSyntax + "TABLE_NAME) AND IS_IDENTITY <> 1";
@@ -861,7 +859,7 @@ namespace Lorrerex.Solution.Shared.Managers
 			var conditions = new Dictionary<string, object>();
 			conditions.Add("TABLE_NAME", tableName);
 			var iDbHelper = Lorrerex.Data.Helpers.DbHelperFactory.Instance(DbConnToken);
-			var dt = iDbHelper.OpenTable(strSql, conditions: conditions);
+			var dt = iDbHelper.OpenTable(strSql, dnParam: conditions);
 
 			return dt;
 		}
@@ -881,7 +879,7 @@ namespace Lorrerex.Solution.Shared.Managers
 				case (int)DbSourceType.Advantage : 
 					strSql = "SELECT NAME FROM SYSTEM.TABLES WHERE 1 = 1 ";
 					break;
-				case (int)DbSourceType.SQLServer:
+				case (int)DbSourceType.Mssql:
 					strSql = "SELECT NAME FROM SYS.TABLES WHERE 1 = 1";
 					break;
 			}
@@ -904,7 +902,7 @@ namespace Lorrerex.Solution.Shared.Managers
 			}
 			
 			var iDbHelper = Lorrerex.Data.Helpers.DbHelperFactory.Instance(DbConnToken);
-			var dt = iDbHelper.OpenTable(strSql, conditions: conditions);
+			var dt = iDbHelper.OpenTable(strSql, dnParam: conditions);
 
 			return dt;
 		}
@@ -921,7 +919,7 @@ namespace Lorrerex.Solution.Shared.Managers
 				case (int)DbSourceType.Advantage :
 					strSql = "SELECT * FROM SYSTEM.COLUMNS WHERE PARENT = " + DbConnToken.ParamSyntax + "TABLE_NAME ";
 					break;
-				case (int)DbSourceType.SQLServer:
+				case (int)DbSourceType.Mssql:
 					strSql = "SELECT * FROM SYS.COLUMNS WHERE OBJECT_ID = OBJECT_ID(" + DbConnToken.ParamSyntax + "TABLE_NAME) ";
 					break;
 			}
@@ -933,7 +931,7 @@ namespace Lorrerex.Solution.Shared.Managers
 			var conditions = new Dictionary<string, object>();
 			conditions.Add("TABLE_NAME", tableName);
 			var iDbHelper = DbHelperFactory.Instance(DbConnToken);
-			var dt = iDbHelper.OpenTable(strSql, conditions: conditions);
+			var dt = iDbHelper.OpenTable(strSql, dnParam: conditions);
 			
 			return dt;
 		}

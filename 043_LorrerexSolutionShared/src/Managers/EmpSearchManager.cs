@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Items;

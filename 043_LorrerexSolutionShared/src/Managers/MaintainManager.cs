@@ -1,5 +1,4 @@
 using System;
-using Lorrerex.Solution.Shared.Tools;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;

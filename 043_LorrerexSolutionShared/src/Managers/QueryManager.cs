@@ -5,7 +5,6 @@ using System.Linq;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Shared.Managers

@@ -4,14 +4,10 @@ using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Gateways;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Sessions;
 using System.Collections.Generic;
-using Lorrerex.Shared.Handlers;
 
 namespace Lorrerex.Solution.Shared.Managers
 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 

@@ -1845,7 +1845,7 @@ namespace Lorrerex.Solution.Shared.Notify
         //Execute with Single Parameter -  instance
         private dynamic GetReflectionMethod(dynamic obj, Type type, dynamic itm, string methodName)
         {
-            var method = type.GetMethod(methodName, new[] { itm.GetType() });
+            var method = type.GetMethod(methodName, new Type[] { itm.GetType() });
 
             var m = new DynamicMethodExecutor(method);
 

@@ -1,13 +1,12 @@
 namespace Lorrerex.Solution.Shared.Notify;
 
 using System;
+using Lorrerex.Shared.Interfaces;
 using System.Collections.Generic;
 
 using Misc;
 using Shared;
 using Shared.Items;
-using Shared.Helpers;
-using Shared.Stars;
 using Shared.Tokens;
 using Shared.Params;
 using Shared.Handlers;

@@ -1,14 +1,12 @@
 namespace Lorrerex.Solution.Shared.Notify;
 
 using System;
+using Lorrerex.Shared.Interfaces;
 using System.Data;
 
 using Misc;
 using Shared;
-using Shared.Sheets;
 using Shared.Items;
-using Shared.Stars;
-using Shared.Cabinets;
 using Shared.Tokens;
 using Shared.Params;
 using Shared.Handlers;
@@ -16,7 +14,6 @@ using Shared.Entities;
 using Shared.Adapters;
 using Shared.Interfaces;
 
-using static Shared.Stars.Constants;
 using Dictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class SendP : Notify

@@ -5,7 +5,6 @@ using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.Applications;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;

@@ -1,14 +1,11 @@
 using System.Data;
-using Lorrerex.Data.Entity;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Util;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Retrievers;
 using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Solution.Shared.Notify

@@ -57,6 +57,7 @@ namespace Lorrerex.Solution.Shared.Params
             Action,
             Location,
             DateTime,
+            Latest,
         }
         public OrderBys OrderBy;
     };

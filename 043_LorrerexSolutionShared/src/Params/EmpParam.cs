@@ -34,7 +34,22 @@ namespace Lorrerex.Solution.Shared.Params
             Count,
             Custom,
             All,
-            Authorise
+            Authorise,
+            IdEmpNoEmpNameBatchNoHiredDateTerminationDateEmailAcNoPayTypePayGroupWorkGroupPatternCodeNational,
+            EmpNo,
+            OptRecord,
+            WithResigned,
+            EmpInfo,
+            SupNo,
+            Base,
+            BatchNo,
+            Simple,
+            Emp,
+            MachineNo,
+            EmpCodeMaster,
+            CcEmail,
+            CodeList,
+            CustomField,
         }
 
 
@@ -61,6 +76,8 @@ namespace Lorrerex.Solution.Shared.Params
             EmpName,
             EmpAlias,
             Custom,
+            SupNo,
+            EmpNoAsc = EmpNo
         }
         #endregion
 

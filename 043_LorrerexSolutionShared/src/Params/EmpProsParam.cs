@@ -23,7 +23,11 @@ namespace Lorrerex.Solution.Shared.Params
         {
             Default,
             Basic,
-            MaxRecord
+            MaxRecord,
+            EmpCode,
+            EmpCode_PROGRESSION_DATE,
+            EmpNo,
+            EmpJoinDate
         }
         
         #endregion

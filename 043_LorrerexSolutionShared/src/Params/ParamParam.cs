@@ -21,7 +21,17 @@ namespace Lorrerex.Solution.Shared.Params
             /// DistinctGenre is a column choice, not a filter.
             /// </summary>
             Token,
-            DistinctGenre
+            DistinctGenre,
+            /// <summary>
+            /// All and Code1 select every column, as Default does.
+            /// </summary>
+            All,
+            Code1,
+            ModuleData,
+            Value,
+            SettingXmlMaster,
+            SortedByValue1,
+            LongHeaderGet = Token,
         }
         #endregion
 
@@ -46,7 +56,9 @@ namespace Lorrerex.Solution.Shared.Params
             /// <summary>
             /// The compound orders name two keys joined by an underscore.
             /// </summary>
-            Code_SortNo
+            Code_SortNo,
+            ValueUp1,
+            CodeAsc = Code,
         }
         #endregion
 

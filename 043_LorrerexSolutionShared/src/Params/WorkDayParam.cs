@@ -41,7 +41,8 @@ namespace Lorrerex.Solution.Shared.Params
             /// <summary>
             /// Orders by date and then state code.
             /// </summary>
-            Date_StateCode
+            Date_StateCode,
+            Date_Asc
         }
         #endregion
 

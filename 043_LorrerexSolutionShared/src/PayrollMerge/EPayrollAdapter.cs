@@ -4,7 +4,6 @@ using System.Data;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.DataConverters;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Items;
 

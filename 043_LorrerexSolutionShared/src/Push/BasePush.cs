@@ -6,7 +6,6 @@ using System.IO;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Utils;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Enums;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;

@@ -11,18 +11,13 @@ using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using Lorrerex.Data;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Enums;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Tools;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Facades;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Properties;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
-using Task = System.Threading.Tasks.Task;
 
 namespace Lorrerex.Solution.Shared.Reports
 {

@@ -8,12 +8,7 @@ using Lorrerex.Shared;
 
 using Lorrerex.Data;
 
-using Systems.Shared.Exceptions;
 
-using Lorrerex.Common;
-using Lorrerex.Common.EntityManager;
-using Lorrerex.Common.LinqManager;
-using Systems.Shared.Resources;
 
 namespace Lorrerex.Solution.Shared.Reports
 {

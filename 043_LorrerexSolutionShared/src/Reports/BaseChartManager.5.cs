@@ -6,13 +6,9 @@ using System.Net;
 using System.ServiceModel;
 using System.Text;
 using Lorrerex.Misc;
-using Lorrerex.Misc2;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Language;
-using Lorrerex.Solution.Language.Languages;
-using Lorrerex.Solution.Shared.Entity;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.WcfService;
 
 namespace Lorrerex.Solution.Shared.Reports
 {

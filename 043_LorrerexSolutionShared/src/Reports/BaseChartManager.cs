@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Models;
 using System.Data;
 
 namespace Lorrerex.Solution.Shared.Reports {

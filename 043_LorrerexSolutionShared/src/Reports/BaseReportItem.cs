@@ -14,7 +14,6 @@ using Lorrerex.Solution.Shared.Items;
 using EM = Lorrerex.Solution.Shared.Entities;
 using H = Lorrerex.Solution.Shared.Handlers;
 using M = Lorrerex.Solution.Shared.Managers;
-using Req = Lorrerex.Solution.Shared.Requests;
 
 namespace Lorrerex.Solution.Shared.Reports
 {

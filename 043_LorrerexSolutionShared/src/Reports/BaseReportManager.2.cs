@@ -28,7 +28,7 @@ namespace Lorrerex.Solution.Shared.Reports
             if (r.Columns.Contains("NAMESPACE"))
                 this.NameSpace = r.Rows[0]["NAMESPACE"].ToString().Trim();
 
-            var report = this.GetReport(NameSpace, param.ReportValue, param.CustomKey);
+            var report = GetReport(NameSpace, param.ReportValue, param.CustomKey);
 
             return report.Validate(param);
         }

@@ -11,7 +11,7 @@ namespace Lorrerex.Solution.Shared.Reports
     using Lorrerex.Data;
     using Lorrerex.Shared.Items;
     using Lorrerex.Shared.Interfaces;
-    using Lorrerex.Shared.Resource;
+    using static Lorrerex.Shared.Resource;
     using Lorrerex.Solution.Shared.Items;
     using Lorrerex.Solution.Shared.Tokens;
     using Lorrerex.Solution.Shared.Handlers;

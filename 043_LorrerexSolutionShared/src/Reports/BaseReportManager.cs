@@ -6,16 +6,14 @@ using System.Data;
 using System.Reflection;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Parameters;
 using Lorrerex.Solution.Shared.Tokens;
-using FlexCel.Reports;
 using FlexCel.Core;
 
 #endregion
 
 namespace Lorrerex.Solution.Shared.Reports
 {
-    public class BaseReportManager : BaseHandler
+    public partial class BaseReportManager : BaseHandler
     {
         private string _nameSpace;
 

@@ -6,7 +6,7 @@ using FlexCel.Render;
 using FlexCel.XlsAdapter;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Notify;
@@ -68,8 +68,8 @@ namespace Lorrerex.Solution.Shared.Reports
 
             // Any format other than PDF falls back to ".xls"; a non-blank ExcelExtension replaces
             // it for EXCEL and is used as given, so it must include its leading dot.
-            string ext = param.ReportFormat == ReportFormat.PDF ? ".pdf" : ".xls";
-            if (param.ReportFormat == ReportFormat.EXCEL
+            string ext = param.ReportFormat == ReportFormat.Pdf ? ".pdf" : ".xls";
+            if (param.ReportFormat == ReportFormat.Excel
                 && param.ExcelExtension != null
                 && !string.IsNullOrEmpty(param.ExcelExtension.Trim())) ext = param.ExcelExtension.Trim();
             
@@ -296,8 +296,8 @@ namespace Lorrerex.Solution.Shared.Reports
             // A null result from Generate throws at ToArray below, outside the try.
             MemoryStream result = Generate(param, path);
 
-            string ext = param.ReportFormat == ReportFormat.PDF ? ".pdf" : ".xls";
-            if(param.ReportFormat == ReportFormat.EXCEL && param.ExcelExtension != null && !string.IsNullOrEmpty(param.ExcelExtension.Trim())) ext = param.ExcelExtension.Trim();
+            string ext = param.ReportFormat == ReportFormat.Pdf ? ".pdf" : ".xls";
+            if(param.ReportFormat == ReportFormat.Excel && param.ExcelExtension != null && !string.IsNullOrEmpty(param.ExcelExtension.Trim())) ext = param.ExcelExtension.Trim();
             // The name has only second precision, so two calls in the same second for the same
             // report overwrite each other's files.
             string fileName = param.ReportName.Replace(' ', '_') + "_" + DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -363,7 +363,7 @@ namespace Lorrerex.Solution.Shared.Reports
                 MemoryStream result = new MemoryStream();
                 switch (param.ReportFormat)
                 {
-                    case ReportFormat.PDF:
+                    case ReportFormat.Pdf:
                         using (FlexCelPdfExport x = new FlexCelPdfExport())
                         {
                             var paperSize = t.TPaperSize;
@@ -385,7 +385,7 @@ namespace Lorrerex.Solution.Shared.Reports
                             // Result is never null here; the fallback has no effect.
                             return result ?? new MemoryStream();
                         }
-                    case ReportFormat.EXCEL:
+                    case ReportFormat.Excel:
                         xlsFile.Save(result);
                         result.Position = 0;
                         return result ?? new MemoryStream();

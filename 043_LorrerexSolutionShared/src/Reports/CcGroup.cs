@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;

@@ -12,6 +12,10 @@ namespace Lorrerex.Solution.Shared.Tokens
     [Serializable]
     public class CredentialToken : Lorrerex.Shared.Tokens.CredentialToken
     {
+        /// <summary>
+        /// The role codes a login may hold (Role).
+        /// </summary>
+        public const string Admin = "admin", Hr = "hr", Sup = "sup", Emp = "emp", Entry = "entry";
         public string LoginId { get; set; }
         public string EmpNo { get; set; }
         public string EmpName { get; set; }

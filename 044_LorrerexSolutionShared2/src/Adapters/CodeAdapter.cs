@@ -63,5 +63,27 @@ namespace Lorrerex.Solution.Shared2.Adapters
             dynamic paramObj = (T)iparam;
             GetQuery(paramObj, queries, conditions);
         }
+
+        /// <summary>
+        /// The CodeParam filters on CODES; each one set adds a condition.
+        /// </summary>
+        public void GetQuery(dynamic param, List<string> queries, Dictionary<string, object> conditions)
+        {
+            CodeParam.Querys query = param.Query;
+            if (!string.IsNullOrEmpty(query.CodeId)) { conditions.Add("CODE_ID", query.CodeId); queries.Add("CODE_ID={0}CODE_ID \n"); }
+            if (!string.IsNullOrEmpty(query.Category)) { conditions.Add("CATEGORY", query.Category); queries.Add("CATEGORY={0}CATEGORY \n"); }
+            if (!string.IsNullOrEmpty(query.Type)) { conditions.Add("TYPE", query.Type); queries.Add("TYPE={0}TYPE \n"); }
+            if (query.InCategory != null && query.InCategory.Count > 0)
+            {
+                var names = new List<string>();
+                for (int i = 0; i < query.InCategory.Count; i++)
+                {
+                    conditions.Add("CATEGORY_" + i, query.InCategory[i].Trim());
+                    names.Add("{0}CATEGORY_" + i);
+                }
+                queries.Add("CATEGORY in (" + string.Join(", ", names) + ") \n");
+            }
+            if (query.IsActive) queries.Add("ACTIVE = '1' \n");
+        }
     }
 }

@@ -5,10 +5,8 @@ namespace Lorrerex.Solution.Shared2.Adapters
     using Lorrerex.Shared.Interfaces;
     using Lorrerex.Solution.Shared2.Params;
 
-    public class EmpsAdapter : BaseAdapter
+    public partial class EmpsAdapter : BaseAdapter
     {
-        public override string TableName { get; set; }
-
         public override string GetGroupBy(IParam iparam)
         {
             EmpsParam param = (EmpsParam)iparam;

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Data.Queries;
-using Lorrerex.Data.Tools;
-using Lorrerex.Shared.Enums;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Services;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Solution.Shared2.Params;
-using Lorrerex.Solution.Shared2.Services;
 
 namespace Lorrerex.Solution.Shared2.Adapters {
     public partial class EmpsAdapter : BaseAdapter {
@@ -63,6 +57,17 @@ namespace Lorrerex.Solution.Shared2.Adapters {
             // the parameter's actual type.
             dynamic param = (T)iparam;
             GetQuery(param, queries, conditions);
+        }
+
+        /// <summary>
+        /// The EmpsParam filters on EMPS; TerminationDate keeps those not terminated before it.
+        /// </summary>
+        public void GetQuery(dynamic param, List<string> queries, Dictionary<string, object> conditions) {
+            EmpsParam.Querys query = param.Query;
+            if (!string.IsNullOrEmpty(query.EmpId)) { conditions.Add("EMP_ID", query.EmpId); queries.Add("EMP_ID={0}EMP_ID \n"); }
+            if (!string.IsNullOrEmpty(query.EmpNo)) { conditions.Add("EMP_NO", query.EmpNo); queries.Add("EMP_NO={0}EMP_NO \n"); }
+            if (!string.IsNullOrEmpty(query.Period)) { conditions.Add("PERIOD", query.Period); queries.Add("PERIOD={0}PERIOD \n"); }
+            if (query.TerminationDate != null) { conditions.Add("TERMINATED_DATE", query.TerminationDate); queries.Add("(TERMINATED_DATE is null or TERMINATED_DATE >= {0}TERMINATED_DATE) \n"); }
         }
     }
 }

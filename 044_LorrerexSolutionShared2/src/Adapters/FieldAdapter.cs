@@ -5,8 +5,6 @@ using Lorrerex.Shared;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared2.Params;
-using Lorrerex.Solution.Shared2.Repositorys.Dao;
-using Lorrerex.Data.Db;
 
 namespace Lorrerex.Solution.Shared2.Adapters
 {

@@ -6,8 +6,6 @@ using Lorrerex.Shared;
 using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared2.Params;
-using Lorrerex.Solution.Shared2.Repositorys.Dao;
-using Lorrerex.Data.Db;
 using System.Globalization;
 
 namespace Lorrerex.Solution.Shared2.Adapters

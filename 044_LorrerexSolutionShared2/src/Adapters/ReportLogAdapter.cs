@@ -3,9 +3,7 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared2.Params;
 
-using Lorrerex.Data.Db;
 using System.Runtime.CompilerServices;
-using Lorrerex.Solution.Shared.Repositorys.Dao;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.Shared2.Adapters

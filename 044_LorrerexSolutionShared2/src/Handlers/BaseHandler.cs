@@ -6,7 +6,6 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared2.Adapters;
 using Lorrerex.Solution.Shared2.Entities;

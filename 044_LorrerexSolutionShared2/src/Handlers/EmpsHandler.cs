@@ -9,10 +9,10 @@ using Lorrerex.Misc;
 using FlexCel.Core;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared;
+using static Lorrerex.Solution.Shared.Resource;
 using System.Reflection;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Resource;
 
 namespace Lorrerex.Solution.Shared2.Handlers
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared2.Entities;
 using Lorrerex.Solution.Shared2.Handlers;
 using Lorrerex.Solution.Shared2.Items;

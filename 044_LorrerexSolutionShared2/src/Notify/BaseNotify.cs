@@ -1,6 +1,6 @@
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Notify;
-using Lorrerex.Solution.Shared2.Handlers.BaseHandler;
+using static Lorrerex.Solution.Shared2.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.Shared2.Notify
 {

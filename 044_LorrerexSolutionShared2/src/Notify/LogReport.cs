@@ -1,7 +1,6 @@
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Core.Items;
-using Lorrerex.Solution.Shared.Core.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared2.Handlers;
 using Lorrerex.Solution.Shared2.Items;
@@ -47,7 +46,7 @@ namespace Lorrerex.Solution.Shared2.Notify
             return from;
         }
 
-        public override List<Tuple<byte[], string>> GetAttachment(IItem iitem)
+        public override List<Tuple<byte[], string>> GetAttachment(IItem iitem, Lorrerex.Solution.Shared.Managers.Approval.Approver approver = null)
         {
             var item = (LogReportItem)iitem;
             var attachment = new List<Tuple<byte[], string>>()

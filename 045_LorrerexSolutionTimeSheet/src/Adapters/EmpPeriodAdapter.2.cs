@@ -3,17 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using FlexCel.Core;
-using Lorrerex.Data.Query.Expression;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.TimeSheet.Helper;
-using Lorrerex.Solution.TimeSheet.Helper.WCFServices.Vo;
-using Lorrerex.Solution.TimeSheet.Services.BaseService.Executes;
-using Lorrerex.Solution.TimeSheet.Services.WCF;
-using Lorrerex.Solution.TimeSheet.Utils;
 using System.Collections;
 
-using Lorrerex.Solution.TimeSheet.PunchManagement;
-using Lorrerex.Solution.TimeSheet.PunchManagement.Utils;
 using Lorrerex.Solution.TimeSheet.Adapters;
 namespace Lorrerex.Solution.TimeSheet.Adapters
 {

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Shared.Helpers;
 using Lorrerex.Shared.Items;
-using Lorrerex.Solution.Shared.Data;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Shared.Data;
-using Lorrerex.Solution.Shared.Helpers;
-using Lorrerex.Misc.Helpers;
 
 namespace Lorrerex.Solution.TimeSheet.Adapters
 {

@@ -2,7 +2,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
 {
     using Params;
     using Shared.Entities;
-    using Shared.Interfaces;
+    using Lorrerex.Shared.Interfaces;
     using System.Collections.Generic;
     using Lorrerex.Shared.Items;
 

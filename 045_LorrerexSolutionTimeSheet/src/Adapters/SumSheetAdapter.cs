@@ -6,10 +6,8 @@ using System.Linq;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Shared.Managers;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Generics;
 using Lorrerex.Solution.TimeSheet.Params;
 
 namespace Lorrerex.Solution.TimeSheet.Adapters

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Data.Helpers;
-using Lorrerex.Data.Managers;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Helpers;
 using Lorrerex.Solution.TimeSheet.Params;
 
 namespace Lorrerex.Solution.TimeSheet.Adapters

@@ -5,20 +5,24 @@ using System.Data;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Solution.Shared.Infrastructures.Configurations;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Maps;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Infrastructures;
 using Lorrerex.Solution.Shared.Tokens;
+using RecordEntity = Lorrerex.Solution.Shared.Entities.RecordEntity;
+using RecordDetailEntity = Lorrerex.Solution.Shared.Entities.RecordDetailEntity;
 
 namespace Lorrerex.Solution.TimeSheet.Adapters
 {
 	public partial class TimeSheetAdapter : BaseAdapter
 	{
+		public TimeSheetAdapter(Lorrerex.Shared.Items.DbPointer dbPointer) : base(dbPointer)
+		{
+			TableName = "BRIRENEX_TRANS";
+		}
+
 		#region GetGroupBy
 		public override string GetGroupBy(IParam iparam)
 		{

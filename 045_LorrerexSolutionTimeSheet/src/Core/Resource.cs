@@ -213,7 +213,8 @@ namespace Lorrerex.Solution.TimeSheet.Core
             None,
             FullDay,
             HalfDay,
-            TwoHalfDay
+            TwoHalfDay,
+            BothSession = TwoHalfDay
         }
 
         public struct LocationCategory
@@ -226,7 +227,8 @@ namespace Lorrerex.Solution.TimeSheet.Core
         {
             TimeRange,
             SecondThird,
-            InOut
+            InOut,
+            Private = TimeRange
         }
 
         /// <summary>

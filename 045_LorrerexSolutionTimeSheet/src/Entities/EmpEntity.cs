@@ -16,6 +16,10 @@ namespace Lorrerex.Solution.TimeSheet.Entities
         [Field("PAY_TYPE", true)]
         public string PayType { get { return _payType; } set { Set("PAY_TYPE"); _payType = value; } }
 
+        string _payGroup = string.Empty;
+        [Field("PAY_GROUP", true)]
+        public string PayGroup { get { return _payGroup; } set { Set("PAY_GROUP"); _payGroup = value; } }
+
         string _workGroup = string.Empty;
         [Field("WORKGROUP", true)]
         public string WorkGroup { get { return _workGroup; } set { Set("WORKGROUP"); _workGroup = value; } }

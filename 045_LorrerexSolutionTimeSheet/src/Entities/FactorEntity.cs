@@ -1,9 +1,6 @@
 using System;
-using Lorrerex.Data.Data;
-using Lorrerex.Misc.Interface;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Data.Query;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 namespace Lorrerex.Solution.TimeSheet.Entities
 {
     /// <summary>

@@ -14,6 +14,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
         const string _key = "ID";
 
         public JobSheetEntity() : base(_table, _key) { }
+        public JobSheetEntity(string table, string key) : base(table, key) { }
 
         [Field("ID", true)]
         public int? Id { get; set; }

@@ -65,6 +65,9 @@ namespace Lorrerex.Solution.TimeSheet.Entities
             set { Set(_key); _id = value; }
         }
 
+        [Field("EMP_NAME", false, ReadOnly = true)]
+        public string EmpName { get; set; }
+
         [Field("EMP_NO", true, "Employee No", 1)]
         public string EmpNo
         {

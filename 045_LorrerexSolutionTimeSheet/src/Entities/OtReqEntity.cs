@@ -81,6 +81,9 @@ namespace Lorrerex.Solution.TimeSheet.Entities
             get; set;
         }
 
+        [Field("EMP_NAME", false, ReadOnly = true)]
+        public string EmpName { get; set; }
+
         [Field("EMP_NO", true, "Employee No", 1)]
         public string EmpNo
         {

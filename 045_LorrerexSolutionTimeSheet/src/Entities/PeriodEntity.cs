@@ -1,7 +1,5 @@
 using System;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Interface;
-using Lorrerex.Data.Query;
 namespace Lorrerex.Solution.TimeSheet.Entities
 {
     /// <summary>

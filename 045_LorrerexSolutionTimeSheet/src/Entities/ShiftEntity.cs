@@ -13,7 +13,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// rounding lists, must itself be serializable.
     /// </summary>
     [Serializable()]
-    public class ShiftEntity : Lorrerex.Solution.Shared.Entities.BaseEntity, IShiftEntity
+    public class ShiftEntity : BaseEntity, IShiftEntity
     {
         private const string _table = "BRIRENEX_SHIFT";
         private const string _key = "ID";

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Lorrerex.Misc.Interface;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Data.Query;
-using Lorrerex.Data.Data;
 namespace Lorrerex.Solution.TimeSheet.Entities
 {
     /// <summary>

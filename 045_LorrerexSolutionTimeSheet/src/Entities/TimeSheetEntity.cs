@@ -4,7 +4,7 @@ using System.ComponentModel;
 using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 
 namespace Lorrerex.Solution.TimeSheet.Entities
@@ -99,6 +99,9 @@ namespace Lorrerex.Solution.TimeSheet.Entities
 		/// </summary>
 		[Field("ID", true, "", 0)]
 		public int? Id { get; set; }
+
+		[Field("EMP_NAME", false, ReadOnly = true)]
+		public string EmpName { get; set; }
 
 		[Field("EMP_NO", true, "EmpNo", 1)]
 		public string EmpNo

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Lorrerex.Data.SqlClient;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Flows;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.TimeSheet.Params;
+using ApprovalParam = Lorrerex.Solution.TimeSheet.Params.ApprovalParam;
+using EmpParam = Lorrerex.Solution.TimeSheet.Params.EmpParam;
 using Exception = System.Exception;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers

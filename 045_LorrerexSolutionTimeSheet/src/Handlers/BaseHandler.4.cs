@@ -6,18 +6,9 @@ using System.Dynamic;
 using System.Data;
 using System.Data.SqlClient;
 
-using Lorrerex.Solution.TimeSheet.Parser;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Sessions;
-using Lorrerex.Solution.Shared.Domains.Models;
-using Lorrerex.Solution.Shared.Domains.Interfaces;
-using Lorrerex.Solution.Shared.Exceptions;
-using Lorrerex.Solution.Shared.Resources;
 using Lorrerex.Solution.TimeSheet;
 
-using Lorrerex.Data.Database.Connection;
-using Lorrerex.Data.Database.Extension;
-using Lorrerex.Data.Database.Command;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {
@@ -27,6 +18,11 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
         /// Rules whose EmpValue lists an attribute value matching the employee are returned; if
         /// none match, the rules with no values are returned instead.
         /// </summary>
+        public IEnumerable<T> FilterEmp<T>(dynamic sheet, IEnumerable<T> items)
+        {
+            return FilterEmp<T>(sheet, items.Cast<dynamic>());
+        }
+
         public IEnumerable<T> FilterEmp<T>(dynamic sheet, IEnumerable<dynamic> items)
         {
             var emps = items.Where(ent => !string.IsNullOrEmpty(ent.EmpField));

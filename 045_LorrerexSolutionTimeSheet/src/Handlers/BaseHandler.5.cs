@@ -8,6 +8,11 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 {
 	public partial class BaseHandler : Lorrerex.Solution.Shared.Handlers.BaseHandler
 	{
+		public IEnumerable<T> FilterLeave<T>(dynamic sheet, IEnumerable<T> items)
+		{
+			return FilterLeave<T>(sheet, items.Cast<dynamic>());
+		}
+
 		public IEnumerable<T> FilterLeave<T>(dynamic sheet, IEnumerable<dynamic> items)
 		{
 			// When no rule names any leave type, every rule applies, so all items are returned

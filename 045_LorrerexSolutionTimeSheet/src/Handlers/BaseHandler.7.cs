@@ -3,7 +3,7 @@ using Lorrerex.Data;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {
-    public class BaseHandler : Lorrerex.Solution.Shared.Handlers.BaseHandler
+    public partial class BaseHandler : Lorrerex.Solution.Shared.Handlers.BaseHandler
     {
         public void RoundByHours(dynamic time, dynamic setting)
         {

@@ -2,7 +2,6 @@ using System;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.TimeSheet.Tokens;
-using Lorrerex.Shared.Formats;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 
@@ -83,7 +82,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
         /// therefore needs 48 rows of 60 minutes. For example, 22:30 to 01:15 marks row 22 from
         /// minute 30 through row 25, minute 14.
         /// </summary>
-        protected bool[,] WriteTimeLine(TimeSpan timeIn, TimeSpan timeOut, bool[,] timeLine, bool value)
+        protected bool[,] WriteTimeLine(TimeSpan timeIn, TimeSpan timeOut, bool[,] timeLine, bool value = true)
         {
             if (timeIn > timeOut) timeOut = timeOut.Add(new TimeSpan(1, 0, 0, 0));
             int hourIn = timeIn.Days == 1 ? (timeIn.Hours + 24) : timeIn.Hours;
@@ -104,7 +103,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
         /// Marks at most ceil(hour * 60) minutes from timeIn, so 1.5 caps at 90 minutes. Unlike the
         /// other overload, the day part of timeIn is ignored here.
         /// </summary>
-        protected bool[,] WriteTimeLine(TimeSpan timeIn, TimeSpan timeOut, double hour, bool[,] timeLine, bool value)
+        protected bool[,] WriteTimeLine(TimeSpan timeIn, TimeSpan timeOut, double hour, bool[,] timeLine, bool value = true)
         {
             int minute = ((double)Math.Ceiling(hour * 60)).ToInt();
             if (timeIn > timeOut) timeOut = timeOut.Add(new TimeSpan(1, 0, 0, 0));

@@ -5,7 +5,7 @@ using Lorrerex.Solution.TimeSheet.Tokens;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {
-    public class BaseHandler : Shared.Handlers.BaseHandler
+    public partial class BaseHandler : Shared.Handlers.BaseHandler
     {
         public DataTable Table;
         public int CurrentRowIndex;

@@ -12,6 +12,7 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Params;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
 
 
 namespace Lorrerex.Solution.TimeSheet.Handlers

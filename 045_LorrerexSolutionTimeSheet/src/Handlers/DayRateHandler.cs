@@ -4,7 +4,6 @@ using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Data;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Solution.Shared.Domains;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Core;

@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using Lorrerex.Misc;
 using Lorrerex.Data;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Solution.Shared.Domains;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Core;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 
 
 namespace Lorrerex.Solution.TimeSheet.Handlers

@@ -8,6 +8,7 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Params;
+using EmpParam = Lorrerex.Solution.TimeSheet.Params.EmpParam;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {

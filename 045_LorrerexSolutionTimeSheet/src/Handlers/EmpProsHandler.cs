@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared;

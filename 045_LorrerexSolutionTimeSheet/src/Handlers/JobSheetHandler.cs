@@ -13,9 +13,8 @@ using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Helper;
-using Lorrerex.Shared.Helper;
 using Lorrerex.Shared.Items;
+using BaseEntity = Lorrerex.Solution.TimeSheet.Entities.BaseEntity;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {

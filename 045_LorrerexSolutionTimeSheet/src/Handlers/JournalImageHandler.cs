@@ -3,7 +3,6 @@ using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Adapters;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;

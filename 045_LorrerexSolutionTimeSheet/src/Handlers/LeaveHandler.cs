@@ -7,13 +7,12 @@ using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared.Adapters;
-using Lorrerex.Shared.Adapters.Codes;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {

@@ -11,7 +11,8 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
+using LieuEntity = Lorrerex.Solution.Shared.Entities.LieuEntity;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {

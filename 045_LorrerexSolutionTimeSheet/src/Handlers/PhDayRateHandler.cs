@@ -4,7 +4,6 @@ using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared;

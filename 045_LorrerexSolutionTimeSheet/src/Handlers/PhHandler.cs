@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Adapters;

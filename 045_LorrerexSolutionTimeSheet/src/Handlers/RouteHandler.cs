@@ -1,7 +1,6 @@
 using System.Transactions;
 using Lorrerex.Data;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Extensions;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Interfaces;

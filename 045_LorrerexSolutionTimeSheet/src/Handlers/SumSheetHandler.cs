@@ -6,7 +6,6 @@ using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;

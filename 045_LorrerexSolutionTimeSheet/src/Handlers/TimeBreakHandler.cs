@@ -7,7 +7,6 @@ using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Adapters;
@@ -17,6 +16,7 @@ using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Params;
+using Extensions = Lorrerex.Misc.Extensions;
 
 namespace Lorrerex.Solution.TimeSheet.Handlers
 {

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Data;
-using Lorrerex.Data.Interfaces;
-using Lorrerex.Data.Items;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.Language;

@@ -12,7 +12,6 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
     using Lorrerex.Misc.Attributes;
     using Lorrerex.Shared;
     using Lorrerex.Shared.Items;
-    using Lorrerex.Shared.Parameters;
     using Lorrerex.Solution.Shared.Items;
     using Lorrerex.Solution.Shared.Tokens;
     using Lorrerex.Solution.TimeSheet.Adapters;
@@ -105,7 +104,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             TimeSheetAdapter ad = new TimeSheetAdapter(DbPointer);
             return ad.Update(ent, true);
         }
-        public int UpdateStatus(TimeSheetEntity ent, TimeSheetParam prm, string status)
+        public int UpdateStatus(TimeSheetEntity ent, TimeSheetParam prm, string status = "")
         {
             TimeSheetAdapter ad = new TimeSheetAdapter(DbPointer);
             return ad.UpdateStatus(ent, prm, status, CredentialToken);

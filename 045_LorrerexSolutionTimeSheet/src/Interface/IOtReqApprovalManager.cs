@@ -3,14 +3,12 @@ using System.Transactions;
 using System.Data.SqlClient;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Language;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Data;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
-using Lorrerex.Solution.TimeSheet.Helpers;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Tokens;
 

@@ -4,14 +4,12 @@ using System.Linq.Expressions;
 using Lorrerex.Data;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Language;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Helpers;
 
 namespace Lorrerex.Solution.TimeSheet.Interfaces
 {

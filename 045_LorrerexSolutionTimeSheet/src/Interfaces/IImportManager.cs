@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using Lorrerex.Data;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Language;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Managers;

@@ -3,7 +3,7 @@ using Lorrerex.Solution.TimeSheet.Entities;
 
 namespace Lorrerex.Solution.TimeSheet.Interfaces
 {
-	public interface IJobSheetHandler
+	public partial interface IJobSheetHandler
 	{
         /// <summary>
         /// Saves a job sheet; returns a count or id.

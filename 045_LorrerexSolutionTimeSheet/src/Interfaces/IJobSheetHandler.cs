@@ -9,7 +9,7 @@ namespace Lorrerex.Solution.TimeSheet.Interfaces
     /// <summary>
     /// Reads job sheet records by query parameters, either as one entity or as a sequence.
     /// </summary>
-    public interface IJobSheetHandler
+    public partial interface IJobSheetHandler
     {
         /// <summary>
         /// Returns the first matching record; an empty result does not yield null.

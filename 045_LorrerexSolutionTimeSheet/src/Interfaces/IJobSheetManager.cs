@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Transactions;
 using Lorrerex.Data;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Entities;

@@ -1,14 +1,11 @@
 using Lorrerex.Data;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Helpers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Tokens;
-using Lorrerex.Solution.TimeSheet.ViewModels;
 using Lorrerex.Solution.Language;
 
 namespace Lorrerex.Solution.TimeSheet.Interfaces

@@ -1,13 +1,11 @@
 using System.Transactions;
 using Lorrerex.Data;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Items;
-using Lorrerex.Solution.TimeSheet.Helpers;
 using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.TimeSheet.Params;
 using System.Data;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Transactions;
 using Lorrerex.Data;
-using Lorrerex.Misc.Helpers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Adapters;

@@ -7,16 +7,16 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using Lorrerex.Solution.Shared.Resources;
-using Lorrerex.Solution.Shared.Tokens.TimeSheet;
 using Lorrerex.Solution.TimeSheet.Core;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Params.Access;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Params;
+using ApprovalHandler = Lorrerex.Solution.TimeSheet.Handlers.ApprovalHandler;
+using ApprovalParam = Lorrerex.Solution.TimeSheet.Params.ApprovalParam;
+using BaseHandler = Lorrerex.Solution.TimeSheet.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {

@@ -18,6 +18,9 @@ using System;
 using System.Linq;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.TimeSheet.Adapters;
+using ApprovalHandler = Lorrerex.Solution.TimeSheet.Handlers.ApprovalHandler;
+using BaseHandler = Lorrerex.Solution.TimeSheet.Handlers.BaseHandler;
+using EmpHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpHandler;
 using EmpParam = Lorrerex.Solution.TimeSheet.Params.EmpParam;
 using ApprovalParam = Lorrerex.Solution.TimeSheet.Params.ApprovalParam;
 

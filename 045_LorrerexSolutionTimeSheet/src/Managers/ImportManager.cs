@@ -13,11 +13,10 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Resource;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Adapters;
 using Lorrerex.Solution.TimeSheet.Core;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
@@ -25,7 +24,11 @@ using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Tokens;
-using Lorrerex.Solution.TimeSheet.Utils.Resource;
+using EmpEntity = Lorrerex.Solution.TimeSheet.Entities.EmpEntity;
+using LeaveEntity = Lorrerex.Solution.TimeSheet.Entities.LeaveEntity;
+using CalendarHandler = Lorrerex.Solution.TimeSheet.Handlers.CalendarHandler;
+using PhHandler = Lorrerex.Solution.TimeSheet.Handlers.PhHandler;
+using WorkDayHandler = Lorrerex.Solution.TimeSheet.Handlers.WorkDayHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {
@@ -2555,6 +2558,14 @@ namespace Lorrerex.Solution.TimeSheet.Managers
         /// <summary>
         /// Only these four employee fields map to codes. Any other name gives an empty code.
         /// </summary>
+        /// <summary>
+        /// The employee code columns GetCode reads.
+        /// </summary>
+        protected static readonly Dictionary<string, string> EmpCodes = new Dictionary<string, string>
+        {
+            { "Branch", "BRANCH_CODE" }, { "Division", "DIVISION_CODE" }, { "CostCentre", "COST_CENTRE_CODE" }, { "Location", "LOCATION_CODE" }
+        };
+
         protected virtual string GetCode(Entity ent, string empCode)
         {
             string code = string.Empty;

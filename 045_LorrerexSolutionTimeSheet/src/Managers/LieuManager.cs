@@ -15,6 +15,8 @@ using Lorrerex.Solution.TimeSheet.Tokens;
 
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
+using LieuHandler = Lorrerex.Solution.TimeSheet.Handlers.LieuHandler;
+using LieuEntity = Lorrerex.Solution.Shared.Entities.LieuEntity;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {

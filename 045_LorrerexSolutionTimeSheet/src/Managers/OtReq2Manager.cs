@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Exceptions;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
@@ -18,6 +17,7 @@ using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.Shared.Params;
 using System.Linq;
 using Lorrerex.Solution.Shared.Entities;
+using RouteManager = Lorrerex.Solution.TimeSheet.Managers.Approval.RouteManager;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {
@@ -916,10 +916,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                     BreakTiHrs = breakTiHrs,
                     DeductedHrs = deductedHrs
                 };
-                var itm = new OtReq2Item { OtReqs = new List<OtReq2Entity>() };
-                itm.OtReqs.Add(ent);
+                var total = new OtReq2Item { OtReqs = new List<OtReq2Entity>() };
+                total.OtReqs.Add(ent);
 
-                itms.Add(itm);
+                itms.Add(total);
             }
         }
 

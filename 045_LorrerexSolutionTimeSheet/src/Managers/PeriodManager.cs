@@ -7,7 +7,6 @@ using Lorrerex.Solution.Shared.Params;
 
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Exporter;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Tokens;
@@ -16,7 +15,6 @@ using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 
 using FlexCel.Core;
-using FlxMsg;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {

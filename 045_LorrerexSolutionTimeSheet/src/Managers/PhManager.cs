@@ -9,7 +9,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 
 using Lorrerex.Solution.TimeSheet.Handlers;
-using Lorrerex.Solution.TimeSheet.Exporter;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Items;
@@ -19,7 +18,7 @@ using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 
 using FlexCel.Core;
-using FlxMsg;
+using PhHandler = Lorrerex.Solution.TimeSheet.Handlers.PhHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {

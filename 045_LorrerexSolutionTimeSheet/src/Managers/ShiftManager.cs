@@ -4,9 +4,7 @@ using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.TimeSheet.Adapters;
-using Lorrerex.Solution.TimeSheet.Constants;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.TimeSheet.Enums;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Items;
@@ -15,15 +13,12 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Tokens;
-using Lorrerex.Solution.Shared.Exceptions;
-using Lorrerex.Data.SqlServer;
 using Lorrerex.Data;
 using System.Data.SqlClient;
-using Lorrerex.Solution.TimeSheet.Locales;
 using System.Data;
 using System.Globalization;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Data.Entities;
+using CalendarEntity = Lorrerex.Solution.TimeSheet.Entities.CalendarEntity;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {
@@ -70,7 +65,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
         /// Work group and shift are filtered by the query, while the weekday is filtered in memory
         /// below so a blank-weekday row can serve as a fallback.
         /// </summary>
-        public ShiftEntity GetEntity(string workGroup, string shift,string weekDay, bool loadProfile)
+        public ShiftEntity GetEntity(string workGroup, string shift,string weekDay, bool loadProfile = true)
         {
             ShiftParam param = new ShiftParam();
             param.Query.WorkGroup = string.IsNullOrEmpty(workGroup) ? "_Blank" : workGroup;

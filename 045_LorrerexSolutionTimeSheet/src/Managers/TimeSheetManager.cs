@@ -22,6 +22,12 @@ using Lorrerex.Solution.TimeSheet.Notify;
 using Lorrerex.Solution.TimeSheet.Push;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Misc.Utils;
+using ApprovalEntity = Lorrerex.Solution.Shared.Entities.ApprovalEntity;
+using ApprovalHandler = Lorrerex.Solution.TimeSheet.Handlers.ApprovalHandler;
+using BaseHandler = Lorrerex.Solution.TimeSheet.Handlers.BaseHandler;
+using CalendarHandler = Lorrerex.Solution.TimeSheet.Handlers.CalendarHandler;
+using CodeHandler = Lorrerex.Solution.TimeSheet.Handlers.CodeHandler;
+using WorkDayHandler = Lorrerex.Solution.TimeSheet.Handlers.WorkDayHandler;
 using EmpEntity = Lorrerex.Solution.TimeSheet.Entities.EmpEntity;
 using EmpHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpHandler;
 

@@ -12,6 +12,7 @@ using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Tokens;
+using EmpHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Managers
 {

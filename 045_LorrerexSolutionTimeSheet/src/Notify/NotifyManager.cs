@@ -42,7 +42,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
 
         public ResultItem Notify(OtReq2Item item, string action)
         {
-            ResultItem ret = null;
+            ResultItem ret = new ResultItem();
 
             item.LoginId = CredentialToken.LoginId;
             item.EmpNo = CredentialToken.EmpNo;
@@ -105,7 +105,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
                 item.TimeSheets.Add(i.TimeSheet);
             }
 
-            ResultItem ret = null;
+            ResultItem ret = new ResultItem();
             switch (action)
             {
                 case "Send":
@@ -147,7 +147,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
         /// </summary>
         public ResultItem BatchNotify(List<OtReq2Item> itms, string action)
         {
-            ResultItem ret = null;
+            ResultItem ret = new ResultItem();
 
             if (action == "Approve")
             {

@@ -1,6 +1,5 @@
 using System.Data;
 using System.Linq;
-using Lorrerex.Shared.EntityFieldValues;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;

@@ -3,7 +3,6 @@ using Lorrerex.Data;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
-using Lorrerex.Solution.Shared.Notify.Managers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Tokens;
 

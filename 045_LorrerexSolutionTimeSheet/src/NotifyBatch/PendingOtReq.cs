@@ -7,6 +7,7 @@ using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.Shared.Items;
+using NotifyItem = Lorrerex.Solution.TimeSheet.Items.NotifyItem;
 
 #endregion
 

@@ -1,11 +1,8 @@
-using Lorrerex.Shared.Extensions;
 
-using Tables = Lorrerex.Solution.TimeSheet.Tables;
 using Tokens = Lorrerex.Solution.TimeSheet.Tokens;
 using Items = Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Solution.TimeSheet.Utilities;
 
 namespace Lorrerex.Solution.TimeSheet.Push
 {

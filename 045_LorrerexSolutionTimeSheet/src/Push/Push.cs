@@ -3,8 +3,6 @@ using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Exceptions;
-using Lorrerex.Shared.Enums;
 using Lorrerex.Shared.Tokens;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Solution.TimeSheet.Entities;
@@ -16,6 +14,7 @@ using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Entities;
+using CredentialToken = Lorrerex.Solution.Shared.Tokens.CredentialToken;
 
 namespace Lorrerex.Solution.TimeSheet.Push
 {

@@ -6,6 +6,7 @@ using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.TimeSheet;
+using Resource = Lorrerex.Solution.Shared.Resource;
 
 #pragma warning disable CS0162 // 检测到无法访问的代码
 
@@ -34,7 +35,7 @@ namespace Lorrerex.Solution.TimeSheet.Push
         /// </summary>
         public ResultItem Push(TimeSheetItem item, string action)
         {
-            ResultItem result = null;
+            ResultItem result = new ResultItem();
 
             // These fields must be filled before dispatch because the Push classes read them from
             // the item. LoginId and EmpNo are the caller's, while RecordEmpNo and Key1 belong to
@@ -91,7 +92,7 @@ namespace Lorrerex.Solution.TimeSheet.Push
         /// </summary>
         public ResultItem PushOtReq(OtReq2Item item, string action)
         {
-            ResultItem result = null;
+            ResultItem result = new ResultItem();
 
             item.LoginId = this.CredentialToken.LoginId;
             item.EmpNo = this.CredentialToken.EmpNo;

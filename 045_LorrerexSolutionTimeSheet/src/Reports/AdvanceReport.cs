@@ -12,25 +12,15 @@ using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
-using Lorrerex.Solution.Shared.Memories;
-using Lorrerex.Solution.Shared.Messages;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Specifications.QueryExpressions;
-using Lorrerex.Solution.TimeSheet.Enums;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
-using Lorrerex.Solution.TimeSheet.Models;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Shared.Expressions;
-using Lorrerex.Shared.Exceptions;
-using Lorrerex.Shared.Helpers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.DataBases;
-using Lorrerex.Solution.TimeSheet.DataBases;
-using Lorrerex.Solution.TimeSheet.Strings;
 using Lorrerex.Solution.Shared.Reports;
+using AdvanceReportHandler = Lorrerex.Solution.TimeSheet.Handlers.AdvanceReportHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

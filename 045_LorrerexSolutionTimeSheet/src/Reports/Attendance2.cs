@@ -11,13 +11,13 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Shared.Sqls;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
+using CodeHandler = Lorrerex.Solution.TimeSheet.Handlers.CodeHandler;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

@@ -9,16 +9,12 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Shared.Sqls;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
-using Lorrerex.Solution.TimeSheet.Handlers.Setups;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Params.Import;
-using Utilities = Lorrerex.Solution.Shared.Utils.Utilities;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

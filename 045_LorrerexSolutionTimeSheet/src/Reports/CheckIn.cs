@@ -9,15 +9,13 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Shared.Sqls;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Params.Import;
-using Lorrerex.Solution.TimeSheet.Params.Setups;
+using CalendarParam = Lorrerex.Solution.TimeSheet.Params.CalendarParam;
+using EmpManager = Lorrerex.Solution.TimeSheet.Managers.EmpManager;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

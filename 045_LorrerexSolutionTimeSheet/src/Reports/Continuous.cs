@@ -10,13 +10,9 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Shared.Sqls;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Params.Setups;
-using Utilities = Lorrerex.Solution.Shared.Utils.Utilities;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

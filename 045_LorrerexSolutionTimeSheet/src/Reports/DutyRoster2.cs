@@ -5,10 +5,8 @@ using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.TimeSheet.Handlers;
-using Lorrerex.Solution.TimeSheet.Handlers.Setups;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Params.Setups;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

@@ -14,6 +14,7 @@ using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Tokens;
+using EmpProsHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpProsHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

@@ -8,8 +8,6 @@ using Lorrerex.Solution.TimeSheet.Handlers;
 using System.Data;
 using FlexCel.Report;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.TimeSheet.Resource;
-using Lorrerex.Shared.DLL;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

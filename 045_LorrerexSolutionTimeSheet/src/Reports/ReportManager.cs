@@ -1,6 +1,5 @@
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Attributes;
-using Lorrerex.Solution.Shared.Exceptions;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Entities;
@@ -8,9 +7,7 @@ using Lorrerex.Solution.TimeSheet.Entities;
 using FlexCel.Report;
 using FlexCel.Core;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Database;
 using System.Data.Sql;
-using Lorrerex.Shared.Media;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Params;
 using System.Xml.XPath;

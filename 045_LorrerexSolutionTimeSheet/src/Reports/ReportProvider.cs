@@ -3,12 +3,9 @@ using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Solution.Shared.Exceptions;
 using Lorrerex.Solution.TimeSheet.Handlers;
-using Lorrerex.Shared.DLL;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Token;
 using Lorrerex.Solution.Shared.Tokens;
 using System.Data.SqlClient;
 

@@ -10,14 +10,15 @@ using Lorrerex.Solution.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Shared.Utilities;
-using Lorrerex.Solution.TimeSheet.Data;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Tokens;
+using CodeHandler = Lorrerex.Solution.TimeSheet.Handlers.CodeHandler;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
+using EmpProsHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpProsHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.TimeSheet.Data;
 using Lorrerex.Solution.TimeSheet.Items;
 
 namespace Lorrerex.Solution.TimeSheet.Reports

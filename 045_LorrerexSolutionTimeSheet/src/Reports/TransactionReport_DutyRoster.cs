@@ -15,7 +15,6 @@ using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Reports.FlexCel;
 
 using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;
@@ -23,6 +22,9 @@ using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Reports;
+using CodeHandler = Lorrerex.Solution.TimeSheet.Handlers.CodeHandler;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
+using LeaveParam = Lorrerex.Solution.TimeSheet.Params.LeaveParam;
 
 namespace Lorrerex.Solution.TimeSheet.Reports
 {

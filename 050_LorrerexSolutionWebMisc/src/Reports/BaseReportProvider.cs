@@ -5,7 +5,7 @@ using FlexCel.XlsAdapter;
 using System;
 using System.IO;
 using System.Web;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
 

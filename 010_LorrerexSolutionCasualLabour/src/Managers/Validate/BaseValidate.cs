@@ -4,7 +4,6 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.CasualLabour.Items;
 using Lorrerex.Solution.CasualLabour.Handlers;
 using Lorrerex.Solution.CasualLabour.Interfaces;
-using Lorrerex.Solution.CasualLabour.Managers.Access;
 
 namespace Lorrerex.Solution.CasualLabour.Managers.Validate
 {

@@ -2,17 +2,11 @@ using System;
 using System.Linq;
 
 using Lorrerex.Solution.CasualLabour.Items;
-using Lorrerex.Solution.CasualLabour.Access;
-using Lorrerex.Solution.CasualLabour.Facades.Vo;
-using Lorrerex.Solution.CasualLabour.Managers.Access;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Misc;
-using Lorrerex.Data;
 using Lorrerex.Solution.CasualLabour.Tokens;
-using Lorrerex.Solution.Shared.Facades.Qo;
-using Lorrerex.Solution.Shared.Managers.BasicSetting;
 
 namespace Lorrerex.Solution.CasualLabour.Managers.Validate
 {

@@ -1,5 +1,4 @@
 using Lorrerex.Solution.CasualLabour.Items;
-using Lorrerex.Solution.CasualLabour.Access;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.CasualLabour.Managers.Validate

@@ -1,4 +1,3 @@
-using Lorrerex.Data;
 using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.Solution.CasualLabour.Params.Querys

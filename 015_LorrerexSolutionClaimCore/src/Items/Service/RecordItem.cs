@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Lorrerex.Solution.Shared.Active;
 using Lorrerex.Solution.Shared.Items.Service;
 using Lorrerex.Solution.Shared.Managers.Approval;
 

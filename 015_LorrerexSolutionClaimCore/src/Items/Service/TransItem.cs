@@ -17,7 +17,7 @@ namespace Lorrerex.Solution.Claim.Core.Items.Service
         public String Level { get; set; }
         public String Approved { get; set; }
         public Double TotalAmount { get; set; }
-        public CodeEntity ClaimCode { get; set; }
+        public Entities.CodeEntity ClaimCode { get; set; }
         public EmployeeEntity Employee { get; set; }
         public List<RecordItem> Records { get; set; }
         public List<MailLogEntity> Mails { get; set; }

@@ -29,4 +29,13 @@ namespace Lorrerex.DbUtil
     {
         public const int DB_SQL = DBSource.MSSQL;
     }
+
+    /// <summary>
+    /// The same values by the names the payslip pages use.
+    /// </summary>
+    public static class DataSourceDBList
+    {
+        public const int MSSQL = DBSource.MSSQL;
+        public const int ORACLE = DBSource.Oracle;
+    }
 }

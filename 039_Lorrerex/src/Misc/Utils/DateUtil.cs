@@ -4,6 +4,16 @@ namespace Lorrerex.Misc.Utils
 {
     public static class DateUtil
     {
+        public static DateTime GetMonthFirstDate(DateTime date)
+        {
+            return new DateTime(date.Year, date.Month, 1);
+        }
+
+        public static DateTime GetMonthLastDate(DateTime date)
+        {
+            return GetMonthFirstDate(date).AddMonths(1).AddDays(-1);
+        }
+
         /// <summary>
         /// Whole days from startDate to endDate (negative when endDate is earlier).
         /// </summary>

@@ -15,9 +15,9 @@ namespace Lorrerex.Misc.Utils
     {
         private static readonly byte[] Salt = Encoding.ASCII.GetBytes("Lorrerex.Misc.EncryptUtil");
 
-        private static Aes CreateAes()
+        private static Aes CreateAes(string setting = "EncryptKey")
         {
-            string pass = ConfigUtil.Key("EncryptKey");
+            string pass = ConfigUtil.Key(setting);
             var derive = new Rfc2898DeriveBytes(pass.Length == 0 ? "Lorrerex" : pass, Salt, 1000);
             var aes = Aes.Create();
             aes.Key = derive.GetBytes(32);
@@ -27,7 +27,26 @@ namespace Lorrerex.Misc.Utils
 
         public static string AesEncrypt(string plain)
         {
-            using (var aes = CreateAes())
+            return AesEncrypt(plain, "EncryptKey");
+        }
+
+        /// <summary>
+        /// The outer layer of the two-factor links, under the "EncryptKey2" setting; AesDecrypt2 reads it.
+        /// </summary>
+        public static string AesEncrypt2(string plain)
+        {
+            return AesEncrypt(plain, "EncryptKey2");
+        }
+
+        public static string AesDecrypt2(string cipher)
+        {
+            string plain;
+            return TryDecrypt(cipher, out plain, "EncryptKey2") ? plain : cipher;
+        }
+
+        private static string AesEncrypt(string plain, string setting)
+        {
+            using (var aes = CreateAes(setting))
             using (var enc = aes.CreateEncryptor())
             {
                 byte[] data = Encoding.UTF8.GetBytes(plain ?? "");
@@ -44,14 +63,14 @@ namespace Lorrerex.Misc.Utils
             return TryDecrypt(cipher, out plain) ? plain : cipher;
         }
 
-        private static bool TryDecrypt(string cipher, out string plain)
+        private static bool TryDecrypt(string cipher, out string plain, string setting = "EncryptKey")
         {
             plain = "";
             if (string.IsNullOrEmpty(cipher)) return true;
             string text = cipher.Contains("%") ? HttpUtility.UrlDecode(cipher) : cipher;
             try
             {
-                using (var aes = CreateAes())
+                using (var aes = CreateAes(setting))
                 using (var dec = aes.CreateDecryptor())
                 {
                     byte[] data = Convert.FromBase64String(text.Replace(' ', '+'));

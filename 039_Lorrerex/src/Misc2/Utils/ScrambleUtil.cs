@@ -1,5 +1,8 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
+using Lorrerex.Misc;
+using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Misc2.Utils
 {
@@ -24,6 +27,15 @@ namespace Lorrerex.Misc2.Utils
         public static string GetLoginKey()
         {
             return System.Guid.NewGuid().ToString("N");
+        }
+
+        /// <summary>
+        /// The key the version-3 API knows this server by (setting "ApiKey"), the caller's
+        /// address, and the minutes a token lasts (setting "ApiKeyMinutes", 20 when unset).
+        /// </summary>
+        public static Tuple<string, string, int> GetApiKeys(string ip)
+        {
+            return Tuple.Create(ConfigUtil.Key("ApiKey"), ip, ConfigUtil.Key("ApiKeyMinutes").ToIntNull() ?? 20);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lorrerex.Dal.Advanced;
 using Lorrerex.Shared;
 
 namespace Lorrerex.Solution.Shared.Core.Entities

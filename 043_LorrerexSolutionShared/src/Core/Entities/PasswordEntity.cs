@@ -1,7 +1,5 @@
 using System;
-using Lorrerex.Dal.Advanced;
 using Lorrerex.Shared;
-using Lorrerex.Solution.Shared.Core.Operations;
 
 namespace Lorrerex.Solution.Shared.Core.Entities
 {

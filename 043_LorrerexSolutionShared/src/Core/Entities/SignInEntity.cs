@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Lorrerex.Dal.Advanced;
 using Lorrerex.Shared;
-using Lorrerex.Solution.Shared.Core.Operations;
 
 namespace Lorrerex.Solution.Shared.Core.Entities
 {

@@ -10,6 +10,7 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.PayrollMerge;

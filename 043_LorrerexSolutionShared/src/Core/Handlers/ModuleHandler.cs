@@ -7,7 +7,6 @@ using System.Data;
 
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Core.Entities;
-using Lorrerex.Solution.Shared.Core.Collections;
 using Lorrerex.Solution.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Managers;

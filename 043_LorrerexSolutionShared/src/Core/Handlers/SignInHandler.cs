@@ -1,3 +1,4 @@
+using static Lorrerex.Shared.Resource.Messages;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -6,7 +7,6 @@ using System.Reflection;
 using System.IO;
 using System.Security.Cryptography;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
@@ -20,7 +20,6 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Params.Querys;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Resource;
 using Lorrerex.Solution.Shared.PayrollMerge;
 
 using System.Globalization;

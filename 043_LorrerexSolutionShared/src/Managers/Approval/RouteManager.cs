@@ -4,12 +4,10 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Services;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.SQL;
 
 namespace Lorrerex.Solution.Shared.Managers.Approval
 {

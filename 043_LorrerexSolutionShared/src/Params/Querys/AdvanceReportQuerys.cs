@@ -29,5 +29,6 @@ namespace Lorrerex.Solution.Shared.Params.Querys
         public string Sql = string.Empty;
         public string SubQuery = string.Empty;
         public string LogInPeriod = string.Empty;
+        public double? Amount1 = null;
     }
 }

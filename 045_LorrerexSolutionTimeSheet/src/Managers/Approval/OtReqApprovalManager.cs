@@ -1,10 +1,8 @@
 using System;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Shared.Extensions;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Interface;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;

@@ -1,7 +1,4 @@
-using Lorrerex.Data.Database;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Extensions;
-using Lorrerex.Shared.Interface;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;

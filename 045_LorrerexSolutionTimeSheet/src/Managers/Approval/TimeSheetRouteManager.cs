@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Data.Database;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Extensions;
-using Lorrerex.Shared.Interface;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;

@@ -2,8 +2,8 @@
 
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Shared.Resource;
 using Lorrerex.Solution.TimeSheet.Tokens;
+using static Lorrerex.Shared.Resource;
 
 namespace Lorrerex.Solution.TimeSheet.Managers.Validate
 {

@@ -1,9 +1,9 @@
 #region Explorer.Explorer
 
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Resource;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Tokens;
+using static Lorrerex.Shared.Resource;
 
 namespace Lorrerex.Solution.TimeSheet.Managers.Validate
 {

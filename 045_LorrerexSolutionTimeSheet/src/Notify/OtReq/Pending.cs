@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using Lorrerex.Solution.Shared.Notify.Managers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Tokens;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Lorrerex.Solution.Shared.Notify.Managers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;

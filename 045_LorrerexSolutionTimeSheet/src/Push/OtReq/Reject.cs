@@ -1,14 +1,8 @@
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Data.Utility.SQLSchemaCompare;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Protocols;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Managers.Push;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using Lorrerex.Solution.Misc.Query;
-using Lorrerex.Solution.Misc.SMTP;
-using Lorrerex.Shared.Utilities;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Tokens;
 

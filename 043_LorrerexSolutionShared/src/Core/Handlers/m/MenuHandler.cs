@@ -1,9 +1,9 @@
+using Lorrerex.Misc;
 using System;
 using System.IO;
 using System.ServiceModel;
 using System.Data;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
 
 

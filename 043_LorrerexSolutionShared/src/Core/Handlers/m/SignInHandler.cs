@@ -1,8 +1,7 @@
+using Lorrerex.Misc;
 using System;
 using System.Linq;
-using Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resources.Languages;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Items.n;
 using Lorrerex.Solution.Shared.Handlers;
@@ -23,7 +22,7 @@ namespace Lorrerex.Solution.Shared.Core.Handlers.m
             handler.Param.Year = year;
             handler.Param.Month = month;
             handler.Param.Company = company;
-            var ret = handler.TryLogin();
+            var ret = handler.TryLogin(null);
 
             if (ret.IsLogin)
             {

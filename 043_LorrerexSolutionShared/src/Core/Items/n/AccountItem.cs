@@ -1,16 +1,12 @@
 using System.Collections.Generic;
-using Lorrerex.Shared.Types;
-using Lorrerex.Misc.ExEnum;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Components.Handlers.Common;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Adapters;
-using Lorrerex.Solution.Shared.Components.Items.Common;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Shared.Items;

@@ -1,5 +1,4 @@
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Json;
 namespace Lorrerex.Solution.Shared.Core.Items.n
 {
     /// <summary>

@@ -7,7 +7,6 @@ using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Items.Service;
-using Lorrerex.Solution.Shared.Enums;
 using Lorrerex.Solution.Shared.Params;
 
 namespace Lorrerex.Solution.Web.Service.Managers

@@ -1,0 +1,29 @@
+using System;
+using Lorrerex.Misc.Attributes;
+
+namespace Lorrerex.Solution.Shared.Entities
+{
+    /// <summary>
+    /// A row of CFG_PAGE.
+    /// </summary>
+    public class PageEntity : BaseEntity
+    {
+        private const string _table = "CFG_PAGE";
+        private const string _key = "ID";
+
+        public PageEntity() : base(_table, _key) { }
+
+        [Field("ID")]
+        public int? Id { get; set; }
+
+        private string _page = string.Empty;
+        [Field("PAGE")]
+        public string Page { get => _page; set { Set("PAGE"); _page = value; } }
+
+        private string _keyValue = string.Empty;
+        [Field("KEY")]
+        public string Key { get => _keyValue; set { Set("KEY"); _keyValue = value; } }
+
+        public PageLangEntity PageLangEntity { get; set; }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.Solution.Shared.Items;
+
+namespace Lorrerex.Solution.Shared.Params
+{
+    public class ActionDetailParam : BaseParam
+    {
+        public enum Fields { Default }
+        public enum OrderBys { Default }
+
+        public Fields Field;
+        public OrderBys OrderBy;
+        public Querys Query = new Querys();
+
+        public class Querys
+        {
+            public string Action;
+            public DateTime? GreaterEqualDate;
+            public DateTime? LesserEqualDate;
+            public int? LinkId;
+            public string Location;
+            public string Module;
+            public string UserId;
+        }
+    }
+}

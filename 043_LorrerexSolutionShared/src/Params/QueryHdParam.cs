@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.Solution.Shared.Items;
+
+namespace Lorrerex.Solution.Shared.Params
+{
+    public class QueryHdParam : BaseParam
+    {
+        public enum Fields { Default, DistinctCode, DistinctCodeDesc }
+        public enum OrderBys { Default }
+
+        public Fields Field;
+        public OrderBys OrderBy;
+        public Querys Query = new Querys();
+
+        public class Querys
+        {
+            public string Code;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lorrerex.Solution.Shared2.Params
+{
+    public class DashboardEmpParam : BaseParam
+    {
+        public enum Fields { Default }
+        public enum OrderBys { Default }
+
+        public Fields Field;
+        public OrderBys OrderBy;
+        public Querys Query = new Querys();
+
+        public class Querys
+        {
+            public int? Id;
+            public string EmpNo;
+        }
+    }
+}

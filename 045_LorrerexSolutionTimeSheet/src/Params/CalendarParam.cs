@@ -1,0 +1,6 @@
+namespace Lorrerex.Solution.TimeSheet.Params
+{
+    public class CalendarParam : Shared.Params.CalendarParam
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lorrerex.Solution.TimeSheet.Params.Querys
+{
+    public class ApprovalQuerys : Shared.Params.Querys.ApprovalQuerys
+    {
+        public string BatchNo;
+    }
+}
