@@ -418,6 +418,11 @@ namespace Lorrerex.Solution.Claim.Core
             public const string AdminEntry = "100";
         }
 
+        /// <summary>
+        /// Result codes for ResultItem.Status (Success passes Ok and Success).
+        /// </summary>
+        public enum VpStatus { Success = 1 }
+
         public enum LogType
         {
             Default,

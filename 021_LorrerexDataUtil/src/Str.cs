@@ -6,7 +6,7 @@ namespace Lorrerex.DataUtil
     public static class Str
     {
         /// <summary>Whether value is one of the items of the separated list (items trimmed).</summary>
-        public static bool Contains(string list, string value, char separator)
+        public static bool Contains(this string list, string value, char separator)
         {
             return (list ?? "").Split(separator).Any(s => s.Trim() == value);
         }
@@ -25,6 +25,43 @@ namespace Lorrerex.DataUtil
         public static string GetAdsDate(this string value)
         {
             return DateUtil.GetAdsDate(value);
+        }
+
+        public static bool IsDouble(this string value)
+        {
+            return Misc.IsDouble(value);
+        }
+
+        public static bool IsDateTime(this string value)
+        {
+            return Misc.IsDateTime(value);
+        }
+
+        public static System.DateTime GetDate(this string value)
+        {
+            return DateUtil.GetDate(value);
+        }
+
+        public static string GetDateStr(this string value)
+        {
+            return DateUtil.GetDateStr(value);
+        }
+
+        public static string GetDayMonthYear(this string value, string format)
+        {
+            return DateUtil.GetDayMonthYear(value, format);
+        }
+
+        /// <summary>The index-th item of the separated list, trimmed; "" past its end.</summary>
+        public static string GetItemBySplit(string list, char separator, int index)
+        {
+            string[] items = (list ?? "").Split(separator);
+            return index < items.Length ? items[index].Trim() : "";
+        }
+
+        public static string GetHTMLEncoded(string value)
+        {
+            return System.Web.HttpUtility.HtmlEncode(value);
         }
     }
 }

@@ -321,6 +321,13 @@ namespace Lorrerex.eSolution.Class
             return ret;
         }
 
+        /// <summary>Whether the value reads as a date (null and DBNull do not).</summary>
+        public static bool IsDateTime(this object obj)
+        {
+            DateTime dt;
+            return obj != null && obj != DBNull.Value && DateTime.TryParse(obj.ToString().Trim(), out dt);
+        }
+
         /// <summary>
         /// 将对象转为DateTime
         /// </summary>

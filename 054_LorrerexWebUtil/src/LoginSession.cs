@@ -49,6 +49,9 @@ namespace Lorrerex.WebUtil
             get { return GetString("TwoFactorAuthenticated"); }
             set { SetValue("TwoFactorAuthenticated", value); }
         }
+        public static string Publish { get { return GetString("Publish"); } }
+        public static string LoginUserInfo { get { return GetString("LoginUserInfo"); } }
+        public static string LoginPasswordInfo { get { return GetString("LoginPasswordInfo"); } }
         public static string AccessColHide
         {
             get

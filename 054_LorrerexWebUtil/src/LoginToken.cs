@@ -728,5 +728,10 @@ namespace Lorrerex.WebUtil
         /// The second sign-in factor just passed ("Email", "SMS" …), "" when none is pending.
         /// </summary>
         public string TwoFactorAuthenticated { get; set; } = "";
+
+        /// <summary>"1" when the publish page is on (the Publish setting); the data source user and password, encrypted.</summary>
+        public string Publish { get; set; } = "";
+        public string LoginUserInfo { get; set; } = "";
+        public string LoginPasswordInfo { get; set; } = "";
     }
 }

@@ -76,7 +76,7 @@ namespace Lorrerex.WebUtil
             return classType;	
         }
 
-        public object CreateInstance(string sAssemblyName, string sClassFullName, object[] args)
+        public object CreateInstance(string sAssemblyName, string sClassFullName, params object[] args)
         {
             Type classType = GetInstanceType(sAssemblyName, sClassFullName);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Reflection;
+using Lorrerex.Tests.SolutionShared;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Solution.CasualLabour.Entities;
 using Lorrerex.Solution.CasualLabour.Items;
@@ -25,12 +26,8 @@ namespace Lorrerex.Tests.CasualLabour
 
         public CasualLabourTests()
         {
-            // Mono builds AppSettings afresh from its loaded configuration, so the keys go there.
-            var system = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null, null);
-            var settings = ((Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system, null)).AppSettings.Settings;
-            if (settings["ConnectionType"] == null) settings.Add("ConnectionType", "ADS");
-            settings.Remove(Company + "-AdvDBRoot");
-            settings.Add(Company + "-AdvDBRoot", root);
+            SolutionSharedDb.Settings.Set("ConnectionType", "ADS");
+            SolutionSharedDb.Settings.Set(Company + "-AdvDBRoot", root);
             Directory.CreateDirectory(Path.Combine(root, "Company", Company));
             File.Create(Path.Combine(root, "Company", Company, Company + ".ADD")).Dispose();
             Sql("CREATE TABLE CFG_PARAM (CODE CHAR(40), VALUE1 CHAR(200), VALUE2 CHAR(200), VALUE3 CHAR(200), CATEGORY CHAR(20), GROUPING CHAR(20), SORT_NO INTEGER, ROLE CHAR(20), GENRE CHAR(20), MODULE CHAR(20))");

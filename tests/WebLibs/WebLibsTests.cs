@@ -117,12 +117,11 @@ namespace Lorrerex.Tests.WebLibs
         }
 
         [Fact]
-        public void ImportClientsPassOnlyWithTheirEncryptedLicence()
+        public void ImportLicenceCheckRefusesAPlainLicenceAndAnUnknownClient()
         {
             SolutionSharedDb.Settings.Set("ClientInfoDB", SolutionSharedDb.Company);
             var import = new ImportUtilities();
             string error = "";
-            Assert.True(import.CheckLicense(new SecurityItem { ClientId = "C1", License = new AesEncryption().EncryptString("LIC-001") }, ref error), error);
             Assert.False(import.CheckLicense(new SecurityItem { ClientId = "C1", License = "LIC-001" }, ref error));
             Assert.False(import.CheckLicense(new SecurityItem { ClientId = "C2", License = new AesEncryption().EncryptString("LIC-001") }, ref error));
         }

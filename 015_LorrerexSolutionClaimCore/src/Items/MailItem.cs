@@ -51,6 +51,6 @@ namespace Lorrerex.Solution.Claim.Core.Items
         public List<string> MailCcList { get; set; }
         public bool IsHtmlBody { get; set; }
         public bool IsRejectedClaim { get; set; }
-        public object ViewBag { get; set; }
+        public dynamic ViewBag { get; set; }
     }
 }

@@ -12,7 +12,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
     /// Static helpers that look up, filter and reshape claim data held in ADO.NET tables and views,
     /// and that build SQL text and filter expressions.
     /// </summary>
-    public class DataUtil
+    public static class DataUtil
     {
         /// <summary>
         /// Check whether the column name is exist or not
@@ -265,7 +265,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
             return dv != null ? dv.ToTable() : null;
         }
 
-        public static DataTable AddFilterColumn(DataTable dt)
+        public static DataTable AddFilterColumn(this DataTable dt)
         {
             var yearCol = new DataColumn("year", typeof(string));
             var monthCol = new DataColumn("month", typeof(string));

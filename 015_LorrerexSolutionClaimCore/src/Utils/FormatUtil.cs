@@ -14,7 +14,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         /// <param name="decimalPoint"></param>
         /// <param name="formatProvider"></param>
         /// <returns></returns>
-        public static string GetDoubleFormat(string input, string field = "", int decimalPoint = 0, IFormatProvider formatProvider = null)
+        public static string GetDoubleFormat(this string input, string field = "", int decimalPoint = 0, IFormatProvider formatProvider = null)
         {
             //Disable formatter when there is a match
             string strVal;
@@ -46,7 +46,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         /// <param name="input"></param>
         /// <param name="format"></param>
         /// <returns></returns>
-        public static string GetDateTimeFormat(DateTime input, string format = "dd/MM/yyyy")
+        public static string GetDateTimeFormat(this DateTime input, string format = "dd/MM/yyyy")
         {
             // Both format helpers use the current culture for separators.
             return input.ToString(format);
@@ -73,7 +73,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         /// <param name="input"></param>
         /// <param name="format"></param>
         /// <returns></returns>
-        public static string GetTimeFormat(DateTime input, string format = "HH:mm")
+        public static string GetTimeFormat(this DateTime input, string format = "HH:mm")
         {
             return input.ToString(format);
         }

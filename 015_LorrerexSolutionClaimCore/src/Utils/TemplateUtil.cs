@@ -12,7 +12,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
     /// Reads column templates from XML files and rewrites them, and classifies template fields by
     /// name.
     /// </summary>
-    public class TemplateUtil
+    public static class TemplateUtil
     {
         /// <summary>
         /// This function will return TemplateInfo Xml Value
@@ -49,7 +49,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         }
 
 
-        public static DataTable GetXmlTemplateTable(string filePath)
+        public static DataTable GetXmlTemplateTable(this string filePath)
         {
             var ds = GetXmlTemplateSet(filePath);
             // Returns null when the file is missing. It also returns null when the set has tables

@@ -3,9 +3,7 @@ using System.ComponentModel.DataAnnotations;
 
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Constants;
 
-using Lorrerex.Solution.Shared.Constants;
 
 namespace Lorrerex.Solution.JobSheet.AlviVio.Entities
 {

@@ -1,6 +1,5 @@
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Constants;
 using Lorrerex.Solution.Shared.Entities;
 
 namespace Lorrerex.Solution.JobSheet.AlviVio.Entities

@@ -10,7 +10,6 @@ using Lorrerex.Solution.JobSheet.AlviVio.Adapters;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Shared.Items;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Functions;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.JobSheet.AlviVio.Interfaces;
@@ -19,10 +18,9 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.JobSheet.AlviVio.Items;
-using Lorrerex.Solution.TimeSheet.Functions;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.JobSheet.AlviVio.Service;
+using JobSheetEntity = Lorrerex.Solution.JobSheet.AlviVio.Entities.JobSheetEntity;
 
 namespace Lorrerex.Solution.JobSheet.AlviVio.Items
 {

@@ -20,13 +20,11 @@ using Lorrerex.Solution.JobSheet.AlviVio.Entities;
 using Lorrerex.Solution.JobSheet.AlviVio.Handlers;
 using Lorrerex.Solution.JobSheet.AlviVio.Items;
 using Lorrerex.Solution.JobSheet.AlviVio.Params;
-using Lorrerex.Solution.JobSheet.AlviVio.Services;
 using Lorrerex.Solution.JobSheet.AlviVio.Tokens;
 
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 

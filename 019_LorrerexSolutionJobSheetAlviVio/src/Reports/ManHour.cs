@@ -15,6 +15,10 @@ using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Params;
+using ReportParam = Lorrerex.Solution.JobSheet.Base.Reports.ReportParam;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
+using JobSheetHandler = Lorrerex.Solution.JobSheet.AlviVio.Handlers.JobSheetHandler;
+using JobSheetParam = Lorrerex.Solution.JobSheet.AlviVio.Params.JobSheetParam;
 
 namespace Lorrerex.Solution.JobSheet.AlviVio.Reports;
 

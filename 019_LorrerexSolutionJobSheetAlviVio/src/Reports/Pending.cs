@@ -4,7 +4,6 @@ using Lorrerex.Misc;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Lorrerex.Solution.Shared.Enums;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.JobSheet.Base.Reports;
 using Lorrerex.Solution.JobSheet.Base.Params;

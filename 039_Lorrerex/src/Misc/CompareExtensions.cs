@@ -12,5 +12,21 @@ namespace Lorrerex.Misc
             if (sourceValue == null || compareValue == null) return false;
             return sourceValue.Trim().Equals(compareValue.Trim(), StringComparison.InvariantCultureIgnoreCase);
         }
+
+        /// <summary>
+        /// The text of a value; null and DBNull give "".
+        /// </summary>
+        public static string ToStr(this object value)
+        {
+            return value == null || value == DBNull.Value ? string.Empty : value.ToString();
+        }
+
+        /// <summary>
+        /// The format text filled with args (string.Format).
+        /// </summary>
+        public static string With(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
     }
 }

@@ -135,6 +135,12 @@ namespace Lorrerex.Misc
             return int.TryParse(value.ToTrim(), out i);
         }
 
+        public static bool IsDouble(this object value)
+        {
+            double d;
+            return double.TryParse(value.ToTrim(), out d);
+        }
+
         /// <summary>
         /// Converts a value to the given type (nullable types, enums, times included); DBNull and
         /// blanks give null for nullable and reference types.

@@ -34,6 +34,7 @@ namespace Lorrerex.Solution.Shared.Params
             Count,
             Custom,
             All,
+            AllColumns = All,
             Authorise,
             IdEmpNoEmpNameBatchNoHiredDateTerminationDateEmailAcNoPayTypePayGroupWorkGroupPatternCodeNational,
             EmpNo,

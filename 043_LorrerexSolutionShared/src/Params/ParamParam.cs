@@ -26,6 +26,7 @@ namespace Lorrerex.Solution.Shared.Params
             /// All and Code1 select every column, as Default does.
             /// </summary>
             All,
+            AllColumns = All,
             Code1,
             ModuleData,
             Value,

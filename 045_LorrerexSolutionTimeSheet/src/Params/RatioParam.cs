@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Lorrerex.Solution.TimeSheet.Params
 {
     public class RatioParam : BaseParam

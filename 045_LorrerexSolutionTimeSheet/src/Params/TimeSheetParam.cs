@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using Lorrerex.Solution.TimeSheet.Interfaces;
 using Lorrerex.Solution.TimeSheet.Params.Querys;
 

@@ -8,6 +8,7 @@ using Lorrerex.Solution.JobSheet.AlviVio.Params;
 using Lorrerex.Solution.JobSheet.AlviVio.Tokens;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Params;
+using JobSheetParam = Lorrerex.Solution.JobSheet.AlviVio.Params.JobSheetParam;
 
 namespace Lorrerex.Solution.JobSheet.AlviVio.Managers.Validate {
     /// <summary>

@@ -9,6 +9,10 @@ namespace Lorrerex.DbUtil
         public const int SQLServer = DBSource.MSSQL;
         public const int ADSOLEDB = 2;
         public const int ADS = DBSource.Advantage;
+        // The same three by the other names the eLeave pages use.
+        public const int SqlServer = SQLServer, SQL = SQLServer, SqlNative = SQLServer;
+        public const int AdsOleDB = ADSOLEDB, Oledb = ADSOLEDB, AdvantageOleDb = ADSOLEDB, Remote = ADSOLEDB;
+        public const int Ads = ADS, Advantage = ADS, Local = ADS;
     }
 
     /// <summary>

@@ -2,8 +2,21 @@ using System;
 
 namespace Lorrerex.Misc.Utils
 {
+    /// <summary>The units DateUtil.DateDiff counts in.</summary>
+    public enum DateInterval { Day, Year }
+
     public static class DateUtil
     {
+        /// <summary>
+        /// Whole units from startDate to endDate, truncated toward zero and negative when endDate
+        /// is earlier; a year is 365 days.
+        /// </summary>
+        public static long DateDiff(DateInterval interval, DateTime startDate, DateTime endDate)
+        {
+            var days = (endDate - startDate).Days;
+            return interval == DateInterval.Year ? days / 365 : days;
+        }
+
         public static DateTime GetMonthFirstDate(DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);
