@@ -25,13 +25,13 @@ namespace Lorrerex.Solution.Claim.Business
     {
         private readonly TransManager _mgrTrans;
 
-        public ClaimDataProvider(CredentialToken credentialToken)
+        public ClaimDataProvider(Shared.Tokens.CredentialToken credentialToken)
             : base(credentialToken)
         {
             this._mgrTrans = new TransManager(CredentialToken);
         }
 
-        public ClaimDataProvider(CredentialToken credentialToken, ClaimToken claimToken)
+        public ClaimDataProvider(Shared.Tokens.CredentialToken credentialToken, ClaimToken claimToken)
             : base(credentialToken, claimToken)
         {
             this._mgrTrans = new TransManager(CredentialToken, ClaimToken);
@@ -850,7 +850,7 @@ namespace Lorrerex.Solution.Claim.Business
 
 
 
-            return Update(entity).ToBoolean();
+            return Update<MedicalEntity>(entity).ToBoolean();
         }
 
         public int UpdateResubmitRecord(bool isTravelRequest, string recordId, string approved, string status, DateTime creationDate)

@@ -5,7 +5,6 @@ namespace Lorrerex.Solution.Claim.Business
     using System.Data;
     using System.Linq;
     using DbUtil;
-    using DbUtil.Constants; 
     using Shared;
     using Core;
     using Core.Items;
@@ -15,11 +14,9 @@ namespace Lorrerex.Solution.Claim.Business
     using Managers;
     using Misc;
     using Misc.Attributes;
-    using Misc.CustomAttributes;
     using Shared.Entities;
     using Shared.Interfaces;
     using Shared.Managers.Approval;
-    using Shared.Models;
     using Shared.Tokens;
     using Shared.Items;
     using Validate;
@@ -216,7 +213,7 @@ namespace Lorrerex.Solution.Claim.Business
         /// to the caller and to the shared error variable; on success it may still carry a
         /// non-blocking message.
         /// </summary>
-        public bool DataGrid_BeforeUpdate(DataView dv, int index, ref string message, IAdapter dataAdapter)
+        public bool DataGrid_BeforeUpdate(DataView dv, int index, ref string message, DbUtil.IAdapter dataAdapter)
         {
             _claimDataProvider.ValueBind(ClaimCardProcessor);
             if (!ClaimCardProcessor.PreSave(dv, index, ClaimCard))
@@ -232,7 +229,7 @@ namespace Lorrerex.Solution.Claim.Business
         /// <summary>
         /// Same pre-save check as DataGrid_BeforeUpdate, used by the list view.
         /// </summary>
-        public bool ListView_BeforeUpdate(DataView dv, int index, ref string message, IAdapter dataAdapter)
+        public bool ListView_BeforeUpdate(DataView dv, int index, ref string message, DbUtil.IAdapter dataAdapter)
         { 
             _claimDataProvider.ValueBind(ClaimCardProcessor);
             if (!ClaimCardProcessor.PreSave(dv, index, ClaimCard))

@@ -9,11 +9,7 @@ namespace Lorrerex.Solution.Claim.Business
     using Core;
     using Shared.Items;
     using Shared.Managers.Approval;
-    using Shared.Models;
     using Core.Attribute;
-    using Core.Search;
-    using Templates.LayoutDetail;
-    using Templates.SearchPanel;
     
 
     /// <summary>

@@ -3,12 +3,9 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using Lorrerex.DbUtil;
-using Lorrerex.DbUtil.Constants;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Models;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.CustomAttributes;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Tokens;
@@ -20,8 +17,8 @@ using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Attribute;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Validate;
-using Lorrerex.Solution.Claim.Core.Extensions;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Extensions;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Business.Managers; 
 
 namespace Lorrerex.Solution.Claim.Business

@@ -1,7 +1,8 @@
 // Stand-in for the Advantage .NET data provider (Advantage.Data.Provider, not served by any registry):
 // hands each statement to SQLite through Mono.Data.Sqlite. The connection string's Data Source names
 // the SQLite file; the Advantage SQL the code sends is translated first (TOP n START AT m, CONVERT/CAST
-// to SQL_* types, system.iota/tables/columns/indexes, LASTAUTOINC(...), IF ... THEN ... END IF).
+// to SQL_* types, system.iota/tables/columns/indexes, LASTAUTOINC(...), IF ... THEN ... END IF, YEAR/MONTH
+// of a date, ISNULL).
 // Only the members the callers use.
 using System;
 using System.Collections;
@@ -133,7 +134,10 @@ namespace Advantage.Data.Provider
         SqliteCommand Sqlite(string sql)
         {
             SqliteCommand c = new SqliteCommand(AdsSql.ToSqlite(sql), Connection.Inner, Transaction == null ? null : Transaction.Inner);
-            foreach (IDataParameter p in Parameters) c.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value ?? DBNull.Value));
+            // A date without time of day goes in as yyyy-MM-dd, as Advantage keeps a DATE, so that the code's
+            // comparisons with 'yyyy-MM-dd' texts hold for it.
+            foreach (IDataParameter p in Parameters)
+                c.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value is DateTime d && d == d.Date ? d.ToString("yyyy-MM-dd") : p.Value ?? DBNull.Value));
             return c;
         }
 
@@ -235,6 +239,7 @@ namespace Advantage.Data.Provider
         const RegexOptions I = RegexOptions.IgnoreCase;
         static readonly Regex Top = new Regex(@"\bSELECT\s+(DISTINCT\s+)?TOP\s+(\d+)(?:\s+START\s+AT\s+(\d+))?\s", I);
         static readonly Regex Cast = new Regex(@"\b(CONVERT|CAST)\s*\(", I);
+        static readonly Regex DatePart = new Regex(@"\b(YEAR|MONTH)\s*\(", I);
 
         public static string ToSqlite(string sql)
         {
@@ -253,6 +258,15 @@ namespace Advantage.Data.Provider
                 string to = type == "SQL_DATE" ? "date(" + x + ")" : type == "SQL_TIMESTAMP" ? "datetime(" + x + ")"
                     : "CAST(" + x + " AS " + (type == "SQL_INTEGER" ? "INTEGER" : type == "SQL_DOUBLE" || type == "SQL_NUMERIC" ? "REAL" : "TEXT") + ")";
                 sql = sql.Substring(0, m.Index) + to + sql.Substring(close + 1);
+            }
+            sql = Regex.Replace(sql, @"\bISNULL\s*\(", "ifnull(", I);
+            MatchCollection parts = DatePart.Matches(sql);
+            for (int k = parts.Count - 1; k >= 0; k--)
+            {
+                Match m = parts[k];
+                int open = m.Index + m.Length, close = ScopeEnd(sql, open);
+                sql = sql.Substring(0, m.Index) + "CAST(strftime('" + (m.Groups[1].Value.ToUpper() == "YEAR" ? "%Y" : "%m") + "', "
+                    + sql.Substring(open, close - open) + ") AS INTEGER)" + sql.Substring(close + 1);
             }
             MatchCollection tops = Top.Matches(sql);
             for (int k = tops.Count - 1; k >= 0; k--)

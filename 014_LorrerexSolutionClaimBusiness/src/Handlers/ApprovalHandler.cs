@@ -54,7 +54,7 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             return dt;
         }
 
-        public DataTable GetApproval(List<int> ids, string tableName)
+        public DataTable GetApproval(List<int> ids, string tableName = null)
         {
             var adapter = new ApprovalAdapter(DbPointer);
             return adapter.GetApproval(ids, tableName);

@@ -20,6 +20,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
+using ApprovalParam = Lorrerex.Solution.Claim.Core.Params.ApprovalParam;
 
 namespace Lorrerex.Solution.Claim.Business.Handlers
 {
@@ -178,12 +179,12 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
                 if (dtSup.Rows.Count > 0) datas.Add(new RoleItem() { RoleCode = "sup", Description = "Supervisor" });
 
             // This user is custom roles
-            var roleHandler = new RoleHandler(CredentialToken);
+            var rolesHandler = new RoleHandler(CredentialToken);
 
             // Custom roles are looked up twice with the same param, first for the claim flow and
             // then, when travel requests are on, with Flow switched to travelrequest.
             var dtRoles = new RoleParam() { Query = { Module = "Claim", Flow = "claim", HasRole = true, EmpNo = CredentialToken.UserId } };
-            var dt1 = roleHandler.Get(dtRoles);
+            var dt1 = rolesHandler.Get(dtRoles);
             foreach (DataRow row in dt1.Rows)
             {
                 var role = row["ROLE"].ToTrim();
@@ -195,7 +196,7 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             if (ClaimToken.EnableTravelRequest)
             {
                 dtRoles.Query.Flow = "travelrequest";
-                dt1 = roleHandler.Get(dtRoles);
+                dt1 = rolesHandler.Get(dtRoles);
                 foreach (DataRow row in dt1.Rows)
                 {
                     var role = row["ROLE"].ToTrim();
@@ -226,6 +227,49 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             var dt = paramHandler.Get(param);
             var token = dt.ToToken<SignInToken>();
             return token;
+        }
+
+        /// <summary>
+        /// A claim entity's adapter is the one of its name in Lorrerex.Solution.Claim.Data.Adapters
+        /// (MedicalEntity → MedicalAdapter); other entities take the shared one.
+        /// </summary>
+        protected override Lorrerex.Shared.Adapters.BaseAdapter GetAdapter<T>()
+        {
+            var type = typeof(T).Namespace == typeof(MedicalEntity).Namespace
+                ? typeof(BaseAdapter).Assembly.GetType(typeof(BaseAdapter).Namespace + "." + typeof(T).Name.Replace("Entity", "Adapter"))
+                : null;
+            return type != null ? (Lorrerex.Shared.Adapters.BaseAdapter)Activator.CreateInstance(type, DbPointer) : base.GetAdapter<T>();
+        }
+
+        /// <summary>
+        /// The rows of TEntity that param (a TParam) selects.
+        /// </summary>
+        public DataTable Get<TEntity, TParam>(TParam param, string tableName = null) where TParam : IParam
+        {
+            return Get<TEntity>(param, tableName);
+        }
+
+        public TEntity GetEntity<TEntity, TParam>(TParam param) where TParam : IParam
+        {
+            return GetEntity<TEntity>(param);
+        }
+
+        /// <summary>
+        /// The writes that give the number of rows written (returnCount is always asked for).
+        /// </summary>
+        public int Insert<T>(Lorrerex.Shared.Entities.BaseEntity ent, bool returnCount) where T : Lorrerex.Shared.Entities.BaseEntity
+        {
+            return Insert<T>(ent);
+        }
+
+        public int Update<T>(Lorrerex.Shared.Entities.BaseEntity ent, bool returnCount) where T : Lorrerex.Shared.Entities.BaseEntity
+        {
+            return Update<T>(ent);
+        }
+
+        public int Delete<T>(Lorrerex.Shared.Entities.BaseEntity ent, bool returnCount) where T : Lorrerex.Shared.Entities.BaseEntity
+        {
+            return Delete<T>(ent);
         }
 
         /// <summary>

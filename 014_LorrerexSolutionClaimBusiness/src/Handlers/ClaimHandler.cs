@@ -10,7 +10,6 @@ using Lorrerex.Shared.Handlers;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Claim.Core;
-using Lorrerex.Solution.Claim.Core.Config.Mapper;
 
 namespace Lorrerex.Solution.Claim.Business.Handlers
 {

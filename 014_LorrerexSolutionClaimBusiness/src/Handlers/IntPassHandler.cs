@@ -34,22 +34,14 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             IntPassParam param
         )
         {
-            return Get(param).ToClass(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToClass<IntPassEntity>();
         }
 
         public IEnumerable<IntPassEntity> GetEntities(
             IntPassParam param
         )
         {
-            return Get(param).ToCollection(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToCollection<IntPassEntity>();
         }
 
         public DataTable Get(

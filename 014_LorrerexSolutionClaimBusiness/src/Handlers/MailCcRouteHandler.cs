@@ -36,22 +36,14 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             MailCcRouteParam param
         )
         {
-            return Get(param).ToClass(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToClass<MailCcRouteEntity>();
         }
 
         public IEnumerable<MailCcRouteEntity> GetEntities(
             MailCcRouteParam param
         )
         {
-            return Get(param).ToCollection(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToCollection<MailCcRouteEntity>();
         }
 
         public DataTable Get(

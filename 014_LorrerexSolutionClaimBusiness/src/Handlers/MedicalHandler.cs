@@ -9,7 +9,6 @@ using Lorrerex.Solution.Claim.Data.Adapters;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Enumerators;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Entities;
 

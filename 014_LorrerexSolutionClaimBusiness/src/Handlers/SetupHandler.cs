@@ -34,22 +34,14 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             SetupParam param
         )
         {
-            return Get(param).ToClass(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToClass<SetupEntity>();
         }
 
         public IEnumerable<SetupEntity> GetEntities(
             SetupParam param
         )
         {
-            return Get(param).ToCollection(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToCollection<SetupEntity>();
         }
 
         public DataTable Get(

@@ -8,7 +8,6 @@ using Lorrerex.Solution.Claim.Data.Adapters;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Enumerators;
 using Lorrerex.Misc;
 
 namespace Lorrerex.Solution.Claim.Business.Handlers

@@ -36,22 +36,14 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             TravelTransDetailParam param
         )
         {
-            return Get(param).ToClass(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToClass<TravelTransDetailEntity>();
         }
 
         public IEnumerable<TravelTransDetailEntity> GetEntities(
             TravelTransDetailParam param
         )
         {
-            return Get(param).ToCollection(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToCollection<TravelTransDetailEntity>();
         }
 
         public DataTable Get(

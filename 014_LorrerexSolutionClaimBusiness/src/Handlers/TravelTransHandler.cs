@@ -40,22 +40,14 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
         {
             // Maps only the result of Get, so a retrieval failure reaches the caller as the
             // CustomException thrown there.
-            return Get(param).ToClass(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToClass<TravelTransEntity>();
         }
 
         public IEnumerable<TravelTransEntity> GetEntities(
             TravelTransParam param
         )
         {
-            return Get(param).ToCollection(
-                strictMode: false
-                , escapable: true
-                , indepth: false
-            );
+            return Get(param).ToCollection<TravelTransEntity>();
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ using Lorrerex.Solution.Claim.Core.Interfaces;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 
 namespace Lorrerex.Solution.Claim.Business.Ledgers
 {

@@ -1,4 +1,4 @@
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Shared.Items;
 using System;
 using System.Collections.Generic;

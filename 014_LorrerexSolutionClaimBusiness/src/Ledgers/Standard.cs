@@ -2,7 +2,7 @@ using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Attribute;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
@@ -127,7 +127,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
     public override DataSet LoadData(IParam iparam)
     {
       var param = (LedgerParam)iparam;
-      var platformHandler = new BaseHandler(CredentialToken, Token);
+      var platformHandler = new BaseHandler(CredentialToken, (Core.Tokens.ClaimToken)Token);
       var res = new DataSet();
       var dtParam = new GlTemplateParam
       {
@@ -156,7 +156,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
       var dtEmpMapping = platformHandler.Get<GlEmpMappingEntity>(dtEmpMappingParam, "DTEMPMAPPING").Trim();
       if (dtEmpMapping.Rows.Count > 0) res.Tables.Add(dtEmpMapping.Copy());
 
-      var dtData = new GlManager(CredentialToken, Token).Get(param).Trim();
+      var dtData = new GlManager(CredentialToken, (Core.Tokens.ClaimToken)Token).Get(param).Trim();
       res.Tables.Add(dtData.Copy());
 
       // Field<int> throws if DATE_SERIALNUM is null in any claim row.

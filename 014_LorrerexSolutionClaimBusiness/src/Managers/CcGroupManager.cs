@@ -52,15 +52,15 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 
                 // Hidden claims are filtered only when the feature is on and the caller's role is
                 // not in the visible list.
-                bool IsHiddenClaim = Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.EnableHiddenClaim && !Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.HiddenClaimVisibleRole.Contains(CredentialToken.Role);
+                bool IsHiddenClaim = ClaimToken.EnableHiddenClaim && !ClaimToken.HiddenClaimVisibleRole.Contains(CredentialToken.Role);
 
                 var datatable = handler.GetClaimCodeSupport(empNo, BenefitSchemeCode,
-                    Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.IgnorePrefixCode,
-                    Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.HideClaimCodePrefix,
-                    Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.EnableInActiveCode,
-                    Lorrerex.Solution.Claim.Core.Tokens.ClaimToken.EnableClaimCodeByCompany,
+                    ClaimToken.IgnorePrefixCode,
+                    ClaimToken.HideClaimCodePrefix,
+                    ClaimToken.EnableInActiveCode,
+                    ClaimToken.EnableClaimCodeByCompany,
                     ((Solution.Shared.Entities.EmpEntity)empEntity).CompanyCode,
-                    Solution.Claim.Core.Tokens.ClaimToken.EnableRangeEntitlement,
+                    ClaimToken.EnableRangeEntitlement,
                     IsHiddenClaim,
                     EMP_AGE, EMP_YEAR, EMP_ANNIVERSARY, EMP_MONTH);
 

@@ -11,14 +11,15 @@ using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Notify;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Managers.Approval;
 using Lorrerex.Solution.Claim.Core.Items;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params.Querys;
+using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Tokens;
+using CodeEntity = Lorrerex.Solution.Claim.Core.Entities.CodeEntity;
 
 namespace Lorrerex.Solution.Claim.Business.Managers
 {

@@ -1,15 +1,14 @@
 using System;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Params.Querys;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Shared.Entities;
 using System.Data;
 using System.Linq;
-using Lorrerex.Solution.Shared.Entities.Enums;
 using Lorrerex.Solution.Shared.Tokens;
+using CodeEntity = Lorrerex.Solution.Claim.Core.Entities.CodeEntity;
 
 
 namespace Lorrerex.Solution.Claim.Business.Managers

@@ -3,14 +3,12 @@ using System.Data;
 
 using Lorrerex.Misc;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Solution.Claim.Core.Config;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Data.Adapters;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Data.Gateways.Stored_Procedures;
 using Lorrerex.Shared.Items;
 
 namespace Lorrerex.Solution.Claim.Business.Managers

@@ -4,31 +4,14 @@ using System.Data.Common;
 using System.Data;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Shared.Params;
-using Lorrerex.Solution.Claim.Library;
-using Lorrerex.Shared.Paging;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Data;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Shared.Settings;
 
-using Lorrerex.Solution.Shared.EventArguments;
-using Lorrerex.Debug;
-using Lorrerex.Solution.Shared.EventArguments.Query;
 using Lorrerex.Solution.Shared.Managers;
-using Lorrerex.Solution.Claim.Library.Logics;
 using Lorrerex.Solution.Claim.Core.Items;
-using Lorrerex.Solution.Claim.Core.Items.Trans;
-using Lorrerex.Solution.Claim.Library.Queries;
-using Lorrerex.Solution.Claim.Core.Params.Trans;
-using Lorrerex.Solution.Claim.Library.Datasets;
-using Lorrerex.Solution.Claim.Library.Settings;
-using Lorrerex.Solution.Claim.Library.EventArguments;
-using Lorrerex.Solution.Claim.Library.EventArguments.Trans;
-using Lorrerex.Solution.Claim.Library.EventArguments.Query;
-using Lorrerex.Solution.Claim.Library.Guilds;
 using Lorrerex.Solution.Claim.Business.Handlers;
 
 namespace Lorrerex.Solution.Claim.Business.Managers

@@ -7,10 +7,8 @@ using System.Data.SqlClient;
 using System.Xml.Serialization;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Core.Handlers;
 using Lorrerex.Solution.Claim.Core.Interfaces;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Translations;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
@@ -22,15 +20,18 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Params.Querys;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Core;
-using Lorrerex.Solution.Claim.Core.Managers;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.WebUtil;
 using Lorrerex.Data;
+using CodeEntity = Lorrerex.Solution.Claim.Core.Entities.CodeEntity;
+using CodeParam = Lorrerex.Solution.Claim.Core.Params.CodeParam;
+using CodeHandler = Lorrerex.Solution.Claim.Business.Handlers.CodeHandler;
+using ApprovalHandler = Lorrerex.Solution.Shared.Handlers.ApprovalHandler;
+using ApprovalParam = Lorrerex.Solution.Shared.Params.ApprovalParam;
 namespace Lorrerex.Solution.Claim.Business.Managers
 {
     /// <summary>

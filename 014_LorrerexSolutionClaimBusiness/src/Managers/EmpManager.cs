@@ -9,14 +9,13 @@ using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Tokens;
-using Lorrerex.Solution.Claim.Data.StoreProcedures;
-using Lorrerex.Solution.Claim.Library;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Entities;
+using BaseHandler = Lorrerex.Solution.Claim.Business.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.Claim.Business.Managers
 {

@@ -12,9 +12,7 @@ using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Utils;
-using Lorrerex.Solution.Shared.Data;
 using Lorrerex.Solution.Shared.Managers;
-using Lorrerex.Solution.Shared.Properties;
 using Lorrerex.Solution.Shared.Tokens;
 
 

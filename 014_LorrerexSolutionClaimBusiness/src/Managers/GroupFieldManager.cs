@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Lorrerex.Shared.Data;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Shared.Items;

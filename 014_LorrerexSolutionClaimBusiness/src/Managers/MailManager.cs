@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Lorrerex.Solution.Claim.Business.Handlers;
-using Lorrerex.Solution.Claim.Business.Processors;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;
@@ -16,6 +15,7 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Notify;
+using XmlUtil = Lorrerex.Solution.Claim.Core.Utils.XmlUtil;
 
 namespace Lorrerex.Solution.Claim.Business.Managers {
     public class MailManager : BaseManager {

@@ -6,9 +6,9 @@ using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Utils;
-using Lorrerex.Solution.Claim.Data.DataSets;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Tokens;
+using Operation = Lorrerex.Solution.Claim.Data.Adapters.BaseAdapter.Operation;
 
 namespace Lorrerex.Solution.Claim.Business.Managers
 {

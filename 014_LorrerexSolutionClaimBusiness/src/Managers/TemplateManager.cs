@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Net;
 using System.Text;
-using Lorrerex.DbUtil.Profile;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Business.Handlers;
@@ -19,9 +18,12 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core;
+using CodeEntity = Lorrerex.Solution.Claim.Core.Entities.CodeEntity;
+using CodeParam = Lorrerex.Solution.Claim.Core.Params.CodeParam;
+using Extensions = Lorrerex.Misc.Extensions;
 namespace Lorrerex.Solution.Claim.Business.Managers
 {
     /// <summary>

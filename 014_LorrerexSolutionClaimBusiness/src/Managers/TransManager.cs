@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using Lorrerex.DbUtil.Constants;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared.Interfaces;
@@ -311,7 +310,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 			}
 		}
 
-		public DataTable GetTrans(string transNo, bool isTravelRequest, bool isTravelExpense)
+		public DataTable GetTrans(string transNo, bool isTravelRequest = false, bool isTravelExpense = false)
 		{
 			if (isTravelRequest)
 			{
@@ -705,7 +704,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 			return 1;
 		}
 
-		public int GetCurrentApproverLevel(string recordId, string transNo, bool isTravelRequest)
+		public int GetCurrentApproverLevel(string recordId, string transNo, bool isTravelRequest = false)
 		{
 			DataTable table;
 			if (isTravelRequest)

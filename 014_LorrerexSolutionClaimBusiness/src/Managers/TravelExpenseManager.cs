@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Lorrerex.Solution.Claim.Core.Springboard;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Utils;
-using Lorrerex.Solution.Claim.Data.Dao;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Shared.Managers;
 
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core;
-using Lorrerex.Solution.Claim.Library;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Claim.Business.Managers

@@ -11,6 +11,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using System.Linq;
+using BaseParam = Lorrerex.Solution.Claim.Core.Params.BaseParam;
 
 namespace Lorrerex.Solution.Claim.Business.Managers
 {

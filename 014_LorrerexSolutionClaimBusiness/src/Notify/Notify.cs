@@ -18,6 +18,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Notify;
 using Lorrerex.Solution.Shared.Tokens;
 using System.Globalization;
+using MailManager = Lorrerex.Solution.Claim.Business.Managers.MailManager;
 
 namespace Lorrerex.Solution.Claim.Business.Notify
 {

@@ -1,14 +1,12 @@
 #region
 
-using Lorrerex.Shared.Extensions;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Tokens;
-using Lorrerex.Solution.Claim.Data.Sql;
-using Lorrerex.Solution.Shared.Extensions;
+using static Lorrerex.Solution.Shared.Extensions;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Utilities;
+using Lorrerex.Solution.Shared.Items;
 
 #endregion
 

@@ -1,9 +1,7 @@
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Core.Tokens;
-using Lorrerex.Solution.Claim.Data.Sql;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Utilities;
 
 namespace Lorrerex.Solution.Claim.Business.Notify
 {

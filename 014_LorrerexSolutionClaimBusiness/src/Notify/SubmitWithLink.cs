@@ -6,10 +6,8 @@ using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Tokens;
-using Lorrerex.Solution.Claim.Data.Sql;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Utilities;
 
 namespace Lorrerex.Solution.Claim.Business.Notify
 {
@@ -65,7 +63,7 @@ namespace Lorrerex.Solution.Claim.Business.Notify
             var item = (ClaimItem)iitem;
 
             base.SetUrl(iitem);
-            var url = iitem.Url;
+            var url = item.Url;
             if (url == null) return;
 
             Emp.Load(new List<string> { item.RecipientEmpNo });
@@ -84,7 +82,7 @@ namespace Lorrerex.Solution.Claim.Business.Notify
             //apple
             var item = (ClaimItem)iitem;
             base.SetApple(iitem);
-            var apple = iitem.Apple;
+            var apple = item.Apple;
             //output
             if (!string.IsNullOrEmpty(ClaimToken.AppleText)) apple.Text = ClaimToken.AppleText;
             apple.Role = "sup";
@@ -97,7 +95,7 @@ namespace Lorrerex.Solution.Claim.Business.Notify
             //android
             var item = (ClaimItem)iitem;
             base.SetAndroid(iitem);
-            var android = iitem.Android;
+            var android = item.Android;
             //output
             if (!string.IsNullOrEmpty(ClaimToken.AndroidText)) android.Text = ClaimToken.AndroidText;
             android.Role = "sup";

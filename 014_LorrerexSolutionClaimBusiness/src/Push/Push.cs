@@ -8,7 +8,6 @@ using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Shared.Push;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Solution.Claim.Data.Static;
 
 namespace Lorrerex.Solution.Claim.Business.Push
 {

@@ -19,6 +19,7 @@ using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
+using BaseHandler = Lorrerex.Solution.Claim.Business.Handlers.BaseHandler;
 
 #endregion using
 

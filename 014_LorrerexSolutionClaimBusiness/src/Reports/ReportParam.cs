@@ -1,6 +1,5 @@
 using System;
 using Lorrerex.Solution.Claim.Core;
-using Lorrerex.Solution.Claim.Data.Static;
 using Lorrerex.Solution.Shared.Params.Querys;
 using Lorrerex.Solution.Shared.Reports;
 

@@ -3,8 +3,6 @@ using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Library.Casts;
-using Lorrerex.Solution.Claim.Library.Docs;
 using Lorrerex.Solution.Shared.Reports;
 
 namespace Lorrerex.Solution.Claim.Business.Reports

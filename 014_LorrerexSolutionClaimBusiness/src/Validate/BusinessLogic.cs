@@ -3,30 +3,14 @@ using System.Linq;
 using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core.Attribute;
-using Lorrerex.Solution.Claim.Core.Query;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Utils;
-using Lorrerex.Solution.Claim.Core.Constants;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Data;
-using Lorrerex.Solution.Claim.Core.Enumeration;
-using Lorrerex.Solution.Claim.Library.Resources;
-using Lorrerex.Solution.Shared.Interface;
-using Lorrerex.Solution.Shared.Access;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Mapping;
-using Lorrerex.Solution.Shared.Manager;
-using Lorrerex.Solution.Shared.Authentication;
-using Lorrerex.Solution.Shared.Query;
-using Lorrerex.Solution.Shared.Item;
-using Lorrerex.Solution.Shared.Constants;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Enumeration;
-using Lorrerex.Solution.Shared.Resources;
-using Lorrerex.Solution.Shared.Cache;
-using Lorrerex.Solution.Shared.Utils;
 
 namespace Lorrerex.Solution.Claim.Business.Validate
 {

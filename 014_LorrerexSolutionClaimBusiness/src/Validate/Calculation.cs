@@ -4,7 +4,7 @@ using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Business.Handlers;
@@ -12,6 +12,7 @@ using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Claim.Core.Interfaces;
+using BaseParam = Lorrerex.Solution.Claim.Core.Params.BaseParam;
 
 namespace Lorrerex.Solution.Claim.Business.Validate
 {

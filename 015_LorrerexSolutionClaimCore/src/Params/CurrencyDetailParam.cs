@@ -37,7 +37,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Basic,
             ExchangeRate,
             All,
-            RateOnly,
+            RateOnly = ExchangeRate,
         }
 
         public enum OrderBys

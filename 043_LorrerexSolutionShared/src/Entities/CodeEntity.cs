@@ -27,5 +27,9 @@ namespace Lorrerex.Solution.Shared.Entities
         private string _description = string.Empty;
         [Field("DESC")]
         public string Description { get => _description; set { Set("DESC"); _description = value; } }
+
+        private string _categoryCode = string.Empty;
+        [Field("CATEGORY_CODE")]
+        public string CategoryCode { get => _categoryCode; set { Set("CATEGORY_CODE"); _categoryCode = value; } }
     }
 }

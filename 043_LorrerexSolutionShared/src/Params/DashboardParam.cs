@@ -46,6 +46,7 @@ namespace Lorrerex.Solution.Shared.Params
             SortNo,
             Module_SortNo,
             Module_Role_SortNo,
+            MODULE = Module_SortNo,
         }
         public OrderBys OrderBy;
     };

@@ -51,6 +51,7 @@ namespace Lorrerex.Solution.Shared.Params
             CcEmail,
             CodeList,
             CustomField,
+            Name = Custom, EmpNoName = Custom, Email = Custom, Sql = Custom,
         }
 
 
@@ -78,7 +79,8 @@ namespace Lorrerex.Solution.Shared.Params
             EmpAlias,
             Custom,
             SupNo,
-            EmpNoAsc = EmpNo
+            EmpNoAsc = EmpNo,
+            Order2 = Custom
         }
         #endregion
 

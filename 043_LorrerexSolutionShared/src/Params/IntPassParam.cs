@@ -36,7 +36,8 @@ namespace Lorrerex.Solution.Shared.Params
         public enum OrderBys
         {
             Default,
-            EmpNo
+            EmpNo,
+            EMP_NO = EmpNo
         }
         #endregion
 

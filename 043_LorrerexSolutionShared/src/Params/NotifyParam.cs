@@ -6,7 +6,7 @@ namespace Lorrerex.Solution.Shared.Params
 {
     public class NotifyParam : BaseParam
     {
-        public enum Fields { Default, DistinctValue }
+        public enum Fields { Default, DistinctValue, Value = DistinctValue }
         public enum OrderBys { Default }
 
         public Fields Field;

@@ -33,6 +33,7 @@ namespace Lorrerex.Solution.Shared.Params
             SettingXmlMaster,
             SortedByValue1,
             LongHeaderGet = Token,
+            ALL = All,
         }
         #endregion
 
@@ -60,6 +61,8 @@ namespace Lorrerex.Solution.Shared.Params
             Code_SortNo,
             ValueUp1,
             CodeAsc = Code,
+            Order1 = SortNo,
+            ValueAsc = ValueUp1,
         }
         #endregion
 

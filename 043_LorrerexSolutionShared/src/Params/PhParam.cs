@@ -42,7 +42,7 @@ namespace Lorrerex.Solution.Shared.Params
             Basic,
             Year
         }
-        public enum OrderBys { Default, Date, Year, DateAsc = Date }
+        public enum OrderBys { Default, Date, Year, DateAsc = Date, DATE_ASC = Date }
         #endregion
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Lorrerex.Misc;
-using Lorrerex.Solution.Claim.Core.Config;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Shared.Tokens;

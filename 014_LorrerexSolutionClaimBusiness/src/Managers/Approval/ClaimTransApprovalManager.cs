@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Business.Handlers;
-using Lorrerex.Solution.Claim.Core.Config;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Data.Adapters;
@@ -15,7 +14,7 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Data.Gateways.Stored_Procedures;
+using ApprovalHandler = Lorrerex.Solution.Claim.Business.Handlers.ApprovalHandler;
 
 namespace Lorrerex.Solution.Claim.Business.Managers.Approval
 {

@@ -24,6 +24,7 @@ namespace Lorrerex.DbUtil
 		None,
 		/// <summary>The adapters' names for Insert and Update.</summary>
 		Add = Insert,
-		Modify = Update
+		Modify = Update,
+		Edit = Update
 	}
 }

@@ -17,6 +17,8 @@ namespace Lorrerex.Misc.Utils
             return interval == DateInterval.Year ? days / 365 : days;
         }
 
+        public static string GetMonthDescription(int month) { return System.Globalization.CultureInfo.InvariantCulture.DateTimeFormat.GetMonthName(month); }
+
         public static DateTime GetMonthFirstDate(DateTime date)
         {
             return new DateTime(date.Year, date.Month, 1);

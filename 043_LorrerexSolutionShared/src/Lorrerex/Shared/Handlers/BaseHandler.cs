@@ -38,7 +38,7 @@ namespace Lorrerex.Shared.Handlers
             return null;
         }
 
-        protected BaseAdapter GetAdapter<T>()
+        protected virtual BaseAdapter GetAdapter<T>()
         {
             var type = typeof(T);
             var name = type.FullName.Replace(".Entities.", ".Adapters.");
@@ -96,6 +96,13 @@ namespace Lorrerex.Shared.Handlers
         {
             return GetAdapter<T>().Delete(Prepare(ent), Audit(ent, audit), trans);
         }
+
+        /// <summary>
+        /// The same calls with the entity type taken from the entity.
+        /// </summary>
+        public int Insert<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Insert<T>((BaseEntity)ent, trans, audit); }
+        public int Update<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Update<T>((BaseEntity)ent, trans, audit); }
+        public int Delete<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Delete<T>((BaseEntity)ent, trans, audit); }
 
         /// <summary>
         /// Stamps the handler's user on the entity's audit record.
