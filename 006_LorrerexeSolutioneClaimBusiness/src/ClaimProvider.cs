@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
-using Lorrerex.eSolution.eClaim.Library;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim.Business

@@ -4,7 +4,6 @@ using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.eClaim.Library;
 
 namespace Lorrerex.eSolution.eClaim.Business
 {

@@ -14,7 +14,6 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 
-using Lorrerex.eSolution.eClaim.Library;
 using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eClaim.Business

@@ -13,21 +13,21 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// </summary>
         IEnumerable<ControlProperties> _ControlProperties;
 
-        [DbUtil.Column("ColNum")]
+        [Column("ColNum")]
         public int ColNum
         {
             get;
             set;
         }
 
-        [DbUtil.Column("HeaderText")]
+        [Column("HeaderText")]
         public string HeaderText
         {
             get;
             set;
         }
 
-        [DbUtil.Column("UseField")]
+        [Column("UseField")]
         public string FieldName
         {
             get;
@@ -38,21 +38,21 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// The ViewFolder column drives Visible and EditForm drives Editable; the property names
         /// differ from the column names.
         /// </summary>
-        [DbUtil.Column("ViewFolder")]
+        [Column("ViewFolder")]
         public bool Visible
         {
             get;
             set;
         }        
 
-        [DbUtil.Column("EditForm")]
+        [Column("EditForm")]
         public bool Editable
         {
             get;
             set;
         }
 
-        [DbUtil.Column("DefaultValue")]
+        [Column("DefaultValue")]
         public string DefaultValue
         {
             get;
@@ -78,21 +78,21 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// <summary>
         /// Raw text behind FieldType; assign only values that FieldType can parse, or "EXPENSES".
         /// </summary>
-        [DbUtil.Column("FieldType")]
+        [Column("FieldType")]
         public string sFieldType
         {
             get;
             set;
         }
 
-        [DbUtil.Column("Required")]
+        [Column("Required")]
         public bool Required
         {
             get;
             set;
         }
                 
-        [DbUtil.Column("SelectCat")]
+        [Column("SelectCat")]
         public string CodeCategory
         {
             get;
@@ -103,42 +103,42 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// Width and Length are ints, so a missing column gives 0 unless DbUtil does something
         /// else.
         /// </summary>
-        [DbUtil.Column("Width")]
+        [Column("Width")]
         public int Width
         {
             get;
             set;
         }
 
-        [DbUtil.Column("Length")]
+        [Column("Length")]
         public int Length
         {
             get;
             set;
         }
 
-        [DbUtil.Column("Align")]
+        [Column("Align")]
         public string Align
         {
             get;
             set;
         }
 
-        [DbUtil.Column("Expression")]
+        [Column("Expression")]
         public string Expression
         {
             get;
             set;
         }
 
-        [DbUtil.Column("SumTotal")]
+        [Column("SumTotal")]
         public bool SumTotal
         {
             get;
             set;
         }
 
-        [DbUtil.Column("Example")]
+        [Column("Example")]
         public string Example
         {
             get;

@@ -7,7 +7,6 @@ using System.Reflection;
 using Infragistics.WebUI.WebDataInput;
 using System.Data;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Adapter.DataManager;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.DataUtil;
@@ -310,7 +309,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             return result;
         }
 
-        public static string SqlReplaceApostrophe(string sValue)
+        public static string SqlReplaceApostrophe(this string sValue)
         {
             if (!string.IsNullOrEmpty(sValue))
             {
@@ -754,7 +753,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             }
         }
 
-        public static void CalculateContractMonth(DateTime date, DateTime today, out int months) {
+        public static void CalculateContractMonth(DateTime date, DateTime today, ref int months) {
 
             months = 0;
 

@@ -12,12 +12,13 @@ using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.eClaim.HelperClasses;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc.Utils;
 using System.IO;
 using WebMaskEdit = Lorrerex.eSolution.Controls.WebMaskEdit;
 using WebNumericEdit = Lorrerex.eSolution.Controls.WebNumericEdit;
+using WebCurrencyEdit = Lorrerex.eSolution.Controls.WebCurrencyEdit;
+using WebControl = System.Web.UI.WebControls.WebControl;
 
 namespace Lorrerex.eSolution.eClaim.Core
 {

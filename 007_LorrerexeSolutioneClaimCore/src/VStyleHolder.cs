@@ -15,6 +15,7 @@ using Lorrerex.Misc;
 using Lorrerex.WebUtil;
 
 using Help = Lorrerex.eSolution.eClaim.Core.Helper;
+using WebControl = System.Web.UI.WebControls.WebControl;
 
 using Lorrerex.eSolution.eClaim.Data;
 using System.Data.OleDb;

@@ -32,9 +32,9 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         public class Parameter
         {
-            public Field Field     = null;
-            public GroupBy GroupBy = null;
-            public OrderBy OrderBy = null;
+            public Field Field;
+            public GroupBy GroupBy;
+            public OrderBy OrderBy;
             public Query Query     = new Query();
         }
         #endregion

@@ -26,6 +26,8 @@ namespace Lorrerex.eSolution.eClaim.Data
         {
             Default,
         };
+        public enum GroupBy { Default }
+        public enum OrderBy { Default }
 
         public DataTable GetEmployeeData(ref DbUtil.DbConnect dbConn, string sEmpNo, string sCompany)
         {

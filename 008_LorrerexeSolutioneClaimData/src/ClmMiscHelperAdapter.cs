@@ -548,7 +548,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                         // For Date Data Type Field
                         if (sFieldType.Equals("D", StringComparison.CurrentCultureIgnoreCase))
                         {
-                            string tmpDate = sInValues[i].Trim().ToDateTime().ToString("yyyy-MM-dd");
+                            string tmpDate = Extensionz.ToDateTime(sInValues[i].Trim()).ToString("yyyy-MM-dd");
                             sInValueTemp += sQuote + tmpDate + sQuote + ",";
                         }
                         else sInValueTemp += sQuote + sInValues[i].Trim().ToReplace() + sQuote + ",";
@@ -1129,7 +1129,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                                                           { "CATEGORY", item.sCategory }
                                                           };
 
-                    int iBlockYear = string.IsNullOrEmpty(item.sBlockYear) ? 0 : item.sBlockYear.ToInt();
+                    int iBlockYear = string.IsNullOrEmpty(item.sBlockYear) ? 0 : Extensionz.ToInt(item.sBlockYear);
 
                     string sFieldName = GetCombinedSqlString(dbConn, Operation.Insert, dict);
                     string sFieldValue = "'" + SqlText(item.sBenefitScheme) + "'," +

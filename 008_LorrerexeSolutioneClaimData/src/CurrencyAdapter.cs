@@ -2,7 +2,6 @@ using System;
 using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.eSolution.eClaim.Core;
-using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using System.Collections.Generic;
 

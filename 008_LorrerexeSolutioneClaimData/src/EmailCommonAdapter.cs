@@ -8,7 +8,6 @@ using System.Net.Mail;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.eClaim.Core;
-using Lorrerex.eSolution.eClaim.Core.Entity;
 
 namespace Lorrerex.eSolution.eClaim.Data
 {
@@ -23,9 +22,9 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         public class Parameter
         {
-            public Field Field = null;
-            public GroupBy GroupBy = null;
-            public OrderBy OrderBy = null;
+            public Field Field;
+            public GroupBy GroupBy;
+            public OrderBy OrderBy;
             public Query Query = new Query();
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using System.Data;
 using Lorrerex.eSolution.eClaim.Core;

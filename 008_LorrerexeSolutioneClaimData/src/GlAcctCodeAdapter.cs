@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Adapter;
 using System.Data;
 using Lorrerex.eSolution.eClaim.Core;

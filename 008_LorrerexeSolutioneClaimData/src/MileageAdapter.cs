@@ -12,6 +12,7 @@ namespace Lorrerex.eSolution.eClaim.Data
         Dictionary<string, Object> dict = null;
         string sWhere;
         
+        public class Query { }
         public class Parameter
         {
             public Query Query = default(Query);

@@ -501,7 +501,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
                     DateTime dtEmpDOB = empAdapter.GetEmpDob(ref dbConn, prmEmp.Query.EmpNo).ToDateTime();
                     int years = 0, months = 0, days = 0;
-                    Helper.CalculateAge(dtEmpDOB, ref years, ref months, ref days);
+                    Helper.CalculateAge(dtEmpDOB, out years, out months, out days);
 
                     double dMaxClaimLimit;
                     // Above 40, or exactly 40 with any extra months or days, uses the higher age
@@ -1049,13 +1049,13 @@ namespace Lorrerex.eSolution.eClaim.Data
                     break;
                 case "AGE":
                     DateTime dtDateOfBirth = clmEmpAdapter.GetEmpDob(ref dbConn, prmEmp.Query.EmpNo).ToDateTime();
-                    Helper.CalculateAge(dtDateOfBirth, ref value);
+                    Helper.CalculateAge(dtDateOfBirth, out value);
                     break;
                 case "ANNIVERSARY":
                     DateTime dtAnniversaryHire = clmEmpAdapter.GetEmpDate(ref dbConn, prmEmp.Query.EmpNo, "HIRED_DATE");
                     if (dtAnniversaryHire != DateTime.MinValue)
                     {
-                        Helper.CalculateAnniversary(dtAnniversaryHire, prmEnt.Query.MedicalDate, ref value);
+                        Helper.CalculateAnniversary(dtAnniversaryHire, prmEnt.Query.MedicalDate, out value);
                     }
                     break;
                 case "CONTRACT":

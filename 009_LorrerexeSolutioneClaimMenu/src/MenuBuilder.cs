@@ -257,7 +257,7 @@ namespace Lorrerex.eSolution.eClaim.Menu
                 //orderNoCount is use for updating orderno after EMP menu
                 int orderNoCount = GetDistinctValues(dv.ToTable(), "PARENT_ID").Length;
                 if (dv.Count > 0)
-                    maxNodeIdForEmp = dv[dv.Count - 1].Row["NODE_ID"].ToInt();
+                    maxNodeIdForEmp = Extensionz.ToInt(dv[dv.Count - 1].Row["NODE_ID"]);
 
                 //Check 
                 CheckMenu(ref dv, logintoken);
@@ -304,7 +304,7 @@ namespace Lorrerex.eSolution.eClaim.Menu
                                     DataRow dr = roDt.NewRow();
                                     dr.ItemArray = dt.DefaultView[i].Row.ItemArray;
 
-                                    if (dt.DefaultView[i].Row["PARENT_ID"].ToInt() > 0)
+                                    if (Extensionz.ToInt(dt.DefaultView[i].Row["PARENT_ID"]) > 0)
                                     {
                                         // Renumbered ADM children hang under the new root id, e.g.
                                         // with IntMaxNodeId 61 the parent becomes 6100.
@@ -342,7 +342,7 @@ namespace Lorrerex.eSolution.eClaim.Menu
             List<String> arrString = new List<string>();
             foreach (DataRow dr in dtable.Rows)
             {
-                if (!arrString.Contains(dr[sColName].ToString().Trim()) && dr[sColName].ToInt() > 0)
+                if (!arrString.Contains(dr[sColName].ToString().Trim()) && Extensionz.ToInt(dr[sColName]) > 0)
                     arrString.Add(dr[sColName].ToString().Trim());
             }
 

@@ -25,7 +25,7 @@ namespace Lorrerex.DataUtil
         }
 
         /// <summary>Rounded up (away from zero) to the given number of decimals.</summary>
-        public static double RoundUp(double value, int decimals)
+        public static double RoundUp(double value, int decimals = 0)
         {
             decimal f = (decimal)Math.Pow(10, decimals);
             return (double)(Math.Sign(value) * Math.Ceiling(Math.Abs((decimal)value) * f) / f);

@@ -17,7 +17,7 @@ namespace Lorrerex.DataUtil
             return value.PadLeft(2, '0');
         }
 
-        public static bool IsInteger(this string value)
+        public static bool IsInteger(this object value)
         {
             return Misc.IsInteger(value);
         }

@@ -108,7 +108,12 @@ namespace Lorrerex.eSolution.Adapter
         #endregion
         public enum Operation
         {
-            InsertKeys, InsertValues, Update, Where
+            InsertKeys, InsertValues, Update, Where,
+            // The eClaim adapters name the same four pieces so.
+            Insert = InsertKeys, Fields = InsertKeys, Field = InsertKeys, COLUMN = InsertKeys, InclusiveField = InsertKeys, None = InsertKeys,
+            Values = InsertValues, Value = InsertValues, InsertParam = InsertValues, InsertParams = InsertValues, PARAM = InsertValues, InclusiveFieldParam = InsertValues,
+            SET = Update, UpdateFieldParam = Update,
+            WHERE = Where, WhereKey = Where, Constraint = Where, WhereUpdateDelete = Where, UpdateWhere = Where, ExclusiveFieldParam = Where, Delete = Where
         }
 
         /// <summary>

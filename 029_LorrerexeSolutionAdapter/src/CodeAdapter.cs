@@ -34,7 +34,8 @@ namespace Lorrerex.eSolution.Adapter
             // The names the eCrew pages use: the default columns (DESC, SUP1..SUP6), and every column.
             Desc,
             SupConfigField,
-            All_Field = ALL
+            All_Field = ALL,
+            CodeDesc = Code_Desc
         }
 
         public enum GroupBy
@@ -49,7 +50,8 @@ namespace Lorrerex.eSolution.Adapter
             Code,
             Desc,
             MapCode,
-            MapField
+            MapField,
+            Code_ASC = Code
         }
         #endregion
 

@@ -36,12 +36,14 @@ namespace Lorrerex.eSolution.Adapter
             EmpAlias = 6,
             DeptSecDesc = 7,
             DistinctSection = 8,
+            EmpName = NoAndName,
         }
 
         public enum OrderBy : int
         {
             EmpNo = 0,
-            EmpName = 1
+            EmpName = 1,
+            EmpAlias = 2
         }
 
         public enum GroupBy : int
@@ -350,6 +352,8 @@ namespace Lorrerex.eSolution.Adapter
             {
                 if (prmEmp.OrderBy == EmpAdapter.OrderBy.EmpName)
                     orderClause = " order by EMP_NAME asc, EMP_NO asc";
+                else if (prmEmp.OrderBy == EmpAdapter.OrderBy.EmpAlias)
+                    orderClause = " order by EMP_ALIAS asc, EMP_NO asc";
             }
 
             string grpByClause = string.Empty;

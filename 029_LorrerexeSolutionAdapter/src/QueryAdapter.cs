@@ -408,6 +408,14 @@ namespace Lorrerex.eSolution.Adapter
 
             return true;
         }
+
+        /// <summary>As above, with the fields read from sTable instead of EMPLOYEE.</summary>
+        public bool GetSqlQuery(ref DbConnect DbConn, string sQueryName, ref string sSqlReturn, string sTable)
+        {
+            bool bResult = GetSqlQuery(ref DbConn, sQueryName, out sSqlReturn);
+            sSqlReturn = sSqlReturn.Replace("EMPLOYEE.", sTable + ".");
+            return bResult;
+        }
         #endregion
         #region ### struct ###
         public struct Query // Codition for select

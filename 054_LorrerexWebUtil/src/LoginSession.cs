@@ -52,6 +52,16 @@ namespace Lorrerex.WebUtil
         public static string Publish { get { return GetString("Publish"); } }
         public static string LoginUserInfo { get { return GetString("LoginUserInfo"); } }
         public static string LoginPasswordInfo { get { return GetString("LoginPasswordInfo"); } }
+        public static string LoginPage { get { return GetString("LoginPage"); } set { SetValue("LoginPage", value); } }
+        public static string OtpRequestTimeout { get { return GetString("OtpRequestTimeout"); } set { SetValue("OtpRequestTimeout", value); } }
+        public static string PwdEncryptBtn { get { return GetString("PwdEncryptBtn"); } set { SetValue("PwdEncryptBtn", value); } }
+        public static string IsProfileAdminOfHris { get { return GetString("IsProfileAdminOfHris"); } set { SetValue("IsProfileAdminOfHris", value); } }
+        public static string IsProfileAdminOfRecruit { get { return GetString("IsProfileAdminOfRecruit"); } set { SetValue("IsProfileAdminOfRecruit", value); } }
+        public static string IsProfileAdminOfClaim { get { return GetString("IsProfileAdminOfClaim"); } set { SetValue("IsProfileAdminOfClaim", value); } }
+        public static string IsProfileAdminOfeTransfer { get { return GetString("IsProfileAdminOfeTransfer"); } set { SetValue("IsProfileAdminOfeTransfer", value); } }
+        public static string IsProfileAdminOfCasualLabour { get { return GetString("IsProfileAdminOfCasualLabour"); } set { SetValue("IsProfileAdminOfCasualLabour", value); } }
+        public static string IsProfileAdminOfJobSheet { get { return GetString("IsProfileAdminOfJobSheet"); } set { SetValue("IsProfileAdminOfJobSheet", value); } }
+        public static string IsProfileAdminOfeTraining { get { return GetString("IsProfileAdminOfeTraining"); } set { SetValue("IsProfileAdminOfeTraining", value); } }
         public static string AccessColHide
         {
             get

@@ -733,5 +733,19 @@ namespace Lorrerex.WebUtil
         public string Publish { get; set; } = "";
         public string LoginUserInfo { get; set; } = "";
         public string LoginPasswordInfo { get; set; } = "";
+        /// <summary>Sign-in and password settings the redirect page reads from E_SETUP0, and the page signed in from.</summary>
+        public string LoginPage { get; set; } = "";
+        public string OtpRequestTimeout { get; set; } = "";
+        public string SolutionMerge { get; set; } = "";
+        public string PwdEncryptBtn { get; set; } = "";
+        public string AesEncrypt { get; set; } = "";
+        public string ComplexPwdSet { get; set; } = "";
+        public string PwdNoPersonal { get; set; } = "";
+        public string PwdNoSeq { get; set; } = "";
+        public string AccSetActDep { get; set; } = "";
+        public string DdlFormat { get; set; } = "";
+        public string NoReplyMsg { get; set; } = "";
+        public string IsProfileAdminOfCasualLabour { get; set; } = "";
+        public string IsProfileAdminOfeTraining { get; set; } = "";
     }
 }
