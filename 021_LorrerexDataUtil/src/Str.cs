@@ -63,5 +63,17 @@ namespace Lorrerex.DataUtil
         {
             return System.Web.HttpUtility.HtmlEncode(value);
         }
+
+        /// <summary>The value for a page (bHtml) or for a link.</summary>
+        public static string GetHTMLSubmitEncoded(string value, bool bHtml)
+        {
+            return bHtml ? System.Web.HttpUtility.HtmlEncode(value) : System.Web.HttpUtility.UrlPathEncode(value);
+        }
+
+        /// <summary>Entered text as it is stored: trimmed, "" for none.</summary>
+        public static string CheckStr(string value)
+        {
+            return (value ?? "").Trim();
+        }
     }
 }

@@ -16,6 +16,8 @@ namespace Lorrerex.eSolution.Adapter
     {
         private readonly string TableName = "AUDITDET";
 
+        public static AuditDETAdapter Instance { get { return Singleton<AuditDETAdapter>.Instance; } }
+
         /// <summary>
         /// Filter values for Open. An empty string or null date leaves that filter out; TRNNO and
         /// nTRNNO are not read by Open.
@@ -49,7 +51,8 @@ namespace Lorrerex.eSolution.Adapter
 		
         public enum Field
         {
-             Default, DistinctOperation, DistinctModule 
+             Default, DistinctOperation, DistinctModule,
+             DISTINCT_OPERATION = DistinctOperation, DISTINCT_MODULE = DistinctModule
         }
         
         public enum GroupBy
@@ -59,7 +62,8 @@ namespace Lorrerex.eSolution.Adapter
         
         public enum OrderBy
         {
-             Default, Operation, Module 
+             Default, Operation, Module,
+             OPERATION = Operation, MODULE = Module
         }
 	
         /// <summary>

@@ -37,13 +37,15 @@ namespace Lorrerex.eSolution.Adapter
             DeptSecDesc = 7,
             DistinctSection = 8,
             EmpName = NoAndName,
+            EmpNo = NoAndName,
         }
 
         public enum OrderBy : int
         {
             EmpNo = 0,
             EmpName = 1,
-            EmpAlias = 2
+            EmpAlias = 2,
+            ByEmpNo = EmpNo
         }
 
         public enum GroupBy : int

@@ -34,7 +34,8 @@ namespace Lorrerex.eSolution.Adapter
         public enum OrderBy
         {
             Param,
-            SortOrder
+            SortOrder,
+            Descending
         };
         public class Parameter
         {
@@ -143,6 +144,8 @@ namespace Lorrerex.eSolution.Adapter
             {
                 sqlOrderBy = "order by SORT_ORDER";
             }
+            else if (prmMiscSetting.OrderBy == OrderBy.Descending)
+                sqlOrderBy = "order by PARAM desc";
             else
                 sqlOrderBy = "order by PARAM asc";
             string sQuery;

@@ -23,7 +23,8 @@ namespace Lorrerex.eSolution.Adapter
         public enum Field // Specify the param.
         {
             Default,
-            DistinctCode
+            DistinctCode,
+            Simple = Default
         }
         public enum OrderBy
         {

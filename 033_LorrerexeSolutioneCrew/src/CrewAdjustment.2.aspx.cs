@@ -19,6 +19,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eCrew.Core;
 using Lorrerex.eSolution.eCrew.Adapter;
 using Lorrerex.eSolution.eCrew.UserControl;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew
 {

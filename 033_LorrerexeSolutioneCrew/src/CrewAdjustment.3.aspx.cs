@@ -8,6 +8,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eCrew.Core;
 
 using Infragistics.WebUI.UltraWebGrid;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 #endregion
 
 namespace Lorrerex.eSolution.eCrew

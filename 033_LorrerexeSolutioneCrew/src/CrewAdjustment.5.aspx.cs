@@ -12,6 +12,7 @@ using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew
 {

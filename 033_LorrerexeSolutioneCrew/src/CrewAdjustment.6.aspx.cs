@@ -18,6 +18,7 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Adapter;
 
 using Infragistics.WebUI.UltraWebGrid;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 
 

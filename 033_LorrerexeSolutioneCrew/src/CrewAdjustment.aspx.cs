@@ -1,4 +1,3 @@
-using Microsoft.ApplicationBlocks.ExceptionManagement;
 using System;
 using System.Data.OleDb;
 using System.Drawing;
@@ -12,8 +11,6 @@ using System.Web.UI.WebControls.WebParts;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.eCrew.BO;
-using Lorrerex.eSolution.eCrew.BR;
 using Lorrerex.eSolution.eCrew.Core;
 using Lorrerex.WebUtil;
 

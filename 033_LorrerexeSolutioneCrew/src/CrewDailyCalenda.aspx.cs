@@ -13,6 +13,8 @@ using Infragistics.WebUI.UltraWebGrid;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Controls;
 using System.Drawing;
+using UltraGridRow = Infragistics.WebUI.UltraWebGrid.UltraGridRow;
+using UltraGridCell = Infragistics.WebUI.UltraWebGrid.UltraGridCell;
 
 namespace Lorrerex.eSolution.eCrew
 {
@@ -416,7 +418,7 @@ namespace Lorrerex.eSolution.eCrew
             
             //  Get Summary
             Lorrerex.eSolution.eCrew.Adapter.CrewEmpCalendarAdapter.Parameter p = new Adapter.CrewEmpCalendarAdapter.Parameter();
-            p.Field = Adapter.CrewEmpCalendarAdapter.Field.Distinct_Year_EmpNo_Rig_Shift_CrewGroup;
+            p.Field = CrewEmpCalendarAdapter.Field.Distinct_Year_EmpNo_Rig_Shift_CrewGroup;
             p.Query.EmpNo = elCrew.empNo;
             p.Query.FromDate = this.wdcStartDate.Value.ToString();
             p.Query.ToDate = this.wdcEndDate.Value.ToString();

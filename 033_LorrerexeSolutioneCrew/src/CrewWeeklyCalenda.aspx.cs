@@ -18,6 +18,9 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eCrew.UserControl;
 using Lorrerex.eSolution.Class;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
+using UltraGridRow = Infragistics.WebUI.UltraWebGrid.UltraGridRow;
+using UltraGridCell = Infragistics.WebUI.UltraWebGrid.UltraGridCell;
 
 namespace Lorrerex.eSolution.eCrew
 {

@@ -1,7 +1,8 @@
 using System.Web;
 using Infragistics.WebUI.UltraWebGrid;
-using Lorrerex.eSolution.eCrew.Core.BasePage;
+using static Lorrerex.eSolution.eCrew.Core.BasePage;
 using FlexCel.AspNet;
+using Lorrerex.DbUtil;
 
 namespace Lorrerex.eSolution.eCrew
 {
@@ -696,6 +697,27 @@ namespace Lorrerex.eSolution.eCrew
         /// </summary>
         private string sUseLoginDate = "1";
         private string sWeekColNameByDay = "1";
+
+        public ECrewToken()
+        {
+        }
+
+        /// <summary>
+        /// The token of a sign-in: the eCrew settings (E_SETUP0, category eCrew) whose PARAM names one of the
+        /// properties below replace its default (a failed read keeps every default); the system date is the
+        /// sign-in's date (UseLoginDate "1"), else today.
+        /// </summary>
+        public ECrewToken(ref DbConnect DbConn)
+        {
+            System.Data.DataTable dt = new System.Data.DataTable();
+            if (DbConn.OpenTable("select PARAM, VALUE from E_SETUP0 where CATEGORY = 'eCrew'", ref dt))
+                foreach (System.Data.DataRow dr in dt.Rows)
+                {
+                    System.Reflection.PropertyInfo p = GetType().GetProperty(dr["PARAM"].ToString().Trim(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+                    if (p != null) p.SetValue(this, dr["VALUE"].ToString().Trim(), null);
+                }
+            SystemDate = UseLoginDate == "1" ? Lorrerex.WebUtil.LoginSession.LoginDate : System.DateTime.Today.ToString("yyyy-MM-dd");
+        }
 
         /// <summary>
         /// The token's properties are plain get/set pairs with no checks. null or any other string

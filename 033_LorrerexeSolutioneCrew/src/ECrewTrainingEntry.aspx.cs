@@ -9,6 +9,7 @@ using Lorrerex.eSolution.eCrew.Core;
 using Lorrerex.eSolution.eCrew.Class;
 using Lorrerex.eSolution.eCrew.Adapter;
 using Lorrerex.eSolution.Class;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew
 {

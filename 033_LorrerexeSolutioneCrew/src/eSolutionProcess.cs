@@ -7,7 +7,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.DataControl;
 
 namespace Lorrerex.eSolution.eCrew
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Web;
-using Lorrerex.Common;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;

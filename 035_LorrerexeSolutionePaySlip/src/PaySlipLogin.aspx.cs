@@ -20,6 +20,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.ePaySlip.Adapter;
 using System.Configuration;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
 
 namespace Lorrerex.eSolution.ePaySlip
 {
@@ -218,7 +219,7 @@ namespace Lorrerex.eSolution.ePaySlip
 
             string[] temp = timestampus.Split('\\');
             string compname = temp[0].ToString(); //the first index of the array is the domain name
-            string UID = temp[1].ToString().Trim();
+            string UID = temp[temp.Length - 1].ToString().Trim();
             ((EPaySlipToken)this.Session["EPaySlipToken"]).WinId = UID;
 
             txtID.Enabled = false;

@@ -245,6 +245,8 @@ namespace Advantage.Data.Provider
         {
             sql = Regex.Replace(sql, @"\bsystem\.(iota|tables|columns|indexes)\b", "system_$1", I);
             sql = Regex.Replace(sql, @"\bLASTAUTOINC\s*\(\s*\w+\s*\)", "last_insert_rowid()", I);
+            // Advantage reads a number run into the next keyword ("DAY = 2where ...") as two tokens.
+            sql = Regex.Replace(sql, @"(?<=[\s=(,]\d+(\.\d+)?)(?=(where|and|or|order|group)\b)", " ", I);
             MatchCollection casts = Cast.Matches(sql);
             for (int k = casts.Count - 1; k >= 0; k--)
             {

@@ -7,11 +7,16 @@ namespace Infragistics.WebUI.Misc
 {
     public enum TextAlignment { Left }
 
-    public class HeaderAppearance { public Shared.Style Style { get; } = new Shared.Style(); }
+    /// <summary>Style and Styles are the same style.</summary>
+    public class HeaderAppearance { public Shared.Style Style { get; } = new Shared.Style(); public Shared.Style Styles => Style; }
 
+    /// <summary>Only the expanded look is rendered (a details summary has no hover or collapsed style of its own).</summary>
     public class PanelHeader
     {
         public HeaderAppearance ExpandedAppearance { get; } = new HeaderAppearance();
+        public HeaderAppearance CollapsedAppearance { get; } = new HeaderAppearance();
+        public HeaderAppearance HoverAppearance { get; } = new HeaderAppearance();
+        public System.Drawing.Color BorderColor { get; set; }
         public TextAlignment TextAlignment { get; set; }
     }
 

@@ -21,12 +21,14 @@ namespace Infragistics.WebUI.Shared
     {
         public Padding Padding { get; } = new Padding();
         public BorderDetails BorderDetails { get; } = new BorderDetails();
+        public string BackgroundImage { get; set; }
 
         protected override void FillStyleAttributes(System.Web.UI.CssStyleCollection css, System.Web.UI.IUrlResolutionService r)
         {
             base.FillStyleAttributes(css, r);
             if (!Padding.Left.IsEmpty) css["padding-left"] = Padding.Left.ToString();
             if (!Padding.Top.IsEmpty) css["padding-top"] = Padding.Top.ToString();
+            if (!string.IsNullOrEmpty(BackgroundImage)) css["background-image"] = "url(" + (r == null ? BackgroundImage : r.ResolveClientUrl(BackgroundImage)) + ")";
         }
     }
 }

@@ -107,7 +107,7 @@ namespace Infragistics.WebUI.UltraWebGrid
 
     public class UltraGridLayout
     {
-        public BandsCollection Bands { get; } = new BandsCollection();
+        public BandsCollection Bands { get; } = new BandsCollection { new UltraGridBand() };
         public Pager Pager { get; } = new Pager();
         public AllowUpdate AllowUpdateDefault { get; set; }
         public CellClickAction CellClickActionDefault { get; set; }
@@ -368,7 +368,8 @@ namespace Infragistics.WebUI.UltraWebGrid
             else if (!Editable(c)) w.Write(HttpUtility.HtmlEncode(text));
             else if (col.Type == ColumnType.DropDownList && col.ValueList != null)
             {
-                w.Write("<select name=\"" + CellName(c) + "\"><option></option>");
+                // A value the list lacks stays the cell's own (first) option, so posting the form keeps it.
+                w.Write("<select name=\"" + CellName(c) + "\"><option>" + (col.ValueList.ValueListItems.Any(v => Convert.ToString(v.DataValue) == value) ? "" : HttpUtility.HtmlEncode(value)) + "</option>");
                 foreach (ValueListItem v in col.ValueList.ValueListItems)
                     w.Write("<option value=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(v.DataValue)) + "\"" + (Convert.ToString(v.DataValue) == value ? " selected" : "") + ">"
                         + HttpUtility.HtmlEncode(col.ValueList.DisplayStyle == ValueListDisplayStyle.DataValueAndText ? v.DataValue + " - " + v.DisplayText : v.DisplayText) + "</option>");

@@ -9,6 +9,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.eCrew.Core;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eCrew.Class;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew.Adapter
 {
@@ -1143,7 +1144,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
         /// "dtSubReport" (one row per run of consecutive days) and "dtEmpList" (distinct employee
         /// and assignment) in DbConn's DataSet. Returns false with ErrMsg set if the query fails.
         /// </summary>
-        public bool OpenEmpCldNEmpInfo(ref DbConnect DbConn, string sTblName, string sEmpList, object dStartDate, object dEndDate, string sRig, string sMultiShift, string sMultiCrew, string sRptType, string sStatusMode)
+        public bool OpenEmpCldNEmpInfo(ref DbConnect DbConn, string sTblName, string sEmpList, object dStartDate, object dEndDate, string sRig, string sMultiShift, string sMultiCrew, string sRptType = "", string sStatusMode = "")
         {
             bool isOk = false;
             string sSql_TrainInfo = "";

@@ -11,6 +11,7 @@ using Lorrerex.eSolution.Controls;
 using UltraWebGrid = Lorrerex.eSolution.Controls.UltraWebGrid;
 using UltraGridColumn = Lorrerex.eSolution.Controls.UltraGridColumn;
 using WebControl = Lorrerex.WebUtil.WebControl;
+using ValueList = Lorrerex.eSolution.Controls.ValueList;
 
 namespace Lorrerex.eSolution.eCrew.Core
 {

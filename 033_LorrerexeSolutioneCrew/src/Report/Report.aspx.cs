@@ -22,6 +22,7 @@ using Lorrerex.eSolution.eCrew.Core;
 using Lorrerex.eSolution.eCrew.Adapter;
 using System.IO;
 using FlexCel.AspNet;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew.Report
 {

@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Class;
-using Lorrerex.DataUtil.DataAccess;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.eCrew.Core;
@@ -15,6 +14,7 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.eCrew.Adapter;
 using Lorrerex.eSolution.eCrew.UserControl;
 using Lorrerex.WebUtil;
+using WebControl = Lorrerex.WebUtil.WebControl;
 
 namespace Lorrerex.eSolution.eCrew.Setup
 {

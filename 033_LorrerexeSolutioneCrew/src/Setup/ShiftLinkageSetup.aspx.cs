@@ -19,6 +19,7 @@ using Infragistics.WebUI.WebSchedule;
 using FLEXCELCore = FlexCel.Core;
 using Lorrerex.eSolution.eCrew.Class;
 using WebDateChooser = Lorrerex.eSolution.Controls.WebDateChooser;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
 
 namespace Lorrerex.eSolution.eCrew.Setup
 {

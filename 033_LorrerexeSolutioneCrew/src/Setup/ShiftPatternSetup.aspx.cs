@@ -19,6 +19,10 @@ using PayGroupCalendarLst = Lorrerex.eSolution.eCrew.Core.WebUIUtil.PayGroupCale
 using PayGroupCalendar = Lorrerex.eSolution.eCrew.Core.WebUIUtil.PayGroupCalendar;
 
 using Infragistics.WebUI.UltraWebGrid;
+using BasePage = Lorrerex.eSolution.eCrew.Core.BasePage;
+using UltraGridRow = Infragistics.WebUI.UltraWebGrid.UltraGridRow;
+using UltraGridCell = Infragistics.WebUI.UltraWebGrid.UltraGridCell;
+using UltraGridColumn = Infragistics.WebUI.UltraWebGrid.UltraGridColumn;
 
 namespace Lorrerex.eSolution.eCrew.Setup
 {

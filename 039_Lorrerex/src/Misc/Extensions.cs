@@ -244,7 +244,8 @@ namespace Lorrerex.Misc
         }
 
         /// <summary>
-        /// A token from parameter rows (CODE, VALUE1 …): each TokenAttribute property takes the
+        /// A token from parameter rows (CODE, VALUE1 …; without CODE the first column holds the
+        /// names): each TokenAttribute property takes the
         /// VALUE column at its Index from the first row of its code; a list property gets one
         /// item per row of its code, filled by FieldAttribute (its defaults stay when no row has
         /// the code). Strings left null become "".
@@ -265,7 +266,7 @@ namespace Lorrerex.Misc
             foreach (var pi in type.GetProperties())
             {
                 var token = (TokenAttribute)pi.GetCustomAttributes(typeof(TokenAttribute), false).FirstOrDefault();
-                var rows = token == null || table == null ? new DataRow[0] : table.Select($"CODE='{token.Name}'");
+                var rows = token == null || table == null ? new DataRow[0] : table.Select($"{(table.Columns.Contains("CODE") ? "CODE" : table.Columns[0].ColumnName)}='{token.Name}'");
                 if (rows.Length == 0)
                 {
                     if (pi.PropertyType == typeof(string) && pi.CanWrite && pi.GetValue(obj, null) == null) pi.SetValue(obj, "", null);

@@ -7,6 +7,8 @@ namespace Lorrerex.WebUtil.MessageBox
 	{
 		OK = 0,
 		Alert = 1,
-		Error = 2
+		Error = 2,
+		Ok = OK,
+		Info = Alert
 	}
 }

@@ -7,6 +7,7 @@ namespace Lorrerex.WebUtil.MessageBox
 	{
 		Href = 0,
 		JavaScript = 1,
-		VBScript = 2
+		VBScript = 2,
+		HTML = Href
 	}
 }

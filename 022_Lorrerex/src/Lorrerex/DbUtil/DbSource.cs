@@ -12,7 +12,7 @@ namespace Lorrerex.DbUtil
         // The same three by the other names the eLeave pages use.
         public const int SqlServer = SQLServer, SQL = SQLServer, SqlNative = SQLServer;
         public const int AdsOleDB = ADSOLEDB, Oledb = ADSOLEDB, AdvantageOleDb = ADSOLEDB, Remote = ADSOLEDB;
-        public const int Ads = ADS, Advantage = ADS, Local = ADS;
+        public const int Ads = ADS, Advantage = ADS, Local = ADS, eSoltuionAdv = ADS;
     }
 
     /// <summary>

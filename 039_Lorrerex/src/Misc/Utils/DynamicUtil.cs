@@ -40,5 +40,15 @@ namespace Lorrerex.Misc.Utils
         {
             return instance.GetType().GetProperty(propertyName).GetValue(instance, null);
         }
+
+        public object GetFieldValue(object instance, string fieldName)
+        {
+            return instance.GetType().GetField(fieldName).GetValue(instance);
+        }
+
+        public void SetSessionInstance(string sessionName, object instance)
+        {
+            System.Web.HttpContext.Current.Session[sessionName] = instance;
+        }
     }
 }

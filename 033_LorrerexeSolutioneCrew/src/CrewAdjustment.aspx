@@ -1,0 +1,99 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eCrew.CrewAdjustment" %>
+<%@ Register TagPrefix="ec" TagName="CrewList" Src="~/eCrew/UserControl/CrewList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="MultiSelectDropDownList" Src="~/Controls/MultiSelectDropDownList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title>Crew Adjustment</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:SiteMapBar ID="SiteMapBar1" runat="server" />
+<asp:HiddenField ID="hidOriRowBg" runat="server" />
+<asp:DropDownList ID="ddlPureWorkCodes" runat="server" />
+<asp:DropDownList ID="ddlPureDetailCodes" runat="server" />
+<asp:DropDownList ID="ddlPureIsOTUTCodes" runat="server" />
+<asp:HiddenField ID="hidIsPostBack" runat="server" />
+<asp:HiddenField ID="hidOvertimeDesc" runat="server" />
+<asp:HiddenField ID="hidOvertimeCode" runat="server" />
+<asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
+<lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlCrewSearch" />
+<asp:Panel ID="pnlCrewSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
+<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<asp:Label ID="lblFromToDate" runat="server" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<asp:HiddenField ID="hidOriStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<asp:HiddenField ID="hidOriEndDate" runat="server" />
+<asp:Label ID="lblPlanStatus" runat="server" />
+<asp:DropDownList ID="ddlPlanStatus" runat="server" />
+<asp:Label ID="lblActualStatus" runat="server" />
+<asp:DropDownList ID="ddlActualStatus" runat="server" />
+<asp:Label ID="lblDetailStatus" runat="server" />
+<asp:DropDownList ID="ddlDetailStatus" runat="server" />
+<asp:Label ID="lblDayOfWeek" runat="server" />
+<asp:DropDownList ID="ddlDayOfWeek" runat="server" OnSelectedIndexChanged="ddlDayOfWeek_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblTransferOptions" runat="server" />
+<asp:RadioButtonList ID="rbtnlTransferOptions" runat="server" OnSelectedIndexChanged="rbtnlTransferOptions_SelectedIndexChanged" AutoPostBack="true" />
+<fieldset id="fsMultiFilter" runat="server"></fieldset>
+<asp:RadioButton ID="rbtnMultiFilters" runat="server" GroupName="filter" />
+<asp:Label ID="lblRig" runat="server" />
+<asp:DropDownList ID="ddlRig" runat="server" />
+<asp:DropDownList ID="ddlAllRigs" runat="server" />
+<asp:Label ID="lblShift" runat="server" />
+<asp:DropDownList ID="ddlAllShift" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlShift" runat="server" />
+<asp:Label ID="lblCrewGroup" runat="server" />
+<asp:DropDownList ID="ddlAllCrewGroup" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlCrewGroup" runat="server" />
+<fieldset id="fsEmpFilter" runat="server"></fieldset>
+<asp:RadioButton ID="rbtnEmpFilter" runat="server" GroupName="filter" />
+<asp:Label ID="lblCrew" runat="server" />
+<ec:CrewList ID="elCrew" runat="server" />
+<asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
+<table><tr id="trGridView" runat="server"><td></td></tr></table>
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<asp:Button ID="btnTrainingEntry" runat="server" Text="TrainingEntry" OnClick="btnTrainingEntry_Click" />
+<asp:Button ID="btnSaveAll0" runat="server" Text="SaveAll0" OnClick="btnSaveAll_Click" />
+<asp:Button ID="btnSubmitAll0" runat="server" Text="SubmitAll0" />
+<asp:Button ID="btnBackButton" runat="server" Text="BackButton" OnClick="btnBackButton_Click" />
+<asp:Button ID="btnReBindGVByCrew" runat="server" Text="ReBindGVByCrew" OnClick="btnReBindGVByCrew_Click" />
+<div id="dvGridView" runat="server"></div>
+<asp:GridView ID="gvCrewAdj" runat="server" AutoGenerateColumns="false" OnRowCommand="gvCrewAdj_RowCommand" OnRowEditing="gvCrewAdj_RowEditing">
+<Columns>
+<asp:TemplateField HeaderText="ChkCol"><ItemTemplate><asp:CheckBox ID="chkSub" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="SaveBtnCol"><ItemTemplate><asp:ImageButton ID="imgbtnSave" runat="server" AlternateText="imgbtnSave" CommandName="Save" CommandArgument='<%# Container.DataItemIndex %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="No"><ItemTemplate><%# Container.DataItemIndex + 1 %></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="EmpNo"><ItemTemplate><asp:Label ID="lblCrewNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="EmpName"><ItemTemplate><asp:Label ID="lblCrewName" runat="server" Text='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Occupation"><ItemTemplate><%# Eval("OCCUPATION_CODE") %></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Date"><ItemTemplate><asp:Label ID="lblDate" runat="server" Text='<%# Eval("DATE", "{0:yyyy-MM-dd}") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="PlanStatus"><ItemTemplate><asp:TextBox ID="txtPlanStatus" runat="server" Text='<%# Eval("PLAN_STATUS") %>' /><asp:Label ID="lblPlanStatus" runat="server" Text='<%# Eval("PLAN_STATUS") %>' /><asp:Label ID="lblTrfOriPlanStatus" runat="server" /><asp:Label ID="lblTrfPlanStatus" runat="server" /><div id="divTrfOriPlanStatus" runat="server"></div><table><tr id="trTrfPlanStatus" runat="server"><td></td></tr></table><div id="divOriPlanStatus" runat="server"></div></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="AcutalStatus"><HeaderTemplate>AcutalStatus<table><tr id="trActualStatusCopyAll" runat="server"><td></td></tr></table><asp:TextBox ID="txtActualStatusHeader" runat="server" /><asp:HiddenField ID="hidActualStatusCodeHeader" runat="server" /><asp:Button ID="btnActualStatusCopyAll" runat="server" Text="ActualStatusCopyAll" /></HeaderTemplate><ItemTemplate><asp:TextBox ID="txtActualStatusSubCode" runat="server" Text='<%# Eval("ACTUAL_STATUS") %>' /><asp:TextBox ID="txtActualStatusSubDesc" runat="server" /><asp:TextBox ID="txtOriActualStatusSubCode" runat="server" Text='<%# Eval("ACTUAL_STATUS") %>' /><asp:HiddenField ID="hidTrfOriActualStatusCode" runat="server" /><asp:HiddenField ID="hidTrfActualStatusCode" runat="server" /><asp:TextBox ID="txtTrfActualStatusDesc" runat="server" /><table><tr id="trTrfActualStatus" runat="server"><td></td></tr></table><div id="divTrfActualStatusDesc" runat="server"></div><asp:Label ID="lblTrfActualStatusDesc" runat="server" /><div id="divActualStatusDesc" runat="server"></div></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="DetailStatus"><HeaderTemplate>DetailStatus<table><tr id="trDetailStatusCopyAll" runat="server"><td></td></tr></table><asp:TextBox ID="txtDetailStatusHeader" runat="server" /><asp:HiddenField ID="hidDetailStatusCodeHeader" runat="server" /><asp:Button ID="btnDetailStatusCopyAll" runat="server" Text="DetailStatusCopyAll" /></HeaderTemplate><ItemTemplate><asp:TextBox ID="txtDetailStatusSubCode" runat="server" Text='<%# Eval("DETAILS_STATUS") %>' /><asp:TextBox ID="txtDetailStatusSubDesc" runat="server" /><asp:TextBox ID="txtOriDetailStatusSubCode" runat="server" Text='<%# Eval("DETAILS_STATUS") %>' /><asp:TextBox ID="txtTrfDetailStatusDesc" runat="server" /><asp:HiddenField ID="hidTrfDetailStatusCode" runat="server" /><table><tr id="trTrfDetailStatus" runat="server"><td></td></tr></table><div id="divTrfDetailStatusDesc" runat="server"></div><asp:Label ID="lblTrfDetailStatusDesc" runat="server" /><div id="divDetailStatusDesc" runat="server"></div></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="IsOtUt"><HeaderTemplate>IsOtUt<table><tr id="trIsOTUTCopyAll" runat="server"><td></td></tr></table><asp:TextBox ID="txtIsOTUTHeader" runat="server" /><asp:HiddenField ID="hidIsOTUTCodeHeader" runat="server" /><asp:Button ID="btnIsOTUTCopyAll" runat="server" Text="IsOTUTCopyAll" /></HeaderTemplate><ItemTemplate><asp:TextBox ID="txtIsOTUTSubDesc" runat="server" /><asp:HiddenField ID="hidIsOTUTSubCode" runat="server" Value='<%# Eval("IS_OT_UT") %>' /><asp:HiddenField ID="hidOriIsOTUTSubCode" runat="server" Value='<%# Eval("IS_OT_UT") %>' /><asp:TextBox ID="txtTrfIsOTUT" runat="server" /><asp:HiddenField ID="hidTrfIsOTUT" runat="server" /><table><tr id="trTrfIsOTUT" runat="server"><td></td></tr></table><div id="divTrfIsOTUTSubDec" runat="server"></div><asp:Label ID="lblTrfIsOTUISubDesc" runat="server" /><div id="divIsOTUTSubDec" runat="server"></div></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ReplaceEmp"><HeaderTemplate>ReplaceEmp<table><tr id="trReplaceCrewHeader" runat="server"><td></td></tr></table><ec:CrewList ID="elReplaceCrewHeader" runat="server" /><asp:ImageButton ID="ibtnReplaceCrewSearchHearder" runat="server" AlternateText="ibtnReplaceCrewSearchHearder" /><asp:Button ID="btnReplacedEmpCopyAll" runat="server" Text="ReplacedEmpCopyAll" /></HeaderTemplate><ItemTemplate><ec:CrewList ID="elReplaceCrew" runat="server" /><asp:TextBox ID="txtReplacedCrewNo" runat="server" Text='<%# Eval("REF_EMP_NO") %>' /><asp:HiddenField ID="hidReplacedForCrewNo" runat="server" Value='<%# Eval("REF2_EMP_NO") %>' /><asp:HiddenField ID="hidOriRefEmpNo" runat="server" Value='<%# Eval("REF_EMP_NO") %>' /><asp:ImageButton ID="ibtnReplaceCrewSearch" runat="server" AlternateText="ibtnReplaceCrewSearch" /><asp:ImageButton ID="ibtnClear" runat="server" AlternateText="ibtnClear" /><asp:TextBox ID="txtReplacedCrewName" runat="server" Text='<%# Eval("REPLACED_NAME") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Remark"><HeaderTemplate>Remark<table><tr id="trRemarkCopyAll" runat="server"><td></td></tr></table><asp:Button ID="btnMainRemarkCopyAll" runat="server" Text="MainRemarkCopyAll" /><asp:TextBox ID="txtMainRemark" runat="server" /></HeaderTemplate><ItemTemplate><asp:TextBox ID="txtRemark" runat="server" Text='<%# Eval("REMARK") %>' /><asp:TextBox ID="txtTrfRemark" runat="server" /><table><tr id="trTrfRemark" runat="server"><td></td></tr></table><div id="divTrfRemark" runat="server"></div><asp:TextBox ID="txtLblTrfRemark" runat="server" /><div id="divRemark" runat="server"></div></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Rig"><HeaderTemplate>Rig<table><tr id="trRig" runat="server"><td></td></tr></table><asp:TextBox ID="txtMainRigDescHeader" runat="server" /><asp:HiddenField ID="hidMainRigCodeHeader" runat="server" /><asp:Button ID="btnMainRigCopyAll" runat="server" Text="MainRigCopyAll" /></HeaderTemplate><ItemTemplate><asp:HiddenField ID="hidOriRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /><asp:HiddenField ID="hidRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /><asp:TextBox ID="txtRigDesc" runat="server" /><asp:HiddenField ID="hidTransferredRigCode" runat="server" /><asp:HiddenField ID="hidOriTrfRigCode" runat="server" /><asp:Label ID="lblRigDesc" runat="server" Text='<%# Eval("RIG_CODE") %>' /><asp:Label ID="lblTransferredRigDesc" runat="server" /><table><tr id="trTransferredRigInfo" runat="server"><td></td></tr></table></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Shift"><HeaderTemplate>Shift<table><tr id="trShift" runat="server"><td></td></tr></table><asp:TextBox ID="txtMainShiftDescHeader" runat="server" /><asp:HiddenField ID="hidMainShiftCodeHeader" runat="server" /><asp:Button ID="btnMainShiftCopyAll" runat="server" Text="MainShiftCopyAll" /></HeaderTemplate><ItemTemplate><asp:HiddenField ID="hidOriShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /><asp:HiddenField ID="hidShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /><asp:TextBox ID="txtShiftDesc" runat="server" /><asp:HiddenField ID="hidTransferredShiftCode" runat="server" /><asp:Label ID="lblShiftDesc" runat="server" Text='<%# Eval("SHIFT_CODE") %>' /><asp:Label ID="lblTransferredShiftDesc" runat="server" /><table><tr id="trTransferredShiftInfo" runat="server"><td></td></tr></table></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="CrewGroup"><HeaderTemplate>CrewGroup<table><tr id="trCrewGroup" runat="server"><td></td></tr></table><asp:TextBox ID="txtMainCrewGroupDescHeader" runat="server" /><asp:HiddenField ID="hidMainCrewGroupCodeHeader" runat="server" /><asp:Button ID="btnMainCrewGroupCopyAll" runat="server" Text="MainCrewGroupCopyAll" /></HeaderTemplate><ItemTemplate><asp:HiddenField ID="hidOriCrewGroupCode" runat="server" Value='<%# Eval("CREW_GROUP") %>' /><asp:HiddenField ID="hidCrewGroupCode" runat="server" Value='<%# Eval("CREW_GROUP") %>' /><asp:TextBox ID="txtCrewGroupDesc" runat="server" /><asp:HiddenField ID="hidTransferredCrewGroupCode" runat="server" /><asp:Label ID="lblCrewGroupDesc" runat="server" Text='<%# Eval("CREW_GROUP") %>' /><asp:Label ID="lblTransferredCrewGroupDesc" runat="server" /><table><tr id="trTransferredCrewGroupInfo" runat="server"><td></td></tr></table></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ApproveStatus"><ItemTemplate><asp:HiddenField ID="hidIsOriginalInfo" runat="server" Value='<%# Eval("IS_ORIGINAL_INFO") %>' /><asp:HiddenField ID="hidYear" runat="server" Value='<%# Eval("YEAR") %>' /><asp:HiddenField ID="hidStartDate" runat="server" Value='<%# Eval("START_DATE", "{0:yyyy-MM-dd}") %>' /><asp:HiddenField ID="hidEndDate" runat="server" Value='<%# Eval("END_DATE", "{0:yyyy-MM-dd}") %>' /><asp:HiddenField ID="hidIsRef" runat="server" Value='<%# Eval("IS_REF") %>' /><asp:HiddenField ID="hidSup1" runat="server" Value='<%# Eval("APPROVER_1") %>' /><asp:HiddenField ID="hidSup2" runat="server" Value='<%# Eval("APPROVER_2") %>' /><asp:HiddenField ID="hidSup3" runat="server" Value='<%# Eval("APPROVER_3") %>' /><asp:HiddenField ID="hidIsApproved" runat="server" Value='<%# Eval("IS_APPROVED") %>' /><asp:HiddenField ID="hidTranSup1" runat="server" /><asp:HiddenField ID="hidTranSup2" runat="server" /><asp:HiddenField ID="hidTranSup3" runat="server" /><asp:HiddenField ID="hidWeekStartDate" runat="server" Value='<%# Eval("WEEK_START_DATE", "{0:yyyy-MM-dd}") %>' /><asp:HiddenField ID="hidWeekEndDate" runat="server" Value='<%# Eval("WEEK_END_DATE", "{0:yyyy-MM-dd}") %>' /><asp:HiddenField ID="hidDayOfWeek" runat="server" Value='<%# Eval("DAY_OF_WEEK") %>' /><asp:HiddenField ID="hidIsSup1Approved" runat="server" Value='<%# Eval("APPROVE_BY_LVL1") %>' /><asp:HiddenField ID="hidIsSup2Approved" runat="server" Value='<%# Eval("APPROVE_BY_LVL2") %>' /><asp:HiddenField ID="hidIsSup3Approved" runat="server" Value='<%# Eval("APPROVE_BY_LVL3") %>' /><asp:Label ID="lblApprovalStatus" runat="server" /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<table><tr id="trPaging" runat="server"><td></td></tr></table>
+<asp:Label ID="lblTotal" runat="server" />
+<asp:Label ID="valRecordMsg" runat="server" />
+<asp:Label ID="lblPageSize" runat="server" />
+<asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>100</asp:ListItem><asp:ListItem>50</asp:ListItem><asp:ListItem>20</asp:ListItem><asp:ListItem>10</asp:ListItem></asp:DropDownList>
+<asp:Button ID="btnFirst" runat="server" Text="First" OnClick="btnFirst_Click" />
+<asp:Button ID="btnPrevious" runat="server" Text="Previous" OnClick="btnPrevious_Click" />
+<asp:Label ID="lblPage" runat="server" />
+<asp:DropDownList ID="ddlPageIndex" runat="server" OnSelectedIndexChanged="ddlPageIndex_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblOf" runat="server" />
+<asp:Label ID="valPageCount" runat="server" />
+<asp:Button ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />
+<asp:Button ID="btnLast" runat="server" Text="Last" OnClick="btnLast_Click" />
+<asp:Button ID="btnSaveAll1" runat="server" Text="SaveAll1" OnClick="btnSaveAll_Click" />
+<asp:Button ID="btnSubmitAll1" runat="server" Text="SubmitAll1" />
+</form>
+</body>
+</html>

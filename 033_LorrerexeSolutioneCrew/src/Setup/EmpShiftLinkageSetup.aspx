@@ -1,0 +1,79 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eCrew.Setup.ShiftLinkageSetup" %>
+<%@ Register TagPrefix="eo" Namespace="EO.Web" Assembly="EO.Web" %>
+<%@ Register TagPrefix="uc" TagName="EmployeeList" Src="~/Controls/EmployeeList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="MultiSelectDropDownList" Src="~/Controls/MultiSelectDropDownList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head runat="server"><title>Shift Linkage</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:SiteMapBar ID="SiteMapBar1" runat="server" />
+<asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
+<lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
+<asp:Panel ID="pnlEmpSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
+<iframe id="ifrmEmpSearch" runat="server" src="../Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<asp:Label ID="lblYear" runat="server" />
+<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblPosition" runat="server" />
+<asp:DropDownList ID="ddlPositionFilter" runat="server" />
+<asp:Label ID="lblRig" runat="server" />
+<asp:DropDownList ID="ddlRigFilter" runat="server" />
+<asp:Label ID="lblShift" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlShift" runat="server" />
+<asp:Label ID="lblCrewGroup" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlCrewGroup" runat="server" />
+<asp:Label ID="lblCrewNo" runat="server" />
+<uc:EmployeeList ID="elEmpFilter" runat="server" />
+<asp:ImageButton ID="ibtnEmpFilterSearch" runat="server" AlternateText="ibtnEmpFilterSearch" />
+<asp:ImageButton ID="ibtnClearEmpFilter" runat="server" AlternateText="ibtnClearEmpFilter" />
+<asp:HiddenField ID="hidEmpNoCtrl" runat="server" />
+<asp:HiddenField ID="hidEmpNameCtrl" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<asp:HiddenField ID="hidStartDate" runat="server" />
+<asp:HiddenField ID="hidEndDate" runat="server" />
+<eo:ProgressBar ID="prgbarMain" runat="server" StartTaskButton="btnPopulate" OnRunTask="prgbarMain_RunTask" />
+<asp:ImageButton ID="imgbtnEdit" runat="server" AlternateText="imgbtnEdit" />
+<asp:ImageButton ID="imgbtnSave" runat="server" AlternateText="imgbtnSave" />
+<asp:ImageButton ID="imgbtnCancel" runat="server" AlternateText="imgbtnCancel" />
+<asp:DropDownList ID="ddlOccupations" runat="server" />
+<asp:DropDownList ID="ddlCrews" runat="server" />
+<asp:DropDownList ID="ddlShifts" runat="server" />
+<asp:DropDownList ID="ddlRigs" runat="server" />
+<asp:HiddenField ID="hidMainRigDescCtrName" runat="server" />
+<asp:HiddenField ID="hidMainShiftDescCtrName" runat="server" />
+<asp:HiddenField ID="hidMainCrewGroupDescCtrName" runat="server" />
+<asp:HiddenField ID="hidMainRigCodeCtrName" runat="server" />
+<asp:HiddenField ID="hidMainShiftCodeCtrName" runat="server" />
+<asp:HiddenField ID="hidMainCrewGroupCodeCtrName" runat="server" />
+<asp:HiddenField ID="hidChangeAll" runat="server" />
+<div id="divStatus" runat="server"></div>
+<asp:GridView ID="gvShiftLinkage" runat="server" AutoGenerateColumns="false" OnRowEditing="gvShiftLinkage_RowEditing" OnRowCancelingEdit="gvShiftLinkage_RowCancelingEdit" OnRowCommand="gvShiftLinkage_RowCommand">
+<Columns>
+<asp:ButtonField ButtonType="Image" CommandName="Edit" Text="Edit" />
+<asp:ButtonField ButtonType="Image" CommandName="Cancel" Text="Cancel" />
+<asp:TemplateField HeaderText="ChkCol"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /><asp:HiddenField ID="hidID" runat="server" Value='<%# Eval("SHF_LINKAGE_ID") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="IsGenerateTimeSheetCol"><ItemTemplate><asp:Label ID="lblTotalDays" runat="server" /><asp:Label ID="lblTotalGeneratedDays" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="PrgBarCol"><ItemTemplate><eo:ProgressBar ID="pgbar" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="EmpNoCol"><ItemTemplate><asp:HiddenField ID="hidMode" runat="server" Value='0' /><asp:Label ID="lblCrewNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="EmpNameCol"><ItemTemplate><asp:Label ID="lblCrewName" runat="server" Text='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Position"><ItemTemplate><%# Eval("OCCUPATION_DESC") %></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="RigCol"><HeaderTemplate>RigCol<asp:TextBox ID="txtMainRigDesc" runat="server" /><asp:HiddenField ID="hidMainRigCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblRigDesc" runat="server" Text='<%# Eval("RIG_DESC") %>' /><asp:TextBox ID="txtRigDesc" runat="server" onchange="document.getElementById(this.id.replace('txtRigDesc', 'hidRigCode')).value = this.value;" /><asp:HiddenField ID="hidOriRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /><asp:HiddenField ID="hidRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ShfCodeCol"><HeaderTemplate>ShfCodeCol<asp:TextBox ID="txtMainShiftDesc" runat="server" /><asp:HiddenField ID="hidMainShiftCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblShiftDesc" runat="server" Text='<%# Eval("SHIFT_DESC") %>' /><asp:TextBox ID="txtShiftDesc" runat="server" onchange="document.getElementById(this.id.replace('txtShiftDesc', 'hidShiftCode')).value = this.value;" /><asp:HiddenField ID="hidOriShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /><asp:HiddenField ID="hidShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="CrewCol"><HeaderTemplate>CrewCol<asp:TextBox ID="txtMainCrewGroupDesc" runat="server" /><asp:HiddenField ID="hidMainCrewGroupCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblCrewGroupDesc" runat="server" Text='<%# Eval("CREW_GROUP_DESC") %>' /><asp:TextBox ID="txtCrewGroupDesc" runat="server" onchange="document.getElementById(this.id.replace('txtCrewGroupDesc', 'hidCrewGroupCode')).value = this.value;" /><asp:HiddenField ID="hidOriCrewGroup" runat="server" Value='<%# Eval("CREW_GROUP") %>' /><asp:HiddenField ID="hidCrewGroupCode" runat="server" Value='<%# Eval("CREW_GROUP") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="FromDate"><HeaderTemplate>FromDate<asp:Button ID="btnFromDateCopy" runat="server" Text="FromDateCopy" /><lx:WebDateChooser ID="wdcMainFromDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /><asp:HiddenField ID="hidFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ToDate"><HeaderTemplate>ToDate<asp:Button ID="btnToDateCopy" runat="server" Text="ToDateCopy" /><lx:WebDateChooser ID="wdcMainToDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcToDate" runat="server" Value='<%# Eval("END_DATE") %>' /><asp:HiddenField ID="hidToDate" runat="server" Value='<%# Eval("END_DATE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="WrkPatternCol"><ItemTemplate><asp:LinkButton ID="lbtnDetailInfo" runat="server" Text="Details" CommandName="WorkPattern" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Backup"><ItemTemplate><asp:LinkButton ID="lbtnBackupInfo" runat="server" Text="Backup" CommandName="BackupInfo" CommandArgument='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<asp:CheckBox ID="chkReplaceOldRecords" runat="server" />
+<asp:Button ID="btnPopulate" runat="server" Text="Populate" />
+<asp:Button ID="btnClearEntries" runat="server" Text="ClearEntries" OnClick="btnClearEntries_Click" />
+<asp:Button ID="btnStopPopulate" runat="server" Text="StopPopulate" />
+<asp:Button ID="btnSaveAll" runat="server" Text="SaveAll" OnClick="btnSaveAll_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,49 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eCrew.CrewWeeklyCalenda" %>
+<%@ Register TagPrefix="ec" TagName="CrewColorLegend" Src="~/eCrew/UserControl/CrewColorLegend.ascx" %>
+<%@ Register TagPrefix="ec" TagName="CrewList" Src="~/eCrew/UserControl/CrewList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="MultiSelectDropDownList" Src="~/Controls/MultiSelectDropDownList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title>Weekly Calendar</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:SiteMapBar ID="SiteMapBar1" runat="server" />
+<asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
+<asp:HiddenField ID="hidIsPostBack" runat="server" />
+<lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlCrewSearch" />
+<asp:Panel ID="pnlCrewSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
+<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<asp:Label ID="lblDateFromTo" runat="server" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<asp:Button ID="btnYear" runat="server" Text="Year" OnClick="btnYear_Click" />
+<asp:Label ID="lblDayOfWeek" runat="server" />
+<asp:DropDownList ID="ddlDayOfWeek" runat="server" OnSelectedIndexChanged="ddlDayOfWeek_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblViewCldBy" runat="server" />
+<asp:DropDownList ID="rbtlCldView" runat="server"><asp:ListItem Value="PLAN_STATUS" Text="Plan Status" /><asp:ListItem Value="ACTUAL_STATUS" Text="Actual Status" /><asp:ListItem Value="DETAILS_STATUS" Text="Details Status" /></asp:DropDownList>
+<asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
+<asp:Button ID="btnExportXls" runat="server" Text="ExportXls" OnClick="btnExportXls_Click" />
+<fieldset id="fsMultiFilter" runat="server"></fieldset>
+<asp:RadioButton ID="rbtnMultiFilter" runat="server" GroupName="filter" />
+<asp:Label ID="lblRig" runat="server" />
+<asp:DropDownList ID="ddlRig" runat="server" />
+<asp:DropDownList ID="ddlAllRig" runat="server" />
+<asp:Label ID="lblShift" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlShift" runat="server" />
+<asp:DropDownList ID="ddlShift" runat="server" />
+<asp:Label ID="lblCrewGroup" runat="server" />
+<uc:MultiSelectDropDownList ID="mddlCrewGroup" runat="server" />
+<asp:DropDownList ID="ddlCrewGroup" runat="server" />
+<fieldset id="fsEmpFilter" runat="server"></fieldset>
+<asp:RadioButton ID="rbtnEmpFilter" runat="server" GroupName="filter" />
+<asp:Label ID="lblEmpNo" runat="server" />
+<ec:CrewList ID="elCrew" runat="server" />
+<asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<asp:Label ID="lblEmpCld" runat="server" />
+<lx:UltraWebGrid ID="ugCalendar" runat="server" OnInitializeLayout="ugCalendar_InitializeLayout" OnDblClick="ugCalendar_DblClick" />
+<ec:CrewColorLegend ID="ColorLegend1" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,101 @@
+using System;
+using System.Data;
+using System.Reflection;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eCrew.Adapter;
+using Lorrerex.eSolution.eCrew.Class;
+using Lorrerex.eSolution.eCrew.Setup;
+using Xunit;
+
+namespace Lorrerex.Tests.eCrew
+{
+    /// <summary>
+    /// eCrew's shift pattern: set up on its screen (a one-week cycle, Monday to Friday on board) and laid
+    /// onto a crew member's calendar the way the shift linkage screen does, over the shipped schema.
+    /// </summary>
+    public class ShiftPatternTests : IDisposable
+    {
+        readonly ESolutionDb db = new ESolutionDb("ADMIN");
+
+        public void Dispose() => db.Dispose();
+
+        /// <summary>The pattern screen with a shift, a year and the cycle entered (edit view).</summary>
+        class PatternSetup : ShiftPatternSetup
+        {
+            public PatternSetup Enter(DateTime? start, DateTime end)
+            {
+                mvView.ActiveViewIndex = 1;
+                txtYearEditView.Text = "2024";
+                ddlShiftEditView.Items.Add("DAY");
+                ddlDayOfWeek.Items.Add("Monday");
+                txtNoOfWeek.Text = "1";
+                wdcStartDate.Value = start;
+                wdcEndDate.Value = end;
+                return this;
+            }
+
+            public string Save()
+            {
+                btnGeneratePat_Click(null, null);
+                for (int day = 0; day < 5; day++) ugPattern.Rows[0].Cells[day].Value = "O";
+                btnGenerateCal_Click(null, null);
+                btnSave_Click(null, null);
+                return ErrMsg;
+            }
+        }
+
+        [Fact]
+        public void SavedPatternIsLaidOntoTheCrewMembersCalendar()
+        {
+            var setup = db.Page<PatternSetup>().Enter(new DateTime(2024, 3, 4), new DateTime(2024, 3, 17));
+            Assert.Equal("", setup.Save());
+
+            DbConnect conn = db.Open();
+            var days = new CrewShiftPatternDailyAdapter();
+            var prm = new CrewShiftPatternDailyAdapter.Parameter { OrderBy = CrewShiftPatternDailyAdapter.OrderBy.Date };
+            prm.Query.ShiftCode = "DAY"; prm.Query.Year = "2024"; prm.Query.FromDate = "2024-03-04"; prm.Query.ToDate = "2024-03-17";
+            Assert.True(days.Open(ref conn, "dtCrewGrpDay", prm), days.ErrMsg);
+            DataTable pattern = conn.dbDataSet.Tables["dtCrewGrpDay"];
+            Assert.Equal(14, pattern.Rows.Count);
+
+            var link = new CrewShiftLinkageAdapter();
+            Assert.True(link.Insert(ref conn, new CrewShiftLinkageItem { EmpNo = "E001", RigCode = "RIG1", ShiftCode = "DAY", CrewGroup = "A", StartDate = "2024-03-04", EndDate = "2024-03-17" }), link.ErrMsg);
+            string dayOfWeek = "";
+            Assert.True(new CrewShiftPatternAdapter().GetDayOfWeekByYearAndShift(ref conn, ref dayOfWeek, "2024", "DAY"));
+            var calendar = new CrewEmpCalendarAdapter();
+            foreach (DataRow day in pattern.Rows)
+                Assert.True(calendar.InsertEmpCalendar(ref conn, new CrewEmpCalendarItem
+                {
+                    EmpNo = "E001", RigCode = "RIG1", ShiftCode = "DAY", CrewGroup = "A", Date = day["DATE"].ToString(), Year = day["YEAR"].ToString(),
+                    PlanStatus = day["WORK_CODE"].ToString(), ActualStatus = day["WORK_CODE"].ToString(), IsOriginalInfo = 1, DayOfWeek = dayOfWeek,
+                    StartDate = day["START_DATE"].ToString(), EndDate = day["END_DATE"].ToString(),
+                    WeekStartDate = day["WEEK_START_DATE"].ToString(), WeekEndDate = day["WEEK_END_DATE"].ToString()
+                }), calendar.ErrMsg);
+
+            var query = new CrewEmpCalendarAdapter.Parameter { OrderBy = CrewEmpCalendarAdapter.OrderBy.Date };
+            query.Query.EmpNo = "E001"; query.Query.FromDate = "2024-03-04"; query.Query.ToDate = "2024-03-17";
+            Assert.True(calendar.Open(ref conn, "dtEmpCld", query), calendar.ErrMsg);
+            DataTable cld = conn.dbDataSet.Tables["dtEmpCld"];
+            conn.CloseConnection();
+            Assert.Equal(14, cld.Rows.Count);
+            for (int i = 0; i < 14; i++)
+            {
+                Assert.Equal(new DateTime(2024, 3, 4).AddDays(i), Convert.ToDateTime(cld.Rows[i]["DATE"]));
+                Assert.Equal(i % 7 < 5 ? "O" : "F", cld.Rows[i]["PLAN_STATUS"].ToString());
+                Assert.Equal("Monday", cld.Rows[i]["DAY_OF_WEEK"].ToString());
+            }
+        }
+
+        [Fact]
+        public void PatternWithoutStartDateIsRefused()
+        {
+            var setup = db.Page<PatternSetup>().Enter(null, new DateTime(2024, 3, 17));
+            Assert.Equal("Not allow to input blank value on Start Date.", setup.Save());
+            DbConnect conn = db.Open();
+            int rows = -1;
+            Assert.True(conn.ExecuteScalar("select count(*) from CREW_GRP_HDR", false, ref rows), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal(0, rows);
+        }
+    }
+}
