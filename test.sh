@@ -4,7 +4,7 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Lorrerex.slnx -nologo -v:q -clp:NoSummary || exit 1
-export MONO_IOMAP=all
+export MONO_IOMAP=all DOTNET_USE_POLLING_FILE_WATCHER=true
 mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
   tests/bin/Debug/Lorrerex.Tests.dll -noshadow -noappdomain -xml tests/bin/results.xml
 dotnet test tests/Iras.Tests --no-build -nologo -v:q --logger "trx;LogFileName=iras.trx" --results-directory tests/bin
