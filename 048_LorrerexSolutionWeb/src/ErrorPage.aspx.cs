@@ -4,6 +4,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Text;
 using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Shared.Items;
 
 namespace Lorrerex.Solution.Web
 {

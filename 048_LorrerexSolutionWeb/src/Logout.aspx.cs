@@ -4,7 +4,7 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc.Utils;
-using Lorrerex.Solution.Web.Core.Utils;
+using OnlineUtil = Lorrerex.WebUtil.OnlineUtil;
 using Lorrerex.Solution.Web.Misc.Utils;
 
 namespace Lorrerex.Solution.Web
@@ -75,8 +75,7 @@ namespace Lorrerex.Solution.Web
 
         private void CheckUserAgent()
         {
-            var mobile = new MobileUtil();
-            if (mobile.IsMobile())
+            if (MobileUtil.IsMobileUserAgent)
             {
                 Response.Redirect("m/Login.aspx", true);
             }

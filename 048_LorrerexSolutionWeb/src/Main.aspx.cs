@@ -1,5 +1,5 @@
 using System;
-using Lorrerex.Solution.Web.Misc;
+using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Core.Handlers;
 
 namespace Lorrerex.Solution.Web

@@ -10,7 +10,7 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Web.Misc.Utils;
-using Lorrerex.Solution.Web.Misc;
+using Lorrerex.Solution.Web.Base;
 
 namespace Lorrerex.Solution.Web
 {

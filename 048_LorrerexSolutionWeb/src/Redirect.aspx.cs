@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Security.Principal;
 using System.Web.UI;
-using AD = Lorrerex.Solution.Web.Core.Utils.ConfigUtil;
+using AD = Lorrerex.Misc.Utils.ConfigUtil;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;

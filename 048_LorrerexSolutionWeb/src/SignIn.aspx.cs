@@ -12,7 +12,9 @@ using Lorrerex.Solution.Web.Core.Handlers;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Web.Misc.Utils;
-using Lorrerex.Solution.Web.Core.Utils;
+using OnlineUtil = Lorrerex.WebUtil.OnlineUtil;
+using CompanyHandler = Lorrerex.Solution.Shared.Core.Handlers.CompanyHandler;
+using CompanyEntity = Lorrerex.Solution.Shared.Core.Entities.CompanyEntity;
 
 namespace Lorrerex.Solution.Web
 {

@@ -12,7 +12,7 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 
 namespace Lorrerex.Solution.Web
 {

@@ -1,6 +1,6 @@
 using System;
 using Lorrerex.Solution.Web.Core.Handlers;
-using Lorrerex.Solution.Web.Misc;
+using Lorrerex.Solution.Web.Base;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Solution.Shared.Handlers;
 
@@ -54,7 +54,7 @@ namespace Lorrerex.Solution.Web
         {
             // When the "SolutionName" key yields an empty string, the page falls back to
             // "eSolution".
-            SolutionName = Core.Utils.ConfigUtil.Key("SolutionName") != "" ? System.Configuration.ConfigurationManager.AppSettings["SolutionName"] : "eSolution";
+            SolutionName = Lorrerex.Misc.Utils.ConfigUtil.Key("SolutionName") != "" ? System.Configuration.ConfigurationManager.AppSettings["SolutionName"] : "eSolution";
             lblEmpInfo.Text = string.Format("{0} [{1}]", SignInToken.EmpName, SignInToken.EmpNo);
             var companyDisplay = SignInToken.ShowLoginCom == "1" ? " [" + SignInToken.Company + "]" : "";
             lblLoginDateTime.Text = SignInToken.LogDateTime.Trim() + companyDisplay;

@@ -2,14 +2,10 @@ using System;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Misc;
-using Lorrerex.Solution.Web.Misc.Tokens;
 using System.Security;
 using System.Web.Security;
-using Lorrerex.Solution.Shared.Clients;
-using Lorrerex.Solution.Shared.StateServers;
 
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.Utils;
 
 namespace Lorrerex.Solution.Web.Base
 {

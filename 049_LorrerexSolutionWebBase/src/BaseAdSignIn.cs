@@ -3,7 +3,6 @@ using System.Configuration;
 using System.Web;
 using System.Web.UI;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Web.Controls.Utils;
 using Lorrerex.Web.Misc.Utils;
 
 namespace Lorrerex.Solution.Web.Base

@@ -18,7 +18,6 @@ namespace Lorrerex.Solution.Web.Base
     using System.Data;
     using Lorrerex.Misc;
     using Lorrerex.Solution.Shared.Handlers;
-    using Lorrerex.Solution.Shared.Params.QuerySettings;
     using Lorrerex.Solution.Shared.PayrollMerge;
 
     public class BaseAdfs : Page

@@ -8,18 +8,14 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.Data.Query;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
-using Lorrerex.Solution.Shared.Core.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Web.Controls.Extras;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Web.Base

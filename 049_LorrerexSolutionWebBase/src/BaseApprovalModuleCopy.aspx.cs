@@ -3,7 +3,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;

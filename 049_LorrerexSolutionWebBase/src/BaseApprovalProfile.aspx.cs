@@ -14,7 +14,6 @@ using Lorrerex.Misc.Utils;
 
 using Lorrerex.Web.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Web.Misc.WebForm;
 
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Web.Misc.Utils;
@@ -29,8 +28,8 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 
 // Language
-using Lorrerex.Solution.Shared.Resource.Messages;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Solution.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 
 
 namespace Lorrerex.Solution.Web.Base

@@ -67,7 +67,7 @@ namespace Lorrerex.Solution.Web.Base
                     // The update count is not checked. The success prompt is shown whatever it
                     // returns.
                     int updateIsExe = new CodeHandler(Credential).Update(approvalDictionaryUpdate, approvalWhereUpdate);
-                    MsgBox.Prompt(this,"Record has been updated.", PromptTypes.Msg, null, PromptActions.NoAction, "Update Record");
+                    MsgBox.Prompt(this,"Record has been updated.", PromptTypes.Msg, null, PromptActions.None, "Update Record");
                     hidId.Value = txtCode.Text.ToTrim();
                     CloseUiDialogBox();
                 }
@@ -103,7 +103,7 @@ namespace Lorrerex.Solution.Web.Base
                     }
                     else
                     {
-                        MsgBox.Prompt(this,"Record has been inserted.", PromptTypes.Msg, null, PromptActions.NoAction, "New Record");
+                        MsgBox.Prompt(this,"Record has been inserted.", PromptTypes.Msg, null, PromptActions.None, "New Record");
                         // hidId must be set before CloseUiDialogBox, whose script passes this
                         // value to the parent window's SetValues.
                         hidId.Value = txtCode.Text.ToTrim();

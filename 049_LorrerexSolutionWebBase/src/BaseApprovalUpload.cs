@@ -19,7 +19,6 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using OleDbCommand = System.Data.OleDb.OleDbCommand;

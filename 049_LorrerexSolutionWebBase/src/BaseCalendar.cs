@@ -6,24 +6,17 @@ using System.Reflection;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Lorrerex.Web.Misc.Configs;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Shared.Security;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Core.Misc;
-using Lorrerex.Solution.Node.Misc;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Misc.Pagers;
 using Lorrerex.Data;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Core.Entities.Processor;
 using Lorrerex.Solution.Shared.Core.Entities;
-using Lorrerex.Solution.Shared.Core.Entities.Composite;
-using Lorrerex.Solution.Web.Base.Misc;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.Solution.Shared.Calendar;
 using Lorrerex.Solution.Web.Base.Controls.Calendar;
+using DataTable = System.Data.DataTable;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -4,7 +4,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Core.Handlers;

@@ -95,7 +95,7 @@ namespace Lorrerex.Solution.Web.Base
 
                         if (result.Ok)
                         {
-                            MsgBox.Prompt(this, result.Message + "\\nPlease login with new password.", default(PromptTypes), "/" + PathUtil.GetSolutionName() + "/SignIn.aspx", PromptActions.GoUrl);
+                            MsgBox.Prompt(this, result.Message + "\\nPlease login with new password.", default(PromptTypes), "/" + PathUtil.GetSolutionName() + "/SignIn.aspx", PromptActions.Redirect);
                         }
                         else if (!String.IsNullOrEmpty(result.Message))
                         {

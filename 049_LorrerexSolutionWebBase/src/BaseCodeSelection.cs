@@ -25,7 +25,7 @@ namespace Lorrerex.Solution.Web.Base
         protected HtmlContainerControl trType;
         protected DropDownList ddlType;
         protected Button btnSave;
-        protected BaseMultiSelectListBox mlb1;
+        protected MultiSelectListBox mlb1;
 
         #endregion CONTROLS
 

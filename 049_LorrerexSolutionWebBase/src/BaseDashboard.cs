@@ -5,8 +5,6 @@ using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Base.Core;
-using Lorrerex.Web.Misc.Scripts.ClientScripts;
-using Lorrerex.Web.Misc.SmartExceptions;
 using System;
 using System.Data;
 using System.IO;

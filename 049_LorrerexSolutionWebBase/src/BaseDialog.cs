@@ -1,7 +1,5 @@
 using System;
 using System.Web.UI;
-using Lorrerex.Web.Misc.Scripts.ClientScripts;
-using Lorrerex.Web.Misc.SmartExceptions;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -10,8 +10,7 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using Lorrerex.Data;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Misc.Extensions;
-using Lorrerex.Web.Controls.Base;
+using static Lorrerex.Misc.Extensions;
 using Lorrerex.Shared;
 
 

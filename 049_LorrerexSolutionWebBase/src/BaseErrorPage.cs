@@ -8,13 +8,12 @@ using Lorrerex.Misc;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.ObjectValues;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Language;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -24,8 +24,6 @@ using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Solution.Web.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Entities;
-using Lorrerex.Solution.Shared.Entities.XEntity;
-using Lorrerex.Solution.Shared.Core.Base.Items;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -14,8 +14,6 @@ using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Conts;
-using Lorrerex.Solution.Shared.Resources;
 using Lorrerex.Misc.Utils;
 using System.Text.RegularExpressions;
 using Lorrerex.Solution.Web.Misc.Utils;
@@ -27,7 +25,6 @@ using Lorrerex.Web.Controls.GridViewTemplate;
 using System.Data.OleDb;
 using Lorrerex.Shared;
 using Lorrerex.Data;
-using Lorrerex.Data.Handlers;
 namespace Lorrerex.Solution.Web.Base
 {
     /// <summary>
@@ -501,7 +498,7 @@ namespace Lorrerex.Solution.Web.Base
                     // A template URL is made root-relative under the solution name and opened
                     // after the user confirms the prompt.
                     redirectPath = string.Format(@"/{0}/{1}", SignInToken.SolutionName, redirectPath);
-                    MsgBox.Prompt(this, "Record has been imported.", PromptTypes.Info, redirectPath, PromptActions.Yes);
+                    MsgBox.Prompt(this, "Record has been imported.", PromptTypes.Info, redirectPath, PromptActions.Redirect);
                 }
             }
         }

@@ -8,11 +8,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Tran;
-using Lorrerex.Web.Misc.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.PayrollMerge;
 using Lorrerex.Solution.Shared.Core.Handlers;
@@ -281,7 +279,7 @@ namespace Lorrerex.Solution.Web.Base
                 return string.Empty;
 
 
-            return new EPayrollManager(Credential).CheckLock(Country)
+            return new EPayrollHandler(Credential).CheckLock(Country)
                        ? "Locked"
                        : "Unlock";
         }

@@ -5,11 +5,9 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.Shared.Tran;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Langs;
 using Lorrerex.Solution.Shared.Handlers;
 
 namespace Lorrerex.Solution.Web.Base

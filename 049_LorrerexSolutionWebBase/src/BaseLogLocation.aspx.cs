@@ -11,14 +11,12 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Base.Core;
-using Lorrerex.Solution.Web.Base.Utils;
-using Lorrerex.Solution.Web.Base.Reports;
 using System.Data;
 
 namespace Lorrerex.Solution.Web.Base

@@ -7,14 +7,11 @@ using System.Web.UI.WebControls.WebParts;
 
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Constants;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Solution.Shared.Extents;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Solution.Shared.Misc.Datas;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Shared;
-using Lorrerex.Web.Misc.Token;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Misc.Attributes;

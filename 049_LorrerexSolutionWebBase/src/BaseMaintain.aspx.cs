@@ -12,9 +12,8 @@ using System.Xml.Linq;
 using System.Configuration;
 using Lorrerex.Misc;
 using Lorrerex.Data;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Web.Controls.Base;
 using Lorrerex.Shared;
 
 namespace Lorrerex.Solution.Web.Base

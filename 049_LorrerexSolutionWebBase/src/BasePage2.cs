@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc;
-using Lorrerex.Solution.Shared.Constants;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Entities;

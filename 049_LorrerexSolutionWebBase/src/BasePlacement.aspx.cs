@@ -13,7 +13,6 @@ using Lorrerex.Solution.Shared.Params;
 using System.Collections.Generic;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Misc;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 

@@ -9,13 +9,10 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Misc;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Web.Auth;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Misc.EnCryptions;
 
 namespace Lorrerex.Solution.Web.Base
 {

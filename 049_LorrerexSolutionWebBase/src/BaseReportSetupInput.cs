@@ -12,7 +12,6 @@ using System.Data.SqlClient;
 using System.Data.OleDb;
 
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Params;
 
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Core.Entities;

@@ -11,7 +11,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Encryption;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Entities;

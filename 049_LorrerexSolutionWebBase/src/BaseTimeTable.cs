@@ -21,7 +21,6 @@ using Lorrerex.Web.Controls;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Web.Base.Controls.TimeTable;
-using Lorrerex.Web.Misc.GridViewDataExports;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Core.Entities;
 using System.Web.UI.WebControls;

@@ -12,7 +12,6 @@ using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Misc.Utils;
-using IRequest = Lorrerex.Shared.IRequest;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Shared.Items;

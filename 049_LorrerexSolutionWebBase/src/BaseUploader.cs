@@ -3,8 +3,6 @@ using System.Security.Principal;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Lorrerex.Data.Db;
-using Lorrerex.Data.Db.Providers;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc.Attributes;

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Web;
 using System.Web.UI;
-using Lorrerex.Data.Db;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Entities;

@@ -8,15 +8,11 @@ using System.Reflection;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Microsoft.CSharp.RuntimeBinder;
-using Lorrerex.Shared.Data;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Shared;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Web.Base.Misc;
 using Lorrerex.Web.Controls;
 
 namespace Lorrerex.Solution.Web.Base

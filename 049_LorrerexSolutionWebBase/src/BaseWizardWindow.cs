@@ -7,22 +7,16 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Xml;
 using System.Xml.Serialization;
-using Lorrerex.Data.Db;
-using Lorrerex.Data.Db.Providers;
-using Lorrerex.Data.Db.Queries.Criterias;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Containers;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Items;
-using Lorrerex.Solution.Shared.Core.Code;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Handlers;
-using Lorrerex.Solution.Shared.Code;
 
 namespace Lorrerex.Solution.Web.Base
 {

@@ -10,27 +10,18 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Drawing;
 
-using Lorrerex.Misc.Items;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 using Lorrerex.Data.Utils;
-using Lorrerex.Data.Templates;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Web.Misc.Extensions;
-using Lorrerex.Web.Misc.Handlers;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Shared.Constant;
 using Lorrerex.Solution.Shared.Core.Entities;
-using Lorrerex.Solution.Shared.Core.Entities.Models;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Misc.Extensions;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Web.Misc.Extensions;
-using Lorrerex.Solution.Web.Misc.Handlers;
 using Lorrerex.Solution.Language;
 
 namespace Lorrerex.Solution.Web.Base

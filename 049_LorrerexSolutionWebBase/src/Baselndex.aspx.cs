@@ -11,7 +11,6 @@ using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Web.Controls;
 using System.Web.Services;
-using Lorrerex.Web.Misc.Token;
 
 namespace Lorrerex.Solution.Web.Base
 {

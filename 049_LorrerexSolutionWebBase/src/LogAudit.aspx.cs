@@ -7,13 +7,12 @@ using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 

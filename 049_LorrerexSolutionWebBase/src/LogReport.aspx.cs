@@ -10,14 +10,12 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Solution.Misc;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Web.Misc;
 using Lorrerex.Web.Controls;
-using System.Data.Entity.Design.PluralizationServices;
 using System.Globalization;
 
 namespace Lorrerex.Solution.Web.Base {

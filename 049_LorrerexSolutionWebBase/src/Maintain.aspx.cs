@@ -11,15 +11,12 @@ using System.Data.SqlClient;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Data;
-using Lorrerex.Solution.Shared.Data;
 using Lorrerex.Solution.Shared.Core;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc;
-using Lorrerex.Web.Misc.Types;
-using Lorrerex.Shared.Data;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Web.Base

@@ -9,14 +9,9 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Misc.Tools;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Managers;
-using Lorrerex.Shared.Params;
-using Lorrerex.Shared.Resource;
-using Lorrerex.Shared.Services;
-using Lorrerex.Shared.Utils;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Shared.Managers;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;

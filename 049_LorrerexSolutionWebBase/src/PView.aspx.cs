@@ -9,7 +9,7 @@ using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Encryption;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Entities;

@@ -169,12 +169,12 @@ namespace Lorrerex.Solution.Web.Base
 			List<NavItem> listLink = new List<NavItem>();
 
 			FooterHandler handler = new FooterHandler(Credential);
-			System.Data.DataTable dt = handler.Get(new FooterParam { Query = { Module = Credential.Module }, OrderBy = FooterParam.OrderBys.SortNoAsc });
+			System.Data.DataTable dt = handler.Get(new FooterParam { Query = { Module = Credential.Module }, OrderBy = FooterParam.OrderBys.Sequence });
 			// If the module has no footer rows, the default footer set is used. If there are still
 			// none, Home and DashBoard are added below.
 			if (dt == null || dt.Rows.Count == 0)
 			{
-				dt = handler.Get(new FooterParam { Query = { IsDefault = true }, OrderBy = FooterParam.OrderBys.SortNoAsc });
+				dt = handler.Get(new FooterParam { Query = { IsDefault = true }, OrderBy = FooterParam.OrderBys.Sequence });
 			}
 			if (dt != null && dt.Rows.Count > 0)
 			{

@@ -249,6 +249,13 @@ namespace Lorrerex.Web.Controls {
             }
         }
 
+        /// <summary>
+        /// The texts of the selected items, comma separated like Values.
+        /// </summary>
+        public string Texts {
+            get { return string.Join( ",", from ListItem item in Items where item.Selected select item.Text ); }
+        }
+
         private SortByEnum _sortBy = SortByEnum.Text;
 
         [Category("Data")]

@@ -51,6 +51,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             if (query.Id.HasValue) { conditions.Add("ID", query.Id); queries.Add("[ID] = {0}ID \n"); }
             if (!string.IsNullOrEmpty(query.LoginId.Key)) Equal(query.LoginId.Key, "LOGIN_ID", query.LoginId.Value, query.NonCaseSensitive, queries, conditions);
+            if (!string.IsNullOrEmpty(query.Field)) Equal(query.Field, "FIELD", query.FieldValue ?? "", query.NonCaseSensitive, queries, conditions, true);
             Equal("EMP_NO", "EMP_NO", query.EmpNo, query.NonCaseSensitive, queries, conditions);
             Equal("NEW_IC", "NEW_IC", query.IcNo, query.NonCaseSensitive, queries, conditions);
             Equal("WIN_ID", "WIN_ID", query.WinId, query.NonCaseSensitive, queries, conditions);
@@ -97,9 +98,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                         In(query.MapFieldGrouping[i].Field, query.MapFieldGrouping[i].Values, queries, conditions, "MAPFIELD_" + i.ToString(CultureInfo.InvariantCulture));
         }
 
-        private static void Equal(string column, string name, string value, bool upper, List<string> queries, Dictionary<string, object> conditions)
+        private static void Equal(string column, string name, string value, bool upper, List<string> queries, Dictionary<string, object> conditions, bool always = false)
         {
-            if (string.IsNullOrEmpty(value)) return;
+            if (string.IsNullOrEmpty(value) && !always) return;
             conditions.Add(name, upper ? value.ToUpper() : value);
             queries.Add((upper ? $"UPPER([{column}])" : $"[{column}]") + $" = {{0}}{name} \n");
         }

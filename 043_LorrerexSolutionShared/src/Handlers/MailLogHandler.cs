@@ -53,6 +53,14 @@ namespace Lorrerex.Solution.Shared.Handlers
             return rst;
         }
 
+        /// <summary>
+        /// A sign-in or sign-out of a user, logged in LOG_LOCATION.
+        /// </summary>
+        public int Insert(string module, string userId, string location, string action, string result, string ip)
+        {
+            return Insert(new LocationEntity { Module = module, LoginId = userId, EmpNo = userId, Location = location, Action = action, Result = result, Ip = ip, Date = System.DateTime.Now, Time = System.DateTime.Now.ToString("HH:mm").ToTime() });
+        }
+
         //Update
         public int Update(MailLogEntity ent)
         {

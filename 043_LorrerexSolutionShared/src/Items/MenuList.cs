@@ -31,7 +31,7 @@ namespace Lorrerex.Solution.Shared.Items
         /// <summary>
         /// Add menu item through function, no need import library
         /// </summary>
-        public void AddItem(string sAction, string sModule, string sRole, string sActionValue1, string sActionValue2, string title = null)
+        public void AddItem(string sAction, string sModule, string sRole, string sActionValue1, string sActionValue2 = "", string title = null)
         {
             Add(new MenuItem { Action = sAction, Module = sModule, Role = sRole, ActionValue1 = sActionValue1, ActionValue2 = sActionValue2, Title = title });
         }

@@ -52,6 +52,7 @@ namespace Lorrerex.Solution.Shared.Params
             CodeList,
             CustomField,
             Name = Custom, EmpNoName = Custom, Email = Custom, Sql = Custom,
+            LoginIdAndGrace = Basic,
         }
 
 

@@ -172,6 +172,10 @@ namespace Lorrerex.Solution.Shared.Tokens
         public string IsEntryQuery { get; set; }
         public string IsRijndaelP { get; set; }
         public string PwdChangeDate { get; set; }
+        public string LastChangePwd { get => PwdChangeDate; set => PwdChangeDate = value; }
+        public string LogoutUrl { get; set; }
+        public string Page { get; set; }
+        public string SelectLanguage { get; set; }
         public string LastLoginDateTime { get; set; }
         public string LeftAutoHide { get; set; }
         public string LeftAutoHideSec { get; set; }

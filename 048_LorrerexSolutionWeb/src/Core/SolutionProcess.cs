@@ -1,5 +1,6 @@
-using Lorrerex.Solution.Web.Misc;
+using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Solution.Shared.Items;
 
 namespace Lorrerex.Solution.Web.Core
 {

@@ -5,13 +5,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Solution.Web.Base;
-using Lorrerex.Solution.Web.Base.ApiProxy;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Web.Controls;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Tokens;
 using Lorrerex.Web.Controls;
-using Lorrerex.DbUtil.DbType;
 
 namespace Lorrerex.Solution.Web.Demo {
     public partial class PreferenceDemo : BasePage {

@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Data;
 using Lorrerex.Shared.Interfaces;
-using Lorrerex.Misc.Shared.Data;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Adapters;
 using Lorrerex.Shared.Handlers;
@@ -13,7 +12,6 @@ using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Notify;
 using System.Reflection;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Solution.Web.Notify

@@ -5,7 +5,6 @@ using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Queries;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Misc;
 

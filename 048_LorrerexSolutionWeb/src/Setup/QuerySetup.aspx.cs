@@ -2,7 +2,7 @@ using System;
 using System.Web.UI.WebControls;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Web.Misc;
+using Lorrerex.Solution.Web.Base;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Web.Setup

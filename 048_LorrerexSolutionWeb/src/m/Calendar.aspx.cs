@@ -12,12 +12,12 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Web.Base.Controls.Calendar;
 
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.CustomClasses;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 using Lorrerex.Solution.Shared.Calendar;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Web.Base;
+using DataTable = System.Data.DataTable;
 
 namespace Lorrerex.Solution.Web.m
 {

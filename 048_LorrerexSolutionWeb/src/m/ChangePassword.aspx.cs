@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Misc.TokenManagement;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Core.Entities;
@@ -12,7 +11,6 @@ using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.HtmlControls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Web.Base;
 

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Web.Misc.Javascripts;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Web.Base;

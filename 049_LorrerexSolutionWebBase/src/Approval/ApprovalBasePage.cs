@@ -7,9 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.Services;
 using System.Web.Configuration;
-using Lorrerex.Web.Controls.SuggestGrid.Types;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.WebRule;
 using Lorrerex.Web.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
@@ -18,17 +16,11 @@ using System.Data.SqlClient;
 using System.Web.SessionState;
 using Lorrerex.Solution.Web.Misc;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Data.Queries;
 using Lorrerex.Data;
 using Lorrerex.Solution.Web.Service;
-using Lorrerex.Web.Controls.RecMan;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Solution.Language.Messages;
 using Lorrerex.Solution.Language;
-using Lorrerex.Solution.Shared.Misc;
-using Lorrerex.Solution.Shared.Handlers.Generic;
-using GridCheckBoxStates = Lorrerex.Web.Controls.BaseCustomGridView.GridCheckBoxStates;
 
 namespace Lorrerex.Solution.Web.Base.Approval
 {

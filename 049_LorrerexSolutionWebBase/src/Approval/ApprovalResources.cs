@@ -1,4 +1,3 @@
-using Lorrerex.Web.Controls.Token;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
@@ -6,21 +5,13 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Entities;
-using Lorrerex.Solution.Shared.Drawing;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Handlers.Generic;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Attributes.RecMan;
-using Lorrerex.Solution.Shared.Attributes;
-using Messages = Lorrerex.Solution.Language.Messages.em0_Messages;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.Solution.Shared.Log;
 using Lorrerex.Web.Controls;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Language.Messages;
 using Lorrerex.Solution.Language;
 
 namespace Lorrerex.Solution.Web.Base.Approval

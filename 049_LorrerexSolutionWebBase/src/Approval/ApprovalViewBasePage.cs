@@ -12,6 +12,7 @@ namespace Lorrerex.Solution.Web.Base.Approval
 {
     public class ApprovalViewBasePage : BasePage
     {
+        public string ErrMsg { get; set; }
         protected HeaderControlValue _hcv;
 
         public List<string> GetColumnName(TemplateControlItem[] items)

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 
 namespace Lorrerex.Solution.Web.Base.Approval
 {

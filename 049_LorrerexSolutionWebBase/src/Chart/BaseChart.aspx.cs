@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Reflection;
-using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Chart;
 using Lorrerex.Solution.Shared.Reports;

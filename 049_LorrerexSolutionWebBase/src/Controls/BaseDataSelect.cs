@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Shared;
 using System.Linq;
-using Lorrerex.Configuration;
 using Lorrerex.Web.Misc;
 using Lorrerex.Solution.Shared.Items;
 

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using Lorrerex.Configuration;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared;

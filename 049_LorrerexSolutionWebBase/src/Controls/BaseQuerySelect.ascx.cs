@@ -16,7 +16,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
     using Lorrerex.Solution.Shared.Handlers;
     using Lorrerex.Solution.Shared.Params;
     using Lorrerex.Solution.Shared.Entities;
-    using Lorrerex.Solution.Shared.Resource;
+    using static Lorrerex.Solution.Shared.Resource;
     using Lorrerex.Solution.Web.Base.Controls.QuerySelect;
 
     /// <summary>

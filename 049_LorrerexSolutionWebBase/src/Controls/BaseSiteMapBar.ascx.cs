@@ -11,14 +11,12 @@ namespace Lorrerex.Solution.Web.Base.Controls
     using Lorrerex.Solution.Shared.Managers;
     using Lorrerex.Solution.Shared.Core.Handlers;
 
-    using Lorrerex.Solution.Shared.Transforms;
     using Lorrerex.Solution.Shared.Params;
     using System.IO;
     using System.Data.OleDb;
     using System.Data.SqlClient;
     using System.Data.Odbc;
-    using Lorrerex.Solution.Shared.Resource;
-    using Lorrerex.Solution.Shared.Managers.Pro2K;
+    using static Lorrerex.Solution.Shared.Resource;
 
     
     /// <summary>

@@ -15,8 +15,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Web.Base.Reports;
-using Lorrerex.Web.Misc.ListItems;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Web.Base.Setup

@@ -17,7 +17,6 @@ using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Web.Base.Approval;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Extensions;
 
 namespace Lorrerex.Solution.Web.Base.Setup {
     /// <summary>

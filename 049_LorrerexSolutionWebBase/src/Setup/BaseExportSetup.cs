@@ -11,14 +11,8 @@ using Lorrerex.Solution.Shared.Params;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Solution.Shared.Core.Reports;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Tables;
-using Lorrerex.Web.Misc.Controls.UIManagers;
 using Lorrerex.Solution.Shared.Notify;
-using Lorrerex.Solution.Shared.Misc;
-using Lorrerex.Solution.Shared.Setups;
-using Lorrerex.Misc.Default;
 
 
 namespace Lorrerex.Solution.Web.Base.Setup

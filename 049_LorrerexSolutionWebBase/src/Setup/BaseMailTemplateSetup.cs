@@ -8,17 +8,13 @@ using System.Web.UI.HtmlControls;
 using System.IO;
 using System.Text.RegularExpressions;
 using Lorrerex.Solution.Web.Base;
-using Lorrerex.Solution.Shared.Presets.MessageText;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Web.Misc.WebTools;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Web.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Misc;
-using Lorrerex.Misc.Specifications;
 using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Solution.Web.Base.Setup

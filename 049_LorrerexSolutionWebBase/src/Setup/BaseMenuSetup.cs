@@ -12,7 +12,6 @@ using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Shared.Presets.Languages;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Misc;

@@ -9,7 +9,7 @@ using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Core.Handlers;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Shared.Params;

@@ -13,33 +13,21 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.Misc;
 using Lorrerex.Web.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Errors;
-using Lorrerex.Shared.Enums;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Data.DbProvider;
-using Lorrerex.Data.DbProvider.Utilities;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Enums;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Utils;
-using Lorrerex.Solution.Shared.Security;
 
-using Lorrerex.Solution.Shared.Core.Enums;
-using Lorrerex.Solution.Shared.Core.Params;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 
 using Lorrerex.Solution.Web.Misc;
 
-using Lorrerex.Solution.Language.Controls;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core;
-using Lorrerex.Solution.Shared.Core.Utils;
-using Lorrerex.Solution.Shared.Core.Security;
 
 namespace Lorrerex.Solution.Web.Base.Setup {
     /// <summary>

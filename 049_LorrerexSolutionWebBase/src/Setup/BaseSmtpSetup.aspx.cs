@@ -6,7 +6,6 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Notify;
 using Lorrerex.Solution.Shared.Params;
-using Lorrerex.Solution.Web.Shared;
 using Lorrerex.Web.Misc.MsgBoxs;
 using ScriptManager = System.Web.UI.ScriptManager;
 

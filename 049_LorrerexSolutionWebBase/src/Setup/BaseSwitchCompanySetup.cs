@@ -17,23 +17,19 @@ using Lorrerex.Misc;
 using Lorrerex.Web.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Shared.Params;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Core.Params;
-using Lorrerex.Solution.Shared.Core.Tokens;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Web.Base.Approval;
 
 using CompanyOption = Lorrerex.Solution.Shared.Core.Entities.CompanyEntity;
 
-using Resources = Lorrerex.Solution.Shared.Resource.Labels;
 
 #endregion
 

@@ -1,7 +1,7 @@
 #region 1.0 Import Library
 
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Web.Misc.MsgBoxs;
 
@@ -15,10 +15,8 @@ using System.Web.UI.WebControls;
 
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
-using Resources = Lorrerex.Solution.Shared.Resource.Labels;
+using Lorrerex.Solution.Shared.Items;
 
-using Label_Field = Lorrerex.Solution.Shared.Core.Params.LabelEntity.Field;
-using Label_Param = Lorrerex.Solution.Shared.Core.Params.LabelEntity.Param;
 #endregion
 
 namespace Lorrerex.Solution.Web.Base.Setup

@@ -18,7 +18,6 @@ using Lorrerex.Misc.Utils;
 using System.Reflection;
 using Lorrerex.Solution.Web.Misc;
 using Lorrerex.Solution.Web.Base.CodeSetup;
-using Lorrerex.Solution.Shared.Base;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Web.Base.Approval;

@@ -15,7 +15,10 @@ namespace Lorrerex.Web.Misc.MsgBoxs
         /// <summary>
         /// Error message
         /// </summary>
-        Error
+        Error,
+        // The other names the pages use: messages shown as an alert, or as an error.
+        Information = Alert, Info = Alert, Msg = Alert, OK = Alert, Ok = Alert, Success = Alert, Completion = Alert,
+        Warning = Alert, Exclamation = Alert, UnSorted = Alert, E = Error, Wrong = Error
     }
 
     public enum PromptActions

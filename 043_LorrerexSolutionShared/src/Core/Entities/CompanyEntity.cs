@@ -15,6 +15,7 @@ namespace Lorrerex.Solution.Shared.Core.Entities
       public string Code;
       public string Name;
       public string ShowName;
+      public bool ShowCompany;
       public string IncludeCompany;
       public string ExcludeCompany;
       public string Country;

@@ -14,6 +14,11 @@ namespace Lorrerex.Solution.Shared.Params.Querys
         /// A struct, so when not set it holds a pair with null key and null value.
         /// </summary>
         public KeyValuePair<string,string> LoginId;
+        /// <summary>
+        /// A column and the value it must hold (the column is compared whenever it is given).
+        /// </summary>
+        public string Field;
+        public string FieldValue;
         public DateTime? HiredDate = null;
         public DateTime? TerminationDate = null;
         public string EmpNo = string.Empty;

@@ -3,6 +3,7 @@ using System.Data;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Solution.Shared.Adapters;
 using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Shared.Items;
 
 namespace Lorrerex.Solution.Web.Core.Adapters
 {
@@ -31,6 +32,11 @@ namespace Lorrerex.Solution.Web.Core.Adapters
         {
             Default = 0,
             Id = 1
+        }
+
+        public enum GroupBy
+        {
+            Default = 0
         }
 
         public TableFieldAdapter(DbPointer dbPointer) : base(dbPointer)

@@ -1,6 +1,5 @@
 using System;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Data.Params;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Params;

@@ -5,6 +5,8 @@ using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core.Entities;
 using Lorrerex.Solution.Web.Misc.Utils;
+using Lorrerex.Misc.Utils;
+using Lorrerex.Solution.Shared.Items;
 
 namespace Lorrerex.Solution.Web.Core.Handlers
 {

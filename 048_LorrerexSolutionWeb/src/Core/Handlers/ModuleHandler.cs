@@ -8,7 +8,7 @@ using Lorrerex.Data;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core.Entities;
-using Lorrerex.Solution.Web.Core.Utils;
+using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Solution.Web.Core.Handlers
 {

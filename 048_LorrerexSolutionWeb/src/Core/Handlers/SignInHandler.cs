@@ -8,7 +8,7 @@ using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core.Entities;
-using Lorrerex.Solution.Web.Core.Utils;
+using Lorrerex.Misc.Utils;
 
 namespace Lorrerex.Solution.Web.Core.Handlers
 {
@@ -128,7 +128,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
                     Query = new SetupParam.Querys
                     {
                         NonCaseSensitive = Param.NonCaseSensitiveLogin,
-                        EmpId = Param.UserId
+                        EmpNo = Param.UserId
                     }
                 };
                 var tblSetup = setupHandler.Get(setupParam);
@@ -213,7 +213,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
                             Result.IsLogin = true;
                             if (sysPassword.Length <= 15)
                             {
-                                intHandler.Update(new IntPassEntity {Id = Param.UserId, Password = pwdEncrypt});
+                                intHandler.Update(new IntPassEntity {EmpNo = Param.UserId, Password = pwdEncrypt});
                             }
                         }
                     }
@@ -281,7 +281,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
                 var sysPassword = row["PASSWORD"].ToTrim();
                 Param.LastChangePwd = row["CHANGE_DATE"].ToTrim();
 
-                Result.IsLogin = (HexEncrypt.Encrypt(sysPassword).ToUpper() == Param.Pwd.ToUpper());
+                Result.IsLogin = (EncryptUtil.HexEncrypt(sysPassword).ToUpper() == Param.Pwd.ToUpper());
             }
             else
             {
@@ -341,7 +341,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
             if (Result.IsLogin)
             {
                 Token.EmpNo = Param.UserId;
-                Token.P = HexEncrypt.Encrypt(Param.Pwd);
+                Token.P = EncryptUtil.HexEncrypt(Param.Pwd);
                 Token.LastChangePwd = Param.LastChangePwd;
                 Token.Company = Param.Company;
                 Token.CrossCompany = Param.CrossCompany;

@@ -17,7 +17,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Base.Approval;
-using Lorrerex.Solution.Web.Base.Web;
 using Lorrerex.Solution.Web.Mobile;
 
 namespace Lorrerex.Solution.Web.Tools.m

@@ -5,20 +5,16 @@ namespace Lorrerex.Solution.Web.Base.Controls.Calendar
     using System.Web.UI.WebControls;
 
     using Lorrerex.Misc;
-    using Lorrerex.Shared.Managers;
     using Lorrerex.Web.Controls;
     using Lorrerex.Data;
 
     using Lorrerex.Solution.Shared.Managers;
-    using Lorrerex.Solution.Shared.Transforms;
     using Lorrerex.Solution.Shared.Params;
     using Lorrerex.Solution.Shared.Core.Handlers;
     using Lorrerex.Shared.Handlers;
     using Lorrerex.Shared.Entities;
-    using Lorrerex.Shared.Params;
     using Lorrerex.Solution.Shared.Handlers;
     using System.Data.Odbc;
-    using Lorrerex.Shared.Schemas;    
 
     /// <summary>
     /// Serializable, so it can be held in view state or session state; this includes its Literal

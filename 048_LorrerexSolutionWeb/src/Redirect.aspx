@@ -1,0 +1,10 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Redirect" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Solution</title>
+</head>
+<body>
+    <form id="Form1" runat="server"></form>
+</body>
+</html>

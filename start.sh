@@ -1,0 +1,56 @@
+#!/usr/bin/env bash
+# Builds the suite, lays out the Web Forms applications under run/www and serves them on
+# http://127.0.0.1:$PORT (default 8080) through nginx and mono-fastcgi-server4.
+#   ./start.sh        build, lay out and start;   ./start.sh stop   stop both servers.
+set -euo pipefail
+cd "$(dirname "$0")"
+ROOT=$PWD RUN=$PWD/run PORT=${PORT:-8080} FCGI=${FCGI:-9080}
+stop() {
+  [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
+  pkill -f "fastcgi-mono-server4.exe.*$FCGI" 2>/dev/null || true
+}
+if [ "${1:-}" = stop ]; then stop; exit 0; fi
+[ "${1:-}" = --no-build ] || dotnet build Lorrerex.slnx -nologo -v:q -clp:NoSummary
+stop
+mkdir -p "$RUN/tmp" "$RUN/www" "$RUN/data"
+
+# app <virtual dir> <part folder>=<sub dir> …: the views of each part under the application's folder,
+# and the assemblies of every part in its bin/.
+app() {
+  local dir="$RUN/www/$1"; shift
+  rm -rf "$dir"; mkdir -p "$dir/bin"
+  for map in "$@"; do
+    local part=${map%%=*} sub=${map#*=}
+    [ -f "$ROOT/$part/$part.csproj" ] || continue
+    (cd "$ROOT/$part/src" && find . -type f \( -name '*.aspx' -o -name '*.ascx' -o -name '*.master' -o -name '*.asax' \
+        -o -name '*.asmx' -o -name '*.ashx' -o -name '*.svc' -o -name '*.config' -o -name '*.css' -o -name '*.js' \
+        -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -name '*.xml' \) -print0 |
+      while IFS= read -r -d '' f; do mkdir -p "$dir/$sub/$(dirname "$f")"; cp "$f" "$dir/$sub/$f"; done)
+  done
+  find "$ROOT" -path "$ROOT/run" -prune -o -path '*/bin/Debug/*.dll' -not -path '*/tests/*' -print0 | xargs -0 -r cp -n -t "$dir/bin"
+  rm -f "$dir/bin/"*Tests*.dll
+}
+app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_LorrerexeSolutionControls=Controls 005_LorrerexeSolutioneClaim=eClaim \
+  033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
+app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
+  012_LorrerexSolutionCasualLabourWeb=CasualLabour
+
+# The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
+# its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
+find "$RUN/www" -name web.config -exec sed -i "s#@DATA@#$RUN/data#g" {} +
+co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 028_LorrerexeSolution/src/web.config)
+if [ ! -f "$RUN/data/Company/$co/$co.add" ]; then
+  mkdir -p "$RUN/data/Company/$co" && sqlite3 "$RUN/data/Company/$co/$co.add" < host/eSolution.sql && ln -sf "$co.add" "$RUN/data/Company/$co/$co.ADD"
+fi
+# Solution opens AdvDBRoot\Company\<company>\<company>.ADD with AdvDBRoot = the data folder's Solution/.
+co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config)
+if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then
+  mkdir -p "$RUN/data/Solution/Company/$co" && sqlite3 "$RUN/data/Solution/Company/$co/$co.ADD" < host/Solution.sql
+fi
+
+sed -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FCGI@#$FCGI#g" host/nginx.conf > "$RUN/nginx.conf"
+export MONO_IOMAP=all LORREREX_DATA="$RUN/data"
+nohup fastcgi-mono-server4 /applications=/eSolution:"$RUN/www/eSolution",/Solution:"$RUN/www/Solution" \
+  /socket=tcp:127.0.0.1:$FCGI > "$RUN/fastcgi.log" 2>&1 &
+nginx -c "$RUN/nginx.conf"
+echo "Serving http://127.0.0.1:$PORT/eSolution/ and http://127.0.0.1:$PORT/Solution/ (./start.sh stop to end)"

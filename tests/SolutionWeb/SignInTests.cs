@@ -1,0 +1,49 @@
+using System.IO;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Solution.Web.Core.Entities;
+using Lorrerex.Solution.Web.Core.Handlers;
+using Lorrerex.Tests.SolutionShared;
+using Xunit;
+
+namespace Lorrerex.Tests.SolutionWeb
+{
+    /// <summary>
+    /// The Solution sign-in page's SignInHandler on the data the application ships (host/Solution.sql):
+    /// employee E001 with password welcome1.
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class SignInTests
+    {
+        static SignInEntity.Result Login(string userId, string pwd)
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            using (var db = new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql"))))
+            {
+                var handler = new SignInHandler(new SignInToken()) { Param = { UserId = userId, Pwd = pwd, Year = "2024", Month = "05", Company = SolutionSharedDb.Company } };
+                var result = handler.TryLogin();
+                if (result.IsLogin) Assert.Equal("202405", handler.Token.Period);
+                return result;
+            }
+        }
+
+        [Fact]
+        public void TheShippedUserSignsInWithHisPasswordOnly()
+        {
+            var ok = Login("E001", "welcome1");
+            Assert.True(ok.IsLogin, ok.ErrMsg);
+
+            var wrong = Login("E001", "welcome2");
+            Assert.False(wrong.IsLogin);
+            Assert.Equal("User Id or password is invalid.", wrong.ErrMsg);
+        }
+
+        [Fact]
+        public void AnEmptyUserIdIsRefused()
+        {
+            var empty = Login("", "welcome1");
+            Assert.False(empty.IsLogin);
+            Assert.Equal(SignInEntity.ErrMsg.InvalidCredential, empty.ErrMsg);
+        }
+    }
+}
