@@ -76,21 +76,21 @@ namespace Lorrerex.eSolution
             string sConnType = System.Configuration.ConfigurationManager.AppSettings["ConnectionType"].ToString().Trim();
             if (sConnType == "ADS" || sConnType == "ADSOLEDB")
             {
-                DbToken Db = new DbToken();
-                Db.Server = System.Configuration.ConfigurationManager.AppSettings["AdvServerMode"].ToString().Trim();
-                Db.Database = System.Configuration.ConfigurationManager.AppSettings["AdvDBRoot"].ToString().Trim();
+                DbToken TokenAd = new DbToken();
+                TokenAd.Server = System.Configuration.ConfigurationManager.AppSettings["AdvServerMode"].ToString().Trim();
+                TokenAd.Database = System.Configuration.ConfigurationManager.AppSettings["AdvDBRoot"].ToString().Trim();
 
-                Db.User = "DB_USER_PLACEHOLDER";
-                Db.Id = "DB_PASSWORD_PLACEHOLDER";
+                TokenAd.User = "DB_USER_PLACEHOLDER";
+                TokenAd.Id = "DB_PASSWORD_PLACEHOLDER";
 
-                if (sConnType == "ADS") Db.DbSource = 3;
-                else if (sConnType == "ADSOLEDB") Db.DbSource = 2;
-                if (System.Configuration.ConfigurationManager.AppSettings["PromptDebugInfo"] != null) Db.PromptDebugInfo = System.Configuration.ConfigurationManager.AppSettings["PromptDebugInfo"].ToString();
-                if (System.Configuration.ConfigurationManager.AppSettings["DebugFilePath"] != null) Db.DebugFilePath = System.Configuration.ConfigurationManager.AppSettings["DebugFilePath"].ToString();
-                Db.ParamSyntax = ":";
+                if (sConnType == "ADS") TokenAd.DbSource = 3;
+                else if (sConnType == "ADSOLEDB") TokenAd.DbSource = 2;
+                if (System.Configuration.ConfigurationManager.AppSettings["PromptDebugInfo"] != null) TokenAd.PromptDebugInfo = System.Configuration.ConfigurationManager.AppSettings["PromptDebugInfo"].ToString();
+                if (System.Configuration.ConfigurationManager.AppSettings["DebugFilePath"] != null) TokenAd.DebugFilePath = System.Configuration.ConfigurationManager.AppSettings["DebugFilePath"].ToString();
+                TokenAd.ParamSyntax = ":";
 
                 Tp8DbConn = new DbConnect();
-                if (!Tp8DbConn.OpenConnection(Db))
+                if (!Tp8DbConn.OpenConnection(TokenAd))
                 {
                     MsgBox.MsgPrompt(this, "TP8DbConn: " + Tp8DbConn.ErrMsg);
                 }

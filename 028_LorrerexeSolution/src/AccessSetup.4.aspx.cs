@@ -6,14 +6,13 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using DbUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Core;
 
 namespace Lorrerex.eSolution
 {
-    public partial class AccessSetup : BasePage
+    public partial class AccessSetup : Lorrerex.eSolution.Core.BasePage
     {
         /// <summary>
         /// Runs once per grid row while binding and fills that row's controls from several tables.

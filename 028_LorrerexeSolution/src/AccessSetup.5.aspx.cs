@@ -10,7 +10,7 @@ using Lorrerex.eSolution.Core;
 
 namespace Lorrerex.eSolution
 {
-    public partial class AccessSetup : BasePage
+    public partial class AccessSetup : Lorrerex.eSolution.Core.BasePage
     {
         private string sViewStateQueryCodeTable;
 

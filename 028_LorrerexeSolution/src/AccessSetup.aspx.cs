@@ -12,6 +12,7 @@ using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Adapter;
+using LoginSession = Lorrerex.WebUtil.LoginSession;
 namespace Lorrerex.eSolution
 
 {

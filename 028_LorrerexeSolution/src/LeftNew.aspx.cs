@@ -22,8 +22,6 @@ namespace Lorrerex.eSolution
   using Lorrerex.DbUtil;
   using Lorrerex.DataUtil;
   using Lorrerex.WebUtil;
-  using Lorrerex.Solution.Shared.Helper;
-  using Lorrerex.Solution.Shared.Types;
   using AjaxPro;
   public partial class LeftNew : BasePage
   {

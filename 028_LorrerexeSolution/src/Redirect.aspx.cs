@@ -29,6 +29,10 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Web.Misc;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
+using DateUtil = Lorrerex.DataUtil.DateUtil;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
+using ReflectionUtil = Lorrerex.WebUtil.ReflectionUtil;
+using ReflectionUtilSingleton = Lorrerex.WebUtil.ReflectionUtilSingleton;
 
 namespace Lorrerex.eSolution
 {

@@ -18,6 +18,9 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Core;
 using Lorrerex.eSolution.Adapter;
+using LoginSession = Lorrerex.WebUtil.LoginSession;
+using ConfigUtil = Lorrerex.eSolution.Core.ConfigUtil;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
 
 namespace Lorrerex.eSolution
 {

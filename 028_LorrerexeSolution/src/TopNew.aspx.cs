@@ -12,8 +12,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Language;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.WebUtil;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
 
 namespace Lorrerex.eSolution
 {

@@ -29,11 +29,17 @@ namespace Lorrerex.eSolution.Adapter
         }
 
         [Obsolete("The recommended alternative is Open(ref DbConnect DbConn, string sTableName, Parameter prmEmp) from EmpAdapter class.")]
-        public bool OpenTableDepartmentProfileDetail(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sDepartmentCode, string sCompanyQuery, string sAdminSubQuery, string sUserProfQuery)
+        /// <summary>With sLoginDate, employees who leave on or after that date are listed too.</summary>
+        public bool OpenTableDepartmentProfileDetail(ref DbConnect DbConn, bool bWithTrans, string sTableName, string sDepartmentCode, string sCompanyQuery, string sAdminSubQuery, string sUserProfQuery, string sLoginDate = null)
         {
             var parameters = new Dictionary<string, object>();
 
             string sQuery = "select EMP_NO,EMP_NAME,OCCUPATION_CODE,DEPARTMENT_CODE from EMPLOYEE where TERMINATION_DATE is null ";
+            if (!string.IsNullOrEmpty(sLoginDate))
+            {
+                sQuery = "select EMP_NO,EMP_NAME,OCCUPATION_CODE,DEPARTMENT_CODE from EMPLOYEE where (TERMINATION_DATE is null or TERMINATION_DATE >= " + DbConn.ParamSyntax + "LOGINDATE) ";
+                parameters.Add(DbConn.ParamSyntax + "LOGINDATE", sLoginDate);
+            }
 
 
             if (!string.IsNullOrEmpty(sDepartmentCode))

@@ -189,5 +189,11 @@ namespace Lorrerex.eSolution.Core
                 return "";
             }
         }
+
+        // The same token values as Lorrerex.WebUtil.LoginSession, for the code of this namespace.
+        public static string CoVersion { get { return Lorrerex.WebUtil.LoginSession.CoVersion; } }
+        public static string EApplication { get { return Lorrerex.WebUtil.LoginSession.EApplication; } }
+        public static string IsRijndaelP { get { return Lorrerex.WebUtil.LoginSession.IsRijndaelP; } set { Lorrerex.WebUtil.LoginSession.IsRijndaelP = value; } }
+        public static string LastChangePwd { get { return Lorrerex.WebUtil.LoginSession.LastChangePwd; } set { Lorrerex.WebUtil.LoginSession.LastChangePwd = value; } }
     }
 }

@@ -10,12 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.WebControls;
-using Lorrerex.Misc;
-using Lorrerex.Solution.Shared.Security;
-using Lorrerex.Solution.Shared.Page;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Class.Engine;
 
 using Lorrerex.Engine.Leave.Adapter;
 using Lorrerex.Engine.Leave;

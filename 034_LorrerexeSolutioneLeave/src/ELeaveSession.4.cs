@@ -5,7 +5,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
-using SGLD = Lorrerex.DbUtil.SqlGlobal;
 using Lorrerex.eSolution.eLeave;
 namespace Lorrerex.eSolution.eLeave
 {

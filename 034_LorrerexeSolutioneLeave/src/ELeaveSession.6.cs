@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.UI;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.WebUtil.BasePage;
 using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.eSolution.eLeave

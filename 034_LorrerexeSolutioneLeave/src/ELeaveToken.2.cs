@@ -13,7 +13,6 @@ using Infragistics.WebUI.WebSchedule;
 using Infragistics.WebUI.Shared;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.eLeave.Controls;
 using Lorrerex.eSolution.Controls;
 
 

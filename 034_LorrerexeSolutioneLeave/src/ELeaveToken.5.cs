@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.eClass;
 using Lorrerex.Misc;
 
 

@@ -7,10 +7,6 @@ namespace Lorrerex.eSolution.eLeave
     using Lorrerex.DataUtil;
     using Lorrerex.eSolution.Class;
     using Lorrerex.eSolution.Controls;
-    using Lorrerex.Shared.Constants.eLeave;
-    using Lorrerex.Shared.Contracts.eLeave;
-    using Lorrerex.Shared.Objects.Modules;
-    using Lorrerex.Shared.Objects.eLeave;
     using Lorrerex.WebUtil;
 
     public partial class ELeaveToken

@@ -12,17 +12,16 @@ using Lorrerex.Engine.Leave.Class;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.eSolution.eLeave.Class;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.eLeave.Adapter.ReportDocument;
 using Lorrerex.DataUtil;
 using System.IO;
 using CrystalDecisions.Web;
-using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using System.Data.Odbc;
 using System.Reflection;
 using Infragistics.WebUI.UltraWebGrid;
+using EmpCcGrpItem = Lorrerex.eSolution.eLeave.Class.EmpCcGrpItem;
 
 namespace Lorrerex.eSolution.eLeave
 {

@@ -6,11 +6,6 @@ using System.Web;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.DbUtil.Query;
-using Lorrerex.DbUtil.Query.Select;
-using Lorrerex.DbUtil.Query.Update;
-using Lorrerex.DbUtil.Query.Delete;
-using Lorrerex.DbUtil.Query.Insert;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
@@ -18,6 +13,7 @@ using Lorrerex.eSolution.Controls;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     namespace Adapter // Area
     {
         #region Class to handle common use activity
@@ -25,26 +21,8 @@ namespace Lorrerex.eSolution.eLeave
         /// Each Screen (Web page) typically derive from ELeaveBasePage Class.
         /// This class and all its sub-classes are common shared by all the screens.
         /// </summary>
-        public class LeaveAdapter : ELeaveBasePage // Screen
+        public partial class LeaveAdapter : ELeaveBasePage // Screen
         {
-            #region Public property
-
-            /// <summary>
-            /// Output Error Message when any method return as False.
-            /// </summary>
-            public string ErrMsg { get; set; }
-
-            #endregion
-
-
-            #region Private variable
-
-            protected string sErrMsg;
-            protected string sMailServerIP;
-            #endregion
-
-
-
             #region Leave Methods
 
             /// <summary>

@@ -9,23 +9,12 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
-using Lorrerex.UtilityAdapter.UtilityCommon;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.DataAccess;
 using Lorrerex.WebUtil;
-using Lorrerex.WebUtil.SystemFunction;
-using Lorrerex.eSolution.eLeave.Sqls;
-using Lorrerex.eSolution.eLeave.Engines;
 using Lorrerex.eSolution.Controls;
-using Lorrerex.DataUtil.Engine;
 using AjaxControlToolkit;
 using System.Web.Configuration;
 using Lorrerex.Misc;
-using Lorrerex.Misc.MasterFile.Sql;
-using Lorrerex.WebUtil.Common;
-using Lorrerex.eCommon.eLeave.Engines;
-using Lorrerex.eSolution.eLeave.Constant;
-using Lorrerex.eSolution.OperationalInterface;
 
 namespace Lorrerex.eSolution.eLeave
 {

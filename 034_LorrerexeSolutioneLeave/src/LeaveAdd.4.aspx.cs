@@ -16,10 +16,8 @@ using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.Engine.Leave;
-using Lorrerex.Misc;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eLeave.Class;
-using Lorrerex.eSolution.eLeave.Misc;
 using Lorrerex.eSolution.eLeave.Adapter;
 
 #endregion

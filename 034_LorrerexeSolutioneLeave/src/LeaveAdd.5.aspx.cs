@@ -5,10 +5,9 @@ using System.Data;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.eSolution.eLeave.Class;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eSolution.Class;
+using FamilyItem = Lorrerex.eSolution.Class.FamilyItem;
 using Lorrerex.DataUtil;
 using Ajax = AjaxControlToolkit;
-using Action = Lorrerex.DbUtil.Action;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;
@@ -22,11 +21,6 @@ namespace Lorrerex.eSolution.eLeave
         /// Doubles single quotes so the value can sit inside a quoted SQL literal. Null becomes an
         /// empty literal.
         /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
         #region for leave not more than certain
 
         /// <summary>

@@ -31,11 +31,6 @@ namespace Lorrerex.eSolution.eLeave
         LeaveAdapter adpLeave = new LeaveAdapter();
         LeaveClass objLeaveClass = new LeaveClass();
 
-        private static string SqlText(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
-        }
-
         private void FillDDLLeaveCode(string sEmpNo)
         {
             string sCatMapField = "CATEGORY_CODE";

@@ -13,6 +13,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
 	/// <summary>
 	/// Admin page for ALLOCATE rows: each row is a service range (From/To) with entitlement days
 	/// and carry-forward limits, scoped by leave scheme (CODE), company and leave code.

@@ -13,6 +13,7 @@ using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveBFCutOff : ELeaveBasePage
     {
         CodeAdapter adpCode = new CodeAdapter();

@@ -20,6 +20,7 @@ using System.Data.SqlClient;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     /// <summary>
     /// Summary description for LeaveCodeSetup.
     /// </summary>

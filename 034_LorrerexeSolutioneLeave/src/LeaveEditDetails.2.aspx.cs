@@ -12,8 +12,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.eLeave.Class;
-using Lorrerex.Misc;
-using Lorrerex.eSolution.Adapter.DbClass;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eLeave

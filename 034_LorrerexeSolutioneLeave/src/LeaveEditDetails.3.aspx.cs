@@ -6,7 +6,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Security;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;

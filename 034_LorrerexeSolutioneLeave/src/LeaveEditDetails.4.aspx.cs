@@ -10,15 +10,8 @@ using Lorrerex.Misc;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.Solution.Shared;
-using Lorrerex.eSolution.Shared;
-using Lorrerex.eSolution.eLeave.Shared;
-using Lorrerex.eSolution.eLeaveApply.Adapter;
-using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eLeave.Class;
-using Lorrerex.Log;
-using Lorrerex.eNotification.DataAccess;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.eSolution.eLeaveApply.Class;
 
 namespace Lorrerex.eSolution.eLeave
 {

@@ -23,6 +23,7 @@ using Lorrerex.eSolution.eLeave.Adapter;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveEditDetails : ELeaveBasePage
     {
         public LeaveEditDetails()
@@ -34,11 +35,6 @@ namespace Lorrerex.eSolution.eLeave
         /// <summary>
         /// Single quotes are doubled so the text can sit inside a quoted SQL literal.
         /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         /// <summary>
         /// A value that fails to parse becomes "0", so the SQL always gets a number written with
         /// invariant formatting.

@@ -4,7 +4,6 @@ namespace Lorrerex.eSolution.eLeave
     using Lorrerex.eSolution.eLeave.Class;
     using System;
     using System.Data;
-    using DbUtil;
     using System.Data.SqlClient;
     using System.Web.UI;
     using System.Web.UI.WebControls;

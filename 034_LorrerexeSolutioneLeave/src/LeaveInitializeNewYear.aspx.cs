@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.eSolution.eLeave.Class;
-using Lorrerex.eSolution.eLeave.Helper;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.DbUtil;
 using Lorrerex.Misc;

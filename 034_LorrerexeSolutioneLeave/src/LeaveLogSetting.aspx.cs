@@ -15,6 +15,7 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 
 namespace Lorrerex.eSolution.eLeave
 {

@@ -10,7 +10,6 @@ using FlexCel.Core;
 using FlexCel.Render;
 using FlexCel.Report;
 using FlexCel.Pdf;
-using FlexCel.Http;
 using FlexCel.XlsAdapter;
 
 using Lorrerex.eSolution.Class;
@@ -22,10 +21,10 @@ using Lorrerex.eSolution.eLeave.Class;
 using Lorrerex.Engine.Leave;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.Engine.Leave.Adapter;
-using Lorrerex.eSolution.eLeave.Adapter.eLeaveTableAdapters;
 using Lorrerex.Shared;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
 
 namespace Lorrerex.eSolution.eLeave
 {
@@ -1877,9 +1876,5 @@ namespace Lorrerex.eSolution.eLeave
 
         }
 
-        private static string SqlText(string sValue)
-        {
-            return sValue == null ? "" : sValue.Replace("'", "''");
-        }
     }
 }

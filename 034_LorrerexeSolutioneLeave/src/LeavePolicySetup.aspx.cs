@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.eLeave.Adapter;
-using Lorrerex.eSolution.Engine.Adapter;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;

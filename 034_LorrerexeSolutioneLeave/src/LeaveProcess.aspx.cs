@@ -19,6 +19,7 @@ using Lorrerex.eSolution.eLeave.Class;
 
 namespace Lorrerex.eSolution.eLeave 
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveProcess : ELeaveBasePage 
     {
         private LeaveAdapter adpLeave = new LeaveAdapter();

@@ -18,6 +18,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     /// <summary>
     /// Maintains the prorated leave table: for each filter combination of year, company, scheme,
     /// leave type and nationality, rows pairing a number of months of service with an entitlement

@@ -14,6 +14,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     /// <summary>
     /// Maintains public holidays for one leave period and state; "-DEFAULT-" stands for holidays
     /// that apply to no specific state.

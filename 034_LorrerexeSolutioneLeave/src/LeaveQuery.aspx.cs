@@ -10,11 +10,11 @@ using System.Web.UI.HtmlControls;
 
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
-using Lorrerex.Misc;
 using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     /// <summary>
     /// Code-behind for the leave query rule page. Each named query is a row in ddlCutOff, and the
     /// grid holds its rules, one row per rule, with a method, field, operator, value and

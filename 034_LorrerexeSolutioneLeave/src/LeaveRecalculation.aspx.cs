@@ -15,6 +15,7 @@ using Lorrerex.eSolution.eLeave.Class;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     /// <summary>
     /// Code-behind for the leave recalculation page. Employees and leave codes are filtered by
     /// company and leave scheme, each selected employee is recalculated for each selected leave

@@ -15,6 +15,9 @@ namespace Lorrerex.eSolution.eLeave
 
         #region Class Property Declaration
 
+        /// <summary>The signed-in user's token.</summary>
+        private LoginToken LoginToken { get { return LoginSession.LoginToken; } }
+
         protected Lorrerex.eSolution.Controls.MultiSelectDropDownList msFilter1;
         protected Lorrerex.eSolution.Controls.MultiSelectDropDownList msFilter2;
         protected Lorrerex.eSolution.Controls.MultiSelectDropDownList msEmployee;

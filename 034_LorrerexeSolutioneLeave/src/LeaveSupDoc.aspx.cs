@@ -10,6 +10,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public class LeaveSupDoc : ELeaveBasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;

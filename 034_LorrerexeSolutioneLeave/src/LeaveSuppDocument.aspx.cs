@@ -12,6 +12,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public class LeaveSuppDocument : ELeaveBasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm Form1;

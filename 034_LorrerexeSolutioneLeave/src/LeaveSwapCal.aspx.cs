@@ -15,13 +15,13 @@ using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.eLeave.Class;
 
-using DbUtil;
 using Lorrerex.eSolution.eLeave.Adapter;
 
 
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public class LeaveSwapCal : ELeaveBasePage
     {
         protected HtmlForm Form1;

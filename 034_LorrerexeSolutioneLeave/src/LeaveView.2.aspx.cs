@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.SqlClient;
 using System.Data.OleDb;
-using Lorrerex.Common;
 
 namespace Lorrerex.eSolution.eLeave
 {

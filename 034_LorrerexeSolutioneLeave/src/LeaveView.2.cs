@@ -4,7 +4,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.Shared.Interface.Class.Message;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.Engine.Leave;
 using System.Data;
@@ -15,7 +14,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Infragistics.WebUI.UltraWebGrid;
 using Lorrerex.eSolution.eLeave.Adapter;
-using Lorrerex.Engine.Leave.StaticMethod;
 
 namespace Lorrerex.eSolution.eLeave
 {

@@ -25,8 +25,10 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 
 using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using CrystalDecisions.Web;
+using Extensions = Lorrerex.eSolution.Class.Extensions;
+using TemplatedColumn = Infragistics.WebUI.UltraWebGrid.TemplatedColumn;
+using UltraGridRow = Infragistics.WebUI.UltraWebGrid.UltraGridRow;
 
 #endregion
 

@@ -11,7 +11,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using Lorrerex.Solution.Shared.Class;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 
@@ -19,10 +18,10 @@ using Infragistics.WebUI.Shared;
 using Infragistics.WebUI.UltraWebGrid;
 
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.eLeave.Engine;
-
-using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
+using DateUtil = Lorrerex.DataUtil.DateUtil;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
+
 
 #endregion
 

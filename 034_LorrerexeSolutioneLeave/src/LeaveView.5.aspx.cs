@@ -270,10 +270,10 @@ namespace Lorrerex.eSolution.eLeave
 
                         for (int iIndex = 0; iIndex < UltraWebGrid1.Rows[i].Rows.Count; iIndex++)
                         {
-                            TemplatedColumn tmpCol =
+                            tmpCol =
                                 (TemplatedColumn)UltraWebGrid1.Bands[1].Columns.FromKey("colSelect");
-                            CellItem tmpCell = (CellItem)tmpCol.CellItems[iIndex + iChildCount];
-                            System.Web.UI.WebControls.CheckBox chkSelect =
+                            tmpCell = (CellItem)tmpCol.CellItems[iIndex + iChildCount];
+                            chkSelect =
                                 tmpCell.FindControl("chkSelect") as System.Web.UI.WebControls.CheckBox;
 
                             // One checked day is enough to mark this parent. The break makes each
@@ -347,10 +347,10 @@ namespace Lorrerex.eSolution.eLeave
 
                             for (int iIndex = 0; iIndex < UltraWebGrid1.Rows[i].Rows.Count; iIndex++)
                             {
-                                TemplatedColumn tmpCol =
+                                tmpCol =
                                     (TemplatedColumn)UltraWebGrid1.Bands[1].Columns.FromKey("colSelect");
-                                CellItem tmpCell = (CellItem)tmpCol.CellItems[iIndex + iChildSelected];
-                                System.Web.UI.WebControls.CheckBox chkSelect =
+                                tmpCell = (CellItem)tmpCol.CellItems[iIndex + iChildSelected];
+                                chkSelect =
                                     tmpCell.FindControl("chkSelect") as System.Web.UI.WebControls.CheckBox;
 
                                 if (chkSelect.Checked)

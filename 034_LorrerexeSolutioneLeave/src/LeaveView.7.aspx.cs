@@ -16,6 +16,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.DataUtil;
 using Lorrerex.Engine.Leave;
+using TemplatedColumn = Infragistics.WebUI.UltraWebGrid.TemplatedColumn;
 
 namespace Lorrerex.eSolution.eLeave
 {

@@ -650,13 +650,5 @@ namespace Lorrerex.eSolution.eLeave
         //
         //SqlText -- Escapes a value for use inside a quoted SQL string literal
         //
-        private static string SqlText(string sValue)
-        {
-            // A null value is returned unchanged. Otherwise each single quote is doubled, e.g.
-            // O'Neil becomes O''Neil, so the value stays inside a quoted SQL literal.
-            if (sValue == null)
-                return sValue;
-            return sValue.Replace("'", "''");
-        }
     }
 }

@@ -14,12 +14,12 @@ using Infragistics.WebUI.Shared;
 using AjaxControlToolkit;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
-using Lorrerex.Misc;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.Class;
 using Lorrerex.Engine.Leave;
 using Lorrerex.DataUtil;
 using System.Data.OleDb;
+using TemplatedColumn = Infragistics.WebUI.UltraWebGrid.TemplatedColumn;
 #endregion
 
 namespace Lorrerex.eSolution.eLeave

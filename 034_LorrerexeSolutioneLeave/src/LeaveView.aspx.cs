@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using Infragistics.WebUI.UltraWebGrid;
 using System.Net.Mail;
 using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.eSolution.eLeave

@@ -34,6 +34,8 @@ using Lorrerex.Engine.Leave.Adapter;
 
 using Lorrerex.eSolution.eLeave;
 using Lorrerex.eSolution.eLeave.Adapter;
+using TemplatedColumn = Infragistics.WebUI.UltraWebGrid.TemplatedColumn;
+using UltraGridRow = Infragistics.WebUI.UltraWebGrid.UltraGridRow;
 
 #endregion
 

@@ -13,6 +13,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eLeave
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public class StateCalendarSetup : ELeaveBasePage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;

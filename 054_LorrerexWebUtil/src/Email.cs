@@ -28,7 +28,12 @@ namespace Lorrerex.WebUtil
             public bool EnableSSL, EnableAuthentication;
             /// <summary>A file to attach when not empty; MailTool is the smtp_type setting (mail goes through System.Net.Mail whatever it names).</summary>
             public string Attachment, MailTool;
+            /// <summary>Attachments made in memory, sent as they are (AttachmentType MemoryStreamOnly).</summary>
+            public AttachmentType AttachmentType;
+            public Attachment[] NetMailAttachmentList;
         }
+
+        public enum AttachmentType { FilePath, MemoryStreamOnly }
 
         public class EmailConfigItem
         {
@@ -98,6 +103,7 @@ namespace Lorrerex.WebUtil
                     foreach (string to in p.To.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.To.Add(to.Trim());
                     foreach (string cc in (p.CC ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.CC.Add(cc.Trim());
                     if (!string.IsNullOrEmpty(p.Attachment)) mail.Attachments.Add(new Attachment(p.Attachment));
+                    foreach (Attachment a in p.NetMailAttachmentList ?? new Attachment[0]) mail.Attachments.Add(a);
                     if (p.EnableAuthentication) smtp.Credentials = new NetworkCredential(p.LoginId, p.LoginPwd);
                     smtp.Send(mail);
                 }

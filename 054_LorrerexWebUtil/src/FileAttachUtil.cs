@@ -1,4 +1,7 @@
+using System;
 using System.Configuration;
+using System.IO;
+using Ionic.Zip;
 
 namespace Lorrerex.WebUtil
 {
@@ -10,6 +13,30 @@ namespace Lorrerex.WebUtil
         public static string Password
         {
             get { return ConfigurationManager.AppSettings["AttachPassword"]; }
+        }
+
+        /// <summary>
+        /// The file kept in the archive sPathFile (under sCompanyPath), opened with sPassword; its
+        /// name goes to sFileName. Null with the reason in sMessage when it cannot be read.
+        /// </summary>
+        public static byte[] Download(string sPathFile, string sCompanyPath, string sPassword, ref string sFileName, ref string sMessage)
+        {
+            try
+            {
+                using (ZipFile zip = ZipFile.Read(sPathFile))
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    ZipEntry entry = zip[0];
+                    entry.ExtractWithPassword(ms, sPassword);
+                    sFileName = Path.GetFileName(entry.FileName);
+                    return ms.ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                sMessage = ex.Message;
+                return null;
+            }
         }
     }
 }

@@ -89,6 +89,12 @@ namespace Lorrerex.WebUtil
             }
         }
 
+        /// <summary>The companies (databases) of MCOMPANY, by code and name.</summary>
+        public static void FillDatabase(DbConnect DbConn, DropDownList ddlParam)
+        {
+            FillDropDownList(DbConn, ddlParam, "MCOMPANY", "COMPANY_CODE", "COMPANY_NAME");
+        }
+
         public static void FillDropDownList(DbConnect DbConn, DropDownList ddlParam, string sTblName, string sColVal, string sColText)
         {
             FillDropDownList(DbConn, ddlParam, sTblName, sColVal, sColText, null, null, null, null);

@@ -21,7 +21,10 @@ namespace Lorrerex.Engine.Leave.Adapter
         {
             All,
             EMPNO,
-            GET_EMPCCGRP
+            GET_EMPCCGRP,
+            // By the names the CC setup uses: the duplicate check, and the list with employee names.
+            Checking = EMPNO,
+            LeftJoinEmployee = GET_EMPCCGRP
         }
 
         /// <summary>
@@ -34,7 +37,8 @@ namespace Lorrerex.Engine.Leave.Adapter
             LinkNo,
             LinkComp,
             EmpCompNo,
-            EmpName
+            EmpName,
+            LeftJoinCountry = LinkComp
         }
         #endregion
 
@@ -88,7 +92,8 @@ namespace Lorrerex.Engine.Leave.Adapter
         /// </summary>
         public enum Table
         {
-            Selected = 1
+            Selected = 1,
+            Employee = Selected
         }
 
         #endregion

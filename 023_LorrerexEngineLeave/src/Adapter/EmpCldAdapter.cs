@@ -20,7 +20,8 @@ namespace Lorrerex.Engine.Leave.Adapter
         {
             All,
             WORKCODE,
-            DateWordcode
+            DateWordcode,
+            Date = DateWordcode
         }
 
         public enum OrderBy
@@ -28,7 +29,8 @@ namespace Lorrerex.Engine.Leave.Adapter
             /// <summary>
             /// Starts at 1, so the default 0 means the rows come back unordered.
             /// </summary>
-            Date = 1
+            Date = 1,
+            DateAsc = Date
         }
         #endregion
 

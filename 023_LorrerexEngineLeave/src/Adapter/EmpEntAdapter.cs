@@ -36,7 +36,10 @@ namespace Lorrerex.Engine.Leave.Adapter
             EMPNO = 1,
             ID = 2,
             AvailCurrent = 3,
-            Bf = 4
+            Bf = 4,
+            // AVAIL and CURRENT, by the names the leave view uses.
+            Query4 = AvailCurrent,
+            GROUP_ALL = AvailCurrent
         }
 
         /// <summary>

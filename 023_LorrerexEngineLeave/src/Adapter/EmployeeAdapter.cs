@@ -823,6 +823,7 @@ namespace Lorrerex.Engine.Leave.Adapter {
             All,
             EMPNO,
             NO_NAME_EMAIL,
+            EmpNoNameEmail = NO_NAME_EMAIL,
             No_Name_Alias,
             EntpQueryField,
             ForDDL,
@@ -837,7 +838,8 @@ namespace Lorrerex.Engine.Leave.Adapter {
         {
             EmpNo = 1,
             EmpName,
-            LvSort
+            LvSort,
+            Name = EmpName
         }
         public enum Table
         {

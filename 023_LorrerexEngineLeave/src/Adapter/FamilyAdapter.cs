@@ -27,6 +27,7 @@ namespace Lorrerex.Engine.Leave.Adapter
             EMPNO = 1,
             Name = 2,
             NameDobCitizenChildKey = 3,
+            IcPassportNum = Name,
         }
 
         /// <summary>

@@ -48,12 +48,15 @@ namespace Lorrerex.Engine.Leave.Adapter
             All = 0,
             EMPNO = 1,
             PERIOD = 2,
-            PeriodStartDate = 3
+            PeriodStartDate = 3,
+            ALL = All,
+            Period = PERIOD
         }
 
         public enum OrderBy
         {
-            Period = 0
+            Period = 0,
+            PeriodDesc = 1
         }
 
         /// <summary>
@@ -104,6 +107,8 @@ namespace Lorrerex.Engine.Leave.Adapter
                 {
                     sOrderBy = " order by Period ";
                 }
+                else if (prmLeaveSet.OrderBy == LeaveSetAdapter.OrderBy.PeriodDesc)
+                    sOrderBy = " order by Period desc ";
 
                 string sSQLSTMT = "select {0} from {1} {2} {3}";
                 sSQLSTMT = string.Format(sSQLSTMT, Selection, this.sTable, sView, sOrderBy);

@@ -20,7 +20,8 @@ namespace Lorrerex.Engine.Leave.Adapter
         private string sTable = "LEAV_TRX";
         public enum Table
         {
-            unSelected,Selected
+            unSelected,Selected,
+            leav_trx = Selected
         }
         public enum Field
         {
@@ -29,6 +30,7 @@ namespace Lorrerex.Engine.Leave.Adapter
         public enum OrderBy
         {
             EmpNo = 1,Date,dDate,CalendarOrder,DateEmpName,
+            DATE_ASC = Date
         }
         
 

@@ -80,7 +80,13 @@ namespace Lorrerex.Engine.Leave.Adapter
             Sup1,
             SupStin,
             N1Claim,
-            RemarkOption
+            RemarkOption,
+            /// <summary>CODE and [DESC]; 7, so that Code | Desc is Desc.</summary>
+            Desc,
+            // The same choices by the names the leave pages use.
+            Empty = All,
+            Code = CODE,
+            Description = Desc
         }
 
         public enum OrderBy
@@ -91,7 +97,9 @@ namespace Lorrerex.Engine.Leave.Adapter
             Code = 1,
             Desc,
             LvSort,
-            ApyMsg
+            ApyMsg,
+            ByDesc = Desc,
+            CODE_ASC = Code
         }
 
         /// <summary>
@@ -144,6 +152,9 @@ namespace Lorrerex.Engine.Leave.Adapter
                             break;
                         case Field.N1Claim:
                             sField = "N1CLAIM";
+                            break;
+                        case Field.Desc:
+                            sField = "CODE,[DESC]";
                             break;
                         case Field.RemarkOption:
                             // DESC and ID are bracketed because DESC is an SQL keyword.

@@ -29,7 +29,8 @@ namespace Lorrerex.Engine.Leave.Adapter
         public enum OrderBy
         {
             Default = 0,
-            Bind = 1
+            Bind = 1,
+            NoOfMonths = 2
         }
 
         /// <summary>
@@ -98,6 +99,9 @@ namespace Lorrerex.Engine.Leave.Adapter
                         // Bind sorts by the grouping columns first, then NO_OF_MONTHS, so the
                         // lines of each group come out consecutive and in month order.
                         sOrder = " order by PRORATE,WHOSE_NAT,NATIONALITY,FORMULA,CONDITION1,CONDITION2,CONDITION3,NO_OF_MONTHS,ENTITLEMENT";
+                        break;
+                    case OrderBy.NoOfMonths:
+                        sOrder = " order by NO_OF_MONTHS";
                         break;
                 }
 

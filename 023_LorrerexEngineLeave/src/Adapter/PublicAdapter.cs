@@ -23,11 +23,13 @@ namespace Lorrerex.Engine.Leave.Adapter
         {
             All = 0,
             DateDesc = 1,
+            Date = DateDesc,
         }
 
         public enum OrderBy
         {
             DateDesc = 1,
+            DateAsc = DateDesc,
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Lorrerex.Engine.Leave.Class
         /// Sets only Id, Date, AmPm, Day and Checked; Hour, the period fields, Cycle and CLType
         /// stay at their defaults of 0 or null.
         /// </summary>
-        public LeavTrxItem(int Id, string Date, string AmPm, double Day, bool Check)
+        public LeavTrxItem(int Id, string Date, string AmPm, double Day, bool Check = false)
         {
             this.Id = Id;
             this.Date = Date;

@@ -71,7 +71,7 @@ namespace Lorrerex.eSolution.Core
                 }
                 dr.Close();
 
-                tokenLogin.PayrollEntity.PayRollCustomTORMENEX = payrollcustomkfc;
+                tokenLogin.PayrollEntity.PayRollCustomKFC = payrollcustomkfc;
                 tokenLogin.PayrollEntity.ShowDropdownList = showdropdownlist;
                 tokenLogin.PayrollEntity.CustParamGroup = custparamgroup;
                 tokenLogin.PayrollEntity.IsEAddress = eaddress;
@@ -422,7 +422,7 @@ namespace Lorrerex.eSolution.Core
                 }
 
 
-                if (tokenLogin.PayrollEntity.PayRollCustomTORMENEX == "1")
+                if (tokenLogin.PayrollEntity.PayRollCustomKFC == "1")
                 {
                     if (strProfileCode == "DEFAULT" && string.IsNullOrEmpty(sCompanyCode))
                     {

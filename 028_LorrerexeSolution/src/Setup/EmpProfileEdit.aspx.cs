@@ -274,7 +274,7 @@ namespace Lorrerex.eSolution.Setup
                 e1.Id = hidId.Value;
                 #region For check exists purpose
                 EmpAdapter.Parameter p2 = new EmpAdapter.Parameter();
-                p2.Field = EmpAdapter.Field.EmpNo;
+                p2.Field = EmpAdapter.Field.Count;
                 p2.Query.Id = !string.IsNullOrEmpty(hidId.Value) ? int.Parse(hidId.Value) : 0;
                 p2.Query.EmpNo = txtEmpNo.Text;
 
@@ -310,7 +310,7 @@ namespace Lorrerex.eSolution.Setup
             {
                 #region For check exists purpose
                 EmpAdapter.Parameter p2 = new EmpAdapter.Parameter();
-                p2.Field = EmpAdapter.Field.EmpNo;
+                p2.Field = EmpAdapter.Field.Count;
                 p2.Query.Id = !string.IsNullOrEmpty(hidId.Value) ? int.Parse(hidId.Value) : 0;
                 p2.Query.EmpNo = txtEmpNo.Text;
 

@@ -16,6 +16,7 @@ using System.Reflection.Emit;
 using System.Xml;
 using System.Text;
 using System.IO;
+using Label = System.Web.UI.WebControls.Label;
 
 namespace Lorrerex.eSolution.Setup
 {

@@ -7,10 +7,8 @@ using System.Web.Services;
 using System.Web.Configuration;
 using System.Web.Services.Protocols;
 
-using Lorrerex.DataAdapter;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Config;
 
 namespace Lorrerex.eSolution.WS
 {

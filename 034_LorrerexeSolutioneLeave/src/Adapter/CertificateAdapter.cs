@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.eLeave;
-using TMEmp = Lorrerex.eSolution.Class.LorrerexEmployee;
 using TDbConn = Lorrerex.DbUtil;
 using TWebUtil = Lorrerex.WebUtil;
 using TShol = Lorrerex.Solution.Shared;

@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 {
     using Misc = Lorrerex.DataUtil.Misc;
     using Extensions = Lorrerex.eSolution.Class.Extensions;
-    using MiscExtensions = Lorrerex.Misc.Extensions;
+    using MiscExtensions = Lorrerex.DataUtil.Misc;
 
     public partial class LeaveAdapter : ELeaveBasePage
     {

@@ -11,7 +11,6 @@ using System.Data.Sql;
 using System.Data.SqlTypes;
 using System.Data.SqlClient;
 
-using Lorrerex.Const;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;

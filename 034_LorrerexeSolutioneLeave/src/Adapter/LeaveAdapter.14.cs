@@ -10,6 +10,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveAdapter : ELeaveBasePage
     {
 

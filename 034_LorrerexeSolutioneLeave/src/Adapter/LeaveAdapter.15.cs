@@ -19,6 +19,7 @@ using Lorrerex.Shared;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveAdapter : ELeaveBasePage
     {
         double GetNoOfDayHourInApprovedByCounter(ref DbConnect DbConn, string sYear, string sEmpNo, string sLeaveCode, string sId, string sDay,string sUnitType, LeaveClass objLeaveClass)

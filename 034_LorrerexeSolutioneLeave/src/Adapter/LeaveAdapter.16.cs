@@ -15,6 +15,7 @@ using System.Web;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveAdapter : ELeaveBasePage
     {
         public bool BindLeaveScheme(ref DbConnect DbConn, LeaveClass objLeaveClass, ref DropDownList ddlScheme)

@@ -10,20 +10,15 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.Base;
-using Lorrerex.SQLUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.Engine.Leave.Adapter;
-using Lorrerex.Engine.Leave.Interface;
 using Lorrerex.Engine.Leave.Class;
-using Lorrerex.Engine.Leave.Constants;
 using FlexCel;
 using FlexCel.AspNet;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.Misc;
 using Infragistics.WebUI.UltraWebGrid;
-using Lorrerex.eSolution.Constants;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {

@@ -6,7 +6,6 @@ using Lorrerex.Shared;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eLeave;
 using Lorrerex.eSolution.Adapter;
-using Lorrerex.eLeave.Engine;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {

@@ -13,7 +13,6 @@ using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Controls;
 
 using Lorrerex.eSolution.eLeave;
-using Lorrerex.eSolution.Controls.eLeave;
 using Lorrerex.Engine.Leave;
 
 namespace Lorrerex.eSolution.eLeave.Adapter

@@ -6,11 +6,9 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eLeave.Class;
 using System.Data.SqlClient;
 using System.Data;
-using Lorrerex.eSolution.SqlEngine;
 using Lorrerex.eSolution.Class;
 using Lorrerex.DataUtil;
 using System.Web.UI.WebControls;
-using Lorrerex.eSolution.HolidayAdapter;
 using Lorrerex.Engine.Leave;
 
 namespace Lorrerex.eSolution.eLeave.Adapter
@@ -437,9 +435,9 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             // OILStartYear, when set, moves the start year for both reading transactions and
             // matching credits. sYear is still passed to the delete.
-            if (this.ELeaveSession.OILStartYear != "") sYear1 = this.ELeaveSession.OILStartYear;
-            if (objLeaveClass.ROLvCode != "" && !string.IsNullOrEmpty(this.ELeaveSession.OILLvCode)
-                && this.ELeaveSession.OILLvCode.Split(',')[0] == objLeaveClass.ddlLeaveCode)
+            if (ELeaveSession.OILStartYear != "") sYear1 = ELeaveSession.OILStartYear;
+            if (objLeaveClass.ROLvCode != "" && !string.IsNullOrEmpty(ELeaveSession.OILLvCode)
+                && ELeaveSession.OILLvCode.Split(',')[0] == objLeaveClass.ddlLeaveCode)
             {
                 bResult = this.DeleteTableEmpLieu(ref DbConn, sYear, sEmpNo, objLeaveClass.ddlLeaveCode, sYear1, 4);//Calculate OIL
                 if (!bResult) return bResult;
@@ -560,7 +558,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         // as taken for this date is subtracted and no credit is touched. If that
                         // lookup keeps returning a value above zero, the loop repeats it until
                         // dTxTaken1 reaches zero or below.
-                        if (dTxTaken2 > 0 && objLeaveClass.lblMethod != "H" && this.ELeaveSession.OILAdvCheck != "1") //no Advance
+                        if (dTxTaken2 > 0 && objLeaveClass.lblMethod != "H" && ELeaveSession.OILAdvCheck != "1") //no Advance
                         {
                             // Amounts are rounded to 3 decimal places after each subtraction, so
                             // floating-point remainders such as 0.0000001 do not keep the loop

@@ -14,20 +14,15 @@ using System.Data.SqlClient;
 
 using Lorrerex.eSolution.eLeave;
 using Lorrerex.DbUtil;
-using Lorrerex.Engine.LeaveEng;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.eLeave.LeaveRoute;
-using Lorrerex.eSolution.eLeave.LeaveTypeForm;
-using Lorrerex.eSolution.eLeave.Settings;
-using Lorrerex.eSolution.eLeave.ERPReports;
-using Lorrerex.eSolution.eLeave.Reports;
 using Lorrerex.eSolution.Class;
 using Infragistics.WebUI.UltraWebGrid;
 #endregion
 
 namespace Lorrerex.eSolution.eLeave.Adapter
 {
+    using Misc = Lorrerex.DataUtil.Misc;
     public partial class LeaveAdapter : ELeaveBasePage
     {
         public bool GetMailServerDomain(ref DbConnect DbConn, ref string sMailServer, ref string sDomain, ref string sDomain2)
@@ -439,13 +434,6 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             dtEmployee.Dispose();
             return true;
             #endregion
-        }
-
-        private static string EscapeSqlValue(string sValue)
-        {
-            // Doubles single quotes for embedding inside a quoted SQL literal. Null passes through
-            // as null, which concatenates as an empty string.
-            return sValue == null ? null : sValue.Replace("'", "''");
         }
 
         public bool GetCertApproval(ref DbConnect DbConn, string sLeaveCode, ref string sApprovalCode)

@@ -6,7 +6,7 @@ using Lorrerex.Misc;
 namespace Lorrerex.eSolution.eLeave.Report
 {
     [CReport("CarriedFwdForfeit")]
-    public class CarriedFwdForfeitReport : Lorrerex.eSolution.eLeave.Report.IReport
+    public class CarriedFwdForfeitReport : IReport
     {
         public CarriedFwdForfeitReport()
         {

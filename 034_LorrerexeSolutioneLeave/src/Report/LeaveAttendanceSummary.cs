@@ -9,7 +9,7 @@ namespace Lorrerex.eSolution.eLeave.Report
         { }
         #region  IReport Members
 
-        public void Report(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect dbConnect, Misc.ELeaveToken eLeaveToken)
+        public void Report(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect dbConnect, ELeaveToken eLeaveToken)
         {
             string SqlStmt;
             SqlStmt = "SELECT LEVCODE.EMPCODE AS EMP_NO,E2.EMP_NAME,LEVCODE.LEAVE_CODE ,"

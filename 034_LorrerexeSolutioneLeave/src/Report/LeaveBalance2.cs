@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.Data;
 using Infragistics.WebUI.UltraWebGrid;
-using Lorrerex.eSolution.Controls.Extension;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Lorrerex.eSolution.eLeave.Class;
 using Lorrerex.DataUtil;
@@ -18,7 +17,7 @@ namespace Lorrerex.eSolution.eLeave.Report
     {
         #region IReport Members
 
-        public void Report(ref DataSet dataSet, ref DbConnect dbConnect, Misc.ELeaveToken eLeaveToken)
+        public void Report(ref DataSet dataSet, ref DbConnect dbConnect, ELeaveToken eLeaveToken)
         {
             string SqlStmt = string.Empty;
             string Month = ELeaveSession.QueryParameter.Period_Month == "" ? LoginSession.Month : ELeaveSession.QueryParameter.Period_Month;

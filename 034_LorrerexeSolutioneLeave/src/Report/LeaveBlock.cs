@@ -26,14 +26,14 @@ namespace Lorrerex.eSolution.eLeave.Report
         }
         #region  IReport Members
 
-        public void Report(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect DbConn, Misc.ELeaveToken eLeaveToken)
+        public void Report(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect DbConn, ELeaveToken eLeaveToken)
         {
             this.GenerateData(ref dataSet, ref DbConn, eLeaveToken);
         }
         #endregion
 
 
-        public void GenerateData(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect DbConn, Misc.ELeaveToken eLeaveToken)
+        public void GenerateData(ref System.Data.DataSet dataSet, ref Lorrerex.DbUtil.DbConnect DbConn, ELeaveToken eLeaveToken)
         {
             System.Data.DataTable dtTable = new System.Data.DataTable();
             dtTable.Columns.Add("Emp_No", System.Type.GetType("System.String"));

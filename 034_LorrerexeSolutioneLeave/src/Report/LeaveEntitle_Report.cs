@@ -3,7 +3,6 @@ using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.DataUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.eLeave.Controls;
 using Lorrerex.eSolution.eLeave.Adapter;
 namespace Lorrerex.eSolution.eLeave.Report
 {

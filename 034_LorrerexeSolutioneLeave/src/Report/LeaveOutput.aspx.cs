@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text;
-using Lorrerex.eSolution.eLeave.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
 using Lorrerex.DataUtil;

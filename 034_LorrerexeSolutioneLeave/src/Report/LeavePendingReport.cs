@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.eLeave.Controls;
 
 namespace Lorrerex.eSolution.eLeave.Report
 {

@@ -10,7 +10,7 @@ using Lorrerex.eSolution.eLeave.Adapter;
 namespace Lorrerex.eSolution.eLeave.Report
 {
     [CReport("Taken_Report")]
-    public class LeaveTaken_Report : Lorrerex.Engine.Leave.IReport
+    public class LeaveTaken_Report : IReport
     {
 
         public LeaveTaken_Report()

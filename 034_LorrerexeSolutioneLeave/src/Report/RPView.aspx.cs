@@ -6,7 +6,6 @@ namespace Lorrerex.eSolution.eLeave.Report
 	using System.Data;
 	using System.Linq;
 	using CrystalDecisions.CrystalReports.Engine;
-	using CrystalDecisions.Shared;
 	using CrystalDecisions.Web;
     using System.Web.UI;
     using Lorrerex.eSolution.eLeave.Adapter;
@@ -24,7 +23,7 @@ namespace Lorrerex.eSolution.eLeave.Report
     using FlexCel.Pdf;
     using FlexCel.AspNet;
 
-    public class RPView : ELeaveBasePage
+    public partial class RPView : ELeaveBasePage
 	{
 		protected System.Web.UI.HtmlControls.HtmlForm form1;
 		protected CrystalDecisions.Web.CrystalReportViewer CrystalReportViewer1;

@@ -34,6 +34,12 @@ namespace Lorrerex.DbUtil
         public const int DB_SQL = DBSource.MSSQL;
     }
 
+    /// <summary>The Oracle source by the name the role setup uses.</summary>
+    public static class DbConnection
+    {
+        public static class DbKind { public const int Oracle = DBSource.Oracle; }
+    }
+
     /// <summary>
     /// The same values by the names the payslip pages use.
     /// </summary>

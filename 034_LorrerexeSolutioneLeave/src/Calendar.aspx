@@ -1,0 +1,28 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.Calendar" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="go" runat="server">
+<asp:Label ID="lblQuery" runat="server" />
+<table><tr><td id="tdPendingColor" runat="server"></td></tr></table>
+<table><tr><td id="tdPendingText" runat="server"></td></tr></table>
+<table id="Table1" runat="server"></table>
+<asp:Label ID="lblPeriod" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlIndirect" runat="server" Visible="false" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlViewBy" runat="server" Visible="false" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlEmployee" runat="server" Visible="false" />
+<asp:Label ID="lblDept" runat="server" Visible="false" />
+<asp:DropDownList ID="ddlDepartment" runat="server" Visible="false" />
+<asp:Label ID="lblSection" runat="server" Visible="false" />
+<asp:DropDownList ID="ddlSection" runat="server" Visible="false" />
+<asp:Label ID="lblPending" runat="server" />
+<table><tr><td id="tdRecommendedColor" runat="server" visible="false"></td></tr></table>
+<table><tr><td id="tdRecommendedText" runat="server" visible="false"></td></tr></table>
+<asp:Label ID="lblRecommended" runat="server" />
+<asp:Label ID="lblToday" runat="server" />
+<lx:WebCalendar ID="Calendar2" runat="server" />
+</form>
+</body>
+</html>

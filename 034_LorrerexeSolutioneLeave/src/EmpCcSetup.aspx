@@ -1,0 +1,31 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.EmpCcSetup" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" OnInitializeRow="UltraWebGrid1_InitializeRow" />
+<table><tr id="trCompany" runat="server" visible="false"><td></td></tr></table>
+<asp:Label ID="lblDatabase" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEmployee" runat="server" visible="false"><td></td></tr></table>
+<asp:Label ID="lblEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblCC" runat="server" />
+<asp:DropDownList ID="ddlCC" runat="server" OnSelectedIndexChanged="ddlCC_SelectedIndexChanged" AutoPostBack="true" />
+<asp:TextBox ID="txtCC" runat="server" />
+<asp:Label ID="lblShowResignStaff" runat="server" />
+<asp:RadioButtonList ID="rblShowResign" runat="server" OnSelectedIndexChanged="rblShowResign_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trLeaveCode" runat="server" visible="false"><td></td></tr></table>
+<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:DropDownList ID="ddlLeaveCode" runat="server" />
+<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+<asp:Button ID="btnPreview" runat="server" Text="Preview" Visible="false" OnClick="btnPreview_Click" />
+<asp:DataGrid ID="grdCcSetup" runat="server" Visible="false" />
+</form>
+</body>
+</html>

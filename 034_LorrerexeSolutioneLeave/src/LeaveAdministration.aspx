@@ -1,0 +1,54 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveAdministration" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblLvSchm" runat="server" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
+<asp:Label ID="lblLvCode" runat="server" />
+<asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
+<asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<asp:Label ID="lblPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<asp:HiddenField ID="hidDate1" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<asp:HiddenField ID="hidDate2" runat="server" />
+<asp:Label ID="lblProrateEnt" runat="server" />
+<asp:DropDownList ID="ddlProrateEnt" runat="server" />
+<asp:HiddenField ID="hidProrateEnt" runat="server" />
+<asp:Label ID="lblCurLv" runat="server" />
+<asp:DropDownList ID="ddlCurLv" runat="server" />
+<asp:HiddenField ID="hidCurLv" runat="server" />
+<asp:Label ID="lblLvCutOffDay" runat="server" />
+<asp:TextBox ID="txtLvCutOffDay" runat="server" />
+<asp:DropDownList ID="ddlCutOff" runat="server" />
+<asp:HiddenField ID="hidLvCutOffDay" runat="server" />
+<table><tr id="Tr2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblEntBy" runat="server" />
+<asp:DropDownList ID="ddlEntBy" runat="server" />
+<asp:HiddenField ID="hidEntBy" runat="server" />
+<asp:Label ID="lblSatFull" runat="server" />
+<asp:DropDownList ID="ddlSatFull" runat="server" />
+<asp:HiddenField ID="hidSatFull" runat="server" />
+<asp:Label ID="lblLvBFMethod" runat="server" />
+<asp:DropDownList ID="ddlLvBFMethod" runat="server" />
+<asp:HiddenField ID="hidLvBFMethod" runat="server" />
+<asp:Label ID="lblProSickLv" runat="server" />
+<asp:DropDownList ID="ddlProSickLv" runat="server" />
+<asp:HiddenField ID="hidProSickLv" runat="server" />
+<asp:CheckBox ID="chkRecalculate" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnCopySettings" runat="server" Text="Copy Settings" OnClick="btnCopySettings_Click" />
+</form>
+</body>
+</html>

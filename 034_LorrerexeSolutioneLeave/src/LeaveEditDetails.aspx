@@ -1,0 +1,94 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveEditDetails" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:Label ID="lblEmployee" runat="server" />
+<asp:TextBox ID="txtEmpNo" runat="server" />
+<asp:Label ID="lblEmpName" runat="server" />
+<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:TextBox ID="txtLeaveCode" runat="server" />
+<asp:Label ID="lblLeaveDesc" runat="server" />
+<asp:Label ID="lblStartDate" runat="server" />
+<asp:TextBox ID="txtStartDate" runat="server" />
+<asp:Label ID="lblEndDate" runat="server" />
+<asp:TextBox ID="txtEndDate" runat="server" />
+<table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
+<asp:Panel ID="pnlLeaveInfo" runat="server" />
+<asp:Label ID="lblFullEntitle" runat="server" />
+<asp:TextBox ID="txtFullEntitle" runat="server" />
+<asp:Label ID="lblBF" runat="server" />
+<asp:TextBox ID="txtBF" runat="server" />
+<asp:Label ID="lblAdjust" runat="server" />
+<asp:TextBox ID="txtAdjust" runat="server" />
+<asp:Label ID="lblCurrentEntitle" runat="server" />
+<asp:TextBox ID="txtCurrentEntitle" runat="server" />
+<asp:Label ID="lblTaken" runat="server" />
+<asp:TextBox ID="txtTaken" runat="server" />
+<asp:Label ID="lblBalance" runat="server" />
+<asp:TextBox ID="txtBalance" runat="server" />
+<asp:Label ID="lblFullYear" runat="server" />
+<asp:TextBox ID="txtFullYear" runat="server" />
+<asp:Label ID="lblTotalTaken" runat="server" />
+<asp:TextBox ID="txtTotalTaken" runat="server" />
+<asp:Label ID="lblTotalBalance" runat="server" />
+<asp:TextBox ID="txtTotalBalance" runat="server" />
+<asp:Label ID="lblOIL" runat="server" />
+<asp:TextBox ID="txtOIL" runat="server" />
+<asp:Label ID="lblTotalEntitle" runat="server" />
+<asp:TextBox ID="txtTotalEntitle" runat="server" />
+<asp:TextBox ID="txtYtdAllocation" runat="server" />
+<asp:TextBox ID="txtBfMinusTaken" runat="server" />
+<asp:TextBox ID="txtBfMinusTotalTaken" runat="server" />
+<asp:TextBox ID="txtBfMinusTTakenAdju" runat="server" />
+<asp:TextBox ID="txtLoginPeriodBalance" runat="server" />
+<asp:TextBox ID="txtTxBfMinusTotalTaken" runat="server" />
+<asp:TextBox ID="txtToClear" runat="server" />
+<asp:TextBox ID="txtFullBfMinusTaken" runat="server" />
+<asp:TextBox ID="txtFullEmpEnt" runat="server" />
+<asp:TextBox ID="txtForfeit" runat="server" />
+<table><tr id="trConvertNPL" runat="server" visible="false"><td></td></tr></table>
+<asp:Label ID="lblConvertNPL" runat="server" />
+<asp:RadioButton ID="rbConvertNPL1" runat="server" />
+<asp:RadioButton ID="rbConvertNPL2" runat="server" />
+<asp:DataGrid ID="DataGrid1" runat="server" Visible="false" />
+<asp:Button ID="btnUpdate" runat="server" Text="Update" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<asp:Label ID="lblID" runat="server" />
+<asp:Label ID="lblOID" runat="server" />
+<asp:Label ID="lblChildMaxDay" runat="server" />
+<asp:Label ID="lblPH" runat="server" />
+<asp:Label ID="lblDecBalance" runat="server" />
+<asp:Label ID="lblAdvOn" runat="server" />
+<asp:Label ID="lblMethod" runat="server" />
+<asp:Label ID="lblVarBudget" runat="server" />
+<asp:Label ID="lblPage" runat="server" />
+<asp:Label ID="lblHiredDate" runat="server" />
+<asp:Label ID="lblOldScheme" runat="server" />
+<asp:Label ID="lblChangeDate" runat="server" />
+<asp:Label ID="lblTerminationDate" runat="server" />
+<asp:Label ID="lblLeaveScheme" runat="server" />
+<asp:Label ID="lblAutoApproved" runat="server" />
+<asp:Label ID="lblCDOOn" runat="server" />
+<asp:Label ID="lblSup1" runat="server" />
+<asp:Label ID="lblSup2" runat="server" />
+<asp:Label ID="lblEntpCategory1" runat="server" />
+<asp:Label ID="lblEntpCategory2" runat="server" />
+<asp:Label ID="lblChildNationality" runat="server" />
+<asp:Label ID="lblChildYear" runat="server" />
+<asp:Label ID="lblChildMaxNo" runat="server" />
+<asp:Label ID="lblChildMax" runat="server" />
+<asp:Label ID="lblChildLeave" runat="server" />
+<asp:Label ID="lblModify" runat="server" />
+<asp:Label ID="lblMate" runat="server" />
+<asp:Label ID="lblHRAlert" runat="server" />
+<asp:Label ID="lblConfirmationDate" runat="server" />
+<asp:Label ID="lblAdvEntLv" runat="server" />
+<asp:Label ID="lblDecYtd" runat="server" />
+<asp:Label ID="lblEntMethod" runat="server" />
+<asp:Label ID="lblMaxDayPerApp" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,68 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveEntitlementRecord" %>
+<%@ Register TagPrefix="uc" TagName="EmployeeList" Src="~/Controls/EmployeeList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<table><tr id="trSearch" runat="server"><td></td></tr></table>
+<asp:Label ID="Label3" runat="server" />
+<asp:TextBox ID="txtEmployeeNo" runat="server" />
+<asp:Label ID="Label4" runat="server" />
+<asp:TextBox ID="txtEmployeeName" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<table><tr id="trEnterprise" runat="server"><td></td></tr></table>
+<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
+<asp:Label ID="lblComp" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblScheme" runat="server" />
+<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblNameTitle" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
+<asp:Label ID="lblCodeTitle" runat="server" />
+<asp:DropDownList ID="ddlLeaveCode" runat="server" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Panel ID="pnlLeaveInfo" runat="server" />
+<asp:Label ID="lblHiredDateTitle" runat="server" />
+<asp:Label ID="lblHiredDate" runat="server" />
+<asp:Label ID="lblTotalWorkingDayTitle" runat="server" />
+<asp:Label ID="lblTotalWorkingDay" runat="server" />
+<asp:Label ID="lblTerminationTitle" runat="server" Visible="false" />
+<asp:Label ID="lblTerminationDate" runat="server" />
+<lx:WebDateChooser ID="wdcTermination" runat="server" />
+<table><tr id="trEffective" runat="server"><td></td></tr></table>
+<asp:Label ID="lblEffDateTitle" runat="server" />
+<asp:Label ID="lblEffDate" runat="server" />
+<asp:Label ID="lblCompanyTitle" runat="server" />
+<asp:Label ID="lblCompany" runat="server" />
+<asp:Label ID="lblLeaveSchemeTitle" runat="server" />
+<asp:Label ID="lblLeaveScheme" runat="server" />
+<asp:Label ID="lblDepartmentTitle" runat="server" />
+<asp:Label ID="lblDepartment" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="Label2" runat="server" />
+<asp:Label ID="Label5" runat="server" />
+<asp:Label ID="Label6" runat="server" />
+<asp:Label ID="Label7" runat="server" />
+<asp:TextBox ID="txtFULL" runat="server" />
+<asp:TextBox ID="txtCurYrEnt" runat="server" />
+<asp:TextBox ID="txtAdju" runat="server" />
+<asp:TextBox ID="txtBF" runat="server" />
+<asp:TextBox ID="txtForfeit" runat="server" />
+<asp:DataGrid ID="grdEmpLvtx" runat="server" />
+<asp:HiddenField ID="hfHiredDate" runat="server" />
+<asp:HiddenField ID="hfEntMethod" runat="server" />
+<asp:HiddenField ID="hfLeaveScheme" runat="server" />
+<asp:HiddenField ID="hfCompanyCode" runat="server" />
+<ajax:ModalPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
+<asp:Panel ID="pnlEmpSearch" runat="server" />
+<asp:Label ID="lblSerachTitle1" runat="server" />
+<div id="ifrmEmpSearch" runat="server"></div>
+<uc:EmployeeList ID="EmployeeList1" runat="server" />
+</form>
+</body>
+</html>

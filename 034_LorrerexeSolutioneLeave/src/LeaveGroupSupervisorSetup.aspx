@@ -1,0 +1,29 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveGroupSupervisorSetup" %>
+<%@ Register TagPrefix="uc" TagName="EmployeeList" Src="~/Controls/EmployeeList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:EmployeeList ID="EmployeeList1" runat="server" />
+<uc:SiteMapBar ID="ucSiteMapBar1" runat="server" />
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<ajax:ModalPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
+<asp:Button ID="btnHiddenEmpSearch" runat="server" Text="Hidden Emp Search" />
+<asp:HiddenField ID="hidEmpCurrentPopup" runat="server" />
+<asp:Panel ID="pnlEmpSearch" runat="server" />
+<asp:Label ID="lblSerachTitle1" runat="server" />
+<div id="ifrmEmpSearchSub" runat="server"></div>
+<asp:Label ID="Label1" runat="server" />
+<asp:TextBox ID="txtGroup" runat="server" />
+<asp:Button ID="btnAddGroup" runat="server" Text="Add Group" OnClick="btnAddGroup_Click" />
+<asp:Label ID="Label2" runat="server" />
+<asp:DropDownList ID="ddlGroup" runat="server" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnDelGroup" runat="server" Text="Del Group" OnClick="btnDelGroup_Click" />
+<asp:Label ID="Label4" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:Button ID="btnAddSup" runat="server" Text="Add Sup" OnClick="btnAddSup_Click" />
+<asp:GridView ID="gvLeaveGroupSup" runat="server" />
+</form>
+</body>
+</html>

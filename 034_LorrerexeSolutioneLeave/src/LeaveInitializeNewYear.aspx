@@ -1,0 +1,62 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveInitializeNewYear" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:Label ID="lblYear" runat="server" />
+<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trMth" runat="server"><td></td></tr></table>
+<asp:Label ID="lblMth" runat="server" />
+<asp:DropDownList ID="ddlMth" runat="server" OnSelectedIndexChanged="ddlMth_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblScheme" runat="server" />
+<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblMethod" runat="server" />
+<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trMax" runat="server"><td></td></tr></table>
+<asp:Label ID="lblMax" runat="server" />
+<asp:TextBox ID="txtMax" runat="server" />
+<table><tr id="trEmp" runat="server"><td></td></tr></table>
+<asp:Label ID="Label4" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:TextBox ID="txtEmpNo" runat="server" />
+<asp:Label ID="lblQuery" runat="server" />
+<asp:Label ID="Label2" runat="server" />
+<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<asp:HiddenField ID="hidDate1" runat="server" />
+<asp:Label ID="Label3" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<asp:HiddenField ID="hidDate2" runat="server" />
+<asp:Label ID="lblProrateEnt" runat="server" />
+<asp:DropDownList ID="ddlProrateEnt" runat="server" />
+<asp:HiddenField ID="hidProrateEnt" runat="server" />
+<asp:CheckBox ID="chkAdmin" runat="server" />
+<asp:Label ID="lblCurLv" runat="server" />
+<asp:DropDownList ID="ddlCurLv" runat="server" />
+<asp:HiddenField ID="hidCurLv" runat="server" />
+<asp:CheckBox ID="chkDetail" runat="server" />
+<asp:Label ID="lblLvCutOffDay" runat="server" />
+<asp:TextBox ID="txtLvCutOffDay" runat="server" />
+<asp:DropDownList ID="ddlCutOff" runat="server" />
+<asp:HiddenField ID="hidLvCutOffDay" runat="server" />
+<asp:CheckBox ID="chkSetup" runat="server" />
+<asp:Label ID="lblSatFull" runat="server" />
+<asp:DropDownList ID="ddlSatFull" runat="server" />
+<asp:HiddenField ID="hidSatFull" runat="server" />
+<asp:Label ID="lblLvBFMethod" runat="server" />
+<asp:DropDownList ID="ddlLvBFMethod" runat="server" />
+<asp:HiddenField ID="hidLvBFMethod" runat="server" />
+<asp:Label ID="lblProSickLv" runat="server" />
+<asp:DropDownList ID="ddlProSickLv" runat="server" />
+<asp:HiddenField ID="hidProSickLv" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,29 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveProrateAllocation" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
+<asp:Label ID="lblLvSchm1" runat="server" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="Label2" runat="server" />
+<asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblNat" runat="server" />
+<asp:DropDownList ID="ddlNat" runat="server" OnSelectedIndexChanged="ddlNat_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblChildNat" runat="server" />
+<asp:DropDownList ID="ddlChildNat" runat="server" OnSelectedIndexChanged="ddlChildNat_SelectedIndexChanged" AutoPostBack="true" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<asp:Button ID="btnDel" runat="server" Text="Del" OnClick="btnDel_Click" />
+<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,25 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeavePublicHoliday" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:Label ID="lblPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblDate" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:DropDownList ID="ddlState" runat="server" OnSelectedIndexChanged="ddlState_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblTab0" runat="server" />
+<asp:GridView ID="GridView1" runat="server" />
+<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<asp:Button ID="btnDelHldy" runat="server" Text="Del Hldy" OnClick="btnDelHldy_Click" />
+<asp:Label ID="lblLvSchCode" runat="server" />
+<lx:WebDateChooser ID="wdcDate" runat="server" />
+<asp:Label ID="lblDescription" runat="server" />
+<asp:TextBox ID="txtDescription" runat="server" />
+<asp:Button ID="btnAddHldy" runat="server" Text="Add Hldy" OnClick="btnAddHldy_Click" />
+<asp:Button ID="btnClose" runat="server" Text="Close" />
+</form>
+</body>
+</html>

@@ -1,0 +1,24 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.LeaveScheme" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<table><tr id="trCompany" runat="server"><td></td></tr></table>
+<asp:Label ID="lblCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<asp:Button ID="btnAddSchm1" runat="server" Text="Add Schm1" OnClick="btnAddSchm1_Click" />
+<asp:Button ID="btnUpdSchm" runat="server" Text="Upd Schm" OnClick="btnUpdSchm_Click" />
+<asp:Button ID="btnDelSchm" runat="server" Text="Del Schm" OnClick="btnDelSchm_Click" />
+<asp:Label ID="lblLvSchCode" runat="server" />
+<asp:TextBox ID="txtLvSchCode" runat="server" />
+<asp:Label ID="lblDescription" runat="server" />
+<asp:TextBox ID="txtLvSchmDesc" runat="server" />
+<asp:Button ID="btnAddSchm" runat="server" Text="Add Schm" OnClick="btnAddSchm_Click" />
+<asp:Button ID="btnClose" runat="server" Text="Close" />
+<asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" />
+</form>
+</body>
+</html>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eLeave.StandInSupSetup" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<asp:Label ID="lblGlobalSup" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" />
+<asp:Button ID="btnSaveAll" runat="server" Text="Save All" OnClick="btnSaveAll_Click" />
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+</form>
+</body>
+</html>

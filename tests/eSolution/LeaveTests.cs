@@ -1,0 +1,43 @@
+using System;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eLeave.Adapter;
+using Xunit;
+
+namespace Lorrerex.Tests.eSolution
+{
+    /// <summary>
+    /// eLeave over the shipped data: E001 has 14 days of ANNU this year (EMP_LVTX, month by month).
+    /// </summary>
+    public class LeaveTests : IDisposable
+    {
+        readonly ESolutionDb data = new ESolutionDb();
+
+        public void Dispose() { data.Dispose(); }
+
+        static object Scalar(DbConnect db, string sql)
+        {
+            object value = null;
+            Assert.True(db.ExecuteScalar(sql, false, ref value), db.ErrMsg);
+            return value;
+        }
+
+        [Fact]
+        public void AnApprovedLeaveReducesTheBalanceAndOnePastTheBalanceIsRefused()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            var leave = new LeaveAdapter();
+
+            Assert.True(leave.AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 3), "", "E002"), leave.ErrMsg);
+            Assert.Equal("Y", Scalar(db, "SELECT APRROVED FROM EMPLEAVE WHERE EMPCODE = 'E001'"));
+            Assert.Equal(2L, Scalar(db, "SELECT COUNT(*) FROM LEAV_TRX WHERE EMPCODE = 'E001' AND APPROVED = 'Y'"));
+            Assert.Equal(14.0, Scalar(db, "SELECT TXBALANCE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 2"));
+            Assert.Equal(12.0, Scalar(db, "SELECT TXBALANCE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 3"));
+
+            Assert.False(leave.AddLeave(db, "E001", "ANNU", new DateTime(year, 4, 1), new DateTime(year, 4, 30), "", "E002"));
+            Assert.Equal("Leave applied has exceeded entitlement", leave.ErrMsg);
+            Assert.Equal(1L, Scalar(db, "SELECT COUNT(*) FROM EMPLEAVE"));
+            db.CloseConnection();
+        }
+    }
+}
