@@ -108,9 +108,10 @@ namespace Lorrerex.DbUtil
             return Run(() => Adapter(Command(sSql, false, null)).Fill(target, sTableName));
         }
 
+        /// <summary>Fills the caller's table in place (a typed table of a bound data set keeps its binding), or a new one.</summary>
         public bool FillTable(string sSql, bool bWithTrans, ref DataTable dt, Dictionary<string, object> dnParam = null)
         {
-            DataTable table = new DataTable();
+            DataTable table = dt ?? new DataTable();
             bool ok = Run(() => Adapter(Command(sSql, bWithTrans, dnParam)).Fill(table));
             if (ok) dt = table;
             return ok;
