@@ -27,7 +27,10 @@ app() {
         -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -name '*.xml' \) -print0 |
       while IFS= read -r -d '' f; do mkdir -p "$dir/$sub/$(dirname "$f")"; cp "$f" "$dir/$sub/$f"; done)
   done
-  find "$ROOT" -path "$ROOT/run" -prune -o -path '*/bin/Debug/*.dll' -not -path '*/tests/*' -print0 | xargs -0 -r cp -n -t "$dir/bin"
+  # the assemblies of the net48 parts only (a .NET 10 part's would break the page compiler's references)
+  for p in "$ROOT"/*/*.csproj "$ROOT"/stubs/*/*.csproj; do
+    grep -qE '<TargetFramework>net[0-9]+\.' "$p" || find "$(dirname "$p")/bin/Debug" -maxdepth 1 -name '*.dll' -print0 2>/dev/null | xargs -0 -r cp -n -t "$dir/bin"
+  done
   rm -f "$dir/bin/"*Tests*.dll
 }
 app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_LorrerexeSolutionControls=Controls 005_LorrerexeSolutioneClaim=eClaim \

@@ -8,10 +8,10 @@
 <table><tr><td id="tdPendingText" runat="server"></td></tr></table>
 <table id="Table1" runat="server"></table>
 <asp:Label ID="lblPeriod" runat="server" />
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlIndirect" runat="server" Visible="false" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlViewBy" runat="server" Visible="false" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlViewBy" runat="server" Visible="false" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>0</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem></asp:DropDownList>
 <asp:DropDownList ID="ddlEmployee" runat="server" Visible="false" />
 <asp:Label ID="lblDept" runat="server" Visible="false" />
 <asp:DropDownList ID="ddlDepartment" runat="server" Visible="false" />

@@ -12,7 +12,7 @@
 <asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:Label ID="lblLeaveCode" runat="server" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" OnItemDataBound="DataGrid1_ItemDataBound" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' OnItemDataBound="DataGrid1_ItemDataBound" />
 <table><tr id="trBtnApprover" runat="server" visible="false"><td></td></tr></table>
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />

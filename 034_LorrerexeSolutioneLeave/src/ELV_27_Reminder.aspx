@@ -8,11 +8,11 @@
 <asp:Label ID="lblDept" runat="server" />
 <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblMethod" runat="server" />
-<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>year_end</asp:ListItem><asp:ListItem>year_mid</asp:ListItem><asp:ListItem>year_mid_ent</asp:ListItem></asp:DropDownList>
 <asp:Label ID="lblPeriod" runat="server" />
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DataGrid ID="DataGrid1" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
+<asp:DataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.employee %>' />
 <asp:Label ID="lblCC" runat="server" />
 <asp:TextBox ID="txtCC" runat="server" />
 <asp:Button ID="btnSendMail" runat="server" Text="Send Mail" OnClick="btnSendMail_Click" />

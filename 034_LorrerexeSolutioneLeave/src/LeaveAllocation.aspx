@@ -12,7 +12,7 @@
 <table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
 <asp:Label ID="Label1" runat="server" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:TextBox ID="txtFrom" runat="server" />
 <asp:TextBox ID="txtTo" runat="server" />
 <asp:HiddenField ID="txtId" runat="server" />

@@ -5,7 +5,7 @@
 <body>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:DropDownList ID="ddlLvCd" runat="server" />
 <asp:DropDownList ID="ddlLvSchm" runat="server" />

@@ -53,7 +53,7 @@
 <asp:Label ID="lblConvertNPL" runat="server" />
 <asp:RadioButton ID="rbConvertNPL1" runat="server" />
 <asp:RadioButton ID="rbConvertNPL2" runat="server" />
-<asp:DataGrid ID="DataGrid1" runat="server" Visible="false" />
+<asp:DataGrid ID="DataGrid1" runat="server" Visible="false" DataSource='<%# dataSet11.leav_trx2 %>' />
 <asp:Button ID="btnUpdate" runat="server" Text="Update" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:Label ID="lblID" runat="server" />

@@ -84,7 +84,10 @@
 <asp:Label ID="lblCC" runat="server" />
 <asp:DropDownList ID="ddlCC" runat="server" />
 <asp:TextBox ID="txtCC" runat="server" />
-<lx:UltraWebGrid ID="wgCcList" runat="server" />
+<lx:UltraWebGrid ID="wgCcList" runat="server" DataSource='<%# dataSet11.empccgrp %>'><Columns>
+<igtbl:UltraGridColumn Key="LEAVE_CODE" />
+<igtbl:UltraGridColumn Key="LINKNO" />
+</Columns></lx:UltraWebGrid>
 <asp:Button ID="btnAddCcList" runat="server" Text="Add Cc List" />
 <asp:Button ID="btnDeleteCc" runat="server" Text="Delete Cc" OnClick="btnDeleteCc_Click" />
 <asp:Button ID="btnSaveCcList" runat="server" Text="Save Cc List" OnClick="btnSaveCcList_Click" />
@@ -92,7 +95,9 @@
 <asp:Label ID="lblTitle3" runat="server" />
 <asp:Label ID="lblEmployee" runat="server" />
 <asp:DropDownList ID="ddlEntry" runat="server" />
-<lx:UltraWebGrid ID="wgEntryList" runat="server" OnInitializeRow="wgEntryList_InitializeRow" />
+<lx:UltraWebGrid ID="wgEntryList" runat="server" DataSource='<%# dataSet11.employee2 %>' OnInitializeRow="wgEntryList_InitializeRow"><Columns>
+<igtbl:UltraGridColumn Key="EMP_NO" />
+</Columns></lx:UltraWebGrid>
 <asp:Button ID="btnAddEntry" runat="server" Text="Add Entry" OnClick="btnAddEntry_Click" />
 <asp:Button ID="btnDeleteEntry" runat="server" Text="Delete Entry" OnClick="btnDeleteEntry_Click" />
 </form>

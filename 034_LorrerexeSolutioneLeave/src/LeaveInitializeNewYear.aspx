@@ -9,7 +9,7 @@
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trMth" runat="server"><td></td></tr></table>
 <asp:Label ID="lblMth" runat="server" />
-<asp:DropDownList ID="ddlMth" runat="server" OnSelectedIndexChanged="ddlMth_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMth" runat="server" OnSelectedIndexChanged="ddlMth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
 <table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCompany" runat="server" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
@@ -17,13 +17,13 @@
 <asp:Label ID="lblScheme" runat="server" />
 <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblMethod" runat="server" />
-<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>3</asp:ListItem></asp:DropDownList>
 <table><tr id="trMax" runat="server"><td></td></tr></table>
 <asp:Label ID="lblMax" runat="server" />
 <asp:TextBox ID="txtMax" runat="server" />
 <table><tr id="trEmp" runat="server"><td></td></tr></table>
 <asp:Label ID="Label4" runat="server" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
 <asp:Label ID="Label1" runat="server" />
 <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:Label ID="lblQuery" runat="server" />

@@ -7,7 +7,7 @@
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Label ID="lblOperation" runat="server" />
-<asp:DropDownList ID="ddlOperation" runat="server" OnSelectedIndexChanged="ddlOperation_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlOperation" runat="server" OnSelectedIndexChanged="ddlOperation_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem></asp:DropDownList>
 <table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
 <asp:Label ID="lblComp" runat="server" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />

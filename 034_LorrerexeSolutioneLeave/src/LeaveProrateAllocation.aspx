@@ -19,7 +19,7 @@
 <asp:DropDownList ID="ddlNat" runat="server" OnSelectedIndexChanged="ddlNat_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblChildNat" runat="server" />
 <asp:DropDownList ID="ddlChildNat" runat="server" OnSelectedIndexChanged="ddlChildNat_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnDel" runat="server" Text="Del" OnClick="btnDel_Click" />

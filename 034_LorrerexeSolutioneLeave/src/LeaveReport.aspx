@@ -51,7 +51,7 @@
 <asp:DropDownList ID="ddlReport" runat="server" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trFormat" runat="server"><td></td></tr></table>
 <asp:Label ID="lblFormat" runat="server" />
-<asp:DropDownList ID="ddlFormat" runat="server" OnSelectedIndexChanged="ddlFormat_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFormat" runat="server" OnSelectedIndexChanged="ddlFormat_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>ExcelFile</asp:ListItem><asp:ListItem>PDF</asp:ListItem></asp:DropDownList>
 <table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCompany" runat="server" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />

@@ -8,7 +8,7 @@
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCompany" runat="server" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:Button ID="btnAddSchm1" runat="server" Text="Add Schm1" OnClick="btnAddSchm1_Click" />
 <asp:Button ID="btnUpdSchm" runat="server" Text="Upd Schm" OnClick="btnUpdSchm_Click" />
 <asp:Button ID="btnDelSchm" runat="server" Text="Del Schm" OnClick="btnDelSchm_Click" />

@@ -20,7 +20,7 @@
 <asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
 <table><tr id="trProfileSetup" runat="server"><td></td></tr></table>
 <table id="Table1" runat="server"></table>
-<lx:CustomDataGrid ID="DataGrid1" runat="server" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:Button ID="btnSave1" runat="server" Text="Save1" OnClick="btnSave1_Click" />
 <table><tr id="trCopyRemove" runat="server"><td></td></tr></table>
 <asp:Literal ID="litCopyRemove" runat="server" />
@@ -65,7 +65,7 @@
 <div id="tab1" runat="server"></div>
 <table><tr id="Tr2" runat="server"><td></td></tr></table>
 <asp:Label ID="lblProrateEnt" runat="server" />
-<asp:DropDownList ID="ddlProrateEnt" runat="server" OnSelectedIndexChanged="ddlProrateEnt_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlProrateEnt" runat="server" OnSelectedIndexChanged="ddlProrateEnt_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>A</asp:ListItem><asp:ListItem>B</asp:ListItem><asp:ListItem>Z</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidProrateEnt" runat="server" />
 <asp:Label ID="lblCurLv" runat="server" />
 <asp:DropDownList ID="ddlCurLv" runat="server" />
@@ -90,7 +90,7 @@
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" />
 <table><tr id="trAllocation" runat="server"><td></td></tr></table>
 <table id="tblAlloc" runat="server"></table>
-<lx:CustomDataGrid ID="DataGrid2" runat="server" />
+<lx:CustomDataGrid ID="DataGrid2" runat="server" DataSource='<%# dataSet11.code %>' />
 <asp:Button ID="btnSave2" runat="server" Text="Save2" OnClick="btnSave2_Click" />
 <asp:Button ID="btnAdd2" runat="server" Text="Add2" OnClick="btnAdd2_Click" />
 <asp:Button ID="btnDel2" runat="server" Text="Del2" OnClick="btnDel2_Click" />

@@ -9,14 +9,14 @@
 <table><tr id="trEmpInfo" runat="server"><td></td></tr></table>
 <asp:Panel ID="pnlEmpInfo" runat="server" />
 <asp:Label ID="lblViewBy" runat="server" />
-<asp:DropDownList ID="ddlViewBy" runat="server" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlViewBy" runat="server" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>0</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem></asp:DropDownList>
 <asp:Label ID="lblEmployee" runat="server" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlIndirect" runat="server" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblLeave" runat="server" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblStatus" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Approved</asp:ListItem><asp:ListItem>Rejected</asp:ListItem><asp:ListItem>Cancelled</asp:ListItem><asp:ListItem>SupInbox</asp:ListItem></asp:DropDownList>
 <asp:Label ID="lblSort" runat="server" />
 <asp:DropDownList ID="ddlSort" runat="server" OnSelectedIndexChanged="ddlSort_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
@@ -57,7 +57,83 @@
 <asp:TextBox ID="txtFullEmpEnt" runat="server" />
 <table><tr id="trMsg" runat="server"><td></td></tr></table>
 <asp:Label ID="lblMsg" runat="server" />
-<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" />
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.leav_trx %>'><Columns>
+<igtbl:UltraGridColumn Key="CANNUID" />
+<igtbl:UltraGridColumn Key="APRROVED" />
+<igtbl:UltraGridColumn Key="LEAVE_CODE" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE5" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE4" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE3" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE2" />
+<igtbl:UltraGridColumn Key="AUTOINC" />
+<igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="EMPCODE" />
+<igtbl:UltraGridColumn Key="MATE" />
+<igtbl:UltraGridColumn Key="HR_RECOMMEND" />
+<igtbl:UltraGridColumn Key="AUTHORISED" />
+<igtbl:UltraGridColumn Key="CANCEL_FLAG" />
+<igtbl:UltraGridColumn Key="STATUS" />
+<igtbl:UltraGridColumn Key="LEAVE_DESC" />
+<igtbl:UltraGridColumn Key="ISURGENT" />
+<igtbl:UltraGridColumn Key="COUNTRY" />
+<igtbl:UltraGridColumn Key="EMP_NAME" />
+<igtbl:UltraGridColumn Key="DEPARTMENT_CODE" />
+<igtbl:UltraGridColumn Key="REMARKS" />
+<igtbl:UltraGridColumn Key="REFERENCE" />
+<igtbl:UltraGridColumn Key="AUTHORISER" />
+<igtbl:UltraGridColumn Key="AUTHORISER_NAME" />
+<igtbl:UltraGridColumn Key="APPROVER1" />
+<igtbl:UltraGridColumn Key="SUP1_NAME" />
+<igtbl:UltraGridColumn Key="APPROVER2" />
+<igtbl:UltraGridColumn Key="SUP2_NAME" />
+<igtbl:UltraGridColumn Key="APPROVER3" />
+<igtbl:UltraGridColumn Key="SUP3_NAME" />
+<igtbl:UltraGridColumn Key="APPROVER4" />
+<igtbl:UltraGridColumn Key="SUP4_NAME" />
+<igtbl:UltraGridColumn Key="APPROVER5" />
+<igtbl:UltraGridColumn Key="SUP5_NAME" />
+<igtbl:UltraGridColumn Key="_APRROVED" />
+<igtbl:UltraGridColumn Key="STIN" />
+<igtbl:UltraGridColumn Key="STIN2" />
+<igtbl:UltraGridColumn Key="STIN3" />
+<igtbl:UltraGridColumn Key="STIN4" />
+<igtbl:UltraGridColumn Key="STIN5" />
+<igtbl:UltraGridColumn Key="STIN_2" />
+<igtbl:UltraGridColumn Key="STIN2_2" />
+<igtbl:UltraGridColumn Key="STIN3_2" />
+<igtbl:UltraGridColumn Key="STIN4_2" />
+<igtbl:UltraGridColumn Key="STIN5_2" />
+<igtbl:UltraGridColumn Key="STIN_3" />
+<igtbl:UltraGridColumn Key="STIN2_3" />
+<igtbl:UltraGridColumn Key="STIN3_3" />
+<igtbl:UltraGridColumn Key="STIN4_3" />
+<igtbl:UltraGridColumn Key="STIN5_3" />
+<igtbl:UltraGridColumn Key="ID" />
+<igtbl:UltraGridColumn Key="VIEWATT" />
+<igtbl:TemplatedColumn Key="VIEWATT2"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="VIEWFORM2"><CellTemplate><a id="aViewForm" runat="server">View Form</a></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="START_DATE" />
+<igtbl:UltraGridColumn Key="END_DATE" />
+<igtbl:UltraGridColumn Key="_APRROVED_" />
+<igtbl:UltraGridColumn Key="DATE" />
+<igtbl:UltraGridColumn Key="AM_PM" />
+<igtbl:UltraGridColumn Key="DAY" />
+<igtbl:UltraGridColumn Key="HOUR" />
+<igtbl:UltraGridColumn Key="VIEWTRAVEL" />
+<igtbl:UltraGridColumn Key="VIEWFORM" />
+<igtbl:UltraGridColumn Key="FAMILYACCOMPANIED" />
+<igtbl:UltraGridColumn Key="CHECKLV" />
+<igtbl:UltraGridColumn Key="SEND_DATE" />
+<igtbl:UltraGridColumn Key="APPROVED_DATE" />
+<igtbl:UltraGridColumn Key="REMARKS2" />
+<igtbl:UltraGridColumn Key="AMPM" />
+<igtbl:UltraGridColumn Key="OVERSEAS" />
+<igtbl:UltraGridColumn Key="CTY_REMARKS" />
+<igtbl:UltraGridColumn Key="HOSPITAL" />
+<igtbl:UltraGridColumn Key="PATIENTS" />
+</Columns></lx:UltraWebGrid>
 <table><tr id="trAccessEmp" runat="server"><td></td></tr></table>
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnEditMain" runat="server" Text="Edit Main" OnClick="btnEditMain_Click" />
@@ -73,7 +149,7 @@
 <asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" />
 <asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" />
 <asp:Label ID="lblSortedBy" runat="server" />
-<asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>LeaveCode</asp:ListItem><asp:ListItem>LeaveCodeD</asp:ListItem><asp:ListItem>LeaveDateA</asp:ListItem><asp:ListItem>LeaveDate</asp:ListItem><asp:ListItem>EmpName</asp:ListItem><asp:ListItem>EmpNameD</asp:ListItem><asp:ListItem>EmpCode</asp:ListItem><asp:ListItem>Department</asp:ListItem><asp:ListItem>DepartmentD</asp:ListItem></asp:DropDownList>
 <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trReason" runat="server"><td></td></tr></table>
 <asp:Label ID="lblReason" runat="server" />

@@ -24,7 +24,83 @@
 <asp:DropDownList ID="ddlStatusAppr" runat="server" OnSelectedIndexChanged="ddlStatusAppr_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblDept" runat="server" />
 <asp:DropDownList ID="ddlDept" runat="server" Visible="false" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
-<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" />
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
+<igtbl:UltraGridColumn Key="REFERENCE" />
+<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="VIEWDET" />
+<igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="DEPARTMENT_CODE" />
+<igtbl:UltraGridColumn Key="EMPCODE" />
+<igtbl:UltraGridColumn Key="EMP_NAME" />
+<igtbl:UltraGridColumn Key="_APRROVED" />
+<igtbl:UltraGridColumn Key="LEAVE_CODE" />
+<igtbl:UltraGridColumn Key="AUTOINC" />
+<igtbl:UltraGridColumn Key="DATE" />
+<igtbl:UltraGridColumn Key="AM_PM" />
+<igtbl:UltraGridColumn Key="DAY" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE2" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE3" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE4" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE5" />
+<igtbl:UltraGridColumn Key="STIN" />
+<igtbl:UltraGridColumn Key="STIN2" />
+<igtbl:UltraGridColumn Key="STIN3" />
+<igtbl:UltraGridColumn Key="STIN4" />
+<igtbl:UltraGridColumn Key="STIN5" />
+<igtbl:UltraGridColumn Key="STIN_2" />
+<igtbl:UltraGridColumn Key="STIN2_2" />
+<igtbl:UltraGridColumn Key="STIN3_2" />
+<igtbl:UltraGridColumn Key="STIN4_2" />
+<igtbl:UltraGridColumn Key="STIN5_2" />
+<igtbl:UltraGridColumn Key="STIN_3" />
+<igtbl:UltraGridColumn Key="STIN2_3" />
+<igtbl:UltraGridColumn Key="STIN3_3" />
+<igtbl:UltraGridColumn Key="STIN4_3" />
+<igtbl:UltraGridColumn Key="STIN5_3" />
+<igtbl:UltraGridColumn Key="CANNUID" />
+<igtbl:UltraGridColumn Key="HR_RECOMMEND" />
+<igtbl:UltraGridColumn Key="CANCEL_FLAG" />
+<igtbl:UltraGridColumn Key="_APRROVED_" />
+<igtbl:UltraGridColumn Key="APRROVED" />
+<igtbl:UltraGridColumn Key="START_DATE" />
+<igtbl:UltraGridColumn Key="END_DATE" />
+<igtbl:UltraGridColumn Key="REMARKS" />
+<igtbl:UltraGridColumn Key="VIEWATT" />
+<igtbl:UltraGridColumn Key="VIEWTRAVEL" />
+<igtbl:UltraGridColumn Key="VIEWFORM" />
+<igtbl:UltraGridColumn Key="FAMILYACCOMPANIED" />
+<igtbl:TemplatedColumn Key="VIEWATT2"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="SUP1_NAME" />
+<igtbl:UltraGridColumn Key="SUP2_NAME" />
+<igtbl:UltraGridColumn Key="SUP3_NAME" />
+<igtbl:UltraGridColumn Key="SUP4_NAME" />
+<igtbl:UltraGridColumn Key="SUP5_NAME" />
+<igtbl:UltraGridColumn Key="SEND_DATE" />
+<igtbl:UltraGridColumn Key="APPROVED_DATE" />
+<igtbl:UltraGridColumn Key="REMARKS2" />
+<igtbl:UltraGridColumn Key="AMPM" />
+<igtbl:UltraGridColumn Key="AUTHORISED" />
+<igtbl:UltraGridColumn Key="AUTHORISER_NAME" />
+<igtbl:UltraGridColumn Key="MATE" />
+<igtbl:UltraGridColumn Key="OVERSEAS" />
+<igtbl:UltraGridColumn Key="COUNTRY" />
+<igtbl:UltraGridColumn Key="CTY_REMARKS" />
+<igtbl:UltraGridColumn Key="HOSPITAL" />
+<igtbl:UltraGridColumn Key="PATIENTS" />
+<igtbl:UltraGridColumn Key="HOUR" />
+<igtbl:UltraGridColumn Key="STATUS" />
+<igtbl:UltraGridColumn Key="LEAVE_DESC" />
+<igtbl:UltraGridColumn Key="ISURGENT" />
+<igtbl:UltraGridColumn Key="AUTHORISER" />
+<igtbl:UltraGridColumn Key="ATTACHMENT1" />
+<igtbl:UltraGridColumn Key="APPROVER1" />
+<igtbl:UltraGridColumn Key="APPROVER2" />
+<igtbl:UltraGridColumn Key="APPROVER3" />
+<igtbl:UltraGridColumn Key="APPROVER4" />
+<igtbl:UltraGridColumn Key="APPROVER5" />
+<igtbl:UltraGridColumn Key="ID" />
+</Columns></lx:UltraWebGrid>
 <table><tr id="trReason" runat="server"><td></td></tr></table>
 <asp:Label ID="lblReason" runat="server" />
 <asp:TextBox ID="txtReason" runat="server" />

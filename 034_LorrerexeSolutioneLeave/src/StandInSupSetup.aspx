@@ -8,7 +8,10 @@
 <asp:Label ID="lblGlobalSup" runat="server" />
 <asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:Button ID="btnSaveAll" runat="server" Text="Save All" OnClick="btnSaveAll_Click" />
-<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" />
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.employee %>'><Columns>
+<igtbl:UltraGridColumn Key="stin" />
+<igtbl:UltraGridColumn Key="emp_no" />
+</Columns></lx:UltraWebGrid>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 </form>

@@ -25,7 +25,9 @@ namespace Lorrerex.WebUtil
             sb.Append("<script language='javascript'>"); 
             sb.Append("window.alert('" + HttpUtility.JavaScriptStringEncode(Msg) + "');");
             sb.Append("</script>"); 
-            ScriptManager.RegisterStartupScript(WebPage,typeof(Page),"MsgBox", sb.ToString(),false); 
+            // Mono's ScriptManager drops the script when the page has no ScriptManager; .NET hands it to ClientScript.
+            if (ScriptManager.GetCurrent(WebPage) == null) WebPage.ClientScript.RegisterStartupScript(typeof(Page), "MsgBox", sb.ToString(), false);
+            else ScriptManager.RegisterStartupScript(WebPage,typeof(Page),"MsgBox", sb.ToString(),false); 
         }
 
         /// <summary>

@@ -159,11 +159,13 @@ namespace Infragistics.WebUI.UltraWebGrid
     /// The grid. Columns come from the markup (Bands/Columns) or, on DataBind, from the data columns not
     /// already declared. InitializeLayout is raised once per DataBind, InitializeRow once per bound row.
     /// </summary>
+    [ParseChildren(true)]
     public class UltraWebGrid : WebControl, INamingContainer, IPostBackEventHandler, IPostBackDataHandler
     {
         public UltraGridLayout DisplayLayout { get; } = new UltraGridLayout();
         public BandsCollection Bands => DisplayLayout.Bands;
-        public ColumnsCollection Columns => DisplayLayout.Band(0).Columns;
+        /// <summary>The first band's columns; the markup may declare them (&lt;Columns&gt;&lt;igtbl:UltraGridColumn Key=".." /&gt;).</summary>
+        [PersistenceMode(PersistenceMode.InnerProperty)] public ColumnsCollection Columns => DisplayLayout.Band(0).Columns;
         public RowsCollection Rows { get; } = new RowsCollection();
         public object DataSource { get; set; }
         int serial;

@@ -8,10 +8,11 @@ namespace Lorrerex.DbUtil
     public class DbToken
     {
         public int DbSource { get; set; }
-        public string Database { get; set; }
-        public string User { get; set; }
-        public string Id { get; set; }
-        public string Server { get; set; }
+        // Empty, not null, until set: the sign-in fills only the parts still equal to String.Empty.
+        public string Database { get; set; } = "";
+        public string User { get; set; } = "";
+        public string Id { get; set; } = "";
+        public string Server { get; set; } = "";
         public string ParamSyntax { get; set; }
         public string PromptDebugInfo { get; set; }
         public string DebugFilePath { get; set; }
