@@ -1,0 +1,46 @@
+using System;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.Adapter;
+using Lorrerex.eSolution.Core;
+using Lorrerex.WebUtil;
+using Xunit;
+
+namespace Lorrerex.Tests.eSolution
+{
+    /// <summary>
+    /// The eSolution sign-in (LogMeIn.IsLogin, as SignIn.aspx calls it) with the shipped data.
+    /// </summary>
+    public class SignInTests : IDisposable
+    {
+        readonly ESolutionDb data = new ESolutionDb();
+
+        public void Dispose() { data.Dispose(); }
+
+        LogMeIn.LoginResult SignIn(string empNo, string pwd)
+        {
+            DbConnect db = data.Open();
+            Assert.True(Singleton<ParameterAdapter>.Instance.Open(ref db, "dtMiscSetting", new ParameterAdapter.Parameter()), db.ErrMsg);
+            var para = new LogMeIn.Parameter
+            {
+                DbConn = db, EmpNo = empNo, Pwd = pwd, Company = "DEMO", Year = DateTime.Now.Year.ToString(),
+                MiscSettingTable = db.dbDataSet.Tables["dtMiscSetting"]
+            };
+            var token = new LoginToken();
+            var result = new LogMeIn().IsLogin(para, ref token);
+            db.CloseConnection();
+            return result;
+        }
+
+        [Fact]
+        public void TheShippedUserSignsInWithItsPasswordAndAWrongOneIsRefused()
+        {
+            var ok = SignIn("E001", "Pass1234");
+            Assert.True(ok.IsLogin, ok.ErrMsg + " " + ok.ErrMsgDetail);
+            Assert.Equal("E001", ok.EmpNo);
+
+            var wrong = SignIn("E001", "Pass12345");
+            Assert.False(wrong.IsLogin);
+            Assert.Equal("Failed", wrong.ErrMsg);
+        }
+    }
+}
