@@ -4,7 +4,7 @@
 #   ./start.sh        build, lay out and start;   ./start.sh stop   stop both servers.
 set -euo pipefail
 cd "$(dirname "$0")"
-ROOT=$PWD RUN=$PWD/run PORT=${PORT:-8080} FCGI=${FCGI:-9080}
+ROOT=$PWD RUN=${RUN:-$PWD/run} PORT=${PORT:-8080} FCGI=${FCGI:-9080}
 stop() {
   [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
   pkill -f "fastcgi-mono-server4.exe.*$FCGI" 2>/dev/null || true
