@@ -25,7 +25,7 @@
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnExportXls" runat="server" Text="ExportXls" OnClick="btnExportXls_Click" />
 <fieldset id="fsMultiFilter" runat="server"></fieldset>
-<asp:RadioButton ID="rbtnMultiFilter" runat="server" GroupName="filter" />
+<asp:RadioButton ID="rbtnMultiFilter" runat="server" GroupName="filter" Checked="true" />
 <asp:Label ID="lblRig" runat="server" />
 <asp:DropDownList ID="ddlRig" runat="server" />
 <asp:DropDownList ID="ddlAllRig" runat="server" />

@@ -207,6 +207,21 @@ namespace Lorrerex.eSolution.eCrew
 
         public string ProcessRedirectWithQuery(DbConnect DbConn)
         {
+            // The sign-in's eCrew roles: Entry Sup (SUP1) or Sup 3 (SUP3) of an approval flow set up on
+            // Setup/AccessSetup (CODE ESO/SOLUTION/eCrew), Sup 2 where the flow's SUP2 is the employee's role
+            // code (the Sup2ByRole column); HR as eSolution's HR.
+            string sRoleCol = string.IsNullOrEmpty(ECrewSession.Sup2ByRole.Trim()) ? "OCCUPATION_CODE" : ECrewSession.Sup2ByRole.Trim();
+            System.Data.DataTable dt = new System.Data.DataTable();
+            if (!DbConn.OpenTable("select C.SUP1, C.SUP2, C.SUP3, E." + sRoleCol + " as ROLE_VAL from CODE C, EMPLOYEE E where C.CATEGORY = 'ESO' and C.CODE = 'SOLUTION' and C.CATEGORY_CODE = 'eCrew' and E.EMP_NO = " + DbConn.ParamSyntax + "EMP_NO",
+                ref dt, new System.Collections.Generic.Dictionary<string, object> { { DbConn.ParamSyntax + "EMP_NO", LoginSession.EmpNo } }))
+                return DbConn.ErrMsg;
+            foreach (System.Data.DataRow dr in dt.Rows)
+            {
+                if (dr["SUP1"].ToString().Trim() == LoginSession.EmpNo) ECrewSession.IsSup1 = "1";
+                if (dr["SUP2"].ToString().Trim() != "" && dr["SUP2"].ToString().Trim() == dr["ROLE_VAL"].ToString().Trim()) ECrewSession.IsSup2 = "1";
+                if (dr["SUP3"].ToString().Trim() == LoginSession.EmpNo) ECrewSession.IsSup3 = "1";
+            }
+            ECrewSession.IsHR = LoginSession.IsHR;
             return string.Empty;
         }
 
