@@ -3,6 +3,20 @@
 <html>
 <head runat="server">
     <title>Solution</title>
+    <script type="text/javascript">
+        // The top menu's behaviour (its scripts are not in the code): a module's anchor shows or hides its
+        // panel, and a menu item opens its page (rel) in the Main frame.
+        var jkmegamenu = { definemenu: function (anchorId, menuId) {
+            var anchor = document.getElementById(anchorId), menu = document.getElementById(menuId);
+            menu.style.display = 'none';
+            anchor.onclick = function () { menu.style.display = menu.style.display == 'none' ? 'block' : 'none'; };
+        } };
+        function ProcessLinkGoTo(url, target) { document.getElementsByName(target)[0].src = url; }
+        document.onclick = function (e) {
+            var item = e.target;
+            if (item.id && item.id.indexOf('nav-menu-item_') == 0) ProcessLinkGoTo(item.getAttribute('rel'), 'Main');
+        };
+    </script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -11,10 +25,10 @@
             <tr>
                 <td><a id="idLogoLink" runat="server" href="#"><asp:Image ID="imgLogo" runat="server" AlternateText="Solution" /></a></td>
                 <td>
+                    <asp:ImageButton ID="ibtnSetting" runat="server" AlternateText="Setting" />
                     <asp:UpdatePanel ID="UpdatePanel1" runat="server">
                         <ContentTemplate>
                             <asp:Label ID="lblUser" runat="server" />
-                            <asp:ImageButton ID="ibtnSetting" runat="server" AlternateText="Setting" />
                             <asp:Label ID="lblDateTime" runat="server" />
                             <asp:Label ID="lblCompany" runat="server" />
                             <asp:Label ID="lblLoginPeriod" runat="server" />

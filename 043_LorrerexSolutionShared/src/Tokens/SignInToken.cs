@@ -120,7 +120,7 @@ namespace Lorrerex.Solution.Shared.Tokens
         public string Domain2 { get; set; }
         [TokenAttribute("openid_url", 1)]
         public string OpenIdUrl { get; set; }
-        public string CurrentModule { get; set; }
+        public string CurrentModule { get => Module; set => Module = value; }
         public string Module { get; set; }
         public string Role { get; set; }
         public string EmpAlias { get; set; }

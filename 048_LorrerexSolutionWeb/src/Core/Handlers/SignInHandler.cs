@@ -341,6 +341,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
             if (Result.IsLogin)
             {
                 Token.EmpNo = Param.UserId;
+                Token.LoginId = Param.UserId;
                 Token.P = EncryptUtil.HexEncrypt(Param.Pwd);
                 Token.LastChangePwd = Param.LastChangePwd;
                 Token.Company = Param.Company;
