@@ -50,14 +50,14 @@
 <asp:Panel ID="pnlLvMsg" runat="server" />
 <table id="Table1" runat="server"></table>
 <asp:Label ID="lblLeaveCode" runat="server" />
-<asp:DropDownList ID="ddlLeaveCode" runat="server" />
+<asp:DropDownList ID="ddlLeaveCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" />
 <table><tr id="trRemarkOption" runat="server"><td></td></tr></table>
 <asp:Label ID="lblRemarkOption" runat="server" />
 <asp:DropDownList ID="ddlRemarkOption" runat="server" />
 <table><tr id="trDescription" runat="server"><td></td></tr></table>
 <asp:Label ID="lbRemarkDesc" runat="server" />
 <asp:Label ID="lblEmpNo" runat="server" />
-<asp:DropDownList ID="ddlEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" />
 <asp:ImageButton ID="ibtnEmpSearch" runat="server" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" />
 <asp:ImageButton ID="imgInfo" runat="server" />
@@ -93,8 +93,8 @@
 <asp:Label ID="valNoOfHour" runat="server" />
 <table><tr id="trAMPM" runat="server"><td></td></tr></table>
 <asp:Label ID="lblAMPM" runat="server" />
-<asp:DropDownList ID="ddlAMPM" runat="server" />
-<asp:CheckBox ID="chkViewDetails" runat="server" />
+<asp:DropDownList ID="ddlAMPM" runat="server"><asp:ListItem Value="" /><asp:ListItem>AM</asp:ListItem><asp:ListItem>PM</asp:ListItem></asp:DropDownList>
+<asp:CheckBox ID="chkViewDetails" runat="server" AutoPostBack="true" OnCheckedChanged="chkViewDetails_CheckedChanged" />
 <table><tr id="trShift" runat="server"><td></td></tr></table>
 <asp:Label ID="lblShift" runat="server" />
 <asp:DropDownList ID="ddlShift" runat="server" />
@@ -159,8 +159,8 @@
 <asp:Label ID="lblConvertNPL" runat="server" />
 <asp:RadioButton ID="rbConvertNPL1" runat="server" />
 <asp:RadioButton ID="rbConvertNPL2" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" Text="Submit" />
-<asp:Button ID="btnCancel" runat="server" Text="Cancel" />
+<asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSave_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:Label ID="lblPage" runat="server" />
 <asp:Label ID="valPage" runat="server" />
 <asp:Label ID="lblID" runat="server" />
@@ -274,8 +274,8 @@
 <asp:RadioButtonList ID="rblSecondPage2" runat="server" />
 <asp:Label ID="lblSecondPage7" runat="server" />
 <asp:TextBox ID="txtSecondPage2" runat="server" />
-<asp:Button ID="btnProceed" runat="server" Text="Proceed" />
-<asp:Button ID="btnCancel2" runat="server" Text="Cancel2" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnCancel2" runat="server" Text="Cancel2" OnClick="btnCancel2_Click" />
 <asp:Label ID="Label1" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 <table id="Table3" runat="server"></table>
@@ -283,8 +283,8 @@
 <asp:Label ID="lblThirdPage2" runat="server" />
 <asp:Label ID="lblThirdPage3" runat="server" />
 <asp:Label ID="lblThirdPage4" runat="server" />
-<asp:Button ID="btnAcknowledge" runat="server" Text="Acknowledge" />
-<asp:Button ID="btnCancel3" runat="server" Text="Cancel3" />
+<asp:Button ID="btnAcknowledge" runat="server" Text="Acknowledge" OnClick="btnAcknowledge_Click" />
+<asp:Button ID="btnCancel3" runat="server" Text="Cancel3" OnClick="btnCancel3_Click" />
 <input type="hidden" id="hidPrompt" runat="server" />
 <ajax:ModalPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
 <asp:Panel ID="pnlEmpSearch" runat="server" />

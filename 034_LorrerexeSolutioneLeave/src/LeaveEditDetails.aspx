@@ -53,8 +53,17 @@
 <asp:Label ID="lblConvertNPL" runat="server" />
 <asp:RadioButton ID="rbConvertNPL1" runat="server" />
 <asp:RadioButton ID="rbConvertNPL2" runat="server" />
-<asp:DataGrid ID="DataGrid1" runat="server" Visible="false" DataSource='<%# dataSet11.leav_trx2 %>' />
-<asp:Button ID="btnUpdate" runat="server" Text="Update" />
+<asp:DataGrid ID="DataGrid1" runat="server" Visible="false" AutoGenerateColumns="false" DataSource='<%# dataSet11.leav_trx2 %>'><Columns>
+<asp:BoundColumn DataField="ID" /><asp:BoundColumn DataField="LEAVE_CODE" /><asp:BoundColumn DataField="DATE" HeaderText="Leave Date" />
+<asp:TemplateColumn HeaderText="Day"><ItemTemplate><asp:DropDownList ID="ddlDay" runat="server"><asp:ListItem>1</asp:ListItem><asp:ListItem>0.5</asp:ListItem></asp:DropDownList><asp:Label ID="valDay" runat="server" Visible="false" Text='<%# Eval("DAY") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="AM/PM"><ItemTemplate><asp:DropDownList ID="ddlAMPM" runat="server"><asp:ListItem Value="" /><asp:ListItem>AM</asp:ListItem><asp:ListItem>PM</asp:ListItem></asp:DropDownList><asp:Label ID="valAMPM" runat="server" Visible="false" Text='<%# Eval("AM_PM") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Hour"><ItemTemplate><asp:DropDownList ID="ddlHour" runat="server" /><asp:Label ID="valHour" runat="server" Visible="false" Text='<%# Eval("HOUR") %>' /><asp:Label ID="valShift" runat="server" Visible="false" Text='<%# Eval("SHIFT") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn DataField="SHIFT" Visible="false" />
+<asp:TemplateColumn Visible="false"><ItemTemplate><asp:TextBox ID="txtPeriod" runat="server" Text='<%# Eval("PERIOD") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn Visible="false"><ItemTemplate><asp:TextBox ID="txtCycle" runat="server" Text='<%# Eval("CYCLE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn Visible="false"><ItemTemplate><asp:TextBox ID="txtCLType" runat="server" Text='<%# Eval("C_L_TYPE") %>' /></ItemTemplate></asp:TemplateColumn>
+</Columns></asp:DataGrid>
+<asp:Button ID="btnUpdate" runat="server" Text="Update" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:Label ID="lblID" runat="server" />
 <asp:Label ID="lblOID" runat="server" />

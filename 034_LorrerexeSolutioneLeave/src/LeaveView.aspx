@@ -57,7 +57,7 @@
 <asp:TextBox ID="txtFullEmpEnt" runat="server" />
 <table><tr id="trMsg" runat="server"><td></td></tr></table>
 <asp:Label ID="lblMsg" runat="server" />
-<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.leav_trx %>'><Columns>
+<lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
 <igtbl:UltraGridColumn Key="CANNUID" />
 <igtbl:UltraGridColumn Key="APRROVED" />
 <igtbl:UltraGridColumn Key="LEAVE_CODE" />

@@ -245,6 +245,8 @@ namespace Advantage.Data.Provider
         {
             sql = Regex.Replace(sql, @"\bsystem\.(iota|tables|columns|indexes)\b", "system_$1", I);
             sql = Regex.Replace(sql, @"\bLASTAUTOINC\s*\(\s*\w+\s*\)", "last_insert_rowid()", I);
+            // Advantage takes the table's name before a column it sets (UPDATE T SET T.C = ..); SQLite does not.
+            sql = Regex.Replace(sql, @"^(\s*UPDATE\s+(\w+)\s+SET\s)(.*?)(?=\bWHERE\b|$)", m => m.Groups[1].Value + Regex.Replace(m.Groups[3].Value, @"\b" + m.Groups[2].Value + @"\.", "", I), I | RegexOptions.Singleline);
             // Advantage reads a number run into the next keyword ("DAY = 2where ...") as two tokens.
             sql = Regex.Replace(sql, @"(?<=[\s=(,]\d+(\.\d+)?)(?=(where|and|or|order|group)\b)", " ", I);
             MatchCollection casts = Cast.Matches(sql);

@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eLeave;
 using Lorrerex.eSolution.eLeave.Adapter;
 using Xunit;
 
@@ -37,6 +39,19 @@ namespace Lorrerex.Tests.eSolution
             Assert.False(leave.AddLeave(db, "E001", "ANNU", new DateTime(year, 4, 1), new DateTime(year, 4, 30), "", "E002"));
             Assert.Equal("Leave applied has exceeded entitlement", leave.ErrMsg);
             Assert.Equal(1L, Scalar(db, "SELECT COUNT(*) FROM EMPLEAVE"));
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheViewAndApproveGridsShowEachApplicationsDaysUnderIt()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            Assert.True(new LeaveAdapter().AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 3), "", "E002"));
+            var ds = new DataSet1();
+            DataTable empleave = ds.empleave, leavTrx = ds.leav_trx;
+            Assert.True(db.FillTable("SELECT * FROM EMPLEAVE", false, ref empleave) && db.FillTable("SELECT * FROM LEAV_TRX", false, ref leavTrx), db.ErrMsg);
+            Assert.Equal(2, empleave.Rows[0].GetChildRows(ds.Relations[0]).Length);
             db.CloseConnection();
         }
     }

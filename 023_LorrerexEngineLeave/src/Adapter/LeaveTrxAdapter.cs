@@ -136,7 +136,8 @@ namespace Lorrerex.Engine.Leave.Adapter
             }
             else
             {
-                dtLeavTrx = DbConn.dbDataSet.Tables["dtLeavTrx"];
+                // Into the caller's table, as the leave-header adapter does, so a bound data set shows the days.
+                dtLeavTrx.Merge(DbConn.dbDataSet.Tables["dtLeavTrx"]);
                 CloseDB();
 
                 return true;

@@ -1,0 +1,29 @@
+using System;
+
+namespace Lorrerex.eSolution.eLeave
+{
+    public partial class LeaveView
+    {
+        /// <summary>
+        /// The page load no piece holds, written from the handlers and the links that open the page
+        /// (emp_no, leave_code): the employees the user may view (the user, their reports and their
+        /// supervisor), the statuses (all and pending before the markup's), the leave types, then the leave list.
+        /// </summary>
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (IsPostBack) return;
+            ddlStatus.Items.Insert(0, "All");
+            ddlStatus.Items.Insert(1, ELeaveSession.PendingText);
+            ddlViewBy.SelectedValue = "2";
+            ddlViewBy_SelectedIndexChanged(ddlViewBy, e);
+            if (ddlEmployee.Items.FindByValue(Request["emp_no"] ?? "") != null) ddlEmployee.SelectedValue = Request["emp_no"];
+            OpenDB();
+            GetLeaveList();
+            FillDDLLeaveCode(Selected_Emp);
+            if (ddlLeaveCode.Items.FindByValue(Request["leave_code"] ?? "") != null) ddlLeaveCode.SelectedValue = Request["leave_code"];
+            dataSet11.Clear();
+            BindData();
+            CloseDB();
+        }
+    }
+}
