@@ -33,7 +33,7 @@ app() {
   done
   rm -f "$dir/bin/"*Tests*.dll
 }
-app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_LorrerexeSolutionControls=Controls 005_LorrerexeSolutioneClaim=eClaim \
+app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_LorrerexeSolutionControls=Controls 005_LorrerexeSolutioneClaim=eClaim.New \
   033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
 app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
   012_LorrerexSolutionCasualLabourWeb=CasualLabour

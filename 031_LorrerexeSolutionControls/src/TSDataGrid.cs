@@ -18,7 +18,6 @@ using Lorrerex.DataUtil;
 using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Adapter;
 using System.Reflection;
-using Lorrerex.eSolution.Class.Logging;
 
 namespace Lorrerex.eSolution.Controls
 {
@@ -228,7 +227,7 @@ namespace Lorrerex.eSolution.Controls
                         clm.EditItemTemplate = new ClmEditReadOnlyTemplate(xmlRow["UseField"].ToString().Trim());
                         break;
                     case "Time":
-                        clm.EditItemTemplate = new ClmEditTimeTemplate(xmlRow["UseField"].ToString().Trim(), 10);
+                        clm.EditItemTemplate = new ClmEditTimeTemplate(xmlRow["UseField"].ToString().Trim(), 10, false);
                         break;
                     case "SelectAttachFileForm":
                         clm.ItemTemplate = new ClmItemAttachFileTemplate(xmlRow["UseField"].ToString().Trim());
@@ -237,7 +236,7 @@ namespace Lorrerex.eSolution.Controls
                         clm.EditItemTemplate = new ClmEditSelectFormTemplate(xmlRow["UseField"].ToString().Trim(), xmlRow["SelectCat"].ToString().Trim(), width);
                         break;
                     case "Date":
-                        clm.EditItemTemplate = new ClmEditDateTemplate(xmlRow["UseField"].ToString().Trim());
+                        clm.EditItemTemplate = new ClmEditDateTemplate(xmlRow["UseField"].ToString().Trim(), 0, false);
                         break;
                     case "Auto_Post_Date":
                         clm.EditItemTemplate = new ClmEditDateTemplate(xmlRow["UseField"].ToString().Trim(),0 ,true);
@@ -252,7 +251,7 @@ namespace Lorrerex.eSolution.Controls
                         clm.EditItemTemplate = new ClmEditCheckBoxTemplate(xmlRow["UseField"].ToString().Trim());
                         break;
                     case "Dollar":
-                        clm.EditItemTemplate = new ClmEditDollarTemplate(xmlRow["UseField"].ToString().Trim(), width);
+                        clm.EditItemTemplate = new ClmEditDollarTemplate(xmlRow["UseField"].ToString().Trim(), width, false, 2);
                         break;
                     case "Calculate":
                         clm.EditItemTemplate = new ClmEditTemplate(xmlRow["UseField"].ToString().Trim(),
