@@ -9,7 +9,7 @@ using System.Data;
 using System.Globalization;
 
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Shared.Managers;

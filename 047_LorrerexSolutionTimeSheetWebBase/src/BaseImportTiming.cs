@@ -11,7 +11,7 @@ using Lorrerex.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Managers;

@@ -10,7 +10,7 @@ using Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Controls;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base

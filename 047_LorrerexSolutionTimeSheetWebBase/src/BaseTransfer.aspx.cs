@@ -8,7 +8,7 @@ using System.Globalization;
 using System.Data;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Params.Querys;
 using Lorrerex.Solution.Shared.Reports;

@@ -174,9 +174,16 @@ namespace Advantage.Data.Provider
             using (SqliteCommand c = Sqlite(CommandText))
             using (SqliteDataReader r = c.ExecuteReader())
             {
-                for (int i = 0; i < r.FieldCount; i++) t.Columns.Add(t.Columns.Contains(r.GetName(i)) ? r.GetName(i) + i : r.GetName(i), r.GetFieldType(i));
+                // Advantage reads an INTEGER column as a 32-bit number and a TIME column as a time of day.
+                for (int i = 0; i < r.FieldCount; i++) t.Columns.Add(t.Columns.Contains(r.GetName(i)) ? r.GetName(i) + i : r.GetName(i),
+                    r.GetDataTypeName(i).ToUpperInvariant() == "INTEGER" ? typeof(int) : r.GetDataTypeName(i).ToUpperInvariant() == "TIME" ? typeof(TimeSpan) : r.GetFieldType(i));
                 object[] values = new object[r.FieldCount];
-                while (r.Read()) { r.GetValues(values); t.Rows.Add(values); }
+                while (r.Read())
+                {
+                    r.GetValues(values);
+                    for (int i = 0; i < values.Length; i++) if (t.Columns[i].DataType == typeof(TimeSpan) && values[i] is DateTime) values[i] = ((DateTime)values[i]).TimeOfDay;
+                    t.Rows.Add(values);
+                }
             }
             return new AdsDataReader(t, (behavior & CommandBehavior.CloseConnection) != 0 ? Connection : null);
         }

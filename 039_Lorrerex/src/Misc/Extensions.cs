@@ -25,6 +25,11 @@ namespace Lorrerex.Misc
             return value == null || value == DBNull.Value ? string.Empty : value.ToString().Trim();
         }
 
+        public static string UppercaseFirst(this string value)
+        {
+            return string.IsNullOrEmpty(value) ? value : char.ToUpper(value[0]) + value.Substring(1);
+        }
+
         public static int? ToIntNull(this object value)
         {
             decimal d;

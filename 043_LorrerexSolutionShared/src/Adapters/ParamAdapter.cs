@@ -176,6 +176,9 @@ namespace Lorrerex.Solution.Shared.Adapters
 				case ParamParam.OrderBys.Code_SortNo:
 					ret = " [CODE], [SORT_NO] ";
 					break;
+				case ParamParam.OrderBys.VALUE1:
+					ret = "VALUE1";
+					break;
 			}
 
 			return ret;

@@ -33,7 +33,9 @@ namespace Lorrerex.Solution.Shared.Params
             SettingXmlMaster,
             SortedByValue1,
             LongHeaderGet = Token,
+            Param = Token,
             ALL = All,
+            VALUE1,
         }
         #endregion
 
@@ -63,6 +65,7 @@ namespace Lorrerex.Solution.Shared.Params
             CodeAsc = Code,
             Order1 = SortNo,
             ValueAsc = ValueUp1,
+            VALUE1,
         }
         #endregion
 

@@ -44,5 +44,9 @@ namespace Lorrerex.Solution.TimeSheet.Entities
         string _filter = string.Empty;
         [Field("N1CLAIM", true)]
         public string Filter { get { return _filter; } set { Set("N1CLAIM"); _filter = value; } }
+
+        bool? _isActive = null;
+        [Field("ACTIVE", true)]
+        public bool? IsActive { get { return _isActive; } set { Set("ACTIVE"); _isActive = value; } }
     }
 }

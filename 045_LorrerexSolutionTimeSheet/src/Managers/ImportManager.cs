@@ -161,7 +161,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             public string TaskNo;
         }
 
-        public ImportManager(CredentialToken credentialToken, Configure config)
+        public ImportManager(CredentialToken credentialToken, Configure config = null)
             : base(credentialToken)
         {
             HdlShift = new ShiftHandler(CredentialToken);

@@ -697,7 +697,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
         /// Work group resolution order: the argument, then the first calendar row for the date,
         /// then the employee record. An empty list is returned if all three are empty.
         /// </summary>
-        public virtual List<string> GetShifts(string workGroup, string empNo, DateTime? date)
+        public virtual List<string> GetShifts(string workGroup, string empNo, DateTime? date = null)
         {
             var dtl = new List<string>();
             if (string.IsNullOrEmpty(workGroup) && date!=null)

@@ -27,6 +27,9 @@ namespace Lorrerex.Solution.TimeSheet.Params
             public string LesserEqualYear;
             public string Period;
             public string ToEmpNo;
+            public string Year;
+            public string GreaterEqualPeriod;
+            public string LesserEqualPeriod;
         }
     }
 }

@@ -18,6 +18,7 @@ namespace Lorrerex.Solution.TimeSheet.Params
         {
             public string EmpNo;
             public string FromEmpNo;
+            public DateTime? Date;
             public DateTime? GreaterEqualDate;
             public List<string> InEmpNo;
             public List<string> InJobNo;

@@ -12,7 +12,7 @@ using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Web.Base;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 

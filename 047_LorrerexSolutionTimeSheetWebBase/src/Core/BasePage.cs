@@ -12,6 +12,7 @@ using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
+using BaseHandler = Lorrerex.Solution.TimeSheet.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
 {
@@ -35,7 +36,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
             get { return _handler ?? (_handler = new BaseHandler(Credential, TimeSheetToken)); }
         }
 
-        public UserControl ddlGrouping;
+        public BaseDataFilter ddlGrouping;
 
         public virtual List<MapFieldItem> Grouping
         {

@@ -4,15 +4,11 @@ using System.Data.SqlClient;
 using System.Linq;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Misc;
 using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.Web.Base;
-using Lorrerex.Solution.Web.Controls;
-using Lorrerex.Solution.Web.Controls.Misc;
 using Lorrerex.Web.Controls;
 using System.Web;
 using Lorrerex.Web.Misc;
-using Lorrerex.Web.Controls.Misc;
 using System.Net;
 using Lorrerex.Misc;
 

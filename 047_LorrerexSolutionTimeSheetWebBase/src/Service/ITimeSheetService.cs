@@ -5,6 +5,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
     using System.ServiceModel;
     using Lorrerex.Solution.Shared.Entities;
     using Lorrerex.Solution.TimeSheet.Entities;
+    using EmpEntity = Lorrerex.Solution.TimeSheet.Entities.EmpEntity;
+    using LeaveEntity = Lorrerex.Solution.TimeSheet.Entities.LeaveEntity;
+    using CodeEntity = Lorrerex.Solution.TimeSheet.Entities.CodeEntity;
+    using CalendarEntity = Lorrerex.Solution.TimeSheet.Entities.CalendarEntity;
     using Lorrerex.Solution.TimeSheet.Items.m;
 
     /// <summary>

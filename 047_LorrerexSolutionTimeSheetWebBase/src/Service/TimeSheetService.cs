@@ -19,6 +19,12 @@ using Lorrerex.Solution.TimeSheet.Params;
 using Params = Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Params.Querys;
 using Tokens = Lorrerex.Solution.TimeSheet.Tokens;
+using EmpEntity = Lorrerex.Solution.TimeSheet.Entities.EmpEntity;
+using LeaveEntity = Lorrerex.Solution.TimeSheet.Entities.LeaveEntity;
+using CodeEntity = Lorrerex.Solution.TimeSheet.Entities.CodeEntity;
+using CalendarEntity = Lorrerex.Solution.TimeSheet.Entities.CalendarEntity;
+using EmpHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpHandler;
+using CalendarHandler = Lorrerex.Solution.TimeSheet.Handlers.CalendarHandler;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
 {

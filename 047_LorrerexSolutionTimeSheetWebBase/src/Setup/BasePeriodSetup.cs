@@ -10,7 +10,7 @@ using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 

@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 
 using Lorrerex.Shared.Result;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc;
@@ -17,7 +17,7 @@ using Lorrerex.Solution.TimeSheet.Dao;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Core.Resource;
+using static Lorrerex.Solution.TimeSheet.Core.Resource;
 using Lorrerex.Solution.TimeSheet.Web;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 

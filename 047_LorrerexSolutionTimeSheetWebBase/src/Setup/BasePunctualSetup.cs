@@ -6,7 +6,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Shared.Entities;

@@ -10,7 +10,7 @@ using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 {

@@ -5,7 +5,7 @@ using System.Web.UI;
 
 using System.Web.UI.WebControls;
 using Lorrerex.Misc.Extensions;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;

@@ -26,7 +26,7 @@ using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Shared.Entities;
 using Lorrerex.Shared.Resource.Errors;
 using Lorrerex.Shared.Resource.Labels;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Resource.Menus;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Interfaces;

@@ -1,4 +1,3 @@
-using Lorrerex.Solution.Web.Base.Controls.Grid;
 using System;
 using System.Web.UI;
 

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="Lorrerex.Solution.TimeSheet.Web.Base.WebService.TimeSheetService" %>

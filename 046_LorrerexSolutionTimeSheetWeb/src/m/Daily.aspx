@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Daily" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<div id="divSwitch" runat="server"></div>
+<asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
+<asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
+<asp:Label ID="lblEmp" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<c0:UiDatePicker ID="dpDate" runat="server" />
+<div id="dvAdd" runat="server"></div>
+<asp:LinkButton ID="btnAdd" runat="server" Text="btnAdd" OnClick="btnAdd_Click" />
+<asp:HiddenField ID="hidButtonClickId" runat="server" />
+<asp:HiddenField ID="hidClickedId" runat="server" />
+<asp:HiddenField ID="valId" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,25 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.List" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<button id="btnDay" runat="server" OnServerClick="btnDay_Click">btnDay</button>
+<button id="btnList" runat="server" OnServerClick="btnList_Click">btnList</button>
+<button id="btnEmp" runat="server" OnServerClick="btnEmp_ServerClick">btnEmp</button>
+<input type="hidden" id="widgetState" runat="server" />
+<div id="widgetFilter" runat="server"></div>
+<div id="divEmp" runat="server"></div>
+<asp:DropDownList ID="ddlEmp" runat="server" />
+<c0:UiDatePicker ID="dpStartDate" runat="server" />
+<c0:UiDatePicker ID="dpEndDate" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:Label ID="lblPendingRecord" runat="server" />
+<asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
+<asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender" />
+</form>
+</body>
+</html>

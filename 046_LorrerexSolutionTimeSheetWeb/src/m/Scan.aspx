@@ -1,0 +1,38 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Scan" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:HiddenField ID="hidLatitude" runat="server" />
+<asp:HiddenField ID="hidLongitude" runat="server" />
+<asp:HiddenField ID="hidCurrentTiming" runat="server" />
+<asp:Button ID="btnAction" runat="server" Text="btnAction" />
+<asp:LinkButton ID="btnRefresh" runat="server" Text="btnRefresh" />
+<asp:Label ID="lblMap" runat="server" />
+<div id="divMap" runat="server"></div>
+<div id="divLocation" runat="server"></div>
+<asp:Label ID="lblLocation" runat="server" />
+<asp:HiddenField ID="hidLocation" runat="server" />
+<c0:UiDatePicker ID="udpDate" runat="server" OnDateChanged="udpDate_DateChanged" />
+<asp:TextBox ID="txtTime" runat="server" />
+<asp:Label ID="lblNotice" runat="server" />
+<asp:Label ID="lblStatus" runat="server" />
+<asp:RadioButtonList ID="rbtnStatus" runat="server" />
+<div id="divJobNo" runat="server"></div>
+<asp:Label ID="lblJobNo" runat="server" />
+<asp:DropDownList ID="ddlJobNo" runat="server" OnSelectedIndexChanged="ddlJobNo_SelectedIndexChanged" AutoPostBack="true" />
+<div id="divActivityNo" runat="server"></div>
+<asp:Label ID="lblActivityNo" runat="server" />
+<asp:DropDownList ID="ddlActivityNo" runat="server" />
+<div id="divTaskNo" runat="server"></div>
+<asp:Label ID="lblTaskNo" runat="server" />
+<asp:DropDownList ID="ddlTaskNo" runat="server" />
+<asp:Label ID="lblDate" runat="server" />
+<asp:ListView ID="lvEmployee" runat="server" OnPreRender="lvEmployee_PreRender" OnItemDataBound="lvEmployee_ItemDataBound"><ItemTemplate><p><asp:HyperLink ID="hplItem" runat="server"><asp:Label ID="lblEmp" runat="server" /> <asp:Label ID="lblTime" runat="server" /></asp:HyperLink></p></ItemTemplate></asp:ListView>
+<asp:LinkButton ID="btnSubmit" runat="server" Text="btnSubmit" />
+<asp:LinkButton ID="btnClear" runat="server" Text="btnClear" />
+</form>
+</body>
+</html>

@@ -1,0 +1,34 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.View" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:Label ID="lblTitle" runat="server" />
+<asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
+<div id="divSwitch" runat="server"></div>
+<asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
+<asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
+<asp:LinkButton ID="btnEmp" runat="server" Text="btnEmp" OnClick="btnEmp_Click" />
+<div id="divEmp" runat="server"></div>
+<asp:Label ID="lblEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmp" runat="server" />
+<asp:Label ID="lblYearMonthDateRange" runat="server" />
+<asp:CheckBox ID="chkYearMonthDateRange" runat="server" OnCheckedChanged="chkYearMonthDateRange_CheckedChanged" AutoPostBack="true" />
+<table><tr id="trYearMonth" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trDateRange" runat="server"><td></td></tr></table>
+<c0:UiDatePicker ID="dpStartDate" runat="server" />
+<c0:UiDatePicker ID="dpEndDate" runat="server" />
+<asp:Label ID="lblStatus" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<input type="checkbox" id="chkAll" runat="server" />
+<asp:Label ID="lblPendingRecord" runat="server" />
+<asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender" />
+<asp:LinkButton ID="btnApprove" runat="server" Text="btnApprove" />
+<asp:LinkButton ID="btnReject" runat="server" Text="btnReject" />
+</form>
+</body>
+</html>

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Lorrerex.Shared.Items;
+using Lorrerex.Solution.TimeSheet.Managers;
+using Lorrerex.Tests.SolutionShared;
+using Xunit;
+using TimeSheetService = Lorrerex.Solution.TimeSheet.Web.Base.Service.TimeSheetService;
+
+namespace Lorrerex.Tests.TimeSheetWeb
+{
+    /// <summary>
+    /// A time sheet as the TimeSheet screen enters and lists it (047: the time sheet service saves a
+    /// day's times, the list adds its total row), on the shipped schema (host/Solution.sql).
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class TimeSheetEntryTests
+    {
+        const string Auth = SolutionSharedDb.Company + ",E001,E001,emp,202405,TimeSheet";
+
+        static SolutionSharedDb Db()
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
+        }
+
+        /// <summary>The day's times as the grid posts them (a "timesheet" row and its breaks).</summary>
+        static DataSet Times(string timeIn, string timeOut)
+        {
+            var ts = new DataTable("timesheet");
+            ts.Columns.Add("TIMEIN"); ts.Columns.Add("TIMEOUT");
+            ts.Rows.Add(timeIn, timeOut);
+            var ds = new DataSet();
+            ds.Tables.Add(ts);
+            ds.Tables.Add(new DataTable("timesheet_break"));
+            return ds;
+        }
+
+        [Fact]
+        public void DaysEnteredAreSavedAndTotalled()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO CFG_LAYOUT (MODULE, TABLE_NAME, [TYPE], FIELD_NAME, SORT_NO) VALUES ('TimeSheet', 'BRIRENEX_TRANS_SUM', 'sumsheet', 'WK_HRS', 1)",
+                       "INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, TIMEIN, TIMEOUT, SHIFT_HRS) VALUES ('WG1', 'D', '08:00:00', '17:00:00', 8)",
+                       "INSERT INTO EMP_CLD (EMP_NO, [DATE], GROUP_CODE, SHIFT, WORKCODE) VALUES ('E001', '2024-05-06', 'WG1', 'D', 'W')",
+                       "INSERT INTO EMP_CLD (EMP_NO, [DATE], GROUP_CODE, SHIFT, WORKCODE) VALUES ('E001', '2024-05-07', 'WG1', 'D', 'W')",
+                       "INSERT INTO BRIRENEX_TRANS (ID, EMP_NO, [DATE], STATUS, [TYPE], ACTUAL_SHIFT) VALUES (1, 'E001', '2024-05-06', '', '', '')",
+                       "INSERT INTO BRIRENEX_TRANS (ID, EMP_NO, [DATE], STATUS, [TYPE], ACTUAL_SHIFT) VALUES (2, 'E001', '2024-05-07', '', '', '')");
+                var service = new TimeSheetService();
+                service.SaveTimeSheet(Auth, 1, "", Times("08:00", "17:00"));
+                service.SaveTimeSheet(Auth, 2, "", Times("08:00", "18:30"));
+
+                var dt = service.GetTimeSheet(Auth, new List<int?> { 1, 2 });
+                var manager = new TimeSheetManager(service.GetCredential(Auth));
+                manager.CreateSum(dt);
+                manager.CreateTotal(dt);
+
+                Assert.Equal("Pending", db.Scalar("SELECT STATUS FROM BRIRENEX_TRANS WHERE ID = 1").ToString().Trim());
+                var total = dt.Rows[dt.Rows.Count - 1];
+                Assert.Equal(new[] { 9d, 10.5 }, dt.Rows.Cast<DataRow>().Take(2).Select(r => (double)r["WK_HRS"]));
+                Assert.Equal(19.5, (double)total["WK_HRS"]);
+                Assert.Equal(16d, (double)total["NM_HRS"]);
+                Assert.Equal(1.5, (double)total["EXT_HRS"]);
+            }
+        }
+
+        [Fact]
+        public void ALineAddedWithoutItsTimesIsRefused()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_TRANS (ID, EMP_NO, [DATE], STATUS, [TYPE], ACTUAL_SHIFT) VALUES (1, 'E001', '2024-05-06', '', '', '')");
+                var ex = Assert.Throws<CustomException>(() => new TimeSheetService().AddTimeSheet(Auth, 1, "", new DataSet()));
+                Assert.Equal("No adjustment", ex.Message);
+            }
+        }
+    }
+}
