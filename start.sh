@@ -31,6 +31,11 @@ app() {
   for p in "$ROOT"/*/*.csproj "$ROOT"/stubs/*/*.csproj; do
     grep -qE '<TargetFramework>net[0-9]+\.' "$p" || find "$(dirname "$p")/bin/Debug" -maxdepth 1 -name '*.dll' -print0 2>/dev/null | xargs -0 -r cp -n -t "$dir/bin"
   done
+  # each part's own assembly last, over any older copy another part's bin holds
+  for p in "$ROOT"/*/*.csproj "$ROOT"/stubs/*/*.csproj; do
+    local a; a=$(sed -n 's:.*<AssemblyName>\(.*\)</AssemblyName>.*:\1:p' "$p"); a=${a:-$(basename "$p" .csproj)}
+    [ -f "$dir/bin/$a.dll" ] && cp -f "$(dirname "$p")/bin/Debug/$a.dll" "$dir/bin/" 2>/dev/null || true
+  done
   rm -f "$dir/bin/"*Tests*.dll
 }
 app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_LorrerexeSolutionControls=Controls 005_LorrerexeSolutioneClaim=eClaim.New \

@@ -19,7 +19,7 @@ namespace Lorrerex.Solution.Web
             // Codes "1", "2" and "3" all force the change-password page.
             if (SignInToken.ChangePwd == "1" || SignInToken.ChangePwd == "2" || SignInToken.ChangePwd == "3") // Expired / First Login
             {
-                destUrl = "~/ChangePassword.aspx";
+                destUrl = "~/ChangePassword.aspx?role=" + (SignInToken.IsAdmin ? "admin" : "emp");
             }
             else
             {

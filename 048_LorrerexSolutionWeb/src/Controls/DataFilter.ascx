@@ -1,0 +1,31 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Controls.DataFilter" %>
+<%@ Register TagPrefix="lw" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="uc" TagName="EmployeeList" Src="~/Controls/EmployeeList.ascx" %>
+<div id="divCrossDB" runat="server"><table><tr>
+    <td id="tdCrossDB" runat="server">Database</td>
+    <td><asp:DropDownList ID="ddlCrossDB" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCrossDB_SelectedIndexChanged" /></td>
+</tr></table></div>
+<asp:DataList ID="dlMapField" runat="server">
+    <ItemTemplate>
+        <div id="tblMapGroup" runat="server">
+            <span id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></span>
+            <span><lw:UiMultiSelect ID="uimsMapField" runat="server" /> <img id="imgMapField" runat="server" alt="" />
+                <asp:Label ID="valKey" runat="server" Text='<%# Eval("KEY") %>' Visible="false" />
+                <asp:Label ID="valField" runat="server" Text='<%# Eval("FIELD") %>' Visible="false" /></span>
+        </div>
+    </ItemTemplate>
+</asp:DataList>
+<div id="tblEmp" runat="server">
+    <div id="trEmp" runat="server">
+        <span id="tdEmp" runat="server"><asp:Label ID="lblEmp" runat="server" /></span>
+        <span><lw:UiMultiSelect ID="uimsEmp" runat="server" /> <asp:CheckBox ID="chkStandIn" runat="server" Text="Stand-in" Visible="false" AutoPostBack="true" OnCheckedChanged="chkStandIn_CheckedChanged" />
+            <div id="divEmpNevigator" runat="server"><asp:ImageButton ID="ibtnPrevious" runat="server" AlternateText="Previous" OnClick="ibtnPrevious_Click" /> <asp:ImageButton ID="ibtnNext" runat="server" AlternateText="Next" OnClick="ibtnNext_Click" /></div></span>
+    </div>
+    <div id="trEmpPopup" runat="server">
+        <span id="tdEmpPopup" runat="server"><asp:Label ID="lblEmpPopup" runat="server" /></span>
+        <span><uc:EmployeeList ID="empList" runat="server" /> <asp:CheckBox ID="chkStandIn2" runat="server" Text="Stand-in" Visible="false" AutoPostBack="true" OnCheckedChanged="chkStandIn_CheckedChanged" />
+            <asp:Button ID="btnEmpListPostback" runat="server" style="display:none" OnClick="btnEmpListPostback_Click" /></span>
+    </div>
+</div>
+<asp:HiddenField ID="hidIsSelectedValueChanged" runat="server" Value="false" />
+<asp:HiddenField ID="hidEmpSortBy" runat="server" />
