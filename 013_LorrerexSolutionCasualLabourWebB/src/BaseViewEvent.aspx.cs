@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.CasualLabour.Interfaces;
 using Lorrerex.Solution.CasualLabour.Items;
 using Lorrerex.Solution.CasualLabour.Managers;

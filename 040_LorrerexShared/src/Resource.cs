@@ -212,6 +212,14 @@ namespace Lorrerex.Shared
                 public const string Success = "Success";
                 public const string Fail = "Fail";
             }
+
+            /// <summary>The role codes a page's Role attribute lists.</summary>
+            public struct AccessRights
+            {
+                public const string Hr = "hr";
+                public const string Entry = "entry";
+                public const string Supervisor = "sup";
+            }
         }
 
         public class Statements

@@ -65,7 +65,7 @@ namespace Lorrerex.Web.Misc
     /// </summary>
     public class MenuActionItemList : ArrayList
     {
-        public void AddItem(string sAction, string sModule, string sRole, string sActionValue1, string sActionValue2)
+        public void AddItem(string sAction, string sModule, string sRole, string sActionValue1, string sActionValue2 = "")
         {
             this.Add(new MenuActionItem(sAction, sModule, sRole, sActionValue1, sActionValue2));
         }

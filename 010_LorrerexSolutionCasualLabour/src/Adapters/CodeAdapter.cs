@@ -43,6 +43,14 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                 case CodeParam.Fields.EventShift:
                     fields = "ID,CODE,[DESC],CATEGORY,CLOCKS \n";
                     break;
+
+                case CodeParam.Fields.Code:
+                    fields = "ID,CODE,[DESC],CATEGORY \n";
+                    break;
+
+                case CodeParam.Fields.Rate:
+                    fields = "ID,CODE,CATEGORY,RATETABLE \n";
+                    break;
             }
 
             return fields;

@@ -230,6 +230,8 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 					orderby = "ID \n"; break;
                 case RequisitionParam.OrderBys.Date_StartTime:
                     orderby = "DATE, START_TIME \n"; break;
+                case RequisitionParam.OrderBys.EmpNoAsc:
+                    orderby = "EMP_NO \n"; break;
             }
 
 			return orderby;

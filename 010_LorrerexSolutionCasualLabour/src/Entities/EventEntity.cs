@@ -29,7 +29,7 @@ namespace Lorrerex.Solution.CasualLabour.Entities
         double? _requisitionCost;
         int? _stage;
         string _type;
-        string _status;
+        string _status = "";   // a new event is a draft: blank status (TryDraft, TrySubmit)
         string _remark;
         string _submittedBy;
         DateTime? _submittedDateTime;

@@ -20,7 +20,11 @@ namespace Lorrerex.Solution.CasualLabour.Params
             /// <summary>
             /// Field set for codes tied to event shifts, as the name suggests.
             /// </summary>
-            EventShift
+            EventShift,
+            /// <summary>Code and description, for drop-down lists.</summary>
+            Code,
+            /// <summary>The rate list (RATETABLE) of a cost centre.</summary>
+            Rate
         }
 
         public enum OrderBys

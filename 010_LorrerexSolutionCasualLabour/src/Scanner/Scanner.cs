@@ -16,7 +16,11 @@ namespace Lorrerex.Solution.Shared.Scanner.Items
 
 namespace Lorrerex.Solution.Shared.Scanner.Core
 {
-    public class Resource : Lorrerex.Solution.Shared.Resource { }
+    public class Resource : Lorrerex.Solution.Shared.Resource
+    {
+        /// <summary>The scanner sign-in roles (SignIn's access list) and their display texts.</summary>
+        public static System.Collections.Generic.Dictionary<string, string> Accesses => new System.Collections.Generic.Dictionary<string, string> { { "admin", "Admin" }, { "guard", "Guard" } };
+    }
 }
 
 namespace Lorrerex.Solution.Shared.Scanner.Entities

@@ -4,8 +4,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Entity;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.CasualLabour.Handlers;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Handlers;

@@ -16,7 +16,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Web.Base.Controls;
-using Lorrerex.Solution.Web.Controls.Common.Approval.ApprovalGroup;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
 using BaseHandler = Lorrerex.Solution.CasualLabour.Handlers.BaseHandler;

@@ -2,7 +2,7 @@ using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.CasualLabour.Handlers;
 using Lorrerex.Solution.CasualLabour.Params;
 

@@ -7,11 +7,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
-using Lorrerex.Misc.Resource;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.CasualLabour.Core;
-using Lorrerex.Solution.CasualLabour.Errors;
 using Lorrerex.Solution.CasualLabour.Items;
 using Lorrerex.Solution.CasualLabour.Params;
 using Lorrerex.Solution.CasualLabour.Entities;
@@ -21,6 +19,7 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Scanner.Core;
+using BaseHandler = Lorrerex.Solution.CasualLabour.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
 {

@@ -11,16 +11,14 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Misc.Resource;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.CasualLabour.Core;
-using Lorrerex.Solution.CasualLabour.Errors;
 using Lorrerex.Solution.CasualLabour.Items;
 using Lorrerex.Solution.CasualLabour.Params;
 using Lorrerex.Solution.CasualLabour.Entities;
 using Lorrerex.Solution.CasualLabour.Managers;
 using Lorrerex.Solution.CasualLabour.Handlers;
-using Lorrerex.Solution.Shared.Extensions;
+using static Lorrerex.Solution.Shared.Extensions;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Scanner.Core;
@@ -49,8 +47,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
             }
             else
             {
-                string postEventSourceID = Request[this.postEventSourceID] as string;
-                string postEventArgumentID = Request[this.postEventArgumentID] as string;
+                string postEventSourceID = Request[System.Web.UI.Page.postEventSourceID] as string;
+                string postEventArgumentID = Request[System.Web.UI.Page.postEventArgumentID] as string;
 
                 if (postEventSourceID == ddlEmp.ClientID)
                 {
