@@ -11,6 +11,7 @@ using Lorrerex.eSolution.eClaim.Core;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class AddClaimSetting : BasePage
     {
         private const string CheckBoxPrefix = "chk";

@@ -10,6 +10,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class AddEntitlementSetup : FrontEndBasePage
     {
         private const int EntitlementCol = 2, RangeFromCol = 3, RangeToCol = 4;

@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class AdjustEntitlementUpload : BasePage
     {
         protected HtmlForm Form1;

@@ -21,13 +21,13 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.Class;
 using Extensions = Lorrerex.eSolution.Class.Extensions;
-using Lorrerex.eSolution.eClaim.Data.ClmAppFlowApproverTableAdapters;
 using Lorrerex.eSolution.Adapter;
 
 #endregion
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class AppFlowSetup : ApprovalFlowBasePage
     {
         #region Member Variables

@@ -19,6 +19,7 @@ using Lorrerex.eSolution.eClaim.UserControl;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ApplyStandard : BasePage
     {
 

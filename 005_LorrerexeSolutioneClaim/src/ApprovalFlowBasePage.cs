@@ -16,6 +16,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class ApprovalFlowBasePage : FrontEndBasePage
     {
         protected DataTable PopulateClaimLimitTable()

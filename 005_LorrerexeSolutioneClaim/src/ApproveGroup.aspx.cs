@@ -20,6 +20,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ApproveGroup : BasePage
     {
         private static readonly object SequenceLockApprove = new object();

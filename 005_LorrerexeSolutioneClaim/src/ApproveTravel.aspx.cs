@@ -15,7 +15,6 @@ using System.Text;
 using System.Globalization;
 using Lorrerex.WebUtil;
 using Lorrerex.DbUtil;
-using Lorrerex.WebUtil.UnitOper;
 using Lorrerex.DataUtil;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Business;

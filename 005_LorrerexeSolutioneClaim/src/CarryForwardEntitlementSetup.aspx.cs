@@ -7,8 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Common;
-using Lorrerex.eSolution.Conversion.Export;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Core.DataObject;
 using Lorrerex.eSolution.eClaim.Data;

@@ -16,6 +16,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class ClaimImport : BasePage
     {
         #region "Controls"

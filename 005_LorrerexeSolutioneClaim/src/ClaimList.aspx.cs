@@ -15,13 +15,13 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
-using Lorrerex.eSolution.eClaim.Data.Objects;
 using Lorrerex.WebUtil;
 
 #endregion
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ClaimList : FrontEndBasePage
     {
         private static readonly object SequenceLockApprove = new object();

@@ -2,7 +2,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
-using Lorrerex.eSolution.eClaim.Data.Objects;
 
 namespace Lorrerex.eSolution.eClaim
 {

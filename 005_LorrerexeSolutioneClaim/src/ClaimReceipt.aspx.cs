@@ -14,9 +14,13 @@ using System.Text.RegularExpressions;
 using iTextSharp.text;
 using iTextSharp.text.html.simpleparser;
 using iTextSharp.text.pdf;
+using EmpItem = Lorrerex.eSolution.eClaim.Core.EmpItem;
+using HTMLWorker = iTextSharp.text.html.simpleparser.HtmlWorker;
+using Image = iTextSharp.text.Image;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ClaimReceipt : BasePage
     {
         private static readonly object SequenceLock = new object();

@@ -14,6 +14,7 @@ using Lorrerex.eSolution.eClaim.Core;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class CodeSetup : FrontEndBasePage
     {
         private const int CodeCol = 2;

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Text;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.eClaim.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class CurrentApprovalFlow : FrontEndBasePage
     {
         private string _sPath;

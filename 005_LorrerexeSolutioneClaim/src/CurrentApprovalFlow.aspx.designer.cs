@@ -1,5 +1,4 @@
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.eClaim.Class;
 
 namespace Lorrerex.eSolution.eClaim
 {

@@ -18,6 +18,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class DefineClaimSetting : FrontEndBasePage
     {
         #region Global Variables

@@ -15,6 +15,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class EmailCcGroupSetup : BasePage
     {
         private DataTable dtEmployee;

@@ -10,6 +10,7 @@ using Lorrerex.eSolution.eClaim.Core;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     
     /// <summary>
     /// Lists approvers and switches each one's e-mail alert on or off.

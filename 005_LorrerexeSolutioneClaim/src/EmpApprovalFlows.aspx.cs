@@ -1,6 +1,7 @@
 using System;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eClaim
 {

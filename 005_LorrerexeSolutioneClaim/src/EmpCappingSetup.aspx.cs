@@ -9,12 +9,12 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Core.DataObject;
-using Lorrerex.eSolution.eClaim.Core.DataInterface;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.eClaim.Data.Adapter;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class EmpCappingSetup : BasePage
     {
         protected void InitializeControl()

@@ -14,9 +14,11 @@ using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Business;
+using WebTextEdit = Infragistics.WebUI.WebDataInput.WebTextEdit;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Shows each employee's yearly claim entitlements, filtered by year and employee, with row
     /// editing and an Excel export.

@@ -14,6 +14,7 @@ using Lorrerex.eSolution.eClaim.Core;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class EntitlementSetup : FrontEndBasePage
     {
         private const string VsClaimCode = "VsClaimCode";

@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using Lorrerex.DbUtil.Adapter;
 using Lorrerex.WebUtil;
 
 using Lorrerex.eSolution.eClaim.Business;

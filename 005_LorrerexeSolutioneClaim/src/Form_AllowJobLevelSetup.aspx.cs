@@ -11,6 +11,7 @@ using LinkButton = System.Web.UI.WebControls.LinkButton;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class AllowJobLevelSetup : FrontEndBasePage
     {
         /// <summary>

@@ -15,6 +15,7 @@ using FlexCel.XlsAdapter;
 using FlexCel.Report;
 using System.Collections;
 using Lorrerex.WebUtil;
+using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim;
 

@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class GlEmpMappingSetting : FrontEndBasePage
     {
         private const string VsEmp = "vsEmp";

@@ -7,7 +7,6 @@ using Lorrerex.WebUtil;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.Class;
-using Lorrerex.eSolution.Class.Master;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Controls;

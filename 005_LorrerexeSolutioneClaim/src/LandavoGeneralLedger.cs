@@ -19,6 +19,7 @@ using FlexCel.XlsAdapter;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// The key under which this ledger format is selected.
     /// </summary>

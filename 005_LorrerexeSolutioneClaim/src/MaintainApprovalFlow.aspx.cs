@@ -22,10 +22,12 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Data;
+using WebTextEdit = Infragistics.WebUI.WebDataInput.WebTextEdit;
 
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class MaintainApprovalFlow : ApprovalFlowBasePage
     {
         #region Constant Variables

@@ -5,7 +5,6 @@ using System.IO;
 using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.Class.Master;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
 using System.Web;
@@ -22,6 +21,7 @@ using Lorrerex.eSolution.Adapter;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Bank file page bound to the "NGS_DBS" key. It writes one header line, one detail line per
     /// claim and one footer line, each laid out by the TEMPLATE table's column ranges.

@@ -14,8 +14,6 @@ using FlexCel.XlsAdapter;
 
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Data;
-using Lorrerex.eSolution.Adapter.Core;
-using Lorrerex.eSolution.Adapter.Data;
 using Lorrerex.DataUtil;
 
 using Lorrerex.eSolution.eClaim.Core;

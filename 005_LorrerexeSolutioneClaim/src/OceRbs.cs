@@ -5,7 +5,6 @@ using System.IO;
 using Lorrerex.DbUtil;
 using System.Data;
 using Lorrerex.DataUtil;
-using Lorrerex.eSolution.Class.Master;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
 using System.Web;

@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.eClaim
     /// Paging bar for either a DataGrid or a GridView. The page count is kept in the label text and
     /// read back on postbacks, and PageChanged is raised so the host page can rebind.
     /// </summary>
-    public class Pager : UserControl
+    public class Pager : System.Web.UI.UserControl
     {
 
         private int _PageSize = 20;

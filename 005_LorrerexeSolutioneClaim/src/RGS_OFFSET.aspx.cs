@@ -17,6 +17,7 @@ using Lorrerex.eSolution.eClaim.Business;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class RGS_OFFSET : FrontEndBasePage
     {
         #region Privates

@@ -11,7 +11,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.DbUtil;
-using Lorrerex.eSolution.Controls.WebControls;
 using Lorrerex.eSolution;
 using Lorrerex.eSolution.Class;
 using Lorrerex.WebUtil;
@@ -24,6 +23,7 @@ using Lorrerex.eSolution.eClaim.Data.Adapter;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Summary description for RENNEFENGeneralLedger
     /// </summary>

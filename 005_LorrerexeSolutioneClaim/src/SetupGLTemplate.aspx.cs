@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class SetupGLTemplate : FrontEndBasePage
     {
         #region Constant

@@ -14,9 +14,11 @@ using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
+using WebTextEdit = Infragistics.WebUI.WebDataInput.WebTextEdit;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Grid page for claim sub-types. Rows whose code already appears in claim, travel request or
     /// travel request detail records can't be edited or deleted unless

@@ -10,7 +10,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
-using Lorrerex.eSolution.eClaim.SubmitAClaim;
 using Lorrerex.WebUtil;
 using System.Data;
 

@@ -11,6 +11,7 @@ using System.Data;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Shows staff travel for a month or a single week, and rebuilds the range on each postback
     /// from the week dropdown, the current-week checkbox or the month buttons.

@@ -17,6 +17,7 @@ using System.Data.Common;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class TravelExpInput : FrontEndBasePage
     {
         private TravelExpensesProvider _expProvider;

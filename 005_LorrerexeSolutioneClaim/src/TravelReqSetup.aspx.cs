@@ -16,6 +16,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class TravelReqSetup : FrontEndBasePage
     {
         private const string VsId = "VsId";

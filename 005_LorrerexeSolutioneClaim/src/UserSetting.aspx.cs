@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Page for assigning a benefit scheme to each employee, with a department filter, a search
     /// filter and a custom pager.

@@ -14,6 +14,7 @@ using Lorrerex.eSolution.Class;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class UserSettingChild : FrontEndBasePage
     {
         private static int iControlCount = 5; // return minimum 5 level

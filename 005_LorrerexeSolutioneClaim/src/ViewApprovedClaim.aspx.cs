@@ -14,6 +14,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ViewApprovedClaim : BasePage
     {
         private const int TotalAmountCol = 7;

@@ -265,7 +265,7 @@ namespace Lorrerex.eSolution.eClaim
         }
         #endregion
 
-        public static void ClearSession(string[] sSessionName)
+        public static void ClearSession(params string[] sSessionName)
         {
             if (sSessionName.Length > 0)
             {

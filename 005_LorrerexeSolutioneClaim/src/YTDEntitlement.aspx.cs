@@ -11,6 +11,7 @@ using Lorrerex.eSolution.eClaim.Business;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class YTDEntitlement : BasePage
     {
         #region Public, Private Variables

@@ -7,10 +7,10 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.eClaim.Common;
 
 namespace Lorrerex.eSolution.eClaim
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class ucEntitlementRow : UserControlBasePage
     {
         private String _sYtdText;

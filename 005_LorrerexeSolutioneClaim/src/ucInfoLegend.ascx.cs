@@ -6,7 +6,6 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.WebUtil;
-using Lorrerex.eSolution.eClaim.Common;
 
 namespace Lorrerex.eSolution.eClaim
 {

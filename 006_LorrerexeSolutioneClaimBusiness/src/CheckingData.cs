@@ -10,6 +10,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.DataUtil;
 using System.Linq;
 using Lorrerex.eSolution.eClaim.Core;
+using EmpItem = Lorrerex.eSolution.Class.EmpItem;
 
 namespace Lorrerex.eSolution.eClaim.Business
 {

@@ -499,7 +499,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                 strCondition = "REC_ID IN(" + sRecId + ") ";
             }
 
-            iAd.SetAdapter(helper.AssembleSelectCommand(tableInfo.Columns, tableInfo.TableName, strCondition, false),tableInfo);
+            iAd.SetAdapter(helper.AssembleSelectCommand(tableInfo.Columns, tableInfo.TableName, strCondition, false, null),tableInfo);
             var dv = iAd.DS.Tables[0].DefaultView;
 
             var processor = GetProcessor(card);
@@ -544,7 +544,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             //Update query
             var strCondition = "REC_ID IN (" + sRecId + ") ";
 
-            iAd.SetAdapter(helper.AssembleSelectCommand(tableInfo.Columns, "MEDICAL", strCondition, false),tableInfo);
+            iAd.SetAdapter(helper.AssembleSelectCommand(tableInfo.Columns, "MEDICAL", strCondition, false, null),tableInfo);
             var dv = iAd.DS.Tables[0].DefaultView;
 
             var processor = GetProcessor(card);

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim.Business

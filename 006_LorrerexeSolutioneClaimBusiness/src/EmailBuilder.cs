@@ -14,6 +14,7 @@ using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc.Utils;
+using PathUtil = Lorrerex.DataUtil.PathUtil;
 
 namespace Lorrerex.eSolution.eClaim.Business
 {
@@ -838,7 +839,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             {
                 TSDataGrid templateDataGrid = new TSDataGrid();
                 dtTemplate = templateDataGrid.Template_Load(null, PathHelper.AssembleTemplatePath(sTemplateFileName));
-                templateDataGrid.CloseConn();
+                templateDataGrid.SetDispose();
             }
 
 

@@ -1394,7 +1394,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         private void ProcessTemplateWithRunningNo(ref TemplateInfo ti, DataView dvTemplate)
         {
             var runningNumberTemplate = dvTemplate.Table.ToCollection<ControlProperties>().ToArray().Where(
-                m => m.FieldType == ControlTypeEnum.RunningNumber && m.ColNum == 0);
+                m => m.FieldType == ControlTypeEnum.AutoRunningNumber && m.ColNum == 0);
 
             if (runningNumberTemplate.Any())
             {

@@ -480,7 +480,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                 {
                     return DataFormat.GetDoubleFormat(objValue.ToString(), "EXG_RATE", EClaimSession.ExgRateDecimalPoint);
                 }
-                else if (ctrlPty.FieldType == ControlTypeEnum.CHECKBOX)
+                else if (ctrlPty.FieldType == ControlTypeEnum.CheckBox)
                 {
                     return (!string.IsNullOrEmpty(objValue.ToString()) && objValue.ToBoolean()) ? "Yes" : "No";
                 }

@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         private void ProcessTemplateWithRunningNo(ref TemplateInfo ti, DataView dvTemplate)
         {
             var controlProperties = dvTemplate.Table.ToCollection<Core.ControlProperties>().ToArray().Where(
-                                                                          m => m.FieldType == ControlTypeEnum.Label && m.ColNum == 0);
+                                                                          m => m.FieldType == ControlTypeEnum.AutoRunningNumber && m.ColNum == 0);
             if (controlProperties.Any())
             {
                 int iIndex = ti.Columns.IndexOf(controlProperties.First().FieldName);

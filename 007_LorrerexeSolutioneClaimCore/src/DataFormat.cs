@@ -10,7 +10,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// </summary>
         /// <param name="sInput"></param>
         /// <returns></returns>
-        public static string GetDoubleFormat(string sInput, string sColumnName = "", int iDecimalPoint = 0, IFormatProvider iFormatProvider = null)
+        public static string GetDoubleFormat(this string sInput, string sColumnName = "", int iDecimalPoint = 0, IFormatProvider iFormatProvider = null)
         {
             // Every branch assigns this, so no default value is needed; the result is null only if
             // a formatter call returns null.
@@ -47,7 +47,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// <param name="dtInput"></param>
         /// <param name="sFormat">"dd/MM/yyyy" by default</param>
         /// <returns></returns>
-        public static string GetDateTimeFormat(DateTime dtInput, string sFormat = "dd/MM/yyyy")
+        public static string GetDateTimeFormat(this DateTime dtInput, string sFormat = "dd/MM/yyyy")
         {
             // This uses the current culture unless the format string forces the separators.
             return dtInput.ToString(sFormat);

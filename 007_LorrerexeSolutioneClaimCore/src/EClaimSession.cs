@@ -47,6 +47,11 @@ namespace Lorrerex.eSolution.eClaim.Core
             get { return (!string.IsNullOrEmpty(GetString("EnableEntryOfficer")) && Convert.ToBoolean(GetString("EnableEntryOfficer"))); }
             set { SetValue("EnableEntryOfficer", value); }
         }
+        public static bool EntryOfficerOnDegree
+        {
+            get { return (!string.IsNullOrEmpty(GetString("EntryOfficerOnDegree")) && Convert.ToBoolean(GetString("EntryOfficerOnDegree"))); }
+            set { SetValue("EntryOfficerOnDegree", value); }
+        }
         public static bool ShowHelpGuide
         {
             get { return (!string.IsNullOrEmpty(GetString("ShowHelpGuide")) && Convert.ToBoolean(GetString("ShowHelpGuide"))); }

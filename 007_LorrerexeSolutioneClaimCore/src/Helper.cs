@@ -18,7 +18,7 @@ using System.Text;
 namespace Lorrerex.eSolution.eClaim.Core {
     public static class Helper {
         
-        public static string ConvertToHtmlFile(System.Data.DataTable dtData, bool  bIsReceiptStyle = false, bool bIsEmailTemplate = false) {
+        public static string ConvertToHtmlFile(this System.Data.DataTable dtData, bool  bIsReceiptStyle = false, bool bIsEmailTemplate = false) {
             
             string sHeaderKeyWord = bIsReceiptStyle ? "class='xtable' cellspacing='0' cellpadding=0 border='1' width=100%" : "class='box-table-b'";
             string sThClassKeyWord = bIsReceiptStyle ? "c-clm_head" : "c-head";
@@ -877,7 +877,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             System.Data.DataTable dtHrUser = dbConn.dbDataSet.Tables["dtGlUser"];
             return GetSqlQuery(ref dbConn, dtHrUser, ref dnParameter);
         }
-        public static string ConvertDataTableToHTML(System.Data.DataTable dt,string tableclass="") {
+        public static string ConvertDataTableToHTML(this System.Data.DataTable dt,string tableclass="") {
             string html = "<table class='popup_table {0}' border=1 cellspacing=0>";
             
             //add header row

@@ -24,7 +24,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// <summary>
         /// TsList translated to DataTable
         /// </summary>        
-        public static explicit operator DataTable(TsList<T> list)
+        public static implicit operator DataTable(TsList<T> list)
         {
             // The conversion reads the static EnforceKeys, which is shared by every TsList<T> of
             // the same T, and each new list resets it to false.

@@ -6,6 +6,7 @@ namespace Lorrerex.eSolution.eClaim.Core
     public enum VStyleEventType
     {
         Save = 0,
-        Set = 1
+        Set = 1,
+        Get = Save
     }
 }

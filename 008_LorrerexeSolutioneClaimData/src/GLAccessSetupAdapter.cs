@@ -25,8 +25,8 @@ namespace Lorrerex.eSolution.eClaim.Data
             {
                 var sArrResult = sVal.Split('~');
                 // A value without a "~" makes index 1 out of range.
-                dtResult.Add(sArrResult[0].ToDateTime());
-                dtResult.Add(sArrResult[1].ToDateTime());
+                dtResult.Add(Extensionz.ToDateTime(sArrResult[0]));
+                dtResult.Add(Extensionz.ToDateTime(sArrResult[1]));
             }
             return dtResult;
         }

@@ -14,6 +14,8 @@ namespace Lorrerex.eSolution.Adapter
     {
         private readonly string TableName = "AUDITDTL";
 
+        public static AuditDTLAdapter Instance { get { return Singleton<AuditDTLAdapter>.Instance; } }
+
         /// <summary>
         /// Open reads only TRNNO; Id and nId are not used.
         /// </summary>

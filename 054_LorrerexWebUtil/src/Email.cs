@@ -49,8 +49,20 @@ namespace Lorrerex.WebUtil
             this.prm = prm;
         }
 
-        /// <summary>For Send(Parameter).</summary>
-        public Email() { }
+        /// <summary>For Send(Parameter), or Send() after the properties below are set.</summary>
+        public Email() : this(new Parameter()) { }
+
+        public string From { get { return prm.From; } set { prm.From = value; } }
+        public string To { get { return prm.To; } set { prm.To = value; } }
+        public string Cc { get { return prm.CC; } set { prm.CC = value; } }
+        public string Subject { get { return prm.Subject; } set { prm.Subject = value; } }
+        public string Body { get { return prm.Body; } set { prm.Body = value; } }
+        public string MailServerIP { get { return prm.MailServerIP; } set { prm.MailServerIP = value; } }
+        public string MailServerPort { get { return prm.MailServerPort; } set { prm.MailServerPort = value; } }
+        public bool SSL { get { return prm.EnableSSL; } set { prm.EnableSSL = value; } }
+        public bool Authentication { get { return prm.EnableAuthentication; } set { prm.EnableAuthentication = value; } }
+        public string LoginId { get { return prm.LoginId; } set { prm.LoginId = value; } }
+        public string Password { get { return prm.LoginPwd; } set { prm.LoginPwd = value; } }
 
         public Email(string sMailServerIP, string sPort, string sTo, string sFrom, string sCc, string sSubject, string sBody, bool bAuthentication, string sLoginId, string sPassword)
             : this(new Parameter { MailServerIP = sMailServerIP, MailServerPort = sPort, To = sTo, From = sFrom, CC = sCc, Subject = sSubject, Body = sBody, EnableAuthentication = bAuthentication, LoginId = sLoginId, LoginPwd = sPassword })

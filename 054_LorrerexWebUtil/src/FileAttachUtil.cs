@@ -38,5 +38,28 @@ namespace Lorrerex.WebUtil
                 return null;
             }
         }
+
+        /// <summary>
+        /// Zips sFile into the archive sZipFile under sPassword (an existing archive is kept unless
+        /// bOverwrite). False when the archive cannot be written.
+        /// </summary>
+        public static bool Upload(string sFile, string sZipFile, string sPassword, bool bOverwrite)
+        {
+            if (!bOverwrite && File.Exists(sZipFile)) return false;
+            try
+            {
+                using (ZipFile zip = new ZipFile())
+                {
+                    zip.Password = sPassword;
+                    zip.AddFile(sFile, string.Empty);
+                    zip.Save(sZipFile);
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }

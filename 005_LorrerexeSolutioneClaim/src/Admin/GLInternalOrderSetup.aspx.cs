@@ -16,6 +16,7 @@ using Lorrerex.eSolution.eClaim.Business;
 
 namespace Lorrerex.eSolution.eClaim.Admin
 {
+    using Lorrerex.eSolution.eClaim.Core;
     /// <summary>
     /// Admin page mapping internal orders to a GL account and cost centre in a paged grid, filtered
     /// by the session's GL company code.

@@ -1,3 +1,4 @@
+using Lorrerex.eSolution.Class;
 namespace Lorrerex.eSolution.eClaim.Report
 {
     using System;
@@ -6,7 +7,6 @@ namespace Lorrerex.eSolution.eClaim.Report
     using FlexCel.Core;
     using FlexCel.Report;
     using Lorrerex.eSolution.eClaim.Core;
-    using Lorrerex.eSolution.Class;
     using FlexCel.XlsAdapter;
     using System.Web;
     using Lorrerex.eSolution.Adapter;

@@ -19,6 +19,7 @@ using Lorrerex.DataUtil;
 
 namespace Lorrerex.eSolution.eClaim.Report
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public class ReportForStandardFlexCel : BasePage
     {
         private const string VsEmployee = "VsEmployee";

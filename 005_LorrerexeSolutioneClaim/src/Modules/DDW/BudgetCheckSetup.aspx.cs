@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
-using Lorrerex.eSolution.ResourceManager;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;

@@ -12,6 +12,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim.Modules.DDW
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class DebitCreditGlAccCodeSetup : FrontEndBasePage
     {
         /// <summary>

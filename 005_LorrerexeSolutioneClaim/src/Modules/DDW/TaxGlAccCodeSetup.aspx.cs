@@ -6,7 +6,6 @@ using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Core.DataObject;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.eClaim.Data.Adapter;
-using Lorrerex.eSolution.ResourceManager;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
 using Lorrerex.WebUtil;

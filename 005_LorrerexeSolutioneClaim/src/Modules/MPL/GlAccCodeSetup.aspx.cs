@@ -11,6 +11,7 @@ using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim.Modules.MPL
 {
+    using Lorrerex.eSolution.eClaim.Core;
     public partial class GlAccCodeSetup : FrontEndBasePage
     {
         private const string VsMed = "vsMed";

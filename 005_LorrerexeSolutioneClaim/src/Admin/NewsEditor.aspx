@@ -1,0 +1,12 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.Admin.NewsEditor" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<textarea id="ftxtNews" runat="server"></textarea>
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ChangePassword" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<asp:TextBox ID="txtOldPassword" runat="server" />
+<asp:TextBox ID="txtNewPassword" runat="server" />
+<asp:TextBox ID="txtNewPassword2" runat="server" />
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ClaimImport" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:HiddenField ID="hidFilePath" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<asp:Label ID="lblTitle" runat="server" />
+<table id="tbUpload" runat="server"><tr><td></td></tr></table>
+<asp:FileUpload ID="txtUpload" runat="server" />
+<asp:Button ID="btnUpload" runat="server" OnClick="btnUpload_Click" />
+<table id="tbImport" runat="server"><tr><td></td></tr></table>
+<asp:Button ID="btnImport" runat="server" OnClick="btnImport_Click" />
+<asp:Label ID="lblErrorMsg" runat="server" />
+<div id="divPreview" runat="server"></div>
+</form>
+</body>
+</html>

@@ -1,0 +1,36 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.CurrentApprovalFlow" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<input type="hidden" id="hidFilePath" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<div id="divTop" runat="server"></div>
+<asp:DropDownList ID="ddlFlowGroup" runat="server" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlQuery" runat="server" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnUpload" runat="server" OnClick="btnUpload_Click" />
+<div id="divAnchor" runat="server"></div>
+<asp:CheckBox ID="chkDuplicate" runat="server" OnCheckedChanged="chkDuplicate_CheckedChanged" AutoPostBack="true" />
+<asp:TextBox ID="txtFilter" runat="server" />
+<asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:TextBox ID="txtSearch" runat="server" />
+<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:GridView ID="gvApproval" runat="server" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" />
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<div id="divBottom" runat="server"></div>
+<div id="divUploadData" runat="server"></div>
+<input type="file" id="UploadFile" runat="server" />
+<asp:Button ID="btnUploadFile" runat="server" OnClick="btnUploadFile_Click" />
+<asp:Button ID="btnBack" runat="server" OnClick="btnBack_Click" />
+<asp:Button ID="btnPreviewData" runat="server" OnClick="btnPreviewData_Click" />
+<div id="divSaveData" runat="server"></div>
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<div id="divPreviewData" runat="server"></div>
+<asp:DataGrid ID="dtgPreview" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,31 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ClaimList" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="../Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<table><tr><td id="tdEntryOfficer" runat="server"></td></tr></table>
+<asp:DropDownList ID="ddlEmpNo" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" />
+<asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:TextBox ID="txtSearch" runat="server" />
+<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" />
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnSubmitDraft" runat="server" OnClick="btnSubmitDraft_Click" />
+<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSPopupPanel ID="pPopup" runat="server" />
+<asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+</form>
+</body>
+</html>

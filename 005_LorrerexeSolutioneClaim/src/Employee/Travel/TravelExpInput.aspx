@@ -1,0 +1,38 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.TravelExpInput" %>
+<%@ Register TagPrefix="ec" Namespace="Lorrerex.eSolution.eClaim.Core" Assembly="Lorrerex.eSolution.eClaim.Core" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<input type="hidden" id="hidValue" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<div id="accordion" runat="server"></div>
+<asp:DropDownList ID="ddlTravelReq" runat="server" OnSelectedIndexChanged="ddlTravelReq_SelectedIndexChanged" AutoPostBack="true" />
+<asp:TextBox ID="txtSearchTrvReq" runat="server" />
+<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<table id="tblTravelRequestDetail" runat="server"><tr><td></td></tr></table>
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
+<lx:TSButton ID="btnCopy" runat="server" OnClick="btnCopy_Click" />
+<asp:PlaceHolder ID="phTravelRequestDetail" runat="server" />
+<div id="divInput" runat="server"></div>
+<div id="spMultiple1" runat="server"></div>
+<div id="spMultiple2" runat="server"></div>
+<div id="lblMultipleTrvExpNo" runat="server"></div>
+<asp:Label ID="lblTransNo" runat="server" />
+<ec:VStyleHolder ID="vExpenses" runat="server" />
+<asp:Label ID="lblTotal" runat="server" />
+<div id="divButton" runat="server"></div>
+<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnSaveExpenses" runat="server" OnClick="btnSaveExpenses_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<asp:Button ID="btnAddRowData" runat="server" OnClick="btnAddRowData_Click" />
+<asp:TextBox ID="txtReason" runat="server" />
+<table><tr id="Tr1" runat="server"><td></td></tr></table>
+<lx:TSButton ID="btnSave" runat="server" />
+<lx:TSButton ID="btnClose" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,24 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.TravelRequestInput" %>
+<%@ Register TagPrefix="ec" Namespace="Lorrerex.eSolution.eClaim.Core" Assembly="Lorrerex.eSolution.eClaim.Core" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation2" runat="server" />
+<input type="hidden" id="hdnSubCode" runat="server" />
+<input type="hidden" id="hidValue" runat="server" />
+<div id="accordionHeader" runat="server"></div>
+<ec:ClmHtmlTableControls ID="vHtmlControls" runat="server" />
+<ec:VStyleHolder ID="vExpenses" runat="server" />
+<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<asp:Button ID="btnAddRowData" runat="server" OnClick="btnAddRowData_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<asp:TextBox ID="txtReason" runat="server" />
+<table><tr id="Tr1" runat="server"><td></td></tr></table>
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnClose" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,10 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.EntryOfficerSelectEmp" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:DropDownList ID="ddlEntryEmpNo" runat="server" />
+<lx:TSButton ID="btnProceedEntryOfficer" runat="server" OnClick="btnProceedEntryOfficer_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.GLAccessSetup" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<input type="hidden" id="hidPath" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+</form>
+</body>
+</html>

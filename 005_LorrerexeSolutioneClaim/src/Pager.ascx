@@ -1,0 +1,8 @@
+<%@ Control Language="C#" Inherits="Lorrerex.eSolution.eClaim.Pager" %>
+<asp:DropDownList ID="ddlPageNumber" runat="server" OnSelectedIndexChanged="ddlPageNumber_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblShowRecords" runat="server" />
+<asp:LinkButton ID="lnkFirstPage" runat="server" />
+<asp:LinkButton ID="lnkPreviousPage" runat="server" />
+<asp:LinkButton ID="lnkNextPage" runat="server" />
+<asp:LinkButton ID="lnkLastPage" runat="server" />
+<asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />

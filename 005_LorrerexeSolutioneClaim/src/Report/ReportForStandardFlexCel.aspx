@@ -1,0 +1,71 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.Report.ReportForStandardFlexCel" %>
+<%@ Register TagPrefix="uc" TagName="MultiSelectDropDownList" Src="~/Controls/MultiSelectDropDownList.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="Form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<input type="hidden" id="TokenValue" runat="server" />
+<asp:Panel ID="pnlReport" runat="server" />
+<asp:DropDownList ID="ddlRptType" runat="server" />
+<table><tr id="trCompany" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlCompany" runat="server" />
+<uc:MultiSelectDropDownList ID="ucCompany" runat="server" />
+<table><tr id="trDepartment" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlDepartment" runat="server" />
+<uc:MultiSelectDropDownList ID="ucDepartment" runat="server" />
+<table><tr id="trCostCentre" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlCostCentre" runat="server" />
+<uc:MultiSelectDropDownList ID="ucCostCentre" runat="server" />
+<table><tr id="trSection" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlSection" runat="server" />
+<uc:MultiSelectDropDownList ID="ucSection" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" />
+<uc:MultiSelectDropDownList ID="ucEmployee" runat="server" />
+<table><tr id="trClaimCode" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlClaimCode" runat="server" />
+<uc:MultiSelectDropDownList ID="ucClaimCode" runat="server" />
+<table><tr id="trSubClaim" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlSubClaim" runat="server" />
+<uc:MultiSelectDropDownList ID="ucSubClaim" runat="server" />
+<table><tr><td id="tdBaseOnDate" runat="server"></td></tr></table>
+<asp:DropDownList ID="ddlDate" runat="server" />
+<table><tr id="trCurrentMonth" runat="server"><td></td></tr></table>
+<asp:RadioButton ID="rdbCurrentMonth" runat="server" />
+<table><tr id="trCurrentPrevMth" runat="server"><td></td></tr></table>
+<asp:RadioButton ID="rdbCurrentPrevMth" runat="server" />
+<table><tr id="trDateRange" runat="server"><td></td></tr></table>
+<asp:RadioButton ID="rdbDateRange" runat="server" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<table><tr id="trPayrollPeriod" runat="server"><td></td></tr></table>
+<asp:RadioButton ID="rdbPayrollPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlCycle" runat="server" />
+<asp:RadioButton ID="chkValrobexPendingReimbursed" runat="server" />
+<table><tr id="trGiroDate" runat="server"><td></td></tr></table>
+<lx:WebDateChooser ID="wdcGiroDate" runat="server" />
+<table><tr id="trEntYear" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlEntYear" runat="server" />
+<table><tr id="trCutOffDateField" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlCutOffDateField" runat="server" />
+<table><tr id="trDestination" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlDestination" runat="server" />
+<table><tr id="trTravelType" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlTravelType" runat="server" />
+<table><tr id="trFlowGroup" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlFlowGroup" runat="server" />
+<table><tr id="trFlowQuery" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlFlowQuery" runat="server" />
+<table><tr id="trStatus" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<table><tr id="trCat" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlReportCat" runat="server" />
+<asp:DropDownList ID="ddlRptFormat" runat="server" />
+<asp:DropDownList ID="ddlSortBy" runat="server" />
+<lx:TSButton ID="btnPreviewReport" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,31 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ApproveGroup" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="../Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<input type="hidden" id="hidLoginEmp" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<asp:Label ID="lblRole" runat="server" />
+<asp:DropDownList ID="ddlRole" runat="server" OnSelectedIndexChanged="ddlRole_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlYearFilter" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:DropDownList ID="ddlClaimType" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" />
+<asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:TextBox ID="txtSearch" runat="server" />
+<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" />
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+<lx:TSButton ID="btnEditClaim" runat="server" />
+<lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />
+<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSPopupPanel ID="pPopup" runat="server" />
+<asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<asp:HiddenField ID="txtSelectedId" runat="server" />
+</form>
+</body>
+</html>

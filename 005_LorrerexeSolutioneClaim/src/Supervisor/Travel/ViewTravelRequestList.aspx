@@ -1,0 +1,28 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ViewTravelRequestList" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="../../Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../../ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<asp:HiddenField ID="hidValue" runat="server" />
+<asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
+<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlEmpNo" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" />
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnSubmitDraft" runat="server" OnClick="btnSubmitDraft_Click" />
+<lx:TSPopupPanel ID="pPopup" runat="server" />
+<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.YTDEntitlement" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<table id="tbControl" runat="server"><tr><td></td></tr></table>
+<table><tr><td id="tdClaimCode" runat="server"></td></tr></table>
+<asp:DropDownList ID="ddlClaimCode" runat="server" OnOnSelectedIndexChanged="ddlClaimCode_OnSelectedIndexChanged" />
+<table><tr><td id="tdEmp" runat="server"></td></tr></table>
+<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" />
+<table id="tbSub" runat="server"><tr><td></td></tr></table>
+<asp:GridView ID="gvSubEntitlement" runat="server" OnRowDataBound="gvSubEntitlement_RowDataBound" />
+</form>
+</body>
+</html>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Lorrerex.eSolution.eClaim.ucCalvovelTravel" %>
+<lx:WebCurrencyEdit ID="wceEstimateCost" runat="server" />

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Lorrerex.eSolution.eClaim.ucEntryNavigation" %>
+<asp:Literal ID="liTmp" runat="server" />

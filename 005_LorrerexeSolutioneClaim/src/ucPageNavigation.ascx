@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Lorrerex.eSolution.eClaim.ucPageNavigation" %>
+<asp:Literal ID="li" runat="server" />
