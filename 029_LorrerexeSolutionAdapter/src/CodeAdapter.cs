@@ -1140,6 +1140,13 @@ namespace Lorrerex.eSolution.Adapter
             return bRst;
         }
 
+        /// <summary>As GetCodeLinkByEmployee, over the employees not terminated only.</summary>
+        public bool GetActiveCodeLinkByEmployee(ref DbConnect DbConn, string sTblName, string category
+            , string sUserAdminQuery, string sColNameInEmployee)
+        {
+            return GetCodeLinkByEmployee(ref DbConn, sTblName, category, (string.IsNullOrEmpty(sUserAdminQuery) ? "" : "(" + sUserAdminQuery + ") and ") + "TERMINATION_DATE is null", sColNameInEmployee);
+        }
+
         public bool GetSectionCode(ref DbConnect DbConn, string sTblName, bool bOrderByDesc, string sFromDept, string sToDept)
         {
             Dictionary<string, object> dParams = new Dictionary<string, object>();

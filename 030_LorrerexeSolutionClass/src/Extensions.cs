@@ -12,6 +12,12 @@ namespace Lorrerex.eSolution.Class
 {
     public static class Extensions
     {
+        /// <summary>The value as text, empty for null or DBNull.</summary>
+        public static string MyNull(object value)
+        {
+            return value == null || value == DBNull.Value ? "" : value.ToString();
+        }
+
 
         public static SQLBuilder<TModel> OrderBy<TModel>(this SQLBuilder<TModel> builder, Expression<Func<TModel, object>> expression)
         {

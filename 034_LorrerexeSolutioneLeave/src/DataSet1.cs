@@ -13,7 +13,7 @@ namespace Lorrerex.eSolution.eLeave
             foreach (string name in new[] { "code", "employee", "employee2", "empccgrp", "empleave", "leav_trx", "leav_trx2" })
                 Tables.Add(name);
             // The leave days under each application (the grids' second band).
-            Relations.Add("empleaveleav_trx", empleave.Columns.Add("AUTOINC", typeof(long)), leav_trx.Columns.Add("ID", typeof(long)), false);
+            Relations.Add("empleaveleav_trx", empleave.Columns.Add("AUTOINC", typeof(int)), leav_trx.Columns.Add("ID", typeof(int)), false);
         }
 
         public DataTable code { get { return Tables["code"]; } }

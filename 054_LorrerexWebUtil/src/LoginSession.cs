@@ -3448,6 +3448,15 @@ namespace Lorrerex.WebUtil
                 }
             }
         }
+        public static string AccSetActDep
+        {
+            get
+            {
+                if ((HttpContext.Current.Session[SessionName] != null) && (HttpContext.Current.Session[SessionName].ToString() != ""))
+                    return ((LoginToken)HttpContext.Current.Session[SessionName]).AccSetActDep;
+                else return "";
+            }
+        }
         public static string SectAccSetup
         {
             get

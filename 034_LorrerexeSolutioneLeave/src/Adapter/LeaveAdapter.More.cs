@@ -15,6 +15,14 @@ namespace Lorrerex.eSolution.eLeave.Adapter
     {
         protected ParameterAdapter adpParameter = new ParameterAdapter();
 
+        /// <summary>
+        /// Run before the calendar's statements. No caller or setting names a limit to set, so the statements
+        /// run unlimited.
+        /// </summary>
+        public void SetStatementLimit(ref DbConnect DbConn)
+        {
+        }
+
         /// <summary>Query numbers of OpenTableLeaveSet by what they list.</summary>
         public enum LeaveSetCol { LeaveYear = 4 }
 

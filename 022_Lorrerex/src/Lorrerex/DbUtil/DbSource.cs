@@ -26,6 +26,12 @@ namespace Lorrerex.DbUtil
         public const int ADS_OLEDB = 2;
     }
 
+    /// <summary>The SQL Server source by the name the access setup page uses.</summary>
+    public static class DatabaseType
+    {
+        public const int SQLServer = DBSource.MSSQL;
+    }
+
     /// <summary>
     /// The same values by the names the grid helpers use.
     /// </summary>

@@ -1,0 +1,21 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.PView" %>
+<%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
+<table id="tblBody" runat="server"></table>
+<asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" />
+<asp:Button ID="btnEncryptPayslip" runat="server" Text="EncryptPayslip" />
+<asp:TextBox ID="txtFilter" runat="server" />
+<asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" />
+<lx:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
+<asp:FileUpload ID="fuFile" runat="server" />
+<asp:HyperLink ID="valAttachment1" runat="server" />
+<asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
+<asp:CheckBox ID="chkAll" runat="server" OnCheckedChanged="chkAll_CheckedChanged" AutoPostBack="true" />
+<asp:Button ID="btnSendEmailPwd" runat="server" Text="SendEmailPwd" OnClick="btnSendEmailPwd_Click" />
+</form>
+</body>
+</html>

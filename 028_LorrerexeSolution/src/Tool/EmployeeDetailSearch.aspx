@@ -1,0 +1,51 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.Tool.EmployeeDetailSearch" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" />
+<table><tr id="trDetailsSearch" runat="server"><td></td></tr></table>
+<asp:HiddenField ID="hidCallCodeControl" runat="server" />
+<asp:Panel ID="pnlSmartSearch" runat="server" />
+<asp:DropDownList ID="ddlSearchBy" runat="server" />
+<asp:TextBox ID="txtKeyWord" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<asp:Panel ID="pnlAdvacedSearch" runat="server" />
+<table><tr id="trDatabase" runat="server"><td></td></tr></table>
+<asp:Label ID="lblDatabase" runat="server" />
+<asp:DropDownList ID="ddlDatabase" runat="server" OnSelectedIndexChanged="ddlDatabase_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trCodeFilter" runat="server"><td></td></tr></table>
+<asp:Label ID="lbl" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblFilterBy" runat="server" />
+<asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" />
+<asp:UpdatePanel ID="upnlGrid" runat="server" />
+<asp:Label ID="lblHeadEmpNo" runat="server" />
+<asp:Label ID="lblHeadEmpName" runat="server" />
+<table><tr><td id="tdEmpAlias" runat="server"></td></tr></table>
+<asp:Label ID="lblHeadEmpAlias" runat="server" />
+<table><tr><td id="tdEmpIc" runat="server"></td></tr></table>
+<asp:Label ID="lblHeadEmpIC" runat="server" />
+<table><tr><td id="tdOcu" runat="server"></td></tr></table>
+<asp:Label ID="lblHeadOcu" runat="server" />
+<table><tr><td id="tdJobGrade" runat="server"></td></tr></table>
+<asp:Label ID="lblHeadJobGrade" runat="server" />
+<table><tr><td id="tdHirdDate" runat="server"></td></tr></table>
+<asp:Label ID="lblHeadHiredDate" runat="server" />
+<asp:DataGrid ID="grdEmployees" runat="server" OnItemDataBound="grdEmployees_ItemDataBound" />
+<asp:Label ID="lblTotal" runat="server" />
+<asp:Label ID="valRecordMsg" runat="server" />
+<asp:Label ID="lblPageSize" runat="server" />
+<asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnFirst" runat="server" Text="First" OnClick="btnFirst_Click" />
+<asp:Button ID="btnPrevious" runat="server" Text="Previous" OnClick="btnPrevious_Click" />
+<asp:Label ID="lblPage" runat="server" />
+<asp:DropDownList ID="ddlPageIndex" runat="server" OnSelectedIndexChanged="ddlPageIndex_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblOf" runat="server" />
+<asp:Label ID="valPageCount" runat="server" />
+<asp:Button ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />
+<asp:Button ID="btnLast" runat="server" Text="Last" OnClick="btnLast_Click" />
+</form>
+</body>
+</html>

@@ -1,0 +1,30 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.Tool.EmployeeSearch" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:Literal ID="litCode" runat="server" />
+<asp:Literal ID="litValue" runat="server" />
+<asp:Label ID="Label1" runat="server" />
+<asp:TextBox ID="txtEmpNo" runat="server" />
+<asp:Label ID="Label3" runat="server" />
+<asp:TextBox ID="txtICNo" runat="server" />
+<asp:Literal ID="litRptParam" runat="server" />
+<asp:Label ID="Label2" runat="server" />
+<asp:TextBox ID="txtFirstName" runat="server" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
+<input type="button" id="btnClose" runat="server" />
+<table><tr id="trAdvancedSearch" runat="server"><td></td></tr></table>
+<asp:Label ID="lblFilterBy" runat="server" />
+<asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DataGrid ID="grdEmployees" runat="server" AutoGenerateColumns="false" DataKeyField="EMP_NO" AllowPaging="true" OnItemDataBound="grdEmployees_ItemDataBound" OnPageIndexChanged="grdEmployees_PageIndexChanged" OnSortCommand="grdEmployees_SortCommand"><Columns>
+<asp:BoundColumn DataField="EMP_NO" HeaderText="Emp No" />
+<asp:TemplateColumn HeaderText="Name"><ItemTemplate><asp:LinkButton ID="lnkFullName" runat="server" CommandName="Click" Text='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn DataField="NEW_IC" HeaderText="IC No" />
+<asp:BoundColumn DataField="DEPARTMENT_CODE" HeaderText="Department" />
+<asp:BoundColumn DataField="EMP_ALIAS" HeaderText="Alias" Visible="false" />
+</Columns></asp:DataGrid>
+</form>
+</body>
+</html>

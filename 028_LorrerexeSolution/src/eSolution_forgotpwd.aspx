@@ -1,0 +1,28 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.ForgotPwd" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:Label ID="lblTitle" runat="server" />
+<asp:Label ID="lblMsg2" runat="server" />
+<table><tr id="ID" runat="server"><td></td></tr></table>
+<asp:Label ID="lblEmpNo" runat="server" />
+<asp:TextBox ID="txtLoginId" runat="server" />
+<asp:HiddenField ID="txtEmpNo" runat="server" />
+<table><tr id="trIcNo" runat="server"><td></td></tr></table>
+<asp:Label ID="lblIcNo" runat="server" />
+<asp:TextBox ID="txtIcNo" runat="server" />
+<table><tr id="trPwdType" runat="server"><td></td></tr></table>
+<asp:Label ID="lblPwdType" runat="server" />
+<asp:DropDownList ID="ddlPwdType" runat="server" />
+<asp:Label ID="lblMsg3" runat="server" />
+<asp:Label ID="lblMsg" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
+<asp:Label ID="lblResult" runat="server" />
+<asp:HiddenField ID="hidEmpType" runat="server" />
+<asp:HiddenField ID="hidCompany" runat="server" />
+<asp:HiddenField ID="hidNRIC" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" />
+</form>
+</body>
+</html>

@@ -1,0 +1,30 @@
+using System.Data;
+using System.Linq;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.Adapter;
+using Xunit;
+
+namespace Lorrerex.Tests.eSolution
+{
+    /// <summary>Access setup's department list when it is limited to active departments (AccSetActDep).</summary>
+    public class AccessSetupTests
+    {
+        [Fact]
+        public void ActiveDepartmentsLeaveOutThoseOfTerminatedEmployeesOnly()
+        {
+            using (var data = new ESolutionDb())
+            {
+                DbConnect db = data.Open();
+                Assert.True(db.ExecuteNonQuery("insert into CODE (CATEGORY, CODE, [DESC]) values ('DEP', 'ADMIN', 'Admin'), ('DEP', 'OLD', 'Closed'), ('DEP', 'NONE', 'Empty');" +
+                    "insert into EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, TERMINATION_DATE) values ('E009', 'Gone', 'OLD', '2020-01-31')", false), db.ErrMsg);
+                var adapter = new CodeAdapter();
+
+                Assert.True(adapter.GetActiveCodeLinkByEmployee(ref db, "active", "DEP", "", "DEPARTMENT_CODE"), adapter.ErrMsg);
+                Assert.True(adapter.GetCodeLinkByEmployee(ref db, "all", "DEP", "", "DEPARTMENT_CODE"), adapter.ErrMsg);
+                Assert.Equal(new[] { "ADMIN" }, db.dbDataSet.Tables["active"].Rows.Cast<DataRow>().Select(r => r["CODE"].ToString().Trim()));
+                Assert.Equal(new[] { "ADMIN", "OLD" }, db.dbDataSet.Tables["all"].Rows.Cast<DataRow>().Select(r => r["CODE"].ToString().Trim()));
+                db.CloseConnection();
+            }
+        }
+    }
+}
