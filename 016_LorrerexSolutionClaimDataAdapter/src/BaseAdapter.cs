@@ -21,6 +21,19 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
         public override string TableName { get; set; }
 
+        /// <summary>
+        /// The claim params name no child (new ChildItem()): the child is the table's detail table
+        /// (TABLE_DTL), whose LINK_ID holds the parent's ID; parents without details stay listed.
+        /// </summary>
+        public override void JoinTableWithChild(Lorrerex.Shared.Interfaces.IParam iparam)
+        {
+            var param = (Lorrerex.Solution.Shared.Params.BaseParam)iparam;
+            if (string.IsNullOrEmpty(param.Child.TableName))
+                param.Child = new Lorrerex.Solution.Shared.Items.ChildItem { TableName = TableName.Trim().Split(' ')[0] + "_DTL", ParentField = "ID", ChildField = "LINK_ID" };
+            if (param.JoinType == Lorrerex.Solution.Shared.Params.BaseParam.JoinTypes.Default) param.JoinType = Lorrerex.Solution.Shared.Params.BaseParam.JoinTypes.Left;
+            base.JoinTableWithChild(iparam);
+        }
+
         public DataTable Open(string query, string tableName, Dictionary<string, object> conditions)
         {
             return DbHelper.OpenTable(query, tableName, conditions);

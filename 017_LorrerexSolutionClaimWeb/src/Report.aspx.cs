@@ -12,13 +12,10 @@ using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Exceptions;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Business.ConfigurationManagers.Section;
 
 namespace Lorrerex.Solution.Claim.Web
 {

@@ -3,16 +3,8 @@ using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core;
-using Lorrerex.Solution.Claim.Web.Core.Caches;
-using Lorrerex.Solution.Claim.Web.Core.Controllers;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
-using Lorrerex.Solution.Claim.Web.Core.Xmls;
-using Lorrerex.Solution.Web.Base.Counters;
-using Lorrerex.Solution.Web.Base.Messages;
-using Lorrerex.Solution.Web.Base.Reports;
-using Lorrerex.Shared.Dynamics;
 using Lorrerex.Web.Misc;
-using Lorrerex.Web.Misc.HtmlToOpenXml.WebForms;
 using Lorrerex.Web.Misc.MsgBoxs;
 using System;
 using System.Data;
@@ -24,12 +16,8 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Solution.Shared.Reports;
-using Lorrerex.Shared.Resource;
-using Lorrerex.Web.Controls.DynamicFields;
-using Lorrerex.Solution.Web.Base.Excels;
-using Lorrerex.Web.Misc.HtmlToOpenXml;
-using Lorrerex.Solution.Claim.Web.Core.Models;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource.Messages;
 
 namespace Lorrerex.Solution.Claim.Web
 {

@@ -108,6 +108,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
 
         #region Querys
         public CodeQuerys Query = new CodeQuerys();
+        // The shared CODE query builder reads the base Query: both name the same filters.
+        public CodeParam() { base.Query = Query; }
         #endregion
 
         #region Scheme

@@ -8,7 +8,6 @@ using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Web.Core;
-using Lorrerex.Solution.Claim.Web.Core.Dal.Sql;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {

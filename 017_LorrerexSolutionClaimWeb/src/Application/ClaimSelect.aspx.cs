@@ -13,7 +13,7 @@ using Lorrerex.Solution.Claim.Business.Validate;
 using Lorrerex.Shared.Items;
 
 using Lorrerex.Misc.Utils;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 
 using Lorrerex.Web.Misc.MsgBoxs;
 

@@ -1,4 +1,3 @@
-using Lorrerex.Data.Default;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Handlers;
@@ -13,7 +12,6 @@ using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using Lorrerex.Solution.Shared.Repositories;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Base.Controls;
@@ -30,7 +28,7 @@ using System.Web.Services;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {
-    public partial class ClaimViewApproved : BasePage
+    public partial class ClaimViewApproved : Core.BasePage
     {
         #region Property
 

@@ -8,9 +8,7 @@ using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Vos;
 using Lorrerex.Solution.Claim.Web.Base.Core;
-using Lorrerex.Solution.Shared.Utils.Converter;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
@@ -18,7 +16,7 @@ using Lorrerex.Solution.Claim.Web.Core.Utils;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {
-    public partial class GetGstPercent : BasePage
+    public partial class GetGstPercent : Core.BasePage
     {
         /// <summary>
         /// Stops the request before any page work when there is no session or no sign-in token, so

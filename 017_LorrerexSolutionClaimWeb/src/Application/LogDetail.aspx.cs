@@ -2,17 +2,13 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.Solution.Claim.Business.Exceptions;
 using Lorrerex.Solution.Claim.Core;
-using Lorrerex.Solution.Claim.Web.Base.Base;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Web.Controls;
 using System.Data;
-using Lorrerex.Shared.Utils;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Util;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {

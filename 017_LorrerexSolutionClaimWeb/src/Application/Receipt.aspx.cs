@@ -16,7 +16,7 @@ using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
 
 using Lorrerex.Misc.Utils;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 
 using Lorrerex.Web.Misc.MsgBoxs;
 

@@ -22,8 +22,7 @@ using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Extensions;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Claim.Web.Application

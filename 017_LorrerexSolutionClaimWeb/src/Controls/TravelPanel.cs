@@ -14,7 +14,7 @@ using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core.Utils;

@@ -26,6 +26,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.Web.Controls;
+using BaseHandler = Lorrerex.Solution.Claim.Business.Handlers.BaseHandler;
 namespace Lorrerex.Solution.Claim.Web.Core
 {
     public class BasePage : Lorrerex.Solution.Web.Base.BasePage

@@ -8,16 +8,11 @@ using System.Web.UI.WebControls.WebParts;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Business.Validators;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Core.Args;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Query;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
-using Lorrerex.Solution.Shared.Def;
-using Lorrerex.Solution.Shared.Utils;
 using Lorrerex.Web.Controls;
 
 namespace Lorrerex.Solution.Claim.Web.Highlight

@@ -8,16 +8,11 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using Lorrerex.DbUtil.ValueItems;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Business.Validators;
-using Lorrerex.Solution.Claim.Core.Args;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
-using Lorrerex.Shared.Misc;
-using Lorrerex.Shared.Def;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.Claim.Web.Report

@@ -1,5 +1,4 @@
 using Lorrerex.Solution.Claim.Business.Reports;
-using Lorrerex.Solution.Web.Base.Reports;
 
 namespace Lorrerex.Solution.Claim.Web.Reports
 {

@@ -14,7 +14,6 @@ using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
-using Lorrerex.Solution.Claim.Web.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Misc;

@@ -4,8 +4,6 @@ using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.ExceptionHandling;
-using Lorrerex.Shared.Operators;
 using Lorrerex.Shared.Items;
 
 using Lorrerex.Solution.Claim.Core;
@@ -15,7 +13,6 @@ using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
 
-using Lorrerex.Web.Misc.Navigators;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 using System.Data;

@@ -24,7 +24,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Web.Core;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Web.Utils;
 
 #endregion
 

@@ -9,7 +9,6 @@ using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Web.Base;
-using Lorrerex.Web.Misc.UiClientAssist;
 
 
 #endregion
@@ -17,7 +16,7 @@ using Lorrerex.Web.Misc.UiClientAssist;
 namespace Lorrerex.Solution.Claim.Web.Setup
 {
     [Role("admin")]
-    public partial class MileageSetup : BasePage
+    public partial class MileageSetup : Core.BasePage
     {
         #region ========== 事件 ==========
 

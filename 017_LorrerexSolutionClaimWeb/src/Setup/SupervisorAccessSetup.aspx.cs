@@ -8,20 +8,15 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
 using Lorrerex.DbUtil;
-using Lorrerex.DbUtil.Query;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.ExceptionHandling;
-using Lorrerex.Shared.Constants;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Operators;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Misc.Navigators;
 using Lorrerex.Solution.Claim.Business.Managers;
 
 using Lorrerex.Web.Misc.MsgBoxs;

@@ -11,7 +11,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Claim.Business;
 using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core;
@@ -19,7 +19,7 @@ using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Items.Service;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using Lorrerex.Solution.Shared.Resource;
+using static Lorrerex.Solution.Shared.Resource;
 using Lorrerex.Solution.Claim.Web.Base;
 using Lorrerex.Misc;
 

@@ -12,9 +12,8 @@ using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items.Service;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Controls;
-using Lorrerex.Solution.Web.Controls.Rw.Util;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Items;
@@ -27,7 +26,6 @@ using System.Linq;
 using Lorrerex.Solution.Web.Controls;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Notify;
-using Lorrerex.Misc.Exceptions;
 using System.Web.Services;
 using Lorrerex.Shared.Items;
 

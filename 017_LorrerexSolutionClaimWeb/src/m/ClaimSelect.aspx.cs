@@ -13,24 +13,15 @@ using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Entities.Claim;
 using Keys = Lorrerex.Solution.Claim.Core.Resource.Key;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Claim.Business.Controls.Repeater;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Solution.Claim.Business.Managers.Admin;
-using Lorrerex.Solution.Claim.Business.Managers.Report;
 using Ionic.Zip;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Shared.Managers;
 using Lorrerex.Solution.Claim.Core.Utils;
-using Lorrerex.Solution.Claim.Core.Resource;
-using Lorrerex.Solution.Claim.Core.Entities.Json.ClaimByCase;
-using Lorrerex.Solution.Claim.Business.Handlers.Json.ClaimByCase;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Values;
 using Lorrerex.Solution.Claim.Business.Validate;
-using Lorrerex.Misc.Exceptions;
 
 #endregion
 

@@ -10,7 +10,6 @@ using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 
 using Lorrerex.Web.Misc.MsgBoxs;
-using Lorrerex.Web.Controls.MenuControl;
 
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;

@@ -2,12 +2,10 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Lorrerex.Data.Finder;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Web.Base.Core;
-using Lorrerex.Solution.Claim.Web.Base.Master;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Application
 {

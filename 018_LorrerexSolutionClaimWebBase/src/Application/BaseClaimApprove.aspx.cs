@@ -15,7 +15,6 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
     using Claim.Core;
     using Claim.Core.Interfaces;
     using Claim.Core.Items;
-    using Claim.Core.Managers.LayoutSettings;
     using Claim.Core.Utils;
     using Core;
     using Core.Utils;
@@ -25,7 +24,6 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
     using Claim.Business.Managers;
     using Lorrerex.Misc;
     using Misc.Utils;
-    using Shared.Constants;
     using Shared.Items;
     using Shared.Managers;
     using Shared.Managers.Approval;

@@ -9,7 +9,7 @@ using System.Web.SessionState;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Claim.Business;
@@ -23,7 +23,7 @@ using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Application

@@ -19,7 +19,7 @@ using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Params;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Managers.Approval;

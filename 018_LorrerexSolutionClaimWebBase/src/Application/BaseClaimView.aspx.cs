@@ -12,7 +12,7 @@ using System.Web.Services;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared.Handlers;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Tokens;

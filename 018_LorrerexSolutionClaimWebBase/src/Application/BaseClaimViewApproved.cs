@@ -18,8 +18,6 @@ using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Controls;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items;
-using Lorrerex.Solution.Claim.Core.Paths;
-using Lorrerex.Solution.Claim.Core.Templates;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Business.Managers;

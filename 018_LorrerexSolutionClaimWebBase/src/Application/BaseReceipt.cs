@@ -15,14 +15,11 @@ using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Web.Controls;
-using Lorrerex.Solution.Claim.Web.Base.ProcessTemplates;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using iTextSharp.text.html.simpleparser;
 using System.IO;
 using System.Text.RegularExpressions;
-using Lorrerex.Solution.Claim.Business.Utils;
-using Lorrerex.Solution.Claim.Core.Data;
 using Lorrerex.Solution.Shared.Entities;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Application

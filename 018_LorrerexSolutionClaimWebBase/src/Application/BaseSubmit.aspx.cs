@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 using System.Text;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Web.Base.Core;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;

@@ -8,24 +8,19 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Solution.Base;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.SmartFunctions;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Claim.Core.Entities;
-using Lorrerex.Solution.Claim.Core.Extensions;
+using static Lorrerex.Solution.Claim.Core.Extensions;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Items;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Business;
-using Lorrerex.Solution.Claim.Business.Caching;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Business.Systems;
-using Lorrerex.Solution.Claim.Business.Processes;
 using Lorrerex.Solution.Claim.Business.Validate;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Core;

@@ -12,7 +12,6 @@ using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params.Querys;
-using Lorrerex.Solution.Shared.Diagnostics.Tracker;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Shared;

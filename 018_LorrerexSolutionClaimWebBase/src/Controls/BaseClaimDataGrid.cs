@@ -11,7 +11,7 @@ using Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate;
 
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Interfaces;
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Business;

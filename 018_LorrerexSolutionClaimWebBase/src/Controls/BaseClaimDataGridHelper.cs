@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 using Lorrerex.Web.Controls;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.Solution.Claim.Core;

@@ -11,13 +11,12 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
     using Lorrerex.Solution.Claim.Business.Managers;
     using Lorrerex.Solution.Claim.Core.Utils;
     using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
-    using Lorrerex.Solution.Claim.Web.Base.Core.Web;
     using Lorrerex.Solution.Web.Base;
     using Lorrerex.DbUtil;
 
     using Lorrerex.Solution.Claim.Core;
 
-    using Lorrerex.Shared.Resource;
+    using static Lorrerex.Shared.Resource;
     using System.Collections.Generic;
     using System;
     using System.Linq;

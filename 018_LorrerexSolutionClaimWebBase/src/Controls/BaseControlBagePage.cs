@@ -10,7 +10,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
     using Lorrerex.DbUtil;
     using Lorrerex.Misc;
     using Lorrerex.Misc.Utils;
-    using Lorrerex.Shared.Resource;
+    using static Lorrerex.Shared.Resource;
     using Lorrerex.Solution.Claim.Business.Handlers;
     using Lorrerex.Solution.Claim.Core.Tokens;
     using Lorrerex.Solution.Claim.Web.Base.Core.Utils;

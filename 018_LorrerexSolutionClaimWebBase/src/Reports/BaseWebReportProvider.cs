@@ -1,7 +1,6 @@
-using Lorrerex.Solution.Claim.Core.Resource;
+using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Business.Reports;
 using Lorrerex.Solution.Claim.Business.Managers;
-using Lorrerex.Solution.Claim.Tools;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc;
 

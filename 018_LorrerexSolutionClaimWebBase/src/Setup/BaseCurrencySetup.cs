@@ -11,8 +11,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
     using Lorrerex.Misc;
     using Lorrerex.Misc.Attributes;
     using Lorrerex.Shared.Items;
-    using Lorrerex.Shared.Loggers;
-    using Lorrerex.Shared.Resource.Messages;
+    using static Lorrerex.Shared.Resource.Messages;
     using Lorrerex.Solution.Claim.Business.Managers;
     using Lorrerex.Solution.Claim.Core.Entities;
     using Lorrerex.Solution.Claim.Core.Params;

@@ -16,7 +16,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
     using Lorrerex.Shared.Handlers;
     using Lorrerex.Shared.Interfaces;
     using Lorrerex.Shared.Items;
-    using Lorrerex.Shared.Resource.Messages;
+    using static Lorrerex.Shared.Resource.Messages;
     using Lorrerex.Web.Misc.MsgBoxs;
     using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 

@@ -6,7 +6,7 @@ using System.Data;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;

@@ -20,7 +20,7 @@ using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Web.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Shared.Items;
-using Lorrerex.Shared.Resource;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Shared.Interfaces;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Setup

@@ -17,7 +17,6 @@ using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Misc.Grids;
 using Lorrerex.Web.Misc.MsgBoxs;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Setup

@@ -6,7 +6,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using Lorrerex.Misc.Extensions;
+using static Lorrerex.Misc.Extensions;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Web.Base.Controls;
