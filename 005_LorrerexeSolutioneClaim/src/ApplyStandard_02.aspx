@@ -7,7 +7,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" />
+<uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" EnableViewState="false" />
 <uc:ucClaimHeaderBar ID="ClaimHeaderBar" runat="server" />
 <asp:DropDownList ID="ddlClaims" runat="server" OnSelectedIndexChanged="ddlClaims_SelectedIndexChanged" AutoPostBack="true" />
 </form>

@@ -5,6 +5,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.Controls;
+using TSDataGrid = Lorrerex.eSolution.eClaim.Core.TSDataGrid;
 using Lorrerex.WebUtil;
 using System.Web.UI.WebControls;
 

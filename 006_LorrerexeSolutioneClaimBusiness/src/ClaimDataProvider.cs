@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             return cardBatchInfo;
         }
 
-        public ClaimCardBatchItem GetClaimCardBatch(ref DbConnect dbConn, string sTransNo, string sStatus, bool bIsTravelRequest = false,bool bIsTravelRequestDetail = false)
+        public ClaimCardBatchItem GetClaimCardBatch(ref DbConnect dbConn, string sTransNo, string sStatus = "", bool bIsTravelRequest = false,bool bIsTravelRequestDetail = false)
         {
             // An all-blank status is treated as no status filter. A null sStatus throws at Trim.
             var status = !string.IsNullOrEmpty(sStatus.Trim())

@@ -8,6 +8,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.Controls;
+using TSDataGrid = Lorrerex.eSolution.eClaim.Core.TSDataGrid;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eClaim.Business

@@ -12,6 +12,7 @@ using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.Class;
 using Lorrerex.eSolution.Controls;
+using TSDataGrid = Lorrerex.eSolution.eClaim.Core.TSDataGrid;
 using Lorrerex.WebUtil;
 using Lorrerex.Misc.Utils;
 using PathUtil = Lorrerex.DataUtil.PathUtil;

@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
+using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
 using static Lorrerex.Shared.Resource.Messages;
@@ -26,6 +27,7 @@ using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
 using Lorrerex.Web.Misc.MsgBoxs;
+using ModuleNames = Lorrerex.Solution.Shared.Resource.Modules;
 
 namespace Lorrerex.Solution.CasualLabour.Web.Base
 {

@@ -130,8 +130,8 @@ namespace Lorrerex.eSolution.Controls
         {
             DbToken objDbConn = HttpContext.Current.Session["DbToken"] as DbToken;
 
-            // A source of 3 maps to ADS over OLE DB. Any other source leaves adp unchanged. The
-            // connection must be of the matching type or the cast throws.
+            // A source of 3 is Advantage (DbConnect opens an AdsConnection for it). Any other source
+            // leaves adp unchanged.
             switch (objDbConn.DbSource)
             {
                 case DbConstant.DB_SQL:
@@ -139,7 +139,7 @@ namespace Lorrerex.eSolution.Controls
                     break;
 
                 case 3:
-                    adp = new AdsAdapter((System.Data.OleDb.OleDbConnection)dbconn);
+                    adp = new AdsAdapter(dbconn);
                     break;
             }
 

@@ -293,7 +293,7 @@ namespace Lorrerex.eSolution.Controls
         #endregion
 
         #region Initialize / Bind Data
-        private void Initialize(GetListDelegate GetList)
+        protected void Initialize(GetListDelegate GetList)
         {
             DataAdapter_Initialize();
             if (IsNew) DataGrid_AddRow();
@@ -517,7 +517,7 @@ namespace Lorrerex.eSolution.Controls
                         clm.EditItemTemplate = new ClmEditCheckBoxTemplate(xmlRow["UseField"].ToString().Trim());
                         break;
                     case "Dollar":
-                        obj = ((WebNumericEdit)ctrl).Value;
+                        obj = ((Infragistics.WebUI.WebDataInput.WebNumericEdit)ctrl).Value;
                         if (obj.ToString().Equals("NaN", StringComparison.CurrentCultureIgnoreCase)) obj = 0;
                         if(!xmlRow["UseField"].ToString().Trim().ToUpper().Equals("EXG_RATE"))
                             obj = Math.Round(ToDouble(obj.ToString()), 2);
@@ -727,7 +727,7 @@ namespace Lorrerex.eSolution.Controls
             return tmp;
         }
         //Set Control status
-        private void SetControlStatus(string sClaimCode, string sSubCode, DataGridItem e)
+        protected virtual void SetControlStatus(string sClaimCode, string sSubCode, DataGridItem e)
         {
             Assembly assembly;
             Type[] types;
@@ -746,7 +746,7 @@ namespace Lorrerex.eSolution.Controls
             }
         }
 
-        private bool CheckRequiredField(TSDataGrid grid, ref string sErrMsg)
+        protected virtual bool CheckRequiredField(TSDataGrid grid, ref string sErrMsg)
         {
             bool bCheck = false;
 
@@ -770,7 +770,7 @@ namespace Lorrerex.eSolution.Controls
             return bCheck;
         }
 
-        private List<string> GetPrimaryColumns(string table)
+        protected virtual List<string> GetPrimaryColumns(string table)
         {
             List<string> columns = null;
             Assembly assembly;
@@ -792,7 +792,7 @@ namespace Lorrerex.eSolution.Controls
             return columns;
         }
 
-        private string GetTransNo()
+        protected string GetTransNo()
         {
             Page pg = this.NamingContainer as Page;
             Label lblTransNo = pg.FindControl("lblTransNo") as Label;
@@ -830,7 +830,7 @@ namespace Lorrerex.eSolution.Controls
             }
         }
 
-        private void UpdateResubmitRecord()
+        protected virtual void UpdateResubmitRecord()
         {
             //determine whether its resubmit
             bool bResubmitClaim = false;

@@ -219,6 +219,8 @@ namespace Lorrerex.Shared
                 public const string Hr = "hr";
                 public const string Entry = "entry";
                 public const string Supervisor = "sup";
+                public const string Employee = "emp";
+                public const string Admin = "admin";
             }
         }
 

@@ -1,8 +1,6 @@
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Codes;
-using Lorrerex.Shared.Codes.Http;
 using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;

@@ -19,6 +19,8 @@ using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
+using CalendarHandler = Lorrerex.Solution.TimeSheet.Handlers.CalendarHandler;
+using EmpManager = Lorrerex.Solution.TimeSheet.Managers.EmpManager;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Web.Misc.MsgBoxs;

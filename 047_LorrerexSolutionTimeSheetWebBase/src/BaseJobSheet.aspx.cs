@@ -12,6 +12,8 @@ using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
+using CodeHandler = Lorrerex.Solution.TimeSheet.Handlers.CodeHandler;
+using EmpProsHandler = Lorrerex.Solution.TimeSheet.Handlers.EmpProsHandler;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
 

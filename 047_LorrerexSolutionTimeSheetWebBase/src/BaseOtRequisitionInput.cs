@@ -20,7 +20,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
     using Lorrerex.Solution.TimeSheet.Managers;
     using Lorrerex.Solution.TimeSheet.Params;
     using Lorrerex.Solution.Shared.Handlers;
-    using Lorrerex.Shared.Resource;
+    using static Lorrerex.Shared.Resource;
+    using CalendarHandler = Lorrerex.Solution.TimeSheet.Handlers.CalendarHandler;
     using Lorrerex.Web.Controls;
 
     using Lorrerex.Solution.TimeSheet.Web.Base.Core;

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Misc.Sql.Queries;
 using Lorrerex.Shared;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
@@ -16,7 +15,6 @@ using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
-using Lorrerex.Web.Controls.Headers;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base {
     /// <summary>

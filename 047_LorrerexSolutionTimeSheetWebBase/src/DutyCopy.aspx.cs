@@ -5,7 +5,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Lorrerex.Misc;
-using Lorrerex.Misc.Sql.Queries;
+using EmpManager = Lorrerex.Solution.TimeSheet.Managers.EmpManager;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;

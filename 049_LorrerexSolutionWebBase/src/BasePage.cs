@@ -73,6 +73,22 @@ namespace Lorrerex.Solution.Web.Base
             get { return _baseHandler ?? (_baseHandler = new Lorrerex.Solution.Shared.Handlers.BaseHandler(Credential)); }
         }
 
+        private Lorrerex.Solution.Shared.Handlers.BaseHandler.Employees _emp;
+        protected Lorrerex.Solution.Shared.Handlers.BaseHandler.Employees Emp => _emp ?? (_emp = new Lorrerex.Solution.Shared.Handlers.BaseHandler.Employees(Credential));
+
+        protected new string postEventSourceID => System.Web.UI.Page.postEventSourceID;
+        protected new string postEventArgumentID => System.Web.UI.Page.postEventArgumentID;
+
+        // The module's pages run in its second web assembly (module WebName + "2").
+        public bool IsWeb2 => GetType().BaseType.Assembly.GetName().Name.EndsWith("2");
+
+        // Puts the grid's header row in <thead> and footer in <tfoot>, as responsive table scripts need.
+        protected void ResponsiveGridView(System.Web.UI.WebControls.GridView gv)
+        {
+            if (gv.HeaderRow != null) gv.HeaderRow.TableSection = System.Web.UI.WebControls.TableRowSection.TableHeader;
+            if (gv.FooterRow != null) gv.FooterRow.TableSection = System.Web.UI.WebControls.TableRowSection.TableFooter;
+        }
+
         protected RequestUtil RequestKeys = new RequestUtil();
 
         protected override void OnPreInit(EventArgs e)

@@ -248,6 +248,11 @@ namespace Lorrerex.Web.Controls
       SetPager((dt != null ? dt.Rows.Count : 0), dg, gv);
     }
 
+    public void SetPager(DataTable dt)
+    {
+      SetPager(dt, null, null);
+    }
+
 
     /// <summary>
     /// To Set GridView Paging

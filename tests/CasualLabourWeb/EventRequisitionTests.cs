@@ -49,8 +49,6 @@ namespace Lorrerex.Tests.CasualLabourWeb
         {
             using (var db = Db())
             {
-                db.Run("INSERT INTO CFG_APPROVAL_GRP (CODE, SUP_NO, [LEVEL], STANDIN_LEVEL, MODULE, FLOW) VALUES ('CC1', 'E002', 1, 0, 'CasualLabour', 'event')",
-                       "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('E002', 'Supervisor', 'DEMO')");
                 var item = Requisition(User("E001", "emp"), "Banquet");
 
                 var raised = new EventManager(User("E001", "emp")).SaveSubmit(item, true);

@@ -4,7 +4,9 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Lorrerex.Shared.Items;
+using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Managers;
+using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
 using TimeSheetService = Lorrerex.Solution.TimeSheet.Web.Base.Service.TimeSheetService;
@@ -65,6 +67,21 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 Assert.Equal(19.5, (double)total["WK_HRS"]);
                 Assert.Equal(16d, (double)total["NM_HRS"]);
                 Assert.Equal(1.5, (double)total["EXT_HRS"]);
+            }
+        }
+
+        /// <summary>The Journal screen lists the punches of the chosen employees by their card numbers.</summary>
+        [Fact]
+        public void PunchesAreListedByCardNumber()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_JOURNAL (EMP_NO, CARD_NO, DATE_TIME) VALUES ('E001', 'C1', '2024-05-06 08:00:00')",
+                       "INSERT INTO BRIRENEX_JOURNAL (EMP_NO, CARD_NO, DATE_TIME) VALUES ('E002', 'C2', '2024-05-06 08:05:00')");
+                var param = new JournalParam { OrderBy = JournalParam.OrderBys.EmpNo_DateTime };
+                param.Query.InCardNo = new List<string> { "C2" };
+                var dt = new JournalHandler(new TimeSheetService().GetCredential(Auth)).Get(param);
+                Assert.Equal(new[] { "E002" }, dt.Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString().Trim()));
             }
         }
 

@@ -7,7 +7,7 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" />
+<uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" EnableViewState="false" />
 <asp:Panel ID="pnlHeaderUserControl" runat="server" />
 <asp:Label ID="lblTransNo" runat="server" />
 <div id="spanCC" runat="server"></div>

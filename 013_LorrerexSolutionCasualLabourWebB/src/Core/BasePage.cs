@@ -224,7 +224,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Core
             base.OnInit(e);
         }
 
-        public List<MapFieldItem> GetGrouping(string page)
+        public List<MapFieldItem> GetGrouping(string page = "")
         {
             return Handler.GetGrouping(CasualLabourToken, "CasualLabour", page, true);
         }

@@ -82,7 +82,7 @@ namespace Lorrerex.Misc
         {
             if (value is DateTime) return (DateTime)value;
             DateTime d;
-            return DateTime.TryParse(value.ToTrim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? (DateTime?)d : null;
+            return DateTime.TryParse(value.ToTrim(), CultureInfo.CurrentCulture, DateTimeStyles.None, out d) ? (DateTime?)d : null;
         }
 
         /// <summary>
@@ -301,6 +301,26 @@ namespace Lorrerex.Misc
         public static DataTable DistinctColumns(this DataTable table, List<string> columns)
         {
             return new DataView(table).ToTable(true, columns.ToArray());
+        }
+
+        /// <summary>
+        /// Runs action on obj and hands obj back (for chained calls).
+        /// </summary>
+        public static T Do<T>(this T obj, Action<T> action)
+        {
+            action(obj);
+            return obj;
+        }
+
+        /// <summary>
+        /// Trims the text values of every column.
+        /// </summary>
+        public static DataTable TrimColumns(this DataTable table)
+        {
+            foreach (DataRow row in table.Rows)
+                foreach (DataColumn dc in table.Columns)
+                    if (row[dc] is string s) row[dc] = s.Trim();
+            return table;
         }
 
         /// <summary>

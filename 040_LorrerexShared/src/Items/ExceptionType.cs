@@ -62,6 +62,7 @@ namespace Lorrerex.Shared.Items
         GlHandlerUpdateException,
         GlHandlerDeleteException,
         DropDownList,
-        E_INFO
+        E_INFO,
+        WBWDU1000
     }
 }

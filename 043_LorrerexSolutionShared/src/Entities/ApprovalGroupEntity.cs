@@ -43,5 +43,13 @@ namespace Lorrerex.Solution.Shared.Entities
         private string _supNo = string.Empty;
         [Field("SUP_NO")]
         public string SupNo { get => _supNo; set { Set("SUP_NO"); _supNo = value; } }
+
+        private bool _flat;
+        [Field("FLAT")]
+        public bool Flat { get => _flat; set { Set("FLAT"); _flat = value; } }
+
+        private int? _flatLevel;
+        [Field("FLAT_LEVEL")]
+        public int? FlatLevel { get => _flatLevel; set { Set("FLAT_LEVEL"); _flatLevel = value; } }
     }
 }

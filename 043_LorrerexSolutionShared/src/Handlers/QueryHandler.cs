@@ -19,6 +19,11 @@ namespace Lorrerex.Solution.Shared.Handlers
             return new QueryAdapter(DbPointer).GetExpession(queryCode);
         }
 
+        public System.Data.DataTable Get(Lorrerex.Solution.Shared.Params.QueryParam param)
+        {
+            return new QueryAdapter(DbPointer).Open(param);
+        }
+
         public int Insert(QueryEntity ent, bool audit = false)
         {
             PrepareRecordAudit(ent);

@@ -51,8 +51,10 @@ namespace Lorrerex.Solution.Shared.Params
             CcEmail,
             CodeList,
             CustomField,
-            Name = Custom, EmpNoName = Custom, Email = Custom, Sql = Custom,
+            EMP_NO_AND_NAME,
+            Name = Custom, EmpNoName = Custom, Email = Custom, Sql = Custom, Closed = Custom, Joined = Custom,
             LoginIdAndGrace = Basic,
+            EmpNoWithNameAndAlias = Basic,
         }
 
 

@@ -66,6 +66,7 @@ namespace Lorrerex.Solution.Shared.Params
             Order1 = SortNo,
             ValueAsc = ValueUp1,
             VALUE1,
+            sort_no_plus = SortNo,
         }
         #endregion
 

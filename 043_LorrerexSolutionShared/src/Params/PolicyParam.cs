@@ -67,7 +67,8 @@ namespace Lorrerex.Solution.Shared.Params
             /// <summary>
             /// 呈現資料
             /// </summary>
-            View
+            View,
+            Policy = Basic
         }
 
         /// <summary>

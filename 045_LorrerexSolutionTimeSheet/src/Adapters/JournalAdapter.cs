@@ -29,6 +29,8 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
             var q = ((JournalParam)iparam).Query;
             AddQuery(queries, conditions, "EMP_NO", q.EmpNo);
             AddInQuery(queries, conditions, "EMP_NO", q.InEmpNo);
+            AddQuery(queries, conditions, "CARD_NO", q.CardNo);
+            AddInQuery(queries, conditions, "CARD_NO", q.InCardNo);
             AddRangeQuery(queries, conditions, "DATE_TIME", q.GreaterEqualDateTime, q.LesserEqualDateTime);
             if (q.GreaterId.HasValue) { conditions.Add("ID", q.GreaterId); queries.Add("ID > {0}ID \n"); }
         }

@@ -17,6 +17,8 @@ namespace Lorrerex.Solution.TimeSheet.Params
         public class Querys
         {
             public string EmpNo;
+            public string CardNo;
+            public List<string> InCardNo;
             public DateTime? GreaterEqualDateTime;
             public int? GreaterId;
             public List<string> InEmpNo;

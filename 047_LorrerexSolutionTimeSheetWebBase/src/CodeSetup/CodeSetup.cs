@@ -7,7 +7,6 @@ using System.Web;
 
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Excels;
 
 using Lorrerex.Solution.Shared.CodeSetup;
 using Lorrerex.Solution.Shared.Params;
@@ -16,7 +15,6 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Shared.Handlers;
 
-using Constants = Lorrerex.Misc.Constants;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.CodeSetup
 {

@@ -46,6 +46,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
             }
         }
 
+        protected List<MapFieldItem> MapFieldGrouping
+        {
+            get { return ddlGrouping == null ? null : ddlGrouping.MapFieldGrouping; }
+        }
+
         protected string SelectedEmployees
         {
             get

@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.UI;
 
 using System.Web.UI.WebControls;
-using Lorrerex.Misc.Extensions;
+using Lorrerex.Misc;
 using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Managers;

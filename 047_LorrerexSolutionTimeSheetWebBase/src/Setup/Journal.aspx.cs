@@ -17,7 +17,6 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Params.Querys;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;

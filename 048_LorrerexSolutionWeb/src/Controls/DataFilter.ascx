@@ -7,12 +7,12 @@
 </tr></table></div>
 <asp:DataList ID="dlMapField" runat="server">
     <ItemTemplate>
-        <div id="tblMapGroup" runat="server">
-            <span id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></span>
-            <span><lw:UiMultiSelect ID="uimsMapField" runat="server" /> <img id="imgMapField" runat="server" alt="" />
+        <table id="tblMapGroup" runat="server"><tr>
+            <td id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></td>
+            <td><lw:UiMultiSelect ID="uimsMapField" runat="server" /> <img id="imgMapField" runat="server" alt="" />
                 <asp:Label ID="valKey" runat="server" Text='<%# Eval("KEY") %>' Visible="false" />
-                <asp:Label ID="valField" runat="server" Text='<%# Eval("FIELD") %>' Visible="false" /></span>
-        </div>
+                <asp:Label ID="valField" runat="server" Text='<%# Eval("FIELD") %>' Visible="false" /></td>
+        </tr></table>
     </ItemTemplate>
 </asp:DataList>
 <div id="tblEmp" runat="server">

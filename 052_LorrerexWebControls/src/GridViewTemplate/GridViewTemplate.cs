@@ -188,8 +188,21 @@ namespace Lorrerex.Web.Controls.GridViewTemplate
         {
             _isHidden = isHidden;
         }
+        private readonly string _displayName, _responsive;
+        // A header from the layout tables: its display name, and the RESPONSIVE setting kept on the cell.
+        public GvHeaderTemplate(string fieldName, string displayName, string responsive) : base(fieldName)
+        {
+            _displayName = displayName;
+            _responsive = responsive;
+        }
         public virtual void InstantiateIn(Control container)
         {
+            if (_displayName != null)
+            {
+                container.Controls.Add(new Label { ID = FieldName, Text = _displayName });
+                if (!string.IsNullOrEmpty(_responsive) && container is WebControl cell) cell.Attributes["data-responsive"] = _responsive;
+                return;
+            }
             // The label starts out showing the field name. Binding replaces it only when Eval
             // returns a value that is neither null nor DBNull, so header rows without data keep
             // the field name.

@@ -23,7 +23,7 @@ namespace Lorrerex.Web.Misc.MsgBoxs
 
     public enum PromptActions
     {
-        None,
+        None, Nothing = None,
         /// <summary>
         /// Message box with redirect function
         /// </summary>

@@ -49,7 +49,9 @@ namespace Lorrerex.Web.Misc.MsgBoxs
 
             sb.Append("</script>");
 
-            ScriptManager.RegisterClientScriptBlock(p, p.GetType(), "MsgBoxAlert", sb.ToString(), false);
+            // Mono's ScriptManager drops the script when the page has no ScriptManager; .NET hands it to ClientScript.
+            if (ScriptManager.GetCurrent(p.Page) == null) p.Page.ClientScript.RegisterClientScriptBlock(p.GetType(), "MsgBoxAlert", sb.ToString(), false);
+            else ScriptManager.RegisterClientScriptBlock(p, p.GetType(), "MsgBoxAlert", sb.ToString(), false);
         }        
     }
 }

@@ -6,7 +6,6 @@ using Lorrerex.Misc;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
-using Lorrerex.Solution.TimeSheet.Launcher;
 
 
 

@@ -250,13 +250,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid {
         /// <summary>
         /// Gets/sets the value of the clients event.
         /// </summary>
-        public Lorrerex.Solution.TimeSheet.Web.Base.Controls.ClientEvents ClientEvents {
+        public Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid.ClientEvents ClientEvents {
             get {
                 // use state bags
                 if (ViewState["ClientEvents"] == null) {
-                    ViewState["ClientEvents"] = new Lorrerex.Solution.TimeSheet.Web.Base.Controls.ClientEvents();
+                    ViewState["ClientEvents"] = new Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid.ClientEvents();
                 }
-                return (Lorrerex.Solution.TimeSheet.Web.Base.Controls.ClientEvents)ViewState["ClientEvents"];
+                return (Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid.ClientEvents)ViewState["ClientEvents"];
             }
             set {
                 ViewState["ClientEvents"] = value;

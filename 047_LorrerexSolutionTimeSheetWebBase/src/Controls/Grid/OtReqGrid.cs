@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.TimeSheet.Entities;
-using Lorrerex.Solution.Web.Base.Controls.Grid;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using Lorrerex.Solution.Web.Controls;
 using System.Web.UI.WebControls.WebParts;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
@@ -10,7 +9,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
     /// makes it persist as a nested element in page markup rather than as an attribute.
     /// </summary>
     [Serializable]
-    public class TimeSheetClientEvents2 : Lorrerex.Solution.Web.Controls.ClientEvents
+    public class TimeSheetClientEvents2 : ClientEvents
     {
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public string EditColumnClick { get; set; }

@@ -242,7 +242,7 @@ namespace Lorrerex.Shared.Adapters
         {
             if (conditions == null || conditions.Count == 0) return string.Empty;
             var ps = DbConnToken.ParamSyntax;
-            return " where " + string.Join(" and ", conditions.Keys.Select(k => $"[{k}] = {ps}{prefix}{k}"));
+            return " where " + string.Join(" and ", conditions.Keys.Select(k => conditions[k] == null || conditions[k] == DBNull.Value ? $"[{k}] is null" : $"[{k}] = {ps}{prefix}{k}"));
         }
 
         private int Execute(string sql, Dictionary<string, object> parameters, IDbTransaction trans)

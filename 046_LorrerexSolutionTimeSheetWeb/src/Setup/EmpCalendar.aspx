@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.Base.Setup.BaseEmpCalendar" %>
+<%@ Register TagPrefix="ts" TagName="DataFilter" Src="~/TimeSheet/Controls/DataFilter.ascx" %>
+<%@ Register TagPrefix="ts" TagName="CustomPager" Src="~/TimeSheet/Controls/CustomPager.ascx" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<ts:DataFilter ID="ddlGrouping" runat="server" />
+<c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
+<c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+<asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:GridView ID="gvEmployeeCalendar" runat="server" OnRowDataBound="gvEmployeeCalendar_RowDataBound" />
+</form>
+</body>
+</html>

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.Base.Setup.BaseShiftSetup" %>
+<%@ Register TagPrefix="ts" TagName="DataFilter" Src="~/TimeSheet/Controls/DataFilter.ascx" %>
+<%@ Register TagPrefix="ts" TagName="CustomPager" Src="~/TimeSheet/Controls/CustomPager.ascx" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:DropDownList ID="ddlWorkGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" />
+<asp:Button ID="btnEditWorkGroup" runat="server" Text="Edit" />
+<asp:Button ID="btnDeleteWorkGroup" runat="server" Text="Delete" OnClick="btnDeleteWorkGroup_Click" />
+<asp:GridView ID="gvShift" runat="server" AutoGenerateColumns="false" OnRowCommand="gvShift_RowCommand" OnRowDataBound="gvShift_RowDataBound" OnRowEditing="gvShift_RowEditing" OnRowDeleting="gvShift_RowDeleting" />
+</form>
+</body>
+</html>

@@ -1,0 +1,69 @@
+using System.Data;
+using System.IO;
+using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Solution.Shared.Handlers;
+using Lorrerex.Solution.Shared.Params;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Tests.SolutionShared;
+using Xunit;
+
+namespace Lorrerex.Tests.SolutionWeb
+{
+    /// <summary>
+    /// The approval profile (BaseApprovalProfile) and policy (BasePolicySetup, m/Policy) screens' saves and
+    /// reads, through the handlers they call, on the shipped schema (host/Solution.sql).
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class SetupScreenTests
+    {
+        static SolutionSharedDb Db()
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
+        }
+
+        static readonly CredentialToken Credential = new CredentialToken { Company = SolutionSharedDb.Company, Module = "TimeSheet", EmpNo = "E001", Role = "admin" };
+
+        [Fact]
+        public void AnApprovalProfileListsItsApproversByLevelWithTheirFlatSetting()
+        {
+            using (Db())
+            {
+                var handler = new ApprovalGroupHandler(Credential);
+                handler.Insert(new ApprovalGroupEntity { Module = "TimeSheet", Code = "AG1", SupNo = "E002", Level = 2, Flat = true, FlatLevel = 1 });
+                handler.Insert(new ApprovalGroupEntity { Module = "TimeSheet", Code = "AG1", SupNo = "E001", Level = 1 });
+                handler.Insert(new ApprovalGroupEntity { Module = "TimeSheet", Code = "AG2", SupNo = "E003", Level = 1 });
+
+                var param = new ApprovalGroupParam { Query = { Module = "TimeSheet", Code = "AG1" }, OrderBy = ApprovalGroupParam.OrderBys.EmployeeNumber_LevelAsc };
+                param.Column.CustomOrderBy = "LEVEL, SUP_NO";
+                DataTable dt = handler.Get(param);
+
+                Assert.Equal(2, dt.Rows.Count);
+                Assert.Equal("E001", dt.Rows[0]["SUP_NO"].ToString().Trim());
+                Assert.Equal("E002", dt.Rows[1]["SUP_NO"].ToString().Trim());
+                Assert.True(System.Convert.ToBoolean(dt.Rows[1]["FLAT"]));
+                Assert.Equal(1, System.Convert.ToInt32(dt.Rows[1]["FLAT_LEVEL"]));
+            }
+        }
+
+        [Fact]
+        public void EachMapCodeKeepsItsOwnPolicy()
+        {
+            using (Db())
+            {
+                var handler = new BaseHandler(Credential);
+                handler.Insert<PolicyEntity>(new PolicyEntity { Id = 0, Module = "TimeSheet", MapCode = "", Code = "P", Description = "General", Policy = "All staff" });
+                handler.Insert<PolicyEntity>(new PolicyEntity { Id = 0, Module = "TimeSheet", MapCode = "C1", Code = "P1", Description = "Company 1", Policy = "C1 staff" });
+
+                PolicyEntity Read(string mapCode) => handler.GetEntity<PolicyEntity>(new PolicyParam { Field = PolicyParam.Fields.Policy, Query = { Module = "TimeSheet", MapCode = mapCode } });
+                var c1 = Read("C1");
+                Assert.Equal("C1 staff", c1.Policy.Trim());
+
+                handler.Update<PolicyEntity>(new PolicyEntity { Id = c1.Id, Module = "TimeSheet", MapCode = "C1", Code = "P1", Description = "Company 1", Policy = "C1 staff, revised" });
+                Assert.Equal("C1 staff, revised", Read("C1").Policy.Trim());
+                Assert.Equal("All staff", Read("_Blank").Policy.Trim());
+            }
+        }
+    }
+}
