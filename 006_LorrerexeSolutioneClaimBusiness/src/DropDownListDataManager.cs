@@ -18,7 +18,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         /// 根据报销类型大类获取报销类型小类
         /// </summary>
         /// <returns></returns>
-        public DataView GetDropDownListCat(ref DbConnect dbConn, string sCategory, string sMapClaim)
+        public DataView GetDropDownListCat(ref DbConnect dbConn, string sCategory, string sMapClaim = null)
         {
             return GetDropdownList(ref dbConn, sCategory, null, sMapClaim);
         }

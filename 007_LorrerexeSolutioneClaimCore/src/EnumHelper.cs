@@ -37,7 +37,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// </summary>
         /// <param name="value">enum</param>
         /// <returns>enum description</returns>
-        public static string GetDescription(Enum value)
+        public static string GetDescription(this Enum value)
         {
             if (value == null)
             {

@@ -223,7 +223,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             return false;
         }
 
-        public static System.Data.DataTable TrimDt(System.Data.DataTable dt) {
+        public static System.Data.DataTable TrimDt(this System.Data.DataTable dt) {
             if (dt == null) return dt;
             int rows = dt.Rows.Count;
             int columns = dt.Columns.Count;
@@ -331,6 +331,10 @@ namespace Lorrerex.eSolution.eClaim.Core {
                 }
             }
             return sInput;
+        }
+
+        public static System.Data.DataTable GetEnumTable(Type enumType) {
+            return GetEnumTable(enumType.Name, enumType);
         }
 
         public static System.Data.DataTable GetEnumTable(string sTableName, Type enumType) {
@@ -493,7 +497,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             return sId;
         }
 
-        public static string GetCodeDesc(System.Data.DataTable dt, string sCode) {
+        public static string GetCodeDesc(this System.Data.DataTable dt, string sCode) {
             if (dt != null && dt.Rows.Count > 0 && !string.IsNullOrEmpty(sCode)) {
                 DataView dv = new DataView(dt);
                 if (dv.Count > 0) {
@@ -539,7 +543,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             return string.Empty;
         }
 
-        public static string ReturnYesNo(string sInput) {
+        public static string ReturnYesNo(this string sInput) {
             if (!string.IsNullOrEmpty(sInput)) {
                 return sInput.EqualsIgnoreCase("True") ? "Yes" : "No";
             }

@@ -58,6 +58,7 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 var approved = new EventManager(User("E002", "sup")).Approve(item.Event.Id.Value, "");
                 Assert.True(approved.Ok, approved.Message);
                 Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_EVENT").ToString().Trim());
+                Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_APPROVAL").ToString().Trim());
             }
         }
 
