@@ -34,29 +34,15 @@ namespace Lorrerex.eSolution.eClaim
             bytes = CompressViewState.Decompress(bytes);
 
             //Deserialize
-            object viewState = formatter.Deserialize(Convert.ToBase64String(bytes));
-
-            return new Pair(this.PageStatePersister.ControlState, viewState);
+            return formatter.Deserialize(Convert.ToBase64String(bytes));
         }
 
         protected override void SavePageStateToPersistenceMedium(object viewStateIn)
         {
             LosFormatter formatter = new LosFormatter(true, ViewStateUserKey);
             StringWriter writer = new StringWriter();
-            object state = null;
 
-            if (viewStateIn is Pair)
-            {
-                Pair pair = (Pair) viewStateIn;
-                this.PageStatePersister.ControlState = pair.First;
-                state = pair.Second;
-            }
-            else
-            {
-                state = viewStateIn;
-            }
-
-            formatter.Serialize(writer, state);
+            formatter.Serialize(writer, viewStateIn);
 
             //compress
             string s = Convert.ToBase64String(CompressViewState.Compress(Convert.FromBase64String(writer.ToString())));
