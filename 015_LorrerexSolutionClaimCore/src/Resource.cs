@@ -238,6 +238,7 @@ namespace Lorrerex.Solution.Claim.Core
             ParentChild = 15,
             FileUpload = SelectAttachFileForm,
             RunningNo = AutoRunningNumber,
+            Num = Numeric, Txt = Text, DD = DropDown, Attach = SelectAttachFileForm, Lbl = ReadOnly, Chk = CheckBox, CHK = CheckBox, RunN = AutoRunningNumber,
         }
 
         /// <summary>
@@ -294,7 +295,8 @@ namespace Lorrerex.Solution.Claim.Core
         public enum EventType
         {
             Save,
-            Set
+            Set,
+            RowDataBound = Set, ReBind = Set, Value = Save
         }
 
         /// <summary>

@@ -140,6 +140,15 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             }
         }
 
+        public override void JoinTableWithChild(IParam iparam)
+        {
+            // The limits of a scheme's claim are the MEDTBL rows of its TRNNO.
+            var param = (Lorrerex.Solution.Shared.Params.BaseParam)iparam;
+            if (string.IsNullOrEmpty(param.Child.TableName))
+                param.Child = new Lorrerex.Solution.Shared.Items.ChildItem { TableName = "MEDTBL", ParentField = "TRNNO", ChildField = "TRNNO" };
+            base.JoinTableWithChild(iparam);
+        }
+
         public override void JoinQueryWithChild(IParam iparam
             , ref List<string> queries
             , ref Dictionary<string, object> conditions)

@@ -339,6 +339,9 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 case MedicalParam.OrderBys.ClaimSub:
                     query = "SORT_NO,SUBCODE,REC_ID \n";
                     break;
+                case MedicalParam.OrderBys.CreatedDatetimeDesc:
+                    query = "DATE_SERIALNUM DESC \n";
+                    break;
             }
             return query;
         }

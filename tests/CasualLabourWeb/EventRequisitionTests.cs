@@ -20,12 +20,7 @@ namespace Lorrerex.Tests.CasualLabourWeb
     [Collection(SolutionSharedDb.Collection)]
     public class EventRequisitionTests
     {
-        static SolutionSharedDb Db()
-        {
-            var dir = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
-            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
-        }
+        static SolutionSharedDb Db() => SolutionSharedDb.Shipped();
 
         static CredentialToken User(string empNo, string role)
         {

@@ -57,17 +57,17 @@ namespace Lorrerex.Tests.ClaimWeb
             }
         }
 
-        [Fact(Skip = "Stops in the entitlement step: MedSchHandler joins MEDSCH to a limit table whose name the code does not give")]
+        [Fact]
         public void ADraftClaimSubmittedIsApprovedByTheSupervisor()
         {
             using (var db = Db())
             {
                 db.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, MCODE, PROCESS_METHOD, TEMPLATE_FILE) VALUES ('TAXI', 'Taxi', 'MED', 'HR', 'default', 'Taxi')",
-                       "INSERT INTO CFG_APPROVAL_GRP (CODE, SUP_NO, [LEVEL], STANDIN_LEVEL, MODULE, FLOW) VALUES ('TAXI', 'E002', 1, 0, 'Claim', 'claim')",
+                       "INSERT INTO CFG_APPROVAL (EMP_NO, SUP_NO, [LEVEL], STANDIN_LEVEL, MODULE, FLOW) VALUES ('E001', 'E002', 1, 0, 'Claim', 'claim')",
                        "INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, COMPANY_CODE) VALUES ('E002', 'Supervisor', 'DEMO')",
                        "UPDATE EMPLOYEE SET BENEFIT_SCHEME = 'GEN' WHERE EMP_NO = 'E001'",
-                       "INSERT INTO MEDSCH (SCHEME_CODE, CLAIM_CODE, MAX_CLAIM) VALUES ('GEN', 'TAXI', 500)",
-                       "INSERT INTO MEDICAL (EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, EMPLOYER_AMOUNT, STATUS) VALUES ('E001', 'TAXI', 'T1', 'R1', '2024-05-06', 25, '0')");
+                       "INSERT INTO MEDSCH (SCHEME_CODE, CLAIM_CODE, TRNNO) VALUES ('GEN', 'TAXI', '1')", "INSERT INTO MEDTBL (TRNNO, MAX_CLAIM) VALUES ('1', 500)",
+                       "INSERT INTO MEDICAL (EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, RECEIPT_AMOUNT, EMPLOYER_AMOUNT) VALUES ('E001', 'TAXI', 'T1', 'R1', '2024-05-06', 25, 25)");
 
                 var emp = User("E001", "emp");
                 var token = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken; // the session's claim settings

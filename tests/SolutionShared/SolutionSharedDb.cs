@@ -25,6 +25,16 @@ namespace Lorrerex.Tests.SolutionShared
         public const string Collection = "SolutionSharedDb";
         readonly string root = Path.Combine(Path.GetTempPath(), "lorrerex-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>
+        /// The company database made from the schema and rows the application ships (host/Solution.sql).
+        /// </summary>
+        public static SolutionSharedDb Shipped()
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
+        }
+
         public SolutionSharedDb(params string[] tables)
         {
             Settings.Set("ConnectionType", "ADS");

@@ -15,12 +15,7 @@ namespace Lorrerex.Tests.SolutionWeb
     [Collection(SolutionSharedDb.Collection)]
     public class PasswordTests
     {
-        static SolutionSharedDb ShippedDb()
-        {
-            var dir = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
-            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
-        }
+        static SolutionSharedDb ShippedDb() => SolutionSharedDb.Shipped();
 
         static bool SignsIn(string pwd)
         {

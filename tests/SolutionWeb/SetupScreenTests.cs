@@ -16,12 +16,7 @@ namespace Lorrerex.Tests.SolutionWeb
     [Collection(SolutionSharedDb.Collection)]
     public class SetupScreenTests
     {
-        static SolutionSharedDb Db()
-        {
-            var dir = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
-            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
-        }
+        static SolutionSharedDb Db() => SolutionSharedDb.Shipped();
 
         static readonly CredentialToken Credential = new CredentialToken { Company = SolutionSharedDb.Company, Module = "TimeSheet", EmpNo = "E001", Role = "admin" };
 

@@ -22,12 +22,7 @@ namespace Lorrerex.Tests.TimeSheetWeb
     {
         const string Auth = SolutionSharedDb.Company + ",E001,E001,emp,202405,TimeSheet";
 
-        static SolutionSharedDb Db()
-        {
-            var dir = Directory.GetCurrentDirectory();
-            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
-            return new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql")));
-        }
+        static SolutionSharedDb Db() => SolutionSharedDb.Shipped();
 
         /// <summary>The day's times as the grid posts them (a "timesheet" row and its breaks).</summary>
         static DataSet Times(string timeIn, string timeOut)

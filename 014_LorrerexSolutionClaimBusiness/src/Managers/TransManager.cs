@@ -787,7 +787,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 			return ur.Approvers;
 		}
 
-		public List<Approver> GetApprovers(string role, ClaimCardItem card, bool isTravelRequest, List<Approver> approvers = null)
+		public List<Approver> GetApprovers(string role, ClaimCardItem card, bool isTravelRequest = false, List<Approver> approvers = null)
 		{
 			// A non-empty approver list passed in is returned unchanged and no route is built. A
 			// null or empty list falls through to the configured route.

@@ -19,6 +19,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             General = 1,
             Content = 2,
             All = 3,
+            ALL = All,
         }
         public Fields Field = Fields.Default;
         #endregion

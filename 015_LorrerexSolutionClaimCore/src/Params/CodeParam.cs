@@ -71,6 +71,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             LookUp = 49,
             All = 50,
             MedicalDetail = 51,
+            ClaimType = IdCodeDescTemplateFile2,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -58,6 +58,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Mileage = TotalMileage,
             ProcessedAmount = TotalEmployerAmount,
             StatusCount = CountStatus,
+            ClaimCodeDetail = Default, SystemDefault = Default,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -83,6 +84,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ClaimSub = 4,
             IdAsc = 5,
             SubCodeAsc = 6,
+            CreatedDatetimeDesc = 7,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -32,6 +32,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Id = 1,
             SortNo = 2,
             ID = Id,
+            Index = SortNo,
+            Category = SortNo,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

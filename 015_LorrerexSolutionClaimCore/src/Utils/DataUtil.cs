@@ -46,7 +46,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
             return false;
         }
 
-        public static bool IsRecordExist(DataTable dt, string fieldName, int id)
+        public static bool IsRecordExist(this DataTable dt, string fieldName, int id)
         {
             if (dt != null && dt.Rows.Count > 0)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Web.Core;
 using Lorrerex.Solution.Claim.Web.Core.Utils;

@@ -33,6 +33,7 @@ using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Solution.Web.Controls;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
+using BaseSubmitHelper = Lorrerex.Solution.Claim.Web.Base.Core.BaseSubmitHelper;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {
@@ -168,7 +169,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                 // `Page_Load`. The threshold test there relies on this order.
                 if(ClaimToken.RangeApproval && !IsTravelRequest)
                 {
-                    SubmitHelper helper = new SubmitHelper(base.Credential, ClaimToken);
+                    BaseSubmitHelper helper = new BaseSubmitHelper(base.Credential, ClaimToken);
                     helper.GetTotalClaimableAmount(this.hidTotal, this.TransNo, null, IsTravelRequest, false);
                 }
 
@@ -200,7 +201,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
             {
                 StoreTravelExpenseSettingsIntoViewState("VsExpenseSetting", ClaimToken.TravelRequestCode);
 
-                SubmitHelper helper = new SubmitHelper(base.Credential, ClaimToken);
+                BaseSubmitHelper helper = new BaseSubmitHelper(base.Credential, ClaimToken);
                 helper.LoadTravelFooter(lblTotal, hidTotal, GetOriginExpSettingTable("VsExpenseSetting"), controlsPlaceHolder, TransNo);
             }
 
@@ -218,7 +219,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
         protected void btnConfirm_Click(object sender, EventArgs e)
         {
             string transNo = this.TransNo;
-            SubmitHelper helper = new SubmitHelper(base.Credential);
+            BaseSubmitHelper helper = new BaseSubmitHelper(base.Credential);
 
             #region let-inside setup
 
@@ -279,7 +280,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                     {
                         if (ClaimToken.SelfSelectApprover || ClaimToken.RangeApproval)
                         {
-                            if (base.Role == "admin" || base.Role == "hr") continue;
+                            if (base.Credential.Role == "admin" || base.Credential.Role == "hr") continue;
 
                             MsgBox.Prompt(this, string.Format(Messages.Alert.RequireSelect, "approver "), PromptTypes.Warning);
                             return;
@@ -648,7 +649,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
         {
             CodeParam param2 = new CodeParam()
                          {
-                             Field = CodeParam.Fields.CODE
+                             Field = CodeParam.Fields.Code
                          };
             ((CodeQuerys)param2.Query).Category = "MED";
             ((CodeQuerys)param2.Query).Code = this.ClaimCode;

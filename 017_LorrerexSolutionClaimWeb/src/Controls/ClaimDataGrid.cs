@@ -21,6 +21,10 @@ using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Application;
 using Lorrerex.Solution.Claim.Web.Base;
 using Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate;
+using ClmEditAttachFileTemplate = Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate.ClmEditAttachFileTemplate;
+using ClmEditParentChildTemplate = Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate.ClmEditParentChildTemplate;
+using ClmEditSmartSearchTemplate = Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate.ClmEditSmartSearchTemplate;
+using ClmAutoCompleteTemplate = Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate.ClmAutoCompleteTemplate;
 using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Tokens;
@@ -459,7 +463,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         break;
                     case "SelectAttachFileForm":
                         column.ItemTemplate = new ClmItemAttachFileTemplate(useField);
-                        column.EditItemTemplate = new ClmEditAttachFileTemplate(useField, editForm);
+                        column.EditItemTemplate = new ClmEditAttachFileTemplate(useField);
                         break;
                     #region DATE
                     case "Date":

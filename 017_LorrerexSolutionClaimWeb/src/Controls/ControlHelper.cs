@@ -30,7 +30,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
         /// standard claim columns. A null template yields only the standard columns.
         /// bGetEClaimColumn and module are not read here.
         /// </summary>
-        public static List<string> GetColumns(DataTable dtTemplate, bool bGetEClaimColumn, string module, bool isTravelRequest, bool isTravelRequestDetail)
+        public static List<string> GetColumns(DataTable dtTemplate, bool bGetEClaimColumn, string module, bool isTravelRequest = false, bool isTravelRequestDetail = false)
         {
             List<string> columns = new List<string>();
             if (dtTemplate != null)
@@ -145,8 +145,8 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         dvData.Sort = descCol;
                         for (int j = 0; j < dvData.Count; j++)
                         {
-                            string text = WebUtil.GetDdlText(Misc.Extensions.ToTrim(dvData[j].Row[codeCol]), Misc.Extensions.ToTrim(dvData[j].Row[descCol]), signInToken.DdlCodeLayout);
-                            item1 = new ListItem(text, dvData[j].Row[codeCol].ToTrim());
+                            string itemText = WebUtil.GetDdlText(Misc.Extensions.ToTrim(dvData[j].Row[codeCol]), Misc.Extensions.ToTrim(dvData[j].Row[descCol]), signInToken.DdlCodeLayout);
+                            item1 = new ListItem(itemText, dvData[j].Row[codeCol].ToTrim());
                             ddl.Items.Add(item1);
                         }
                     }
@@ -200,7 +200,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         BorderWidth = 1,
                         Width = item.Width,
                         AutoPostBack = false,
-                        InputType = CustomTextBox.TextBoxType.Decimal
+                        InputType = CustomTextBox.TextBoxType.Numeric
                     };
 
                     // Exchange rates use the configured decimal places, or 7 when none are
@@ -343,7 +343,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
         /// lookup ID is not the one GetControl assigns, so the lookup only matches controls named
         /// that way.
         /// </summary>
-        public static void SetGetControlValue(int rowIndex, string empNo, string claimCode, SignInToken signInToken, ClaimToken claimToken, ControlPropertiesItem item, HtmlTableCell td, ref object objValue, object objInputValue, string expenseCode, int uniqueId, EventType eventType, bool saveAttach = true)
+        public static void SetGetControlValue(int rowIndex, string empNo, string claimCode, SignInToken signInToken, ClaimToken claimToken, ControlPropertiesItem item, HtmlTableCell td, ref object objValue, object objInputValue = null, string expenseCode = "", int uniqueId = 0, EventType eventType = EventType.Value, bool saveAttach = true)
         {
             var fieldTag = item.FieldName.Trim();
             var ctlKeyId = fieldTag + expenseCode.Trim() + uniqueId;

@@ -718,7 +718,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                                 string subClaim = dvTravelSetting[i]["SUB_CLAIM"].ToTrim();
                                 string subClaimDesc = DataUtil.GetCodeDesc(SubClaimTable, subClaim).Trim();
 
-                                if (item.FieldType.IsExpense())
+                                if (AppUtil.IsExpense(item.FieldType))
                                 {
                                     Label lbl = new Label
                                     {

@@ -240,7 +240,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                             BorderWidth = 1,
                             Width = item.Width,
                             AutoPostBack = false,
-                            InputType = BaseCustomTextBox.TextBoxType.Dollar
+                            InputType = BaseCustomTextBox.TextBoxType.Currency
                         };
                         // Only the exchange rate gets a special precision: the token's setting
                         // when it is positive, otherwise 7.
@@ -384,7 +384,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                             BorderWidth = 1,
                             Width = item.Width,
                             AutoPostBack = false,
-                            InputType = BaseCustomTextBox.TextBoxType.Number,
+                            InputType = BaseCustomTextBox.TextBoxType.Numeric,
                             DecimalPoint = claimToken.ExgRateDecimalPoint,
                             EnableViewState = true
                         };
@@ -472,7 +472,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
         /// <param name="eventType"></param>
         /// <param name="saveAttach"></param>
         public static void SetGetControlValue(int rowIndex, String empNo, String claimCode, SignInToken signInToken,
-            ClaimToken claimToken, ControlPropertiesItem item, HtmlTableCell td, ref object objValue, object objInputValue, String expenseCode, int uniqueId, EventType eventType, bool saveAttach = true)
+            ClaimToken claimToken, ControlPropertiesItem item, HtmlTableCell td, ref object objValue, object objInputValue = null, String expenseCode = "", int uniqueId = 0, EventType eventType = EventType.Save, bool saveAttach = true)
         {
             var fieldName = item.FieldName.Trim();
 

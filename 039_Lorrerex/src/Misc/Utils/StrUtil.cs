@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace Lorrerex.Misc.Utils
 {
@@ -10,6 +11,12 @@ namespace Lorrerex.Misc.Utils
             if (string.IsNullOrEmpty(value) || value.Length % 4 != 0) return false;
             try { Convert.FromBase64String(value); return true; }
             catch (FormatException) { return false; }
+        }
+
+        /// <summary>The text without the characters a file name cannot hold.</summary>
+        public static string RemoveIllegalChars(string value)
+        {
+            return string.Concat(value.Split(Path.GetInvalidFileNameChars()));
         }
     }
 }

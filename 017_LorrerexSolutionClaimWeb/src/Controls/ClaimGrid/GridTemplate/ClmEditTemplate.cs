@@ -55,14 +55,14 @@ namespace Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate
                              BorderWidth = 1,
                              Width = _colWidth,
                              AutoPostBack = false,
-                             InputType = _isNumeric ? BaseCustomTextBox.TextBoxType.DoubleNumeric : BaseCustomTextBox.TextBoxType.String,
+                             InputType = _isNumeric ? BaseCustomTextBox.TextBoxType.Numeric : BaseCustomTextBox.TextBoxType.None,
                              DecimalPoint = _noOfDecimal
                          };
             tb.EnableViewState = true;
             // Max length applies only to string boxes, so numeric boxes take any length.
             if (_colLength > 0)
             {
-                if (tb.InputType.Equals(BaseCustomTextBox.TextBoxType.String))
+                if (tb.InputType.Equals(BaseCustomTextBox.TextBoxType.None))
                 {
                     tb.MaxLength = _colLength;
                     tb.ToolTip = "Max. Length: " + _colLength;

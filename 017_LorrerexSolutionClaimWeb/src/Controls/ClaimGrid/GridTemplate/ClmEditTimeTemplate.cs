@@ -38,7 +38,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate
                 BorderWidth = 1,
                 Width = _colWidth,
                 AutoPostBack = false,                            
-                InputType = BaseCustomTextBox.TextBoxType.TimeNumeric,
+                InputType = BaseCustomTextBox.TextBoxType.Time,
                 ToolTip = "e.g. 13:59",
                 Enabled = _enabled
             };

@@ -1,0 +1,51 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimInput" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
+<%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Claim</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="divMainHeader" runat="server"></div>
+        <asp:HiddenField ID="hidClaimCode" runat="server" />
+        <asp:HiddenField ID="hidReason" runat="server" />
+        <asp:HiddenField ID="hidValue" runat="server" />
+        <asp:HiddenField ID="hidSubClaim" runat="server" />
+        <asp:HiddenField ID="hidSubCategoryCode" runat="server" />
+        <asp:HiddenField ID="hidParentChildCode" runat="server" />
+        <asp:HiddenField ID="hidDropDownCode" runat="server" />
+        <asp:HiddenField ID="hidRejectReason" runat="server" />
+        <c0:EntryNavigation ID="ucEntryNavigation" runat="server" />
+        <c0:EntitlementBar ID="ucEntitlementBar" runat="server" />
+        <asp:Panel ID="pnlHeaderUserControl" runat="server" />
+        <asp:Label ID="lblTransNo" runat="server" />
+        <table><tr id="trEmp" runat="server"><td></td></tr></table>
+        <asp:Label ID="lblEmp" runat="server" />
+        <asp:Label ID="lblClaimCode" runat="server" />
+        <div id="divMainContent" runat="server"></div>
+        <c0:ClaimDataGrid ID="DataGrid" runat="server" />
+        <div id="divMainFooter" runat="server"></div>
+        <asp:Label ID="lblMessage" runat="server" />
+        <asp:Button ID="btnAddRow" runat="server" Text="AddRow" OnClick="btnAddRow_Click" />
+        <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <asp:Button ID="btnResubmit" runat="server" Text="Resubmit" OnClick="btnResubmit_Click" />
+        <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+        <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+        <c0:IconLegend ID="legend" runat="server" />
+        <c0:WebUserControl1 ID="ucInfoLegend" runat="server" />
+        <asp:Panel ID="pnlFooterUserControl" runat="server" />
+        <asp:Panel ID="pnlUserControl" runat="server" />
+        <c1:UiDialog ID="udReason" runat="server" />
+        <asp:TextBox ID="txtReason" runat="server" />
+        <asp:Button ID="btnSave" runat="server" Text="Save" />
+        <c1:UiDialog ID="udRejectReason" runat="server" />
+        <asp:TextBox ID="txtRejectReason" runat="server" />
+        <asp:Button ID="btnConfirmReject" runat="server" Text="ConfirmReject" OnClick="btnConfirmReject_Click" />
+        <c1:UiDialog ID="udSmartSearch" runat="server" />
+    </form>
+</body>
+</html>

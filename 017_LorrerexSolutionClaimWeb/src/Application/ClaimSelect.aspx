@@ -1,0 +1,26 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimSelect" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Claim</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="divMainHeader" runat="server"></div>
+        <c0:EntryNavigation ID="ucEntryNavigation" runat="server" />
+        <asp:Label ID="lblTransNo" runat="server" />
+        <table><tr id="trEmpNo" runat="server"><td></td></tr></table>
+        <asp:Label ID="lblEmpNo" runat="server" />
+        <asp:ImageButton ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+        <table><tr id="trEmp" runat="server"><td></td></tr></table>
+        <asp:DropDownList ID="ddlEmployee" runat="server" />
+        <asp:Button ID="btnSelect" runat="server" Text="Select" OnClick="btnSelect_Click" />
+        <asp:Label ID="lblClaimCode" runat="server" />
+        <asp:DropDownList ID="ddlClaimCode" runat="server" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
+        <div id="divMainContent" runat="server"></div>
+        <div id="divMainFooter" runat="server"></div>
+    </form>
+</body>
+</html>

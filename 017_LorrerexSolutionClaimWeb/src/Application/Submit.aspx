@@ -1,0 +1,37 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.Submit" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
+<%@ Register TagPrefix="c1" Namespace="System.Web.UI" Assembly="System.Web" %>
+<%@ Register TagPrefix="c2" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Claim</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="divMainHeader" runat="server"></div>
+        <asp:HiddenField ID="hidValue" runat="server" />
+        <c0:EntryNavigation ID="ucEntryNavigation" runat="server" />
+        <asp:Panel ID="pnlHeaderUserControl" runat="server" />
+        <asp:Label ID="lblTransNo" runat="server" />
+        <table><tr id="trEmp" runat="server"><td></td></tr></table>
+        <asp:Label ID="lblEmp" runat="server" />
+        <asp:Label ID="lblClaimCodeTitle" runat="server" />
+        <asp:Label ID="lblClaimCode" runat="server" />
+        <div id="divMainContent" runat="server"></div>
+        <asp:Panel ID="pnlClaim" runat="server" />
+        <asp:HiddenField ID="hidTotal" runat="server" />
+        <asp:PlaceHolder ID="controlsPlaceHolder" runat="server" />
+        <asp:Label ID="lblTotal" runat="server" />
+        <div id="divSelfSelect" runat="server"></div>
+        <c1:UserControl ID="dsSelfSelect" runat="server" />
+        <div id="divMainFooter" runat="server"></div>
+        <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+        <asp:Button ID="btnSubmit" runat="server" Text="Submit" />
+        <c2:UiDialog ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+        <asp:Panel ID="pnlFooterUserControl" runat="server" />
+        <asp:Panel ID="pnlUserControl" runat="server" />
+    </form>
+</body>
+</html>
