@@ -41,14 +41,9 @@ namespace Lorrerex.Misc.Utils
             return instance.GetType().GetProperty(propertyName).GetValue(instance, null);
         }
 
-        /// <summary>
-        /// The public field of that name, or else the property (the modules' handlers hold their
-        /// token, e.g. TimeSheetToken, as a property).
-        /// </summary>
         public object GetFieldValue(object instance, string fieldName)
         {
-            var field = instance.GetType().GetField(fieldName);
-            return field != null ? field.GetValue(instance) : GetPropertyValue(instance, fieldName);
+            return instance.GetType().GetField(fieldName).GetValue(instance);
         }
 
         public void SetSessionInstance(string sessionName, object instance)

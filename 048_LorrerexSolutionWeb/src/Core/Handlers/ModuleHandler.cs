@@ -39,19 +39,16 @@ namespace Lorrerex.Solution.Web.Core.Handlers
 		}
         
 		/// <summary>
-		/// Creates the module's BaseHandler by reflection, passing the credential. It then reads
-		/// the handler's field named after TokenName, e.g. SalesToken, and stores that value in
-		/// session under the same name. Nothing is stored when creation returns null.
+		/// Builds the module's token through its BaseHandler and stores it in session under
+		/// TokenName, e.g. SalesToken. Nothing is stored when the handler cannot be created.
 		/// </summary>
 		public void InitializeToken(CredentialToken credentialToken)
 		{
-			ModuleEntity enttiyModule = Locate(credentialToken.Module);
-			object objToken = ReflectionUtilSingleton.Instance.CreateInstance(enttiyModule.FullName, enttiyModule.Handler, new object[] { credentialToken });
-			if (objToken != null)
-			{
-				object objActivedToken = ReflectionUtilSingleton.Instance.GetFieldValue(objToken, enttiyModule.TokenName);
-				ReflectionUtilSingleton.Instance.SetSessionInstance(enttiyModule.TokenName, objActivedToken);
-			}
+			// The shared module handler creates the module's handler from the assembly module.xml names for it
+			// (HandlerName: the Claim handlers live in Lorrerex.Solution.Claim.Business) and builds its token.
+			object objActivedToken = new Lorrerex.Solution.Shared.Core.Handlers.ModuleHandler(credentialToken).InitializeToken(credentialToken);
+			if (objActivedToken != null)
+				ReflectionUtilSingleton.Instance.SetSessionInstance(Locate(credentialToken.Module).TokenName, objActivedToken);
 		}
 
 		/// <summary>
