@@ -76,7 +76,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         public EmailRouteItem[] SetEmailRoute(ref DbConnect dbConn, string sFlowGroup, string sQuery, string sEventId)
         {
             EmailRouteAdapter ea = new EmailRouteAdapter();
-            return ea.GetEmailRouteItem(ref dbConn, sFlowGroup, sQuery, sEventId).ToArray();
+            return (ea.GetEmailRouteItem(ref dbConn, sFlowGroup, sQuery, sEventId) ?? Enumerable.Empty<EmailRouteItem>()).ToArray();
         }
 
         public void BuildEmail(ref DbConnect dbConn, string sTransNo, string sRecId, string sEventId, Boolean bResubmit, String sClaimApproved, string sTravelReqTransNo = "")
@@ -1148,7 +1148,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         public EmailTemplateItem[] GetEmailTemplate(ref DbConnect dbConn, string sClaimCode)
         {
             EmailTemplateAdapter et = new EmailTemplateAdapter();
-            return et.GetEmailTemplateItem(ref dbConn, sClaimCode).ToArray();
+            return (et.GetEmailTemplateItem(ref dbConn, sClaimCode) ?? Enumerable.Empty<EmailTemplateItem>()).ToArray();
         }
 
         public EmailHeaderItem[] GetEmailHeader(ref DbConnect dbConn, int iEmailHeaderFid)

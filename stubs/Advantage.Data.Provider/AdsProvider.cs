@@ -271,6 +271,14 @@ namespace Advantage.Data.Provider
                 sql = sql.Substring(0, m.Index) + to + sql.Substring(close + 1);
             }
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "ifnull(", I);
+            // LEFT(x, n): the first n characters, SQLite's substr(x, 1, n).
+            MatchCollection lefts = Regex.Matches(sql, @"\bLEFT\s*\(", I);
+            for (int k = lefts.Count - 1; k >= 0; k--)
+            {
+                Match m = lefts[k];
+                int open = m.Index + m.Length, close = ScopeEnd(sql, open), comma = sql.LastIndexOf(',', close);
+                sql = sql.Substring(0, m.Index) + "substr(" + sql.Substring(open, comma - open) + ", 1," + sql.Substring(comma + 1);
+            }
             MatchCollection parts = DatePart.Matches(sql);
             for (int k = parts.Count - 1; k >= 0; k--)
             {

@@ -14,8 +14,8 @@ namespace Lorrerex.Tests.eSolution
         {
             using (var data = new ESolutionDb())
             {
-                DbConnect db = data.Open();
-                Assert.True(db.ExecuteNonQuery("insert into CODE (CATEGORY, CODE, [DESC]) values ('DEP', 'ADMIN', 'Admin'), ('DEP', 'OLD', 'Closed'), ('DEP', 'NONE', 'Empty');" +
+                DbConnect db = data.Open(); // the shipped data holds department ADMIN, where E001 and E002 work
+                Assert.True(db.ExecuteNonQuery("insert into CODE (CATEGORY, CODE, [DESC]) values ('DEP', 'OLD', 'Closed'), ('DEP', 'NONE', 'Empty');" +
                     "insert into EMPLOYEE (EMP_NO, EMP_NAME, DEPARTMENT_CODE, TERMINATION_DATE) values ('E009', 'Gone', 'OLD', '2020-01-31')", false), db.ErrMsg);
                 var adapter = new CodeAdapter();
 

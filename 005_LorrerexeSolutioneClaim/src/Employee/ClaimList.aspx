@@ -17,7 +17,16 @@
 <asp:DropDownList ID="ddlSearch" runat="server" />
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
-<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" />
+<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,MEDICAL_CODE"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />
+<asp:BoundField DataField="CLAIM_TYPE" HeaderText="Claim Type" />
+<asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="TOTAL" HeaderText="Total" />
+<asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
 <lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />

@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Submit Claim" />
 <uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" EnableViewState="false" />
 <asp:Panel ID="pnlHeaderUserControl" runat="server" />
 <asp:Label ID="lblTransNo" runat="server" />

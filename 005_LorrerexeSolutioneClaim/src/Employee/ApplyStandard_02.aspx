@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ApplyStandard" %>
-<%@ Register TagPrefix="uc" TagName="ucClaimHeaderBar" Src="UserControl/ucClaimHeaderBar.ascx" %>
-<%@ Register TagPrefix="uc" TagName="ucEntryNavigation" Src="ucEntryNavigation.ascx" %>
-<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucClaimHeaderBar" Src="../UserControl/ucClaimHeaderBar.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucEntryNavigation" Src="../ucEntryNavigation.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
