@@ -125,6 +125,7 @@ namespace Lorrerex.Solution.Web
             token.LogDateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 
             token.ChangePwd = "1";
+            token.DbType = ConfigUtil.Key("ConnectionType");
 
             if (string.IsNullOrEmpty(token.Year))
             {

@@ -1,6 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimInput" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="uc" TagName="EntitlementBar" Src="~/Claim/Controls/EntitlementBar.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -19,7 +20,7 @@
         <asp:HiddenField ID="hidDropDownCode" runat="server" />
         <asp:HiddenField ID="hidRejectReason" runat="server" />
         <c0:EntryNavigation ID="ucEntryNavigation" runat="server" />
-        <c0:EntitlementBar ID="ucEntitlementBar" runat="server" />
+        <uc:EntitlementBar ID="ucEntitlementBar" runat="server" />
         <asp:Panel ID="pnlHeaderUserControl" runat="server" />
         <asp:Label ID="lblTransNo" runat="server" />
         <table><tr id="trEmp" runat="server"><td></td></tr></table>

@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
 <%@ Register TagPrefix="c1" Namespace="System.Web.UI" Assembly="System.Web" %>
 <%@ Register TagPrefix="c2" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="uc" TagName="DataSelect" Src="~/Claim/Controls/DataSelect.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -25,7 +26,7 @@
         <asp:PlaceHolder ID="controlsPlaceHolder" runat="server" />
         <asp:Label ID="lblTotal" runat="server" />
         <div id="divSelfSelect" runat="server"></div>
-        <c1:UserControl ID="dsSelfSelect" runat="server" />
+        <uc:DataSelect ID="dsSelfSelect" runat="server" />
         <div id="divMainFooter" runat="server"></div>
         <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
         <asp:Button ID="btnSubmit" runat="server" Text="Submit" />

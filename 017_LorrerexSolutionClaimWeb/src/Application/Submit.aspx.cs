@@ -649,7 +649,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
         {
             CodeParam param2 = new CodeParam()
                          {
-                             Field = CodeParam.Fields.Code
+                             Field = CodeParam.Fields.Default // the page reads QUERY and N1CLAIM too
                          };
             ((CodeQuerys)param2.Query).Category = "MED";
             ((CodeQuerys)param2.Query).Code = this.ClaimCode;
