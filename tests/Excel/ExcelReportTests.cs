@@ -27,7 +27,7 @@ namespace Lorrerex.Tests.Excel
         [Fact]
         public void CreateXls_WritesHeadingRecordsAndTotalsThatNpoiReadsBack()
         {
-            var path = Path.Combine(Path.GetTempPath(), "ExcelReportTests.xlsx");
+            var path = Path.Combine(Path.GetTempPath(), "ExcelReportTests-" + Guid.NewGuid().ToString("N") + ".xlsx");
             new ExcelReport { SheetName = "First", dataTable = Table(1) }.CreateXls(path);
             // An existing file is replaced.
             new ExcelReport { SheetName = "Staff", dataTable = Table(10.25) }.CreateXls(path);
