@@ -285,8 +285,12 @@ namespace Lorrerex.Web.Controls
 
         #region event handling
 
+        /// <summary>Raised when the dialog posts back (its confirm button), as OnClick in the markup names it.</summary>
+        public event EventHandler Click;
+
         public void RaisePostBackEvent(string eventArgument)
         {
+            if (Click != null) Click(this, EventArgs.Empty);
         }
 
         public bool IsTestCafe()
