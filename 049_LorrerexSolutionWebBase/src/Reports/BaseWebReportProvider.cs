@@ -1,38 +1,22 @@
 using System;
 using System.IO;
-using System.Web;
 using System.Xml.Serialization;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Reports;
-using static Lorrerex.Shared.Resource;
 
 namespace Lorrerex.Solution.Web.Base.Reports
 {
     /// <summary>
-    /// The report provider of the web pages: Generate sends the report to the browser, Submit queues it
-    /// in LOG_REPORT for the report log page.
+    /// The report provider of the web pages: Generate sends the report to the browser through the
+    /// Web.Misc provider, Submit queues it in LOG_REPORT for the report log page.
     /// </summary>
     public class BaseWebReportProvider : BaseReportProvider
     {
         public bool Generate(BaseReportParam param)
         {
-            MemoryStream stream = Generate(param, Path);
-            if (stream == null)
-                return false;
-
-            string ext = param.ReportFormat == ReportFormat.Pdf ? ".pdf" : ".xls";
-            if (param.ReportFormat == ReportFormat.Excel && !string.IsNullOrEmpty(param.ExcelExtension?.Trim()))
-                ext = param.ExcelExtension.Trim();
-
-            var response = HttpContext.Current.Response;
-            response.Clear();
-            response.AddHeader("Content-Disposition", "attachment; filename=" + param.ReportName + ext);
-            response.ContentType = param.ReportFormat == ReportFormat.Pdf ? "application/pdf" : "application/excel";
-            response.BinaryWrite(stream.ToArray());
-            response.End();
-            return true;
+            return new Misc.Reports.BaseReportProvider { Credential = Credential, Token = Token }.Get(param);
         }
 
         public ResultItem Submit(BaseReportParam param)
