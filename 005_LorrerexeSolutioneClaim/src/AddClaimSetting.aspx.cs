@@ -7,6 +7,7 @@ using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Data;
 using System.Data;
 using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.WebUtil;
 
 
 namespace Lorrerex.eSolution.eClaim

@@ -181,7 +181,7 @@ namespace Lorrerex.eSolution.eClaim
                     CloseDB();
                 }
 
-                if (Request.Params["repopulate"] != null && Extensions.ToInt32(Request.Params["repopulate"]) == 1)
+                if (Request.Params["repopulate"] != null && Extensionz.ToInt32(Request.Params["repopulate"]) == 1)
                 {
                     // The marker in ViewState makes Finish clear existing flows before inserting
                     // new ones.
@@ -1141,7 +1141,7 @@ namespace Lorrerex.eSolution.eClaim
                         approvalPathOverviewItem.Category = dr["CATEGORY"].ToString().Trim();
                         approvalPathOverviewItem.AppPathCode = dr["APP_PATH_CODE"].ToString().Trim();
 
-                        approvalPathOverviewItem.Claim_Limit_Id = Extensions.ToInt32(dr["CLAIM_LIMIT_ID"].ToString());
+                        approvalPathOverviewItem.Claim_Limit_Id = Extensionz.ToInt32(dr["CLAIM_LIMIT_ID"].ToString());
                         approvalPathOverviewItem.Limit_From = dr["LIMIT_FROM"].ToDouble();
                         approvalPathOverviewItem.Limit_To = dr["LIMIT_TO"].ToDouble();
                         approvalPathOverviewItem.Query = dr["QUERY"].ToString().Trim();

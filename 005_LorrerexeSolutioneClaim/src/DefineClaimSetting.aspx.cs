@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.eClaim
                     OpenDB();
 
                     DropDownListDataManager mgr = new DropDownListDataManager();
-                    DataRow[] orderTypeRows = mgr.GetDropDownListCat(ref DbConn, "APPFLOW", String.Empty);
+                    DataView orderTypeRows = mgr.GetDropDownListCat(ref DbConn, "APPFLOW", String.Empty);
                     DataTable dt = orderTypeRows.ToTable();
                     // ViewState holds the trimmed copy, while this first call returns the table as
                     // it was read. Values from the first request and from later postbacks can

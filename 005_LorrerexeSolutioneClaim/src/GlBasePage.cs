@@ -21,6 +21,9 @@ namespace Lorrerex.eSolution.eClaim
     /// </summary>
     public class GlBasePage : IGeneralLedger
     {
+        /// <summary>The current request's response, as a page has it.</summary>
+        protected HttpResponse Response { get { return HttpContext.Current.Response; } }
+
         /// <summary>
         /// Excel Template Name
         /// </summary>

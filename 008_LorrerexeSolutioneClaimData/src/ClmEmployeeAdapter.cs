@@ -179,6 +179,16 @@ namespace Lorrerex.eSolution.eClaim.Data
                 return dbConn.dbDataSet.Tables["dtAllEmployee"];
         }
 
+        /// <summary>Employees not terminated before dtLogin, EMP_NO and "name [no]", ordered by the EMPLOYEE column order.</summary>
+        public DataTable GetAllEmployee(ref DbUtil.DbConnect dbConn, DateTime dtLogin, string order)
+        {
+            var dicParam = new Dictionary<string, object> { { "CURRENT_DATE", dtLogin.ToString("yyyy-MM-dd") } };
+            var sSql = @"SELECT LTRIM(RTRIM(EMP_NO)) AS EMP_NO,LTRIM(RTRIM(EMP_NAME)) + ' [' + LTRIM(RTRIM(EMP_NO)) +'] ' AS EMP_NAME FROM EMPLOYEE
+                            WHERE (TERMINATION_DATE IS NULL) OR (TERMINATION_DATE>=" + dbConn.ParamSyntax + "CURRENT_DATE) ORDER BY " + order;
+
+            return dbConn.OpenTable(sSql, false, "dtAllEmployee", dicParam) ? dbConn.dbDataSet.Tables["dtAllEmployee"] : null;
+        }
+
         public string GetEmpName(ref DbUtil.DbConnect dbConn, string sEmpNo)
         {
             var dicParam = new Dictionary<string, object>

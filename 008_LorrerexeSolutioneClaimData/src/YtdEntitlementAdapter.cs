@@ -380,6 +380,12 @@ namespace Lorrerex.eSolution.eClaim.Data
             return null;
         }
 
+        /// <summary>The screen version of the entitlement table (amounts as text).</summary>
+        public DataTable GetEntitlementTemplate(bool bAppendEmployeeCol)
+        {
+            return GetEntitlementTemplate(bAppendEmployeeCol, false);
+        }
+
         /// <summary>
         /// Column order matters: ReGenerateTable copies rows by position between the screen and
         /// report versions of this table. For a report, the amount columns are doubles instead of

@@ -51,7 +51,8 @@ namespace Lorrerex.eSolution.Adapter
             Desc,
             MapCode,
             MapField,
-            Code_ASC = Code
+            Code_ASC = Code,
+            CodeAsc = Code
         }
         #endregion
 

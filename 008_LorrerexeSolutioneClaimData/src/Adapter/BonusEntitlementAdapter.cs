@@ -29,7 +29,8 @@ namespace Lorrerex.eSolution.eClaim.Data.Adapter
 
         public enum Field
         {
-            Basic                         
+            Basic,
+            Id
         }
 
         public class Parameter
@@ -42,7 +43,8 @@ namespace Lorrerex.eSolution.eClaim.Data.Adapter
 
         public enum OrderBy
         {
-            ServiceLength = 1
+            ServiceLength = 1,
+            Asc
         }
 
         /// <summary>

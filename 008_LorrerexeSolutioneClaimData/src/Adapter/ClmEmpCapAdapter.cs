@@ -32,7 +32,8 @@ namespace Lorrerex.eSolution.eClaim.Data.Adapter
 
         public enum Field
         {
-            Basic
+            Basic,
+            All
         }
 
         public class Parameter
@@ -45,7 +46,9 @@ namespace Lorrerex.eSolution.eClaim.Data.Adapter
 
         public enum OrderBy
         {
-            EmpNo = 1
+            EmpNo = 1,
+            // CLM_EMP_CAP keeps no amended time: rows come in ID (insert) order.
+            ByAmendedDateTime
         }
 
         public DataTable Get(ref DbConnect dbConn, Parameter prm)

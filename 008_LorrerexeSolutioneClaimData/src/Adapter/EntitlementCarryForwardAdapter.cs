@@ -27,11 +27,13 @@ namespace Lorrerex.eSolution.eClaim.Data.Adapter {
         }
 
         public enum Field {
-            Basic
+            Basic,
+            All
         }
 
         public enum OrderBy {
-            EmpNo
+            EmpNo,
+            None
         }
 
         public string TableName {

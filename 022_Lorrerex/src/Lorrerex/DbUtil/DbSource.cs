@@ -30,6 +30,8 @@ namespace Lorrerex.DbUtil
     public static class DatabaseType
     {
         public const int SQLServer = DBSource.MSSQL;
+        /// <summary>Targets of the claim-setting export script: 1-SQLSERVER, 3-MYSQL, 4-AZURE.</summary>
+        public const int SQLSERVER = 1, MYSQL = 3, AZURE = 4;
     }
 
     /// <summary>
