@@ -127,6 +127,11 @@ namespace Lorrerex.Solution.Claim.Business
             return ClaimCardProcessor != null && ClaimCardProcessor.Submit(transNo, approvers);
         }
 
+        public bool SubmitClaim(string transNo)
+        {
+            return SubmitClaim(transNo, null);
+        }
+
         /// <summary>
         /// transNo is passed by ref because the processor may assign the transaction number while
         /// submitting, and the caller receives the new value.

@@ -181,6 +181,7 @@ namespace Lorrerex.Solution.Claim.Core
             /// </summary>
             [EnumDesc("Dropdownlist")]
             DropDown = 3,
+            DropDownList = DropDown,
             /// <summary>
             /// Display as [FileUpload]
             /// </summary>
@@ -238,6 +239,8 @@ namespace Lorrerex.Solution.Claim.Core
             ParentChild = 15,
             FileUpload = SelectAttachFileForm,
             RunningNo = AutoRunningNumber,
+            Attachment = SelectAttachFileForm, CheckBoxYesNo = CheckBox, AutoRunningNoReadOnly = AutoRunningNumber,
+            PickListDropDown = 16,
             Num = Numeric, Txt = Text, DD = DropDown, Attach = SelectAttachFileForm, Lbl = ReadOnly, Chk = CheckBox, CHK = CheckBox, RunN = AutoRunningNumber,
         }
 
@@ -296,6 +299,7 @@ namespace Lorrerex.Solution.Claim.Core
         {
             Save,
             Set,
+            Insert = Save,
             RowDataBound = Set, ReBind = Set, Value = Save
         }
 
@@ -412,6 +416,7 @@ namespace Lorrerex.Solution.Claim.Core
         {
             Excel = 1,
             Text = 2,
+            Xls = Excel, Txt = Text,
             Csv = 3
         }
 

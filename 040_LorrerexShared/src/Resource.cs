@@ -9,6 +9,9 @@ namespace Lorrerex.Shared
     /// </summary>
     public class Resource
     {
+        /// <summary>Save button actions of the setup pages (their text is the name).</summary>
+        public enum CommandActions { Insert, Update }
+
         /// <summary>
         /// Maps language code to display name; it is a mutable static field, so any caller that
         /// adds or removes entries changes the list for the whole process.
@@ -409,6 +412,8 @@ namespace Lorrerex.Shared
             Pdf = 2,
             Word = 3,
             Screen = 4,
+            Xls = 6,
+            XLS = Xls,
             Csv = 5
         }
     }

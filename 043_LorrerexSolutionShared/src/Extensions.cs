@@ -171,5 +171,14 @@ namespace Lorrerex.Solution.Shared
             return content;
         }
         #endregion
+
+        /// <summary>
+        /// The text with its first count characters (at most all of them) shown as '*', e.g. an NRIC.
+        /// </summary>
+        public static string Mask(this string text, int count)
+        {
+            count = Math.Min(count, text.Length);
+            return new string('*', count) + text.Substring(count);
+        }
     }
 }

@@ -21,6 +21,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
+using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Solution.Web.Base.Approval;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Controls;

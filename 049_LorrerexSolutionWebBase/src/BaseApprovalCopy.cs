@@ -487,8 +487,8 @@ namespace Lorrerex.Solution.Web.Base
                 IncludeStandIn = chkCopyStandIn.Checked,
                 OverrideFlow=chkOverrideFlow.Checked,
 
-                FromFilterVal = ddlFromFilter.SelectedValue,
-                FromFilterField = hidFromFilter.Value,
+                FilterVal = ddlFromFilter.SelectedValue,
+                FilterField = hidFromFilter.Value,
                 IgnoreQueryFilter = SignInToken.CopyFlow == "2"
 
             };

@@ -14,6 +14,7 @@ using Lorrerex.Misc.Attributes;
 using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
+using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Base.Core;

@@ -176,7 +176,7 @@ namespace Lorrerex.Solution.Web.Base
             else
             {
                 entity.Id = int.Parse(hidId.Value);
-                cid = entity.Id;
+                cid = entity.Id.Value;
             }
             // A blank report name falls back to the selected report's display text.
             entity.Name = (string.IsNullOrEmpty(txtReportName.Text.Trim()) ? ddlReport.SelectedItem.Text.Trim() : txtReportName.Text.Trim());

@@ -17,6 +17,7 @@ using Lorrerex.Solution.Language;
 using Lorrerex.Solution.Web.Misc;
 using Lorrerex.Web.Controls;
 using System.Globalization;
+using System.Data.Entity.Design.PluralizationServices;
 
 namespace Lorrerex.Solution.Web.Base {
     public class BaseLogReport : BasePage {

@@ -271,6 +271,7 @@ namespace Advantage.Data.Provider
                 sql = sql.Substring(0, m.Index) + to + sql.Substring(close + 1);
             }
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "ifnull(", I);
+            sql = Regex.Replace(sql, @"\bCURDATE\s*\(\s*\)", "date('now')", I);
             // LEFT(x, n): the first n characters, SQLite's substr(x, 1, n).
             MatchCollection lefts = Regex.Matches(sql, @"\bLEFT\s*\(", I);
             for (int k = lefts.Count - 1; k >= 0; k--)

@@ -282,6 +282,9 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
             string orderBy = string.Empty;
             switch (param.OrderBy)
             {
+                case CasualLabourParam.OrderBys.Name:
+                    orderBy = "E.EMP_NAME \n";
+                    break;
                 case CasualLabourParam.OrderBys.Id:
                     orderBy = "ID \n";
                     break;

@@ -44,6 +44,8 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                     fields = "ID,CODE,[DESC],CATEGORY,CLOCKS \n";
                     break;
 
+                case CodeParam.Fields.CODE_DESC:
+                case CodeParam.Fields.CODE:
                 case CodeParam.Fields.Code:
                     fields = "ID,CODE,[DESC],CATEGORY \n";
                     break;
@@ -90,9 +92,11 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
             switch (param.OrderBy)
             {
+                case CodeParam.OrderBys.CODE:
                 case CodeParam.OrderBys.Code:
                     orderBy = "CODE \n";
                     break;
+                case CodeParam.OrderBys.DESC:
                 case CodeParam.OrderBys.Desc:
                     // Bracketed for the same reason as in the column lists.
                     orderBy = "[DESC] \n";

@@ -40,6 +40,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                     fields = DbConnToken.DbSource.Equals((int)Lorrerex.Data.Helpers.DbSourceType.Mssql) ? "top 1 GETDATE() as SERVER_DATE \n" : "top 1 NOW() as SERVER_DATE \n";
                     break;
 
+                case EmpParam.Fields.EmpAll_:
                 case EmpParam.Fields.Custom:
                     // The custom text is used as it stands, with nothing added or checked here.
                     fields = param.Column.CustomField;
@@ -97,6 +98,15 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
         {
             // The leading comma lets this text be appended straight after the parent column list.
             return ", C.TENURE_SERV, C.JOBLEVEL";
+        }
+
+        // The child of an employee is its employment row (EMPLOYMT), unless the param names another table
+        public override void JoinTableWithChild(IParam iparam)
+        {
+            var param = (EmpParam)iparam;
+            if (string.IsNullOrEmpty(param.Child.TableName))
+                param.Child = new Lorrerex.Solution.Shared.Items.ChildItem { TableName = "EMPLOYMT", ParentField = "EMP_NO", ChildField = "EMP_NO" };
+            base.JoinTableWithChild(iparam);
         }
 
         // Add join child table condition

@@ -83,7 +83,9 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
             switch (param.OrderBy)
             {
+                case RateParam.OrderBys.ID:
                 case RateParam.OrderBys.Id: sql = "ID \n"; break;
+                    case RateParam.OrderBys.Code_Asc:
                     case RateParam.OrderBys.Code: sql = "CODE \n"; break;
             }
 

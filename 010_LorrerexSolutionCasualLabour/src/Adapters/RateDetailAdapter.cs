@@ -90,6 +90,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
             switch (param.OrderBy)
             {
+                case RateDetailParam.OrderBys.Code_Asc:
                 case RateDetailParam.OrderBys.Code: sql = "CODE \n"; break;
                     case RateDetailParam.OrderBys.Code_EmpType_RateType: sql = "CODE,EMP_TYPE,RATE_TYPE \n"; break;
             }

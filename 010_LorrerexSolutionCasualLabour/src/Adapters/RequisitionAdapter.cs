@@ -232,6 +232,8 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                     orderby = "DATE, START_TIME \n"; break;
                 case RequisitionParam.OrderBys.EmpNoAsc:
                     orderby = "EMP_NO \n"; break;
+                case RequisitionParam.OrderBys.ActualRouteAscIdDesc:
+                    orderby = "ID desc \n"; break;
             }
 
 			return orderby;

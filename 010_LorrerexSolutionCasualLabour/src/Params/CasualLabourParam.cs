@@ -29,7 +29,8 @@ namespace Lorrerex.Solution.CasualLabour.Params
             Date_EmpNo ,
             CostCentre_Date_EmpNo ,
             ReceiptNo_Date_EmpNo ,
-            Date_CardNo_EmpNo
+            Date_CardNo_EmpNo,
+            Name
         }
 
         #region QUERYS

@@ -24,14 +24,23 @@ namespace Lorrerex.Solution.CasualLabour.Params
             /// <summary>Code and description, for drop-down lists.</summary>
             Code,
             /// <summary>The rate list (RATETABLE) of a cost centre.</summary>
-            Rate
+            Rate,
+            Description,
+            AllCode_,
+            CODE_DESC,
+            CODE
         }
 
         public enum OrderBys
         {            
             Default ,
             Code ,
-            Desc
+            Desc,
+            Table,
+            Description,
+            CodeDesc,
+            DESC,
+            CODE
         }
 
     }

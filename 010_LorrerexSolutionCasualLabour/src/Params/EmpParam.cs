@@ -13,6 +13,9 @@ namespace Lorrerex.Solution.CasualLabour.Params
         public EmploymentParam EmploymentParam;
         public EmpQuerys Query = new EmpQuerys();
 
+        /// <summary>The shared employee filters (base Query) read the same conditions as this Query.</summary>
+        public EmpParam() { base.Query = Query; }
+
         public enum Fields
         {
             Default,
@@ -21,13 +24,15 @@ namespace Lorrerex.Solution.CasualLabour.Params
             /// Field set for the server date, as the name suggests.
             /// </summary>
             ServerDate,            
-            Custom
+            Custom,
+            EmpAll_
         }
 
         public enum OrderBys
         {
             Default,
             EmpNo,
+            EmpNoAsc,
         }
     }
 }

@@ -16,7 +16,10 @@ namespace Lorrerex.Solution.CasualLabour.Params
         {            
             Default ,
             Basic,
-            StartTimeEndTime
+            StartTimeEndTime,
+            Id,
+            EventCode,
+            EventTime
         }
 
         /// <summary>

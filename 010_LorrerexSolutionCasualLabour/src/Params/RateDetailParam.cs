@@ -23,7 +23,8 @@ namespace Lorrerex.Solution.CasualLabour.Params
             /// <summary>
             /// Sorts by code, then employee type, then rate type.
             /// </summary>
-            Code_EmpType_RateType
+            Code_EmpType_RateType,
+            Code_Asc
         }
 
         #region QUERYS

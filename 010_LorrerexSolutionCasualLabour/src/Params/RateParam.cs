@@ -21,7 +21,9 @@ namespace Lorrerex.Solution.CasualLabour.Params
         {            
             Default ,
             Id ,
-            Code
+            Code,
+            ID,
+            Code_Asc
         }
 
         #region QUERYS

@@ -14,7 +14,7 @@ namespace Lorrerex.Solution.CasualLabour.Params
         /// <summary>
         /// Hides the base Fields enum; choosing DistinctEmp selects a distinct-employee projection.
         /// </summary>
-        public new enum Fields : int { Default = 0, Basic = 1, DistinctEmp = 2, EmpAll_ = 3 }
+        public new enum Fields : int { Default = 0, Basic = 1, DistinctEmp = 2, EmpAll_ = 3, All = 4 }
         public Fields Field;
         public Querys Query = new Querys();
         public class Querys
@@ -42,7 +42,7 @@ namespace Lorrerex.Solution.CasualLabour.Params
         /// <summary>
         /// Hides the base OrderBys enum with requisition-specific sort orders.
         /// </summary>
-        public new enum OrderBys : int { Default = 0, Id = 1, Date_StartTime=2 ,EmpName=3, EmpNoAsc = 4 }
+        public new enum OrderBys : int { Default = 0, Id = 1, Date_StartTime=2 ,EmpName=3, EmpNoAsc = 4, Name = EmpName, ActualRouteAscIdDesc = 5 }
         public GroupBys GroupBy;
         public OrderBys OrderBy;
     }

@@ -254,6 +254,11 @@ namespace Lorrerex.Solution.Claim.Business.Handlers
             return GetEntity<TEntity>(param);
         }
 
+        public System.Collections.Generic.IEnumerable<TEntity> GetEntities<TEntity, TParam>(TParam param) where TParam : IParam
+        {
+            return GetEntities<TEntity>(param);
+        }
+
         /// <summary>
         /// The writes that give the number of rows written (returnCount is always asked for).
         /// </summary>

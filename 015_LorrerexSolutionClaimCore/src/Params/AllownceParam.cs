@@ -23,6 +23,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
         {
             Default,
             Basic,
+            ALLOW_CODE,
+            Code = Default, Gets = Default,
         }
     }
 }

@@ -10,6 +10,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
     /// </summary>
     public class CodeParam : Shared.Params.CodeParam
     {
+        public enum CommandActions { ADD, EDIT }
+
         #region Field
         public enum Fields
         {
@@ -72,6 +74,12 @@ namespace Lorrerex.Solution.Claim.Core.Params
             All = 50,
             MedicalDetail = 51,
             ClaimType = IdCodeDescTemplateFile2,
+            Medical = Default,
+            Gets = Default, FileName = Default, CODE_DESCRIPTION1 = Default,
+            ClaimedCode = Default, Scheme = Default, CostCentreMapping = Default,
+            DescriptionRefer = 4, TemplateFile = 32, // Code | DescriptionRefer | TemplateFile = CodeDescTemplateFile (38)
+            Name = DescriptionRefer,
+            CATEGORY = Category, CATEGORYCODE = CategoryCode, CODE = Code, DESCRIPTION = Description, // together CodeCategory (47)
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -103,6 +111,12 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Seq_Asc = 10,
             CodeAsc = 11,
             DescAndCode = 12,
+            CodeSorting = Code,
+            BigCode = Code,
+            CODE = Code,
+            Code_Asc = Code,
+            CODE_ASC = Code,
+            DescUpdateDate = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -38,6 +38,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ExchangeRate,
             All,
             RateOnly = ExchangeRate,
+            CoCurrDetail = Default,
         }
 
         public enum OrderBys
@@ -46,6 +47,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Id,
             StartDate_EndDate,
             Date,
+            StartDate = Date,
         }
     }
 }

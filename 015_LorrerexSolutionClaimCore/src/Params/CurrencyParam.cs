@@ -25,6 +25,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default,
             Basic,
             All,
+            CoCurr = Default,
         }
 
         public enum OrderBys

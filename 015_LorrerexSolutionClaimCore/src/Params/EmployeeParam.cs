@@ -30,6 +30,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             EmpNoNameIc = 13,
             LookUp = 14,
             None = 15,
+            Resign = Default,
+            EmpName = EmpNoName,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -52,6 +54,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Name = 4,
             NameAndEmpNo = 5,
             CompcodeEmpno = 6,
+            EMP_NO = EmpNo,
+            AscendingByEmpNo = EmpNo,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -14,6 +14,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Basic = 1,
             All = 2,
             RecordCode_Asc = 3,
+            BasedOnSort = All,
+            CoGlMapping = Default,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -40,6 +42,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ID = Id,
             ClaimCode = 4,
             Seq_Asc = 5,
+            BasedOnSort = Default,
+            SeqNo = Seq_Asc,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

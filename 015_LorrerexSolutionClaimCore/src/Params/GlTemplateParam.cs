@@ -36,6 +36,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ID = Id,
             SortNo = 3,
             Seq_Asc = 4,
+            NoAsc = SortNo,
+            Date = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -37,6 +37,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             LinkId_Column = 2,
             ID = Id,
             LinkId = 3,
+            Date = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

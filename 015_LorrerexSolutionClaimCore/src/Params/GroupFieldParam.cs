@@ -45,6 +45,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Sequence = 5,
             Desc = 6,
             OrderBy = 7,
+            Date = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -16,6 +16,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Mail = 2,
             IdCodeDesc = 3,
             CodeDescCc = 4,
+            Min = IdCodeDesc,
+            All = Default, Id_Cd_Desc = IdCodeDesc,
         }
         public Fields Field = Fields.Default;
         #endregion

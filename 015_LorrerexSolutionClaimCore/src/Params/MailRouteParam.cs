@@ -13,6 +13,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             NameCodeDesc = 2,
+            Min = Default,
+            All = Default,
+            CoMailRoute = Default,
         }
         public Fields Field = Fields.Default;
         #endregion

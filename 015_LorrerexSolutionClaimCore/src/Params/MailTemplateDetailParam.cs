@@ -14,6 +14,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             NameCodeDesc = 2,
+            All = Default,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -37,6 +38,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Order = 2,
             SortNo = 3,
             sortno_asc = 4,
+            SortNoASC = SortNo,
+            Date = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -24,6 +24,9 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Limit = 9,
             Full = 10,
             RangeType = 11,
+            Upper = MaxTrnNo, MaxClaim = Default,
+            All = Default, ClaimCode = Default,
+            Benefits = Default, MedSch = Default,
         }
         public Fields Field = Fields.Default;
         #endregion

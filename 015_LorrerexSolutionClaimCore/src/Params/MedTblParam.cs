@@ -16,6 +16,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Range = 2,
             Overview = 3,
             Detail = 4,
+            Benefits = Default, MedTbl = Default,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -41,6 +41,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Othours = OtHours,
             TravelRequestId = 25,
             Dependant = 26,
+            LOG_DETAIL = Dependant,
             Medical = 27,
             DistinctReceiptNo = 28,
             MasterTable = 29,
@@ -59,6 +60,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ProcessedAmount = TotalEmployerAmount,
             StatusCount = CountStatus,
             ClaimCodeDetail = Default, SystemDefault = Default,
+            General = Default, AllFields = Default, ProcessState = Default,
         }
         public Fields Field = Fields.Default;
         #endregion

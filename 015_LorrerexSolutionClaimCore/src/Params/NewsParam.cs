@@ -24,6 +24,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default,
             All,
             News,
+            Category,
+            Content = All, None = Default,
         }
 
         public enum OrderBys

@@ -14,6 +14,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Basic = 1,
             All = 2,
             Search = 3,
+            PerDiem = All,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -14,6 +14,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Basic = 1,
             All = 2,
+            Database1 = Default,
+            TableName = Default,
         }
         public Fields Field = Fields.Default;
         #endregion
@@ -32,6 +34,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             Default = 0,
             Id = 1,
             Field = 2,
+            AnyAsc = Default,
+            DescendingByTableName = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

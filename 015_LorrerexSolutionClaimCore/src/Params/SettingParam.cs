@@ -15,6 +15,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             SettingValue = 2,
             DEFAULT = Default,
             KEYVALUE = 3,
+            All = Default,
+            Config = Default,
         }
         public Fields Field = Fields.Default;
         #endregion

@@ -34,6 +34,8 @@ namespace Lorrerex.Solution.Claim.Core.Params
             ID = Id,
             Index = SortNo,
             Category = SortNo,
+            SORTINCREMENT = SortNo,
+            UpdateDate = Default,
         }
         public OrderBys OrderBy = OrderBys.Default;
         #endregion

@@ -465,7 +465,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         public virtual void JoinTableWithChild(IParam iparam)
         {
             BaseParam param = (BaseParam)iparam;
-            string joinType = (param.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : param.JoinType.ToString() + " join");
+            string joinType = (param.JoinType == BaseParam.JoinTypes.Inner || param.JoinType == BaseParam.JoinTypes.Default ? "inner join" : param.JoinType.ToString() + " join");
             TableName = TableName + string.Format(joinType + " {0} C ON T.{1} = C.{2}", param.Child.TableName, param.Child.ParentField, param.Child.ChildField);
         }
 

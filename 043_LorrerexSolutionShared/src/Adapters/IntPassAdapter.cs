@@ -61,6 +61,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                 case IntPassParam.Fields.Basic:
                     Result = "ID, PASSWORD, COMPANY, CHANGE_DATE, LOCK_DATETIME, REPASSWORD, CHKLVREP, TEMP, TEMP_DATETIME, LAST_LOGIN_DATETIME, MFA";
                     break;
+                case IntPassParam.Fields.IntPassEmpName:
+                    Result = "ID, LOCK_DATETIME";
+                    break;
             }
 
             return Result;
@@ -150,6 +153,9 @@ namespace Lorrerex.Solution.Shared.Adapters
             {
                 case IntPassParam.OrderBys.EmpNo:
                     Result = "ID";
+                    break;
+                case IntPassParam.OrderBys.IntPassEmpNameAsc:
+                    Result = "E.EMP_NAME";
                     break;
             }
 

@@ -158,6 +158,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                 case LayoutParam.OrderBys.TableNameSortNo:
                     RetVal = "TABLE_NAME, SORT_NO";
                     break;
+                case LayoutParam.OrderBys.TypeRoleSort:
+                    RetVal = "[TYPE], ROLE, SORT_NO";
+                    break;
             }
             return RetVal;
         }

@@ -114,6 +114,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                 case LocationParam.OrderBys.iD:
                     Result = "ID DESC";
                     break;
+                case LocationParam.OrderBys.DateTimeIn:
+                    Result = "DATE, TIME, EMP_NO";
+                    break;
             }
 
             return Result;

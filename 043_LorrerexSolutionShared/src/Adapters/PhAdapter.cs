@@ -156,6 +156,8 @@ namespace Lorrerex.Solution.Shared.Adapters
                     return "[DATE],[DESC] ";
                 case PhParam.OrderBys.Year:
                     return "FINPERIOD Desc";
+                case PhParam.OrderBys.ASC_NAME:
+                    return "[DESC]";
             }
             return "";
         }

@@ -139,6 +139,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                 case SmsLogParam.OrderBys.DateTimeDesc:
                     orderBy = "[DATE] desc, [TIME] desc"; //sql
                     break;
+                case SmsLogParam.OrderBys.ByEmpNoUserID:
+                    orderBy = "EMP_NO, USER_ID, [DATE] desc, [TIME] desc";
+                    break;
 
             }
             return orderBy;

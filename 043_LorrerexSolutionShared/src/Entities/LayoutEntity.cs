@@ -51,5 +51,21 @@ namespace Lorrerex.Solution.Shared.Entities
         private string _editable;
         [Field("EDITABLE")]
         public string Editable { get => _editable; set { Set("EDITABLE"); _editable = value; } }
+
+        private string _category;
+        [Field("CATEGORY")]
+        public string Category { get => _category; set { Set("CATEGORY"); _category = value; } }
+
+        private string _identifier;
+        [Field("IDENTIFIER")]
+        public string Identifier { get => _identifier; set { Set("IDENTIFIER"); _identifier = value; } }
+
+        private string _mandatory;
+        [Field("MANDATORY")]
+        public string Mandatory { get => _mandatory; set { Set("MANDATORY"); _mandatory = value; } }
+
+        private string _role;
+        [Field("ROLE")]
+        public string Role { get => _role; set { Set("ROLE"); _role = value; } }
     }
 }

@@ -25,6 +25,22 @@ namespace Lorrerex.Solution.Shared.Entities
         [Field("FROM")]
         public string From { get => _from; set { Set("FROM"); _from = value; } }
 
+        private string _to = string.Empty;
+        [Field("TO")]
+        public string To { get => _to; set { Set("TO"); _to = value; } }
+
+        private string _body = string.Empty;
+        [Field("BODY")]
+        public string Body { get => _body; set { Set("BODY"); _body = value; } }
+
+        private DateTime? _date;
+        [Field("DATE")]
+        public DateTime? Date { get => _date; set { Set("DATE"); _date = value; } }
+
+        private DateTime? _time;
+        [Field("TIME")]
+        public DateTime? Time { get => _time; set { Set("TIME"); _time = value; } }
+
         public bool Own { get; set; }
     }
 }

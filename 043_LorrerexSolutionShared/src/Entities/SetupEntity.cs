@@ -39,5 +39,13 @@ namespace Lorrerex.Solution.Shared.Entities
         private string _loginId = string.Empty;
         [Field("LOGIN_ID")]
         public string LoginId { get => _loginId; set { Set("LOGIN_ID"); _loginId = value; } }
+
+        private string _subCom = string.Empty;
+        [Field("SUBCOM")]
+        public string SubCom { get => _subCom; set { Set("SUBCOM"); _subCom = value; } }
+
+        private string _subCode = string.Empty;
+        [Field("SUBCODE")]
+        public string SubCode { get => _subCode; set { Set("SUBCODE"); _subCode = value; } }
     }
 }

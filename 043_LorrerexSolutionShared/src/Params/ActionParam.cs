@@ -58,6 +58,7 @@ namespace Lorrerex.Solution.Shared.Params
             Location,
             DateTime,
             Latest,
+            DATETIME = DateTime,
         }
         public OrderBys OrderBy;
     };

@@ -6,7 +6,7 @@ namespace Lorrerex.Solution.Shared.Params
 {
     public class ApprovalGroupParam : BaseParam
     {
-        public enum Fields { Default, ApprovalSet, Custom, DistinctCode, DistinctCodeFlow, Id }
+        public enum Fields { Default, ApprovalSet, Custom, DistinctCode, DistinctCodeFlow, Id, TransNo = Custom }
         public enum OrderBys { Default, Custom, Level, ModuleFlow, SortNo, EmployeeNumber_LevelAsc = Custom }
         public enum GroupBys { Default, Custom }
 

@@ -6,7 +6,7 @@ namespace Lorrerex.Solution.Shared.Params
 {
     public class ApprovalParam : BaseParam
     {
-        public enum Fields { Default, Custom, DistinctEmpNo, OlapData }
+        public enum Fields { Default, Custom, DistinctEmpNo, OlapData, TransNo = Custom }
         public enum OrderBys { Default, Custom, Level, ModuleFlowEmpNo, Seq, EmpNo_Asc }
         public enum GroupBys { Default, Custom }
 

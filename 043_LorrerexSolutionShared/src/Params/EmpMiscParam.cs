@@ -22,6 +22,7 @@ namespace Lorrerex.Solution.Shared.Params
         {
             Default,
             Custom,
+            CustomField = Custom,
         }
         
         #endregion

@@ -55,6 +55,7 @@ namespace Lorrerex.Solution.Shared.Params
             Name = Custom, EmpNoName = Custom, Email = Custom, Sql = Custom, Closed = Custom, Joined = Custom,
             LoginIdAndGrace = Basic,
             EmpNoWithNameAndAlias = Basic,
+            EMP_NAME_TERMINATION_DATE_TERTIARY = All, EMP_NO = EmpNo, Personal = All, Minimum = Basic,
         }
 
 
@@ -82,7 +83,7 @@ namespace Lorrerex.Solution.Shared.Params
             EmpAlias,
             Custom,
             SupNo,
-            EmpNoAsc = EmpNo,
+            EmpNoAsc = EmpNo, Code = EmpNo,
             Order2 = Custom
         }
         #endregion

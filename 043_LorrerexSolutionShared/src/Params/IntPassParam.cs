@@ -16,7 +16,8 @@ namespace Lorrerex.Solution.Shared.Params
         public enum Fields
         {
             Default,
-            Basic
+            Basic,
+            IntPassEmpName
         }
         #endregion
 
@@ -37,7 +38,8 @@ namespace Lorrerex.Solution.Shared.Params
         {
             Default,
             EmpNo,
-            EMP_NO = EmpNo
+            EMP_NO = EmpNo,
+            IntPassEmpNameAsc
         }
         #endregion
 

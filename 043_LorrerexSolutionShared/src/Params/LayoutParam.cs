@@ -7,7 +7,7 @@ namespace Lorrerex.Solution.Shared.Params
     public class LayoutParam : BaseParam
     {
         public enum Fields { Default, Basic }
-        public enum OrderBys { Default, SortNo, TableNameSortNo, Index, SEQ_NO_ASC, Asc = SortNo }
+        public enum OrderBys { Default, SortNo, TableNameSortNo, Index, SEQ_NO_ASC, TypeRoleSort, Asc = SortNo, SequenceNum = SortNo }
 
         public Fields Field;
         public OrderBys OrderBy;

@@ -45,7 +45,8 @@ namespace Lorrerex.Solution.Shared.Params
         {
             Default,
             EmpNoDateTime,
-            iD
+            iD,
+            DateTimeIn
         }
         #endregion
 

@@ -49,7 +49,8 @@ namespace Lorrerex.Solution.Shared.Params
             /// Member names keep their mixed case as written.
             /// </summary>
             LinkId_dATE_tIME,
-            dATE_tIME
+            dATE_tIME,
+            Date_Ascending = dATE_tIME
         }
         #endregion
 

@@ -6,7 +6,7 @@ namespace Lorrerex.Solution.Shared.Params
 {
     public class MenuParam : BaseParam
     {
-        public enum Fields { Default, Distinct }
+        public enum Fields { Default, Distinct, Profile = Distinct }
         public enum OrderBys { Default }
 
         public Fields Field;

@@ -21,6 +21,7 @@ namespace Lorrerex.Solution.Shared.Params
             /// DistinctGenre is a column choice, not a filter.
             /// </summary>
             Token,
+            SignIn = Token,
             DistinctGenre,
             /// <summary>
             /// All and Code1 select every column, as Default does.

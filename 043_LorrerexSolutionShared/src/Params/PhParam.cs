@@ -42,7 +42,7 @@ namespace Lorrerex.Solution.Shared.Params
             Basic,
             Year
         }
-        public enum OrderBys { Default, Date, Year, DateAsc = Date, DATE_ASC = Date }
+        public enum OrderBys { Default, Date, Year, ASC_NAME, DateAsc = Date, DATE_ASC = Date }
         #endregion
     }
 }

@@ -27,7 +27,8 @@ namespace Lorrerex.Solution.Shared.Params
             Custom,
             DistinctLocation,
             DistinctAction,
-            DistinctYear
+            DistinctYear,
+            ACTION = Action, LOCATION = Location
         }
 
 
@@ -55,7 +56,8 @@ namespace Lorrerex.Solution.Shared.Params
         {
             Default,                    
             Action,
-            Location
+            Location,
+            ACTION = Action, LOCATION = Location
         }
         #endregion
 

@@ -6,7 +6,7 @@ namespace Lorrerex.Solution.Shared.Params
 {
     public class ReportLogParam : BaseParam
     {
-        public enum Fields { Default, Basic }
+        public enum Fields { Default, Basic, Join = Basic }
         public enum OrderBys { Default, Id }
 
         public Fields Field;

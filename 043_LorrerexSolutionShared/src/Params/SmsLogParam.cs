@@ -7,7 +7,7 @@ namespace Lorrerex.Solution.Shared.Params
     public class SmsLogParam : BaseParam
     {
         public enum Fields { Default }
-        public enum OrderBys { Default, DateTime, DateTimeDesc, LinkId_DateTimeDesc }
+        public enum OrderBys { Default, DateTime, DateTimeDesc, LinkId_DateTimeDesc, ByEmpNoUserID, ByDateDesc = DateTimeDesc }
 
         public Fields Field;
         public OrderBys OrderBy;

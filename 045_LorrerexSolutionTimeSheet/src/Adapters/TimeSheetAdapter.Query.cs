@@ -20,6 +20,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                 case TimeSheetParam.Fields.Custom:
                     return prm.Column.CustomField;
                 case TimeSheetParam.Fields.BackPayPeriod:
+                    return "DISTINCT PAY_PERIOD, PAY_CYCLE";
                 case TimeSheetParam.Fields.Date:
                     return "DISTINCT PAY_PERIOD";
             }
@@ -49,7 +50,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
             AddInQuery(queries, conditions, "WORKGROUP", q.InWorkGroup);
             AddInQuery(queries, conditions, "PAY_PERIOD", q.InPayPeriod);
             AddInQuery(queries, conditions, "PAY_CYCLE", q.InPayCycle);
-            if (!string.IsNullOrEmpty(q.Status))
+            if (!string.IsNullOrEmpty(q.Status) && q.Status != "All")
             {
                 var statuses = q.Status.Split(',').Select(s => s.Trim()).Select(s =>
                     s == "Blank" ? "(STATUS = '' or STATUS is null)" :

@@ -737,6 +737,14 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             return dtl;
         }
 
+        /// <summary>
+        /// The distinct shift codes of the work group.
+        /// </summary>
+        public virtual List<string> GetShifts(string workGroup)
+        {
+            return new ShiftHandler(CredentialToken).GetDistinct(workGroup);
+        }
+
         public virtual DataTable GetShifts(ShiftParam param)
         {
             ShiftHandler handler = new ShiftHandler(CredentialToken);

@@ -14,6 +14,7 @@ using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
+using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Web.Misc.MsgBoxs;
 

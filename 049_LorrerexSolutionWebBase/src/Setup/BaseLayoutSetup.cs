@@ -22,6 +22,7 @@ using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Web.Controls;
+using Extensions = Lorrerex.Misc.Extensions;
 
 namespace Lorrerex.Solution.Web.Base.Setup
 {

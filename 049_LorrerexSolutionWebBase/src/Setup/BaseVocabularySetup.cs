@@ -16,6 +16,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc.Attributes;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Web.Misc.Utils;
 
 #endregion
 

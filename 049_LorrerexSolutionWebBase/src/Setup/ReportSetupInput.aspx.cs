@@ -187,7 +187,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
                 // hidId is known to be non-empty here, but a value that is not numeric would
                 // throw.
                 entity.Id = int.Parse(hidId.Value);
-                currentId = entity.Id;
+                currentId = entity.Id.Value;
             }
 
             entity.Role = ddlRole.SelectedValue.Trim();

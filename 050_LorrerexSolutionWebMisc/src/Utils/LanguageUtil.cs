@@ -17,6 +17,8 @@ namespace Lorrerex.Solution.Web.Misc.Utils
             Credential = credential;
         }
 
+        public LanguageUtil(string module, string language) : this(new CredentialToken { Module = module, Language = language }) { }
+
         public string GetSharedFolderPath(string language)
         {
             // An empty language falls back to the credential's language, e.g. "en" gives

@@ -103,6 +103,7 @@ namespace Lorrerex.Shared.Handlers
         public int Insert<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Insert<T>((BaseEntity)ent, trans, audit); }
         public int Update<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Update<T>((BaseEntity)ent, trans, audit); }
         public int Delete<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Delete<T>((BaseEntity)ent, trans, audit); }
+        public int InsertReturnId<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return InsertReturnId<T>((BaseEntity)ent, trans, audit); }
 
         /// <summary>
         /// Stamps the handler's user on the entity's audit record.
