@@ -15,6 +15,7 @@ using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
+using CodeHandler = Lorrerex.Solution.Claim.Business.Handlers.CodeHandler;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Controls;
@@ -169,7 +170,7 @@ namespace Lorrerex.Solution.Claim.Web.Base
 				var contractMonth = -1;
 				var placementStart = DateTime.MinValue;
 				var placementEnd = DateTime.MinValue;
-				empManager.GetEmpPlacementPeriod(Credential.EmpNo, SignInToken.ActiveDate, out placementStart, out placementEnd);
+				empManager.GetEmpPlacementPeriod(Credential.EmpNo, SignInToken.ActiveDate, ref placementStart, ref placementEnd);
 				if (placementStart != DateTime.MinValue && placementEnd != DateTime.MinValue)
 					contractMonth = AppUtil.ReturnContractMonth(placementStart, SignInToken.ActiveDate);
 

@@ -329,7 +329,7 @@ namespace Lorrerex.Solution.Claim.Web.Base
             else
             {
                 SignInToken.Location = "Report";
-                Actor = new Actor(Credential.Role);
+                Actor = new Actor(Credential.Role, "");
                 SetReportLayOut();
             }
         }
@@ -562,7 +562,7 @@ namespace Lorrerex.Solution.Claim.Web.Base
                 {
                     var value = dtbl.Rows[0]["VALUE"].ToTrim();
                     var mgr = new ReportManager(Credential, ClaimToken);
-                    var rptCtrl = mgr.GetControls<ReportControl>(value, ClaimToken.CustomKey);
+                    var rptCtrl = (ReportControl)mgr.GetControls<ReportControl>(value, ClaimToken.CustomKey);
 
                     if (rptCtrl != null)
                     {

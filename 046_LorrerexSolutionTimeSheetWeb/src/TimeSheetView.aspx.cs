@@ -8,7 +8,6 @@ using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Tokens;
 using System.Data;
 using Lorrerex.Solution.TimeSheet.Managers;
-using Lorrerex.Solution.TimeSheet.Web.Extensions;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Handlers;

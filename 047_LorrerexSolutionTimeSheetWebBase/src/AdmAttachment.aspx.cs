@@ -1,27 +1,18 @@
 namespace Lorrerex.Solution.TimeSheet.Web.Base
 {
-    using Lorrerex.Misc.Params;
     using Lorrerex.Misc.Utils;
     using Lorrerex.Misc;
-    using Lorrerex.Shared.Comparers;
-    using Lorrerex.Shared.Constants;
     using Lorrerex.Shared.Handlers;
-    using Lorrerex.Shared.Params;
-    using Lorrerex.Shared.Parsers;
-    using Lorrerex.Shared.Utils;
     using Lorrerex.Shared;
-    using Lorrerex.Solution.Shared.Constants;
     using Lorrerex.Solution.Shared.Handlers;
     using Lorrerex.Solution.Shared.Items;
     using Lorrerex.Solution.Shared.Params;
     using Lorrerex.Solution.Shared.Tokens;
     using Lorrerex.Solution.Shared;
-    using Lorrerex.Solution.TimeSheet.Base.Constants;
     using Lorrerex.Solution.TimeSheet.Entities;
     using Lorrerex.Solution.TimeSheet.Handlers;
     using Lorrerex.Solution.TimeSheet.Params;
     using Lorrerex.Solution.TimeSheet.Tokens;
-    using Lorrerex.Solution.TimeSheet.Utils;
     using Lorrerex.Solution.TimeSheet.Web.Base.Core;
     using Lorrerex.Web.Misc;
     using System;

@@ -18,6 +18,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
     using Lorrerex.Misc.Utils;
     using Lorrerex.Web.Controls;
     using Lorrerex.Web.Misc.MsgBoxs;
+    using ReportParam = Solution.TimeSheet.Reports.ReportParam;
+    using CodeParam = Solution.TimeSheet.Params.CodeParam;
 
     public class BaseReport : Core.BasePage
     {

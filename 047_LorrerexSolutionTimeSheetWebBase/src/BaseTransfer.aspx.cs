@@ -21,6 +21,8 @@ using Lorrerex.Solution.Web.Base.Reports;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
 using Lorrerex.Web.Misc.MsgBoxs;
+using Parameter = Lorrerex.Solution.TimeSheet.Managers.Parameter;
+using CodeParam = Lorrerex.Solution.Shared.Params.CodeParam;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base {
     /// <summary>

@@ -19,6 +19,7 @@ using Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
+using Lorrerex.Solution.Web.Misc.Utils;
 using Extensions = Lorrerex.Misc.Extensions;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base

@@ -35,6 +35,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
     using Controls;
     using Lorrerex.Web.Misc;
     using Messages = Lorrerex.Shared.Resource.Messages;
+    using ApprovalHandler = Lorrerex.Solution.Shared.Handlers.ApprovalHandler;
 
     #endregion using directives
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Page = System.Web.UI.Page;
 using System.Web.SessionState;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Misc;

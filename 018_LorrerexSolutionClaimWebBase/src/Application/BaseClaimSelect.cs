@@ -232,7 +232,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             DateTime placementStartDate = DateTime.MinValue;
             DateTime placementEndDate = DateTime.MinValue;
             
-            empManager.GetEmpPlacementPeriod(EmpNo, SignInToken.ActiveDate, out placementStartDate, out placementEndDate);
+            empManager.GetEmpPlacementPeriod(EmpNo, SignInToken.ActiveDate, ref placementStartDate, ref placementEndDate);
 
             if (placementStartDate != DateTime.MinValue && placementEndDate != DateTime.MinValue)
                 contractMonth = AppUtil.ReturnContractMonth(placementStartDate, SignInToken.ActiveDate);

@@ -205,9 +205,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 BaseApprovalStatus approvalStatus = (BaseApprovalStatus)e.Row.FindControl("asApprover");
                 if (approvalStatus != null)
                 {
-                    var transId = new MedicalHandler(Credential).GetTransId(drv["TRANS_NO"].ToTrim());
+                    var transId = new MedicalHandler(Credential).GetTransId(drv["TRANS_NO"].ToTrim(), false);
                     List<Approver> approvers = new TransManager(Credential)
-                                .GetApprovers(Credential.Role, drv["CLAIM_TYPE"].ToTrim(), drv["EMPCODE"].ToTrim(), transId);
+                                .GetApprovers(Credential.Role, drv["CLAIM_TYPE"].ToTrim(), drv["EMPCODE"].ToTrim(), transId, false);
                     approvalStatus.Approvers = approvers;
                     approvalStatus.ReBindData();
                 }
@@ -355,7 +355,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                         else if (ClaimToken.EnableEmployeeEditClaim)
                         {
                             var canEdit = new MedicalHandler(Credential)
-                                .GetClaimEditStatus(selTransNo[0].Trim());
+                                .GetClaimEditStatus(selTransNo[0].Trim(), false);
 
                             if (canEdit)
                             {
@@ -718,9 +718,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             var manager = new PopupManager(qCredentialToken, qClaimToken);
 
             var isUpdate = qClaimToken.ChangePeriod && (qSignInToken.Role == "hr" || qSignInToken.Role == "admin");
-            var dt = manager.GetPopupClaimCardDetail(role, transNo, status, empNo, approved,
+            var dt = manager.GetPopupClaimCardDetail(empNo, transNo, status, approved, role,
                                                       qSignInToken.Domain, qSignInToken.Domain2,
-                                                      false, isViewDetail: true, isUpdateClaimPeriod: isUpdate);
+                                                      false, showStatus: true, changeStatus: isUpdate);
             return dt;
         }
         #endregion

@@ -344,7 +344,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
 
         private void FillDdlStatus()
         {
-            this.BindDdl(ddlStatus, Resource.GetClaimApproveStatus, false);
+            this.BindDdl(ddlStatus, Claim.Core.Resource.GetClaimApproveStatus, false);
             ddlStatus.Items.Insert(0, new ListItem("- ALL -", ""));
         }
 

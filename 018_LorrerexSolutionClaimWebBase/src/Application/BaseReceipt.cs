@@ -18,6 +18,7 @@ using Lorrerex.Web.Controls;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using iTextSharp.text.html.simpleparser;
+using HTMLWorker = iTextSharp.text.html.simpleparser.HtmlWorker;
 using System.IO;
 using System.Text.RegularExpressions;
 using Lorrerex.Solution.Shared.Entities;

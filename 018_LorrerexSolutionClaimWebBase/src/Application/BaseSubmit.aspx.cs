@@ -133,7 +133,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 _provider = new ClaimProvider(Credential);
                 SetProvider(ref _provider);
                 var popupManager = new PopupManager(Credential, ClaimToken) { IsTravelRequest = IsTravelRequest };
-                var html = popupManager.GetClaimCardDetail(TransNo, "", "", Approved, Credential.Role, SignInToken.Domain, SignInToken.Domain2, false, false, true);
+                var html = popupManager.GetClaimCardDetail(TransNo, "", "", Approved, Credential.Role, SignInToken.Domain, SignInToken.Domain2, false, false, true, false);
                 pnlClaim.Controls.Add(new LiteralControl(html));
 
                 if (ClaimToken.RangeApproval && !IsTravelRequest)

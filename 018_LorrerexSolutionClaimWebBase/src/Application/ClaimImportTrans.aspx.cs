@@ -15,6 +15,8 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Claim.Core.Entities;
 using static Lorrerex.Solution.Claim.Core.Extensions;
 using Lorrerex.Solution.Claim.Core.Params;
+using CodeParam = Lorrerex.Solution.Claim.Core.Params.CodeParam;
+using LayoutEntity = Lorrerex.Solution.Shared.Entities.LayoutEntity;
 using Lorrerex.Solution.Claim.Core.Items;
 using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Utils;
@@ -384,7 +386,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 {
                     string empNo = dr["EMPCODE"].ToTrim();
                     string claimCode = dr["MEDICAL_CODE"].ToTrim();
-                    strError = verification.IsCompleteSetup(Credential.Role, claimCode, empNo);
+                    strError = verification.IsCompleteSetup(Credential.Role, claimCode, empNo, false);
 
                     if (!string.IsNullOrEmpty(strError))
                     {

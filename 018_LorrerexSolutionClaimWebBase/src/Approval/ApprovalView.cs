@@ -21,6 +21,7 @@ using Lorrerex.Solution.Web.Base.Approval;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Claim.Business.Handlers;
+using BaseHandler = Lorrerex.Solution.Claim.Business.Handlers.BaseHandler;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Approval
 {

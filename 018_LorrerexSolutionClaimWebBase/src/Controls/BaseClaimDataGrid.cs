@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Page = System.Web.UI.Page;
 
 using Lorrerex.Solution.Claim.Web.Base;
 using Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate;

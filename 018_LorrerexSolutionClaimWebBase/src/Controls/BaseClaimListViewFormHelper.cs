@@ -9,6 +9,7 @@ using Lorrerex.DbUtil;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Claim.Business;
+using Lorrerex.Solution.Claim.Core.Consts;
 using Lorrerex.Solution.Claim.Core.Items;
 using static Lorrerex.Solution.Claim.Core.Resource;
 using Lorrerex.Solution.Claim.Core.Tokens;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
+using Page = System.Web.UI.Page;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Misc;
 using Lorrerex.DbUtil;
@@ -94,7 +95,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
             var tableInfo = new TableInfo
             {
                 TableName = "TRV_TRANS",
-                Columns = BaseControlHelper.GetColumns(TemplateTable, false, ModuleName).ToArray(),
+                Columns = BaseControlHelper.GetColumns(TemplateTable, false, ModuleName, false, false).ToArray(),
                 PrimaryColumns = new[] { "TRANS_NO", "REC_ID" }
             };
             DataAdapter.SetAdapter(DataUtil.GetSelectCommand(tableInfo.Columns, tableInfo.TableName, Condition), tableInfo);

@@ -61,6 +61,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
 
         protected BaseHandler Handler => _handler ?? (_handler = new BaseHandler(Credential, ClaimToken));
 
+        protected string Role => Credential.Role;
+
 
         #endregion Instance
 

@@ -134,7 +134,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
         {
             ((BaseDataFilter)this.dfMapping).ModuleToken = this.ClaimToken;
             ((BaseDataFilter)this.dfMapping).FlowType = "claim";
-            ((BaseDataFilter)this.dfMapping).MapFieldGroupingSetting = this.GetGrouping();
+            ((BaseDataFilter)this.dfMapping).MapFieldGroupingSetting = this.GetGrouping("");
         }
 
         protected void Page_Load(object sender, EventArgs e)

@@ -384,7 +384,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 }
             };
 
-            var entities = Handler.GetEntities<CodeEntity, CodeParam>(param).ToList();
+            var entities = Handler.GetEntities<CodeEntity>(param).ToList();
             if (entities.Any())
             {
                 // Builds a quoted, comma-separated list of every code in the category. Codes A and
@@ -426,7 +426,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 }
             };
  
-            var entities = Handler.GetEntities<CodeEntity, CodeParam>(param).ToList();
+            var entities = Handler.GetEntities<CodeEntity>(param).ToList();
             if (entities.Any())
             {
                 var strCode = string.Join("','", entities.Select(x => (x.Code ?? string.Empty).Replace("'", "''")).ToArray());

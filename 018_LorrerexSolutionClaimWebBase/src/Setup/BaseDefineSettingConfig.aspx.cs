@@ -8,6 +8,8 @@ using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Utils;
+using XmlUtil = Lorrerex.Solution.Claim.Core.Utils.XmlUtil;
+using MsgBoxs = Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Misc.Attributes;

@@ -15,7 +15,6 @@ using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Utils;
 using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
-using Lorrerex.Solution.Shared.Resource.Utils;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
 
@@ -715,7 +714,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
 
             // The code record is looked up by the Id held in the dropdown value, within the BEN
             // category.
-            IEnumerable<CodeEntity> codeEnities = Handler.GetEntities<CodeEntity, CodeParam>(codeParam).ToList();
+            IEnumerable<CodeEntity> codeEnities = Handler.GetEntities<CodeEntity>(codeParam).ToList();
             if (codeEnities.Any())
             {
                 txtCode.Text = codeEnities.First().Code.ToTrim();

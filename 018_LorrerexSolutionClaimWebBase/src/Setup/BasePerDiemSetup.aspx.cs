@@ -15,6 +15,7 @@ using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Web.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
+using Resource = Lorrerex.Solution.Claim.Core.Resource;
 
 namespace Lorrerex.Solution.Claim.Web.Base.Setup
 {

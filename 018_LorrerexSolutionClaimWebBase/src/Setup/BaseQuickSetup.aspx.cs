@@ -14,6 +14,7 @@ using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
 using Lorrerex.Solution.Claim.Core.Utils;
+using XmlUtil = Lorrerex.Solution.Claim.Core.Utils.XmlUtil;
 using Lorrerex.Solution.Claim.Web.Base.Core;
 using Lorrerex.Solution.Claim.Web.Base.Core.Utils;
 using Lorrerex.Web.Controls;

@@ -6,9 +6,7 @@ using System.Web.Services;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Web.Base.Service;
 using Lorrerex.Solution.Shared;
-using Lorrerex.Solution.Shared.Common;
 using Lorrerex.Solution.Shared.Items;
-using Lorrerex.Solution.Shared.Security;
 using Lorrerex.Solution.Shared.Tokens;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Api

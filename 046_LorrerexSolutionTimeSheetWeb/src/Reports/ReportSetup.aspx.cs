@@ -5,15 +5,11 @@ using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
-using Lorrerex.Solution.TimeSheet.Web.Extensions;
-using Lorrerex.Solution.TimeSheet.Web.Managers;
-using Lorrerex.Solution.Web.Controls.Extensions;
 using Lorrerex.Web.Misc.Utils;
 using Lorrerex.Misc.Utils;
 using WCC = Lorrerex.Web.Controls;
 using System.Web.UI.WebControls;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.Extensions;
 using System.Web.UI;
 using Lorrerex.Solution.Shared.Managers;
 

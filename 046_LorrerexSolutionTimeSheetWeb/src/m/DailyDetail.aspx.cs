@@ -8,14 +8,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Tokens = Lorrerex.Solution.Shared.Tokens;
-using Lorrerex.Solution.Shared.Extensions;
 using Lorrerex.Solution.TimeSheet.Items.m;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Misc.Utils;
-using Lorrerex.Web.Controls.Extensions;
 
 namespace Lorrerex.Solution.TimeSheet.Web.m
 {

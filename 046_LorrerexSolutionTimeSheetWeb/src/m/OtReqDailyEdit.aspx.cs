@@ -1,4 +1,5 @@
 using System;
+using System.Web.UI;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.TimeSheet.Entities;

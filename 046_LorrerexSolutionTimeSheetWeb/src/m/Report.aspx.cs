@@ -139,7 +139,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     PayPeriod = ddlPayPeriod.Values,
                     PayCycle = ddlPayCycle.Values
                 };
-                reportParam.ReportFormat = Lorrerex.Shared.Resource.ReportFormat.PDF;
+                reportParam.ReportFormat = Lorrerex.Shared.Resource.ReportFormat.Pdf;
                 var webReportProvider = new WebReportProvider() { Credential = Credential, Token = TimeSheetToken };
 
                 // ReportService "1" queues the report and sends the user to the log page; any

@@ -243,5 +243,24 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
                 }
             }
         }
+
+        /// <summary>
+        /// Keeps the uploaded file zipped as folder\fileName.zip. A file without an allowed
+        /// extension or over maxSize bytes is refused.
+        /// </summary>
+        protected ResultItem Upload(System.Web.UI.WebControls.FileUpload fileUpload, string folder, string fileName, string originalName, string[] allowExtensions, int maxSize)
+        {
+            var extension = System.IO.Path.GetExtension(originalName ?? "").TrimStart('.').ToLower();
+            if (!fileUpload.HasFile || !allowExtensions.Contains(extension))
+                return new ResultItem { Status = (int)ResultItem.Statuses.Error, Message = Lorrerex.Shared.Resource.Messages.Error.InvalidFileFormat };
+            if (fileUpload.PostedFile.ContentLength > maxSize)
+                return new ResultItem { Status = (int)ResultItem.Statuses.Error, Message = Lorrerex.Shared.Resource.Messages.Error.ExceedFileSize };
+            System.IO.Directory.CreateDirectory(folder);
+            var file = System.IO.Path.Combine(folder, fileName + "." + extension);
+            fileUpload.SaveAs(file);
+            AttachUtil.Upload(file, System.IO.Path.Combine(folder, fileName + ".zip"));
+            System.IO.File.Delete(file);
+            return new ResultItem { Status = (int)ResultItem.Statuses.Ok };
+        }
     }
 }

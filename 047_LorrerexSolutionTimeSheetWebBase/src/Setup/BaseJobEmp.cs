@@ -14,6 +14,7 @@ using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Web.Controls;
+using ConditionItem = Lorrerex.Shared.Items.ConditionItem;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 {
@@ -53,7 +54,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                                    })
                                    .Where(e => e.d.c.b.chk.Checked)
                                    .Select(f => Tuple.Create(
-                                                f.d.c.b.lbl.Text.Trim(),
+                                                f.d.c.lbl.Text.Trim(),
                                                 f.d.jobNos.Values,
                                                 f.activityNos.Values
                                             ))

@@ -9,12 +9,11 @@ using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Resources;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Controls.BaseControls;
 using Lorrerex.Web.Misc;
 using Lorrerex.Web.Misc.MsgBoxs;
+using Extensions = Lorrerex.Misc.Extensions;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 {

@@ -8,13 +8,11 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Lorrerex.Misc;
-using Lorrerex.Shared.Params;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
-using Lorrerex.Solution.TimeSheet.Setup;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Solution.Web.Base.Core;
 using Lorrerex.Solution.Web.Controls;
@@ -22,6 +20,8 @@ using Lorrerex.Web.Misc;
 using Lorrerex.Shared.Interfaces;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet;
+using BasePage = Lorrerex.Solution.TimeSheet.Web.Base.Core.BasePage;
+using CodeParam = Lorrerex.Solution.TimeSheet.Params.CodeParam;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 {

@@ -13,18 +13,13 @@ using Lorrerex.Solution.Shared.Tokens;
 
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Entities.Rules;
-using Lorrerex.Solution.Shared.Helpers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
 using Lorrerex.Solution.Web.Base.Controls;
 using Lorrerex.Web.Misc;
-using Lorrerex.Solution.Web.Base.Misc;
 using Lorrerex.Solution.Web.Base.Core;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Shared.Entities;
-using Lorrerex.Shared.Resource.Errors;
-using Lorrerex.Shared.Resource.Labels;
 using static Lorrerex.Shared.Resource.Messages;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Interfaces;
@@ -35,9 +30,7 @@ using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Reports;
 using Lorrerex.Web.Controls;
-using Lorrerex.Web.Misc.GridViews;
 using Lorrerex.Web.Misc.MsgBoxs;
-using Expression = Lorrerex.Web.Controls.Expressions.Expression;
 
 namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 {

@@ -45,7 +45,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 ID = _colName,
                 BorderWidth = 1,
                 Width = _colWidth,
-                InputType = CustomTextBox.TextBoxType.ZkDollar,
+                InputType = CustomTextBox.TextBoxType.Currency,
                 AutoPostBack = false,
                 DecimalPoint = _noOfDecimal
             };

@@ -57,14 +57,14 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 BorderWidth = 1,
                 Width = _colWidth,
                 AutoPostBack = false,
-                InputType = _isNumeric ? CustomTextBox.TextBoxType.Decimal : CustomTextBox.TextBoxType.NormalText,
+                InputType = _isNumeric ? CustomTextBox.TextBoxType.Numeric : CustomTextBox.TextBoxType.None,
                 DecimalPoint = _noOfDecimal,
                 EnableViewState = true
             };
             if (_colLength > 0)
             {
                 // The maximum length is applied to text input only, never to decimal input.
-                if (tb.InputType.Equals(CustomTextBox.TextBoxType.NormalText))
+                if (tb.InputType.Equals(CustomTextBox.TextBoxType.None))
                 {
                     tb.MaxLength = _colLength;
                     tb.ToolTip = "Max. Length: " + _colLength.ToString(CultureInfo.InvariantCulture);
