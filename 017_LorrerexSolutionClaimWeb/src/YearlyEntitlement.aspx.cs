@@ -16,6 +16,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Web.Controls;
 using Lorrerex.Solution.Shared.Reports;
+using Lorrerex.Solution.Web.Base.Reports;
 using static Lorrerex.Shared.Resource;
 using static Lorrerex.Shared.Resource.Messages;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Lorrerex.Solution.Claim.Business;
 using Lorrerex.Solution.Claim.Core;
+using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Tokens;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Tokens;
@@ -79,6 +80,29 @@ namespace Lorrerex.Tests.ClaimWeb
                 var approve = new ClaimProvider(sup) { Actor = new Actor("sup", "Approve") };
                 Assert.True(approve.ProcessAndApproveClaimCard("T1", new[] { "R1" }, "E002"), Resource.Variable.ErrorMessage);
                 Assert.Equal("1", db.Scalar("SELECT CLAIM_APPROVED FROM MEDICAL WHERE REC_ID = 'R1'").ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void AnApprovedClaimIsListedOnTheClaimViews()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, '1', 1)",
+                       "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (7, 'claim', 'E002', 'sup', 1, 'A')");
+                var emp = User("E001", "emp");
+                var year = new DateTime(2024, 1, 1);
+
+                // View Claim (ClaimView's BindData): the employee's own claims of the year.
+                var mine = new Lorrerex.Solution.Claim.Business.Managers.TransManager(emp, new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken)
+                    .GetClaimCardGroup(new TransQueryItem { LoginUser = "E001", Status = "", LoginDate = year, EmpNos = new List<string> { "E001" } });
+                Assert.Equal("T1", mine.Rows[0]["TRANS_NO"].ToString().Trim());
+                Assert.Equal(25, Convert.ToDouble(mine.Rows[0]["TOTAL"]));
+
+                // View Approved Claim (ClaimViewApproved's BindData): what the supervisor approved; the Rejected filter leaves it out.
+                var sup = new Lorrerex.Solution.Claim.Business.Handlers.MedicalHandler(User("E002", "sup"));
+                Assert.Equal("T1", sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "", LoginDate = year, ApproverRole = "sup" }).Rows[0]["TRANS_NO"].ToString().Trim());
+                Assert.Equal(0, sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "R", LoginDate = year, ApproverRole = "sup" }).Rows.Count);
             }
         }
     }

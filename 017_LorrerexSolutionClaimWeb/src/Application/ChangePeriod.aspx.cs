@@ -52,7 +52,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
             var entity = new MedicalEntity
                              {
                                  Period = ddlYear.SelectedValue + ddlMonth.SelectedValue,
-                                 Conditions = new[] {new Shared.Items.ConditionItem {Name = "Id", Value = RequestKeys["id"]}},
+                                 Conditions = new[] {new Lorrerex.Shared.Items.ConditionItem {Name = "Id", Value = RequestKeys["id"]}},
                              };
             Handler.Update<MedicalEntity>(entity);
 

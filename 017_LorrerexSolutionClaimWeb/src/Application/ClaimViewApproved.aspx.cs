@@ -25,6 +25,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.Services;
+using Resource = Lorrerex.Solution.Claim.Core.Resource;
 
 namespace Lorrerex.Solution.Claim.Web.Application
 {

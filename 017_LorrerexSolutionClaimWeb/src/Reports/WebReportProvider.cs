@@ -1,4 +1,5 @@
 using Lorrerex.Solution.Claim.Business.Reports;
+using Lorrerex.Solution.Web.Base.Reports;
 
 namespace Lorrerex.Solution.Claim.Web.Reports
 {

@@ -7,6 +7,7 @@ using System.Web;
 using System.Web.Services;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Claim.Business;
+using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Items;

@@ -21,7 +21,6 @@ using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared;
-using Keys = Lorrerex.Solution.Claim.Core.Resource.Key;
 using System.Linq;
 using Lorrerex.Solution.Web.Controls;
 using Lorrerex.Solution.Claim.Business.Handlers;

@@ -13,7 +13,6 @@ using Lorrerex.Solution.Claim.Web.Core.Utils;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc;
 using Lorrerex.Shared;
-using Keys = Lorrerex.Solution.Claim.Core.Resource.Key;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Shared.Entities;
 using Ionic.Zip;

@@ -23,7 +23,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
     /// <summary>
     /// WEB辅助
     /// </summary>
-    public class WebUtil {
+    public static class WebUtil {
         /// <summary>
         /// 设置禁止缓存
         /// </summary>
@@ -64,7 +64,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 清空Session
         /// </summary>
-        public static void ClearSession(String[] sessions) {
+        public static void ClearSession(params String[] sessions) {
             // Empty names and keys that are not in the session are skipped, so passing unknown
             // names is harmless; a null array throws.
             if (sessions.Length > 0) {
@@ -78,7 +78,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 下拉框-根据值选中
         /// </summary>
-        public static void SelectByValue(DropDownList ddl, String value) {
+        public static void SelectByValue(this DropDownList ddl, String value) {
             // Existing selections are cleared first, so at most one item ends up selected.
             ddl.SelectedIndex = -1;
             var vItem = ddl.Items.FindByValue(value);
@@ -121,7 +121,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 获取ListView选中行索引
         /// </summary>
-        public static Int32 GetSelectedRow(ListView lv, String checkBoxId) {
+        public static Int32 GetSelectedRow(this ListView lv, String checkBoxId) {
             // As with the grid version, returning the item count means no item is checked.
             var vIndex = 0;
             foreach (var vCheckBox in from ListViewItem item in lv.Items
@@ -145,7 +145,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 获取GridView选中行索引
         /// </summary>
-        public static List<Int32> GetSelectedIndex(ListView lv, String checkBoxId) {
+        public static List<Int32> GetSelectedIndex(this ListView lv, String checkBoxId) {
             return
                 (from ListViewItem item in lv.Items
                  select new { item, cb = (CheckBox)item.FindControl(checkBoxId) } into a where a.cb.Checked select a.item.DataItemIndex)
@@ -165,7 +165,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 获取ListView选中行数值
         /// </summary>
-        public static List<String> GetSelectedValue(ListView lv, String checkBoxId) {
+        public static List<String> GetSelectedValue(this ListView lv, String checkBoxId) {
             return
                 (from ListViewItem item in lv.Items
                  select new { item, cb = (CheckBox)item.FindControl(checkBoxId) } into a where a.cb.Checked select (Label)a.item.FindControl("lblTransNo")
@@ -185,7 +185,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         /// <summary>
         /// 获取ListView选中行数值
         /// </summary>
-        public static List<String> GetSelectedValue(ListView lv, String checkboxId, String labelId) {
+        public static List<String> GetSelectedValue(this ListView lv, String checkboxId, String labelId) {
             return
                 (from ListViewItem item in lv.Items
                  select new { item, cb = (CheckBox)(item.FindControl(checkboxId)) } into a where a.cb.Checked select ((Label)a.item.FindControl(labelId)).Text)

@@ -1,0 +1,65 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimView" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
+<%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<%@ Register TagPrefix="uc" TagName="DataFilter" Src="~/Controls/DataFilter.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CustomPager" Src="~/Controls/CustomPager.ascx" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>View Claim</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" EnablePageMethods="true" />
+        <asp:HiddenField ID="hidRejectReason" runat="server" />
+        <asp:HiddenField ID="hidWithdrawReason" runat="server" />
+        <table><tr id="trMapping" runat="server" visible="false"><td><uc:DataFilter ID="dfMapping" runat="server" /></td></tr></table>
+        <asp:Label ID="lblClaimCode" runat="server" Text="Claim" />
+        <c1:UiMultiSelect ID="ddlClaimCode" runat="server" OnSelectChanged="ddlClaimCode_SelectChanged" />
+        <asp:Label ID="lblPeriod" runat="server" Text="Year" />
+        <asp:DropDownList ID="ddlPeriodYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlPeriodYear_SelectedIndexChanged" />
+        <asp:Label ID="lblStatus" runat="server" Text="Status" />
+        <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" />
+        <c1:CustomTextBox ID="txtTransNo" runat="server" />
+        <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
+            DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,MEDICAL_CODE,EMP_NAME,CLAIM_TYPE,STATUS_CODE"
+            OnRowCommand="gvClaim_RowCommand" OnRowDataBound="gvClaim_RowDataBound">
+            <Columns>
+                <asp:TemplateField><HeaderTemplate><asp:CheckBox ID="chkAll" runat="server" /></HeaderTemplate><ItemTemplate><asp:CheckBox ID="chkRow" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:HyperLink ID="hplDetail" runat="server" Text="Detail" NavigateUrl="#" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Created"><ItemTemplate><asp:Label ID="lblCreationDate" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Trans No"><ItemTemplate><asp:Label ID="lblTransNo" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Label ID="lblEmpName" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Emp No"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Total"><ItemTemplate><asp:Label ID="lblTotalAmount" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Claimable"><ItemTemplate><asp:Label ID="lblClaimableAmount" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Submitted By"><ItemTemplate><asp:Label ID="lblSubmittedBy" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Submitted"><ItemTemplate><asp:Label ID="lblSubmissionDate" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Last Action By"><ItemTemplate><asp:Label ID="lblLastActionBy" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Last Action"><ItemTemplate><asp:Label ID="lblLastActionDate" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnPrint" runat="server" AlternateText="Print" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
+        <uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
+        <asp:Button ID="btnAddNew" runat="server" Text="Add New" OnClick="btnAddNew_OnClick" />
+        <asp:Button ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+        <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+        <asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" OnClick="btnWithdraw_OnClick" />
+        <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
+        <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+        <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <c0:StatusLegend ID="legend" runat="server" />
+        <c0:PopupPanel ID="popupPanel" runat="server" />
+        <c1:UiDialog ID="udRejectReason" runat="server" />
+        <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
+        <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <c1:UiDialog ID="udWithdrawReason" runat="server" />
+        <asp:TextBox ID="txtWithdrawReason" runat="server" TextMode="MultiLine" />
+        <asp:Button ID="Button1" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <c1:UiDialog ID="udChangePeriod" runat="server" />
+    </form>
+</body>
+</html>
