@@ -11,12 +11,10 @@ using System.IO;
 using Lorrerex.Solution.Web.Controls;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Entities;
-using Lorrerex.Solution.Shared.Utils;
 
 using Lorrerex.Solution.Shared.Reports;
 
 using Lorrerex.Solution.CasualLabour.Reports;
-using Lorrerex.Solution.CasualLabour.Filters;
 using Lorrerex.Solution.CasualLabour.Tokens;
 using Lorrerex.Solution.CasualLabour.Managers;
 using Lorrerex.Solution.CasualLabour.Params;
@@ -24,11 +22,11 @@ using Lorrerex.Solution.CasualLabour.Params;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Misc.Attributes;
-using Lorrerex.Misc.Custom;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.CasualLabour.Handlers;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
+using CodeHandler = Lorrerex.Solution.CasualLabour.Handlers.CodeHandler;
 using Lorrerex.Solution.Shared.Handlers;
-using Lorrerex.Solution.Shared.Io;
 
 using Label = System.Web.UI.WebControls.Label;
 using Lorrerex.Web.Controls;

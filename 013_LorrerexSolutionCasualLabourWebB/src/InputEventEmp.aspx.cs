@@ -281,7 +281,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                     case "VIEW":
                     case "EDIT":
                     case "DELETE":
-                        tf.ItemTemplate = new GvImageButtonTemplate(fieldName, false);
+                        tf.ItemTemplate = new GvImageButtonTemplate(fieldName);
                         tf.ItemStyle.HorizontalAlign = HorizontalAlign.Center;
                         break;
                     case "ROUTE":
@@ -364,16 +364,16 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                         inputType = BaseCustomTextBox.TextBoxType.Time;
                         break;
                     case "txt_datetime":
-                        inputType = BaseCustomTextBox.TextBoxType.Datetime;
+                        inputType = BaseCustomTextBox.TextBoxType.DateTime;
                         break;
                     case "txt_custom":
                         inputType = BaseCustomTextBox.TextBoxType.Custom;
                         break;
                     case "txt_richtext":
-                        inputType = BaseCustomTextBox.TextBoxType.Richtext;
+                        inputType = BaseCustomTextBox.TextBoxType.RichText;
                         break;
                     case "txt_autocomplete":
-                        inputType = BaseCustomTextBox.TextBoxType.Autocomplete;
+                        inputType = BaseCustomTextBox.TextBoxType.AutoComplete;
                         break;
                     default:
                         inputType = default(BaseCustomTextBox.TextBoxType);

@@ -15,6 +15,8 @@ using Lorrerex.Solution.CasualLabour.Entities;
 using Lorrerex.Solution.CasualLabour.Params;
 using Lorrerex.Web.Misc.MsgBoxs;
 using System.Web.UI.WebControls;
+using CodeParam = Lorrerex.Solution.CasualLabour.Params.CodeParam;
+using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
 
 namespace Lorrerex.Solution.CasualLabour.Web.Base
 {
@@ -323,16 +325,16 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
             var ids = this.GetSelectedId(gvView);
             // Stays null when nothing is selected, and the method then returns without a message
             // of its own. GetSelectedId has already shown the prompt.
-            Shared.Items.ResultItem result = null;
+            Shared.Items.ResultItem? result = null;
             foreach (var id in ids)
             {
                 var manager = new global::Lorrerex.Solution.CasualLabour.Managers.CasualLabourManager(this.Credential);
                 result = manager.Delete(id.ToInt(), true);
             }
             if (result == null) return;
-            if (result.Ok == false)
+            if (result.Value.Ok == false)
             {
-                MsgBox.Prompt(this, result.Message);
+                MsgBox.Prompt(this, result.Value.Message);
             }
             else
             {
@@ -1133,7 +1135,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
             var category = "";
             var editType = "";
             var width = 100;
-            var textType = CustomTextBox.TextBoxType.PlainText;
+            var textType = CustomTextBox.TextBoxType.None;
 
             var dv = new DataView(this.Layout) { Sort = "SORT_NO", RowFilter = "FIELD_NAME='" + field + "'" };
             if (dv.Count > 0)
@@ -1145,7 +1147,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                 if (editType.EndsWith("txt_time"))
                     textType = CustomTextBox.TextBoxType.Time;
                 else if (editType.EndsWith("txt_numeric"))
-                    textType = CustomTextBox.TextBoxType.Numbers;
+                    textType = CustomTextBox.TextBoxType.Numeric;
                 else if (editType.EndsWith("txt_alphanumeric"))
                     textType = CustomTextBox.TextBoxType.AlphaNumeric;
                 else if (editType.EndsWith("txt_currency"))

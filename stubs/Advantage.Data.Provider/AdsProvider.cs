@@ -270,6 +270,8 @@ namespace Advantage.Data.Provider
                     : "CAST(" + x + " AS " + (type == "SQL_INTEGER" ? "INTEGER" : type == "SQL_DOUBLE" || type == "SQL_NUMERIC" ? "REAL" : "TEXT") + ")";
                 sql = sql.Substring(0, m.Index) + to + sql.Substring(close + 1);
             }
+            // Advantage joins text with +, SQLite with ||: a + beside a quoted text joins.
+            sql = Regex.Replace(sql, @"\+(?=\s*')|(?<='\s*)\+", "||");
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "ifnull(", I);
             sql = Regex.Replace(sql, @"\bCURDATE\s*\(\s*\)", "date('now')", I);
             // LEFT(x, n): the first n characters, SQLite's substr(x, 1, n).

@@ -87,7 +87,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                 // All three comparisons share the single EMP_NO parameter. A base condition that
                 // also uses EMP_NO as a key would make Add throw.
                 conditions.Add("EMP_NO", dParam.Query.EmpNoOrIcNo);
-                queries.Add("(T.EMP_NO={0}EMP_NO or T.NEW_IC={0}EMP_NO or T.E_PASS={0}EMP_NO) \n");
+                queries.Add("(E.EMP_NO={0}EMP_NO or E.NEW_IC={0}EMP_NO or E.E_PASS={0}EMP_NO) \n");
             }
         }
         #endregion

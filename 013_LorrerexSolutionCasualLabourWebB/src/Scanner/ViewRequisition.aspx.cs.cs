@@ -49,8 +49,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
             }
             else
             {
-                string postEventSourceID = Request[this.postEventSourceID] as string;
-                string postEventArgumentID = Request[this.postEventArgumentID] as string;
+                string postEventSourceID = Request[System.Web.UI.Page.postEventSourceID] as string;
+                string postEventArgumentID = Request[System.Web.UI.Page.postEventArgumentID] as string;
 
                 if (postEventSourceID == ddlEmp.ClientID)
                 {

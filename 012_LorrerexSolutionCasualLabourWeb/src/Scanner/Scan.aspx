@@ -1,0 +1,28 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.CasualLabour.Web.Base.Scanner.BaseScan" %>
+<%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><title>Scan</title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate>
+<div id="divTestMode" runat="server">Test mode: <c0:CustomTextBox ID="txtDate" runat="server" /></div>
+<table>
+<tr><td>Station</td><td><asp:DropDownList ID="ddlStation" runat="server" /></td></tr>
+<tr><td>Emp No</td><td><asp:TextBox ID="txtEmpNo" runat="server" AutoPostBack="true" /><asp:HiddenField ID="hidEmpNo" runat="server" /><asp:HiddenField ID="hidIsCardProcess" runat="server" Value="0" /></td></tr>
+</table>
+<div id="divCardNo" runat="server">Card No <asp:TextBox ID="txtCardNo" runat="server" AutoPostBack="true" /></div>
+<table>
+<tr><td>Event</td><td><asp:Label ID="lblEvent" runat="server" /></td></tr>
+<tr><td>Rate Type</td><td><asp:Label ID="lblRateType" runat="server" /></td></tr>
+<tr><td>Date</td><td><asp:Label ID="lblDate" runat="server" /></td></tr>
+<tr><td>Time In</td><td><asp:Label ID="lblTimeIn" runat="server" /></td></tr>
+<tr><td>Time Out</td><td><asp:Label ID="lblTimeOut" runat="server" /></td></tr>
+<tr><td>Status</td><td><asp:Label ID="lblStatus" runat="server" /></td></tr>
+<tr><td><asp:Image ID="imgPhoto" runat="server" /></td><td><asp:Label ID="lblEmpName" runat="server" /> <asp:Label ID="lblEmpType" runat="server" /></td></tr>
+</table>
+</ContentTemplate></asp:UpdatePanel>
+</form>
+</body>
+</html>

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using Lorrerex.Solution.CasualLabour.Managers;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Tests.SolutionShared;
+using Xunit;
+
+namespace Lorrerex.Tests.CasualLabourWeb
+{
+    /// <summary>
+    /// The worked casual labour record (CL_TRANS) as the View page submits and approves it (013 BaseView:
+    /// btnSubmit, then btnApprove on View.aspx?trans=Approve), on the shipped schema.
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class CasualLabourViewTests
+    {
+        static CredentialToken User(string empNo, string role)
+        {
+            return new CredentialToken { Company = SolutionSharedDb.Company, LoginId = empNo, EmpNo = empNo, Role = role, Module = "CasualLabour", Period = "202405", Language = "En" };
+        }
+
+        [Fact]
+        public void AWorkedRecordSubmittedIsApprovedByTheCostCentreSupervisor()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN, TIMEOUT, STATUS) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00', '17:00:00', '')");
+
+                var entry = new CasualLabourManager(User("E001", "entry"));
+                var submitted = entry.Submit(entry.Retrieve(1), true);
+                Assert.True(submitted.Ok, submitted.Message);
+                Assert.Equal("P", db.Scalar("SELECT STATUS FROM CL_TRANS").ToString().Trim());
+
+                var sup = new CasualLabourManager(User("E002", "sup"));
+                var approved = sup.Approve(sup.Retrieve(1), "");
+                Assert.True(approved.Ok, approved.Message);
+                Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_TRANS").ToString().Trim());
+            }
+        }
+    }
+}
