@@ -1,0 +1,38 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TravelExpList.aspx.cs" Inherits="Lorrerex.eSolution.eClaim.TravelExpList" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<asp:DropDownList ID="ddlEmpNo" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />
+<asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="TRAVEL_REQ_TRANS_NO" HeaderText="Travel Request" />
+<asp:BoundField DataField="TOTAL" HeaderText="Total" />
+<asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
+<asp:BoundField DataField="CLAIM_TYPE" HeaderText="Claim Type" />
+</Columns></asp:GridView>
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSPopupPanel ID="pPopup" runat="server" />
+<asp:TextBox ID="txtReason" runat="server" />
+<asp:HiddenField ID="hidValue" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
+</form>
+</body>
+</html>
