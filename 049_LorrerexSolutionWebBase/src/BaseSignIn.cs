@@ -1449,6 +1449,7 @@ namespace Lorrerex.Solution.Web.Base
             }
 
             var sessionIdManager = new SessionIDManager();
+            sessionIdManager.Initialize();
             var changeSessionId = sessionIdManager.CreateSessionID(Context);
             sessionIdManager.SaveSessionID(HttpContext.Current, changeSessionId, out _, out _);
         }

@@ -26,7 +26,7 @@
             <asp:BoundField HeaderText="Key 1" DataField="KEY1" />
             <asp:BoundField HeaderText="Key 2" DataField="KEY2" />
             <asp:TemplateField HeaderText="Details"><ItemTemplate>
-                <div id="dvDetail" runat="server"><lw:BaseUiDialog ID="ud" runat="server" Title="Details" /></div>
+                <div id="dvDetail" runat="server"><lw:UiDialog ID="ud" runat="server" Title="Details" TriggerType="Link" Text="Details" /></div>
                 <div id="dvLink" runat="server"><asp:HiddenField ID="hidFile" runat="server" /><asp:Label ID="lblFile" runat="server" />
                     <asp:LinkButton ID="ibtnDownload" runat="server" Text="Download" CommandName="FILE" /></div>
                 <asp:Label ID="lblError" runat="server" Visible="false" /><asp:LinkButton ID="ibtnError" runat="server" Text="Error" />

@@ -45,7 +45,6 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
                     break;
 
                 case CodeParam.Fields.CODE_DESC:
-                case CodeParam.Fields.CODE:
                 case CodeParam.Fields.Code:
                     fields = "ID,CODE,[DESC],CATEGORY \n";
                     break;

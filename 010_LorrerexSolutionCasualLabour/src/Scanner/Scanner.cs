@@ -67,6 +67,12 @@ namespace Lorrerex.Solution.Shared.Scanner.Handlers
         {
             ScannerItem = new ScannerItem();
         }
+
+        /// <summary>The first row as a T, or null when none (the scanner's Input Entry tells scan in from scan out by it).</summary>
+        public new T GetEntity<T>(Lorrerex.Shared.Interfaces.IParam param)
+        {
+            return Lorrerex.Misc.Extensions.ToClass<T>(Get<T>(param), returnNull: true);
+        }
     }
 
     public class EmpHandler : Lorrerex.Solution.Shared.Handlers.EmpHandler

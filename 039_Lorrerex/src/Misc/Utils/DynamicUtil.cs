@@ -36,9 +36,12 @@ namespace Lorrerex.Misc.Utils
             return method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), args);
         }
 
+        /// <summary>
+        /// The property's value; null when there is no instance (class not found) or no such property.
+        /// </summary>
         public object GetPropertyValue(object instance, string propertyName)
         {
-            return instance.GetType().GetProperty(propertyName).GetValue(instance, null);
+            return instance?.GetType().GetProperty(propertyName)?.GetValue(instance, null);
         }
 
         public object GetFieldValue(object instance, string fieldName)
