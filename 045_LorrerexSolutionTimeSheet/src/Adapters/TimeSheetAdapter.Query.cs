@@ -20,9 +20,8 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                 case TimeSheetParam.Fields.Custom:
                     return prm.Column.CustomField;
                 case TimeSheetParam.Fields.BackPayPeriod:
-                    return "DISTINCT PAY_PERIOD, PAY_CYCLE";
                 case TimeSheetParam.Fields.Date:
-                    return "DISTINCT PAY_PERIOD";
+                    return "DISTINCT PAY_PERIOD, PAY_CYCLE";
             }
             return "*";
         }
