@@ -105,5 +105,23 @@ namespace Lorrerex.Tests.ClaimWeb
                 Assert.Equal(0, sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "R", LoginDate = year, ApproverRole = "sup" }).Rows.Count);
             }
         }
+
+        [Fact]
+        public void ACodeSavedOnCodeSetupIsFoundAndItsDuplicateRefused()
+        {
+            using (var db = Db())
+            {
+                // Code Setup's btnSave (new category), then gvCode_RowUpdating (a code in it) through the page's handler.
+                var admin = User("E001", "admin");
+                var handler = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(admin);
+                var codes = new Lorrerex.Solution.Claim.Business.Managers.CodeManager(admin);
+                handler.Insert<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(new Lorrerex.Solution.Claim.Core.Entities.CodeEntity { Category = "TCAT", CategoryCode = "Claim", CategoryDesc = "Test" });
+                Assert.True(codes.IsCategoryExist("TCAT"));
+                Assert.False(codes.IsCodeExist("C01", null, 0, "TCAT", "Claim"));
+                handler.Insert<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(new Lorrerex.Solution.Claim.Core.Entities.CodeEntity { Code = "C01", Description = "One", Category = "TCAT", CategoryCode = "Claim" });
+                Assert.Equal("One", db.Scalar("SELECT [DESC] FROM CODE WHERE CODE = 'C01' AND CATEGORY = 'TCAT'").ToString().Trim());
+                Assert.True(codes.IsCodeExist("C01", null, 0, "TCAT", "Claim"));
+            }
+        }
     }
 }

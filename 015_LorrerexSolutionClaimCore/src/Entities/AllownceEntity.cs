@@ -9,7 +9,7 @@ namespace Lorrerex.Solution.Claim.Core.Entities
         /// <summary>
         /// Uses the same table and key as ApprovalEntity.
         /// </summary>
-        private const String _table = "CLM_APPROVAL";
+        private const String _table = "ALLOWNCE";
         private const String _key = "ID";
         public AllownceEntity()
             : base(_table, _key)

@@ -80,6 +80,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             DescriptionRefer = 4, TemplateFile = 32, // Code | DescriptionRefer | TemplateFile = CodeDescTemplateFile (38)
             Name = DescriptionRefer,
             CATEGORY = Category, CATEGORYCODE = CategoryCode, CODE = Code, DESCRIPTION = Description, // together CodeCategory (47)
+            Formula = CustomField, // Migrate: its Column.CustomField "ID,FORMULA"
         }
         public Fields Field = Fields.Default;
         #endregion

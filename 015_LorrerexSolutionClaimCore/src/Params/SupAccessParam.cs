@@ -20,7 +20,7 @@ namespace Lorrerex.Solution.Claim.Core.Params
             StatusType = 4,
             GroupClaimCode = 5,
             ClaimCode = 6,
-            Setup = 7,
+            Setup = StatusType, // GetSupervisorEditSetupType reads its STATUSTYPE
         }
         public Fields Field = Fields.Default;
         #endregion

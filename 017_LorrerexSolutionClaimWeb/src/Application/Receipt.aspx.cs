@@ -364,7 +364,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                 doc.Add(Image.GetInstance(WebPathUtil.ServerMapPath("/Images/" + ClaimToken.ReceiptLogo)));
 
             var sr = new StringReader(strContent);
-            var styles = HTMLWorker.ParseToList(sr, null);
+            var styles = HtmlWorker.ParseToList(sr, null);
 
             foreach (var style in styles)
                 doc.Add(style);

@@ -24,6 +24,7 @@ using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Web.Core;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Misc.MsgBoxs;
+using XmlUtil = Lorrerex.Solution.Claim.Core.Utils.XmlUtil;
 
 #endregion
 

@@ -17,8 +17,29 @@
         <asp:Label ID="lblClaimCode" runat="server" />
         <asp:DropDownList ID="ddlClaimCode" runat="server" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
         <c0:CustomTextBox ID="txtFilter2" runat="server" />
-        <asp:GridView ID="gvEntitlement" runat="server" />
-        <asp:GridView ID="gvSubEntitlement" runat="server" />
+        <asp:GridView ID="gvEntitlement" runat="server" AutoGenerateColumns="false" ShowFooter="true" OnRowCommand="gvEntitlement_RowCommand" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting">
+            <Columns>
+                <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Description"><ItemTemplate><asp:Label ID="lblClaimDesc" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Dependant"><ItemTemplate><asp:Label ID="lblDependant" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Entitlement"><ItemTemplate><asp:Label ID="lblEntitlement" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalEntitle" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Taken"><ItemTemplate><asp:Label ID="lblTaken" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalTaken" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Current Month"><ItemTemplate><asp:Label ID="lblMonthlyTaken" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalMonthly" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Balance"><ItemTemplate><asp:Label ID="lblBalance" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalBalance" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Brought Forward"><ItemTemplate><asp:Label ID="lblBringForward" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Bonus"><ItemTemplate><asp:Label ID="lblBonus" runat="server" /></ItemTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
+        <asp:GridView ID="gvSubEntitlement" runat="server" AutoGenerateColumns="false" ShowFooter="true" OnRowCommand="gvSubEntitlement_RowCommand" OnRowDataBound="gvSubEntitlement_RowDataBound" OnRowEditing="gvSubEntitlement_RowEditing" OnRowCancelingEdit="gvSubEntitlement_RowCancelingEdit" OnRowUpdating="gvSubEntitlement_RowUpdating" OnRowDeleting="gvSubEntitlement_RowDeleting">
+            <Columns>
+                <asp:TemplateField HeaderText="Sub Claim"><ItemTemplate><asp:Label ID="lblSubClaim" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotal" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Description"><ItemTemplate><asp:Label ID="lblSubClaimDesc" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Method"><ItemTemplate><asp:Label ID="lblMethod" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Limit"><ItemTemplate><asp:Label ID="lblLimit" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalLimit" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Taken"><ItemTemplate><asp:Label ID="lblTaken" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalTaken" runat="server" /></FooterTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Balance"><ItemTemplate><asp:Label ID="lblBalance" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotalBalance" runat="server" /></FooterTemplate></asp:TemplateField>
+            </Columns>
+        </asp:GridView>
     </form>
 </body>
 </html>

@@ -23,6 +23,8 @@ namespace Lorrerex.Solution.Claim.Web.m
     using Lorrerex.Solution.Shared.Items;
     using Lorrerex.Solution.Shared.Managers;
     using Lorrerex.Solution.Shared.Params;
+    using EmpManager = Lorrerex.Solution.Shared.Managers.EmpManager;
+    using Resource = Lorrerex.Shared.Resource;
 
     #endregion
 

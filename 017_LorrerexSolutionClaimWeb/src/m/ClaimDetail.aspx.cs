@@ -463,7 +463,7 @@ namespace Lorrerex.Solution.Claim.Web.m
                     }
 
                     txtRejectReason.Text = "";
-                    ClientScript.RegisterStartupScript(typeof(Page), "PromptRejectReason",
+                    ClientScript.RegisterStartupScript(typeof(System.Web.UI.Page), "PromptRejectReason",
                                                        "<script>PromptRejectReason();</script>");
                     break;
 
@@ -524,7 +524,7 @@ namespace Lorrerex.Solution.Claim.Web.m
                     else
                     {
                         Prompt(Messages.Alert.RequireInput.Fi("RejectReason"));
-                        ClientScript.RegisterStartupScript(typeof(Page), "PromptRejectReason",
+                        ClientScript.RegisterStartupScript(typeof(System.Web.UI.Page), "PromptRejectReason",
                                                            "<script>PromptRejectReason();</script>");
                     }
                     break;

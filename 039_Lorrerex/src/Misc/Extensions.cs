@@ -205,7 +205,8 @@ namespace Lorrerex.Misc
             {
                 var pi = type.FindProperty(dc.ColumnName);
                 if (pi == null || !pi.CanWrite) continue;
-                var value = convertField ? row[dc].ChangeType(pi.PropertyType) : (row[dc] == DBNull.Value ? null : row[dc]);
+                var value = row[dc] == DBNull.Value ? null : row[dc];
+                if (convertField || (value != null && !pi.PropertyType.IsInstanceOfType(value))) value = row[dc].ChangeType(pi.PropertyType);
                 pi.SetValue(obj, value, null);
                 var name = ((FieldAttribute)pi.GetCustomAttributes(typeof(FieldAttribute), false)[0]).Name;
                 if (enableCache && fields != null && fields.Contains(name))

@@ -69,7 +69,7 @@ namespace Lorrerex.Shared.Adapters
         #region Entity writes
         /// <summary>
         /// Column → value of every mapped, writable property; changedOnly keeps the columns whose
-        /// setter ran (FieldItem.HasChanges). Identity columns and a null key are left out.
+        /// setter ran (FieldItem.HasChanges). Identity columns and a null or 0 key are left out.
         /// </summary>
         protected Dictionary<string, object> GetValues(BaseEntity ent, bool changedOnly)
         {
@@ -80,7 +80,7 @@ namespace Lorrerex.Shared.Adapters
                 if (field == null || field.ReadOnly || values.ContainsKey(field.Name)) continue;
                 if (pi.GetCustomAttributes(typeof(IsIdentity), false).Any()) continue;
                 var value = pi.GetValue(ent, null);
-                if (field.Name == ent.Key && value == null) continue;
+                if (field.Name == ent.Key && (value == null || 0.Equals(value))) continue;
                 if (changedOnly && (field.Name == ent.Key || !ent.Fields.ContainsKey(field.Name) || !ent.Fields[field.Name].HasChanges)) continue;
                 values.Add(field.Name, ToDbValue(value));
             }

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Highlight.Main" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Highlight</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <asp:Label ID="lblHello" runat="server" />
+        <asp:Literal ID="litNews" runat="server" />
+    </form>
+</body>
+</html>
