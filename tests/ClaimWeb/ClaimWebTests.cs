@@ -93,13 +93,13 @@ namespace Lorrerex.Tests.ClaimWeb
                 var emp = User("E001", "emp");
                 var year = new DateTime(2024, 1, 1);
 
-                // View Claim (ClaimView's BindData): the employee's own claims of the year.
+                // View Claim (018 BaseClaimView's BindData): the employee's own claims of the year.
                 var mine = new Lorrerex.Solution.Claim.Business.Managers.TransManager(emp, new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken)
                     .GetClaimCardGroup(new TransQueryItem { LoginUser = "E001", Status = "", LoginDate = year, EmpNos = new List<string> { "E001" } });
                 Assert.Equal("T1", mine.Rows[0]["TRANS_NO"].ToString().Trim());
                 Assert.Equal(25, Convert.ToDouble(mine.Rows[0]["TOTAL"]));
 
-                // View Approved Claim (ClaimViewApproved's BindData): what the supervisor approved; the Rejected filter leaves it out.
+                // View Approved Claim (018 BaseClaimViewApproved's BindData): what the supervisor approved; the Rejected filter leaves it out.
                 var sup = new Lorrerex.Solution.Claim.Business.Handlers.MedicalHandler(User("E002", "sup"));
                 Assert.Equal("T1", sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "", LoginDate = year, ApproverRole = "sup" }).Rows[0]["TRANS_NO"].ToString().Trim());
                 Assert.Equal(0, sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "R", LoginDate = year, ApproverRole = "sup" }).Rows.Count);

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimApprove" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Base.Application.BaseClaimApprove" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <%@ Register TagPrefix="uc" TagName="DataFilter" Src="~/Controls/DataFilter.ascx" %>
@@ -46,6 +46,7 @@
         <asp:Button ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
         <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
         <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <asp:TextBox ID="txtReason" runat="server" />
         <c0:PopupPanel ID="popupPanel" runat="server" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
         <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Application.ClaimView" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Base.Application.BaseClaimView" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Solution.Claim.Web.Controls" Assembly="Lorrerex.Solution.Claim.Web" %>
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <%@ Register TagPrefix="uc" TagName="DataFilter" Src="~/Controls/DataFilter.ascx" %>
@@ -51,6 +51,7 @@
         <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
         <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <asp:TextBox ID="txtReason" runat="server" />
         <c0:StatusLegend ID="legend" runat="server" />
         <c0:PopupPanel ID="popupPanel" runat="server" />
         <c1:UiDialog ID="udRejectReason" runat="server" />

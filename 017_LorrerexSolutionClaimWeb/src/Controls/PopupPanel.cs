@@ -11,7 +11,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
     }
 
     /// <summary>Legend of the claim status colours (markup in StatusLegend.ascx).</summary>
-    public class StatusLegend : ControlBagePage
+    public class StatusLegend : BaseStatusLegend
     {
     }
 
