@@ -122,3 +122,5 @@ CREATE TABLE LOG_MAIL (ID INTEGER PRIMARY KEY, LINK_ID CHAR(50), MODULE CHAR(50)
 CREATE TABLE ALLOWNCE (ID INTEGER PRIMARY KEY, ALLOW_CODE CHAR(50), [YEAR] CHAR(4), [DESC] CHAR(100));
 -- The administrator's sign-in (user ADMIN, password welcome1, Rijndael as SignInHandler checks PAYPARA1.MASTEREL) and the company name reports print.
 INSERT INTO PAYPARA1 ([YEAR], MASTEREL, COMPANY) VALUES ('2020', 'WYIVnZAQIdO11ZY8u2cxtw==', 'Demo Company');
+-- The casual labour scanner's administrator (access admin, password welcome1, AES as the scanner sign-in checks it).
+INSERT INTO INTPASS (ID, PASSWORD, COMPANY, CHANGE_DATE) VALUES ('SCANNERADMIN', 'iI0t7WxtNwzh4d%2figcYoUA%3d%3d', 'DEMO', '2020-01-01');
