@@ -22,7 +22,7 @@ app() {
   for map in "$@"; do
     local part=${map%%=*} sub=${map#*=}
     [ -f "$ROOT/$part/$part.csproj" ] || continue
-    (cd "$ROOT/$part/src" && find . -type f \( -name '*.aspx' -o -name '*.ascx' -o -name '*.master' -o -name '*.asax' \
+    (cd "$ROOT/$part/src" && find . -type f \( -name '*.aspx' -o -name '*.ascx' -o -iname '*.master' -o -name '*.asax' \
         -o -name '*.asmx' -o -name '*.ashx' -o -name '*.svc' -o -name '*.config' -o -name '*.css' -o -name '*.js' \
         -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -name '*.xml' -o -name '*.xls' -o -name '*.xlsx' \) -print0 |
       while IFS= read -r -d '' f; do mkdir -p "$dir/$sub/$(dirname "$f")"; cp "$f" "$dir/$sub/$f"; done)

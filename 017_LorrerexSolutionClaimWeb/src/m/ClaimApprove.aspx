@@ -1,9 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimApprove" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>Approve Claim</title></head>
-<body>
-<form id="form1" runat="server">
+<%@ Page ClientIDMode="Static" Title="Approve Claim" Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimApprove" %>
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:HiddenField ID="hidEmpNos" runat="server" />
 <asp:HiddenField ID="hidTransNos" runat="server" />
@@ -28,6 +24,4 @@
 <div id="divRejectReason" style="display:none"><asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
 <a href="#" onclick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value; __doPostBack('btnAction', &quot;{'Action':'confirm'}&quot;); return false;">Confirm</a></div>
 <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
-</form>
-</body>
-</html>
+</asp:Content>

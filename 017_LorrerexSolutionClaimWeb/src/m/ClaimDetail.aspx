@@ -1,9 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimDetail" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>Claim Detail</title></head>
-<body>
-<form id="form1" runat="server">
+<%@ Page ClientIDMode="Static" Title="Claim Detail" Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimDetail" %>
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Refresh" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'refresh'}&quot;); return false;" />
 <asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
@@ -49,6 +45,4 @@
 <a href="#" onclick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value; __doPostBack('btnAction', &quot;{'Action':'confirm'}&quot;); return false;">Confirm</a></div>
 <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
 <asp:LinkButton ID="btnDelete" runat="server" Text="" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'delete'}&quot;); return false;" />
-</form>
-</body>
-</html>
+</asp:Content>

@@ -1,9 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimSelect" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>Submit Claim</title></head>
-<body>
-<form id="form1" runat="server">
+<%@ Page Title="Submit Claim" Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimSelect" %>
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Refresh" />
 <asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
@@ -13,6 +9,4 @@
 <span id="grpSearch" runat="server"><asp:LinkButton ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" /></span></div>
 <div id="divEmp" runat="server" visible="false"><asp:Label ID="lblEmp" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmployee" runat="server" /> <asp:LinkButton ID="btnSelect" runat="server" Text="Select" OnClick="btnSelect_Click" /></div>
 <asp:Label ID="lblClaimCode" runat="server" Text="Claim" /> <asp:DropDownList ID="ddlClaimCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" />
-</form>
-</body>
-</html>
+</asp:Content>

@@ -1,9 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimView" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>View Claim</title></head>
-<body>
-<form id="form1" runat="server">
+<%@ Page ClientIDMode="Static" Title="View Claim" Language="C#" AutoEventWireup="true" EnableEventValidation="false" Inherits="Lorrerex.Solution.Claim.Web.m.ClaimView" %>
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Search" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'search'}&quot;); return false;" />
 <asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
@@ -29,6 +25,4 @@
 <a href="#" onclick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value; __doPostBack('btnAction', &quot;{'Action':'confirm'}&quot;); return false;">Confirm</a></div>
 <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
 <asp:LinkButton ID="btnDelete" runat="server" Text="Delete" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'delete'}&quot;); return false;" />
-</form>
-</body>
-</html>
+</asp:Content>

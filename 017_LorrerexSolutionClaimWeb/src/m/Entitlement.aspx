@@ -1,9 +1,5 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.m.Entitlement" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>Entitlement</title></head>
-<body>
-<form id="form1" runat="server">
+<%@ Page Title="Entitlement" Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.m.Entitlement" %>
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <div id="divEmployee" runat="server"><asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmployee" runat="server" /></div>
 <asp:Label ID="lblClaimCode" runat="server" Text="Claim" /> <asp:DropDownList ID="ddlClaimCode" runat="server" />
 <asp:LinkButton ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
@@ -18,6 +14,4 @@
 <ItemTemplate><tr><td><%# Eval("[Sub Claim Description]") %></td><td><%# Eval("[Entitlement]", "{0:#,##0.00}") %></td><td><%# Eval("[Used]", "{0:#,##0.00}") %></td><td><%# Eval("[Balance]", "{0:#,##0.00}") %></td></tr></ItemTemplate>
 </asp:ListView>
 </div>
-</form>
-</body>
-</html>
+</asp:Content>

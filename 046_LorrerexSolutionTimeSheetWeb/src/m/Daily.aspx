@@ -1,10 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Daily" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <div id="divSwitch" runat="server"></div>
 <asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
 <asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
@@ -16,6 +12,4 @@
 <asp:HiddenField ID="hidButtonClickId" runat="server" />
 <asp:HiddenField ID="hidClickedId" runat="server" />
 <asp:HiddenField ID="valId" runat="server" />
-</form>
-</body>
-</html>
+</asp:Content>

@@ -1,10 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.DutyRoster" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <div id="widgetFilter" runat="server"></div>
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <c0:UiDatePicker ID="dpStartDate" runat="server" />
@@ -15,7 +11,11 @@
 <div id="dvShift" runat="server"></div>
 <asp:DropDownList ID="ddlShift" runat="server" />
 <asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
-<c0:CustomGridView ID="gvDutyRoster" runat="server" />
-</form>
-</body>
-</html>
+<c0:CustomGridView ID="gvDutyRoster" runat="server" AutoGenerateColumns="false">
+<Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Date"><ItemTemplate><asp:HiddenField ID="hidDate" runat="server" Value='<%# Eval("DATE", "{0:yyyy-MM-dd}") %>' /><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /><asp:HiddenField ID="hidIsFound" runat="server" Value='<%# Eval("IS_FOUND") %>' /><asp:HiddenField ID="hidOtReqId" runat="server" /><%# Eval("DATE", "{0:dd/MM/yyyy ddd}") %></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Shift"><ItemTemplate><asp:HiddenField ID="hidWorkGroup" runat="server" Value='<%# Eval("WORKGROUP") %>' /><asp:HiddenField ID="hidEmpWorkGroup" runat="server" Value='<%# Eval("EMP_WORKGROUP") %>' /><asp:HiddenField ID="hidShift" runat="server" Value='<%# Eval("SHIFT") %>' /><asp:HiddenField ID="hidLeave" runat="server" Value='<%# Eval("LV") %>' /><asp:DropDownList ID="ddlCalendarShift" runat="server" /> <%# Eval("SHIFT_DESC") %></ItemTemplate></asp:TemplateField>
+</Columns>
+</c0:CustomGridView>
+</asp:Content>

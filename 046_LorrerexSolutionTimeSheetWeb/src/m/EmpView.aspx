@@ -1,10 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.EmpView" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
 <div id="divSwitch" runat="server"></div>
@@ -20,9 +16,16 @@
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <input type="checkbox" id="chkAll" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
-<asp:ListView ID="lvTimesheet" runat="server" OnPreRender="lvTimesheet_PreRender" OnItemDataBound="lvTimesheet_ItemDataBound" />
+<asp:ListView ID="lvTimesheet" runat="server" OnPreRender="lvTimesheet_PreRender" OnItemDataBound="lvTimesheet_ItemDataBound">
+<LayoutTemplate><table><tr id="itemPlaceholder" runat="server"></tr></table></LayoutTemplate>
+<ItemTemplate><tr>
+<td><input type="checkbox" id="chkRow" runat="server" /><input type="hidden" id="hdId" runat="server" value='<%# Eval("ID") %>' /></td>
+<td><%# Eval("EMP_NO") %> <%# Eval("DATE", "{0:dd/MM/yyyy}") %></td>
+<td><input type="hidden" id="hdShift" runat="server" value='<%# Eval("SHIFT") %>' /><asp:Label ID="lblShift" runat="server" /></td>
+<td><input type="hidden" id="hdLtHrs" runat="server" value='<%# Eval("LT_HRS") %>' /><input type="hidden" id="hdUtHrs" runat="server" value='<%# Eval("UT_HRS") %>' /><input type="hidden" id="hdOt1" runat="server" /><input type="hidden" id="hdOt2" runat="server" /><input type="hidden" id="hdOt3" runat="server" /><asp:Label ID="lblHrs1" runat="server" /> <asp:Label ID="lblHrs2" runat="server" /></td>
+<td><%# SetApprovalStatus(Eval("STATUS").ToString()) %></td>
+</tr></ItemTemplate>
+</asp:ListView>
 <asp:LinkButton ID="btnApprove" runat="server" Text="btnApprove" />
 <asp:LinkButton ID="btnReject" runat="server" Text="btnReject" />
-</form>
-</body>
-</html>
+</asp:Content>

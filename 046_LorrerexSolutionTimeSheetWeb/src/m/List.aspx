@@ -1,11 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.List" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
-<asp:ScriptManager ID="ScriptManager1" runat="server" />
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <button id="btnDay" runat="server" OnServerClick="btnDay_Click">btnDay</button>
 <button id="btnList" runat="server" OnServerClick="btnList_Click">btnList</button>
@@ -19,7 +14,13 @@
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
-<asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender" />
-</form>
-</body>
-</html>
+<asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
+<LayoutTemplate><table><tr id="itemPlaceholder" runat="server"></tr></table></LayoutTemplate>
+<ItemTemplate><tr>
+<td><input type="hidden" id="hdId" runat="server" value='<%# Eval("ID") %>' /><%# Eval("DATE", "{0:dd/MM/yyyy}") %></td>
+<td><input type="hidden" id="hdShift" runat="server" value='<%# Eval("SHIFT") %>' /><asp:Label ID="lblShift" runat="server" /></td>
+<td><asp:ListView ID="lvTimesheetDetails" runat="server"><LayoutTemplate><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></LayoutTemplate><ItemTemplate><div><%# Eval("Text") %>: <%# Eval("Value") %></div></ItemTemplate></asp:ListView></td>
+<td><%# SetApprovalStatus(Eval("STATUS").ToString()) %></td>
+</tr></ItemTemplate>
+</asp:ListView>
+</asp:Content>

@@ -74,7 +74,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
         {
             base.OnPreInit(e);
 
-            var masterPageKey = RequestKeys["master"] ?? "Flatty";
+            var masterPageKey = RequestKeys.ContainsKey("master") ? RequestKeys["master"] : "Flatty";
             if (!string.IsNullOrEmpty(masterPageKey))
             {
                 Page.MasterPageFile = string.Format("~/m/{0}.Master", masterPageKey);

@@ -1,9 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.OtReqDailyEdit" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblAmendment" runat="server" Text="OT Requisition" />
 <p><asp:Label ID="lblDisplayEmp" runat="server" Text="Employee" /> <asp:Label ID="lblEmpInfo" runat="server" /></p>
 <p><asp:Label ID="lblDisplayDate" runat="server" Text="Date" /> <asp:Label ID="lblDate" runat="server" /></p>
@@ -18,6 +14,4 @@
 <p><asp:Label ID="lblDisplaySupRemark" runat="server" Text="Supervisor Remark" /> <asp:TextBox ID="txtApprRemark" runat="server" /></p>
 <button id="btnSave" runat="server" onserverclick="BtnSave_Click">Save</button>
 <button id="btnCancel" runat="server" onserverclick="btnCancel_Click">Cancel</button>
-</form>
-</body>
-</html>
+</asp:Content>

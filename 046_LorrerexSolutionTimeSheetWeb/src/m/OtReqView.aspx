@@ -1,10 +1,6 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.OtReqView" %>
+<%@ Page ClientIDMode="Static" Title="OT Requisition" Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.OtReqView" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>OT Requisition</title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
 <asp:HiddenField ID="hidSelectedEmp" runat="server" />
 <div id="divSwitch" runat="server">
@@ -29,6 +25,4 @@
 <asp:LinkButton ID="btnWithdraw" runat="server" Text="Withdraw" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'withdraw'}&quot;); return false;" />
 <asp:LinkButton ID="btnApprove" runat="server" Text="Approve" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'approve'}&quot;); return false;" />
 <asp:LinkButton ID="btnReject" runat="server" Text="Reject" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'reject'}&quot;); return false;" />
-</form>
-</body>
-</html>
+</asp:Content>

@@ -1,10 +1,6 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Report" %>
+<%@ Page Title="Report" Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Report" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title>Report</title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <div id="header" runat="server">
 <div id="trReport" runat="server"><asp:Label ID="lblReport" runat="server" Text="Report" /> <asp:DropDownList ID="ddlReport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" /></div>
 <div id="trGrouping" runat="server"><asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmployee" runat="server" /></div>
@@ -22,6 +18,4 @@
 <div id="trAmt1" runat="server"><asp:Label ID="lblAmount1" runat="server" Text="Amount" /> <asp:TextBox ID="txtAmount1" runat="server" /></div>
 </div>
 <asp:LinkButton ID="btnPreview" runat="server" Text="Preview" OnClick="BtnPreviewClick" />
-</form>
-</body>
-</html>
+</asp:Content>

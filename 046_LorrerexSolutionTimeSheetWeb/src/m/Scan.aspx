@@ -1,10 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.Scan" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidLatitude" runat="server" />
 <asp:HiddenField ID="hidLongitude" runat="server" />
 <asp:HiddenField ID="hidCurrentTiming" runat="server" />
@@ -33,6 +29,4 @@
 <asp:ListView ID="lvEmployee" runat="server" OnPreRender="lvEmployee_PreRender" OnItemDataBound="lvEmployee_ItemDataBound"><ItemTemplate><p><asp:HyperLink ID="hplItem" runat="server"><asp:Label ID="lblEmp" runat="server" /> <asp:Label ID="lblTime" runat="server" /></asp:HyperLink></p></ItemTemplate></asp:ListView>
 <asp:LinkButton ID="btnSubmit" runat="server" Text="btnSubmit" />
 <asp:LinkButton ID="btnClear" runat="server" Text="btnClear" />
-</form>
-</body>
-</html>
+</asp:Content>

@@ -1,14 +1,8 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.ViewMap" %>
-<!DOCTYPE html>
-<html>
-<head runat="server"><title></title></head>
-<body>
-<form id="form1" runat="server">
+<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblDate" runat="server" />
 <asp:Label ID="lblTime" runat="server" />
 <asp:Label ID="lblLocation" runat="server" />
 <asp:Label ID="lblEmp" runat="server" />
 <asp:LinkButton ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
-</form>
-</body>
-</html>
+</asp:Content>
