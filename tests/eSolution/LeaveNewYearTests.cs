@@ -15,13 +15,6 @@ namespace Lorrerex.Tests.eSolution
 
         public void Dispose() { data.Dispose(); }
 
-        static object Scalar(DbConnect db, string sql)
-        {
-            object value = null;
-            Assert.True(db.ExecuteScalar(sql, false, ref value), db.ErrMsg);
-            return value;
-        }
-
         [Fact]
         public void LastYearsAdministrationAndProrateSetupAreCopiedOnceWithTheirDatesAYearOn()
         {
@@ -34,10 +27,10 @@ namespace Lorrerex.Tests.eSolution
             Assert.True(leave.CopyLeaveProrateSetup(next.ToString()), leave.ErrMsg);
             Assert.True(leave.CopyLeaveAdministration(next.ToString()), leave.ErrMsg);
 
-            Assert.Equal(1L, Scalar(db, "SELECT COUNT(*) FROM LEAVESET WHERE PERIOD = '" + next + "'"));
-            Assert.Equal(new DateTime(next, 1, 1), Convert.ToDateTime(Scalar(db, "SELECT START_DATE FROM LEAVESET WHERE PERIOD = '" + next + "'")));
-            Assert.Equal(7.0, Scalar(db, "SELECT ENTITLEMENT FROM PRORATEALLOCATE WHERE [YEAR] = " + next));
-            Assert.Equal(2L, Scalar(db, "SELECT COUNT(*) FROM PRORATEALLOCATE"));
+            Assert.Equal(1L, LeaveTests.Scalar(db, "SELECT COUNT(*) FROM LEAVESET WHERE PERIOD = '" + next + "'"));
+            Assert.Equal(new DateTime(next, 1, 1), Convert.ToDateTime(LeaveTests.Scalar(db, "SELECT START_DATE FROM LEAVESET WHERE PERIOD = '" + next + "'")));
+            Assert.Equal(7.0, LeaveTests.Scalar(db, "SELECT ENTITLEMENT FROM PRORATEALLOCATE WHERE [YEAR] = " + next));
+            Assert.Equal(2L, LeaveTests.Scalar(db, "SELECT COUNT(*) FROM PRORATEALLOCATE"));
             db.CloseConnection();
         }
 
@@ -55,7 +48,7 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("Invalid number of records to migrate.", leave.MigrateOldAttachment(ref db, "x", dir, "pw"));
             Assert.Equal("Success.", leave.MigrateOldAttachment(ref db, "5", dir, "pw"));
 
-            Assert.Equal("mc.zip", Scalar(db, "SELECT ATTACHMENT1 FROM EMPLEAVE WHERE ID = 7").ToString().Trim());
+            Assert.Equal("mc.zip", LeaveTests.Scalar(db, "SELECT ATTACHMENT1 FROM EMPLEAVE WHERE ID = 7").ToString().Trim());
             Assert.False(File.Exists(dir + "mc.txt"));
             string name = "", msg = "";
             Assert.Equal("medical certificate", System.Text.Encoding.UTF8.GetString(Lorrerex.WebUtil.FileAttachUtil.Download(dir + "mc.zip", "", "pw", ref name, ref msg)));

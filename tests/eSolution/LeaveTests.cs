@@ -16,7 +16,7 @@ namespace Lorrerex.Tests.eSolution
 
         public void Dispose() { data.Dispose(); }
 
-        static object Scalar(DbConnect db, string sql)
+        internal static object Scalar(DbConnect db, string sql)
         {
             object value = null;
             Assert.True(db.ExecuteScalar(sql, false, ref value), db.ErrMsg);
