@@ -114,6 +114,15 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
         }
 
+        public override void JoinTableWithChild(IParam iparam)
+        {
+            // The NAME of a setting is the description of its sub-claim's code.
+            var param = (Lorrerex.Solution.Shared.Params.BaseParam)iparam;
+            if (string.IsNullOrEmpty(param.Child.TableName))
+                param.Child = new Lorrerex.Solution.Shared.Items.ChildItem { TableName = "CODE", ParentField = "SUB_CLAIM", ChildField = "CODE" };
+            base.JoinTableWithChild(iparam);
+        }
+
         #endregion
     }
 }

@@ -35,14 +35,16 @@ namespace Lorrerex.Solution.Shared.Adapters
         }
 
         /// <summary>
-        /// Each set filter adds one condition; "NULL" as CompanyCode matches codes of no company.
+        /// Each set filter adds one condition; "NULL" as CompanyCode matches codes of no company,
+        /// "_NotBlank" as Code any set code.
         /// </summary>
         public override void GetQuery<T>(IParam iparam, List<string> queries, Dictionary<string, object> conditions)
         {
             var query = ((CodeParam)iparam).Query;
             if (query.Id.HasValue) { conditions.Add("ID", query.Id); queries.Add("ID = {0}ID \n"); }
             if (query.NotId.HasValue) { conditions.Add("NOT_ID", query.NotId); queries.Add("ID <> {0}NOT_ID \n"); }
-            if (!string.IsNullOrEmpty(query.Code)) { conditions.Add("CODE", query.Code); queries.Add("CODE = {0}CODE \n"); }
+            if (query.Code == "_NotBlank") queries.Add("(CODE is not null and CODE <> '') \n");
+            else if (!string.IsNullOrEmpty(query.Code)) { conditions.Add("CODE", query.Code); queries.Add("CODE = {0}CODE \n"); }
             if (!string.IsNullOrEmpty(query.NotCode)) { conditions.Add("NOT_CODE", query.NotCode); queries.Add("CODE <> {0}NOT_CODE \n"); }
             if (!string.IsNullOrEmpty(query.LikeCode)) { conditions.Add("LIKE_CODE", "%" + query.LikeCode.ToUpper() + "%"); queries.Add("UPPER(CODE) like {0}LIKE_CODE \n"); }
             if (!string.IsNullOrEmpty(query.Description)) { conditions.Add("DESC", query.Description); queries.Add("[DESC] = {0}DESC \n"); }
