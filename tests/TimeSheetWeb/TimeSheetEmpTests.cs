@@ -26,5 +26,20 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 Assert.Equal("HR", emp.EmpField["DEPARTMENT_CODE"]);
             }
         }
+
+        [Fact]
+        public void EmployeeListByQueryCarriesWorkGroupAndDepartment()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("UPDATE EMPLOYEE SET WORKGROUP = 'OFFICE' WHERE EMP_NO = 'E001'");
+                var credential = new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E001,E001,hr,202405,TimeSheet");
+
+                var dt = new Lorrerex.Solution.TimeSheet.Managers.EmpManager(credential).Get(new Lorrerex.Solution.TimeSheet.Items.QueryItem { Employees = "E001" });
+
+                Assert.Equal("OFFICE", dt.Rows[0]["WORKGROUP"].ToString().Trim());
+                Assert.Equal("HR", dt.Rows[0]["DEPARTMENT_CODE"].ToString().Trim());
+            }
+        }
     }
 }

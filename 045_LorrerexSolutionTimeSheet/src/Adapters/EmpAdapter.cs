@@ -17,6 +17,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
             var fields = string.Empty;
             switch (param.Field)
             {
+                case EmpParam.Fields.Basic:
                 case EmpParam.Fields.IdEmpNoEmpNameBatchNoHiredDateTerminationDateEmailAcNoPayTypePayGroupWorkGroupPatternCodeNational:
                     fields = "ID,EMP_NO,EMP_NAME,BATCH_NO,HIRED_DATE,TERMINATION_DATE,EMAIL_AC_NO,PAY_TYPE,PAY_GROUP,WORKGROUP,PATTERN_CODE,NATIONAL_CODE, \n";
                     fields += "COMPANY_CODE,DEPARTMENT_CODE,SECTION_CODE,DIVISION_CODE,BRANCH_CODE,COST_CENTRE_CODE,CLASSIFICATION_CODE,JOB_GRADE_CODE,CATEGORY_CODE,OCCUPATION_CODE,LOCATION_CODE \n";

@@ -1,5 +1,9 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.DailyDetail" %>
-<asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
+<!DOCTYPE html>
+<html>
+<head runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
 <div id="divHeader" runat="server"></div>
 <div id="divBody" runat="server">
 <asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
@@ -23,4 +27,6 @@
 <input type="hidden" id="hidEnableAdd" runat="server" />
 <input type="hidden" id="hidEnableAmend" runat="server" />
 <input type="hidden" id="hidHasRecord" runat="server" />
-</asp:Content>
+</form>
+</body>
+</html>

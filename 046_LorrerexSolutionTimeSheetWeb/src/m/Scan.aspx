@@ -26,7 +26,7 @@
 <asp:Label ID="lblTaskNo" runat="server" />
 <asp:DropDownList ID="ddlTaskNo" runat="server" />
 <asp:Label ID="lblDate" runat="server" />
-<asp:ListView ID="lvEmployee" runat="server" OnPreRender="lvEmployee_PreRender" OnItemDataBound="lvEmployee_ItemDataBound"><ItemTemplate><p><asp:HyperLink ID="hplItem" runat="server"><asp:Label ID="lblEmp" runat="server" /> <asp:Label ID="lblTime" runat="server" /></asp:HyperLink></p></ItemTemplate></asp:ListView>
+<asp:ListView ID="lvEmployee" runat="server" OnPreRender="lvEmployee_PreRender" OnItemDataBound="lvEmployee_ItemDataBound"><LayoutTemplate><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></LayoutTemplate><ItemTemplate><p><asp:HyperLink ID="hplItem" runat="server"><asp:Label ID="lblEmp" runat="server" /> <asp:Label ID="lblTime" runat="server" /></asp:HyperLink></p></ItemTemplate></asp:ListView>
 <asp:LinkButton ID="btnSubmit" runat="server" Text="btnSubmit" />
 <asp:LinkButton ID="btnClear" runat="server" Text="btnClear" />
 </asp:Content>
