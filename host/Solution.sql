@@ -130,3 +130,11 @@ INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE
 INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('TimeSheet', 'E001', 'hr', 'timesheet', '$COMPANY');
 INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (6, 'TimeSheet', 'timesheet', 'LT_HRS', 'Late Hours', 'BRIRENEX_TRANS', '1'), (7, 'TimeSheet', 'timesheet', 'UT_HRS', 'Undertime Hours', 'BRIRENEX_TRANS', '1');
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'Asia/Singapore');
+
+-- issue 25
+
+-- issue 26
+
+-- issue 27
+
+-- issue 28
