@@ -1,3 +1,4 @@
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Lorrerex.Enterprise.Epayroll.IRAS;
 using Lorrerex.Enterprise.Epayroll.IRAS.Dbcontext.Interface;
@@ -15,6 +16,20 @@ public class IRASDbContextFactory
 
     public async Task<IRASDbcontext> CreateAsync(string TenantId, string Dbinstance)
     {
+        var connectionString = await GetConnectionString(TenantId, Dbinstance);
+        if (connectionString.StartsWith("Data Source="))
+        {
+            var sqlite = new SqliteConnection(connectionString);
+            sqlite.Open();
+            using (var attach = sqlite.CreateCommand())
+            {
+                // SQL that names [dbo].[TABLE] reads the same file under the schema name dbo.
+                attach.CommandText = "ATTACH DATABASE $file AS dbo";
+                attach.Parameters.AddWithValue("$file", sqlite.DataSource);
+                attach.ExecuteNonQuery();
+            }
+            return new IRASDbcontext(new DbContextOptionsBuilder<IRASDbcontext>().UseSqlite(sqlite, true).Options, connectionString, null);
+        }
         var connection = await _tenantProvider.GetSqlConnection(TenantId, Dbinstance);
 
         var optionsBuilder = new DbContextOptionsBuilder<IRASDbcontext>();

@@ -50,7 +50,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
 
             AppLogger.LogMethodEntry(null, nameof(GetShareOptionAsync));
             var sqlStatement = new System.Text.StringBuilder();
-            sqlStatement.AppendLine("SELECT APPD8B.COMPANYCODE as CompanyCode,APPD8B.GRPID AS GrpId,APPD8B.EMP_NO AS EmpNo,CAST(ID AS VARCHAR(12)) AS Id  FROM [dbo].[APPD8B],IR8AR ");
+            sqlStatement.AppendLine("SELECT APPD8B.COMPANYCODE as CompanyCode,APPD8B.GRPID AS GrpId,APPD8B.EMP_NO AS EmpNo,CAST(MIN(IR8AR.ID) AS VARCHAR(12)) AS Id  FROM [dbo].[APPD8B],IR8AR ");
             // Placeholders {0} to {4} are filled by index from the parameter array below, so the
             // array order (year, revision, RCB number, document, user id) must match these
             // positions.
@@ -58,7 +58,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             sqlStatement.AppendLine("AND (APPD8B.RECORDID IS NULL OR APPD8B.RECORDID=0)");
             // Grouping removes duplicate rows produced by the IR8AR join when several IR8AR rows
             // match one employee.
-            sqlStatement.AppendLine(" GROUP BY APPD8B.COMPANYCODE,APPD8B.GRPID,APPD8B.EMP_NO,Id");
+            sqlStatement.AppendLine(" GROUP BY APPD8B.COMPANYCODE,APPD8B.GRPID,APPD8B.EMP_NO");
             sqlStatement.AppendLine(" order BY APPD8B.GRPID,APPD8B.EMP_NO");
 
 
@@ -91,7 +91,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             sqlStatement.AppendLine("SELECT a.COMPANY_CODE as CompanyCode,EMPCODE AS EmpNo,ID, CAST(0 AS INT) AS GrpId FROM IRASAPI a,IRASAPI_DTL b ");
             sqlStatement.AppendLine("WHERE a.Recordid=b.Recordid and a.YEAR={0} ");
             sqlStatement.AppendLine("and a.DOCUMENT_IND={1}      and b.ACTIVE={2} ");
-            sqlStatement.AppendLine("and a.SUB_STATUS={3} and REVISION={4} and RCB_NO={5} and a.IR8ATYPE={6}");
+            sqlStatement.AppendLine("and a.SUB_STATUS={3} and a.REVISION={4} and a.RCB_NO={5} and a.IR8ATYPE={6}");
 
             var query = sqlStatement.ToString();
 

@@ -290,6 +290,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                 {
                     throw new InvalidOperationException("Failed to create IRAS API record.");
                 }
+                item.RecordId = recordId;
 
                 // Each employee's detail row links the employee code and ID number to the header
                 // RecordId. On acceptance, UploadApexAsync uses these rows to find which payroll

@@ -91,6 +91,12 @@ public class HeaderTenantProvider : ITenantProvider
         if (string.IsNullOrWhiteSpace(dbName) || string.IsNullOrWhiteSpace(tenantId))
             throw new InvalidOperationException("TenantID or DatabaseID is missing from HttpContext.Items.");
 
+        // A replacement database on this machine: one SQLite file per database in the folder this setting names
+        // (unpooled, as the context factory attaches it again under dbo).
+        var sqliteFolder = _configuration["ApiSettings:SqliteFolder"];
+        if (!string.IsNullOrEmpty(sqliteFolder))
+            return _cachedConnectionString = $"Data Source={System.IO.Path.Combine(_configuration["contentRoot"] ?? "", sqliteFolder, dbName.Trim())}.db;Pooling=False";
+
 
 
         // In this mode the string holds no credentials; GetSqlConnection adds an access token

@@ -38,9 +38,19 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Entities.Configuration
         }
     }
 
+    /// <summary>
+    /// The share-option query (AggregrateService) names EMP_NO, NUM_SHARE_ACQ, RCB_NO and REC_ID.
+    /// </summary>
     public class Appd8bConfiguration : IEntityTypeConfiguration<Appd8b>
     {
-        public void Configure(EntityTypeBuilder<Appd8b> builder) => builder.ToTable("APPD8B").HasKey(e => e.IncNo);
+        public void Configure(EntityTypeBuilder<Appd8b> builder)
+        {
+            builder.ToTable("APPD8B").HasKey(e => e.IncNo);
+            builder.Property(e => e.EmpNo).HasColumnName("EMP_NO");
+            builder.Property(e => e.NumShareAcq).HasColumnName("NUM_SHARE_ACQ");
+            builder.Property(e => e.RcbNo).HasColumnName("RCB_NO");
+            builder.Property(e => e.SubmissionType).HasColumnName("REC_ID");
+        }
     }
 
     public class CodeTableConfiguration : IEntityTypeConfiguration<CODETABLE>
