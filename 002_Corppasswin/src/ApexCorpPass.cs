@@ -32,11 +32,11 @@ namespace Corppass_win
                 if (TaxAgent == "true")
                 {
                     var agent = "Y";
-                    URL = "https://auth-gateway.example/apex/iras.aspx?id=" + Id + "&scope=i&agent=" + agent;
+                    URL = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apex/iras.aspx?id=" + Id + "&scope=i&agent=" + agent;
                 }
                 else
                 {
-                    URL = "https://auth-gateway.example/apex/iras.aspx?id=" + Id + "&scope=i";
+                    URL = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apex/iras.aspx?id=" + Id + "&scope=i";
                 }
             }
             else if (Enviroment == "PROD")
@@ -44,11 +44,11 @@ namespace Corppass_win
                 if (TaxAgent == "true")
                 {
                     var agent = "Y";
-                    URL = "https://auth-gateway.example/apexprd/iras.aspx?id=" + Id + "&scope=i&agent=" + agent;
+                    URL = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apexprd/iras.aspx?id=" + Id + "&scope=i&agent=" + agent;
                 }
                 else
                 {
-                    URL = "https://auth-gateway.example/apexprd/iras.aspx?id=" + Id + "&scope=i";
+                    URL = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apexprd/iras.aspx?id=" + Id + "&scope=i";
                 }
             }
 
@@ -66,11 +66,11 @@ namespace Corppass_win
             // Any value other than "PROD", including "UAT", uses the non-production gateway path.
             if (Enviroment == "PROD")
             {
-                url = "https://auth-gateway.example/apexprd/gettoken.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apexprd/gettoken.aspx?id=" + id;
             }
             else
             {
-                url = "https://auth-gateway.example/apex/gettoken.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/apex/gettoken.aspx?id=" + id;
             }
             var client = new RestClient(url);
             // The proxy is used only when Domain is non-empty. Credentials are attached only when

@@ -42,13 +42,13 @@ namespace Corppass_win
                 ClientId = "YOUR_UAT_CLIENT_ID";
                 // callback_url is percent-encoded because it is carried as a query parameter
                 // value.
-                URL = "https://apisandbox.iras.gov.sg/iras/sb/Authentication/CorpPassAuth?scope=EmpIncomeSub&callback_url=https%3A%2F%2Fauth-gateway.example%2FCorppass_stg%2Fredirect.aspx&tax_agent=" + TaxAgent + "&state=" + id;
+                URL = CorpPassHelper.Address("IrasSandboxUrl", "https://apisandbox.iras.gov.sg/iras/sb") + "/Authentication/CorpPassAuth?scope=EmpIncomeSub&callback_url=" + Uri.EscapeDataString(CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass_stg/redirect.aspx") + "&tax_agent=" + TaxAgent + "&state=" + id;
             }
             else if (Enviroment == "PROD")
             {
                 ClientSecret = "YOUR_PROD_CLIENT_SECRET";
                 ClientId = "YOUR_PROD_CLIENT_ID";
-                URL = "https://apiservices.iras.gov.sg/iras/prod/Authentication/CorpPassAuth?scope=EmpIncomeSub&callback_url=https%3A%2F%2Fauth-gateway.example%2FCorppass%2Fredirect.aspx&tax_agent=" + TaxAgent + "&state=" + id;
+                URL = CorpPassHelper.Address("IrasUrl", "https://apiservices.iras.gov.sg/iras/prod") + "/Authentication/CorpPassAuth?scope=EmpIncomeSub&callback_url=" + Uri.EscapeDataString(CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass/redirect.aspx") + "&tax_agent=" + TaxAgent + "&state=" + id;
             }
 
             var client = new RestClient(URL);
@@ -95,11 +95,11 @@ namespace Corppass_win
             var url = "";
             if (Enviroment == "PROD")
             {
-                url = "https://auth-gateway.example/Corppass/register.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass/register.aspx?id=" + id;
             }
             else
             {
-                url = "https://auth-gateway.example/Corppass_stg/register.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass_stg/register.aspx?id=" + id;
             }
             var client = new RestClient(url);
             if (!string.IsNullOrEmpty(_proxyDialog.Domain))
@@ -127,11 +127,11 @@ namespace Corppass_win
             var url = "";
             if (Enviroment == "PROD")
             {
-                url = "https://auth-gateway.example/Corppass/gettoken.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass/gettoken.aspx?id=" + id;
             }
             else
             {
-                url = "https://auth-gateway.example/Corppass_stg/gettoken.aspx?id=" + id;
+                url = CorpPassHelper.Address("CorpPassGatewayUrl", "https://auth-gateway.example") + "/Corppass_stg/gettoken.aspx?id=" + id;
             }
             var client = new RestClient(url);
             if (!string.IsNullOrEmpty(_proxyDialog.Domain))

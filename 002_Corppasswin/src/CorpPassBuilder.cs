@@ -6,6 +6,12 @@ namespace Corppass_win
     public static class CorpPassHelper
     {
         /// <summary>
+        /// The base address of the tax authority's API or of the sign-in gateway: the appSettings entry key of
+        /// the program's configuration when it has one (e.g. a stand-in on this machine), else the given address.
+        /// </summary>
+        public static string Address(string key, string address) => System.Configuration.ConfigurationManager.AppSettings[key] ?? address;
+
+        /// <summary>
         /// "APEX" selects the gateway client and "IRAS" the tax authority's API. Matching is
         /// case-sensitive, and any other value throws.
         /// </summary>
