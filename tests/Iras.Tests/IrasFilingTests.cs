@@ -111,6 +111,9 @@ namespace Lorrerex.Tests.Iras
             Assert.Equal(records[0].GetProperty("recordId").GetInt32().ToString(), Sql("SELECT RECORDID FROM IRDX8A WHERE EMPCODE = 'E001'"));
             Assert.Equal(records[1].GetProperty("recordId").GetInt32().ToString(), Sql("SELECT RECORDID FROM APPD8B WHERE EMP_NO = 'E002'"));
             Assert.Equal("2", Sql("SELECT count(*) FROM IRASAPI_LOG"));
+            var again = await Submit(initializeData: true);                      // nobody is left to file
+            Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
+            Assert.Contains("No employee data found", await again.Content.ReadAsStringAsync());
         }
 
         [Fact]

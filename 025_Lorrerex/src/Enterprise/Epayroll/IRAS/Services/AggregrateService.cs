@@ -103,7 +103,8 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                     [PayLoad.IRASYEAR, PayLoad.Document, "Y","Y", PayLoad.Revision, PayLoad.RegistrationNumber,PayLoad.IR8AType]).ToListAsync();
             if (PayLoad?.CompanyCodes?.Count > 0)
             {
-                response = response.Where(x => PayLoad.CompanyCodes.Contains(x.CompanyCode?.Trim() ?? string.Empty)).ToList();
+                // A filing made without a company code covers every company of the tax reference.
+                response = response.Where(x => string.IsNullOrWhiteSpace(x.CompanyCode) || PayLoad.CompanyCodes.Contains(x.CompanyCode.Trim())).ToList();
             }
 
             AppLogger.LogMethodExit(null, nameof(GetIrasApiEmpDataAsync));
