@@ -125,7 +125,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
             AggregateRepository<EmpData> repoAggregate = new AggregateRepository<EmpData>(_dbContext, row => new EmpData
             {
                 Id = DataRowSafe.S(row, "Id"),
-                GrpId = DataRowSafe.I(row, "")??0, 
+                GrpId = DataRowSafe.I(row, "GrpId")??0, 
                 EmpNo = DataRowSafe.S(row, "EmpNo")
             });
 

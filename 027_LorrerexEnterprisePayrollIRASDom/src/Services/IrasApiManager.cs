@@ -412,8 +412,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
             }
             foreach (var item in _IrasApiDtos)
             {
-                // The returned key links the detail rows to this record. The DTO's own RecordId
-                // stays 0.
+                // The returned key links the detail rows to this record, and the upload updates it.
                 int recordId = _IrasRepositoryService.RepositoryIrasApi.AddAsync(new Entities.Model.IRASApi()
                 {
                     Batch = item.Batch,
@@ -436,6 +435,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
                     ACKNOWLEDGEMENT_CODE = item.Acknowledge_Code,
                     Ir8aType = item.IR8AType
                 });
+                item.RecordId = recordId;
                 AddIrasApiDetail(item, recordId);
             }
             return _IrasApiDtos;
