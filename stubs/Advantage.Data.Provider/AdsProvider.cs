@@ -274,6 +274,7 @@ namespace Advantage.Data.Provider
             sql = Regex.Replace(sql, @"\+(?=\s*')|(?<='\s*)\+", "||");
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "ifnull(", I);
             sql = Regex.Replace(sql, @"\bCURDATE\s*\(\s*\)", "date('now')", I);
+            sql = Regex.Replace(sql, @"\bNOW\s*\(\s*\)", "datetime('now', 'localtime')", I);
             // LEFT(x, n): the first n characters, SQLite's substr(x, 1, n).
             MatchCollection lefts = Regex.Matches(sql, @"\bLEFT\s*\(", I);
             for (int k = lefts.Count - 1; k >= 0; k--)

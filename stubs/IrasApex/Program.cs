@@ -71,11 +71,17 @@ app.MapPost("/{**path}", async (HttpRequest r) =>
         else if (employees.Take(i).Any(e => Text(e, "idNumber") == Text(employees[i], "idNumber"))) Fault($"employeePersonalParticulars[{i}].idNumber", $"{Text(employees[i], "idNumber")} is sent twice.");
         if (Text(employees[i], "name").Trim() == "") Fault($"employeePersonalParticulars[{i}].name", "Missing.");
     }
-    if (faults.Count > 0) return Results.Json(new { returnCode = 30, statusCode = "400", info = new { fieldInfoList = faults } });
+    // The older client also reads a result per form: the records taken, and the faults (all kept under IR8A).
+    object Form(string name, string[] errors) => new { output = $"{employees.Count(e => Has(e, name))} record(s)", warnings = new string[0], errors };
+    var messages = faults.Select(f => f.ToString()).ToArray();
+    var forms = new { ir8a = Form("ir8a", messages), ir8s = Form("ir8s", new string[0]), a8a = Form("appendix8A", new string[0]), a8b = Form("appendix8B", new string[0]) };
+    if (faults.Count > 0)
+        return Results.Json(new { returnCode = 30, statusCode = "400", msgError = $"{faults.Count} fault(s)", info = new { fieldInfoList = faults }, forms.ir8a, forms.ir8s, forms.a8a, forms.a8b });
     var validateOnly = Text(info, "validateOnly") == "true";
     return Results.Json(new
     {
-        returnCode = validateOnly ? 10 : 20, statusCode = "200",
+        returnCode = validateOnly ? 10 : 20, statusCode = "200", output = validateOnly ? "Validated" : "Accepted",
+        forms.ir8a, forms.ir8s, forms.a8a, forms.a8b,
         data = new { employerTaxRefNumber = Text(info, "employerTaxRefNumber"), incomeYear = year, records = employees.Count, amountTotalIncome = income,
                      acknowledgementNo = validateOnly ? null : $"{year}{Text(info, "employerTaxRefNumber").Trim()}-{employees.Count:D5}-{DateTime.Now:HHmmss}" }
     });
