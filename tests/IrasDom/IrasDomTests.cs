@@ -1,0 +1,79 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using Lorrerex.DbUtil;
+using Lorrerex.Enterprise.payroll.IRAS.Domain.Services;
+using Lorrerex.Enterprise.Payroll.IRAS.Entities.Dtos;
+using Lorrerex.IRASAPI;
+using Lorrerex.IRASAPI.Items;
+using Xunit;
+
+namespace Lorrerex.Tests.IrasDom
+{
+    /// <summary>
+    /// The filing of 027 and the older client of 038 on the payroll's own data layer (DbConnect on the
+    /// Advantage stand-in, host/IrasAds.sql), sent to the tax authority's API stand-in (stubs/IrasApex).
+    /// </summary>
+    public sealed class IrasDomTests : IDisposable
+    {
+        const string Url = "http://127.0.0.1:5092";
+        readonly string file = Path.GetTempFileName();
+        readonly Process apex;
+        readonly DbConnect db = new DbConnect();
+
+        public IrasDomTests()
+        {
+            string root = Path.GetDirectoryName(typeof(IrasDomTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "host", "IrasAds.sql"))) root = Path.GetDirectoryName(root);
+            Assert.True(db.OpenConnection(new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" }), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery(File.ReadAllText(Path.Combine(root, "host", "IrasAds.sql"))
+                + $"UPDATE IRASAPI_SETUP SET PARAMETER = '{Url}/Employment/IR8A' WHERE CODE = 'APEX_URL';"), db.ErrMsg);
+            apex = Process.Start(new ProcessStartInfo("dotnet", $"stubs/IrasApex/bin/Debug/IrasApex.dll --urls {Url}")
+            { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true, EnvironmentVariables = { ["DOTNET_USE_POLLING_FILE_WATCHER"] = "true" } });
+            for (int i = 0; i < 100; i++)
+            {
+                try { new WebClient().DownloadString(Url + "/signin?state=x&callback_url=" + Url); } catch (WebException e) when (e.Response == null) { Thread.Sleep(100); continue; } catch (WebException) { }
+                break;
+            }
+        }
+
+        public void Dispose() { apex.Kill(); db.CloseConnection(); File.Delete(file); }
+
+        IrasSubmissionInfo Info(bool initializeData) => new IrasSubmissionInfo
+        {
+            submissionType = "O", incomeYear = 2024, employerTaxRefNumber = "200012345A", iR8AType = "C", uID = "ADMIN",
+            token = "corppass-token", initializeData = initializeData
+        };
+
+        string Scalar(string sql) { object o = null; db.ExecuteScalar(sql, false, ref o); return Convert.ToString(o); }
+
+        [Fact]
+        public void Filing_is_built_sent_and_written_back()
+        {
+            var records = new IrasApiManager(new IrasRepositoryService(db)).Build(Info(false), null);
+
+            Assert.Equal(new[] { "Y", "Y" }, records.Select(r => r.SubStatus.Trim()));
+            Assert.Equal("2", Scalar("SELECT COUNT(*) FROM IRASAPI WHERE SUB_STATUS = 'Y' AND IRAS_STATUSCODE = '20'"));
+            Assert.Equal(Scalar("SELECT RECORDID FROM IRASAPI WHERE IR8ATYPE = 'S'"), Scalar("SELECT RECORDID FROM APPD8B WHERE EMP_NO = 'E002'"));
+            Assert.Equal(Scalar("SELECT RECORDID FROM IRASAPI WHERE IR8ATYPE = 'C'"), Scalar("SELECT RECORDID FROM IRDX8A WHERE EMPCODE = 'E001'"));
+        }
+
+        [Fact]
+        public void Older_client_sends_a_stored_batch_and_records_the_answer()
+        {
+            new IrasApiManager(new IrasRepositoryService(db)).Build(Info(true), null);
+            var item = new IrasApiItem
+            {
+                ApiProvider = "APEX", ApiUrl = Url + "/Employment/IR8A", APEX_API_ID = "demo-api-key", access_token = "corppass-token",
+                USERID = "ADMIN", YEAR = "2024", DOCUMENT_IND = "O", BATCH = 1, COMPANY_CODE = "", SUB_STATUS = "Y"
+            };
+
+            Assert.True(new IRASApiProvider(db, null).callWebAPI(Scalar("SELECT DOCUMENTDATA FROM IRASAPI WHERE BATCH = '1'"), item));
+            Assert.Equal("Y|200", Scalar("SELECT SUB_STATUS || '|' || IRAS_STATUSCODE FROM IRASAPI WHERE BATCH = '1'"));
+            Assert.Equal("U", Scalar("SELECT SUB_STATUS FROM IRASAPI WHERE BATCH = '2'"));
+        }
+    }
+}
