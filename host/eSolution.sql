@@ -141,6 +141,12 @@ CREATE TABLE CLM_APP_FLOW_MASTER (ID INTEGER PRIMARY KEY, CLAIM_TYPE CHAR(50), E
 CREATE TABLE APPROVAL_FLOW_GROUP (FLOW_GROUP CHAR(50), FLOW_GROUP_DESC CHAR(254));
 
 -- issue 21
+-- eClaim is switched on for the company (the left menu's module list, its token at sign-in); E002 administers it
+-- (007 EClaimToken: an eClaim row named <EmpNo>@dm), so E002's eClaim menu adds the admin panels.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eClaim', 'T', ''), ('eClaim', 'E002@dm', '', '');
+-- eLeave's administrator menu lists its company, scheme, holiday, allocation, process … screens (tp8_setup: every one but the enterprise code setup, whose page is not here) and the
+-- reminder (lv_rmd 1); both settings only show those menu items.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup', '11110111111111111', ''), ('eLeave', 'lv_rmd', '1', '');
 
 -- issue 22
 

@@ -418,9 +418,7 @@ namespace Lorrerex.eSolution.eClaim.Menu
             if (!File.Exists(sPath))
             {
                 String sFileName = Path.GetFileName(sPath);
-                // This assumes the path uses backslashes; with none, LastIndexOf returns -1 and
-                // Substring throws.
-                String sDir = sPath.Substring(0, sPath.LastIndexOf("\\"));
+                String sDir = Path.GetDirectoryName(sPath);
 
                 if (sFileName.IndexOf("AdminMenu") > -1)
                 {

@@ -745,15 +745,16 @@ namespace Lorrerex.eSolution
     #endregion
     #region Control Event
     /// <summary>
-    /// Rebuilds with no custom key and does not rerun ShowHideMenu, so rights-based hiding applied
-    /// on first load is not reapplied here.
+    /// Rebuilds with no custom key for the picked application, which becomes the session's, and
+    /// applies its rights as the first load does.
     /// </summary>
     protected void ddlModule_SelectedIndexChanged(object sender, EventArgs e)
     {
       string module = ddlApplication.SelectedValue.ToUpper() == "EEMPLOYEE" ? "eHR" : ddlApplication.SelectedValue;
+      LoginSession.EApplication = ddlApplication.SelectedValue;
 
       BuildMenu(module, dvMenu, "");
-
+      ShowHideMenu();
     }
     #endregion
 
