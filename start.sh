@@ -50,6 +50,8 @@ co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 028_LorrerexeSol
 if [ ! -f "$RUN/data/Company/$co/$co.add" ]; then
   mkdir -p "$RUN/data/Company/$co" && sqlite3 "$RUN/data/Company/$co/$co.add" < host/eSolution.sql && ln -sf "$co.add" "$RUN/data/Company/$co/$co.ADD"
 fi
+# eSolution also opens its AdvDBRoot folder itself, for the company list (MCOMPANY): the stand-in reads free.add there.
+[ -f "$RUN/data/free.add" ] || sqlite3 "$RUN/data/free.add" < host/free.sql
 # Solution opens AdvDBRoot\Company\<company>\<company>.ADD (the claim library .add) with AdvDBRoot = the data folder's Solution/.
 co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config)
 if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then

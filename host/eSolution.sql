@@ -23,7 +23,7 @@ CREATE TABLE EMP_CLD ([DATE] DATE, WORKCODE CHAR(50), EMP_NO CHAR(50), [SHIFT] C
 CREATE TABLE EMP_CLD2 (WORKCODE CHAR(50), EMP_NO CHAR(50), [DATE] DATE);
 CREATE TABLE EMP_LVTX (ID INTEGER PRIMARY KEY, TXBALANCE DOUBLE, TXTAKE DOUBLE, EMPCODE CHAR(50), LEAVE_CODE CHAR(50), [YEAR] INTEGER, [MONTH] INTEGER, TXTOTAL DOUBLE, TXBF DOUBLE, TXENTITLE DOUBLE, TXADJU DOUBLE, TXBF2 DOUBLE, TXFORFEIT DOUBLE, FIN_PERIOD CHAR(50), ENTITLE_DAY DOUBLE, TXENTITLE_1 DOUBLE, [DESC] CHAR(50));
 CREATE TABLE E_RESUME (EMP_NO CHAR(50), EMP_NAME CHAR(50), NRICNO_OR_PRID_OTHER CHAR(50));
-CREATE TABLE E_SETUP0 (ID INTEGER PRIMARY KEY, PARAM CHAR(50), [VALUE] CHAR(50), MEMO MEMO, DESCR MEMO, SUB_CATEGORY CHAR(50), [CATEGORY] CHAR(50), MODULE CHAR(50), SORT_ORDER CHAR(50), VISIBLE CHAR(50), COLUMN_INDEX CHAR(50));
+CREATE TABLE E_SETUP0 (PARAM CHAR(50), [VALUE] CHAR(50), MEMO MEMO, DESCR MEMO, SUB_CATEGORY CHAR(50), [CATEGORY] CHAR(50), MODULE CHAR(50), SORT_ORDER CHAR(50), VISIBLE CHAR(50), COLUMN_INDEX CHAR(50), ID INTEGER PRIMARY KEY);
 CREATE TABLE E_SETUP2 (ADMIN_EMAIL CHAR(50), SMTP_ADD CHAR(50), DOMAIN CHAR(50), DOMAIN2 CHAR(50));
 CREATE TABLE FAMILY (BIRTH_DATE DATE, EMP_CODE CHAR(50), RELATIONSHIP CHAR(50), [NAME] CHAR(50), IC_PASSPORT_NUM CHAR(50), [YEAR] INTEGER, SERIAL_NUM CHAR(50), SEX CHAR(50));
 CREATE TABLE GROUP_USER_PROFILE (PROFILE_ID CHAR(50), USERID CHAR(50));
@@ -147,6 +147,17 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eClaim', 
 -- eLeave's administrator menu lists its company, scheme, holiday, allocation, process … screens (tp8_setup: every one but the enterprise code setup, whose page is not here) and the
 -- reminder (lv_rmd 1); both settings only show those menu items.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup', '11110111111111111', ''), ('eLeave', 'lv_rmd', '1', '');
+-- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
+-- mails HR (feedback_sender to feedback_email, through this machine: web.config drops the mail into the data folder); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
+-- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd', '1', ''), ('System', 'forgot_pwd', '1', ''),
+  ('System', 'feedback_sender', 'esolution@demo.example', ''), ('System', 'feedback_email', 'hr@demo.example', ''),
+  ('System', 'smtp_add', '127.0.0.1', '');
+INSERT INTO E_SETUP0 (CATEGORY, SUB_CATEGORY, PARAM, VALUE, DESCR, SORT_ORDER) VALUES ('System', 'EMPDIR', 'EMP_NAME', '', 'Name', '1'),
+  ('System', 'EMPDIR', 'DEPARTMENT_CODE', '', 'Department', '2'), ('System', 'EMPDIR', 'HIRED_DATE', '', 'Hired Date', '3');
+ALTER TABLE INTPASS ADD COLUMN COMPANY CHAR(50);
+ALTER TABLE EMP_PROS ADD COLUMN DEPARTMENT CHAR(50);
+ALTER TABLE EMP_PROS ADD COLUMN OLD_DEPARTMENT CHAR(50);
 
 -- issue 22
 

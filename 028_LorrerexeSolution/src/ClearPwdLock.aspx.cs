@@ -49,11 +49,12 @@ namespace Lorrerex.eSolution
 		{
             string szSQL = string.Empty;
             // PwdLock "-1" keeps the lock flag in EMPMISC; any other value keeps lock entries in
-            // E_SETUP0 under CATEGORY 'PwdLock'.
+            // E_SETUP0 under CATEGORY 'PwdLock', listed with the sign-in's locks after wrong
+            // passwords (INTPASS.LOCK_DATETIME).
             if (LoginSession.PwdLock == "-1")
                 szSQL = "select EMP_NO as emp_no, LOCKED as counts from EMPMISC where LOCKED = 1 order by EMP_NO";
             else
-                szSQL = "select PARAM as emp_no, VALUE as counts from E_SETUP0 where CATEGORY = 'PwdLock' order by PARAM";
+                szSQL = "select PARAM as emp_no, VALUE as counts from E_SETUP0 where CATEGORY = 'PwdLock' union select ID, LOCK_DATETIME from INTPASS where LOCK_DATETIME is not null order by 1";
             DataTable dt = new DataTable();
             var ret = DbConn.FillTable(szSQL, false, ref dt);
 			if (ret == false)
@@ -86,6 +87,9 @@ namespace Lorrerex.eSolution
                     // A failure stops the loop, so rows already processed stay unlocked and later
                     // selected rows are left untouched.
                     bool bSuccess = DbConn.ExecuteNonQuery(szSQL, false);
+                    if (bSuccess && LoginSession.PwdLock != "-1")
+                        bSuccess = DbConn.ExecuteNonQuery("update INTPASS set LOCK_DATETIME = NULL where ID = " + DbConn.ParamSyntax + "ID", false,
+                            new System.Collections.Generic.Dictionary<string, object> { { "ID", DataGrid1.Items[i].Cells[1].Text.Trim() } });
 					if (bSuccess == false)
 					{
 						MsgBox.MsgPrompt(this, DbConn.ErrMsg);

@@ -16,8 +16,20 @@
 <asp:TextBox ID="txtEmployeeGroup" runat="server" />
 <asp:Label ID="lblDepartmentHeader1" runat="server" />
 <asp:Label ID="lblSelectEmployeeHeader1" runat="server" />
-<asp:DataList ID="dlistDepartmentDetail" runat="server" />
-<asp:DataList ID="dlistEmployeeDetail" runat="server" />
+<asp:DataList ID="dlistDepartmentDetail" runat="server">
+<HeaderTemplate><asp:CheckBox ID="chkCheckAll" runat="server" AutoPostBack="true" OnCheckedChanged="chkCheckAll_CheckedChanged" /> Emp No / Name / Department / Position</HeaderTemplate>
+<ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /><asp:HiddenField ID="hidEmpNo" runat="server" Value='<%# Eval("EMP_NO") %>' /><%# Eval("EMP_NO") %>
+<asp:Label ID="valEmpName" runat="server" Text='<%# Eval("EMP_NAME") %>' />
+<asp:Label ID="valDepartment" runat="server" Text='<%# Eval("DEPARTMENT_CODE") %>' />
+<asp:Label ID="valPosition" runat="server" Text='<%# Eval("OCCUPATION_CODE") %>' /></ItemTemplate>
+</asp:DataList>
+<asp:DataList ID="dlistEmployeeDetail" runat="server">
+<HeaderTemplate><asp:CheckBox ID="chkCheckAllEmp" runat="server" AutoPostBack="true" OnCheckedChanged="chkCheckAllEmp_CheckedChanged" /> Emp No / Name / Department / Position</HeaderTemplate>
+<ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /><asp:HiddenField ID="hidEmpNo" runat="server" Value='<%# Eval("EMP_NO") %>' /><%# Eval("EMP_NO") %>
+<asp:Label ID="valEmpName" runat="server" Text='<%# Eval("EMP_NAME") %>' />
+<asp:Label ID="valDepartment" runat="server" Text='<%# Eval("DEPARTMENT_CODE") %>' />
+<asp:Label ID="valPosition" runat="server" Text='<%# Eval("OCCUPATION_CODE") %>' /></ItemTemplate>
+</asp:DataList>
 <asp:Button ID="btnAddMember" runat="server" Text="AddMember" OnClick="btnAddMember_Click" />
 <asp:Button ID="btnRemoveMember" runat="server" Text="RemoveMember" OnClick="btnRemoveMember_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />

@@ -27,7 +27,11 @@
 <asp:Label ID="lblAlias" runat="server" />
 <asp:TextBox ID="txtAlias" runat="server" />
 <asp:Label ID="lblTitle" runat="server" />
-<asp:Repeater ID="rptEmpMain" runat="server" />
+<asp:Repeater ID="rptEmpMain" runat="server">
+<ItemTemplate><table><tr><td><asp:Image ID="imgEmpPhoto" runat="server" /></td>
+<td><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /> <%# Eval("EMP_NAME") %>
+<asp:DataList ID="dlistEmpDirectory" runat="server"><ItemTemplate><%# Eval("DESCR") %>: <%# Eval("EMP_INFO") %></ItemTemplate></asp:DataList></td></tr></table></ItemTemplate>
+</asp:Repeater>
 </form>
 </body>
 </html>

@@ -14,7 +14,6 @@ namespace Lorrerex.eSolution
 {
     public class Feedback : Lorrerex.eSolution.Class.BasePage
     {
-        private DbConnect DbConn;
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected Lorrerex.eSolution.Controls.SiteMapBar ucSiteMapBar;
         protected System.Web.UI.HtmlControls.HtmlTable tblLayout;

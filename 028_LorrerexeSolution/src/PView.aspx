@@ -1,16 +1,21 @@
 <%@ Page Language="C#" Inherits="Lorrerex.eSolution.PView" %>
 <%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
+<%@ Register TagPrefix="uc" TagName="CustomPager" Src="~/Controls/CustomPager.ascx" %>
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="tblBody" runat="server"></table>
-<asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" />
-<asp:Button ID="btnEncryptPayslip" runat="server" Text="EncryptPayslip" />
+<asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" OnClick="btnEncrypt_OnClick" />
+<asp:Button ID="btnEncryptPayslip" runat="server" Text="EncryptPayslip" OnClick="btnEncryptPayslip_OnClick" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" />
-<lx:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
+<asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" AllowPaging="true" PagerSettings-Visible="false">
+<Columns>
+<asp:TemplateField><ItemTemplate><input type="checkbox" id="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
+<uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
 <asp:FileUpload ID="fuFile" runat="server" />
 <asp:HyperLink ID="valAttachment1" runat="server" />
 <asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />

@@ -33,9 +33,9 @@ namespace Lorrerex.eSolution
         {
            
             string sCompanyCode = Request["company"];
-            sCompanyCode = sCompanyCode.Replace("-HASH-", "#");
             if (!string.IsNullOrEmpty(sCompanyCode))
             {
+                sCompanyCode = sCompanyCode.Replace("-HASH-", "#");
                 if (sCompanyCode.Equals("CASUAL", StringComparison.CurrentCultureIgnoreCase))
                 {
                     sCompanyCode = "#" + sCompanyCode;
@@ -604,10 +604,10 @@ namespace Lorrerex.eSolution
             else
             { 
                 string sCompanyCode = Request["company"];
-                sCompanyCode = sCompanyCode.Replace("-HASH-", "#");
 
                 if (!string.IsNullOrEmpty(sCompanyCode))
                 {
+                    sCompanyCode = sCompanyCode.Replace("-HASH-", "#");
                     if (sCompanyCode.Equals("CASUAL", StringComparison.CurrentCultureIgnoreCase)) 
                     {
                         sCompanyCode = "#" + sCompanyCode;

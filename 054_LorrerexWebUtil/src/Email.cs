@@ -117,6 +117,13 @@ namespace Lorrerex.WebUtil
                     if (!string.IsNullOrEmpty(p.Attachment)) mail.Attachments.Add(new Attachment(p.Attachment));
                     foreach (Attachment a in p.NetMailAttachmentList ?? new Attachment[0]) mail.Attachments.Add(a);
                     if (p.EnableAuthentication) smtp.Credentials = new NetworkCredential(p.LoginId, p.LoginPwd);
+                    // mono's SmtpClient does not take a pickup folder from web.config's mailSettings: set it from them.
+                    var cfg = System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp") as System.Net.Configuration.SmtpSection;
+                    if (cfg != null && cfg.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        smtp.DeliveryMethod = cfg.DeliveryMethod;
+                        smtp.PickupDirectoryLocation = cfg.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                    }
                     smtp.Send(mail);
                 }
             }

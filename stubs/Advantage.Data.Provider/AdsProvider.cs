@@ -40,7 +40,11 @@ namespace Advantage.Data.Provider
         public void Open()
         {
             // The settings write Windows paths (root\Company\name\name.ADD); here they name a SQLite file.
-            Inner = new SqliteConnection("Data Source=" + Database.Replace('\\', System.IO.Path.DirectorySeparatorChar) + ";FailIfMissing=True");
+            // A folder is a free-table data source (the company list MCOMPANY in AdvDBRoot): its tables
+            // are kept in the SQLite file free.add inside it.
+            string path = Database.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+            if (System.IO.Directory.Exists(path)) path = System.IO.Path.Combine(path, "free.add");
+            Inner = new SqliteConnection("Data Source=" + path + ";FailIfMissing=True");
             Inner.Open();
             using (SqliteCommand c = new SqliteCommand(Catalog, Inner)) c.ExecuteNonQuery();
         }

@@ -7,7 +7,9 @@
 <table><tr id="trDetailsSearch" runat="server"><td></td></tr></table>
 <asp:HiddenField ID="hidCallCodeControl" runat="server" />
 <asp:Panel ID="pnlSmartSearch" runat="server" />
-<asp:DropDownList ID="ddlSearchBy" runat="server" />
+<asp:DropDownList ID="ddlSearchBy" runat="server">
+<asp:ListItem Value="EMP_NAME" Text="Name" /><asp:ListItem Value="EMP_NO" Text="Emp No" /><asp:ListItem Value="NEW_IC" Text="IC No" />
+</asp:DropDownList>
 <asp:TextBox ID="txtKeyWord" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:Panel ID="pnlAdvacedSearch" runat="server" />
@@ -33,11 +35,23 @@
 <asp:Label ID="lblHeadJobGrade" runat="server" />
 <table><tr><td id="tdHirdDate" runat="server"></td></tr></table>
 <asp:Label ID="lblHeadHiredDate" runat="server" />
-<asp:DataGrid ID="grdEmployees" runat="server" OnItemDataBound="grdEmployees_ItemDataBound" />
+<asp:DataGrid ID="grdEmployees" runat="server" OnItemDataBound="grdEmployees_ItemDataBound" AutoGenerateColumns="false">
+<Columns>
+<asp:TemplateColumn HeaderText="Emp No"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Name"><ItemTemplate><asp:Label ID="lblEmpName" runat="server" Text='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn DataField="EMP_ALIAS" HeaderText="Alias" Visible="false" />
+<asp:BoundColumn DataField="NEW_IC" HeaderText="IC No" />
+<asp:TemplateColumn HeaderText="Occupation"><ItemTemplate><asp:Label ID="lblOccupation" runat="server" Text='<%# Eval("OCCUPATION_CODE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Job Grade"><ItemTemplate><asp:Label ID="lblJobGrade" runat="server" Text='<%# Eval("JOB_GRADE_CODE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn DataField="HIRED_DATE" HeaderText="Hired Date" DataFormatString="{0:dd/MM/yyyy}" />
+</Columns>
+</asp:DataGrid>
 <asp:Label ID="lblTotal" runat="server" />
 <asp:Label ID="valRecordMsg" runat="server" />
 <asp:Label ID="lblPageSize" runat="server" />
-<asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
+<asp:ListItem Value="10" /><asp:ListItem Value="20" /><asp:ListItem Value="50" />
+</asp:DropDownList>
 <asp:Button ID="btnFirst" runat="server" Text="First" OnClick="btnFirst_Click" />
 <asp:Button ID="btnPrevious" runat="server" Text="Previous" OnClick="btnPrevious_Click" />
 <asp:Label ID="lblPage" runat="server" />
