@@ -14,7 +14,7 @@
 <asp:TextBox ID="txtIcNo" runat="server" />
 <table><tr id="trPwdType" runat="server"><td></td></tr></table>
 <asp:Label ID="lblPwdType" runat="server" />
-<asp:DropDownList ID="ddlPwdType" runat="server" />
+<asp:DropDownList ID="ddlPwdType" runat="server"><asp:ListItem Value="Primary" Text="eSolution password" /><asp:ListItem Value="Secondary" Text="Payslip password" /></asp:DropDownList>
 <asp:Label ID="lblMsg3" runat="server" />
 <asp:Label ID="lblMsg" runat="server" />
 <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
