@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="Lorrerex.eSolution.Controls.BarChart" %>
+<asp:Image ID="imgBarChat" runat="server" />
