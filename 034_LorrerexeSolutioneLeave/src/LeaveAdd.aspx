@@ -76,11 +76,11 @@
 <asp:DropDownList ID="ddlChild" runat="server" />
 <asp:Label ID="lblStartDate" runat="server" />
 <input type="text" id="txtStartDate" runat="server" />
-<lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcStartDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlStartTime" runat="server" />
 <asp:Label ID="lblEndDate" runat="server" />
 <input type="text" id="txtEndDate" runat="server" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlEndTime" runat="server" />
 <table><tr id="trNoOfDay" runat="server"><td></td></tr></table>
 <asp:Label ID="lblNoOfDay" runat="server" />
