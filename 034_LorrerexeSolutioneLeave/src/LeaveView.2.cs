@@ -52,6 +52,7 @@ namespace Lorrerex.eSolution.eLeave
                 #endregion
 
                 string sApprove = e.Row.Cells.FromKey("APRROVED").Text;
+                e.Row.Cells.FromKey("_APRROVED_").Text = sApprove; // the stored value, which CheckToAvoidDoubleProcess compares
                 string sStatus = e.Row.Cells.FromKey("HR_RECOMMEND").Text ?? "";
                 sStatus = sStatus.ToTrim();
                 string sStIn = e.Row.Cells.FromKey("AUTHORISED").Text;

@@ -133,7 +133,8 @@
 <igtbl:UltraGridColumn Key="CTY_REMARKS" />
 <igtbl:UltraGridColumn Key="HOSPITAL" />
 <igtbl:UltraGridColumn Key="PATIENTS" />
-</Columns></lx:UltraWebGrid>
+</Columns>
+<Bands><igtbl:UltraGridBand><Columns><igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
 <table><tr id="trAccessEmp" runat="server"><td></td></tr></table>
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnEditMain" runat="server" Text="Edit Main" OnClick="btnEditMain_Click" />

@@ -100,7 +100,8 @@
 <igtbl:UltraGridColumn Key="APPROVER4" />
 <igtbl:UltraGridColumn Key="APPROVER5" />
 <igtbl:UltraGridColumn Key="ID" />
-</Columns></lx:UltraWebGrid>
+</Columns>
+<Bands><igtbl:UltraGridBand><Columns><igtbl:UltraGridColumn Key="colSelect" Type="CheckBox" /></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
 <table><tr id="trReason" runat="server"><td></td></tr></table>
 <asp:Label ID="lblReason" runat="server" />
 <asp:TextBox ID="txtReason" runat="server" />
