@@ -35,11 +35,11 @@
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <asp:HiddenField ID="hidDate2" runat="server" />
 <asp:Label ID="lblProrateEnt" runat="server" />
-<asp:DropDownList ID="ddlProrateEnt" runat="server" />
+<asp:DropDownList ID="ddlProrateEnt" runat="server"><asp:ListItem Value="" /><asp:ListItem>A</asp:ListItem><asp:ListItem>B</asp:ListItem><asp:ListItem>Z</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidProrateEnt" runat="server" />
 <asp:CheckBox ID="chkAdmin" runat="server" />
 <asp:Label ID="lblCurLv" runat="server" />
-<asp:DropDownList ID="ddlCurLv" runat="server" />
+<asp:DropDownList ID="ddlCurLv" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="A">Always round up to whole</asp:ListItem><asp:ListItem Value="Q">Round up to .25</asp:ListItem><asp:ListItem Value="K">Round to nearest half</asp:ListItem><asp:ListItem Value="G">Round to whole</asp:ListItem><asp:ListItem Value="L">Round down to half</asp:ListItem><asp:ListItem Value="X">Round up to half</asp:ListItem><asp:ListItem Value="C">Always round down</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidCurLv" runat="server" />
 <asp:CheckBox ID="chkDetail" runat="server" />
 <asp:Label ID="lblLvCutOffDay" runat="server" />
@@ -48,13 +48,13 @@
 <asp:HiddenField ID="hidLvCutOffDay" runat="server" />
 <asp:CheckBox ID="chkSetup" runat="server" />
 <asp:Label ID="lblSatFull" runat="server" />
-<asp:DropDownList ID="ddlSatFull" runat="server" />
+<asp:DropDownList ID="ddlSatFull" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Y">Yes</asp:ListItem><asp:ListItem Value="N">No</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidSatFull" runat="server" />
 <asp:Label ID="lblLvBFMethod" runat="server" />
-<asp:DropDownList ID="ddlLvBFMethod" runat="server" />
+<asp:DropDownList ID="ddlLvBFMethod" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="F">Full</asp:ListItem><asp:ListItem Value="P">Prorated</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidLvBFMethod" runat="server" />
 <asp:Label ID="lblProSickLv" runat="server" />
-<asp:DropDownList ID="ddlProSickLv" runat="server" />
+<asp:DropDownList ID="ddlProSickLv" runat="server"><asp:ListItem Value="">- Please Select -</asp:ListItem><asp:ListItem Value="S">Yes</asp:ListItem><asp:ListItem Value="N">No</asp:ListItem><asp:ListItem Value="H">Pro-rate Sick &amp; Hospitalisation</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidProSickLv" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
