@@ -170,6 +170,8 @@ namespace Lorrerex.WebUtil
         #region -- public string DecryptString(string cipherText) --
         public string DecryptString(string cipherText)
         {
+            if (string.IsNullOrEmpty(cipherText))
+                return "";
             SymmetricAlgorithm algorithm = GetAlgorithm(_DEFAULTPASSWORD);
             byte[] cipherBytes = Convert.FromBase64String(cipherText);
             byte[] clearBytes = null;

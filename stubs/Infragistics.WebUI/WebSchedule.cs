@@ -32,8 +32,8 @@ namespace Infragistics.WebUI.WebSchedule
             set => ViewState["Value"] = value is DateTime || value == null ? value : Parse(Convert.ToString(value));
         }
 
-        /// <summary>The date as yyyy-MM-dd, "Null" when there is none.</summary>
-        public string Text => Value == null ? "Null" : Iso;
+        /// <summary>The date in the page culture's short form (dd/MM/yyyy under en-GB), "Null" when there is none.</summary>
+        public string Text => Value == null ? "Null" : ((DateTime)Value).ToShortDateString();
         string Iso => Value == null ? "" : ((DateTime)Value).ToString("yyyy-MM-dd");
 
         static object Parse(string s) => DateTime.TryParse(s, out DateTime d) || DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d) ? (object)d : null;
