@@ -215,6 +215,21 @@ namespace Lorrerex.Web.Controls
         }
 
         /// <summary>
+        /// Mono's DataGrid saves its ControlStyle (Width …) at [9] of its view state but restores it from [8]
+        /// and reads [9] as columns, which fails on every postback once a style was set: move it where it is read.
+        /// </summary>
+        protected override void LoadViewState(object savedState)
+        {
+            object[] state = savedState as object[];
+            if (state != null && state.Length == 11 && state[9] != null && !(state[9] is object[]))
+            {
+                state[8] = state[9];
+                state[9] = null;
+            }
+            base.LoadViewState(savedState);
+        }
+
+        /// <summary>
         /// Renders the stock grid into a string first, then splices empty header rows and
         /// thead/tbody tags into the text before writing it out.
         /// </summary>
