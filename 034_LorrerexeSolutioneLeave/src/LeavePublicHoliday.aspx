@@ -11,7 +11,11 @@
 <asp:Label ID="Label1" runat="server" />
 <asp:DropDownList ID="ddlState" runat="server" OnSelectedIndexChanged="ddlState_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblTab0" runat="server" />
-<asp:GridView ID="GridView1" runat="server" />
+<asp:GridView ID="GridView1" runat="server" AutoGenerateColumns="false"><Columns>
+<asp:TemplateField HeaderText="Select"><ItemTemplate><input type="checkbox" id="chkSelect" runat="server" value='<%# Eval("DATE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:BoundField HeaderText="Date" DataField="DATE" />
+<asp:BoundField HeaderText="Description" DataField="DESC" />
+</Columns></asp:GridView>
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnDelHldy" runat="server" Text="Del Hldy" OnClick="btnDelHldy_Click" />
 <asp:Label ID="lblLvSchCode" runat="server" />
