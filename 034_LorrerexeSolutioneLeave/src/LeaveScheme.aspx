@@ -8,7 +8,11 @@
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
 <asp:Label ID="lblCompany" runat="server" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="Select"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn HeaderText="Leave Scheme" DataField="CODE" />
+<asp:TemplateColumn HeaderText="Description"><ItemTemplate><asp:TextBox ID="txtDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateColumn>
+</Columns></lx:CustomDataGrid>
 <asp:Button ID="btnAddSchm1" runat="server" Text="Add Schm1" OnClick="btnAddSchm1_Click" />
 <asp:Button ID="btnUpdSchm" runat="server" Text="Upd Schm" OnClick="btnUpdSchm_Click" />
 <asp:Button ID="btnDelSchm" runat="server" Text="Del Schm" OnClick="btnDelSchm_Click" />
