@@ -12,7 +12,12 @@
 <table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
 <asp:Label ID="Label1" runat="server" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="From - To"><ItemTemplate><asp:TextBox ID="txtFrom" runat="server" Text='<%# Eval("FROM") %>' /> - <asp:TextBox ID="txtTo" runat="server" Text='<%# Eval("TO") %>' /><asp:HiddenField ID="txtId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Entitlement"><ItemTemplate><asp:TextBox ID="txtEnt" runat="server" Text='<%# Eval("ENTILEMENT") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Current Year C/F"><ItemTemplate><asp:TextBox ID="txtCurrCF" runat="server" Text='<%# Eval("CURYR_BF") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Max B/F"><ItemTemplate><asp:TextBox ID="txtMaxBF" runat="server" Text='<%# Eval("BF") %>' /></ItemTemplate></asp:TemplateColumn>
+</Columns></lx:CustomDataGrid>
 <asp:TextBox ID="txtFrom" runat="server" />
 <asp:TextBox ID="txtTo" runat="server" />
 <asp:HiddenField ID="txtId" runat="server" />
