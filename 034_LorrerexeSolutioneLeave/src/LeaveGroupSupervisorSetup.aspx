@@ -23,7 +23,12 @@
 <asp:Label ID="Label4" runat="server" />
 <asp:ImageButton ID="ibtnEmpSearch" runat="server" />
 <asp:Button ID="btnAddSup" runat="server" Text="Add Sup" OnClick="btnAddSup_Click" />
-<asp:GridView ID="gvLeaveGroupSup" runat="server" />
+<asp:GridView ID="gvLeaveGroupSup" runat="server" AutoGenerateColumns="false" OnRowDataBound="clGridView_RowDataBound" OnRowDeleting="clGridView_RowDeleting"><Columns>
+<asp:CommandField ShowDeleteButton="true" />
+<asp:BoundField HeaderText="Emp No" DataField="EMP_NO" />
+<asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Label ID="lblName" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ID"><ItemTemplate><asp:Label ID="lblID" runat="server" Text='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
 </form>
 </body>
 </html>
