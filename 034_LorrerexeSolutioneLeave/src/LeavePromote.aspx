@@ -13,7 +13,11 @@
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
 <asp:Label ID="lblEmpName" runat="server" />
 <asp:DropDownList ID="ddlEmpLvSchm" runat="server" />
-<asp:GridView ID="clGridView" runat="server" OnRowDeleting="clGridView_RowDeleting" OnRowDataBound="clGridView_RowDataBound" />
+<asp:GridView ID="clGridView" runat="server" OnRowDeleting="clGridView_RowDeleting" OnRowDataBound="clGridView_RowDataBound" AutoGenerateColumns="false"><Columns>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /><asp:HiddenField ID="hfId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Leave Scheme"><ItemTemplate><asp:DropDownList ID="ddlLvSchm" runat="server" /><asp:HiddenField ID="hfLvSchm" runat="server" Value='<%# Eval("LEAVE_SCHEME") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Effective Date"><ItemTemplate><lx:WebDateChooser ID="wdcEffDate" runat="server" /><asp:HiddenField ID="hfEffDate" runat="server" Value='<%# Eval("EFFECTIVE_DATE") %>' /></ItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
 <asp:Label ID="Label1" runat="server" />
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
