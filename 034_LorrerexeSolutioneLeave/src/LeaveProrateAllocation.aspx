@@ -19,7 +19,10 @@
 <asp:DropDownList ID="ddlNat" runat="server" OnSelectedIndexChanged="ddlNat_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblChildNat" runat="server" />
 <asp:DropDownList ID="ddlChildNat" runat="server" OnSelectedIndexChanged="ddlChildNat_SelectedIndexChanged" AutoPostBack="true" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="Months"><ItemTemplate><asp:TextBox ID="txtMonth" runat="server" Text='<%# Eval("NO_OF_MONTHS") %>' /><asp:HiddenField ID="txtId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Entitlement"><ItemTemplate><asp:TextBox ID="txtEnt" runat="server" Text='<%# Eval("ENTITLEMENT") %>' /></ItemTemplate></asp:TemplateColumn>
+</Columns></lx:CustomDataGrid>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnDel" runat="server" Text="Del" OnClick="btnDel_Click" />
