@@ -1107,7 +1107,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             #region Receiver
             string sEmailReceiver = string.Empty;
-            bSuccess = adpParameter.OpenTableParameter(ref DbConn, bWithTrans, "drESetup0", "eLeave", "hr_email");
+            bSuccess = adpParameter.OpenTableParameter(ref DbConn, bWithTrans, "drESetup0", "eLeave", "Param ='hr_email'");
             if (!bSuccess)
             {
                 ErrMsg = ((BaseAdapter)adpParameter).ErrMsg;
