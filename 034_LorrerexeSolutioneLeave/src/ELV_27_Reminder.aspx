@@ -12,7 +12,18 @@
 <asp:Label ID="lblPeriod" runat="server" />
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
-<asp:DataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.employee %>' />
+<asp:DataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.employee %>' AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="Select"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:BoundColumn HeaderText="Emp No" DataField="EMP_NO" />
+<asp:BoundColumn HeaderText="Name" DataField="EMP_NAME" />
+<asp:BoundColumn HeaderText="Alias" DataField="EMP_ALIAS" />
+<asp:TemplateColumn HeaderText="Full Entitlement"><ItemTemplate><asp:Label ID="lblFullEntitle" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="B/F"><ItemTemplate><asp:Label ID="lblBF" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Taken"><ItemTemplate><asp:Label ID="lblTaken" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Balance"><ItemTemplate><asp:Label ID="lblBalance" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="E-mail"><ItemTemplate><asp:Label ID="lblEMail" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="E-mail Body"><ItemTemplate><asp:Label ID="lblEMailBody" runat="server" /></ItemTemplate></asp:TemplateColumn>
+</Columns></asp:DataGrid>
 <asp:Label ID="lblCC" runat="server" />
 <asp:TextBox ID="txtCC" runat="server" />
 <asp:Button ID="btnSendMail" runat="server" Text="Send Mail" OnClick="btnSendMail_Click" />
