@@ -12,7 +12,21 @@
 <asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:Label ID="lblLeaveCode" runat="server" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" />
-<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' OnItemDataBound="DataGrid1_ItemDataBound" />
+<lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' OnItemDataBound="DataGrid1_ItemDataBound" AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="Select" Visible="false"><ItemTemplate><asp:CheckBox ID="chkCheck" runat="server" /><asp:HiddenField ID="txtId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Status"><ItemTemplate><asp:Label ID="lblStatus" runat="server" /><asp:HiddenField ID="txtStatus" runat="server" Value='<%# Eval("STATUS") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Leave Code"><ItemTemplate><asp:Label ID="lblLeaveCode" runat="server" /><asp:HiddenField ID="txtLeaveCode" runat="server" Value='<%# Eval("LEAVE_CODE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Employee" Visible="false"><ItemTemplate><asp:Label ID="lblEmpName" runat="server" /><asp:HiddenField ID="txtEmpNo" runat="server" Value='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Valid From"><ItemTemplate><asp:Label ID="lblFromDate" runat="server" Text='<%# Eval("FROM_DATE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Valid To"><ItemTemplate><asp:Label ID="lblToDate" runat="server" Text='<%# Eval("TO_DATE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Remark"><ItemTemplate><asp:Label ID="lblRemark" runat="server" Text='<%# Eval("REMARK") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Attachment"><ItemTemplate><a id="aAttach" runat="server"><img id="imgAttach" runat="server" alt="Attachment" /></a><asp:HiddenField ID="txtAttach" runat="server" Value='<%# Eval("ATTACH1") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Applied Date"><ItemTemplate><asp:Label ID="lblAppliedDate" runat="server" Text='<%# Eval("APPLIED_DATE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Approved Date"><ItemTemplate><asp:Label ID="lblApprovedDate" runat="server" Text='<%# Eval("APPROVED_DATE") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Applier"><ItemTemplate><asp:Label ID="lblApplier" runat="server" /><asp:HiddenField ID="txtApplier" runat="server" Value='<%# Eval("APPLIER") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Approver"><ItemTemplate><asp:Label ID="lblApprover" runat="server" /><asp:HiddenField ID="txtApprover" runat="server" Value='<%# Eval("APPROVER") %>' /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Reason" Visible="false"><ItemTemplate><asp:Label ID="lblReason" runat="server" /></ItemTemplate></asp:TemplateColumn>
+</Columns></lx:CustomDataGrid>
 <table><tr id="trBtnApprover" runat="server" visible="false"><td></td></tr></table>
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
