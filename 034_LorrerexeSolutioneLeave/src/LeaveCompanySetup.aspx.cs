@@ -90,7 +90,10 @@ namespace Lorrerex.eSolution.eLeave
 				CloseDB();
 			}
 			else
+			{
+				DataGrid1.DataSource = tbLoc;	// OpenTableCode hands back a new table, not dataSet11.code
 				DataGrid1.DataBind();
+			}
 		}
 
 		private void DataGrid1_ItemDataBound(object sender, System.Web.UI.WebControls.DataGridItemEventArgs e)
