@@ -8,7 +8,7 @@
 <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Y</asp:ListItem><asp:ListItem>N</asp:ListItem></asp:DropDownList>
 <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DataGrid ID="DataGrid1" runat="server" AutoGenerateColumns="false"><Columns>
-<asp:TemplateColumn HeaderText="Received"><ItemTemplate><asp:CheckBox ID="chkSuppDoc" runat="server" /><asp:Label ID="lblSuppDoc" runat="server" Visible="false" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Received"><ItemTemplate><asp:CheckBox ID="chkSuppDoc" runat="server" EnableViewState="false" /><asp:Label ID="lblSuppDoc" runat="server" Visible="false" /></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn HeaderText="Name" DataField="Emp_Name" />
 <asp:BoundColumn HeaderText="Department" DataField="Department_Code" />
 <asp:BoundColumn HeaderText="Leave Code" DataField="Leave_Code" />
