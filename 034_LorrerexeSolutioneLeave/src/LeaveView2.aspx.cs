@@ -1233,16 +1233,17 @@ namespace Lorrerex.eSolution.eLeave
                                 Boolean bAllChildFalse = false;
                                 foreach (UltraGridRow rowchild in UltraWebGrid1.Rows[m].Rows)
                                 {
-                                    bAllChildFalse = false;
+                                    bool bGridChecked = false;
                                     if (rowchild.Cells.FromKey("colSelect").GetText() == "true")
                                     {
                                         bAllChildFalse = true;
+                                        bGridChecked = true;
                                     }
                                     lLeavTrxItem.AddItem(Lorrerex.eSolution.Class.Extensions.ToInt(rowchild.Cells.FromKey("AUTOINC").Text),
                                                         rowchild.Cells.FromKey("DATE").Text,
                                                         rowchild.Cells.FromKey("AM_PM").Text,
                                                         Lorrerex.eSolution.Class.Extensions.ToDouble(rowchild.Cells.FromKey("DAY").Text),
-                                                        bAllChildFalse);
+                                                        bGridChecked);
                                 }
 
 
