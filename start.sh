@@ -24,7 +24,7 @@ app() {
     [ -f "$ROOT/$part/$part.csproj" ] || continue
     (cd "$ROOT/$part/src" && find . -type f \( -name '*.aspx' -o -name '*.ascx' -o -iname '*.master' -o -name '*.asax' \
         -o -name '*.asmx' -o -name '*.ashx' -o -name '*.svc' -o -name '*.config' -o -name '*.css' -o -name '*.js' \
-        -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -name '*.xml' -o -name '*.xls' -o -name '*.xlsx' \) -print0 |
+        -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -iname '*.xml' -o -name '*.xls' -o -name '*.xlsx' \) -print0 |
       while IFS= read -r -d '' f; do mkdir -p "$dir/$sub/$(dirname "$f")"; cp "$f" "$dir/$sub/$f"; done)
   done
   # the assemblies of the net48 parts only (a .NET 10 part's would break the page compiler's references)
@@ -50,6 +50,8 @@ co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 028_LorrerexeSol
 if [ ! -f "$RUN/data/Company/$co/$co.add" ]; then
   mkdir -p "$RUN/data/Company/$co" && sqlite3 "$RUN/data/Company/$co/$co.add" < host/eSolution.sql && ln -sf "$co.add" "$RUN/data/Company/$co/$co.ADD"
 fi
+# eSolution also opens its AdvDBRoot folder itself, for the company list (MCOMPANY): the stand-in reads free.add there.
+[ -f "$RUN/data/free.add" ] || sqlite3 "$RUN/data/free.add" < host/free.sql
 # Solution opens AdvDBRoot\Company\<company>\<company>.ADD (the claim library .add) with AdvDBRoot = the data folder's Solution/.
 co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config)
 if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then
