@@ -89,6 +89,7 @@ namespace Lorrerex.Tests.LeaveEngine
         public void WebUtilEncryptionRoundTrips()
         {
             Assert.Equal("S3cret pwd", new AESEncryption().DecryptString(new AESEncryption().EncryptString("S3cret pwd")));
+            Assert.Equal("", new AESEncryption().DecryptString(""));   // the cross-database sign-in the Advantage stand-in needs none of
             string cipher = CryptorEngine.Encrypt("S3cret pwd", true);
             Assert.NotEqual("S3cret pwd", cipher);
             Assert.Equal("S3cret pwd", CryptorEngine.Decrypt(cipher, true));
