@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Change Password" />
 <asp:TextBox ID="txtOldPassword" runat="server" />
 <asp:TextBox ID="txtNewPassword" runat="server" />
 <asp:TextBox ID="txtNewPassword2" runat="server" />

@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <input type="hidden" id="hidTableName" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Currency Setup" />
 <div id="divTop" runat="server"></div>
 <asp:DropDownList ID="ddlCurrencyCode" runat="server" OnSelectedIndexChanged="ddlCurrencyCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAdd" runat="server" OnClick="btnAdd_Click" />

@@ -6,7 +6,7 @@
 <body>
 <form id="Form1" runat="server">
 <input type="hidden" id="hidFilePath" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Current Approval Flow" />
 <div id="divTop" runat="server"></div>
 <asp:DropDownList ID="ddlFlowGroup" runat="server" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlQuery" runat="server" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />

@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="Form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Define Default Flow" />
 <div id="divTop" runat="server"></div>
 <lx:TSButton ID="btnProcessApproval" runat="server" />
 <lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" />

@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Employee Approval Flows" />
 <asp:DropDownList ID="ddlEmpNo" runat="server" OnOnSelectedIndexChanged="ddlEmpNo_OnSelectedIndexChanged" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvEmpApproval" runat="server" OnRowEditing="gvEmpApproval_RowEditing" OnRowDataBound="gvEmpApproval_RowDataBound" OnRowUpdating="gvEmpApproval_RowUpdating" OnRowCancelingEdit="gvEmpApproval_RowCancelingEdit" />

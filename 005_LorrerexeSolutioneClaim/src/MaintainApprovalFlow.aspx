@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Maintain Approval Flow" />
 <div id="accordion" runat="server"></div>
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:GridView ID="gvClaimLimit" runat="server" OnRowEditing="gvClaimLimit_RowEditing" OnRowDataBound="gvClaimLimit_RowDataBound" OnRowUpdating="gvClaimLimit_RowUpdating" OnRowCancelingEdit="gvClaimLimit_RowCancelingEdit" />

@@ -5,7 +5,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Supervisor Access Setup" />
 <div id="divTop" runat="server"></div>
 <asp:RadioButtonList ID="rdbAccess" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />

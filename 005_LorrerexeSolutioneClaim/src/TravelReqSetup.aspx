@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Travel Request Setup" />
 <div id="accordion" runat="server"></div>
 <asp:TextBox ID="txtCode" runat="server" />
 <asp:TextBox ID="txtDescription" runat="server" />

@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="User Setting" />
 <div id="divTop" runat="server"></div>
 <asp:Label ID="lblEmp" runat="server" />
 <asp:Button ID="btnRemove" runat="server" OnOnClick="btnRemove_OnClick" />

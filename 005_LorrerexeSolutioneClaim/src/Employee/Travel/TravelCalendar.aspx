@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Calendar" />
 <div id="secForm" runat="server"></div>
 <asp:Button ID="btnPrevMonth" runat="server" OnOnClick="btnPrevMonth_OnClick" />
 <asp:Button ID="btnNextMonth" runat="server" OnOnClick="btnNextMonth_OnClick" />

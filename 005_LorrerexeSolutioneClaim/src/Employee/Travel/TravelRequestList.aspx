@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Request List" />
 <asp:HiddenField ID="hidValue" runat="server" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>

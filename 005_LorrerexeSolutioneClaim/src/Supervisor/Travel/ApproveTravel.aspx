@@ -7,7 +7,7 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="Approve Travel Request" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />

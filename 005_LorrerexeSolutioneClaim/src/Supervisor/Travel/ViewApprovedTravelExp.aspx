@@ -7,7 +7,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Approved Travel Expenses" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
 <asp:DropDownList ID="ddlPeriod" runat="server" />
 <asp:DropDownList ID="ddlMonth" runat="server" />
