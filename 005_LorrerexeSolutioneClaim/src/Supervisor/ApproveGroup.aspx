@@ -29,7 +29,7 @@
 <asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnEditClaim" runat="server" />
+<lx:TSButton ID="btnEditClaim" runat="server" OnClick="btnEdit_Click" />
 <lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />
 <lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />

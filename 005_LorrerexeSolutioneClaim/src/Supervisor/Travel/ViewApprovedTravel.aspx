@@ -8,11 +8,20 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Approved Travel Request" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
 <asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
+<asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="START_DATE" HeaderText="Start Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="DEPARTURE_FROM" HeaderText="From" />
+<asp:BoundField DataField="DESTINATION" HeaderText="Destination" />
+<asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
 </form>

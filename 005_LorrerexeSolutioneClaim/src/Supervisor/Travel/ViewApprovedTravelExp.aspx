@@ -9,11 +9,19 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Approved Travel Expenses" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
 <asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" />
+<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
+<asp:BoundField DataField="CREATE_DATE" HeaderText="Date" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="TRAVEL_REQ_TRANS_NO" HeaderText="Travel Request" />
+<asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="TOTAL" HeaderText="Total" />
+<asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <ec:ClmTravelPopUpPanel ID="pPopup" runat="server" />
 </form>
