@@ -145,5 +145,7 @@ CREATE TABLE APPROVAL_FLOW_GROUP (FLOW_GROUP CHAR(50), FLOW_GROUP_DESC CHAR(254)
 -- issue 22
 
 -- issue 23
+-- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.
+ALTER TABLE MEDICAL ADD COLUMN REMARK CHAR(254);
 
 -- issue 24

@@ -229,7 +229,8 @@ namespace Lorrerex.eSolution.eClaim.Business
 
             if (dt.Columns.Contains("REASON") && !string.IsNullOrEmpty(sClaimApproved.Trim()))
             {
-                var blnCliamApproved = sClaimApproved.ToDbBoolean();
+                // the pages pass "0"/"1" (ClaimList's claimapprove) as well as "True"/"False"
+                bool? blnCliamApproved = Lorrerex.DataUtil.ConvertUtil.ConvertObjToBool(sClaimApproved);
                 if (blnCliamApproved != null && blnCliamApproved == false)
                 {
                     ti.Header.Add("Reason");

@@ -66,7 +66,8 @@ namespace Lorrerex.eSolution.eClaim.Core {
                             break;
                     }
 
-                    sb.Append(System.Web.HttpUtility.HtmlEncode(sValue));
+                    // the approval-flow icon maps (columns L1..Ln) hold the icons' own markup
+                    sb.Append(System.Text.RegularExpressions.Regex.IsMatch(sColName, "^L[0-9]+$") ? sValue : System.Web.HttpUtility.HtmlEncode(sValue));
                     sb.Append("</td>");
                 }
 
@@ -170,7 +171,8 @@ namespace Lorrerex.eSolution.eClaim.Core {
                                 }
                             }
                         }
-                        string sResult = string.IsNullOrEmpty(sData) ? "&nbsp;" : System.Web.HttpUtility.HtmlEncode(sData);
+                        // STATUS and AUDITRIAL hold the flow-icon table and track-record links the code builds
+                        string sResult = string.IsNullOrEmpty(sData) ? "&nbsp;" : sColumnName == "STATUS" || sColumnName == "AUDITRIAL" ? sData : System.Web.HttpUtility.HtmlEncode(sData);
                         sb.Append(sResult);
                         sb.Append("</td>");
                     }
