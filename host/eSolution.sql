@@ -153,5 +153,15 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup
 -- issue 23
 -- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.
 ALTER TABLE MEDICAL ADD COLUMN REMARK CHAR(254);
+-- eClaim: the supervisors' and stand-ins' list (SETUP rows with a name) that the approval-flow screens and self-select read.
+UPDATE SETUP SET EMPNAME = 'Demo Supervisor' WHERE EMPID = 'E002';
+INSERT INTO SETUP (EMPID, EMPNAME) VALUES ('E001', 'Demo Employee');
+-- eClaim: entry officers are on (entry_officer 1); E002 is one (RoleSetup's <EmpNo>@ntry row) over the query EO (QuerySetup's QUERY rows): E001.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'entry_officer', '1', ''), ('eClaim', 'E002@ntry', '', 'EO');
+INSERT INTO QUERY (FIELD, [OP], [VALUE], RELATION, [TYPE], [STATUS], STATUS2, [CODE], DESCRIPTION) VALUES ('EMP_NO', '=', 'E001', '', '', '', '', 'EO', 'Entry officer E002');
+-- eClaim: the approval-flow queries (FLOW_QUERY) and the flow group GF that E001's flow and GEN use (Current Approval Flow's lists).
+CREATE TABLE FLOW_QUERY (QUERY_CODE CHAR(50), QUERY_DESC CHAR(254));
+INSERT INTO FLOW_QUERY (QUERY_CODE, QUERY_DESC) VALUES ('ALL', 'All employees');
+INSERT INTO APPROVAL_FLOW_GROUP (FLOW_GROUP, FLOW_GROUP_DESC) VALUES ('GF', 'General Flow');
 
 -- issue 24

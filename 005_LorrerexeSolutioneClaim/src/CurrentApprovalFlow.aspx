@@ -8,16 +8,26 @@
 <input type="hidden" id="hidFilePath" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Current Approval Flow" />
 <div id="divTop" runat="server"></div>
-<asp:DropDownList ID="ddlFlowGroup" runat="server" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlQuery" runat="server" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnUpload" runat="server" OnClick="btnUpload_Click" />
 <div id="divAnchor" runat="server"></div>
 <asp:CheckBox ID="chkDuplicate" runat="server" OnCheckedChanged="chkDuplicate_CheckedChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
-<asp:GridView ID="gvApproval" runat="server" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" />
+<asp:GridView ID="gvApproval" runat="server" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:CommandField ShowEditButton="true" />
+<asp:BoundField DataField="FLOW_GROUP" HeaderText="Flow Group" ReadOnly="true" />
+<asp:TemplateField HeaderText="Emp No"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Name"><ItemTemplate><asp:Label ID="lblEmpName" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Level"><ItemTemplate><asp:Label ID="lblLevel" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Supervisor"><ItemTemplate><asp:Label ID="lblSup" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlSup" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Stand In"><ItemTemplate><asp:Label ID="lblStandIn" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlStandIn" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Query"><ItemTemplate><asp:Label ID="lblQuery" runat="server" /></ItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
 <div id="divBottom" runat="server"></div>

@@ -3,7 +3,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<asp:DropDownList ID="ddlEntryEmpNo" runat="server" />
+<asp:DropDownList ID="ddlEntryEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
 <lx:TSButton ID="btnProceedEntryOfficer" runat="server" OnClick="btnProceedEntryOfficer_Click" />
 </form>
 </body>

@@ -36,6 +36,10 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             sSql += dbConn.DbSource.Equals(enumDbSource.sDbAccess) ? "AND CAST(E.MEMO AS CHAR) = Q.ReportId " : "AND E.MEMO = Q.ReportId ";
 
+            // the Advantage source keeps the query in QUERY (RoleSetup/QuerySetup), the columns GetSqlQuery reads there (as GetAdminQuery)
+            if (!dbConn.DbSource.Equals((int)DbConnect.DataBaseSyntax.DB_SQLSERVER))
+                sSql = "SELECT Q.STATUS,Q.OP,Q.VALUE,Q.FIELD,Q.STATUS2,Q.RELATION FROM QUERY Q,E_SETUP0 E WHERE E.PARAM = " + dbConn.ParamSyntax + "PARAM AND E.MEMO = Q.CODE ";
+
             sSql += "ORDER BY Q.ID";
 
             if (!dbConn.OpenTable(sSql, false, "dtEntryOfficer", dict))

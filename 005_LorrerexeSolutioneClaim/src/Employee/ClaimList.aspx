@@ -9,7 +9,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Existing Claim" PageName="Claim List" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <table><tr><td id="tdEntryOfficer" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlEmpNo" runat="server" />
+<asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
 <asp:DropDownList ID="ddlPeriod" runat="server" />
 <asp:DropDownList ID="ddlMonth" runat="server" />
 <asp:DropDownList ID="ddlStatus" runat="server" />
