@@ -9,7 +9,18 @@
 <input type="hidden" id="hidLoginEmp" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="Approve Travel Request" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,MEDICAL_CODE,START_DATE,END_DATE"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="MEDICAL_CODE" HeaderText="Claim" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="DEPARTURE_FROM" HeaderText="From" />
+<asp:BoundField DataField="DESTINATION" HeaderText="Destination" />
+<asp:BoundField DataField="START_DATE" HeaderText="Start Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
 <lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />
