@@ -9,11 +9,14 @@
 <div id="secForm" runat="server"></div>
 <asp:Button ID="btnPrevMonth" runat="server" OnClick="btnPrevMonth_OnClick" />
 <asp:Button ID="btnNextMonth" runat="server" OnClick="btnNextMonth_OnClick" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:CheckBox ID="chkCurrentWeek" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" />
+<asp:CheckBox ID="chkCurrentWeek" runat="server" AutoPostBack="true" />
 <asp:UpdatePanel ID="updatepanelDiv" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<lx:DataCalendar ID="dcEntry" runat="server" FirstDayOfWeek="Monday" OnPreRender="dcEntry_PreRender" OnItemDataBound="dcEntry_ItemDataBound" />
-<asp:GridView ID="gvTravelCal" runat="server" OnRowDataBound="gvTravelCal_RowDataBound" />
+<lx:DataCalendar ID="dcEntry" runat="server" FirstDayOfWeek="Sunday" OnPreRender="dcEntry_PreRender" OnItemDataBound="dcEntry_ItemDataBound"><ItemTemplate>
+<asp:GridView ID="gvTravelCal" runat="server" OnRowDataBound="gvTravelCal_RowDataBound" AutoGenerateColumns="false" ShowHeader="false"><Columns><asp:TemplateField><ItemTemplate>
+<asp:Panel ID="pnlEvent" runat="server"><asp:Repeater ID="RepCal" runat="server" DataSource='<%# ((System.Data.DataRowView)Container.DataItem).CreateChildView("InnerVal") %>'><ItemTemplate><div><%# Eval("EventTitle") %></div></ItemTemplate></asp:Repeater></asp:Panel>
+</ItemTemplate></asp:TemplateField></Columns></asp:GridView>
+</ItemTemplate></lx:DataCalendar>
 </form>
 </body>
 </html>
