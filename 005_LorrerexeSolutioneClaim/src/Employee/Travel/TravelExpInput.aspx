@@ -14,7 +14,14 @@
 <asp:TextBox ID="txtSearchTrvReq" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
 <table id="tblTravelRequestDetail" runat="server"><tr><td></td></tr></table>
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false"><Columns>
+<asp:BoundField DataField="TRANS_NO" HeaderText="Travel Request" />
+<asp:BoundField DataField="DEPARTURE_FROM" HeaderText="From" />
+<asp:BoundField DataField="DESTINATION" HeaderText="Destination" />
+<asp:BoundField DataField="START_DATE" HeaderText="Start Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="REMARK" HeaderText="Purpose" />
+</Columns></asp:GridView>
 <lx:TSButton ID="btnCopy" runat="server" OnClick="btnCopy_Click" />
 <asp:PlaceHolder ID="phTravelRequestDetail" runat="server" />
 <div id="divInput" runat="server"></div>

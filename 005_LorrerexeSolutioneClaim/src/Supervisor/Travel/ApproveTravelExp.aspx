@@ -10,7 +10,16 @@
 <input type="hidden" id="hidLoginEmp" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="Approve Travel Expenses" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,CLAIM_CODE"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="CREATE_DATE" HeaderText="Date" />
+<asp:BoundField DataField="CLAIM_TYPE" HeaderText="Claim Type" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="TOTAL" HeaderText="Total" />
+<asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
 <lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />

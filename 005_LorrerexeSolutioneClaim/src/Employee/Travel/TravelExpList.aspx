@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="TravelExpList.aspx.cs" Inherits="Lorrerex.eSolution.eClaim.TravelExpList" %>
-<%@ Register TagPrefix="uc" TagName="Pager" Src="Pager.ascx" %>
-<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="ucPageNavigation.ascx" %>
+<%@ Register TagPrefix="uc" TagName="Pager" Src="../../Pager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../../ucPageNavigation.ascx" %>
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
