@@ -15,7 +15,18 @@
 <asp:DropDownList ID="ddlMonth" runat="server" />
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" />
+<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
+<asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />
+<asp:BoundField DataField="EMP_NAME" HeaderText="Name" />
+<asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
+<asp:BoundField DataField="START_DATE" HeaderText="Start Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:BoundField DataField="DEPARTURE_FROM" HeaderText="From" />
+<asp:BoundField DataField="DESTINATION" HeaderText="Destination" />
+<asp:BoundField DataField="REMARK" HeaderText="Purpose" />
+</Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
 <lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
