@@ -100,6 +100,28 @@ namespace Lorrerex.Tests.eClaim
             conn.CloseConnection();
         }
 
+        [Fact]
+        public void EntryOfficerListsTheEmployeesOfHisQuery()
+        {
+            // The shipped data: E002's entry-officer row (RoleSetup) names the query EO (QuerySetup), EMP_NO = E001.
+            DbConnect conn = db.Open();
+            DataTable dt = new EntryofficerAdapter().GetEntryOfficer(ref conn, "E002", new DateTime(2026, 12, 1));
+            conn.CloseConnection();
+            Assert.Equal(new[] { "E001" }, dt.Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString()));
+        }
+
+        [Fact]
+        public void ClaimTableKeepsTheFlowIconsAndEncodesTheData()
+        {
+            // The approval-flow icon map (columns L1..Ln) as the claim table's Status cell shows it.
+            var dt = new DataTable();
+            dt.Columns.Add("L1"); dt.Columns.Add("REMARK");
+            dt.Rows.Add("<div class='img_flowtick'></div>", "Taxi <b>");
+            string html = dt.ConvertToHtmlFile(false, false);
+            Assert.Contains("<td ><div class='img_flowtick'></div></td>", html);
+            Assert.Contains("Taxi &lt;b&gt;", html);
+        }
+
         // ClaimProvider is a Page, which mono's Page makes only outside a request (see ESolutionDb.Page).
         ClaimProvider Provider()
         {
