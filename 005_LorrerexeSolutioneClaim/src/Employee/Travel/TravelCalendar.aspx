@@ -14,7 +14,7 @@
 <asp:UpdatePanel ID="updatepanelDiv" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <lx:DataCalendar ID="dcEntry" runat="server" FirstDayOfWeek="Sunday" DayField="EventDay" OnPreRender="dcEntry_PreRender" OnItemDataBound="dcEntry_ItemDataBound"><ItemTemplate>
 <asp:GridView ID="gvTravelCal" runat="server" OnRowDataBound="gvTravelCal_RowDataBound" AutoGenerateColumns="false" ShowHeader="false"><Columns><asp:TemplateField><ItemTemplate>
-<asp:Panel ID="pnlEvent" runat="server"><asp:Repeater ID="RepCal" runat="server" DataSource='<%# ((System.Data.DataRowView)Container.DataItem).CreateChildView("InnerVal") %>'><ItemTemplate><div><%# Eval("EventTitle") %></div></ItemTemplate></asp:Repeater></asp:Panel>
+<asp:Panel ID="pnlEvent" runat="server"><asp:Repeater ID="RepCal" runat="server" DataSource='<%# ((System.Data.DataRowView)Container.DataItem).CreateChildView("InnerVal") %>'><ItemTemplate><div><%# DataBinder.Eval(Container.DataItem, "EventTitle") %></div></ItemTemplate></asp:Repeater></asp:Panel>
 </ItemTemplate></asp:TemplateField></Columns></asp:GridView>
 </ItemTemplate></lx:DataCalendar>
 </form>
