@@ -252,6 +252,9 @@ namespace Advantage.Data.Provider
         {
             sql = Regex.Replace(sql, @"\bsystem\.(iota|tables|columns|indexes)\b", "system_$1", I);
             sql = Regex.Replace(sql, @"\bLASTAUTOINC\s*\(\s*\w+\s*\)", "last_insert_rowid()", I);
+            // Advantage updates through a join (UPDATE W SET .. FROM T W JOIN U X ON ..); SQLite names the table and joins in FROM .. WHERE.
+            sql = Regex.Replace(sql, @"^\s*UPDATE\s+(\w+)\s+SET\s+(.+?)\s+FROM\s+(\w+)\s+\1\s+JOIN\s+(\w+\s+\w+)\s+ON\s+(.+)$", m => "UPDATE " + m.Groups[3].Value + " AS " + m.Groups[1].Value
+                + " SET " + m.Groups[2].Value + " FROM " + m.Groups[4].Value + " WHERE " + new Regex(@"\bWHERE\b", I).Replace(m.Groups[5].Value, "AND", 1), I | RegexOptions.Singleline);
             // Advantage takes the table's name before a column it sets (UPDATE T SET T.C = ..); SQLite does not.
             sql = Regex.Replace(sql, @"^(\s*UPDATE\s+(\w+)\s+SET\s)(.*?)(?=\bWHERE\b|$)", m => m.Groups[1].Value + Regex.Replace(m.Groups[3].Value, @"\b" + m.Groups[2].Value + @"\.", "", I), I | RegexOptions.Singleline);
             // Advantage reads a number run into the next keyword ("DAY = 2where ...") as two tokens.
