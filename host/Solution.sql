@@ -145,3 +145,5 @@ INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE
 -- TimeSheet: E001's time sheets and OT requisitions go to supervisor E002, who approves them in a batch (batch_appr: the sup role's Batch Approve).
 INSERT INTO CFG_APPROVAL (EMP_NO, SUP_NO, [LEVEL], STANDIN_LEVEL, MODULE, FLOW) VALUES ('E001', 'E002', 1, NULL, 'TimeSheet', 'timesheet'), ('E001', 'E002', 1, NULL, 'TimeSheet', 'otreq');
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'batch_appr', 'sup');
+-- TimeSheet Journal: the punch list's columns (BaseJournal builds its grid from the "journal" layout).
+INSERT INTO CFG_LAYOUT (SORT_NO, WIDTH, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (1, 80, 'TimeSheet', 'journal', 'EMP_NO', 'Emp No', 'BRIRENEX_JOURNAL', '1'), (2, 80, 'TimeSheet', 'journal', 'CARD_NO', 'Card No', 'BRIRENEX_JOURNAL', '1'), (3, 150, 'TimeSheet', 'journal', 'DATE_TIME', 'Date Time', 'BRIRENEX_JOURNAL', '1'), (4, 60, 'TimeSheet', 'journal', 'IN_OUT', 'In/Out', 'BRIRENEX_JOURNAL', '1'), (5, 100, 'TimeSheet', 'journal', 'LOCATION', 'Location', 'BRIRENEX_JOURNAL', '1');
