@@ -9,7 +9,7 @@
 <tr><td>Pax</td><td><asp:Label ID="lblPax" runat="server" /> Total <asp:Label ID="lblTotal" runat="server" /> Balance <asp:Label ID="lblBalance" runat="server" /></td></tr>
 </table>
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
-<asp:Button ID="btnSelect" runat="server" Text="Select Employee" OnClientClick="window.open(document.getElementById('body_hidUrl').value); return false;" />
+<asp:Button ID="btnSelect" runat="server" Text="Select Employee" OnClientClick="window.open(document.querySelector('[id$=hidUrl]').value); return false;" />
 <asp:HiddenField ID="hidUrl" runat="server" /><asp:HiddenField ID="hidCompany" runat="server" />
 <asp:HiddenField ID="hidEmpNo" runat="server" /><asp:HiddenField ID="hidEmpName" runat="server" />
 <c0:BaseUiDialog ID="udEmpSearch" runat="server" />

@@ -36,6 +36,19 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 Assert.Equal("Pax Exceeded.", full.Message);
             }
         }
+        /// <summary>The Assign page's list (013 BaseInputEventEmp.BindGrid) names each worker from the employee record.</summary>
+        [Fact]
+        public void AssignedWorkersAreListedWithTheirNames()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_REQUISITION (LINK_ID, EVENT_ID, COMPANY_CODE, COST_CENTRE_CODE, EMP_NO, EMP_TYPE, [DATE], CREATED_DATETIME, START_TIME) VALUES (1, 1, 'DEMO', 'CC1', 'E001', 'EXT', '2024-05-06', '2024-05-06 17:53:51.616869', '00:00:00')");
+                var p = new Lorrerex.Solution.CasualLabour.Params.RequisitionParam { Field = Lorrerex.Solution.CasualLabour.Params.RequisitionParam.Fields.All, Emp = new Lorrerex.Solution.Shared.Items.EmpItem(), Child = new Lorrerex.Solution.Shared.Items.ChildItem { TableName = "CL_TRANS" } };
+                p.Query.EventId = 1; p.Query.LinkId = 1; p.Query.Date = new DateTime(2024, 5, 6); p.OrderBy = Lorrerex.Solution.CasualLabour.Params.RequisitionParam.OrderBys.ActualRouteAscIdDesc;
+                var dt = new Lorrerex.Solution.CasualLabour.Handlers.RequisitionHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "E002", EmpNo = "E002", Role = "sup", Module = "CasualLabour", Period = "202405", Language = "En" }).Get(p);
+                Assert.Equal("Demo User", dt.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+        }
         [Fact]
         public void AnAssignedWorkerScannedAtTheGateIsClockedIn()
         {

@@ -44,10 +44,14 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 			string fields = "*";
             switch (param.Field)
             {
+                // All: the requisition's own columns; its worker's name and details come from the employee join.
                 case RequisitionParam.Fields.Basic:
+                case RequisitionParam.Fields.All:
 					fields = "ID,LINK_ID,EVENT_ID,COMPANY_CODE,COST_CENTRE_CODE,EMP_NO,CARD_NO,EMP_TYPE,SKILL_TYPE,DATE,START_TIME,END_TIME,HOUR,RATE,COST,CREATED_DATETIME \n";
                     break;
+                // EmpAll_: one row per worker, with all the employee columns the join adds.
                 case RequisitionParam.Fields.DistinctEmp:
+                case RequisitionParam.Fields.EmpAll_:
                     fields = "distinct EMP_NO \n";
                     break;
             }

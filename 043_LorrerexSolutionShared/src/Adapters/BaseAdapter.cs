@@ -1640,7 +1640,8 @@ namespace Lorrerex.Solution.Shared.Adapters
                 }
                 else
                 {
-                    queries[i] = isTable ? orginField.Replace(text3, alias + "." + text3) : orginField;
+                    // text3 is upper-cased, so the field is found whatever its case (an "ID desc" order too).
+                    queries[i] = isTable ? System.Text.RegularExpressions.Regex.Replace(orginField, System.Text.RegularExpressions.Regex.Escape(text3), alias + "." + text3, System.Text.RegularExpressions.RegexOptions.IgnoreCase) : orginField;
                 }
             }
 

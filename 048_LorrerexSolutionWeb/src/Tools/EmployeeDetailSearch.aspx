@@ -21,7 +21,7 @@
     </asp:Panel>
     <lw:CustomGridView ID="gvData" runat="server" AutoGenerateColumns="false" AllowPaging="true" OnRowDataBound="gvData_RowDataBound" />
     <lw:CustomGridView ID="tempGV" runat="server" AutoGenerateColumns="false" Visible="false">
-        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
+        <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkChk" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </lw:CustomGridView>
     <uc:CustomPager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
     <asp:Button ID="btnSelect" runat="server" Text="Select" />
