@@ -517,7 +517,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
         private void FillDdlStatus()
         {
             var manager = new CasualLabour.Managers.CodeManager(this.Credential);
-            var statuses = manager.GetStatus();
+            // Scanned rows have a blank status, listed as "B" (Blank), so they can be submitted.
+            var statuses = manager.GetStatus(false, true);
             this.ddlStatus.Items.Clear();
             foreach (var status in statuses)
             {

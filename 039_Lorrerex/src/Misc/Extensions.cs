@@ -205,8 +205,8 @@ namespace Lorrerex.Misc
             {
                 var pi = type.FindProperty(dc.ColumnName);
                 if (pi == null || !pi.CanWrite) continue;
-                // A null field leaves the entity's own default (TimeSheetEntity.Type starts as "", which its callers rely on).
-                var value = row[dc] == DBNull.Value ? (pi.CanRead ? pi.GetValue(obj, null) : null) : row[dc];
+                // A null text field reads as "", as with convertField (callers test a blank TYPE or STATUS against "").
+                var value = row[dc] == DBNull.Value ? (pi.PropertyType == typeof(string) ? "" : null) : row[dc];
                 if (convertField || (value != null && !pi.PropertyType.IsInstanceOfType(value))) value = row[dc].ChangeType(pi.PropertyType);
                 pi.SetValue(obj, value, null);
                 var name = ((FieldAttribute)pi.GetCustomAttributes(typeof(FieldAttribute), false)[0]).Name;
