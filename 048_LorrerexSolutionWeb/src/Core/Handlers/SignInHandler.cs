@@ -159,6 +159,8 @@ namespace Lorrerex.Solution.Web.Core.Handlers
                 Param.EmpCategory = row["CATEGORY_CODE"].ToTrim();
                 Param.EmpCostCentre = row["COST_CENTRE_CODE"].ToTrim();
                 Param.EmpOccupation = row["OCCUPATION_CODE"].ToTrim();
+                // The employee's codes, which the role queries ("$COMPANY" …) read, as 043's SignInHandler keeps them.
+                Token.EmpField = row.Table.Columns.Cast<DataColumn>().Where(dc => dc.ColumnName.EndsWith("_CODE")).ToDictionary(dc => dc.ColumnName, dc => row[dc].ToTrim());
                 
                 if (row["HIRED_DATE"] != DBNull.Value && row["HIRED_DATE"].ToTrim().Length > 0)
                 {
