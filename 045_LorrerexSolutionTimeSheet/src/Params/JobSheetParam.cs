@@ -16,8 +16,10 @@ namespace Lorrerex.Solution.TimeSheet.Params
 
         public class Querys
         {
+            public int? Id;
             public string EmpNo;
             public string FromEmpNo;
+            public string JobNo;
             public DateTime? Date;
             public DateTime? GreaterEqualDate;
             public List<string> InEmpNo;
