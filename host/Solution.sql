@@ -159,4 +159,4 @@ INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('WG1', 'Office', 'WGP');
 INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, SHIFT_DESC, TIMEIN, TIMEOUT, SHIFT_HRS, ACTIVE, OT_REQ) VALUES ('WG1', 'D', 'Day', '08:00:00', '17:00:00', 8, 1, '1');
 INSERT INTO BRIRENEX_SHIFT_PATTERN (WORKGROUP, CODE, SORT_NO, STARTWEEK, MON, TUE, WED, THU, FRI, SAT, SUN) VALUES ('WG1', 'P1', 1, '1', 'D', 'D', 'D', 'D', 'D', 'D', 'D');
 -- The employees' calendars, which the payroll side keeps (nothing in Solution inserts EMP_CLD; its calendar screens, shift schedule and duty copy update the days): 2026 and 2027, work group and shift left for the shift schedule.
-WITH RECURSIVE d(x) AS (SELECT '2026-01-01' UNION ALL SELECT date(x, '+1 day') FROM d WHERE x < '2027-12-31') INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) SELECT e.EMP_NO, d.x, 'W' FROM d, (SELECT 'E001' AS EMP_NO UNION ALL SELECT 'E002') e;
+WITH RECURSIVE d(x) AS (SELECT '2026-01-01' UNION ALL SELECT date(x, '1 day') FROM d WHERE x < '2027-12-31') INSERT INTO EMP_CLD (EMP_NO, [DATE], WORKCODE) SELECT e.EMP_NO, d.x, 'W' FROM d, (SELECT 'E001' AS EMP_NO UNION ALL SELECT 'E002') e;

@@ -65,6 +65,24 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>
+        /// The day rows come from the calendar: Shift Schedule writes the pattern's shifts into it, and the time
+        /// sheet's Import (047 BaseTimeSheet.ImportData) makes one row per day from it.
+        /// </summary>
+        [Fact]
+        public void ImportMakesTheDayRowsFromTheScheduledCalendar()
+        {
+            using (var db = Db())
+            {
+                var credential = new TimeSheetService().GetCredential(Auth);
+                var day = new DateTime(2026, 1, 5);
+                new CalendarManager(credential).Update("E001", "WG1", "P1", day, day.AddDays(1));
+                new ImportManager(credential).Import(new[] { "E001" }, day, day.AddDays(1));
+
+                Assert.Equal("2|D|", db.Scalar("SELECT COUNT(*) || '|' || MIN(SHIFT) || '|' || ifnull(MAX(ERROR), '') FROM BRIRENEX_TRANS WHERE EMP_NO = 'E001'").ToString());
+            }
+        }
+
         /// <summary>The Journal screen lists the punches of the chosen employees by their card numbers.</summary>
         [Fact]
         public void PunchesAreListedByCardNumber()
