@@ -19,12 +19,13 @@ namespace Lorrerex.Tests.CasualLabourWeb
             return new CredentialToken { Company = SolutionSharedDb.Company, LoginId = empNo, EmpNo = empNo, Role = role, Module = "CasualLabour", Period = "202405", Language = "En" };
         }
 
+        /// <summary>The record as the scanner leaves it: no status yet.</summary>
         [Fact]
         public void AWorkedRecordSubmittedIsApprovedByTheCostCentreSupervisor()
         {
             using (var db = SolutionSharedDb.Shipped())
             {
-                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN, TIMEOUT, STATUS) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00', '17:00:00', '')");
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN, TIMEOUT) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00', '17:00:00')");
 
                 var entry = new CasualLabourManager(User("E001", "entry"));
                 var submitted = entry.Submit(entry.Retrieve(1), true);

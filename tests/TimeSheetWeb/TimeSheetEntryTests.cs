@@ -83,6 +83,22 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>Batch Approve carries a day's approval to its weekly row (045 WeeklySheetAdapter.UpdateStatus).</summary>
+        [Fact]
+        public void ApprovingTheDaysApprovesTheirWeek()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS) VALUES ('E001', '2024-05-06', 'Approved (1)'), ('E001', '2024-05-07', 'Pending')",
+                       "INSERT INTO BRIRENEX_TRANS_WEEK (EMP_NO, [DATE], STATUS) VALUES ('E001', '2024-05-06', ''), ('E001', '2024-05-07', '')");
+                var param = new WeeklySheetParam();
+                param.Query.InEmpNo = new List<string> { "E001" };
+                new Lorrerex.Solution.TimeSheet.Handlers.WeeklySheetHandler(new TimeSheetService().GetCredential(Auth)).UpdateStatus(param);
+
+                Assert.Equal("Approved,", db.Scalar("SELECT group_concat(ifnull(STATUS, ''), ',') FROM (SELECT STATUS FROM BRIRENEX_TRANS_WEEK ORDER BY [DATE])").ToString());
+            }
+        }
+
         /// <summary>The Journal screen lists the punches of the chosen employees by their card numbers.</summary>
         [Fact]
         public void PunchesAreListedByCardNumber()
