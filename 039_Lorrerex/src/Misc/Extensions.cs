@@ -205,7 +205,8 @@ namespace Lorrerex.Misc
             {
                 var pi = type.FindProperty(dc.ColumnName);
                 if (pi == null || !pi.CanWrite) continue;
-                var value = row[dc] == DBNull.Value ? null : row[dc];
+                // A null text field reads as "", as with convertField (callers test a blank TYPE or STATUS against "").
+                var value = row[dc] == DBNull.Value ? (pi.PropertyType == typeof(string) ? "" : null) : row[dc];
                 if (convertField || (value != null && !pi.PropertyType.IsInstanceOfType(value))) value = row[dc].ChangeType(pi.PropertyType);
                 pi.SetValue(obj, value, null);
                 var name = ((FieldAttribute)pi.GetCustomAttributes(typeof(FieldAttribute), false)[0]).Name;
