@@ -150,3 +150,5 @@ CREATE TABLE APPROVAL_FLOW_GROUP (FLOW_GROUP CHAR(50), FLOW_GROUP_DESC CHAR(254)
 -- eClaim's code setup keeps a category's description (LONG_DESC) and the claim a code maps to (MAPCLAIM) on CODE.
 ALTER TABLE CODE ADD COLUMN LONG_DESC CHAR(254);
 ALTER TABLE CODE ADD COLUMN MAPCLAIM CHAR(50);
+-- eClaim's entitlement setup writes the claim type of a scheme's claim (MEDSCH.CLAIMTYPE).
+ALTER TABLE MEDSCH ADD COLUMN CLAIMTYPE CHAR(10);
