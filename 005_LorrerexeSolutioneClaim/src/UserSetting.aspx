@@ -6,14 +6,21 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<div id="divTop" runat="server"></div>
-<asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+<div id="divTop" runat="server">
+<asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
-<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
-<asp:GridView ID="gvUserSetting" runat="server" OnRowCancelingEdit="gvUserSetting_RowCancelingEdit" OnRowDataBound="gvUserSetting_RowDataBound" OnRowDeleting="gvUserSetting_RowDeleting" OnRowEditing="gvUserSetting_RowEditing" OnRowUpdating="gvUserSetting_RowUpdating" />
-<uc:Pager ID="custPager" runat="server" />
+<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" Text="Search" />
+</div>
+<asp:GridView ID="gvUserSetting" runat="server" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowCancelingEdit="gvUserSetting_RowCancelingEdit" OnRowDataBound="gvUserSetting_RowDataBound" OnRowDeleting="gvUserSetting_RowDeleting" OnRowEditing="gvUserSetting_RowEditing" OnRowUpdating="gvUserSetting_RowUpdating"><Columns>
+<asp:CommandField ShowEditButton="true" />
+<asp:HyperLinkField HeaderText="Emp No" DataTextField="EMP_NO" DataNavigateUrlFields="EMP_NO,EMP_NAME" DataNavigateUrlFormatString="UserSettingChild.aspx?empno={0}&amp;empname={1}" />
+<asp:BoundField HeaderText="Name" DataField="EMP_NAME" ReadOnly="true" />
+<asp:BoundField HeaderText="Department" DataField="DEPARTMENT_CODE" ReadOnly="true" />
+<asp:TemplateField HeaderText="Benefit Scheme"><ItemTemplate><asp:Label ID="lblBenefitScheme" runat="server" Text='<%# Eval("BENEFIT_SCHEME") %>' /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlBenefitScheme" runat="server" DataSource='<%# DtBen %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
+<uc:Pager ID="custPager" runat="server" OnPageChanged="CustPagerPageChanged" />
 </form>
 </body>
 </html>

@@ -7,11 +7,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server"></div>
 <asp:Label ID="lblEmp" runat="server" />
-<asp:Button ID="btnRemove" runat="server" OnOnClick="btnRemove_OnClick" />
-<asp:DropDownList ID="ddlFlowGroup" runat="server" />
-<asp:DropDownList ID="ddlQuery" runat="server" />
+<asp:Button ID="btnRemove" runat="server" OnClick="btnRemove_OnClick" Text="Remove" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="FLOW_GROUP_DESC" DataValueField="FLOW_GROUP" AutoPostBack="true" />
+<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="QUERY_DESC" DataValueField="QUERY_CODE" AutoPostBack="true" />
 <asp:Panel ID="pnlData" runat="server" />
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" Text="Save" />
 </form>
 </body>
 </html>
