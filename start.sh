@@ -42,6 +42,8 @@ app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_Lor
   033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
 app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
   012_LorrerexSolutionCasualLabourWeb=CasualLabour
+# eClaim reads its claim templates at Server.MapPath("") + "/../XML", and mono maps "" to the application root.
+ln -sfn eSolution/eClaim.New/XML "$RUN/www/XML"
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).

@@ -7,11 +7,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <table id="tbControl" runat="server"><tr><td></td></tr></table>
 <table><tr><td id="trYear" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlYear" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr><td id="tdEmp" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr><td id="tdClaimCode" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlClaimCode" runat="server" OnOnSelectedIndexChanged="ddlClaimCode_OnSelectedIndexChanged" />
+<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlClaimCode_OnSelectedIndexChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting" />
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />

@@ -11,9 +11,9 @@
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" />
 <table><tr id="trEmployee" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" />
 <table><tr id="trPaymentType" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlPaymentType" runat="server" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trCurrencyCode" runat="server"><td></td></tr></table>

@@ -6,8 +6,8 @@
 <form id="form1" runat="server">
 <input type="hidden" id="hidPath" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlEmp" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlEmp" runat="server" DataTextField="NAME" DataValueField="ID" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <table><tr id="trPayrollPeriod" runat="server"><td></td></tr></table>

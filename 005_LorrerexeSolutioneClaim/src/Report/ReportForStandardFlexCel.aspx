@@ -11,24 +11,24 @@
 <asp:Panel ID="pnlReport" runat="server" />
 <asp:DropDownList ID="ddlRptType" runat="server" />
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucCompany" runat="server" />
 <table><tr id="trDepartment" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlDepartment" runat="server" />
+<asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucDepartment" runat="server" />
 <table><tr id="trCostCentre" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCostCentre" runat="server" />
+<asp:DropDownList ID="ddlCostCentre" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucCostCentre" runat="server" />
 <table><tr id="trSection" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlSection" runat="server" />
+<asp:DropDownList ID="ddlSection" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucSection" runat="server" />
-<asp:DropDownList ID="ddlEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucEmployee" runat="server" />
 <table><tr id="trClaimCode" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlClaimCode" runat="server" />
+<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucClaimCode" runat="server" />
 <table><tr id="trSubClaim" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlSubClaim" runat="server" />
+<asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" />
 <uc:MultiSelectDropDownList ID="ucSubClaim" runat="server" />
 <table><tr><td id="tdBaseOnDate" runat="server"></td></tr></table>
 <asp:DropDownList ID="ddlDate" runat="server" />
@@ -56,16 +56,16 @@
 <table><tr id="trTravelType" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlTravelType" runat="server" />
 <table><tr id="trFlowGroup" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowGroup" runat="server" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="FLOW_GROUP_DESC" DataValueField="FLOW_GROUP" />
 <table><tr id="trFlowQuery" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowQuery" runat="server" />
+<asp:DropDownList ID="ddlFlowQuery" runat="server" DataTextField="QUERY_DESC" DataValueField="QUERY_CODE" />
 <table><tr id="trStatus" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <table><tr id="trCat" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlReportCat" runat="server" />
 <asp:DropDownList ID="ddlRptFormat" runat="server" />
 <asp:DropDownList ID="ddlSortBy" runat="server" />
-<lx:TSButton ID="btnPreviewReport" runat="server" />
+<lx:TSButton ID="btnPreviewReport" runat="server" OnClick="btnView_Click" Text="Preview" />
 </form>
 </body>
 </html>

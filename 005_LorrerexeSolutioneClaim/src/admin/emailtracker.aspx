@@ -7,8 +7,8 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server"></div>
 <asp:TextBox ID="txtTransNo" runat="server" />
-<asp:DropDownList ID="ddlEmailFrom" runat="server" />
-<asp:DropDownList ID="ddlEmailTo" runat="server" />
+<asp:DropDownList ID="ddlEmailFrom" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
+<asp:DropDownList ID="ddlEmailTo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <lx:TSButton ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
