@@ -15,7 +15,7 @@
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
 <div id="divSetup" runat="server"></div>
 <asp:TextBox ID="txtGroupName" runat="server" />
-<lx:TSButton ID="btnCommand" runat="server" />
+<lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" />
 </form>
 </body>

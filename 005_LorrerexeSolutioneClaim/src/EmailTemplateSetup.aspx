@@ -19,7 +19,7 @@
 <asp:DropDownList ID="ddlClaimCode" runat="server" />
 <asp:DropDownList ID="ddlHeader" runat="server" />
 <asp:DropDownList ID="ddlStyle" runat="server" />
-<lx:TSButton ID="btnCommand" runat="server" />
+<lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" />
 </form>
 </body>

@@ -13,7 +13,7 @@
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
 <div id="divSetup" runat="server"></div>
 <asp:TextBox ID="txtTemplateName" runat="server" />
-<asp:Button ID="btnCommand" runat="server" />
+<asp:Button ID="btnCommand" runat="server" OnClick="btn_Click" />
 <asp:DropDownList ID="ddlCopyTemplate" runat="server" />
 <asp:TextBox ID="txtCopyFileName" runat="server" />
 <asp:Button ID="btnCopy" runat="server" OnClick="btnCopy_Click" />
