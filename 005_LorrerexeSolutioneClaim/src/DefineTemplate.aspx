@@ -9,7 +9,7 @@
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />
 <asp:TemplateField HeaderText="Code"><ItemTemplate><%# Eval("CODE") %></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtClaimCode" runat="server" Text='<%# Eval("CODE") %>' /></EditItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="Template"><ItemTemplate><%# Eval("TEMPLATE_FILE") %></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlTemplateFile" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Template"><ItemTemplate><%# Eval("TEMPLATE_FILE") %></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlTemplateFile" runat="server" DataSource='<%# DtTemplateFile %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Description"><ItemTemplate><%# Eval("TEMPLATE_DESC") %></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtTemplateHeader" runat="server" Text='<%# Eval("TEMPLATE_DESC") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Allowance Code"><ItemTemplate><%# Eval("MAPFIELD") %></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtAllowanceCode" runat="server" Text='<%# Eval("MAPFIELD") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Transport Claim"><ItemTemplate><asp:Label ID="lblIsTransportClaim" runat="server" Text='<%# Eval("IS_TRANSPORT_CLAIM") %>' /></ItemTemplate><EditItemTemplate><asp:CheckBox ID="chkIsTransportClaim" runat="server" /></EditItemTemplate></asp:TemplateField>
