@@ -44,6 +44,10 @@ app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_Lorrere
   012_LorrerexSolutionCasualLabourWeb=CasualLabour
 # eClaim reads its claim templates at Server.MapPath("") + "/../XML", and mono maps "" to the application root.
 ln -sfn eSolution/eClaim.New/XML "$RUN/www/XML"
+# Its pages sit in eClaim.New/ itself, so the folders they read at "../<folder>" (quick setup list, claim settings, report
+# templates) are linked beside it, and its upload folder (Doc) made there.
+ln -sfn eClaim.New/QuickSetup "$RUN/www/eSolution/QuickSetup"; ln -sfn eClaim.New/Settings "$RUN/www/eSolution/Settings"
+mkdir -p "$RUN/www/eSolution/Report" "$RUN/www/eSolution/Doc"; ln -sfn ../eClaim.New/Report/Template "$RUN/www/eSolution/Report/Template"
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).

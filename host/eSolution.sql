@@ -225,3 +225,11 @@ INSERT INTO CLM_APP_APPROVER (APPROVER_CODE, EMP_NO, EMAIL_ALERT, IS_STANDIN, ED
 -- Home-to-office mileage per employee (as Solution's); the employees are not terminated (TERMINATION_STATUS F), which the mileage list asks.
 CREATE TABLE CLM_MILEAGE (EMP_NO CHAR(50) PRIMARY KEY, MILEAGE NUMERIC);
 UPDATE EMPLOYEE SET TERMINATION_STATUS = 'F';
+-- Quick Setup keeps the standard claim a code was installed from and its GST and sub-claim choices on CODE; the standard
+-- claim forms it installs carry the GST amount and the mileage amount (CURRENCY3, which the claim checks read with CURRENCY2).
+ALTER TABLE CODE ADD COLUMN INSTALL_KEY CHAR(20);
+ALTER TABLE CODE ADD COLUMN WITHGST LOGICAL;
+ALTER TABLE CODE ADD COLUMN WITHSUBCLAIM LOGICAL;
+ALTER TABLE MEDICAL ADD COLUMN GST_AMOUNT DOUBLE;
+ALTER TABLE MEDICAL ADD COLUMN CURRENCY2 DOUBLE;
+ALTER TABLE MEDICAL ADD COLUMN CURRENCY3 DOUBLE;

@@ -13,6 +13,7 @@
 <asp:TemplateField HeaderText="Approval Flow"><ItemTemplate><asp:Label ID="lblApprovalFlow" runat="server" Text='<%# Eval("FLOW_GROUP") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlFlowGroup" runat="server" DataSource='<%# DtFlowGroup %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Method"><ItemTemplate><asp:Label ID="lblMethod" runat="server" Text='<%# Eval("METHOD") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlMethod" runat="server" DataSource='<%# DtMethod %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Process Method"><ItemTemplate><asp:Label ID="lblProcessMethod" runat="server" Text='<%# Eval("PROCESS_METHOD") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlProcessMethod" runat="server" DataSource='<%# DtProcessMethod %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
+<asp:HyperLinkField HeaderText="Additional Setting" Text="Setting" DataNavigateUrlFields="CODE" DataNavigateUrlFormatString="AddClaimSetting.aspx?qryCode={0}" />
 </Columns></asp:GridView>
 <lx:TSButton ID="btnExport" runat="server" OnClick="btnExport_Click" />
 <lx:TSButton ID="btnDeleteSetting" runat="server" OnClick="btnDeleteSetting_Click" />
