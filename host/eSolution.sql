@@ -255,3 +255,5 @@ INSERT INTO EMP_BNK (EMP_CODE, BANK_ID, BANK_NAME, BANK_AC_NO, BENEFICIARY, DESC
  ('E002', '7171', 'Demo Bank', '9007654321', 'Demo Supervisor', 'DEMOSGSG', 'Demo Bank', '1 Bank Street', 'Singapore', 'SG');
 -- The company's debit accounts for each payment type and currency.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'clm_sgd_giro', '0019990001', ''), ('eClaim', 'clm_inr_giro', '0019990002', ''), ('eClaim', 'clm_usd_eft', '0019990003', '');
+-- Countries (CTY) for per-diem rates and travel destinations.
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CTY', 'SG', 'Singapore'), ('CTY', 'MY', 'Malaysia');
