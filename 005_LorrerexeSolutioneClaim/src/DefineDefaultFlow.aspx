@@ -8,11 +8,11 @@
 <div id="divTop" runat="server"></div>
 <lx:TSButton ID="btnProcessApproval" runat="server" />
 <lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" />
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="FLOW_GROUP_DESC" DataValueField="FLOW_GROUP" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
 <asp:Button ID="btnNewFlowGroup" runat="server" OnClick="btnNewFlowGroup_Click" />
 <asp:Button ID="btnEditNewFlowGroup" runat="server" OnClick="btnEditNewFlowGroup_Click" />
 <asp:Button ID="btnDeleteFlow" runat="server" OnClick="btnDeleteFlow_Click" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="QUERY_DESC" DataValueField="QUERY_CODE" />
+<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
 <asp:Button ID="btnNewQuery" runat="server" OnClick="btnNewQuery_Click" />
 <asp:Button ID="btnEditNewQuery" runat="server" OnClick="btnEditNewQuery_Click" />
 <asp:Button ID="btnDeleteQuery" runat="server" OnClick="btnDeleteQuery_Click" />

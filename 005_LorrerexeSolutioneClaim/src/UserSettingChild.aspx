@@ -8,8 +8,8 @@
 <div id="divTop" runat="server"></div>
 <asp:Label ID="lblEmp" runat="server" />
 <asp:Button ID="btnRemove" runat="server" OnClick="btnRemove_OnClick" Text="Remove" />
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="FLOW_GROUP_DESC" DataValueField="FLOW_GROUP" AutoPostBack="true" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="QUERY_DESC" DataValueField="QUERY_CODE" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" AutoPostBack="true" />
+<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" AutoPostBack="true" />
 <asp:Panel ID="pnlData" runat="server" />
 <lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" Text="Save" />
 </form>

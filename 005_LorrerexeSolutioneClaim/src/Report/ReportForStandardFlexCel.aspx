@@ -56,9 +56,9 @@
 <table><tr id="trTravelType" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlTravelType" runat="server" />
 <table><tr id="trFlowGroup" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="FLOW_GROUP_DESC" DataValueField="FLOW_GROUP" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
 <table><tr id="trFlowQuery" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowQuery" runat="server" DataTextField="QUERY_DESC" DataValueField="QUERY_CODE" />
+<asp:DropDownList ID="ddlFlowQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
 <table><tr id="trStatus" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <table><tr id="trCat" runat="server"><td></td></tr></table>
