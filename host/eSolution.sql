@@ -257,3 +257,8 @@ INSERT INTO EMP_BNK (EMP_CODE, BANK_ID, BANK_NAME, BANK_AC_NO, BENEFICIARY, DESC
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'clm_sgd_giro', '0019990001', ''), ('eClaim', 'clm_inr_giro', '0019990002', ''), ('eClaim', 'clm_usd_eft', '0019990003', '');
 -- Countries (CTY) for per-diem rates and travel destinations.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CTY', 'SG', 'Singapore'), ('CTY', 'MY', 'Malaysia');
+-- eClaim's setup features the admin menu offers only when on (009 CheckMenu): quick setup, per-diem, e-mail CC groups, GL setup and
+-- employee yearly entitlement; GEN is the flexi-points claim (evrato_flexi_claim_code) whose yearly entitlement, bonus and
+-- carry-forward (Carry Forward Entitlement reads the flexi code's CURRENT from MEDENT) make up its limit.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'quicksetup', '1', ''), ('eClaim', 'enable_per_diem', '1', ''), ('eClaim', 'email_cc', '1', ''),
+ ('eClaim', 'claim_gl', '1', ''), ('eClaim', 'emp_yearly_entitlement', '1', ''), ('eClaim', 'evrato_flexi_claim_code', 'GEN', '');
