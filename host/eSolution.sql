@@ -262,3 +262,5 @@ INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CTY', 'SG', 'Singapore'), ('C
 -- carry-forward (Carry Forward Entitlement reads the flexi code's CURRENT from MEDENT) make up its limit.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'quicksetup', '1', ''), ('eClaim', 'enable_per_diem', '1', ''), ('eClaim', 'email_cc', '1', ''),
  ('eClaim', 'claim_gl', '1', ''), ('eClaim', 'emp_yearly_entitlement', '1', ''), ('eClaim', 'evrato_flexi_claim_code', 'GEN', '');
+-- A claim line's processing state, which Claim Import writes.
+ALTER TABLE MEDICAL ADD COLUMN PROCESS_STATE CHAR(20);

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Data.OleDb;
+using System.IO;
+using NPOI.SS.UserModel;
 
 namespace Lorrerex.eSolution.eClaim.Core
 {
@@ -31,46 +33,42 @@ namespace Lorrerex.eSolution.eClaim.Core
         public static DataSet GetDataSet(string extension,string dataSource, ref string errorMsg)
         {
             var importDataSet = new DataSet();
-            string sConnectionString = GetConnectionString(extension, dataSource);
-            OleDbConnection objOleDbConnection = null;
             try
             {
-                objOleDbConnection = new OleDbConnection(sConnectionString);
-                objOleDbConnection.Open();
-                DataTable dtSchema = objOleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
-
-                if (dtSchema != null)
+                // Mono has no OLE DB Excel provider (Jet/ACE, GetConnectionString): the workbook is read through NPOI,
+                // each sheet a table named after it and its first row the column names, as HDR=YES gives them; the
+                // cells come as text (dates as yyyy-MM-dd), which is how the import reads them.
+                IWorkbook workbook;
+                using (var stream = File.OpenRead(dataSource)) workbook = WorkbookFactory.Create(stream);
+                for (int i = 0; i < workbook.NumberOfSheets; i++)
                 {
-                    if (dtSchema.Rows.Count > 0)
+                    ISheet sheet = workbook.GetSheetAt(i);
+                    var newDataTable = new DataTable(sheet.SheetName.Replace("$", "").Replace("'", ""));
+                    IRow header = sheet.GetRow(sheet.FirstRowNum);
+                    for (int c = 0; header != null && c < header.LastCellNum; c++)
+                        newDataTable.Columns.Add(header.GetCell(c) == null ? "F" + (c + 1) : header.GetCell(c).ToString().Trim(), typeof(string));
+                    for (int r = sheet.FirstRowNum + 1; header != null && r <= sheet.LastRowNum; r++)
                     {
-                        for (int i = 0; i < dtSchema.Rows.Count; i++)
+                        IRow row = sheet.GetRow(r);
+                        if (row == null) continue;
+                        DataRow dr = newDataTable.NewRow();
+                        for (int c = 0; c < newDataTable.Columns.Count; c++)
                         {
-                            string sTableName = dtSchema.Rows[i]["TABLE_NAME"].ToString().Trim();
-                            var newDataTable = new DataTable(sTableName.Replace("$", "").Replace("'", ""));
-                            // Brackets allow sheet names with spaces; the raw schema name is kept
-                            // as the query target.
-                            var objOleDbDataAdapter = new OleDbDataAdapter("SELECT * FROM [" + sTableName + "]", objOleDbConnection);
-                            objOleDbDataAdapter.Fill(newDataTable);
-                            importDataSet.Tables.Add(newDataTable);
+                            ICell cell = row.GetCell(c);
+                            CellType type = cell == null ? CellType.Blank : (cell.CellType == CellType.Formula ? cell.CachedFormulaResultType : cell.CellType);
+                            if (type == CellType.Numeric) dr[c] = DateUtil.IsCellDateFormatted(cell) ? cell.DateCellValue.Value.ToString("yyyy-MM-dd") : cell.NumericCellValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                            else if (type == CellType.Boolean) dr[c] = cell.BooleanCellValue.ToString();
+                            else if (type == CellType.String) dr[c] = cell.StringCellValue;
                         }
+                        newDataTable.Rows.Add(dr);
                     }
-                }
-                else
-                {
-                    return null;
+                    importDataSet.Tables.Add(newDataTable);
                 }
             }
             catch (Exception err)
             {
                 errorMsg = err.Message;
                 return null;
-            }
-            finally
-            {
-                // The connection is closed on every path, including the early null returns.
-                if (objOleDbConnection != null)
-                    if (objOleDbConnection.State == ConnectionState.Open)
-                        objOleDbConnection.Close();
             }
             return importDataSet;
         }
