@@ -264,3 +264,7 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'quicksetu
  ('eClaim', 'claim_gl', '1', ''), ('eClaim', 'emp_yearly_entitlement', '1', ''), ('eClaim', 'evrato_flexi_claim_code', 'GEN', '');
 -- A claim line's processing state, which Claim Import writes.
 ALTER TABLE MEDICAL ADD COLUMN PROCESS_STATE CHAR(20);
+-- The cost centre a claim is charged to, and its payroll cycle and transfer flag (the claim reports read them).
+ALTER TABLE MEDICAL ADD COLUMN COST_CENTRE CHAR(50);
+ALTER TABLE MEDICAL ADD COLUMN CYCLE CHAR(5);
+ALTER TABLE MEDICAL ADD COLUMN TRANSFER_TO_PAYROLL LOGICAL;

@@ -31,7 +31,7 @@
 <asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" />
 <uc:MultiSelectDropDownList ID="ucSubClaim" runat="server" />
 <table><tr><td id="tdBaseOnDate" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlDate" runat="server" />
+<asp:DropDownList ID="ddlDate" runat="server"><asp:ListItem Text="Receipt Date" Value="MEDICAL_DATE" /><asp:ListItem Text="Apply Date" Value="APPLY_DATE" /><asp:ListItem Text="Approved Date" Value="APPROVED_DATE" /></asp:DropDownList>
 <table><tr id="trCurrentMonth" runat="server"><td></td></tr></table>
 <asp:RadioButton ID="rdbCurrentMonth" runat="server" />
 <table><tr id="trCurrentPrevMth" runat="server"><td></td></tr></table>
@@ -62,9 +62,9 @@
 <table><tr id="trStatus" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <table><tr id="trCat" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlReportCat" runat="server" />
-<asp:DropDownList ID="ddlRptFormat" runat="server" />
-<asp:DropDownList ID="ddlSortBy" runat="server" />
+<asp:DropDownList ID="ddlReportCat" runat="server"><asp:ListItem Text="Summary" Value="Summary" /><asp:ListItem Text="Detail" Value="Detail" /></asp:DropDownList>
+<asp:DropDownList ID="ddlRptFormat" runat="server"><asp:ListItem Text="Excel" Value="1" /><asp:ListItem Text="PDF" Value="2" /></asp:DropDownList>
+<asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Text="Employee No" Value="EMP_NO" /><asp:ListItem Text="Employee Name" Value="EMP_NAME" /></asp:DropDownList>
 <lx:TSButton ID="btnPreviewReport" runat="server" OnClick="btnView_Click" Text="Preview" />
 </form>
 </body>
