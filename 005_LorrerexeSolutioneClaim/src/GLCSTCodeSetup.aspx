@@ -7,8 +7,12 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvCstCode" runat="server" OnRowCancelingEdit="gvCstCode_RowCancelingEdit" OnRowDataBound="gvCstCode_RowDataBound" OnRowEditing="gvCstCode_RowEditing" OnRowUpdating="gvCstCode_RowUpdating" />
-<uc:Pager ID="custPager" runat="server" />
+<asp:GridView ID="gvCstCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE" OnRowCancelingEdit="gvCstCode_RowCancelingEdit" OnRowDataBound="gvCstCode_RowDataBound" OnRowEditing="gvCstCode_RowEditing" OnRowUpdating="gvCstCode_RowUpdating"><Columns>
+<asp:CommandField ShowEditButton="true" />
+<asp:TemplateField HeaderText="Cost Centre"><ItemTemplate><asp:Label ID="lblCstCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Map Code"><ItemTemplate><asp:Label ID="lblCode" runat="server" Text='<%# Eval("MAPCODE") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtCode" runat="server" Text='<%# Eval("MAPCODE") %>' /></EditItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
+<uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 </form>
 </body>
 </html>
