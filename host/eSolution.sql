@@ -270,3 +270,8 @@ ALTER TABLE MEDICAL ADD COLUMN CYCLE CHAR(5);
 ALTER TABLE MEDICAL ADD COLUMN TRANSFER_TO_PAYROLL LOGICAL;
 -- Two cost centres (CST) the GL cost-centre setup maps and the GL interface reads.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CST', 'CC100', 'Head Office'), ('CST', 'CC200', 'Operations');
+-- A claim line's serial number and its three attachment files of the older attachment layout (Migrate zips them).
+ALTER TABLE MEDICAL ADD COLUMN DATE_SERIALNUM INTEGER;
+ALTER TABLE MEDICAL ADD COLUMN FILE1 CHAR(254);
+ALTER TABLE MEDICAL ADD COLUMN FILE2 CHAR(254);
+ALTER TABLE MEDICAL ADD COLUMN FILE3 CHAR(254);

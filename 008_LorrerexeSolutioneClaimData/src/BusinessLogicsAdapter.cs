@@ -319,7 +319,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             Dictionary<string, object> dict = new Dictionary<string, object>();
             dict.Add("ATTACH", attachment);
-            string sql = @"UPDATE EMPLEAVE SET " + fieldName + " = " + dbConn.ParamSyntax + "ATTACH" +
+            string sql = @"UPDATE MEDICAL SET " + fieldName + " = " + dbConn.ParamSyntax + "ATTACH" +
                 " " + @" WHERE DATE_SERIALNUM = " + id + ";";
 
             bool success = dbConn.ExecuteNonQuery(sql, false, dict);
