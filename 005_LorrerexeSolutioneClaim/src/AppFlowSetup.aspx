@@ -11,7 +11,7 @@
 <div id="accordionCategory" runat="server"></div>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label1" runat="server" />
-<asp:DropDownList ID="ddlCriteria1" runat="server" OnSelectedIndexChanged="ddlCriteria1_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlCriteria1" runat="server" OnSelectedIndexChanged="ddlCriteria1_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Text="" Value="" /><asp:ListItem Text="None" Value="NONE" /><asp:ListItem Text="Cost Centre" Value="CST" /><asp:ListItem Text="Department" Value="DEP" /><asp:ListItem Text="Section" Value="SEC" /></asp:DropDownList>
 <asp:Panel ID="pnlStep1" runat="server" />
 <asp:GridView ID="gvCriteria1" runat="server" OnRowDataBound="gvCriteria1_RowDataBound" />
 <div id="accordion" runat="server"></div>
