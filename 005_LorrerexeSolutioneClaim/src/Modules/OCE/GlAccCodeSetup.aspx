@@ -6,8 +6,16 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvGlAccCode" runat="server" OnRowCancelingEdit="gvGlAccCode_RowCancelingEdit" OnRowDataBound="gvGlAccCode_RowDataBound" OnRowDeleting="gvGlAccCode_RowDeleting" OnRowEditing="gvGlAccCode_RowEditing" OnRowUpdating="gvGlAccCode_RowUpdating" />
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<asp:GridView ID="gvGlAccCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,MAPCLAIM,N1CLAIM" OnRowCancelingEdit="gvGlAccCode_RowCancelingEdit" OnRowDataBound="gvGlAccCode_RowDataBound" OnRowDeleting="gvGlAccCode_RowDeleting" OnRowEditing="gvGlAccCode_RowEditing" OnRowUpdating="gvGlAccCode_RowUpdating"><Columns>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Claim Type"><ItemTemplate><asp:Label ID="lblClaimType" runat="server" Text='<%# Eval("MAPCLAIM") %>' /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlClaimType" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlClaimType_SelectedIndexChanged" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Sub Claim"><ItemTemplate><asp:Label ID="lblSubClaim" runat="server" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlSubClaim" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Account Code"><ItemTemplate><asp:Label ID="lblAccountCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtAccountCode" runat="server" Text='<%# Eval("CODE") %>' /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Account Description"><ItemTemplate><asp:Label ID="lblAccountDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtAccountDesc" runat="server" Text='<%# Eval("DESC") %>' /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Project Code"><ItemTemplate><asp:Label ID="lblProjectCode" runat="server" Text='<%# Eval("FLOW_GROUP") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtProjectCode" runat="server" Text='<%# Eval("FLOW_GROUP") %>' /></EditItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
+<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </form>
 </body>
 </html>
