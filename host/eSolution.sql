@@ -278,3 +278,5 @@ ALTER TABLE MEDICAL ADD COLUMN FILE3 CHAR(254);
 -- The GL company (gl_company_code) whose internal orders GL Internal Order Setup keeps as CODE rows of that category, with their cost centre (CODE.DEPARTMENT).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'gl_company_code', 'DEMO', '');
 ALTER TABLE CODE ADD COLUMN DEPARTMENT CHAR(50);
+-- The company as a code (COM), which the company lists (intercompany accounts, budget check, bank file, reports) offer.
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('COM', 'DEMO', 'Demo Company');
