@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Additional Entitlement Setup" EnableViewState="false" />
 <div id="DivTop" runat="server">
 <asp:Label ID="lblBenSch" runat="server" />
 <asp:Label ID="lblClmCode" runat="server" />

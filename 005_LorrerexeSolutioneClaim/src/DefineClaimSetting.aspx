@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Claim Setting" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvClaimSetting" runat="server" OnRowDataBound="gvClaimSetting_RowDataBound" OnRowDeleting="gvClaimSetting_RowDeleting" OnRowUpdating="gvClaimSetting_RowUpdating" OnRowCancelingEdit="gvClaimSetting_RowCancelingEdit" OnRowEditing="gvClaimSetting_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID,CODE"><Columns>
 <asp:CommandField ShowEditButton="true" />

@@ -5,7 +5,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Cost Centre" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvCstCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE" OnRowCancelingEdit="gvCstCode_RowCancelingEdit" OnRowDataBound="gvCstCode_RowDataBound" OnRowEditing="gvCstCode_RowEditing" OnRowUpdating="gvCstCode_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />

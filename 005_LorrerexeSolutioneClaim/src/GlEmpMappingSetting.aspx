@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Employee Mapping" EnableViewState="false" />
 <asp:Button ID="btnCreateAll" runat="server" OnClick="btnCreateAll_OnClick" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

@@ -5,7 +5,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="User Setting" EnableViewState="false" />
 <div id="divTop" runat="server">
 <asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" />

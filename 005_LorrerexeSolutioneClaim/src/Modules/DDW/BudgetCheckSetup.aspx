@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Budget Check" EnableViewState="false" />
 <div id="divTop" runat="server"></div>
 <asp:GridView ID="gvCompanyCurrency" runat="server" OnRowEditing="gvCompanyCurrency_RowEditing" OnRowDataBound="gvCompanyCurrency_RowDataBound" OnRowCancelingEdit="gvCompanyCurrency_RowCancelingEdit" OnRowUpdating="gvCompanyCurrency_RowUpdating" OnRowDeleting="gvCompanyCurrency_RowDeleting" AutoGenerateColumns="false" DataKeyNames="Id"><Columns>
 <asp:CommandField ShowEditButton="true" />

@@ -5,7 +5,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Debit/Credit GL Account Code" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvGlAccCode" runat="server" OnRowDataBound="gvGlAccCode_RowDataBound" OnRowDeleting="gvGlAccCode_RowDeleting" OnRowUpdating="gvGlAccCode_RowUpdating" OnRowCommand="gvGlAccCode_RowCommand" OnRowCancelingEdit="gvGlAccCode_RowCancelingEdit" OnRowEditing="gvGlAccCode_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />

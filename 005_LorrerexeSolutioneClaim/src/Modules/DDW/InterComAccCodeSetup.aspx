@@ -5,7 +5,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Inter Company Account Code" EnableViewState="false" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvAcctCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowCancelingEdit="gvAcctCode_RowCancelingEdit" OnRowDataBound="gvAcctCode_RowDataBound" OnRowDeleting="gvAcctCode_RowDeleting" OnRowEditing="gvAcctCode_RowEditing" OnRowUpdating="gvAcctCode_RowUpdating"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>

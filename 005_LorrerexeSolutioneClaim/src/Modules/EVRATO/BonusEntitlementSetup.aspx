@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Bonus Entitlement" EnableViewState="false" />
 <div id="DivTop" runat="server"></div>
 <asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting" OnRowEditing="gvEntitlement_RowEditing" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:CommandField ShowEditButton="true" />
