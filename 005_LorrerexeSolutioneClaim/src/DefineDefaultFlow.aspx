@@ -6,29 +6,35 @@
 <form id="Form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Define Default Flow" />
 <div id="divTop" runat="server"></div>
-<lx:TSButton ID="btnProcessApproval" runat="server" />
-<lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" />
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
-<asp:Button ID="btnNewFlowGroup" runat="server" OnClick="btnNewFlowGroup_Click" />
-<asp:Button ID="btnEditNewFlowGroup" runat="server" OnClick="btnEditNewFlowGroup_Click" />
-<asp:Button ID="btnDeleteFlow" runat="server" OnClick="btnDeleteFlow_Click" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
-<asp:Button ID="btnNewQuery" runat="server" OnClick="btnNewQuery_Click" />
-<asp:Button ID="btnEditNewQuery" runat="server" OnClick="btnEditNewQuery_Click" />
-<asp:Button ID="btnDeleteQuery" runat="server" OnClick="btnDeleteQuery_Click" />
-<asp:DataGrid ID="dgFlowGrid" runat="server" OnEdit="dgFlowGrid_Edit" OnDelete="dgFlowGrid_Delete" OnCancel="dgFlowGrid_Cancel" OnUpdate="dgFlowGrid_Update" OnItemDataBound="dgFlowGrid_ItemDataBound" />
-<asp:Button ID="btnFlowAddRow" runat="server" OnClick="btnFlowAddRow_Click" />
-<asp:DataGrid ID="dgQueryGrid" runat="server" OnEdit="dgQueryGrid_Edit" OnDelete="dgQueryGrid_Delete" OnCancel="dgQueryGrid_Cancel" OnUpdate="dgQueryGrid_Update" OnItemDataBound="dgQueryGrid_ItemDataBound" />
-<asp:Button ID="btnQueryAddRow" runat="server" OnClick="btnQueryAddRow_Click" />
+<lx:TSButton ID="btnProcessApproval" runat="server" Text="Process Approval" />
+<lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" Text="Clear Existing Flow" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" AutoPostBack="true" />
+<asp:Button ID="btnNewFlowGroup" runat="server" OnClick="btnNewFlowGroup_Click" Text="New" />
+<asp:Button ID="btnEditNewFlowGroup" runat="server" OnClick="btnEditNewFlowGroup_Click" Text="Edit" />
+<asp:Button ID="btnDeleteFlow" runat="server" OnClick="btnDeleteFlow_Click" Text="Delete" />
+<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" AutoPostBack="true" />
+<asp:Button ID="btnNewQuery" runat="server" OnClick="btnNewQuery_Click" Text="New" />
+<asp:Button ID="btnEditNewQuery" runat="server" OnClick="btnEditNewQuery_Click" Text="Edit" />
+<asp:Button ID="btnDeleteQuery" runat="server" OnClick="btnDeleteQuery_Click" Text="Delete" />
+<asp:DataGrid ID="dgFlowGrid" runat="server" AutoGenerateColumns="false" OnEditCommand="dgFlowGrid_Edit" OnDeleteCommand="dgFlowGrid_Delete" OnCancelCommand="dgFlowGrid_Cancel" OnUpdateCommand="dgFlowGrid_Update" OnItemDataBound="dgFlowGrid_ItemDataBound"><Columns>
+<asp:EditCommandColumn EditText="Edit" UpdateText="Update" CancelText="Cancel" />
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns></asp:DataGrid>
+<asp:Button ID="btnFlowAddRow" runat="server" OnClick="btnFlowAddRow_Click" Text="Add Row" />
+<asp:DataGrid ID="dgQueryGrid" runat="server" AutoGenerateColumns="false" OnEditCommand="dgQueryGrid_Edit" OnDeleteCommand="dgQueryGrid_Delete" OnCancelCommand="dgQueryGrid_Cancel" OnUpdateCommand="dgQueryGrid_Update" OnItemDataBound="dgQueryGrid_ItemDataBound"><Columns>
+<asp:EditCommandColumn EditText="Edit" UpdateText="Update" CancelText="Cancel" />
+<asp:ButtonColumn CommandName="Delete" Text="Delete" />
+</Columns></asp:DataGrid>
+<asp:Button ID="btnQueryAddRow" runat="server" OnClick="btnQueryAddRow_Click" Text="Add Row" />
 <div id="divBottom" runat="server"></div>
 <asp:Literal ID="litText" runat="server" />
 <asp:TextBox ID="txtCode" runat="server" />
 <asp:TextBox ID="txtDesc" runat="server" />
-<asp:Button ID="btnSaveCode" runat="server" OnClick="btnSaveCode_Click" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<asp:Button ID="btnSaveCode" runat="server" OnClick="btnSaveCode_Click" Text="Save" />
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" Text="Cancel" />
 <asp:CheckBox ID="cbProcessExisting" runat="server" />
 <asp:Label ID="lbl" runat="server" />
-<asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+<asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" Text="Confirm" />
 </form>
 </body>
 </html>
