@@ -1,0 +1,64 @@
+using System;
+using System.Data;
+using System.IO;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.eClaim.Data;
+using NPOI.HSSF.UserModel;
+using Xunit;
+
+namespace Lorrerex.Tests.eClaim
+{
+    /// <summary>eClaim's administration jobs over the shipped schema: Claim Import's workbook and Migrate's attachments.</summary>
+    public class SetupTests : IDisposable
+    {
+        readonly eCrew.ESolutionDb db = new eCrew.ESolutionDb("E002");
+        readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
+
+        public void Dispose()
+        {
+            db.Dispose();
+            if (File.Exists(file)) File.Delete(file);
+        }
+
+        [Fact]
+        public void ClaimImportReadsEachSheetUnderItsHeaderRow()
+        {
+            var book = new HSSFWorkbook();
+            var sheet = book.CreateSheet("GEN");
+            var header = sheet.CreateRow(0);
+            header.CreateCell(0).SetCellValue("MEDICAL_DATE");
+            header.CreateCell(1).SetCellValue("CURRENCY1");
+            var row = sheet.CreateRow(1);
+            var date = row.CreateCell(0);
+            date.SetCellValue(new DateTime(2026, 12, 5));
+            date.CellStyle = book.CreateCellStyle();
+            date.CellStyle.DataFormat = HSSFDataFormat.GetBuiltinFormat("m/d/yy");
+            row.CreateCell(1).SetCellValue(45.5);
+            using (var stream = File.Create(file)) book.Write(stream);
+
+            string error = string.Empty;
+            DataSet ds = ImportHelper.GetDataSet(".xls", file, ref error);
+            Assert.True(ds != null, error);
+            DataTable dt = ds.Tables["GEN"];
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("2026-12-05", dt.Rows[0]["MEDICAL_DATE"]);
+            Assert.Equal("45.5", dt.Rows[0]["CURRENCY1"]);
+        }
+
+        [Fact]
+        public void MigrateWritesTheZippedNameToTheClaimItRead()
+        {
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, DATE_SERIALNUM, FILE1) values ('R9', 'E001', 'GEN', 9, 'receipt.jpg')"), conn.ErrMsg);
+            var adapter = new BusinessLogicsAdapter();
+            Assert.Equal(1, adapter.GetAttachmentData(ref conn).Rows.Count);
+
+            Assert.True(adapter.UpdateZipAttachFile(ref conn, "receipt", 9, 1), adapter.ErrMsg);
+            var dt = new DataTable();
+            Assert.True(conn.OpenTable("select FILE1 from MEDICAL where REC_ID = 'R9'", ref dt), conn.ErrMsg);
+            Assert.Equal("receipt", dt.Rows[0][0].ToString().Trim());
+            conn.CloseConnection();
+        }
+    }
+}
