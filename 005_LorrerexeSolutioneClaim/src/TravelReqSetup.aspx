@@ -15,8 +15,14 @@
 <asp:Button ID="btnSaveTravelReq" runat="server" OnClick="btnSaveTravelReq_Click" />
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label2" runat="server" />
-<asp:GridView ID="gvRequestItem" runat="server" OnRowDataBound="gvRequestItem_RowDataBound" OnRowCancelingEdit="gvRequestItem_RowCancelingEdit" OnRowEditing="gvRequestItem_RowEditing" OnRowUpdating="gvRequestItem_RowUpdating" OnRowDeleting="gvRequestItem_RowDeleting" />
-<asp:Button ID="btn" runat="server" />
+<asp:GridView ID="gvRequestItem" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvRequestItem_RowDataBound" OnRowCancelingEdit="gvRequestItem_RowCancelingEdit" OnRowEditing="gvRequestItem_RowEditing" OnRowUpdating="gvRequestItem_RowUpdating" OnRowDeleting="gvRequestItem_RowDeleting"><Columns>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Expenses"><ItemTemplate><asp:Label ID="lblExpenses" runat="server" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlExpenses" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Ordering"><ItemTemplate><asp:Label ID="lblOrdering" runat="server" Text='<%# Eval("ORDERING") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtOrdering" runat="server" Text='<%# Eval("ORDERING") %>' /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Predefined"><ItemTemplate><asp:Label ID="lblPredefined" runat="server" /></ItemTemplate><EditItemTemplate> <asp:CheckBox ID="chkPredefined" runat="server" Checked='<%# Convert.ToString(Eval("PREDEFINED")) == "True" || Convert.ToString(Eval("PREDEFINED")) == "1" %>' /></EditItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
+<asp:Button ID="btn" runat="server" OnClick="btnAddRequestItem_Click" Text="Add" />
 <asp:UpdatePanel ID="UpdatePanelExp" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:TextBox ID="txtExpCode" runat="server" />
 <asp:TextBox ID="txtExpDesc" runat="server" />
@@ -26,8 +32,14 @@
 <asp:Button ID="btnSaveTravelExp" runat="server" OnClick="btnSaveTravelExp_Click" />
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label1" runat="server" />
-<asp:GridView ID="gvExpenses" runat="server" OnRowDataBound="gvExpenses_RowDataBound" OnRowCancelingEdit="gvExpenses_RowCancelingEdit" OnRowEditing="gvExpenses_RowEditing" OnRowUpdating="gvExpenses_RowUpdating" OnRowDeleting="gvExpenses_RowDeleting" />
-<asp:Button ID="btnAddExp" runat="server" OnClick="btnAddExp_Click" />
+<asp:GridView ID="gvExpenses" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvExpenses_RowDataBound" OnRowCancelingEdit="gvExpenses_RowCancelingEdit" OnRowEditing="gvExpenses_RowEditing" OnRowUpdating="gvExpenses_RowUpdating" OnRowDeleting="gvExpenses_RowDeleting"><Columns>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Expenses"><ItemTemplate><asp:Label ID="lblExpenses" runat="server" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlExpenses" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Ordering"><ItemTemplate><asp:Label ID="lblOrdering" runat="server" Text='<%# Eval("ORDERING") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtOrdering" runat="server" Text='<%# Eval("ORDERING") %>' /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Predefined"><ItemTemplate><asp:Label ID="lblPredefined" runat="server" /></ItemTemplate><EditItemTemplate> <asp:CheckBox ID="chkPredefined" runat="server" Checked='<%# Convert.ToString(Eval("PREDEFINED")) == "True" || Convert.ToString(Eval("PREDEFINED")) == "1" %>' /></EditItemTemplate></asp:TemplateField>
+</Columns></asp:GridView>
+<asp:Button ID="btnAddExp" runat="server" OnClick="btnAddExp_Click" Text="Add" />
 </form>
 </body>
 </html>
