@@ -11,27 +11,27 @@
 <asp:Panel ID="pnlReport" runat="server" />
 <asp:DropDownList ID="ddlRptType" runat="server" />
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucCompany" runat="server" />
 <table><tr id="trDepartment" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlDepartment" runat="server" />
+<asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucDepartment" runat="server" />
 <table><tr id="trCostCentre" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCostCentre" runat="server" />
+<asp:DropDownList ID="ddlCostCentre" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucCostCentre" runat="server" />
 <table><tr id="trSection" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlSection" runat="server" />
+<asp:DropDownList ID="ddlSection" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucSection" runat="server" />
-<asp:DropDownList ID="ddlEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucEmployee" runat="server" />
 <table><tr id="trClaimCode" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlClaimCode" runat="server" />
+<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucClaimCode" runat="server" />
 <table><tr id="trSubClaim" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlSubClaim" runat="server" />
+<asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" />
 <uc:MultiSelectDropDownList ID="ucSubClaim" runat="server" />
 <table><tr><td id="tdBaseOnDate" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlDate" runat="server" />
+<asp:DropDownList ID="ddlDate" runat="server"><asp:ListItem Text="Receipt Date" Value="MEDICAL_DATE" /><asp:ListItem Text="Apply Date" Value="APPLY_DATE" /><asp:ListItem Text="Approved Date" Value="APPROVED_DATE" /></asp:DropDownList>
 <table><tr id="trCurrentMonth" runat="server"><td></td></tr></table>
 <asp:RadioButton ID="rdbCurrentMonth" runat="server" />
 <table><tr id="trCurrentPrevMth" runat="server"><td></td></tr></table>
@@ -42,8 +42,8 @@
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <table><tr id="trPayrollPeriod" runat="server"><td></td></tr></table>
 <asp:RadioButton ID="rdbPayrollPeriod" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:DropDownList ID="ddlCycle" runat="server" />
+<asp:DropDownList ID="ddlPeriod" runat="server"><asp:ListItem>01</asp:ListItem><asp:ListItem>02</asp:ListItem><asp:ListItem>03</asp:ListItem><asp:ListItem>04</asp:ListItem><asp:ListItem>05</asp:ListItem><asp:ListItem>06</asp:ListItem><asp:ListItem>07</asp:ListItem><asp:ListItem>08</asp:ListItem><asp:ListItem>09</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
+<asp:DropDownList ID="ddlCycle" runat="server"><asp:ListItem>E</asp:ListItem><asp:ListItem>M</asp:ListItem><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem></asp:DropDownList>
 <asp:RadioButton ID="chkValrobexPendingReimbursed" runat="server" />
 <table><tr id="trGiroDate" runat="server"><td></td></tr></table>
 <lx:WebDateChooser ID="wdcGiroDate" runat="server" />
@@ -56,16 +56,16 @@
 <table><tr id="trTravelType" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlTravelType" runat="server" />
 <table><tr id="trFlowGroup" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowGroup" runat="server" />
+<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
 <table><tr id="trFlowQuery" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlFlowQuery" runat="server" />
+<asp:DropDownList ID="ddlFlowQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
 <table><tr id="trStatus" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <table><tr id="trCat" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlReportCat" runat="server" />
-<asp:DropDownList ID="ddlRptFormat" runat="server" />
-<asp:DropDownList ID="ddlSortBy" runat="server" />
-<lx:TSButton ID="btnPreviewReport" runat="server" />
+<asp:DropDownList ID="ddlReportCat" runat="server"><asp:ListItem Text="Summary" Value="Summary" /><asp:ListItem Text="Detail" Value="Detail" /></asp:DropDownList>
+<asp:DropDownList ID="ddlRptFormat" runat="server"><asp:ListItem Text="Excel" Value="1" /><asp:ListItem Text="PDF" Value="2" /></asp:DropDownList>
+<asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Text="Employee No" Value="EMP_NO" /><asp:ListItem Text="Employee Name" Value="EMP_NAME" /></asp:DropDownList>
+<lx:TSButton ID="btnPreviewReport" runat="server" OnClick="btnView_Click" Text="Preview" />
 </form>
 </body>
 </html>
