@@ -42,6 +42,13 @@ app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_Lor
   033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
 app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
   012_LorrerexSolutionCasualLabourWeb=CasualLabour
+# jQuery and jQuery UI from npm (host/package.json) under ~/js, where the pages and 052's dialogs link them.
+[ -d host/node_modules/jquery-ui ] || npm ci --prefix host --no-audit --no-fund
+js=$RUN/www/Solution/js; mkdir -p "$js/jquery-ui"
+cp host/node_modules/jquery/dist/jquery.min.js "$js/"
+cp host/node_modules/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
+cp -r host/node_modules/jquery-ui/dist/themes/base/jquery-ui.min.css host/node_modules/jquery-ui/dist/themes/base/images \
+  host/node_modules/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
