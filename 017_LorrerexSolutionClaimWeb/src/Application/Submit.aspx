@@ -7,6 +7,7 @@
 <html>
 <head runat="server">
     <title>Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -29,8 +30,10 @@
         <uc:DataSelect ID="dsSelfSelect" runat="server" />
         <div id="divMainFooter" runat="server"></div>
         <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
-        <asp:Button ID="btnSubmit" runat="server" Text="Submit" />
-        <c2:UiDialog ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+        <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnConfirm_Click" />
+        <%-- Submit opens the confirm dialog; its Confirm clicks btnConfirm, whose onclick (set by the page) posts it back. --%>
+        <c2:UiDialog ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" TriggerBy="#btnSubmit" Title="Submit Claim" HtmlContentFrom="#tplConfirm" DialogWidth="420" DialogHeight="200" />
+        <script type="text/html" id="tplConfirm">Click [Confirm] to proceed or [Cancel] to review claim.<p><input type="button" value="Confirm" onclick="document.getElementById('btnConfirm').click();" /> <input type="button" id="btnClose" value="Cancel" onclick="$CloseDialog('btnConfirm');" /></p></script>
         <asp:Panel ID="pnlFooterUserControl" runat="server" />
         <asp:Panel ID="pnlUserControl" runat="server" />
     </form>
