@@ -20,7 +20,7 @@
         <asp:Label ID="lblRole" runat="server" Text="Role" />
         <asp:DropDownList ID="ddlRole" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlRole_SelectedIndexChanged" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
-        <asp:Button ID="btnQuery" runat="server" Text="Query" />
+        <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
         <c1:CustomTextBox ID="txtFilter" runat="server" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,CLAIM_CODE,EMP_NAME,CLAIM_TYPE"

@@ -29,23 +29,25 @@
         <div id="divMainContent" runat="server"></div>
         <c0:ClaimDataGrid ID="DataGrid" runat="server" />
         <div id="divMainFooter" runat="server"></div>
-        <asp:Label ID="lblMessage" runat="server" />
+        <asp:Label ID="lblMessage" runat="server" Visible="false" />
         <asp:Button ID="btnAddRow" runat="server" Text="AddRow" OnClick="btnAddRow_Click" />
         <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
-        <asp:Button ID="btnResubmit" runat="server" Text="Resubmit" OnClick="btnResubmit_Click" />
-        <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
-        <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <asp:Button ID="btnResubmit" runat="server" Text="Resubmit" OnClick="btnResubmit_Click" Visible="false" />
+        <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" Visible="false" />
+        <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" Visible="false" />
         <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
         <c0:IconLegend ID="legend" runat="server" />
         <c0:WebUserControl1 ID="ucInfoLegend" runat="server" />
         <asp:Panel ID="pnlFooterUserControl" runat="server" />
         <asp:Panel ID="pnlUserControl" runat="server" />
         <c1:UiDialog ID="udReason" runat="server" />
-        <asp:TextBox ID="txtReason" runat="server" />
-        <asp:Button ID="btnSave" runat="server" Text="Save" />
+        <asp:TextBox ID="txtReason" runat="server" Visible="false" />
+        <asp:Button ID="btnSave" runat="server" Text="Save" Visible="false" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
-        <asp:TextBox ID="txtRejectReason" runat="server" />
-        <asp:Button ID="btnConfirmReject" runat="server" Text="ConfirmReject" OnClick="btnConfirmReject_Click" />
+        <%-- Reject asks for the reason here (PromptRejectReason); the page reads it from hidRejectReason. --%>
+        <div id="divRejectReason" style="display:none"><asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
+        <asp:Button ID="btnConfirmReject" runat="server" Text="Confirm Reject" OnClick="btnConfirmReject_Click" OnClientClick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value;" /></div>
+        <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
         <c1:UiDialog ID="udSmartSearch" runat="server" />
     </form>
 </body>

@@ -19,7 +19,7 @@
         <asp:Label ID="lblStatus" runat="server" Text="Status" />
         <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
-        <asp:Button ID="btnQuery" runat="server" Text="Query" />
+        <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
         <c1:CustomTextBox ID="txtFilter" runat="server" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,MEDICAL_CODE,EMP_NAME,CLAIM_TYPE,STATUS_CODE"
