@@ -6,6 +6,7 @@
 // Only the members the callers use.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Text.RegularExpressions;
@@ -177,13 +178,20 @@ namespace Advantage.Data.Provider
                 // Advantage reads an INTEGER column as a 32-bit number and a TIME column as a time of day.
                 for (int i = 0; i < r.FieldCount; i++) t.Columns.Add(t.Columns.Contains(r.GetName(i)) ? r.GetName(i) + i : r.GetName(i),
                     r.GetDataTypeName(i).ToUpperInvariant() == "INTEGER" ? typeof(int) : r.GetDataTypeName(i).ToUpperInvariant() == "TIME" ? typeof(TimeSpan) : r.GetFieldType(i));
-                object[] values = new object[r.FieldCount];
+                List<object[]> rows = new List<object[]>();
+                List<int> untyped = new List<int>();
+                for (int i = 0; i < r.FieldCount; i++) if (r.GetDataTypeName(i) == "") untyped.Add(i);
                 while (r.Read())
                 {
+                    object[] values = new object[r.FieldCount];
                     r.GetValues(values);
                     for (int i = 0; i < values.Length; i++) if (t.Columns[i].DataType == typeof(TimeSpan) && values[i] is DateTime) values[i] = ((DateTime)values[i]).TimeOfDay;
-                    t.Rows.Add(values);
+                    rows.Add(values);
                 }
+                // A column with no declared type (sum(X) and the like) is typed by SQLite from its first row; Advantage
+                // gives a sum of a money column as a decimal number, so one holding a fraction in any row reads as decimal.
+                foreach (int i in untyped) if (rows.Exists(v => v[i] is double)) t.Columns[i].DataType = typeof(decimal);
+                foreach (object[] values in rows) t.Rows.Add(values);
             }
             return new AdsDataReader(t, (behavior & CommandBehavior.CloseConnection) != 0 ? Connection : null);
         }

@@ -7,6 +7,7 @@
 <html>
 <head runat="server">
     <title>Approve Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -47,7 +48,9 @@
         <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
         <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
         <asp:TextBox ID="txtReason" runat="server" />
-        <c0:PopupPanel ID="popupPanel" runat="server" />
+        <%-- The Detail pop-up: its script places the cell's copy on CellLayer and the lines on popupPanel. --%>
+        <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
+        <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
         <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
         <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />

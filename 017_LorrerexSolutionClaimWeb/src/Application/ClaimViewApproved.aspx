@@ -7,6 +7,7 @@
 <html>
 <head runat="server">
     <title>View Approved Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -43,7 +44,9 @@
         </asp:GridView>
         <uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
         <c0:StatusLegend ID="legend" runat="server" />
-        <c0:PopupPanel ID="popupPanel" runat="server" />
+        <%-- The Detail pop-up: its script places the cell's copy on CellLayer and the lines on popupPanel. --%>
+        <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
+        <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
     </form>
 </body>
 </html>

@@ -693,11 +693,12 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
         public static string GetPopupClaimCardDetail(string qs)
         {
             var q = EncryptUtil.AesDecrypt(qs).Split(';');
+            // In the order the Detail link writes them (TRANS_NO, EMPCODE, CLAIM_APPROVED, STATUS, role).
             var transNo = q[0];
-            var role = q[1];
-            var empNo = q[2];
+            var empNo = q[1];
+            var approved = q[2];
             var status = q[3];
-            var approved = q[4];
+            var role = q[4];
 
             var qSignInToken = (SignInToken)HttpContext.Current.Session["SignInToken"];
             var qCredentialToken = new CredentialToken
