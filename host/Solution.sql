@@ -136,5 +136,7 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'A
 -- issue 26
 
 -- issue 27
+-- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
+INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('STD', 'Standard', 'BEN', 'HR');
 
 -- issue 28
