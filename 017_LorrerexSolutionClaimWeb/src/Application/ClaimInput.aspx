@@ -6,6 +6,7 @@
 <html>
 <head runat="server">
     <title>Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
