@@ -138,5 +138,11 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'A
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('STD', 'Standard', 'BEN', 'HR');
+-- Claim: the company and department codes of the shipped employees, which the claim report joins.
+INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('DEMO', 'Demo Company', 'COM', 'HR'), ('HR', 'Human Resources', 'DEP', 'HR');
+-- Claim: employees' family members, which the claim report looks dependants up in.
+CREATE TABLE FAMILY (BIRTH_DATE DATE, EMP_CODE CHAR(50), RELATIONSHIP CHAR(50), [NAME] CHAR(50), IC_PASSPORT_NUM CHAR(50), [YEAR] INTEGER, SERIAL_NUM CHAR(50), SEX CHAR(50));
+-- Claim: the claim report (Report's list, template Claim/Template/Report/Standard.xlsx).
+INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], TEMPLATE, SORT_NO, ACTIVE, [TYPE], FLOW, [NAMESPACE]) VALUES ('Claim', 'Standard', 'Claim Report', '', 'Standard.xlsx', 1, '1', 'report', 'claim', 'Lorrerex.Solution.Claim.Business');
 
 -- issue 28

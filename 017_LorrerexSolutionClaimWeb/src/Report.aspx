@@ -15,7 +15,7 @@
             <div id="trGrouping" runat="server"><uc:DataFilter ID="dfMapping" runat="server" /></div>
             <div id="trClaimCode" runat="server"><asp:Label ID="lblClaimCode" runat="server" Text="Claim" /> <c1:UiMultiSelect ID="ddlClaimCode" runat="server" /></div>
             <div id="trSubClaim" runat="server"><asp:Label ID="lblSubClaim" runat="server" Text="Sub Claim" /> <c1:UiMultiSelect ID="ddlSubClaim" runat="server" /></div>
-            <div id="trRange" runat="server"><asp:Label ID="lblRange" runat="server" Text="Range" /> <asp:DropDownList ID="ddlRange" runat="server" AutoPostBack="true" /></div>
+            <div id="trRange" runat="server"><asp:Label ID="lblRange" runat="server" Text="Range" /> <asp:DropDownList ID="ddlRange" runat="server" AutoPostBack="true"><asp:ListItem Value="MEDICAL_DATE" Text="Receipt Date" /><asp:ListItem Value="APPROVED_DATE" Text="Approved Date" /><asp:ListItem Value="START_DATE" Text="Start Date" /><asp:ListItem Value="END_DATE" Text="End Date" /></asp:DropDownList></div>
             <div id="trCurrentMonth" runat="server"><asp:RadioButton ID="rbtnCurrentMonth" runat="server" GroupName="Range" Text="Current Month" /></div>
             <div id="trCurrentPrevMonth" runat="server"><asp:RadioButton ID="rbtnCurrentPrevMonth" runat="server" GroupName="Range" Text="Current and Previous Month" /></div>
             <div id="trDateRange" runat="server"><asp:RadioButton ID="rbtnDateRange" runat="server" GroupName="Range" Text="Date" /> <c1:UiDatePicker ID="dpStartDate" runat="server" /> <asp:Label ID="lblDateTo" runat="server" Text="To" /> <c1:UiDatePicker ID="dpEndDate" runat="server" /></div>
@@ -26,7 +26,7 @@
             <div id="trDestination" runat="server"><asp:Label ID="lblDestination" runat="server" Text="Destination" /> <asp:DropDownList ID="ddlDestination" runat="server" /></div>
             <div id="trTravelType" runat="server"><asp:Label ID="lblTravelType" runat="server" Text="Travel Type" /> <asp:DropDownList ID="ddlTravelType" runat="server" /></div>
             <div id="trStatus" runat="server"><asp:Label ID="lblStatus" runat="server" Text="Status" /> <asp:DropDownList ID="ddlStatus" runat="server" /></div>
-            <div id="trReportFormat" runat="server"><asp:Label ID="lblReportFormat" runat="server" Text="Format" /> <asp:DropDownList ID="ddlReportFormat" runat="server" /></div>
+            <div id="trReportFormat" runat="server"><asp:Label ID="lblReportFormat" runat="server" Text="Format" /> <asp:DropDownList ID="ddlReportFormat" runat="server"><asp:ListItem Value="1" Text="Excel" /><asp:ListItem Value="2" Text="PDF" /></asp:DropDownList></div>
         </div>
         <asp:Button ID="btnPreview" runat="server" Text="Preview" OnClick="btnPreview_Click" />
         </div>
