@@ -144,5 +144,10 @@ INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('DEMO', 'Demo Company
 CREATE TABLE FAMILY (BIRTH_DATE DATE, EMP_CODE CHAR(50), RELATIONSHIP CHAR(50), [NAME] CHAR(50), IC_PASSPORT_NUM CHAR(50), [YEAR] INTEGER, SERIAL_NUM CHAR(50), SEX CHAR(50));
 -- Claim: the claim report (Report's list, template Claim/Template/Report/Standard.xlsx).
 INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], TEMPLATE, SORT_NO, ACTIVE, [TYPE], FLOW, [NAMESPACE]) VALUES ('Claim', 'Standard', 'Claim Report', '', 'Standard.xlsx', 1, '1', 'report', 'claim', 'Lorrerex.Solution.Claim.Business');
+-- Claim: the claim chart (Chart's list): claimed amounts by claim code from the date range, drawn as bars on a plain canvas.
+INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], SORT_NO, ACTIVE, [TYPE], FLOW, [NAMESPACE], CHART_TYPE, [SQL], CHART_HTML, CHART_SCRIPT) VALUES ('Claim', 'Chart', 'Claim Amount by Claim', '', 2, '1', 'chart', 'claim', 'Lorrerex.Solution.Claim.Business', 'bar',
+ 'select M.MEDICAL_CODE as ITEM, C.[DESC] as ITEM_NAME, ''AMOUNT'' as ELEMENT, ''Claim Amount'' as ELEMENT_NAME, sum(M.CLAIM_AMOUNT) as VALUE from MEDICAL M inner join CODE C on C.CODE = M.MEDICAL_CODE and C.CATEGORY = ''MED'' where M.STATUS is not null {and M.MEDICAL_CODE in (#CLAIM_CODE)} {and M.EMPCODE in (#EMP_NO)} {and M.MEDICAL_DATE >= ''#START_DATE''} {and M.MEDICAL_DATE <= ''#END_DATE''} group by M.MEDICAL_CODE, C.[DESC]',
+ '<canvas id="chart@INDEX" width="600" height="300"></canvas>@TABLE',
+ '(function () { var cv = document.getElementById(''chart@INDEX''), cx = cv.getContext(''2d''), labels = [@LABELS], sets = [<{ label: "@TITLE", color: "@COLOR", values: [@VALUES] }>], max = 1, w = cv.width / (labels.length * (sets.length + 1)); sets.forEach(function (s) { s.values.forEach(function (v) { max = Math.max(max, v); }); }); labels.forEach(function (l, i) { sets.forEach(function (s, j) { var h = (cv.height - 20) * s.values[i] / max; cx.fillStyle = s.color; cx.fillRect(w * (i * (sets.length + 1) + j), cv.height - 20 - h, w - 2, h); }); cx.fillStyle = "#000"; cx.fillText(l, w * i * (sets.length + 1), cv.height - 5); }); })();');
 
 -- issue 28
