@@ -4,7 +4,7 @@
 <asp:HiddenField ID="hidEmpNos" runat="server" />
 <asp:HiddenField ID="hidTransNos" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Search" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'search'}&quot;); return false;" />
-<asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
+<asp:LinkButton ID="btnApply" runat="server" Text="Apply" Visible="false" />
 <asp:LinkButton ID="btnView" runat="server" Text="View" />
 <asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:DropDownList ID="ddlClaimCode" runat="server" />

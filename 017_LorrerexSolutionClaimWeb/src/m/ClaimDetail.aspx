@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Refresh" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'refresh'}&quot;); return false;" />
-<asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
+<asp:LinkButton ID="btnApply" runat="server" Text="Apply" Visible="false" />
 <asp:LinkButton ID="btnView" runat="server" Text="View" />
 <div id="divEntitlementTitle" runat="server">Entitlement</div>
 <div id="divEntitlement" runat="server">
@@ -35,7 +35,7 @@
 <ItemTemplate><tr><td><%# Eval("Date", "{0:dd/MM/yyyy}") %></td><td><%# Eval("To") %></td><td><%# Eval("Subject") %></td><td><%# Eval("Status") %></td></tr></ItemTemplate>
 </asp:ListView>
 </div>
-<asp:LinkButton ID="btnEdit" runat="server" Text="Edit" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'edit'}&quot;); return false;" />
+<asp:LinkButton ID="btnEdit" runat="server" Text="Edit" Visible="false" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'edit'}&quot;); return false;" />
 <button id="btnConfirmDelete" runat="server" type="button" onclick="if (confirm('Are you sure you want to delete?')) document.getElementById('btnDelete').click();">Delete</button>
 <asp:LinkButton ID="btnSubmit" runat="server" Text="Submit" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'submit'}&quot;); return false;" />
 <asp:LinkButton ID="btnApprove" runat="server" Text="Approve" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'approve'}&quot;); return false;" />

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Refresh" />
-<asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
+<asp:LinkButton ID="btnApply" runat="server" Text="Apply" Visible="false" />
 <asp:LinkButton ID="btnView" runat="server" Text="View" />
 <asp:Label ID="lblTransNo" runat="server" Text="Transaction No" /> <asp:TextBox ID="txtTransNo" runat="server" ReadOnly="true" />
 <div id="divEmpNo" runat="server"><asp:Label ID="lblEmpNo" runat="server" Text="Employee" /> <asp:HiddenField ID="hidEmpNo" runat="server" /> <asp:TextBox ID="txtEmpNo" runat="server" ReadOnly="true" />

@@ -2,7 +2,7 @@
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:HiddenField ID="hidRejectReason" runat="server" />
 <asp:Button ID="btnAction" runat="server" Text="Search" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'search'}&quot;); return false;" />
-<asp:LinkButton ID="btnApply" runat="server" Text="Apply" />
+<asp:LinkButton ID="btnApply" runat="server" Text="Apply" Visible="false" />
 <asp:LinkButton ID="btnView" runat="server" Text="View" />
 <div id="divEmployee" runat="server" visible="false"><asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmployee" runat="server" /></div>
 <asp:Label ID="lblClaimCode" runat="server" Text="Claim" /> <asp:DropDownList ID="ddlClaimCode" runat="server" />
@@ -18,7 +18,7 @@
 <td><%# Eval("CLAIM_TYPE") %></td>
 </tr></ItemTemplate>
 </asp:ListView>
-<asp:LinkButton ID="btnEdit" runat="server" Text="Edit" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'edit'}&quot;); return false;" />
+<asp:LinkButton ID="btnEdit" runat="server" Text="Edit" Visible="false" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'edit'}&quot;); return false;" />
 <asp:LinkButton ID="btnSubmit" runat="server" Text="Submit" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'submit'}&quot;); return false;" />
 <asp:LinkButton ID="btnReject" runat="server" Text="Reject" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'reject'}&quot;); return false;" />
 <div id="divRejectReason" style="display:none"><asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
