@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Lorrerex.Solution.Claim.Business;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items;
 using Lorrerex.Solution.Claim.Core.Tokens;
+using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers.Approval;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Tests.SolutionShared;
+using NPOI.SS.UserModel;
 using Xunit;
 
 namespace Lorrerex.Tests.ClaimWeb
@@ -79,7 +82,7 @@ namespace Lorrerex.Tests.ClaimWeb
                 var sup = User("E002", "sup");
                 var approve = new ClaimProvider(sup) { Actor = new Actor("sup", "Approve") };
                 Assert.True(approve.ProcessAndApproveClaimCard("T1", new[] { "R1" }, "E002"), Resource.Variable.ErrorMessage);
-                Assert.Equal("1", db.Scalar("SELECT CLAIM_APPROVED FROM MEDICAL WHERE REC_ID = 'R1'").ToString().Trim());
+                Assert.True(Convert.ToBoolean(db.Scalar("SELECT CLAIM_APPROVED FROM MEDICAL WHERE REC_ID = 'R1'")));
             }
         }
 
@@ -89,19 +92,22 @@ namespace Lorrerex.Tests.ClaimWeb
             using (var db = Db())
             {
                 db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, '1', 1)",
-                       "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (7, 'claim', 'E002', 'sup', 1, 'A')");
+                       "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (7, 'claim', 'E002', 'sup', 1, 'A')",
+                       // A second claim of two lines whose total has a fraction (120.50).
+                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (8, 'E001', 'MEAL', 'T2', 'R2', '2024-05-07', 100.25, 100.25, '1', 1), (9, 'E001', 'MEAL', 'T2', 'R3', '2024-05-07', 20.25, 20.25, '1', 1)",
+                       "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (8, 'claim', 'E002', 'sup', 1, 'A'), (9, 'claim', 'E002', 'sup', 1, 'A')");
                 var emp = User("E001", "emp");
                 var year = new DateTime(2024, 1, 1);
 
                 // View Claim (018 BaseClaimView's BindData): the employee's own claims of the year.
                 var mine = new Lorrerex.Solution.Claim.Business.Managers.TransManager(emp, new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken)
                     .GetClaimCardGroup(new TransQueryItem { LoginUser = "E001", Status = "", LoginDate = year, EmpNos = new List<string> { "E001" } });
-                Assert.Equal("T1", mine.Rows[0]["TRANS_NO"].ToString().Trim());
-                Assert.Equal(25, Convert.ToDouble(mine.Rows[0]["TOTAL"]));
+                Assert.Equal(new[] { "T1:25", "T2:120.5" }, mine.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
 
                 // View Approved Claim (018 BaseClaimViewApproved's BindData): what the supervisor approved; the Rejected filter leaves it out.
                 var sup = new Lorrerex.Solution.Claim.Business.Handlers.MedicalHandler(User("E002", "sup"));
-                Assert.Equal("T1", sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "", LoginDate = year, ApproverRole = "sup" }).Rows[0]["TRANS_NO"].ToString().Trim());
+                var approved = sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "", LoginDate = year, ApproverRole = "sup" });
+                Assert.Equal(new[] { "T1:25", "T2:120.5" }, approved.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
                 Assert.Equal(0, sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "R", LoginDate = year, ApproverRole = "sup" }).Rows.Count);
             }
         }
@@ -121,6 +127,46 @@ namespace Lorrerex.Tests.ClaimWeb
                 handler.Insert<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(new Lorrerex.Solution.Claim.Core.Entities.CodeEntity { Code = "C01", Description = "One", Category = "TCAT", CategoryCode = "Claim" });
                 Assert.Equal("One", db.Scalar("SELECT [DESC] FROM CODE WHERE CODE = 'C01' AND CATEGORY = 'TCAT'").ToString().Trim());
                 Assert.True(codes.IsCodeExist("C01", null, 0, "TCAT", "Claim"));
+            }
+        }
+
+        [Fact]
+        public void TheClaimReportAndChartShowTheClaimsOfTheRange()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS) VALUES (8, 'E001', 'MEAL', 'T2', 'R2', '2024-05-07', 100.25, 100.25, '1'), (9, 'E001', 'MEAL', 'T2', 'R3', '2024-05-08', 20.25, 20.25, '1')");
+                var hr = User("E001", "hr");
+                var token = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(hr).ClaimToken;
+                var dir = Directory.GetCurrentDirectory();
+                while (!Directory.Exists(Path.Combine(dir, "host"))) dir = Path.GetDirectoryName(dir);
+
+                // Report (018 BaseReport's Preview): the shipped Claim report row and its template Standard.xlsx.
+                var param = new Lorrerex.Solution.Claim.Business.Reports.ReportParam
+                {
+                    ReportId = Convert.ToInt32(db.Scalar("SELECT ID FROM CFG_REPORT WHERE MODULE = 'Claim' AND [TYPE] = 'report'")),
+                    StartDate = new DateTime(2024, 5, 1), EndDate = new DateTime(2024, 5, 31), DateType = "MEDICAL_DATE", Status = "",
+                    Actor = new Actor("hr", ""), MapFieldGrouping = new List<MapFieldItem>()
+                };
+                var xls = new Lorrerex.Solution.Shared.Reports.BaseReportManager(hr, token).GetXls(Path.Combine(dir, "017_LorrerexSolutionClaimWeb", "src", "Template", "Report"), param);
+                var stream = new MemoryStream();
+                xls.Save(stream);
+                stream.Position = 0;
+                var sheet = WorkbookFactory.Create(stream).GetSheetAt(0);
+                Assert.Equal("T2", sheet.GetRow(3).GetCell(1).ToString());
+                Assert.Equal("T2", sheet.GetRow(4).GetCell(1).ToString());
+                Assert.Null(sheet.GetRow(5));
+
+                // Chart (018 BaseChart's View): the shipped chart row sums the claimed amounts by claim code.
+                string html = "", script = "";
+                var chart = new Lorrerex.Solution.Claim.Business.Reports.ReportParam
+                {
+                    ReportId = Convert.ToInt32(db.Scalar("SELECT ID FROM CFG_REPORT WHERE MODULE = 'Claim' AND [TYPE] = 'chart'")),
+                    StartDate = new DateTime(2024, 5, 1), EndDate = new DateTime(2024, 5, 31), UserId = "E001", MapFieldGrouping = new List<MapFieldItem>()
+                };
+                new Lorrerex.Solution.Claim.Business.Reports.ChartManager(hr, token).GetChartJs(chart, ref html, ref script);
+                Assert.Contains("labels = [\"Meal\"]", script);
+                Assert.Contains("values: [120.5]", script);
             }
         }
     }
