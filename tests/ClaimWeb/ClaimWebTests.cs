@@ -93,8 +93,8 @@ namespace Lorrerex.Tests.ClaimWeb
             {
                 db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, '1', 1)",
                        "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (7, 'claim', 'E002', 'sup', 1, 'A')",
-                       // A second claim of two lines whose total has a fraction (120.50).
-                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (8, 'E001', 'MEAL', 'T2', 'R2', '2024-05-07', 100.25, 100.25, '1', 1), (9, 'E001', 'MEAL', 'T2', 'R3', '2024-05-07', 20.25, 20.25, '1', 1)",
+                       // A claim of two lines whose total has a fraction (120.50), listed after T1's whole total.
+                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CLAIM_APPROVED) VALUES (8, 'E001', 'MEAL', 'T0', 'R2', '2024-05-07', 100.25, 100.25, '1', 1), (9, 'E001', 'MEAL', 'T0', 'R3', '2024-05-07', 20.25, 20.25, '1', 1)",
                        "INSERT INTO CLM_APPROVAL (LINK_ID, FLOW, EMP_NO, [ROLE], [LEVEL], STATUS) VALUES (8, 'claim', 'E002', 'sup', 1, 'A'), (9, 'claim', 'E002', 'sup', 1, 'A')");
                 var emp = User("E001", "emp");
                 var year = new DateTime(2024, 1, 1);
@@ -102,12 +102,12 @@ namespace Lorrerex.Tests.ClaimWeb
                 // View Claim (018 BaseClaimView's BindData): the employee's own claims of the year.
                 var mine = new Lorrerex.Solution.Claim.Business.Managers.TransManager(emp, new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken)
                     .GetClaimCardGroup(new TransQueryItem { LoginUser = "E001", Status = "", LoginDate = year, EmpNos = new List<string> { "E001" } });
-                Assert.Equal(new[] { "T1:25", "T2:120.5" }, mine.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
+                Assert.Equal(new[] { "T0:120.5", "T1:25" }, mine.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
 
                 // View Approved Claim (018 BaseClaimViewApproved's BindData): what the supervisor approved; the Rejected filter leaves it out.
                 var sup = new Lorrerex.Solution.Claim.Business.Handlers.MedicalHandler(User("E002", "sup"));
                 var approved = sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "", LoginDate = year, ApproverRole = "sup" });
-                Assert.Equal(new[] { "T1:25", "T2:120.5" }, approved.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
+                Assert.Equal(new[] { "T0:120.5", "T1:25" }, approved.Select("", "TRANS_NO").Select(r => r["TRANS_NO"].ToString().Trim() + ":" + Convert.ToDecimal(r["TOTAL"])));
                 Assert.Equal(0, sup.GetApprovedClaim(new TransQueryItem { LoginUser = "E002", Approved = "R", LoginDate = year, ApproverRole = "sup" }).Rows.Count);
             }
         }
