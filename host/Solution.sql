@@ -83,8 +83,8 @@ CREATE TABLE CLM_GST (ID INTEGER PRIMARY KEY, START_DATE DATETIME, END_DATE DATE
 -- Claim: a first claim code (claim form Claim/Template/Xml/DEMO_MEAL.xml under the application, calendar-year prorate, a silent mail route), E001's scheme limit for it and E001's route to supervisor E002.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE, PROCESS_METHOD, METHOD, TEMPLATE_FILE) VALUES ('MEAL', 'Meal', 'MED', 'HR', 'default', 'C', 'DEMO_MEAL');
 UPDATE EMPLOYEE SET BENEFIT_SCHEME = 'STD' WHERE EMP_NO = 'E001';
-INSERT INTO MEDSCH (SCHEME_CODE, CLAIM_CODE, TRNNO) VALUES ('STD', 'MEAL', 'M1');
-INSERT INTO MEDTBL (TRNNO, MAX_CLAIM) VALUES ('M1', 500);
+INSERT INTO MEDSCH (SCHEME_CODE, CLAIM_CODE, TRNNO) VALUES ('STD', 'MEAL', '1');
+INSERT INTO MEDTBL (TRNNO, MAX_CLAIM) VALUES ('1', 500);
 INSERT INTO CFG_APPROVAL (EMP_NO, SUP_NO, [LEVEL], STANDIN_LEVEL, MODULE, FLOW) VALUES ('E001', 'E002', 1, NULL, 'Claim', 'claim');
 INSERT INTO CLM_MAIL_ROUTE (EVENT, [LEVEL], ALERT, CLAIM_CODE) VALUES ('1', '1', '0', 'MEAL');
 -- The supervisors' edit rights per claim code and level, which the claim approve page reads.

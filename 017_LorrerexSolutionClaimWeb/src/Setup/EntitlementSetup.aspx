@@ -27,6 +27,8 @@
             <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
         </div>
         <div id="mainContent" runat="server">
+            <%-- Each row also holds, hidden, the header's list and label names: mono's FindControl on a row that lacks a name
+                 finds the page's control of that name, which the row binding would then overwrite. --%>
             <asp:GridView ID="gvEntitlement" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,TRNNO" ShowHeaderWhenEmpty="true"
                 OnRowCommand="gvEntitlement_RowCommand" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing"
                 OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting">
@@ -36,8 +38,8 @@
                         <ItemTemplate><asp:LinkButton runat="server" CommandName="Edit" Text="Edit" /> <asp:LinkButton runat="server" CommandName="Delete" Text="Delete" OnClientClick="return confirm('Are you sure you want to delete?');" /></ItemTemplate>
                         <EditItemTemplate><asp:LinkButton runat="server" CommandName="Update" Text="Update" /> <asp:LinkButton runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate>
                     </asp:TemplateField>
-                    <asp:TemplateField HeaderText="Benefit Scheme"><ItemTemplate><asp:Label ID="lblBenefitScheme" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlBenefitScheme" runat="server" /></EditItemTemplate></asp:TemplateField>
-                    <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlClaimCode" runat="server" /></EditItemTemplate></asp:TemplateField>
+                    <asp:TemplateField HeaderText="Benefit Scheme"><ItemTemplate><asp:Label ID="lblBenefitScheme" runat="server" /><asp:DropDownList ID="ddlBenefitScheme" runat="server" Visible="false" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlBenefitScheme" runat="server" /><asp:Label ID="lblBenefitScheme" runat="server" Visible="false" /></EditItemTemplate></asp:TemplateField>
+                    <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /><asp:DropDownList ID="ddlClaimCode" runat="server" Visible="false" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlClaimCode" runat="server" /><asp:Label ID="lblClaimCode" runat="server" Visible="false" /></EditItemTemplate></asp:TemplateField>
                     <asp:TemplateField HeaderText="Entitlement"><ItemTemplate><asp:Label ID="lblEntitlement" runat="server" /></ItemTemplate><EditItemTemplate><c1:CustomTextBox ID="txtEntitlement" runat="server" /></EditItemTemplate></asp:TemplateField>
                     <asp:TemplateField HeaderText="Range Type"><ItemTemplate><asp:Label ID="lblRangeType" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlRangeType" runat="server" /></EditItemTemplate></asp:TemplateField>
                 </Columns>
