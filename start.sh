@@ -48,6 +48,13 @@ ln -sfn eSolution/eClaim.New/XML "$RUN/www/XML"
 # templates) are linked beside it, and its upload folder (Doc) made there.
 ln -sfn eClaim.New/QuickSetup "$RUN/www/eSolution/QuickSetup"; ln -sfn eClaim.New/Settings "$RUN/www/eSolution/Settings"
 mkdir -p "$RUN/www/eSolution/Report" "$RUN/www/eSolution/Doc"; ln -sfn ../eClaim.New/Report/Template "$RUN/www/eSolution/Report/Template"
+# jQuery and jQuery UI from npm (host/package.json) under ~/js, where the pages and 052's dialogs link them.
+[ -d host/node_modules/jquery-ui ] || npm ci --prefix host --no-audit --no-fund
+js=$RUN/www/Solution/js; mkdir -p "$js/jquery-ui"
+cp host/node_modules/jquery/dist/jquery.min.js "$js/"
+cp host/node_modules/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
+cp -r host/node_modules/jquery-ui/dist/themes/base/jquery-ui.min.css host/node_modules/jquery-ui/dist/themes/base/images \
+  host/node_modules/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).

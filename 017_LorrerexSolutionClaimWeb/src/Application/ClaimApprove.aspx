@@ -7,6 +7,7 @@
 <html>
 <head runat="server">
     <title>Approve Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -20,7 +21,7 @@
         <asp:Label ID="lblRole" runat="server" Text="Role" />
         <asp:DropDownList ID="ddlRole" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlRole_SelectedIndexChanged" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
-        <asp:Button ID="btnQuery" runat="server" Text="Query" />
+        <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
         <c1:CustomTextBox ID="txtFilter" runat="server" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,CLAIM_CODE,EMP_NAME,CLAIM_TYPE"
@@ -47,7 +48,9 @@
         <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
         <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
         <asp:TextBox ID="txtReason" runat="server" />
-        <c0:PopupPanel ID="popupPanel" runat="server" />
+        <%-- The Detail pop-up: its script places the cell's copy on CellLayer and the lines on popupPanel. --%>
+        <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
+        <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
         <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
         <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />

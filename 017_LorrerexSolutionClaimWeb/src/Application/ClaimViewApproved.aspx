@@ -7,6 +7,7 @@
 <html>
 <head runat="server">
     <title>View Approved Claim</title>
+    <script src="../../js/jquery.min.js"></script>
 </head>
 <body>
     <form id="form1" runat="server">
@@ -19,7 +20,7 @@
         <asp:Label ID="lblStatus" runat="server" Text="Status" />
         <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
-        <asp:Button ID="btnQuery" runat="server" Text="Query" />
+        <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
         <c1:CustomTextBox ID="txtFilter" runat="server" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,MEDICAL_CODE,EMP_NAME,CLAIM_TYPE,STATUS_CODE"
@@ -43,7 +44,9 @@
         </asp:GridView>
         <uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />
         <c0:StatusLegend ID="legend" runat="server" />
-        <c0:PopupPanel ID="popupPanel" runat="server" />
+        <%-- The Detail pop-up: its script places the cell's copy on CellLayer and the lines on popupPanel. --%>
+        <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
+        <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
     </form>
 </body>
 </html>
