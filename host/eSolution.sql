@@ -69,11 +69,12 @@ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_COD
 INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), ('E002', 'umqG7wiKQ1Z2L384i7TkWg==');
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('LEA', 'ANNU', 'Annual Leave');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
--- This year's leave year and ANNU entitlement, month by month.
+-- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).
 INSERT INTO LEAVESET (PERIOD, START_DATE, END_DATE) VALUES (strftime('%Y', 'now'), strftime('%Y', 'now') || '-01-01', strftime('%Y', 'now') || '-12-31');
 WITH RECURSIVE m(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM m WHERE n < 12)
-INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXBF, TXADJU, TXFORFEIT, TXTAKE, TXTOTAL, TXBALANCE)
-  SELECT e, 'ANNU', CAST(strftime('%Y', 'now') AS INTEGER), n, 14, 0, 0, 0, 0, 14, 14 FROM m, (SELECT 'E001' AS e UNION SELECT 'E002');
+INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXBF, TXADJU, TXFORFEIT, TXTAKE, TXTOTAL, TXBALANCE, FIN_PERIOD, [DESC])
+  SELECT e, 'ANNU', CAST(strftime('%Y', 'now') AS INTEGER), n, 14, 0, 0, 0, 0, 14, 14, strftime('%Y', 'now'),
+    substr('JanFebMarAprMayJunJulAugSepOctNovDec', n * 3 - 2, 3) || '/' || strftime('%Y', 'now') FROM m, (SELECT 'E001' AS e UNION SELECT 'E002');
 -- eCrew: each shift's weekly pattern (CREW_GRP_HDR) and its days (CREW_GRP_DAY), a crew member's link to a
 -- rig, shift and crew group (CREW_SHIFT_LINKAGE), the crew calendar generated from them (CREW_EMP_CLD, with
 -- the rows replaced kept in CREW_EMP_CLD_BAK), training days, the salary the reports show; the CODE columns
@@ -168,6 +169,11 @@ ALTER TABLE CODE ADD COLUMN SUPPDOC_REMINDER CHAR(50);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION1 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION2 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION3 CHAR(254);
+-- LeaveReport2 and its reports (Report/RPView) belong to eLeave's new_report setting (the admin menu's Leave Report
+-- leads there with it); the leave-taken report lists employees with a department and a section (codes DEP, SEC).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'new_report', '1', '');
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('SEC', 'HQ', 'Head Office');
+UPDATE EMPLOYEE SET SECTION_CODE = 'HQ' WHERE EMP_NO IN ('E001', 'E002');
 
 -- issue 23
 

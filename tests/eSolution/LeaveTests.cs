@@ -3,6 +3,7 @@ using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eLeave;
 using Lorrerex.eSolution.eLeave.Adapter;
+using Lorrerex.eSolution.eLeave.Report;
 using Xunit;
 
 namespace Lorrerex.Tests.eSolution
@@ -52,6 +53,33 @@ namespace Lorrerex.Tests.eSolution
             DataTable empleave = ds.empleave, leavTrx = ds.leav_trx;
             Assert.True(db.FillTable("SELECT * FROM EMPLEAVE", false, ref empleave) && db.FillTable("SELECT * FROM LEAV_TRX", false, ref leavTrx), db.ErrMsg);
             Assert.Equal(2, empleave.Rows[0].GetChildRows(ds.Relations[0]).Length);
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheLeaveTakenReportListsALeaveWithItsEmployeeSectionAndBalance()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            Assert.True(new LeaveAdapter().AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 3), "", "E002"));
+            var token = new ELeaveToken(ref db, "E002");
+            Assert.Equal("1", token.NewReport);
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = token;
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", Year = year.ToString(), Month = "03" };
+            // the conditions RPView builds for LeaveReport2's leave-taken report (new_report 1) over the year
+            QueryParameter q = token.QueryParameter;
+            q.Emp_Filter = "'E001','E002'";
+            q.ConditionByLeaveCode = " AND LEVCODE.LEAVE_CODE IN ('ANNU') ";
+            q.ConditionByDate = " AND LEVCODE.END_DATE >= '" + year + "-01-01' AND LEVCODE.START_DATE <= '" + year + "-12-31'";
+            q.ConditionEmpFilter = " AND LEVCODE.EMPCODE IN ('E001','E002')";
+            var ds = new DataSet();
+            new ReportFactoryProvider(ref ds, ref db, token).GetReport("TakenReport");
+
+            DataRow row = ds.Tables["LEAVETAKEN"].Rows[0];
+            Assert.Equal(1, ds.Tables["LEAVETAKEN"].Rows.Count);
+            Assert.Equal("Head Office", row["SECTION_NAME"].ToString().Trim());
+            Assert.Equal(2.0, Convert.ToDouble(row["DAYSHOW"]));
+            Assert.Equal(12.0, Convert.ToDouble(row["TXBALANCE"]));
             db.CloseConnection();
         }
     }
