@@ -1,0 +1,16 @@
+<%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ChangePassword" %>
+<%-- ~/eLeave/ChangePwd.aspx, where eLeave's default page sends a user who must change the password
+     (eSolutionProcess.ProcessGoToWithDefault): eSolution's change-password screen, as ~/ChangePwd.aspx. --%>
+<%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="~/eClaim.New/ucPageNavigation.ascx" %>
+<html>
+<head id="Head1" runat="server"><title></title></head>
+<body>
+<form id="form1" runat="server">
+<uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Change Password" />
+<asp:TextBox ID="txtOldPassword" runat="server" TextMode="Password" />
+<asp:TextBox ID="txtNewPassword" runat="server" TextMode="Password" />
+<asp:TextBox ID="txtNewPassword2" runat="server" TextMode="Password" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+</form>
+</body>
+</html>
