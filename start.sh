@@ -51,10 +51,12 @@ if [ ! -f "$RUN/data/Company/$co/$co.add" ]; then
   mkdir -p "$RUN/data/Company/$co" && sqlite3 "$RUN/data/Company/$co/$co.add" < host/eSolution.sql && ln -sf "$co.add" "$RUN/data/Company/$co/$co.ADD"
 fi
 # Solution opens AdvDBRoot\Company\<company>\<company>.ADD (the claim library .add) with AdvDBRoot = the data folder's Solution/.
-co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config)
+# Each company of the sign-in list (AdvDatabase) gets its own file.
+for co in $(sed -n 's/.*key="AdvDatabase" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config | tr ',' ' '); do
 if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then
   mkdir -p "$RUN/data/Solution/Company/$co" && sqlite3 "$RUN/data/Solution/Company/$co/$co.ADD" < host/Solution.sql && ln -sf "$co.ADD" "$RUN/data/Solution/Company/$co/$co.add"
 fi
+done
 
 sed -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FCGI@#$FCGI#g" host/nginx.conf > "$RUN/nginx.conf"
 export MONO_IOMAP=all LORREREX_DATA="$RUN/data"

@@ -132,6 +132,8 @@ INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'Asia/Singapore');
 
 -- issue 25
+-- 043's sign-in checks the administrator's password (PAYPARA1.MASTEREL, Rijndael) by the System parameter pwd_encrypt.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'pwd_encrypt', '1');
 
 -- issue 26
 

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Redirect" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Base.BaseRedirect" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">

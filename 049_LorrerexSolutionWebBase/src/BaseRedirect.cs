@@ -10,7 +10,7 @@ using Lorrerex.Misc.Encryption;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Shared;
 using Lorrerex.Shared.Interfaces;
-using static Lorrerex.Shared.Resource.Messages;
+using static Lorrerex.Shared.Resource;
 using Lorrerex.Solution.Shared.Core;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Entities;
@@ -660,7 +660,7 @@ namespace Lorrerex.Solution.Web.Base
                 return false;
             }
 
-            onlineUser.CheckOnline(loginId, empNo, empName, _signInToken.Company, signInMethod, "");
+            onlineUser.CheckOnline(loginId, empNo, empName, _signInToken.Company, signInMethod, "", Request.ServerVariables["REMOTE_ADDR"]);
             return true;
         }
 

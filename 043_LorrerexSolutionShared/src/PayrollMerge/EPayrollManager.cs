@@ -89,6 +89,17 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
             return new MenuHandler(CredentialToken, path).LoadMenu("ePayroll");
         }
 
+        /// <summary>
+        /// The payroll module's token (the ePayroll module is not in this repository): the sign-in
+        /// token's PayrollToken, under the name ModuleEntity gives ePayroll's token.
+        /// </summary>
+        public PayrollToken InitializePayrollToken(SignInToken signInToken)
+        {
+            var token = signInToken.PayrollToken ?? new PayrollToken();
+            token.Name = "PayrollToken";
+            return token;
+        }
+
         private SignInEntity.Result Found(EPayrollHandler handler, DataTable user, ref SignInEntity.Param param)
         {
             if (user.Rows.Count == 0) return Fail(null, "Invalid user id.");

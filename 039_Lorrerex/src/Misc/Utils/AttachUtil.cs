@@ -1,10 +1,22 @@
+using System.Collections.Generic;
 using System.IO;
 using Ionic.Zip;
 
 namespace Lorrerex.Misc.Utils
 {
-    public static class AttachUtil
+    public class AttachUtil
     {
+        /// <summary>
+        /// The .txt files of folder, keyed by their upper-cased name without the extension, each
+        /// with its full path (the maintenance check logs, named [module][time][company]).
+        /// </summary>
+        public Dictionary<string, string> GetAllTxtFiles(string folder)
+        {
+            var files = new Dictionary<string, string>();
+            foreach (var file in Directory.GetFiles(folder, "*.txt")) files[Path.GetFileNameWithoutExtension(file).ToUpper()] = file;
+            return files;
+        }
+
         /// <summary>
         /// Stores file in the zip zipFile (replacing it unless overwrite is false), protected by password when given.
         /// </summary>
