@@ -58,7 +58,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// </summary>
         public int Insert(string module, string userId, string location, string action, string result, string ip)
         {
-            return Insert(new LocationEntity { Module = module, LoginId = userId, EmpNo = userId, Location = location, Action = action, Result = result, Ip = ip, Date = System.DateTime.Now, Time = System.DateTime.Now.ToString("HH:mm").ToTime() });
+            return Insert<LocationEntity>(new LocationEntity { Module = module, LoginId = userId, EmpNo = userId, Location = location, Action = action, Result = result, Ip = ip, Date = System.DateTime.Now, Time = System.DateTime.Now.ToString("HH:mm").ToTime() });
         }
 
         //Update

@@ -16,12 +16,14 @@ namespace Lorrerex.Misc.Utils
         }
 
         /// <summary>
-        /// A new instance through the constructor that takes args; null when the type is not found.
+        /// A new instance through the constructor that takes args; throws when the type is not found
+        /// (the notifiers fall back to another class on that).
         /// </summary>
         public object CreateInstance(string assemblyName, string classFullName, params object[] args)
         {
             var type = GetInstanceType(assemblyName, classFullName);
-            return type == null ? null : Activator.CreateInstance(type, args);
+            if (type == null) throw new TypeLoadException(classFullName + ", " + assemblyName);
+            return Activator.CreateInstance(type, args);
         }
 
         /// <summary>

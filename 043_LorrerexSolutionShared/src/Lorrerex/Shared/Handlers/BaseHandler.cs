@@ -100,7 +100,6 @@ namespace Lorrerex.Shared.Handlers
         /// <summary>
         /// The same calls with the entity type taken from the entity.
         /// </summary>
-        public int Insert<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Insert<T>((BaseEntity)ent, trans, audit); }
         public int Update<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Update<T>((BaseEntity)ent, trans, audit); }
         public int Delete<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return Delete<T>((BaseEntity)ent, trans, audit); }
         public int InsertReturnId<T>(T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return InsertReturnId<T>((BaseEntity)ent, trans, audit); }
@@ -124,5 +123,17 @@ namespace Lorrerex.Shared.Handlers
             var need = (IDictionary<string, object>)NeedAudit(ent);
             return need != null && need.ContainsKey("Audit") ? (bool)need["Audit"] : audit;
         }
+    }
+}
+
+namespace Lorrerex
+{
+    /// <summary>
+    /// Insert with the entity type taken from the entity, as an extension (in the root namespace, so every part
+    /// sees it): the handler keeps one Insert, which the code setup pages find by name (GetMethod("Insert")).
+    /// </summary>
+    public static class BaseHandlerInsert
+    {
+        public static int Insert<T>(this Lorrerex.Shared.Handlers.BaseHandler handler, T ent, IDbTransaction trans = null, bool audit = false) where T : BaseEntity { return handler.Insert<T>(ent, trans, audit); }
     }
 }
