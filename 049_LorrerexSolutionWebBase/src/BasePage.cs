@@ -91,9 +91,15 @@ namespace Lorrerex.Solution.Web.Base
 
         protected RequestUtil RequestKeys = new RequestUtil();
 
+        /// <summary>
+        /// Without a sign-in token (signed out, timed out) the user goes to sign in before any page
+        /// reads the token (Index does in its OnPreInit).
+        /// </summary>
         protected override void OnPreInit(EventArgs e)
         {
             GetRequestKeys();
+            if (Context != null && SignInToken == null)
+                Response.Redirect("~/SignIn.aspx", true);
             base.OnPreInit(e);
         }
 
@@ -101,8 +107,6 @@ namespace Lorrerex.Solution.Web.Base
         {
             if (Context != null)
             {
-                if (SignInToken == null)
-                    Response.Redirect("~/SignIn.aspx", true);
                 if (!string.IsNullOrEmpty(RequestKeys["role"])) SignInToken.Role = RequestKeys["role"];
                 if (!string.IsNullOrEmpty(RequestKeys["module"])) SignInToken.Module = RequestKeys["module"];
             }

@@ -167,6 +167,16 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Approval
             return true;
         }
 
+        /// <summary>
+        /// The employee grouping of the approval profile's filter (049's BaseApprovalProfile asks each module's
+        /// view for it), from the module's "approvalSetup" grouping as TimeSheet's view reads it.
+        /// </summary>
+        public System.Collections.Generic.List<MapFieldItem> GetGrouping(CredentialToken credential)
+        {
+            var handler = new BaseHandler(credential);
+            return ((Lorrerex.Solution.Shared.Handlers.BaseHandler)handler).GetGrouping(handler.CasualLabourToken, "CasualLabour", "approvalSetup", true);
+        }
+
         public bool InitializeSup(CredentialToken credential, string fromMapCode, string toMapCode, bool newEmpOnly)
         {
             // Always returns false, so the controller's InitializeSup always ends with ErrMsg as

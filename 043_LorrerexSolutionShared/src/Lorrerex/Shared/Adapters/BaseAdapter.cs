@@ -322,18 +322,22 @@ namespace Lorrerex.Shared.Adapters
         }
 
         /// <summary>
-        /// One detail per audited column written: the old value (cached entity) and the new one.
+        /// One detail per audited column written: the old value (cached entity, else the stored row
+        /// the key in where finds, read before the update) and the new one.
         /// </summary>
         public List<RecordDetailEntity> GetAuditDetails(BaseEntity ent, Dictionary<string, object> values,
             Dictionary<string, object> where = null)
         {
             var details = new List<RecordDetailEntity>();
+            DataTable stored = ent.OldFields == null && where != null && where.Count > 0
+                ? DbHelper.OpenTable($"select * from {ent.Table}" + GetWhere(where, ""), null, where) : null;
             foreach (var value in values)
             {
                 FieldItem field;
                 if (!ent.Fields.TryGetValue(value.Key, out field) || !field.TrackChanges) continue;
                 FieldItem old = null;
                 if (ent.OldFields != null) ent.OldFields.TryGetValue(value.Key, out old);
+                else if (stored != null && stored.Rows.Count > 0 && stored.Columns.Contains(value.Key)) old = new FieldItem { Value = stored.Rows[0][value.Key] };
                 details.Add(new RecordDetailEntity
                 {
                     Field = value.Key,
