@@ -42,6 +42,8 @@ app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_Lor
   033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
 app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
   012_LorrerexSolutionCasualLabourWeb=CasualLabour
+app Service 051_Service=.
+mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
@@ -60,7 +62,7 @@ done
 
 sed -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FCGI@#$FCGI#g" host/nginx.conf > "$RUN/nginx.conf"
 export MONO_IOMAP=all LORREREX_DATA="$RUN/data"
-nohup fastcgi-mono-server4 /applications=/eSolution:"$RUN/www/eSolution",/Solution:"$RUN/www/Solution" \
+nohup fastcgi-mono-server4 /applications=/eSolution:"$RUN/www/eSolution",/Solution:"$RUN/www/Solution",/Service:"$RUN/www/Service" \
   /socket=tcp:127.0.0.1:$FCGI > "$RUN/fastcgi.log" 2>&1 &
 nginx -c "$RUN/nginx.conf"
 echo "Serving http://127.0.0.1:$PORT/eSolution/ and http://127.0.0.1:$PORT/Solution/ (./start.sh stop to end)"

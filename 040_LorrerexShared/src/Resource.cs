@@ -412,7 +412,8 @@ namespace Lorrerex.Shared
             Pdf = 2,
             Word = 3,
             Screen = 4,
-            Xls = 6,
+            // The .xls workbook the pages name Xls/XLS is the Excel output (the providers handle Excel only).
+            Xls = Excel,
             XLS = Xls,
             Csv = 5
         }
