@@ -21,6 +21,23 @@ namespace Lorrerex.Tests.SolutionWeb
         static readonly CredentialToken Credential = new CredentialToken { Company = SolutionSharedDb.Company, Module = "TimeSheet", EmpNo = "E001", Role = "admin" };
 
         [Fact]
+        public void CodeSetupAddsACodeAndItsEditIsAuditedWithTheOldValue()
+        {
+            using (var db = Db())
+            {
+                var credential = new CredentialToken { Company = SolutionSharedDb.Company, Module = "CasualLabour", LoginId = "ADMIN", EmpNo = "ADMIN" };
+                var setup = new Lorrerex.Solution.Shared.CodeSetup.BaseCodeSetup();
+                Assert.Equal(1, setup.InsertCode(credential, new CodeEntity { Category = "TST", Code = "A1", Description = "First" }, typeof(CodeEntity)));
+                var id = System.Convert.ToInt32(db.Scalar("select ID from CODE where CATEGORY = 'TST' and CODE = 'A1'"));
+
+                setup.UpdateCode(credential, new CodeEntity { Id = id, Category = "TST", Code = "A1", Description = "Second" }, typeof(CodeEntity));
+
+                Assert.Equal("Second", db.Scalar("select [DESC] from CODE where ID = " + id).ToString().Trim());
+                Assert.Equal("First", db.Scalar("select d.OLD_VALUE from LOG_RECORD_DTL d join LOG_RECORD r on r.ID = d.LINK_ID where r.ACTION = 'Update' and d.FIELD = 'DESC'").ToString().Trim());
+            }
+        }
+
+        [Fact]
         public void AnApprovalProfileListsItsApproversByLevelWithTheirFlatSetting()
         {
             using (Db())
