@@ -138,6 +138,8 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'pwd_encrypt', '1
 -- ClientInfoDB); no licence is shipped, so every call is refused.
 CREATE TABLE CLIENT_LICENSE (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), LICENSE CHAR(250));
 CREATE TABLE CLIENT_COMPANY (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), COMPANY CHAR(50));
+-- The employee's Change Password item (menu_CasualLabour's clEmpChangePwd, shown by 013's SolutionProcess when change_pwd is 1).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd', '1');
 
 -- issue 26
 

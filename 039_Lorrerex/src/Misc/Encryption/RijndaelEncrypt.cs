@@ -28,13 +28,22 @@ namespace Lorrerex.Misc.Encryption
             }
         }
 
+        /// <summary>
+        /// The plain text; empty when cipher is not Rijndael cipher text of this key (the callers then use the
+        /// value as it stands).
+        /// </summary>
         public string Decrypting(string cipher)
         {
             using (var r = Create())
             using (var dec = r.CreateDecryptor())
             {
-                byte[] data = Convert.FromBase64String(cipher);
-                return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+                try
+                {
+                    byte[] data = Convert.FromBase64String(cipher);
+                    return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+                }
+                catch (FormatException) { return string.Empty; }
+                catch (CryptographicException) { return string.Empty; }
             }
         }
     }
