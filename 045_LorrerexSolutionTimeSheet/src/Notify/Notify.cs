@@ -18,9 +18,9 @@ namespace Lorrerex.Solution.TimeSheet.Notify
         /// <summary>UsrCredentialへの参照を初期化する</summary>
         /// <param name="credential">UsrCredential</param>
         /// <param name="token">TimeSheetToken</param>
-        public Notify(CredentialToken credential, TimeSheetToken token) : base(credential)
+        public Notify(CredentialToken credential, TimeSheetToken token) : base(credential, token)
         {
-            // The token is kept as passed, and null is accepted.
+            // The token is kept as passed (also as the base's Token, which the notifiers read), and null is accepted.
             TimeSheetToken = token;
         }
         #endregion

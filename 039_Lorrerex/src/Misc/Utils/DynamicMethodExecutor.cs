@@ -16,7 +16,8 @@ namespace Lorrerex.Misc.Utils
 
         public object Execute(object instance, object[] parameters)
         {
-            return _method.Invoke(_method.IsStatic ? null : instance, parameters);
+            // null for a method the type lacks (the notifiers' optional GetCc, GetAttachment … default to empty)
+            return _method == null ? null : _method.Invoke(_method.IsStatic ? null : instance, parameters);
         }
     }
 }

@@ -16,22 +16,31 @@ namespace Lorrerex.Misc.Utils
         }
 
         /// <summary>
-        /// A new instance through the constructor that takes args; throws when the type is not found
-        /// (the notifiers fall back to another class on that).
+        /// A new instance through the constructor that takes args. A class missing from an assembly that is
+        /// there throws (the notifiers fall back to another class on that); null when the assembly itself is
+        /// not there (the callers check for null, or take a default).
         /// </summary>
         public object CreateInstance(string assemblyName, string classFullName, params object[] args)
         {
             var type = GetInstanceType(assemblyName, classFullName);
-            if (type == null) throw new TypeLoadException(classFullName + ", " + assemblyName);
-            return Activator.CreateInstance(type, args);
+            if (type == null && HasAssembly(assemblyName)) throw new TypeLoadException(classFullName + ", " + assemblyName);
+            return type == null ? null : Activator.CreateInstance(type, args);
+        }
+
+        private static bool HasAssembly(string assemblyName)
+        {
+            try { return System.Reflection.Assembly.Load(assemblyName) != null; }
+            catch (Exception) { return false; }
         }
 
         /// <summary>
-        /// Calls the named public method of instance and returns its result (null for void).
+        /// Calls the named public method of instance and returns its result (null for void, and when
+        /// instance has no such method: the notifiers' optional FilterTrans).
         /// </summary>
         public object InvokeMethod(object instance, string methodName, params object[] args)
         {
-            return instance.GetType().GetMethod(methodName).Invoke(instance, args);
+            var method = instance.GetType().GetMethod(methodName);
+            return method == null ? null : method.Invoke(instance, args);
         }
     }
 
