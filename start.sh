@@ -42,6 +42,8 @@ app eSolution 028_LorrerexeSolution=. 034_LorrerexeSolutioneLeave=eLeave 031_Lor
   033_LorrerexeSolutioneCrew=eCrew 035_LorrerexeSolutionePaySlip=ePaySlip
 app Solution 048_LorrerexSolutionWeb=. 049_LorrerexSolutionWebBase=. 017_LorrerexSolutionClaimWeb=Claim 046_LorrerexSolutionTimeSheetWeb=TimeSheet \
   012_LorrerexSolutionCasualLabourWeb=CasualLabour
+
+# 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.
 mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)
 
