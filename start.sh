@@ -56,6 +56,10 @@ cp host/node_modules/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
 cp -r host/node_modules/jquery-ui/dist/themes/base/jquery-ui.min.css host/node_modules/jquery-ui/dist/themes/base/images \
   host/node_modules/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
 
+# 051 Service, its own application (WCF services and the import error log, ~/Log).
+app Service 051_Service=.
+mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)
+
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
 find "$RUN/www" -name web.config -exec sed -i "s#@DATA@#$RUN/data#g" {} +
@@ -66,14 +70,16 @@ fi
 # eSolution also opens its AdvDBRoot folder itself, for the company list (MCOMPANY): the stand-in reads free.add there.
 [ -f "$RUN/data/free.add" ] || sqlite3 "$RUN/data/free.add" < host/free.sql
 # Solution opens AdvDBRoot\Company\<company>\<company>.ADD (the claim library .add) with AdvDBRoot = the data folder's Solution/.
-co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config)
+# Each company of the sign-in list (AdvDatabase) gets its own file.
+for co in $(sed -n 's/.*key="AdvDatabase" value="\([^"]*\)".*/\1/p' 048_LorrerexSolutionWeb/src/web.config | tr ',' ' '); do
 if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then
   mkdir -p "$RUN/data/Solution/Company/$co" && sqlite3 "$RUN/data/Solution/Company/$co/$co.ADD" < host/Solution.sql && ln -sf "$co.ADD" "$RUN/data/Solution/Company/$co/$co.add"
 fi
+done
 
 sed -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FCGI@#$FCGI#g" host/nginx.conf > "$RUN/nginx.conf"
 export MONO_IOMAP=all LORREREX_DATA="$RUN/data"
-nohup fastcgi-mono-server4 /applications=/eSolution:"$RUN/www/eSolution",/Solution:"$RUN/www/Solution" \
+nohup fastcgi-mono-server4 /applications=/eSolution:"$RUN/www/eSolution",/Solution:"$RUN/www/Solution",/Service:"$RUN/www/Service" \
   /socket=tcp:127.0.0.1:$FCGI > "$RUN/fastcgi.log" 2>&1 &
 nginx -c "$RUN/nginx.conf"
 echo "Serving http://127.0.0.1:$PORT/eSolution/ and http://127.0.0.1:$PORT/Solution/ (./start.sh stop to end)"

@@ -132,6 +132,14 @@ INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'Asia/Singapore');
 
 -- issue 25
+-- 043's sign-in checks the administrator's password (PAYPARA1.MASTEREL, Rijndael) by the System parameter pwd_encrypt.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'pwd_encrypt', '1');
+-- 051's import service checks the caller's licence in CLIENT_LICENSE and its companies in CLIENT_COMPANY (of company
+-- ClientInfoDB); no licence is shipped, so every call is refused.
+CREATE TABLE CLIENT_LICENSE (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), LICENSE CHAR(250));
+CREATE TABLE CLIENT_COMPANY (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), COMPANY CHAR(50));
+-- The employee's Change Password item (menu_CasualLabour's clEmpChangePwd, shown by 013's SolutionProcess when change_pwd is 1).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd', '1');
 
 -- issue 26
 
