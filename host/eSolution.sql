@@ -318,3 +318,13 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'gl_compan
 ALTER TABLE CODE ADD COLUMN DEPARTMENT CHAR(50);
 -- The company as a code (COM), which the company lists (intercompany accounts, budget check, bank file, reports) offer.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('COM', 'DEMO', 'Demo Company');
+-- The claim report's other report types (ReportForStandardFlexCel offers each only when its setting is on): entitlement overview,
+-- data dump (VALUE its name), approval flow, entitlement claim, template detail (VALUE its name) and travel request (VALUE its
+-- name, SUB_CATEGORY which roles get it: admin, supervisor, entry officer, employee).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO, SUB_CATEGORY) VALUES ('eClaim', 'entitlement_report', '1', '', ''), ('eClaim', 'data_dump_report', 'Claim Data Dump', '', ''),
+ ('eClaim', 'approval_report', '1', '', ''), ('eClaim', 'entitlement_claim_report', '1', '', ''), ('eClaim', 'template_detail_report', 'Claim Template Detail Report', '', ''),
+ ('eClaim', 'travel_request_report', 'Travel Request Report', '', '1111');
+-- The employee's telephone, education and classification codes, which the approval flow report reads.
+ALTER TABLE EMPLOYEE ADD COLUMN TEL_NO CHAR(50);
+ALTER TABLE EMPLOYEE ADD COLUMN EDUCATION_C0DE CHAR(50);
+ALTER TABLE EMPLOYEE ADD COLUMN CLASSIFICATION_CODE CHAR(50);

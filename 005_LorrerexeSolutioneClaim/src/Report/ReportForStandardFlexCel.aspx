@@ -9,7 +9,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <input type="hidden" id="TokenValue" runat="server" />
 <asp:Panel ID="pnlReport" runat="server" />
-<asp:DropDownList ID="ddlRptType" runat="server" />
+<asp:DropDownList ID="ddlRptType" runat="server" AutoPostBack="true" />
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" />
 <uc:MultiSelectDropDownList ID="ucCompany" runat="server" />
@@ -31,7 +31,7 @@
 <asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" />
 <uc:MultiSelectDropDownList ID="ucSubClaim" runat="server" />
 <table><tr><td id="tdBaseOnDate" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlDate" runat="server"><asp:ListItem Text="Receipt Date" Value="MEDICAL_DATE" /><asp:ListItem Text="Apply Date" Value="APPLY_DATE" /><asp:ListItem Text="Approved Date" Value="APPROVED_DATE" /></asp:DropDownList>
+<asp:DropDownList ID="ddlDate" runat="server"><asp:ListItem Text="Receipt Date" Value="MEDICAL_DATE" /><asp:ListItem Text="Apply Date" Value="APPLY_DATE" /><asp:ListItem Text="Approved Date" Value="APPROVED_DATE" /><asp:ListItem Text="Travel Start Date" Value="START_DATE" /><asp:ListItem Text="Travel End Date" Value="END_DATE" /></asp:DropDownList>
 <table><tr id="trCurrentMonth" runat="server"><td></td></tr></table>
 <asp:RadioButton ID="rdbCurrentMonth" runat="server" />
 <table><tr id="trCurrentPrevMth" runat="server"><td></td></tr></table>
