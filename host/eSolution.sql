@@ -328,3 +328,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO, SUB_CATEGORY) VALUES ('eClai
 ALTER TABLE EMPLOYEE ADD COLUMN TEL_NO CHAR(50);
 ALTER TABLE EMPLOYEE ADD COLUMN EDUCATION_C0DE CHAR(50);
 ALTER TABLE EMPLOYEE ADD COLUMN CLASSIFICATION_CODE CHAR(50);
+-- With yearly entitlement on (emp_yearly_entitlement) the travel forms' limit is read from MEDENT too, not from their scheme
+-- (5000 each, issue 23): E001's and E002's 2026 entitlement for TRQ and TRX, so travel requests and expenses can be submitted.
+INSERT INTO MEDENT (EMP_NO, CLAIM_CODE, SUBCLAIM, [YEAR], BF, [CURRENT], BALANCE, BONUSAMT, ADJUSTED) VALUES ('E001', 'TRQ', '', '2026', 0, 5000, 5000, 0, 0),
+ ('E002', 'TRQ', '', '2026', 0, 5000, 5000, 0, 0), ('E001', 'TRX', '', '2026', 0, 5000, 5000, 0, 0), ('E002', 'TRX', '', '2026', 0, 5000, 5000, 0, 0);
+-- The cost centre of a travel request's expense line (as MEDICAL's), which the travel request report reads from CLM_TRAVEL_REQ_DETAIL.
+ALTER TABLE CLM_TRAVEL_REQ_DETAIL ADD COLUMN COST_CENTRE CHAR(50);
