@@ -50,7 +50,7 @@
 <table><tr id="trEntYear" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlEntYear" runat="server" />
 <table><tr id="trCutOffDateField" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCutOffDateField" runat="server" />
+<asp:DropDownList ID="ddlCutOffDateField" runat="server"><asp:ListItem Text="Termination Date" Value="TERMINATION_DATE" /><asp:ListItem Text="Last Payment Date" Value="LAST_PAYMENT_DATE" /></asp:DropDownList>
 <table><tr id="trDestination" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlDestination" runat="server" />
 <table><tr id="trTravelType" runat="server"><td></td></tr></table>
