@@ -168,6 +168,12 @@ ALTER TABLE CODE ADD COLUMN SUPPDOC_REMINDER CHAR(50);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION1 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION2 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION3 CHAR(254);
+-- The employees' section: the leave engine reads a leave with its employee's department and section codes (DEP, SEC)
+-- before mailing, and withdraws a pending leave only once that mail is made.
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('SEC', 'GEN', 'General');
+UPDATE EMPLOYEE SET SECTION_CODE = 'GEN';
+-- ANNU is an eLeave code: ELVFLAG 0 is the ticked box of Leave Code Setup (1 takes the code off the apply screen).
+UPDATE CODE SET ELVFLAG = 0 WHERE CATEGORY = 'LEA' AND CODE = 'ANNU';
 
 -- issue 23
 -- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.
