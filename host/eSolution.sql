@@ -170,10 +170,13 @@ ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION1 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION2 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION3 CHAR(254);
 -- LeaveReport2 and its reports (Report/RPView) belong to eLeave's new_report setting (the admin menu's Leave Report
--- leads there with it); the leave-taken report lists employees with a department and a section (codes DEP, SEC).
+-- leads there with it); the leave-taken report lists employees with a department and a section (codes DEP, SEC), and
+-- the leave engine reads a leave with its employee's section before mailing (a pending leave is withdrawn only then).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'new_report', '1', '');
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('SEC', 'HQ', 'Head Office');
 UPDATE EMPLOYEE SET SECTION_CODE = 'HQ' WHERE EMP_NO IN ('E001', 'E002');
+-- ANNU is an eLeave code: ELVFLAG 0 is the ticked box of Leave Code Setup (1 takes the code off the apply screen).
+UPDATE CODE SET ELVFLAG = 0 WHERE CATEGORY = 'LEA' AND CODE = 'ANNU';
 
 -- issue 23
 -- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.
