@@ -134,6 +134,9 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'A
 -- issue 25
 
 -- issue 26
+-- The System menu's switches (048's SolutionProcess on the sign-in's System parameters): audit trail, query setup and the
+-- password lock's clear item, for the administrator.
+INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('audit_trail', '1', 'System'), ('query_setup', '1', 'System'), ('pwd_lock', '3', 'System');
 
 -- issue 27
 

@@ -5,6 +5,12 @@
 <html>
 <head runat="server"><title>Approval Profile</title></head>
 <body>
+<script type="text/javascript">
+    // Edit opens the profile code dialog (ApprovalProfileSetup); its Save calls SetValues, which reloads the profiles.
+    function OpenCodeDialog(id) { $OpenDialog('uiCodeSetup', { title: 'Approval Profile', url: 'ApprovalProfileSetup.aspx' + (id ? '?p=' + encodeURIComponent(id) : '') }); return false; }
+    function SetValues(id) { __doPostBack('ddlGroup', 'UpdateDll' + id); }
+</script>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <div id="divList" runat="server">

@@ -4,6 +4,7 @@
 <html>
 <head runat="server"><title>Audit Trail</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <lw:BaseUiDialog ID="uiDialog" runat="server" />
     <asp:Label ID="lblLocation" runat="server" Text="Location" /> <asp:DropDownList ID="ddlLocation" runat="server" />

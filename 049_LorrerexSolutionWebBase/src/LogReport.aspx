@@ -4,10 +4,13 @@
 <html>
 <head runat="server"><title>Report Log</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:Label ID="lblReport" runat="server" Text="Report" /> <asp:DropDownList ID="ddlReport" runat="server" />
     <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
     <lw:BaseUiDialog ID="uiDialog" runat="server" />
+    <%-- the dialog the Arguments links open ($OpenDialog('Error', …)) --%>
+    <lw:UiDialog ID="Error" runat="server" Title="Arguments" />
     <lw:BaseCustomGridView ID="gvReportLog" runat="server" AutoGenerateColumns="false"
         OnRowCommand="gvReportLog_RowCommand" OnRowDataBound="gvReportLog_RowDataBound">
         <Columns>

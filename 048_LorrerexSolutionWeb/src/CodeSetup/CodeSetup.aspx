@@ -6,6 +6,7 @@
 <head runat="server"><title>Code Setup</title>
 <script type="text/javascript">function SetValues(id) { __doPostBack('ddlCategoryFilter', 'UpdateDdl'); }</script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <asp:HiddenField ID="hidCustomKey" runat="server" />
