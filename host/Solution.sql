@@ -137,6 +137,14 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'A
 -- The System menu's switches (048's SolutionProcess on the sign-in's System parameters): audit trail, query setup and the
 -- password lock's clear item, for the administrator.
 INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('audit_trail', '1', 'System'), ('query_setup', '1', 'System'), ('pwd_lock', '3', 'System');
+-- The same switches as parameter rows of the System module, where Parameter Setup (049 BaseParamSetup) shows and edits them.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2);
+-- The query builder's field list (049 SqlWhereBuilder reads RTABLE's QUERYNO and, for a code field, its CODE row).
+ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
+ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
+INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Emp No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A'), ('Hired Date', 'EMPLOYEE', 'HIRED_DATE', 'D');
+-- The dashboard boxes (049's Dashboard2, LoadBoxDashboard); none set up.
+CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [VALUE] CHAR(50), [TYPE] CHAR(50), WIDTH CHAR(10), HEIGHT CHAR(10), FLOW CHAR(50), NAME CHAR(100), MAIN CHAR(1), ACTIVE CHAR(1), SORT_NO INTEGER, [SQL] MEMO, [TEXT] MEMO);
 
 -- issue 27
 

@@ -19,7 +19,9 @@ namespace Lorrerex.Misc.Utils
             if (type == null) throw new TypeLoadException(classFullName + ", " + assemblyName);
             var method = type.GetMethod(methodName);
             if (method == null) throw new MissingMethodException(classFullName, methodName);
-            return method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), args);
+            // A method that takes nothing is called without the arguments some callers still hand
+            // it (MappingGroupSetup and EmpSearchSetup give GetPages the credential).
+            return method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), method.GetParameters().Length == 0 ? null : args);
         }
 
         /// <summary>

@@ -51,6 +51,14 @@ namespace Lorrerex.Shared.Handlers
 
         public DataTable Get<T>(IParam param, string tableName = null)
         {
+            // A row class that is no entity (049's TableFieldEntity) names no table: the param's
+            // adapter (X.Params.FooParam, X.Adapters.FooAdapter) reads it.
+            if (!typeof(BaseEntity).IsAssignableFrom(typeof(T)))
+            {
+                var name = param.GetType().FullName.Replace(".Params.", ".Adapters.");
+                var adapterType = param.GetType().Assembly.GetType(name.Substring(0, name.Length - "Param".Length) + "Adapter");
+                if (adapterType != null) return ((BaseAdapter)Activator.CreateInstance(adapterType, DbPointer)).Open(param, tableName);
+            }
             return GetAdapter<T>().Open(param, tableName);
         }
 
