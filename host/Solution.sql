@@ -145,6 +145,13 @@ ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
 INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Emp No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A'), ('Hired Date', 'EMPLOYEE', 'HIRED_DATE', 'D');
 -- The dashboard boxes (049's Dashboard2, LoadBoxDashboard); none set up.
 CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [VALUE] CHAR(50), [TYPE] CHAR(50), WIDTH CHAR(10), HEIGHT CHAR(10), FLOW CHAR(50), NAME CHAR(100), MAIN CHAR(1), ACTIVE CHAR(1), SORT_NO INTEGER, [SQL] MEMO, [TEXT] MEMO);
+-- Claim's mail Cc groups and per diem rates (018 MailCcGroupSetup, PerDiemSetup), and the countries per diem is set for.
+CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50));
+CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
+CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
+INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY');
+-- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
 
 -- issue 27
 

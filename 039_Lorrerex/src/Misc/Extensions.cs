@@ -291,6 +291,9 @@ namespace Lorrerex.Misc
                     }
                     pi.SetValue(obj, list, null);
                 }
+                else if (table.Columns.Contains("VALUE" + token.Index))
+                    // a whole parameter row (ID, MODULE, CODE, … VALUE1 …): the VALUE column named by the index
+                    pi.SetPropertyValue(rows[0]["VALUE" + token.Index], obj);
                 else
                     pi.SetPropertyValue(rows[0][token.Index], obj);
             }
