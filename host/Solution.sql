@@ -150,6 +150,8 @@ CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50)
 CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
 INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY');
+-- A code's active flag (049 ApprovalChange lists the grouping codes with ACTIVE null or set).
+ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
 
