@@ -145,11 +145,12 @@ ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
 INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Emp No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A'), ('Hired Date', 'EMPLOYEE', 'HIRED_DATE', 'D');
 -- The dashboard boxes (049's Dashboard2, LoadBoxDashboard); none set up.
 CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [VALUE] CHAR(50), [TYPE] CHAR(50), WIDTH CHAR(10), HEIGHT CHAR(10), FLOW CHAR(50), NAME CHAR(100), MAIN CHAR(1), ACTIVE CHAR(1), SORT_NO INTEGER, [SQL] MEMO, [TEXT] MEMO);
--- Claim's mail Cc groups and per diem rates (018 MailCcGroupSetup, PerDiemSetup), and the countries per diem is set for.
+-- Claim's mail Cc groups and per diem rates (018 MailCcGroupSetup, PerDiemSetup), the countries per diem is set for and E001's
+-- benefit scheme STD as a BEN code (Placement, QuickSetup list the schemes).
 CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50));
 CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
-INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY');
+INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY'), ('STD', 'Standard', 'BEN');
 -- A code's active flag (049 ApprovalChange lists the grouping codes with ACTIVE null or set).
 ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.

@@ -22,9 +22,9 @@
             <asp:TemplateField HeaderText="Placement No"><ItemTemplate><%# Eval("PLACEMENT_NO") %></ItemTemplate>
                 <EditItemTemplate><asp:TextBox ID="txtPlacementNo" runat="server" Text='<%# Eval("PLACEMENT_NO") %>' /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Start Date"><ItemTemplate><%# Eval("START_DATE", "{0:yyyy-MM-dd}") %></ItemTemplate>
-                <EditItemTemplate><lw:UiDatePicker ID="uiStartDate" runat="server" /></EditItemTemplate></asp:TemplateField>
+                <EditItemTemplate><lw:UiDatePicker ID="uiStartDate" runat="server" CssClass="uiStartDate" /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="End Date"><ItemTemplate><%# Eval("END_DATE", "{0:yyyy-MM-dd}") %></ItemTemplate>
-                <EditItemTemplate><lw:UiDatePicker ID="uiEndDate" runat="server" /></EditItemTemplate></asp:TemplateField>
+                <EditItemTemplate><lw:UiDatePicker ID="uiEndDate" runat="server" CssClass="uiEndDate" /></EditItemTemplate></asp:TemplateField>
             <asp:BoundField HeaderText="Emp No" DataField="EMP_NO" ReadOnly="true" />
             <asp:TemplateField HeaderText="Leave Scheme"><ItemTemplate><%# Eval("LEAVE_SCHEME") %></ItemTemplate>
                 <EditItemTemplate><asp:DropDownList ID="ddlLeave" runat="server" /></EditItemTemplate></asp:TemplateField>

@@ -14,8 +14,8 @@
         OnRowEditing="gvPerDiem_RowEditing" OnRowCancelingEdit="gvPerDiem_RowCancelingEdit" OnRowUpdating="gvPerDiem_RowUpdating" OnRowDeleting="gvPerDiem_RowDeleting">
         <Columns>
             <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />
-            <asp:TemplateField HeaderText="From"><ItemTemplate><asp:Label ID="lblFrom" runat="server" /></ItemTemplate><EditItemTemplate><lw:UiDatePicker ID="dpFrom" runat="server" /></EditItemTemplate></asp:TemplateField>
-            <asp:TemplateField HeaderText="To"><ItemTemplate><asp:Label ID="lblTo" runat="server" /></ItemTemplate><EditItemTemplate><lw:UiDatePicker ID="dpTo" runat="server" /></EditItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="From"><ItemTemplate><asp:Label ID="lblFrom" runat="server" /></ItemTemplate><EditItemTemplate><lw:UiDatePicker ID="dpFrom" runat="server" CssClass="dpFrom" /></EditItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="To"><ItemTemplate><asp:Label ID="lblTo" runat="server" /></ItemTemplate><EditItemTemplate><lw:UiDatePicker ID="dpTo" runat="server" CssClass="dpTo" /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Start Time"><ItemTemplate><asp:Label ID="lblStartTime" runat="server" /></ItemTemplate><EditItemTemplate><lw:CustomTextBox ID="txtStartTime" runat="server" /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="End Time"><ItemTemplate><asp:Label ID="lblEndTime" runat="server" /></ItemTemplate><EditItemTemplate><lw:CustomTextBox ID="txtEndTime" runat="server" /></EditItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="Per Diem"><ItemTemplate><asp:Label ID="lblPerDiem" runat="server" /></ItemTemplate><EditItemTemplate><lw:CustomTextBox ID="txtPerDiem" runat="server" /></EditItemTemplate></asp:TemplateField>
