@@ -17,7 +17,7 @@
         <asp:Label ID="lblType" runat="server" Text="Approval Profile" />
         <asp:DropDownList ID="ddlGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" />
         <asp:LinkButton ID="lbtnEdit" runat="server" Text="Edit" />
-        <lw:UiDialog ID="uiCodeSetup" runat="server" />
+        <lw:UiDialog ID="uiCodeSetup" runat="server" Title="Approval Profile" Url="ApprovalProfileSetup.aspx" />
         <uc:DataFilter ID="ddlGrouping" runat="server" />
         <asp:Label ID="lbllevel" runat="server" Text="Level" /> <asp:TextBox ID="txtLevel" runat="server" />
         <span id="trFlatLevel1" runat="server" visible="false"><asp:Label ID="lblFlatType" runat="server" Text="Flat" /> <asp:CheckBox ID="chkFlatType" runat="server" /></span>
