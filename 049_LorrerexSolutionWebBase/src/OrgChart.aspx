@@ -15,13 +15,13 @@
 </form>
 <script type="text/javascript">
     // the chart data the page registers (getJson), drawn as a nested list
-    function draw(n) {
-        if (!n) return '';
-        var kids = n.children || n.Children || [], s = '<li>' + [n.EMP_NAME || n.name || n.Name || n.id || '', n.OCCUPATION_CODE || n.title || ''].join(' - ');
-        if (kids.length) s += '<ul>' + kids.map(draw).join('') + '</ul>';
-        return s + '</li>';
+    function draw(n, parent) {
+        var li = document.createElement('li'), kids = n.children || n.Children || [];
+        li.textContent = [n.EMP_NAME || n.name || n.Name || n.id || '', n.OCCUPATION_CODE || n.title || ''].join(' - ');
+        if (kids.length) { var ul = document.createElement('ul'); kids.forEach(function (k) { draw(k, ul); }); li.appendChild(ul); }
+        parent.appendChild(li);
     }
-    if (window.getJson) { var j = getJson(); document.getElementById('chart').innerHTML = '<ul>' + (Array.isArray(j) ? j : [j]).map(draw).join('') + '</ul>'; }
+    if (window.getJson) { var j = getJson(), root = document.createElement('ul'); (Array.isArray(j) ? j : [j]).forEach(function (n) { draw(n, root); }); document.getElementById('chart').appendChild(root); }
 </script>
 </body>
 </html>

@@ -136,5 +136,15 @@ namespace Lorrerex.Tests.Claim
             new Validation(As("E001", "emp"), new ClaimToken()).EvalFormula(claim.Rows[0], "CURRENCY1*EXCHANGE_RATE=RECEIPT_AMOUNT", false, false);
             Assert.Equal(166.66, claim.Rows[0]["RECEIPT_AMOUNT"]);
         }
+
+        [Fact]
+        public void TheClaimSettingsAreReadFromTheirValueColumns()
+        {
+            db.Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VALUE2) VALUES ('Claim', 'enable_per_diem', '1', 'PD'), ('Claim', 'mail_cc', '0', NULL)");
+            var token = new BaseHandler(As("ADMIN", "admin")).ClaimToken;
+            Assert.True(token.EnablePerDiem);
+            Assert.Equal("PD", token.PerDiemCode);
+            Assert.False(token.EnableMailCc);
+        }
     }
 }

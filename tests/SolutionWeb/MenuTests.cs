@@ -37,8 +37,8 @@ namespace Lorrerex.Tests.SolutionWeb
         [Fact]
         public void TheSystemMenuShowsTheAuditTrailOnlyToWhomItIsGranted()
         {
-            Assert.Equal(new[] { "SysChangePwd" }, VisibleItems(new SignInToken { LoginId = "ADMIN" }));
-            Assert.Equal(new[] { "SysChangePwd", "SysAuditTrail" }, VisibleItems(new SignInToken { LoginId = "ADMIN", AuditTrail = "1" }));
+            Assert.Equal(new[] { "SysChangePwd" }, VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "" }));
+            Assert.Equal(new[] { "SysChangePwd", "SysAuditTrail" }, VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "", AuditTrail = "1" }));
         }
     }
 }

@@ -17,19 +17,17 @@
     // field -> "type|input or select|heading", filled by the page (litFieldType)
     var h = { put: function (k, v) { this[k] = v; } };
     <asp:Literal ID="litFieldType" runat="server" />
-    function opt(vals, v) { return vals.map(function (x) { return '<option' + (x == v ? ' selected' : '') + '>' + x + '</option>'; }).join(''); }
     // one condition row: relation, (, field, operator, value, ), and the QUERY row's id when it exists
+    function sel(vals, v) { var s = document.createElement('select'); vals.forEach(function (x) { s.add(new Option(x, x, false, x == v)); }); return s; }
     function addRow(q) {
         q = q || {};
-        var tr = document.getElementById('tblQuery').insertRow(-1);
+        var tr = document.getElementById('tblQuery').insertRow(-1), field = document.getElementById('selField').cloneNode(true), val = document.createElement('input'), del = document.createElement('input');
         tr.setAttribute('data-id', q.Id || '');
-        tr.innerHTML = '<td><select>' + opt(['', 'AND', 'OR'], q.AndField) + '</select></td><td><select>' + opt(['', '('], q.BracketStart) + '</select></td>'
-            + '<td><select>' + document.getElementById('selField').innerHTML + '</select></td>'
-            + '<td><select>' + opt(['=', '<>', '>', '>=', '<', '<=', 'LIKE', 'IN'], q.Operator) + '</select></td>'
-            + '<td><input type="text" /></td><td><select>' + opt(['', ')'], q.BracketEnd) + '</select></td>'
-            + '<td><input type="button" value="Remove" onclick="this.parentNode.parentNode.remove()" /></td>';
-        if (q.Field) tr.cells[2].firstChild.value = q.Field;
-        if (q.Value) tr.cells[4].firstChild.value = q.Value;
+        field.removeAttribute('id'); field.style.display = ''; if (q.Field) field.value = q.Field;
+        val.type = 'text'; val.value = q.Value || '';
+        del.type = 'button'; del.value = 'Remove'; del.onclick = function () { tr.parentNode.removeChild(tr); };
+        [sel(['', 'AND', 'OR'], q.AndField), sel(['', '('], q.BracketStart), field, sel(['=', '<>', '>', '>=', '<', '<=', 'LIKE', 'IN'], q.Operator), val, sel(['', ')'], q.BracketEnd), del]
+            .forEach(function (el) { tr.insertCell(-1).appendChild(el); });
     }
     // status|field|op|value|status2|relation|id|description, rows joined by ###, as btnSave_Click reads them
     function collect() {
