@@ -29,9 +29,9 @@
     </td></tr></table>
     <lw:UiDialog ID="uiEmployeeSearch" runat="server" Title="Employee" />
     <lw:UiDialog ID="uiFlowCopy" runat="server" Title="Copy Flow" />
-    <lw:UiDialog ID="uiCopyFlow" runat="server" Title="Copy Flow" />
+    <lw:UiDialog ID="uiCopyFlow" runat="server" Title="Copy Flow" TriggerBy="#btnCopyFlow" Url="ApprovalCopy.aspx" />
     <lw:UiDialog ID="uiChangeFlow" runat="server" Title="Change Flow" TriggerBy="#btnChangeFlow" Url="ApprovalChange.aspx" />
-    <lw:UiDialog ID="uiUploadFlow" runat="server" Title="Upload Flow" />
+    <lw:UiDialog ID="uiUploadFlow" runat="server" Title="Upload Flow" TriggerBy="#btnUploadFlow" Url="ApprovalUpload.aspx" />
     <%-- the grid's first column (hidIsChanged) comes from tempGV; the others from the module's approval layout --%>
     <lw:BaseCustomGridView ID="gvData" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvData_RowDataBound" />
     <lw:BaseCustomGridView ID="tempGV" runat="server" AutoGenerateColumns="false" Visible="false">
