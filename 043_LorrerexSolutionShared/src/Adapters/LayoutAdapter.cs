@@ -231,7 +231,8 @@ namespace Lorrerex.Solution.Shared.Adapters
                     sql = "SELECT NAME FROM SYSTEM.COLUMNS WHERE PARENT = {0}TABLE_NAME";
                     break;
             }
-            DataTable dt = dbHelper.OpenTable(sql, null, conditions);
+            // {0} is the source's parameter prefix, as the other adapters' statements fill it in
+            DataTable dt = dbHelper.OpenTable(string.Format(sql, DbConnToken.ParamSyntax), null, conditions);
             if (dt == null)
             {
                 ErrMsg = null;
