@@ -142,6 +142,31 @@ CREATE TABLE CLIENT_COMPANY (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), COMPANY
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd', '1');
 
 -- issue 26
+-- The System menu's switches (048's SolutionProcess on the sign-in's System parameters): audit trail, query setup and the
+-- password lock's clear item, for the administrator.
+INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('audit_trail', '1', 'System'), ('query_setup', '1', 'System'), ('pwd_lock', '3', 'System');
+-- Approval setup's Copy Flow, Change Flow and Upload Flow buttons (049 BaseApproval reads these System settings).
+INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('copy_flow', '1', 'System'), ('change_appr', '1', 'System'), ('upload_flow', '1', 'System');
+-- The same switches as parameter rows of the System module, where Parameter Setup (049 BaseParamSetup) shows and edits them.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2);
+-- The query builder's field list (049 SqlWhereBuilder reads RTABLE's QUERYNO and, for a code field, its CODE row).
+ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
+ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
+INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Emp No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A'), ('Hired Date', 'EMPLOYEE', 'HIRED_DATE', 'D');
+-- The dashboard boxes (049's Dashboard2, LoadBoxDashboard); none set up.
+CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [VALUE] CHAR(50), [TYPE] CHAR(50), WIDTH CHAR(10), HEIGHT CHAR(10), FLOW CHAR(50), NAME CHAR(100), MAIN CHAR(1), ACTIVE CHAR(1), SORT_NO INTEGER, [SQL] MEMO, [TEXT] MEMO);
+-- Claim's mail Cc groups and per diem rates (018 MailCcGroupSetup, PerDiemSetup), the countries per diem is set for and E001's
+-- benefit scheme STD as a BEN code (Placement, QuickSetup list the schemes).
+CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50));
+CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
+CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
+INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY'), ('STD', 'Standard', 'BEN');
+-- HR messages to employees (049 MessageSetup).
+CREATE TABLE SYS_MESSAGE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(50), [TO] CHAR(250), BODY MEMO, [DATE] DATE, [TIME] TIME);
+-- A code's active flag (049 ApprovalChange lists the grouping codes with ACTIVE null or set).
+ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
+-- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
 
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.

@@ -5,13 +5,19 @@
 <html>
 <head runat="server"><title>Approval Profile</title></head>
 <body>
+<script type="text/javascript">
+    // Edit opens the profile code dialog (ApprovalProfileSetup); its Save calls SetValues, which reloads the profiles.
+    function OpenCodeDialog(id) { $OpenDialog('uiCodeSetup', { title: 'Approval Profile', url: 'ApprovalProfileSetup.aspx' + (id ? '?p=' + encodeURIComponent(id) : '') }); return false; }
+    function SetValues(id) { __doPostBack('ddlGroup', 'UpdateDll' + id); }
+</script>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <div id="divList" runat="server">
         <asp:Label ID="lblType" runat="server" Text="Approval Profile" />
         <asp:DropDownList ID="ddlGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" />
         <asp:LinkButton ID="lbtnEdit" runat="server" Text="Edit" />
-        <lw:UiDialog ID="uiCodeSetup" runat="server" />
+        <lw:UiDialog ID="uiCodeSetup" runat="server" Title="Approval Profile" Url="ApprovalProfileSetup.aspx" />
         <uc:DataFilter ID="ddlGrouping" runat="server" />
         <asp:Label ID="lbllevel" runat="server" Text="Level" /> <asp:TextBox ID="txtLevel" runat="server" />
         <span id="trFlatLevel1" runat="server" visible="false"><asp:Label ID="lblFlatType" runat="server" Text="Flat" /> <asp:CheckBox ID="chkFlatType" runat="server" /></span>
