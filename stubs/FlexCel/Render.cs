@@ -1,6 +1,7 @@
 // Stand-in for FlexCel.Render, FlexCel.Pdf and FlexCel.AspNet (FlexCel is not served by any registry):
-// a plain renderer that lets the code run. The PDF export writes each visible sheet's cell texts as
-// lines (through iTextSharp.LGPLv2.Core); the web viewer writes the active sheet as an HTML table.
+// a plain renderer that lets the code run. The PDF export writes each visible sheet's cell texts, as their
+// formats show them, as lines (through iTextSharp.LGPLv2.Core); the web viewer writes the active sheet as an
+// HTML table.
 using System;
 using System.IO;
 using System.Linq;
@@ -46,7 +47,7 @@ namespace FlexCel.Render
                 document.NewPage();
                 document.Add(new iTextSharp.text.Paragraph(" "));
                 foreach (IRow row in Workbook.Book.GetSheetAt(s))
-                    document.Add(new iTextSharp.text.Paragraph(string.Join("  ", row.Cells.Select(c => c.ToString()))));
+                    document.Add(new iTextSharp.text.Paragraph(string.Join("  ", row.Cells.Select(c => new DataFormatter().FormatCellValue(c)))));
             }
         }
 
@@ -79,7 +80,7 @@ namespace FlexCel.AspNet
             if (HtmlExport.Workbook == null) return;
             writer.Write("<table>");
             foreach (IRow row in HtmlExport.Workbook.Sheet)
-                writer.Write("<tr>" + string.Concat(row.Cells.Select(c => "<td>" + HttpUtility.HtmlEncode(c.ToString()) + "</td>")) + "</tr>");
+                writer.Write("<tr>" + string.Concat(row.Cells.Select(c => "<td>" + HttpUtility.HtmlEncode(new DataFormatter().FormatCellValue(c)) + "</td>")) + "</tr>");
             writer.Write("</table>");
         }
     }
