@@ -15,8 +15,17 @@ namespace Lorrerex.Tests.Iras
     public sealed class ApexStandIn : IDisposable
     {
         public static readonly string Root = FindRoot();
-        public const string Url = "http://127.0.0.1:5091";
+        public static readonly string Url = FreeUrl();
         readonly Process _process;
+
+        static string FreeUrl()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return "http://127.0.0.1:" + port;
+        }
 
         static string FindRoot()
         {

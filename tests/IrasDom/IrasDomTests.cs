@@ -19,7 +19,7 @@ namespace Lorrerex.Tests.IrasDom
     /// </summary>
     public sealed class IrasDomTests : IDisposable
     {
-        const string Url = "http://127.0.0.1:5092";
+        static readonly string Url = FreeUrl();
         readonly string file = Path.GetTempFileName();
         readonly Process apex;
         readonly DbConnect db = new DbConnect();
@@ -41,6 +41,15 @@ namespace Lorrerex.Tests.IrasDom
         }
 
         public void Dispose() { apex.Kill(); db.CloseConnection(); File.Delete(file); }
+
+        static string FreeUrl()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return "http://127.0.0.1:" + port;
+        }
 
         IrasSubmissionInfo Info(bool initializeData) => new IrasSubmissionInfo
         {
