@@ -38,5 +38,20 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_TRANS").ToString().Trim());
             }
         }
+
+        /// <summary>View's list (CasualLabourManager.Get) names each worker from the employee record.</summary>
+        [Fact]
+        public void ListedRecordsCarryTheWorkersNames()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, [DATE], TIMEIN) VALUES ('E001', 'DEMO', 'CC1', 'EXT', '2024-05-06', '09:00:00')");
+
+                var item = new Lorrerex.Solution.CasualLabour.Items.QueryItem { Emp = new Lorrerex.Solution.Shared.Items.EmpItem(), StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 6) };
+                var table = new CasualLabourManager(User("E002", "sup")).Get("sup", null, item);
+
+                Assert.Equal("Demo User", table.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+        }
     }
 }

@@ -88,6 +88,8 @@ namespace Lorrerex.Solution.CasualLabour.Managers
         {
             CasualLabourParam par = new CasualLabourParam()
             {
+                // The record's own columns (Basic): with "*" the table's empty EMP_NAME came before the employee join's.
+                Field = CasualLabourParam.Fields.Basic,
                 Emp = item.Emp,
                 Query =
                 {
