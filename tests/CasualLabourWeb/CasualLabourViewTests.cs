@@ -53,5 +53,22 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 Assert.Equal("Demo User", table.Rows[0]["EMP_NAME"].ToString().Trim());
             }
         }
+
+        /// <summary>A role named in the check_time setting must give the paid times before a record is sent on.</summary>
+        [Fact]
+        public void ARecordWithoutPaidTimeOutIsRefusedForARoleHeldToTheTimes()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'check_time', 'entry')",
+                    "INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00')");
+
+                var entry = new CasualLabourManager(User("E001", "entry"));
+                var submitted = entry.Submit(entry.Retrieve(1), true);
+
+                Assert.False(submitted.Ok);
+                Assert.Contains("paid timein and paid timeout", submitted.Message);
+            }
+        }
     }
 }

@@ -293,7 +293,8 @@ namespace Lorrerex.Misc
                     pi.SetValue(obj, list, null);
                 }
                 else
-                    pi.SetPropertyValue(rows[0][token.Index], obj);
+                    // VALUEn by name: a table read with "*" (CasualLabour's Fields.All) has ID and MODULE before CODE.
+                    pi.SetPropertyValue(table.Columns.Contains("VALUE" + token.Index) ? rows[0]["VALUE" + token.Index] : rows[0][token.Index], obj);
             }
         }
 
