@@ -13,7 +13,17 @@
 <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
-<asp:GridView ID="gvEmployeeCalendar" runat="server" OnRowDataBound="gvEmployeeCalendar_RowDataBound" />
+<%-- BaseEmpCalendar reads cell 2 as the date, writes the day name into cell 3, and saves each row's hidId, txtWorkGroup (GROUP_CODE) and txtShift. --%>
+<asp:GridView ID="gvEmployeeCalendar" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvEmployeeCalendar_RowDataBound">
+<Columns>
+<asp:TemplateField><ItemTemplate><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
+<asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />
+<asp:BoundField DataField="DATE" HeaderText="Date" DataFormatString="{0:dd/MM/yyyy}" />
+<asp:TemplateField HeaderText="Day" />
+<asp:TemplateField HeaderText="Work Group"><ItemTemplate><asp:TextBox ID="txtWorkGroup" runat="server" Text='<%# Eval("GROUP_CODE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Shift"><ItemTemplate><asp:TextBox ID="txtShift" runat="server" Text='<%# Eval("SHIFT") %>' /></ItemTemplate></asp:TemplateField>
+</Columns>
+</asp:GridView>
 </form>
 </body>
 </html>
