@@ -38,5 +38,37 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_TRANS").ToString().Trim());
             }
         }
+
+        /// <summary>View's list (CasualLabourManager.Get) names each worker from the employee record.</summary>
+        [Fact]
+        public void ListedRecordsCarryTheWorkersNames()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, [DATE], TIMEIN) VALUES ('E001', 'DEMO', 'CC1', 'EXT', '2024-05-06', '09:00:00')");
+
+                var item = new Lorrerex.Solution.CasualLabour.Items.QueryItem { Emp = new Lorrerex.Solution.Shared.Items.EmpItem(), StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 6) };
+                var table = new CasualLabourManager(User("E002", "sup")).Get("sup", null, item);
+
+                Assert.Equal("Demo User", table.Rows[0]["EMP_NAME"].ToString().Trim());
+            }
+        }
+
+        /// <summary>A role named in the check_time setting must give the paid times before a record is sent on.</summary>
+        [Fact]
+        public void ARecordWithoutPaidTimeOutIsRefusedForARoleHeldToTheTimes()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'check_time', 'entry')",
+                    "INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00')");
+
+                var entry = new CasualLabourManager(User("E001", "entry"));
+                var submitted = entry.Submit(entry.Retrieve(1), true);
+
+                Assert.False(submitted.Ok);
+                Assert.Contains("paid timein and paid timeout", submitted.Message);
+            }
+        }
     }
 }

@@ -296,7 +296,8 @@ namespace Lorrerex.Misc
                     // a whole parameter row (ID, MODULE, CODE, … VALUE1 …): the VALUE column named by the index
                     pi.SetPropertyValue(rows[0]["VALUE" + token.Index], obj);
                 else
-                    pi.SetPropertyValue(rows[0][token.Index], obj);
+                    // VALUEn by name: a table read with "*" (CasualLabour's Fields.All) has ID and MODULE before CODE.
+                    pi.SetPropertyValue(table.Columns.Contains("VALUE" + token.Index) ? rows[0]["VALUE" + token.Index] : rows[0][token.Index], obj);
             }
         }
 
