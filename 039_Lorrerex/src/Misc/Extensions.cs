@@ -293,11 +293,11 @@ namespace Lorrerex.Misc
                     pi.SetValue(obj, list, null);
                 }
                 else if (table.Columns.Contains("VALUE" + token.Index))
-                    // a whole parameter row (ID, MODULE, CODE, … VALUE1 …): the VALUE column named by the index
+                    // a whole parameter row (ID, MODULE, CODE, … VALUE1 …, as CasualLabour's Fields.All reads it): the
+                    // VALUE column named by the index
                     pi.SetPropertyValue(rows[0]["VALUE" + token.Index], obj);
                 else
-                    // VALUEn by name: a table read with "*" (CasualLabour's Fields.All) has ID and MODULE before CODE.
-                    pi.SetPropertyValue(table.Columns.Contains("VALUE" + token.Index) ? rows[0]["VALUE" + token.Index] : rows[0][token.Index], obj);
+                    pi.SetPropertyValue(rows[0][token.Index], obj);
             }
         }
 
