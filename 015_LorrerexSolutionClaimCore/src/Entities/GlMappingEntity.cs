@@ -196,17 +196,13 @@ namespace Lorrerex.Solution.Claim.Core.Entities
             }
         }
 
-        /// <summary>
-        /// The Field attribute names IS_TAXABLE, while the setter marks TAXABLE as changed. The two
-        /// strings differ.
-        /// </summary>
         [Field("IS_TAXABLE")]
             public bool? IsTaxable
         {
             get { return this._isTaxable; }
             set
             {
-                base.Set("TAXABLE");
+                base.Set("IS_TAXABLE");
                 this._isTaxable = value;
             }
         }

@@ -69,9 +69,11 @@ namespace Lorrerex.Shared.Adapters
         #region Entity writes
         /// <summary>
         /// Column → value of every mapped, writable property; changedOnly keeps the columns whose
-        /// setter ran (FieldItem.HasChanges). Identity columns and a null or 0 key are left out.
+        /// setter ran (FieldItem.HasChanges), and the key too with withKey (an insert: an entity of
+        /// a joined row, as MedSchEntity, names columns its table lacks and sets only its own).
+        /// Identity columns and a null or 0 key are left out.
         /// </summary>
-        protected Dictionary<string, object> GetValues(BaseEntity ent, bool changedOnly)
+        protected Dictionary<string, object> GetValues(BaseEntity ent, bool changedOnly, bool withKey = false)
         {
             var values = new Dictionary<string, object>();
             foreach (var pi in ent.GetType().GetProperties())
@@ -81,7 +83,7 @@ namespace Lorrerex.Shared.Adapters
                 if (pi.GetCustomAttributes(typeof(IsIdentity), false).Any()) continue;
                 var value = pi.GetValue(ent, null);
                 if (field.Name == ent.Key && (value == null || 0.Equals(value))) continue;
-                if (changedOnly && (field.Name == ent.Key || !ent.Fields.ContainsKey(field.Name) || !ent.Fields[field.Name].HasChanges)) continue;
+                if (changedOnly && (field.Name == ent.Key ? !withKey : !ent.Fields.ContainsKey(field.Name) || !ent.Fields[field.Name].HasChanges)) continue;
                 values.Add(field.Name, ToDbValue(value));
             }
             return values;
@@ -120,7 +122,7 @@ namespace Lorrerex.Shared.Adapters
 
         public virtual int Insert(BaseEntity ent, bool audit = false, IDbTransaction trans = null)
         {
-            var values = GetValues(ent, false);
+            var values = GetValues(ent, true, true);
             WriteAudit(ent, audit, "Insert", values);
             return Insert(ent.Table, values, trans);
         }
@@ -130,7 +132,7 @@ namespace Lorrerex.Shared.Adapters
         /// </summary>
         public virtual int InsertReturnId(BaseEntity ent, bool audit = false)
         {
-            var values = GetValues(ent, false);
+            var values = GetValues(ent, true, true);
             WriteAudit(ent, audit, "Insert", values);
             return InsertReturnId(ent.Table, values);
         }
