@@ -131,6 +131,22 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void AnEntitlementOfANewSchemeIsSavedAndListed()
+        {
+            using (Db())
+            {
+                // Entitlement Setup's gvEntitlement_RowUpdating on an added row: the scheme row (MedSchEntity, which also
+                // names MEDTBL's columns) and its limit row under one new TrnNo.
+                var admin = User("E001", "admin");
+                var handler = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(admin);
+                handler.Insert<Lorrerex.Solution.Claim.Core.Entities.MedSchEntity>(new Lorrerex.Solution.Claim.Core.Entities.MedSchEntity { SchemeCode = "EXE", ClaimCode = "MEAL", ClaimType = "0", TrnNo = "2" }, null, true);
+                handler.Insert<Lorrerex.Solution.Claim.Core.Entities.MedTblEntity>(new Lorrerex.Solution.Claim.Core.Entities.MedTblEntity { MaxClaim = 300, TrnNo = 2, From = 0, To = 99 }, null, true);
+                var list = new Lorrerex.Solution.Claim.Business.Managers.EntitlementManager(admin).Get("EXE", "MEAL");
+                Assert.Equal(300.0, Convert.ToDouble(list.Rows.Cast<System.Data.DataRow>().Single()["MAX_CLAIM"]));
+            }
+        }
+
+        [Fact]
         public void TheClaimReportAndChartShowTheClaimsOfTheRange()
         {
             using (var db = Db())
