@@ -174,6 +174,21 @@ ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION3 CHAR(254);
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'new_report', '1', '');
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('SEC', 'HQ', 'Head Office');
 UPDATE EMPLOYEE SET SECTION_CODE = 'HQ' WHERE EMP_NO IN ('E001', 'E002');
+-- LeaveReport2 offers the administrator (std_rpt_hr, rpt_hr_view: one digit a report) every report eLeave ships a
+-- template for: taken, entitlement, approved/applied/pending, supervisor list, carried forward/forfeit;
+-- summary, balance, adjustment, balance (ANNU), block, taken details, entitlement status, records, taken (brief);
+-- the older LeaveReport also the second adjustment report. excel_rpt 1: its Preview opens Report/RPView (else it
+-- prints through the outside cgi/lvrep.exe).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'std_rpt_hr', '110111000000100001', ''), ('eLeave', 'rpt_hr_view', '01101000000000011000000111011', ''), ('eLeave', 'excel_rpt', '1', '');
+-- The employees' ANNU entitlement record of this year (EMPENT), which eLeave's year initialisation writes beside the
+-- month rows above; the entitlement, balance, summary and carried-forward reports read it.
+INSERT INTO EMPENT (EMPCODE, LEAVE_CODE, FIN_PERIOD, [FULL], BF, [CURRENT], AVAIL, AENTITLE)
+  SELECT e, 'ANNU', strftime('%Y', 'now'), '14', 0, 0, 0, 14 FROM (SELECT 'E001' AS e UNION SELECT 'E002');
+-- Block leave: the EMPMISC field holding each employee's minimum block (block_lv_ent_field), 5 days.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'block_lv_ent_field', 'CHAR10', '');
+UPDATE EMPMISC SET CHAR10 = '5' WHERE EMP_NO IN ('E001', 'E002');
+-- Employee Details (emp_data 1 shows it on the menus): the query whose table EmpData1 its template lists.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'emp_data', '1', ''), ('eLeave', 'emp_data_query1', '', 'SELECT EMP_NO, EMP_NAME, DEPARTMENT_CODE, SECTION_CODE, HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = ''#EMP_NO''');
 
 -- issue 23
 -- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.

@@ -82,5 +82,26 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal(12.0, Convert.ToDouble(row["TXBALANCE"]));
             db.CloseConnection();
         }
+
+        [Fact]
+        public void TheEntitlementReportListsEachEmployeesYearlyEntitlement()
+        {
+            DbConnect db = data.Open();
+            var token = new ELeaveToken(ref db, "E002");
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = token;
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", Year = DateTime.Now.Year.ToString(), Month = "12" };
+            Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set("ConnectionType", "ADS");
+            token.QueryParameter.Emp_Filter = "'E001','E002'";
+            token.QueryParameter.ConditionByLeaveCode = " AND LEVCODE.LEAVE_CODE IN ('ANNU') ";
+            token.QueryParameter.ConditionEmpFilter = " AND LEVCODE.EMPCODE IN ('E001','E002')";
+            var ds = new DataSet();
+            new ReportFactoryProvider(ref ds, ref db, token).GetReport("EntitleReport");
+
+            DataTable ent = ds.Tables["ENTEMP"];
+            Assert.Equal(2, ent.Rows.Count);
+            Assert.Equal("Head Office", ent.Rows[0]["SECTION_NAME"].ToString().Trim());
+            Assert.Equal(14.0, Convert.ToDouble(ent.Rows[0]["BALANCE"]));
+            db.CloseConnection();
+        }
     }
 }
