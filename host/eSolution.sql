@@ -70,7 +70,9 @@ INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), 
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('LEA', 'ANNU', 'Annual Leave');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
 -- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).
-INSERT INTO LEAVESET (PERIOD, START_DATE, END_DATE) VALUES (strftime('%Y', 'now'), strftime('%Y', 'now') || '-01-01', strftime('%Y', 'now') || '-12-31');
+-- The leave year's prorate method F (Full Entitlement: the year's allocation from its first month) is how the engine
+-- recalculates ANNU, as after an adjustment; with none it writes an entitlement of 0.
+INSERT INTO LEAVESET (PERIOD, START_DATE, END_DATE, PRORATE_METHOD) VALUES (strftime('%Y', 'now'), strftime('%Y', 'now') || '-01-01', strftime('%Y', 'now') || '-12-31', 'F');
 WITH RECURSIVE m(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM m WHERE n < 12)
 INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXBF, TXADJU, TXFORFEIT, TXTAKE, TXTOTAL, TXBALANCE, FIN_PERIOD, [DESC])
   SELECT e, 'ANNU', CAST(strftime('%Y', 'now') AS INTEGER), n, 14, 0, 0, 0, 0, 14, 14, strftime('%Y', 'now'),

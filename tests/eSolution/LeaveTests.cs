@@ -103,5 +103,29 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal(14.0, Convert.ToDouble(ent.Rows[0]["BALANCE"]));
             db.CloseConnection();
         }
+
+        [Fact]
+        public void AnAdjustmentAddsToTheYearsEntitlementWhenTheLeaveIsRecalculated()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = new ELeaveToken(ref db, "E002");
+            // the engine reads the leave year's dates back as the application's culture writes them (en-GB)
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            var adjustment = new Lorrerex.eSolution.eLeave.Class.AdjustmentItem { EmpNo = "E001", LeaveCode = "ANNU", Type = "1", LeaveDate = new DateTime(year, 12, 1), ExpiredDate = new DateTime(year, 12, 31), LvDay = 2, Balance = 2, Approval = "Y" };
+            var adapter = new AdjustmentAdapter();
+            Assert.True(adapter.InsertAdjustmentItem(ref db, false, adjustment), adapter.ErrMsg);
+            var leave = new LeaveAdapter();
+            bool done = leave.LeaveRecalculation(ref db, "E001", "ANNU", year.ToString(), null);
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+
+            Assert.True(done, leave.ErrMsg);
+            Assert.Equal(14.0, Scalar(db, "SELECT TXTOTAL FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 1"));
+            Assert.Equal(16.0, Scalar(db, "SELECT TXENTITLE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 12"));
+            Assert.Equal(16.0, Scalar(db, "SELECT TXBALANCE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 12"));
+            Assert.Equal("14", Scalar(db, "SELECT [FULL] FROM EMPENT WHERE EMPCODE = 'E001'").ToString().Trim());
+            db.CloseConnection();
+        }
     }
 }
