@@ -57,9 +57,9 @@ namespace Lorrerex.Solution.Web.Base
             if (HttpContext.Current.Application[key] != null)
             {
                 var dt = HttpContext.Current.Application[key] as DataTable;
-                // A copy is bound so the shared application table keeps its SessionId column.
+                // A copy is bound so the shared application table is never bound itself. This
+                // version's table has no SessionId column: its session key is SystemId (cell 4).
                 var view = dt.Copy();
-                view.Columns.Remove("SessionId");
                 gvOnlineUser.DataSource = view;
                 gvOnlineUser.DataBind();
             }
