@@ -172,6 +172,10 @@ UPDATE CFG_PARAM SET [CATEGORY] = 'Module' WHERE MODULE = 'Module';
 -- The forgot-password link's expiry stamps (049 ChangePassword2 reads LINK_DATETIME, or TEMP_DATETIME2 for a secondary temporary password).
 ALTER TABLE INTPASS ADD COLUMN LINK_DATETIME TIMESTAMP;
 ALTER TABLE INTPASS ADD COLUMN TEMP_DATETIME2 TIMESTAMP;
+-- Export mappings (049 ExportSetup edits the fields of the export maps CFG_EXPORT names; one map, made up, to set up).
+CREATE TABLE CFG_EXPORT (ID INTEGER PRIMARY KEY, FILE_NAME CHAR(100), MAP_NAME CHAR(50));
+CREATE TABLE CFG_EXPORT_MAP (ID INTEGER PRIMARY KEY, NAME CHAR(50), CODE CHAR(50), FIELD CHAR(100), DESCRIPTION CHAR(100), FILTER CHAR(250));
+INSERT INTO CFG_EXPORT (FILE_NAME, MAP_NAME) VALUES ('TIMESHEET.CSV', 'TIMESHEET');
 
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
