@@ -167,6 +167,17 @@ CREATE TABLE SYS_MESSAGE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(5
 ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
+-- The module rows as the category Module too (049 SolutionBoard lists category Module rows whose VALUE1 is T).
+UPDATE CFG_PARAM SET [CATEGORY] = 'Module' WHERE MODULE = 'Module';
+-- The forgot-password link's expiry stamps (049 ChangePassword2 reads LINK_DATETIME, or TEMP_DATETIME2 for a secondary temporary password).
+ALTER TABLE INTPASS ADD COLUMN LINK_DATETIME TIMESTAMP;
+ALTER TABLE INTPASS ADD COLUMN TEMP_DATETIME2 TIMESTAMP;
+-- Export mappings (049 ExportSetup edits the fields of the export maps CFG_EXPORT names; one map, made up, to set up).
+CREATE TABLE CFG_EXPORT (ID INTEGER PRIMARY KEY, FILE_NAME CHAR(100), MAP_NAME CHAR(50));
+CREATE TABLE CFG_EXPORT_MAP (ID INTEGER PRIMARY KEY, NAME CHAR(50), CODE CHAR(50), FIELD CHAR(100), DESCRIPTION CHAR(100), FILTER CHAR(250));
+INSERT INTO CFG_EXPORT (FILE_NAME, MAP_NAME) VALUES ('TIMESHEET.CSV', 'TIMESHEET');
+-- Menu profiles (049 MenuSetup writes a profile's menu items; 043's MenuHandler shows them for a CFG_ROLE row's MENU_PROFILE).
+CREATE TABLE CFG_MENU (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [PROFILE] CHAR(50), TAG CHAR(100), ITEM_NAME CHAR(100), SORT_NO INTEGER);
 
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
