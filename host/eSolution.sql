@@ -319,8 +319,7 @@ INSERT INTO EMP_BNK (EMP_CODE, BANK_ID, BANK_NAME, BANK_AC_NO, BENEFICIARY, DESC
  ('E002', '7171', 'Demo Bank', '9007654321', 'Demo Supervisor', 'DEMOSGSG', 'Demo Bank', '1 Bank Street', 'Singapore', 'SG');
 -- The company's debit accounts for each payment type and currency.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'clm_sgd_giro', '0019990001', ''), ('eClaim', 'clm_inr_giro', '0019990002', ''), ('eClaim', 'clm_usd_eft', '0019990003', '');
--- Countries (CTY) for per-diem rates and travel destinations.
-INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CTY', 'SG', 'Singapore'), ('CTY', 'MY', 'Malaysia');
+-- Countries (CTY) for per-diem rates: the travel cities issue 23 ships.
 -- eClaim's setup features the admin menu offers only when on (009 CheckMenu): quick setup, per-diem, e-mail CC groups, GL setup and
 -- employee yearly entitlement; GEN is the flexi-points claim (evrato_flexi_claim_code) whose yearly entitlement, bonus and
 -- carry-forward (Carry Forward Entitlement reads the flexi code's CURRENT from MEDENT) make up its limit.
