@@ -333,6 +333,8 @@ ALTER TABLE MEDICAL ADD COLUMN CYCLE CHAR(5);
 ALTER TABLE MEDICAL ADD COLUMN TRANSFER_TO_PAYROLL LOGICAL;
 -- Two cost centres (CST) the GL cost-centre setup maps and the GL interface reads.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CST', 'CC100', 'Head Office'), ('CST', 'CC200', 'Operations');
+-- The employees' cost centre (the GL interface joins EMPLOYEE.COST_CENTRE_CODE to it, so without one it lists no claim).
+UPDATE EMPLOYEE SET COST_CENTRE_CODE = 'CC100' WHERE EMP_NO IN ('E001', 'E002');
 -- A claim line's serial number and its three attachment files of the older attachment layout (Migrate zips them).
 ALTER TABLE MEDICAL ADD COLUMN DATE_SERIALNUM INTEGER;
 ALTER TABLE MEDICAL ADD COLUMN FILE1 CHAR(254);
