@@ -9,12 +9,12 @@
 <lx:TSButton ID="btnProcessApproval" runat="server" Text="Process Approval" />
 <lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" Text="Clear Existing Flow" />
 <asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" AutoPostBack="true" />
-<asp:Button ID="btnNewFlowGroup" runat="server" OnClick="btnNewFlowGroup_Click" Text="New" />
-<asp:Button ID="btnEditNewFlowGroup" runat="server" OnClick="btnEditNewFlowGroup_Click" Text="Edit" />
+<asp:Button ID="btnNewFlowGroup" runat="server" CommandName="FLOWGROUP" OnClick="btnNewFlowGroup_Click" Text="New" />
+<asp:Button ID="btnEditNewFlowGroup" runat="server" CommandName="UPDATEFLOW" OnClick="btnEditNewFlowGroup_Click" Text="Edit" />
 <asp:Button ID="btnDeleteFlow" runat="server" OnClick="btnDeleteFlow_Click" Text="Delete" />
 <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" AutoPostBack="true" />
-<asp:Button ID="btnNewQuery" runat="server" OnClick="btnNewQuery_Click" Text="New" />
-<asp:Button ID="btnEditNewQuery" runat="server" OnClick="btnEditNewQuery_Click" Text="Edit" />
+<asp:Button ID="btnNewQuery" runat="server" CommandName="QUERY" OnClick="btnNewQuery_Click" Text="New" />
+<asp:Button ID="btnEditNewQuery" runat="server" CommandName="UPDATEQUERY" OnClick="btnEditNewQuery_Click" Text="Edit" />
 <asp:Button ID="btnDeleteQuery" runat="server" OnClick="btnDeleteQuery_Click" Text="Delete" />
 <asp:DataGrid ID="dgFlowGrid" runat="server" AutoGenerateColumns="false" OnEditCommand="dgFlowGrid_Edit" OnDeleteCommand="dgFlowGrid_Delete" OnCancelCommand="dgFlowGrid_Cancel" OnUpdateCommand="dgFlowGrid_Update" OnItemDataBound="dgFlowGrid_ItemDataBound"><Columns>
 <asp:EditCommandColumn EditText="Edit" UpdateText="Update" CancelText="Cancel" />
