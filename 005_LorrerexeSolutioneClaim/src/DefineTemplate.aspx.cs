@@ -185,7 +185,6 @@ namespace Lorrerex.eSolution.eClaim
                     if (ddlCompanyCode != null && DtCompanyCode != null && DtCompanyCode.Rows.Count > 0)
                     {
                         ddlCompanyCode.Multiple = true;
-                        ddlCompanyCode.SelectedIndex = 0;
                         foreach (DataRow item in DtCompanyCode.Rows)
                         {
                             var value = item["ID"].ToTrim();
