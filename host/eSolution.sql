@@ -280,6 +280,8 @@ CREATE TABLE IF NOT EXISTS GROUPFIELD_COLUMN (ID INTEGER PRIMARY KEY, GROUPFIELD
 CREATE TABLE EMPCLAIM (ID INTEGER PRIMARY KEY, [YEAR] CHAR(4), EMPCODE CHAR(50), MEDICAL_CODE CHAR(50), ENTITLE DOUBLE);
 CREATE TABLE GL_TEMPLATE (ID INTEGER PRIMARY KEY, HEADER_TEXT CHAR(100), TABLENAME CHAR(50), FIELD CHAR(50), ORDERING INTEGER, SHOW_DESC LOGICAL, FORMAT CHAR(50), CHAR_FROM_INDEX INTEGER, CHAR_TO_INDEX INTEGER);
 CREATE TABLE RTABLE (ID INTEGER PRIMARY KEY, HEADING CHAR(100), DATABASE1 CHAR(50), FIELD CHAR(50), TYPE1 CHAR(20));
+-- The employee fields an approval query's condition picks from (Define Default Flow's query grid lists RTABLE's EMPLOYEE rows).
+INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Employee No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A');
 CREATE TABLE ALLOW_JOBLEVEL (ID INTEGER PRIMARY KEY, JOB_LEVEL CHAR(50), SUBCODE CHAR(50), MEDICAL_CODE CHAR(50), COUNTRY CHAR(50), AMOUNT DOUBLE);
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(20), START_DATE DATE, END_DATE DATE, AMOUNT DOUBLE, [DAY] CHAR(20), DEPART_TIME_FROM TIME, DEPART_TIME_TO TIME, RETURN_TIME_FROM TIME, RETURN_TIME_TO TIME);
 CREATE TABLE PAY_BANK (BANK_ID CHAR(20), BANK_BRANCH CHAR(20), BANK_NAME CHAR(100));
@@ -319,8 +321,7 @@ INSERT INTO EMP_BNK (EMP_CODE, BANK_ID, BANK_NAME, BANK_AC_NO, BENEFICIARY, DESC
  ('E002', '7171', 'Demo Bank', '9007654321', 'Demo Supervisor', 'DEMOSGSG', 'Demo Bank', '1 Bank Street', 'Singapore', 'SG');
 -- The company's debit accounts for each payment type and currency.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'clm_sgd_giro', '0019990001', ''), ('eClaim', 'clm_inr_giro', '0019990002', ''), ('eClaim', 'clm_usd_eft', '0019990003', '');
--- Countries (CTY) for per-diem rates and travel destinations.
-INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CTY', 'SG', 'Singapore'), ('CTY', 'MY', 'Malaysia');
+-- Countries (CTY) for per-diem rates: the travel cities issue 23 ships.
 -- eClaim's setup features the admin menu offers only when on (009 CheckMenu): quick setup, per-diem, e-mail CC groups, GL setup and
 -- employee yearly entitlement; GEN is the flexi-points claim (evrato_flexi_claim_code) whose yearly entitlement, bonus and
 -- carry-forward (Carry Forward Entitlement reads the flexi code's CURRENT from MEDENT) make up its limit.
@@ -334,6 +335,8 @@ ALTER TABLE MEDICAL ADD COLUMN CYCLE CHAR(5);
 ALTER TABLE MEDICAL ADD COLUMN TRANSFER_TO_PAYROLL LOGICAL;
 -- Two cost centres (CST) the GL cost-centre setup maps and the GL interface reads.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CST', 'CC100', 'Head Office'), ('CST', 'CC200', 'Operations');
+-- The employees' cost centre (the GL interface joins EMPLOYEE.COST_CENTRE_CODE to it, so without one it lists no claim).
+UPDATE EMPLOYEE SET COST_CENTRE_CODE = 'CC100' WHERE EMP_NO IN ('E001', 'E002');
 -- A claim line's serial number and its three attachment files of the older attachment layout (Migrate zips them).
 ALTER TABLE MEDICAL ADD COLUMN DATE_SERIALNUM INTEGER;
 ALTER TABLE MEDICAL ADD COLUMN FILE1 CHAR(254);
