@@ -14,11 +14,12 @@ if [ "${1:-}" = stop ]; then stop; exit 0; fi
 stop
 mkdir -p "$RUN/tmp" "$RUN/www" "$RUN/data"
 
-# app <virtual dir> <part folder>=<sub dir> …: the views of each part under the application's folder,
-# and the assemblies of every part in its bin/.
+# app <virtual dir> <part folder>=<sub dir> …: the views of each part under the application's folder (laid over
+# the last layout, so files the application wrote there, such as claim forms, stay), and the assemblies of every
+# part in a fresh bin/.
 app() {
   local dir="$RUN/www/$1"; shift
-  rm -rf "$dir"; mkdir -p "$dir/bin"
+  rm -rf "$dir/bin"; mkdir -p "$dir/bin"
   for map in "$@"; do
     local part=${map%%=*} sub=${map#*=}
     [ -f "$ROOT/$part/$part.csproj" ] || continue
