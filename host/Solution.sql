@@ -147,8 +147,10 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd
 INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('audit_trail', '1', 'System'), ('query_setup', '1', 'System'), ('pwd_lock', '3', 'System');
 -- Approval setup's Copy Flow, Change Flow and Upload Flow buttons (049 BaseApproval reads these System settings).
 INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('copy_flow', '1', 'System'), ('change_appr', '1', 'System'), ('upload_flow', '1', 'System');
--- The same switches as parameter rows of the System module, where Parameter Setup (049 BaseParamSetup) shows and edits them.
-INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2), ('System', 'pwd_lock', '3', 1, 'Password lock', 'Menu', 3);
+-- The same switches as parameter rows of the System module, which the sign-in (049 BaseRedirect) reads and Parameter Setup
+-- (049 BaseParamSetup) shows and edits.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2), ('System', 'pwd_lock', '3', 1, 'Password lock', 'Menu', 3),
+  ('System', 'copy_flow', '1', 1, 'Copy flow', 'Approval', 4), ('System', 'change_appr', '1', 1, 'Change flow', 'Approval', 5), ('System', 'upload_flow', '1', 1, 'Upload flow', 'Approval', 6);
 -- The query builder's field list (049 SqlWhereBuilder reads RTABLE's QUERYNO and, for a code field, its CODE row).
 ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
 ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
