@@ -142,6 +142,15 @@ CREATE TABLE CLIENT_COMPANY (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), COMPANY
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd', '1');
 
 -- issue 26
+-- Claim currencies (Quick Setup's currency list, the exchange rates): CurrencyEntity, CurrencyDetailEntity.
+CREATE TABLE CLM_CURRENCY (ID INTEGER PRIMARY KEY, CODE CHAR(10), [DESC] CHAR(50));
+CREATE TABLE CLM_CURRENCY_DTL (ID INTEGER PRIMARY KEY, CURRENCY_CODE CHAR(10), START_DATE DATE, END_DATE DATE, EXCHANGE_RATE DOUBLE);
+-- Claim mail headers, their fields and mail templates (Quick Setup installs a claim's): MailHeaderEntity,
+-- MailHeaderDetailEntity, MailTemplateEntity.
+CREATE TABLE CLM_MAIL_HEADER (ID INTEGER PRIMARY KEY, NAME CHAR(254));
+CREATE TABLE CLM_MAIL_HEADER_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, FIELD CHAR(50), [TABLE] CHAR(50), [DESC] CHAR(254));
+CREATE TABLE CLM_MAIL_TEMPLATE (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, NAME CHAR(254), CLAIM_CODE CHAR(50));
+CREATE TABLE CLM_MAIL_TEMPLATE_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, SORT_NO INTEGER, FIELD CHAR(50), [DESC] CHAR(254), VISIBLE LOGICAL);
 -- The System menu's switches (048's SolutionProcess on the sign-in's System parameters): audit trail, query setup and the
 -- password lock's clear item, for the administrator.
 INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('audit_trail', '1', 'System'), ('query_setup', '1', 'System'), ('pwd_lock', '3', 'System');
