@@ -136,6 +136,16 @@ namespace Lorrerex.Tests.Iras
         }
 
         [Fact]
+        public async Task Connection_check_fails_for_a_database_that_does_not_exist_and_creates_none()
+        {
+            Assert.Equal(HttpStatusCode.OK, (await _client.GetAsync("/api/IrasApi2/CheckConnection?tenantId=DEMO&dbInstance=IRAS")).StatusCode);
+            var missing = await _client.GetAsync("/api/IrasApi2/CheckConnection?tenantId=DEMO&dbInstance=NOSUCHDB");
+
+            Assert.Equal(HttpStatusCode.BadRequest, missing.StatusCode);
+            Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(_db), "NOSUCHDB.db")));
+        }
+
+        [Fact]
         public async Task Filing_refused_by_the_authority_is_marked_failed_with_its_reason()
         {
             await Submit(initializeData: true);

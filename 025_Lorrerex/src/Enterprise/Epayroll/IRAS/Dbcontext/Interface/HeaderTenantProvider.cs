@@ -92,10 +92,10 @@ public class HeaderTenantProvider : ITenantProvider
             throw new InvalidOperationException("TenantID or DatabaseID is missing from HttpContext.Items.");
 
         // A replacement database on this machine: one SQLite file per database in the folder this setting names
-        // (unpooled, as the context factory attaches it again under dbo).
+        // (unpooled, as the context factory attaches it again under dbo; an existing file only, as a missing database fails).
         var sqliteFolder = _configuration["ApiSettings:SqliteFolder"];
         if (!string.IsNullOrEmpty(sqliteFolder))
-            return _cachedConnectionString = $"Data Source={System.IO.Path.Combine(_configuration["contentRoot"] ?? "", sqliteFolder, dbName.Trim())}.db;Pooling=False";
+            return _cachedConnectionString = $"Data Source={System.IO.Path.Combine(_configuration["contentRoot"] ?? "", sqliteFolder, dbName.Trim())}.db;Mode=ReadWrite;Pooling=False";
 
 
 
