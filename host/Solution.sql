@@ -69,6 +69,8 @@ CREATE TABLE BRIRENEX_JOURNAL (ID INTEGER PRIMARY KEY, EMP_NO CHAR(100), CARD_NO
 CREATE TABLE CFG_ADMIN (ID INTEGER PRIMARY KEY, USER_ID CHAR(50), WIN_ID CHAR(50), EMAIL CHAR(100), LINK_EMAIL CHAR(100), LINK_DATETIME TIMESTAMP, LINK_DATETIME2 TIMESTAMP);
 -- CasualLabour event requisition: E001 raises it as entry officer (own cost centre's events), E002 approves it as cost centre CC1's event supervisor.
 INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('CasualLabour', 'E001', 'entry', 'event', '$COST_CENTRE');
+-- E001's entry role also for the worked records (flow casualLabour, which View and its Submit query by), so he lists and submits them.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('CasualLabour', 'E001', 'entry', 'casualLabour', '$COST_CENTRE');
 INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, EMP_ALIAS, EMAIL_AC_NO, HIRED_DATE, COMPANY_CODE, DEPARTMENT_CODE) VALUES ('E002', 'Demo Supervisor', 'Supervisor', 'e002@example.com', '2020-01-01', 'DEMO', 'HR');
 INSERT INTO INTPASS (ID, PASSWORD, COMPANY, CHANGE_DATE) VALUES ('E002', 'WYIVnZAQIdO11ZY8u2cxtw==', 'DEMO', '2020-01-01');
 INSERT INTO CFG_APPROVAL_GRP (MODULE, FLOW, CODE, [LEVEL], STANDIN_LEVEL, SUP_NO) VALUES ('CasualLabour', 'event', 'CC1', 1, 0, 'E002');

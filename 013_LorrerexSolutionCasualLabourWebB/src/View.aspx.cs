@@ -712,7 +712,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                 MapFieldGrouping = this.ddlGrouping.MapFieldGrouping,
                 StartDate = this.dpStartDate.Text.ToDate(),
                 EndDate = this.dpEndDate.Text.ToDate(),
-                Status = this.ddlStatus.SelectedValue,
+                // In approve mode the status list is hidden: the inbox itself keeps to pending rows.
+                Status = RequestKeys["trans"] == "Approve" ? "" : this.ddlStatus.SelectedValue,
                 Employees = this.txtEmpNo.Text,
             };
             // An empty selection means no event or shift filter. An unset EventId or ShiftId is

@@ -39,6 +39,23 @@ namespace Lorrerex.Tests.CasualLabourWeb
             }
         }
 
+        /// <summary>Approve (View.aspx?trans=Approve) lists the supervisor's pending records, its status list hidden.</summary>
+        [Fact]
+        public void ASubmittedRecordIsListedForItsSupervisorToApprove()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, RATE_CODE, RATE_DTL_CODE, RATE_TYPE, [DATE], TIMEIN, TIMEOUT) VALUES ('E001', 'DEMO', 'CC1', 'EXT', 'R1', 'RD1', 'Normal', '2024-05-06', '09:00:00', '17:00:00')");
+                var entry = new CasualLabourManager(User("E001", "entry"));
+                entry.Submit(entry.Retrieve(1), true);
+
+                var item = new Lorrerex.Solution.CasualLabour.Items.QueryItem { Emp = new Lorrerex.Solution.Shared.Items.EmpItem(), StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 6), Status = "" };
+                var table = new CasualLabourManager(User("E002", "sup")).Get("sup", "Approve", item);
+
+                Assert.Equal("E001", table.Rows[0]["EMP_NO"].ToString().Trim());
+            }
+        }
+
         /// <summary>View's list (CasualLabourManager.Get) names each worker from the employee record.</summary>
         [Fact]
         public void ListedRecordsCarryTheWorkersNames()
