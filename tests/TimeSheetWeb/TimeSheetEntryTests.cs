@@ -114,6 +114,23 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>
+        /// The job sheet page saves the grid's new lines, which carry temporary ids (-1, -2: 047
+        /// TimeSheetService.SaveJobSheet); each day's lines get ids of their own.
+        /// </summary>
+        [Fact]
+        public void JobSheetLinesAreSavedOnTwoDays()
+        {
+            using (var db = Db())
+            {
+                var handler = new Lorrerex.Solution.TimeSheet.Handlers.JobSheetHandler(new TimeSheetService().GetCredential(Auth));
+                foreach (var day in new[] { 1, 2 })
+                    handler.Insert(new Lorrerex.Solution.TimeSheet.Entities.JobSheetEntity { Id = -1, LinkId = day, EmpNo = "E001", JobNo = "J1", WorkHours = 8 });
+
+                Assert.Equal("1,2", db.Scalar("SELECT group_concat(LINK_ID) FROM (SELECT LINK_ID FROM BRIRENEX_TRANS_JOB WHERE ID > 0 ORDER BY ID)").ToString());
+            }
+        }
+
         [Fact]
         public void ALineAddedWithoutItsTimesIsRefused()
         {

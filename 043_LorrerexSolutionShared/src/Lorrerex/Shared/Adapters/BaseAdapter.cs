@@ -71,7 +71,7 @@ namespace Lorrerex.Shared.Adapters
         /// Column → value of every mapped, writable property; changedOnly keeps the columns whose
         /// setter ran (FieldItem.HasChanges), and the key too with withKey (an insert: an entity of
         /// a joined row, as MedSchEntity, names columns its table lacks and sets only its own).
-        /// Identity columns and a null or 0 key are left out.
+        /// Identity columns and a null, 0 or negative (a page's temporary id) key are left out.
         /// </summary>
         protected Dictionary<string, object> GetValues(BaseEntity ent, bool changedOnly, bool withKey = false)
         {
@@ -82,7 +82,7 @@ namespace Lorrerex.Shared.Adapters
                 if (field == null || field.ReadOnly || values.ContainsKey(field.Name)) continue;
                 if (pi.GetCustomAttributes(typeof(IsIdentity), false).Any()) continue;
                 var value = pi.GetValue(ent, null);
-                if (field.Name == ent.Key && (value == null || 0.Equals(value))) continue;
+                if (field.Name == ent.Key && (value == null || value is int && (int)value <= 0)) continue;
                 if (changedOnly && (field.Name == ent.Key ? !withKey : !ent.Fields.ContainsKey(field.Name) || !ent.Fields[field.Name].HasChanges)) continue;
                 values.Add(field.Name, ToDbValue(value));
             }
