@@ -131,6 +131,22 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>Batch Approve lists each employee by name: the import leaves the day rows' own name empty.</summary>
+        [Fact]
+        public void BatchApproveListsTheEmployeesName()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS, WK_HRS) VALUES ('E001', '2024-05-06', 'Pending', 8), ('E001', '2024-05-07', 'Pending', 9)");
+                var manager = new TimeSheetManager(new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E002,E002,sup,202405,TimeSheet"));
+
+                var dt = manager.GetBatch("E001", null, new DateTime(2024, 5, 6), new DateTime(2024, 5, 7));
+
+                Assert.Equal("Demo User", dt.Rows[0]["EMP_NAME"].ToString().Trim());
+                Assert.Equal(17d, Convert.ToDouble(dt.Rows[0]["WK_HRS"]));
+            }
+        }
+
         [Fact]
         public void ALineAddedWithoutItsTimesIsRefused()
         {
