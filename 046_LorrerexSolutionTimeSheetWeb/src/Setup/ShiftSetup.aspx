@@ -11,7 +11,7 @@
 <asp:DropDownList ID="ddlWorkGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" />
 <asp:Button ID="btnEditWorkGroup" runat="server" Text="Edit" />
 <asp:Button ID="btnDeleteWorkGroup" runat="server" Text="Delete" OnClick="btnDeleteWorkGroup_Click" />
-<asp:GridView ID="gvShift" runat="server" AutoGenerateColumns="false" OnRowCommand="gvShift_RowCommand" OnRowDataBound="gvShift_RowDataBound" OnRowEditing="gvShift_RowEditing" OnRowDeleting="gvShift_RowDeleting" />
+<asp:GridView ID="gvShift" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,WORKGROUP,SHIFT,WDAY" OnRowCommand="gvShift_RowCommand" OnRowDataBound="gvShift_RowDataBound" OnRowEditing="gvShift_RowEditing" OnRowDeleting="gvShift_RowDeleting" />
 </form>
 </body>
 </html>
