@@ -5,6 +5,36 @@
 <html>
 <head runat="server"><title>Employee Search</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript">
+    // The keyword box's watermark, and the picks handed to the opener (the code names these; the opener
+    // defines setEmpInfo<call_control_name>, and getSelectedValues/getSelectedDescs<call_control_name> for a multiple pick).
+    function OnFocus(id, text) { var t = document.getElementById(id); if (t.value == text) t.value = ''; t.className = 'normal'; }
+    function OnBlur(id, text) { var t = document.getElementById(id); if (t.value == '') { t.value = text; t.className = 'watermark'; } }
+    function field(id) { return document.querySelector('[id$=' + id + ']'); }
+    function list(id) { return field(id).value == '' ? [] : field(id).value.split(','); }
+    function setEmpInfo(empNo, empName, ctrl) { parent['setEmpInfo' + ctrl](empNo, empName); if (typeof CloseDialog == 'function') CloseDialog(); }
+    function MultiSelect(row, css, ctrl, empNo, empName, chkId) {
+        var codes = list('hidMultiCodes'), descs = list('hidMultiDescs'), i = codes.indexOf(empNo);
+        if (i < 0) { codes.push(empNo); descs.push(empName); } else { codes.splice(i, 1); descs.splice(i, 1); }
+        field('hidMultiCodes').value = codes.join(','); field('hidMultiDescs').value = descs.join(',');
+        document.getElementById(chkId).checked = i < 0;
+        row.className = i < 0 ? 'grid-view-default-selected-row' : css;
+    }
+    function SelectRows() {
+        var codes = list('hidMultiCodes').map(function (c) { return decodeURIComponent(c.replace(/\+/g, ' ')); });
+        document.querySelectorAll('[id$=lblEMP_NO], [id*=_lblEMP_NO_]').forEach(function (l) {
+            var row = l.closest('tr'), chk = row.querySelector('input[type=checkbox]');
+            if (chk) chk.checked = codes.indexOf(l.textContent.trim()) >= 0;
+        });
+    }
+    function SelectEmployees() {
+        parent['setEmpInfo' + field('hidCallCodeControl').value](field('hidMultiCodes').value, field('hidMultiDescs').value);
+        if (typeof CloseDialog == 'function') CloseDialog();
+        return false;
+    }
+    window.addEventListener('load', SelectRows);
+</script>
 <form id="form1" runat="server">
     <asp:Panel ID="pnlSmartSearch" runat="server">
         <asp:DropDownList ID="ddlSearchBy" runat="server" /> <asp:TextBox ID="txtKeyWord" runat="server" />
@@ -24,7 +54,7 @@
         <Columns><asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkChk" runat="server" /></ItemTemplate></asp:TemplateField></Columns>
     </lw:CustomGridView>
     <uc:CustomPager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-    <asp:Button ID="btnSelect" runat="server" Text="Select" />
+    <asp:Button ID="btnSelect" runat="server" Text="Select" OnClientClick="return SelectEmployees();" />
     <asp:HiddenField ID="hidMultiCodes" runat="server" /><asp:HiddenField ID="hidMultiDescs" runat="server" />
     <asp:HiddenField ID="hidValCtrlName" runat="server" /><asp:HiddenField ID="hidTxtCtrlName" runat="server" />
     <asp:HiddenField ID="hidCallCodeControl" runat="server" />
