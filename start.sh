@@ -49,13 +49,28 @@ ln -sfn eSolution/eClaim.New/XML "$RUN/www/XML"
 # templates) are linked beside it, and its upload folder (Doc) made there.
 ln -sfn eClaim.New/QuickSetup "$RUN/www/eSolution/QuickSetup"; ln -sfn eClaim.New/Settings "$RUN/www/eSolution/Settings"
 mkdir -p "$RUN/www/eSolution/Report" "$RUN/www/eSolution/Doc"; ln -sfn ../eClaim.New/Report/Template "$RUN/www/eSolution/Report/Template"
-# jQuery and jQuery UI from npm (host/package.json) under ~/js, where the pages and 052's dialogs link them.
-[ -d host/node_modules/jquery-ui ] || npm ci --prefix host --no-audit --no-fund
-js=$RUN/www/Solution/js; mkdir -p "$js/jquery-ui"
-cp host/node_modules/jquery/dist/jquery.min.js "$js/"
-cp host/node_modules/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
-cp -r host/node_modules/jquery-ui/dist/themes/base/jquery-ui.min.css host/node_modules/jquery-ui/dist/themes/base/images \
-  host/node_modules/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
+# Script libraries from npm (host/package.json) under each application's ~/js, where the pages and controls link
+# them: jQuery 1.12 with jquery-migrate 1.4 in one jquery.min.js (the code calls .live, which migrate gives back).
+[ host/node_modules/.package-lock.json -nt host/package-lock.json ] || npm ci --prefix host --no-audit --no-fund
+n=host/node_modules
+for js in "$RUN/www/Solution/js" "$RUN/www/eSolution/js"; do
+  mkdir -p "$js/jquery-ui" "$js/jQGrid" "$js/inputmask4/js" "$js/multiselect" "$js/jTokenInput/css" "$js/fancybox"
+  cat $n/jquery/dist/jquery.min.js $n/jquery-migrate/dist/jquery-migrate.min.js > "$js/jquery.min.js"
+  cp $n/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
+  cp -r $n/jquery-ui/dist/themes/base/jquery-ui.min.css $n/jquery-ui/dist/themes/base/images $n/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
+  cp -r $n/jqgrid/plugins $n/jqgrid/css "$js/jQGrid/"; mkdir -p "$js/jQGrid/i18n"   # without its Node wrapper lines (//@add)
+  sed '/^\/\/@add/,/^\/\/@add/d' $n/jqgrid/js/jquery.jqGrid.src.js > "$js/jQGrid/jquery.jqGrid.src.js"
+  sed '/^\/\/@add/,/^\/\/@add/d' $n/jqgrid/js/i18n/grid.locale-en.js > "$js/jQGrid/i18n/grid.locale-en.js"
+  cp $n/inputmask/dist/inputmask/*.js "$js/inputmask4/js/"
+  cp $n/jquery-ui-multiselect-widget/src/jquery.multiselect.js $n/jquery-ui-multiselect-widget/src/jquery.multiselect.filter.js \
+    $n/jquery-ui-multiselect-widget/*.css "$js/multiselect/"
+  sed '/^module.exports/d' $n/jshashtable/jshashtable.js > "$js/multiselect/jshashtable.js"   # its Node export line
+  cp $n/jquery-tokeninput/src/jquery.tokeninput.js "$js/jTokenInput/"; cp $n/jquery-tokeninput/styles/token-input.css "$js/jTokenInput/css/"
+  cp $n/fancybox/dist/js/jquery.fancybox.js $n/fancybox/dist/img/* "$js/fancybox/"
+  sed 's#\.\./img/##' $n/fancybox/dist/css/jquery.fancybox.css > "$js/fancybox/jquery.fancybox.css"
+  cp $n/jquery-numeric/jquery.numeric.js $n/jquery.maskedinput/src/jquery.maskedinput.js $n/jquery.scrollto/jquery.scrollTo.js "$js/"
+done
+mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.js "$RUN/www/eSolution/eClaim.New/JS/"   # eClaim links it from its own JS folder
 
 # 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.

@@ -30,6 +30,7 @@ namespace Lorrerex.eSolution.eClaim
                 string sPath = PathHelper.eClaimPath + "JS/";
 
                 string strJQueryScript = @"
+                                <script type='text/javascript'>window.jQuery || document.write(""<script src='" + ResolveClientUrl("~/js/jquery.min.js") + @"'><\/script>"")</script>
                                 <script type='text/javascript' src='" + sPath + @"jquery.cookie.js'></script>
                                 <script type='text/javascript' src='" + sPath + @"jquery.timers.js'></script>
                                 <script type='text/javascript' src='" + sPath + @"jquery.autoScroller.js'></script>

@@ -4,6 +4,7 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <input type="hidden" id="TokenValue" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />

@@ -5,6 +5,7 @@
 <html>
 <head runat="server"><title>Event</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:DataFilter ID="ddlGrouping" runat="server" />

@@ -8,6 +8,7 @@
     <title>Yearly Entitlement</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <uc:DataFilter ID="dfMapping" runat="server" />

@@ -45,6 +45,7 @@
 <html>
 <head runat="server"><title>Controls</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <h3>NavBar</h3><uc:NavBar ID="ucNav" runat="server" AddButton="true" SaveButton="true" ResetButton="true" />
 <h3>ApplicationMenu</h3><uc:ApplicationMenu ID="ucApp" runat="server" />

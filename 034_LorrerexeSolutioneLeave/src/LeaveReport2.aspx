@@ -4,6 +4,7 @@
 <html>
 <head id="HEAD1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="Form1" runat="server">
 <uc:MultiSelectDropDownList ID="msFilter1" runat="server" />
 <uc:MultiSelectDropDownList ID="msFilter2" runat="server" />

@@ -7,6 +7,7 @@
 <html>
 <head runat="server"><title></title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:Label ID="valEmpNo" runat="server" /> <asp:Label ID="valDate" runat="server" />
 <asp:Literal ID="litLabel" runat="server" /> <asp:Literal ID="litHours" runat="server" />

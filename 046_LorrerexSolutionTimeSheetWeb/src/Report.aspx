@@ -5,6 +5,7 @@
 <html>
 <head runat="server"><title>Report</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:HyperLink ID="lnkReferrer" runat="server" Text="Back" Visible="false" />
 <div id="header" runat="server"><table>

@@ -4,6 +4,7 @@
 <html>
 <head runat="server"><title>Staff Movement Tracking</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <asp:Timer ID="Timer1" runat="server" Interval="60000" Enabled="false" OnTick="Timer1_Tick" />

@@ -4,6 +4,7 @@
 <html>
 <head id="Head1" runat="server"><title>Time Sheet</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:Label ID="lblDateRange" runat="server" Text="Date" /> <c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" />

@@ -5,6 +5,7 @@
     <title>Claim</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
 
     </form>

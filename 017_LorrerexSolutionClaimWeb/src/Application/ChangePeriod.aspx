@@ -5,6 +5,7 @@
     <title>Change Period</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:DropDownList ID="ddlYear" runat="server" />
         <asp:DropDownList ID="ddlMonth" runat="server" />

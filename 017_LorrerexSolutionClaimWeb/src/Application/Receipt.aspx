@@ -5,6 +5,7 @@
     <title>Receipt</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <div id="divMain" runat="server">
             <asp:Label ID="lblTitle" runat="server" />

@@ -5,6 +5,7 @@
     <title>Highlight</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblHello" runat="server" />

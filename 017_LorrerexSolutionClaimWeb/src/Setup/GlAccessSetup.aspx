@@ -6,6 +6,7 @@
     <title>GL Access Setup</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <table><tr id="trRange" runat="server"><td>

@@ -7,6 +7,7 @@
     <title>GL Cost Centre Setup</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblSortBy" runat="server" Text="Sort By" />

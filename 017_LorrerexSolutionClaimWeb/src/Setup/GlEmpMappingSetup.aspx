@@ -7,6 +7,7 @@
     <title>GL Employee Mapping Setup</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <table><tr id="trCreate" runat="server"><td><asp:Button ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" /></td></tr></table>

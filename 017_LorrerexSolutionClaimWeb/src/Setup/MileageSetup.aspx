@@ -5,6 +5,7 @@
     <title>Mileage Setup</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:GridView ID="gvMileage" runat="server" AutoGenerateColumns="false" DataKeyNames="EMP_NO"
             OnRowCommand="gvMileage_RowCommand" OnRowDataBound="gvMileage_RowDataBound" OnRowEditing="gvMileage_RowEditing"

@@ -3,6 +3,7 @@
 <html>
 <head runat="server"><title>Quick Setup</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <%-- DataKeyNames: the install key, then the template file (RowCommand reads Values[0] and [1]); column 6 the entitlement link --%>

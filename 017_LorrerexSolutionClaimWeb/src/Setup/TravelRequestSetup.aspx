@@ -6,6 +6,7 @@
     <title>Travel Requisition Setup</title>
 </head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:HiddenField ID="hidIndex" runat="server" />

@@ -4,6 +4,7 @@
 <html>
 <head runat="server"><title>eCrew Report</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />

@@ -2,6 +2,7 @@
 <html>
 <head runat="server"><title>Crew Search</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" />
 <table id="Table1" runat="server"><tr><td></td></tr></table>

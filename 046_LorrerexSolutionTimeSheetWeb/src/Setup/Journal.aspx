@@ -7,6 +7,7 @@
 <html>
 <head runat="server"><title></title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />
 <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />

@@ -6,6 +6,7 @@
 <html>
 <head runat="server"><title>Shift Schedule</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <%-- Process posts back as btnProcess, then once per selected employee as btnRun while hidRun is 1 (Page_Load tells them by __EVENTTARGET). --%>
 <script type="text/javascript">
