@@ -1,6 +1,6 @@
 // Stand-in for Infragistics.WebUI.UltraWebNavigator (not served by any registry): UltraWebTree renders its
-// nodes as a list of links (TargetUrl in TargetFrame); hidden nodes are left out. Only the members
-// the project calls.
+// nodes as a list of links (TargetUrl in TargetFrame), each with its image when ImageUrl names a file ("~/" names
+// none); hidden nodes are left out. Only the members the project calls.
 using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -52,7 +52,7 @@ namespace Infragistics.WebUI.UltraWebNavigator
             {
                 if (n.Hidden) continue;
                 w.RenderBeginTag(HtmlTextWriterTag.Li);
-                if (!string.IsNullOrEmpty(n.ImageUrl)) { w.AddAttribute(HtmlTextWriterAttribute.Src, ResolveClientUrl(n.ImageUrl)); w.RenderBeginTag(HtmlTextWriterTag.Img); w.RenderEndTag(); }
+                if (!string.IsNullOrEmpty(n.ImageUrl) && !n.ImageUrl.EndsWith("/")) { w.AddAttribute(HtmlTextWriterAttribute.Src, ResolveClientUrl(n.ImageUrl)); w.RenderBeginTag(HtmlTextWriterTag.Img); w.RenderEndTag(); }
                 if (!string.IsNullOrEmpty(n.TargetUrl)) w.AddAttribute(HtmlTextWriterAttribute.Href, ResolveClientUrl(n.TargetUrl));
                 if (!string.IsNullOrEmpty(n.TargetFrame)) w.AddAttribute(HtmlTextWriterAttribute.Target, n.TargetFrame);
                 n.Style.AddAttributesToRender(w);
