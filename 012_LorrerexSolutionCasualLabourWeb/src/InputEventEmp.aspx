@@ -1,8 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/SolutionMaster.master" Title="Assign Casual Labour" Inherits="Lorrerex.Solution.CasualLabour.Web.Base.BaseInputEventEmp" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<asp:Content ID="Content0" ContentPlaceHolderID="head" runat="server">
-<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
-</asp:Content>
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
 <script type="text/javascript">
     // Select Employee opens the search (hidUrl: call_control_name _EmpInfo, closedialog closeUiEmployee) in the dialog;
