@@ -210,7 +210,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                 }
                 if (!string.IsNullOrEmpty(ClientEvents.OnSelectRow))
                 {
-                    events += ",\nonSelectRow :function(rowID, state){alert('test');" + ClientEvents.OnSelectRow + "(" + GridClientId + ",rowID,state);}";
+                    events += ",\nonSelectRow :function(rowID, state){" + ClientEvents.OnSelectRow + "(" + GridClientId + ",rowID,state);}";
                 }
                 return events;
             }
