@@ -5,7 +5,8 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title></title></head>
+<head runat="server"><title></title>
+<script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />

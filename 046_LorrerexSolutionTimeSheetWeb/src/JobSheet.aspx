@@ -5,13 +5,16 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title></title></head>
+<head runat="server"><title></title>
+<script type="text/javascript" src="../js/jquery.min.js"></script>
+<script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <form id="form1" runat="server">
 <asp:Label ID="valEmpNo" runat="server" /> <asp:Label ID="valDate" runat="server" />
 <asp:Literal ID="litLabel" runat="server" /> <asp:Literal ID="litHours" runat="server" />
-<c1:JobSheetGrid ID="jobsheetGrid" runat="server" />
-<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<%-- A selected line is edited in the grid, + adds one; Save keeps a line still in edit first (js/TimeSheet.js). --%>
+<c1:JobSheetGrid ID="jobsheetGrid" runat="server"><ClientEvents OnSelectRow="JobSheetSelectRow" /></c1:JobSheetGrid>
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" OnClientClick="return JobSheetSave('jobsheetGrid_Grid');" />
 <asp:Button ID="btnAverage" runat="server" Text="Average" OnClick="btnAverage_Click" />
 <asp:Button ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
 <asp:Button ID="btnClear" runat="server" Text="Clear" OnClick="btnClear_Click" />

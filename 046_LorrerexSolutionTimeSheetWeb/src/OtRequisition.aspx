@@ -5,7 +5,9 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title></title></head>
+<head runat="server"><title></title>
+<script type="text/javascript" src="../js/jquery.min.js"></script>
+<script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />
@@ -18,7 +20,7 @@
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <asp:TextBox ID="txtReason" runat="server" />
 <asp:HiddenField ID="hidID" runat="server" />
-<c1:OtReqGrid ID="reqGrid" runat="server" />
+<c1:OtReqGrid ID="reqGrid" runat="server"><ClientEvents OnSelectRow="OtReqSelectRow" OnSelectAll="OtReqSelectRow" /></c1:OtReqGrid>
 <ts:CustomPager ID="pager" runat="server" />
 <c0:BaseUiDialog ID="dialogEdit" runat="server" />
 </form>

@@ -5,12 +5,14 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title></title></head>
+<head runat="server"><title></title>
+<script type="text/javascript" src="../js/jquery.min.js"></script>
+<script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <form id="form1" runat="server">
 <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
 <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
-<c0:BaseUiDialog ID="uiDialogInfo" runat="server" />
+<c0:UiDialog ID="uiDialogInfo" runat="server" Url="about:blank" />
 <c0:BaseUiDialog ID="uiUpload" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="btnQuery" OnClick="btnQuery_Click" />
 <asp:Button ID="btnSendMail" runat="server" Text="btnSendMail" OnClick="btnSendMail_Click" />
@@ -32,7 +34,10 @@
 <input type="button" id="btnReset" runat="server" value="btnReset" />
 <asp:TextBox ID="txtValue" runat="server" />
 <asp:TextBox ID="txtReason" runat="server" />
-<c1:TimeSheetGrid ID="timesheetGrid" runat="server" />
+<%-- A day opens in the grid's edit form on a double click; its $EDIT column opens its OT requisition, $JOB its job sheet (js/TimeSheet.js). --%>
+<c1:TimeSheetGrid ID="timesheetGrid" runat="server"><TimeSheetClientEvents GridComplete="gridCompleteLoadedHandler" OndblClickRow="TimeSheetRowEdit"
+  BeforeFormSubmit="TimeSheetBeforeSubmit" AfterFormEdtiComplete="TimeSheetSaved" EnterTimingEditing="EnteringTimingEdit" ExitTimingEditing="ExitingTimingEdit"
+  DigiInputConstraint="FloatInputControl" EditColumnClick="OtReqColumnClick" JobNoColumnClick="JobNoColumnClick" /></c1:TimeSheetGrid>
 <ts:CustomPager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <ts:DataFilter ID="ddlGrouping" runat="server" />
 </form>
