@@ -23,5 +23,5 @@
 <div id="tdEmpPopup" runat="server"></div>
 <asp:Label ID="lblEmpPopup" runat="server" />
 <uc:EmployeeList ID="empList" runat="server" />
-<asp:Button ID="btnEmpListPostback" runat="server" Text="btnEmpListPostback" OnClick="btnEmpListPostback_Click" />
+<asp:Button ID="btnEmpListPostback" runat="server" style="display:none" OnClick="btnEmpListPostback_Click" />
 <asp:CheckBox ID="chkStandIn2" runat="server" />
