@@ -6,6 +6,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server"><title></title>
+<script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <form id="form1" runat="server">

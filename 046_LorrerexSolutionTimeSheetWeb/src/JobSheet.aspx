@@ -13,7 +13,7 @@
 <asp:Label ID="valEmpNo" runat="server" /> <asp:Label ID="valDate" runat="server" />
 <asp:Literal ID="litLabel" runat="server" /> <asp:Literal ID="litHours" runat="server" />
 <%-- A selected line is edited in the grid, + adds one; Save keeps a line still in edit first (js/TimeSheet.js). --%>
-<c1:JobSheetGrid ID="jobsheetGrid" runat="server"><ClientEvents OnSelectRow="JobSheetSelectRow" /></c1:JobSheetGrid>
+<c1:JobSheetGrid ID="jobsheetGrid" runat="server"><ClientEvents OnSelectRow="JobSheetSelectRow" BeforeSubmitDelete="GridBeforeDelete" /></c1:JobSheetGrid>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" OnClientClick="return JobSheetSave('jobsheetGrid_Grid');" />
 <asp:Button ID="btnAverage" runat="server" Text="Average" OnClick="btnAverage_Click" />
 <asp:Button ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />

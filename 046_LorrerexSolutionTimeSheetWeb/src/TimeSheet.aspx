@@ -35,7 +35,7 @@
 <%-- A day opens in the grid's edit form on a double click; its $EDIT column opens its OT requisition, $JOB its job sheet (js/TimeSheet.js). --%>
 <c1:TimeSheetGrid ID="timesheetGrid" runat="server"><TimeSheetClientEvents GridComplete="gridCompleteLoadedHandler" OndblClickRow="TimeSheetRowEdit"
   BeforeFormSubmit="TimeSheetBeforeSubmit" AfterFormEdtiComplete="TimeSheetSaved" EnterTimingEditing="EnteringTimingEdit" ExitTimingEditing="ExitingTimingEdit"
-  DigiInputConstraint="FloatInputControl" EditColumnClick="OtReqColumnClick" JobNoColumnClick="JobNoColumnClick" /></c1:TimeSheetGrid>
+  DigiInputConstraint="FloatInputControl" EditColumnClick="OtReqColumnClick" JobNoColumnClick="JobNoColumnClick" BeforeSubmitDelete="GridBeforeDelete" /></c1:TimeSheetGrid>
 <ts:CustomPager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
 </form>

@@ -1,16 +1,34 @@
 // The TimeSheet pages' own grid handlers, named by 047's grids (BaseGrid, TimeSheetGrid, JobSheetGrid, OtReqGrid) and
 // pages; the grids are jqGrid (~/js/jQGrid) with jquery.numeric and jquery.maskedinput. A grid handler gets the grid's
 // table first; GridControl_MapingData (per row: id, rowEditable, isSumRow, isWeekRow, cells' colours) and
-// GridControl_GlobalObject (PopupWindowObj, PostbackTrigger …) are written by the grid.
+// GridControl_GlobalObject (PopupWindowObj, PostbackTrigger …) are written by the grid. jqGrid numbers the rows 1, 2 …
+// (the rows' ID is not among the columns it reads), so a row's record is its entry in the mapping, which lists the rows
+// in the grid's order (lines added in the grid, not yet saved, have none).
 
-function MappingRow(rowid) {
-    return $.grep(GridControl_MapingData || [], function (r) { return String(r.id) === String(rowid); })[0];
+function MappingRow(grid, rowid) {
+    var rows = $(grid).find('tr.jqgrow').not('.jqgrid-new-row');
+    return (GridControl_MapingData || [])[rows.index($(grid).jqGrid('getGridRowById', rowid))];
+}
+
+function RowIdOf(grid, id) {
+    var i = $.map(GridControl_MapingData || [], function (r, n) { return String(r.id) === String(id) ? n : null; })[0];
+    return $(grid).find('tr.jqgrow').not('.jqgrid-new-row').eq(i).attr('id');
+}
+
+function RecordIds(grid, rowids) {
+    return $.map(rowids, function (rowid) { var r = MappingRow(grid, rowid); return r && r.id !== '' ? r.id : null; }).join(',');
+}
+
+// A delete posts the records' ids (SaveTimeSheet reads recordId, SaveJobSheet id).
+function GridBeforeDelete(grid, postdata) {
+    postdata.id = postdata.recordId = RecordIds(grid, String(postdata.id).split(','));
+    return postdata;
 }
 
 // Total rows in the page's .SumRow/.WeekRow styles, cells in the colours the page gives them.
 function gridCompleteLoadedHandler(grid) {
     if (typeof GridControl_MapingData == 'undefined' || !GridControl_MapingData) return;
-    var rows = $(grid).find('tr.jqgrow');
+    var rows = $(grid).find('tr.jqgrow').not('.jqgrid-new-row');
     $.each(GridControl_MapingData, function (i, row) {
         var tr = rows.eq(i);
         if (row.isLastRow || row.isSumRow) tr.addClass('SumRow');
@@ -44,13 +62,13 @@ function FloatInputVerification(e) {
 // Time sheet: a day is edited in the grid's form (double click) and saved through its editurl, SaveTimeSheet, which
 // reads the row's id and whether it is a total row; the page then lists the days again (PostbackTrigger, its Query).
 function TimeSheetRowEdit(grid, rowid) {
-    var row = MappingRow(rowid);
+    var row = MappingRow(grid, rowid);
     if (row && row.rowEditable) $(grid).jqGrid('editGridRow', rowid, {});
 }
 
 function TimeSheetBeforeSubmit(grid, postdata, formid) {
-    var id = postdata[grid.id + '_id'], row = MappingRow(id) || {};
-    postdata.recordId = id;
+    var row = MappingRow(grid, postdata[grid.id + '_id']) || {};
+    postdata.recordId = row.id;
     postdata.isSumRow = !!row.isSumRow;
     postdata.isWeekRow = !!row.isWeekRow;
     return [true, ''];
@@ -63,20 +81,20 @@ function TimeSheetSaved(grid) {
 // A day's OT requisition and job sheet open in the page's dialog: OtRequisitionInput with the query the page's
 // Encrypt method makes of the row ("OtReq"), JobSheet with the day's id and the selected days (copy targets).
 function OtReqColumnClick(id, gridId) {
-    var grid = $('#' + gridId), r = grid.jqGrid('getRowData', id);
+    var grid = $('#' + gridId), rowid = RowIdOf(grid[0], id), r = grid.jqGrid('getRowData', rowid);
     var selected = $.map(grid.jqGrid('getGridParam', 'selarrrow'), function (s) {
         var o = grid.jqGrid('getRowData', s);
         return o.EMP_NO + ':' + o.DATE;
     }).join(',');
     $.ajax({
         type: 'POST', url: location.pathname + '/Encrypt', contentType: 'application/json; charset=utf-8', dataType: 'json',
-        data: JSON.stringify({ paramValue: 'OtReq', list: [id, r.DATE, r.EMP_NO, id, r.SHIFT, r.WORKGROUP, selected] }),
+        data: JSON.stringify({ paramValue: 'OtReq', list: [id, r.DATE, r.EMP_NO, rowid, r.SHIFT, r.WORKGROUP, selected] }),
         success: function (q) { $OpenDialog(GridControl_GlobalObject.PopupWindowObj, { url: 'OtRequisitionInput.aspx?' + q.d, title: 'OT Requisition' }); }
     });
 }
 
 function JobNoColumnClick(id, gridId) {
-    var ids = $('#' + gridId).jqGrid('getGridParam', 'selarrrow').join(',');
+    var ids = RecordIds($('#' + gridId)[0], $('#' + gridId).jqGrid('getGridParam', 'selarrrow'));
     $OpenDialog(GridControl_GlobalObject.PopupWindowObj, { url: 'JobSheet.aspx?id=' + id + '&ids=' + encodeURIComponent(ids), title: 'Job Sheet' });
 }
 
@@ -96,9 +114,11 @@ function GetUrlQueryString() {
     return keys;
 }
 
-function JobSheetEditParams() {
-    return { keys: true, url: 'WebService/TimeSheetService.asmx/SaveJobSheet', extraparam: { LINK_ID: GetUrlQueryString()['id'] },
-        aftersavefunc: function (p, d) { aftersaveHandler(p, d); } };
+function JobSheetEditParams(grid, rowid) {
+    var row = MappingRow(grid, rowid), p = { keys: true, url: 'WebService/TimeSheetService.asmx/SaveJobSheet',
+        extraparam: { LINK_ID: GetUrlQueryString()['id'] }, aftersavefunc: function (p, d) { aftersaveHandler(p, d); } };
+    if (row) p.extraparam.id = row.id; else p.extraparam.oper = 'add';
+    return p;
 }
 
 function aftersaveHandler(rowid, response) {
@@ -110,16 +130,14 @@ function aftersaveHandler(rowid, response) {
 function JobSheetSelectRow(grid, rowid, state) {
     var saved = $(grid).jqGrid('getGridParam', 'savedRow');
     if (saved.length && saved[0].id != rowid) $(grid).jqGrid('restoreRow', saved[0].id);
-    if (state) $(grid).jqGrid('editRow', rowid, JobSheetEditParams());
+    if (state) $(grid).jqGrid('editRow', rowid, JobSheetEditParams(grid, rowid));
 }
 
 function JobSheetSave(gridId) {
     var grid = $('#' + gridId), saved = grid.jqGrid('getGridParam', 'savedRow');
     if (!saved || !saved.length) return true;
-    var p = JobSheetEditParams();
-    if ($('#' + saved[0].id).hasClass('jqgrid-new-row')) p.extraparam.oper = 'add';
     $('#hidSave').val('1');
-    if (!grid.jqGrid('saveRow', saved[0].id, p)) $('#hidSave').val('');
+    if (!grid.jqGrid('saveRow', saved[0].id, JobSheetEditParams(grid[0], saved[0].id))) $('#hidSave').val('');
     return false;
 }
 
@@ -158,7 +176,7 @@ function GetDropDownValue(grid, obj, type) {
 
 // OT requisitions: the selected rows are the ones Withdraw, Approve and Reject act on (hidID).
 function OtReqSelectRow(grid) {
-    $('#hidID').val($.grep($(grid).jqGrid('getGridParam', 'selarrrow'), function (id) { return id !== ''; }).join(','));
+    $('#hidID').val(RecordIds(grid, $(grid).jqGrid('getGridParam', 'selarrrow')));
 }
 
 // Batch Approve: an employee's days open in a window of their own.
