@@ -114,6 +114,39 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>
+        /// The job sheet page saves the grid's new lines, which carry temporary ids (-1, -2: 047
+        /// TimeSheetService.SaveJobSheet); each day's lines get ids of their own.
+        /// </summary>
+        [Fact]
+        public void JobSheetLinesAreSavedOnTwoDays()
+        {
+            using (var db = Db())
+            {
+                var handler = new Lorrerex.Solution.TimeSheet.Handlers.JobSheetHandler(new TimeSheetService().GetCredential(Auth));
+                foreach (var day in new[] { 1, 2 })
+                    handler.Insert(new Lorrerex.Solution.TimeSheet.Entities.JobSheetEntity { Id = -1, LinkId = day, EmpNo = "E001", JobNo = "J1", WorkHours = 8 });
+
+                Assert.Equal("1,2", db.Scalar("SELECT group_concat(LINK_ID) FROM (SELECT LINK_ID FROM BRIRENEX_TRANS_JOB WHERE ID > 0 ORDER BY ID)").ToString());
+            }
+        }
+
+        /// <summary>Batch Approve lists each employee by name: the import leaves the day rows' own name empty.</summary>
+        [Fact]
+        public void BatchApproveListsTheEmployeesName()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS, WK_HRS) VALUES ('E001', '2024-05-06', 'Pending', 8), ('E001', '2024-05-07', 'Pending', 9)");
+                var manager = new TimeSheetManager(new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E002,E002,sup,202405,TimeSheet"));
+
+                var dt = manager.GetBatch("E001", null, new DateTime(2024, 5, 6), new DateTime(2024, 5, 7));
+
+                Assert.Equal("Demo User", dt.Rows[0]["EMP_NAME"].ToString().Trim());
+                Assert.Equal(17d, Convert.ToDouble(dt.Rows[0]["WK_HRS"]));
+            }
+        }
+
         [Fact]
         public void ALineAddedWithoutItsTimesIsRefused()
         {
