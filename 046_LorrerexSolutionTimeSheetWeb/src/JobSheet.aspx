@@ -6,6 +6,7 @@
 <!DOCTYPE html>
 <html>
 <head runat="server"><title></title>
+<link rel="stylesheet" type="text/css" href="../js/jquery-ui/ui-lightness/jquery-ui.css" />
 <script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
