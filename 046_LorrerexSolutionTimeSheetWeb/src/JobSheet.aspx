@@ -10,6 +10,7 @@
 <script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:Label ID="valEmpNo" runat="server" /> <asp:Label ID="valDate" runat="server" />
 <asp:Literal ID="litLabel" runat="server" /> <asp:Literal ID="litHours" runat="server" />

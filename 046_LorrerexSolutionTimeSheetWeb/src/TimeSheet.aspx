@@ -9,6 +9,7 @@
 <script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
 <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
