@@ -7,7 +7,6 @@
 <html>
 <head runat="server"><title></title>
 <link rel="stylesheet" type="text/css" href="../js/jquery-ui/ui-lightness/jquery-ui.css" />
-<script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>

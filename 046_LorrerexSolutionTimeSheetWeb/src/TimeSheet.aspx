@@ -6,7 +6,6 @@
 <!DOCTYPE html>
 <html>
 <head runat="server"><title></title>
-<script type="text/javascript" src="../js/jquery.min.js"></script>
 <script type="text/javascript" src="js/TimeSheet.js"></script></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
