@@ -59,11 +59,11 @@ function FloatInputVerification(e) {
     if (isNaN(Number(e.target.value))) e.target.value = '';
 }
 
-// Time sheet: a day is edited in the grid's form (double click) and saved through its editurl, SaveTimeSheet, which
+// Time sheet: a day (not the total row) is edited in the grid's form (double click) and saved through its editurl, SaveTimeSheet, which
 // reads the row's id and whether it is a total row; the page then lists the days again (PostbackTrigger, its Query).
 function TimeSheetRowEdit(grid, rowid) {
     var row = MappingRow(grid, rowid);
-    if (row && row.rowEditable) $(grid).jqGrid('editGridRow', rowid, {});
+    if (row && row.rowEditable && !row.isLastRow) $(grid).jqGrid('editGridRow', rowid, {});
 }
 
 function TimeSheetBeforeSubmit(grid, postdata, formid) {
