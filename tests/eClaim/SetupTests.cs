@@ -50,11 +50,14 @@ namespace Lorrerex.Tests.eClaim
         public void MigrateWritesTheZippedNameToTheClaimItRead()
         {
             DbConnect conn = db.Open();
-            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, DATE_SERIALNUM, FILE1) values ('R9', 'E001', 'GEN', 9, 'receipt.jpg')"), conn.ErrMsg);
+            // A claim line is saved without DATE_SERIALNUM; the schema numbers it, which Migrate parses.
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, FILE1) values ('R9', 'E001', 'GEN', 'receipt.jpg')"), conn.ErrMsg);
             var adapter = new BusinessLogicsAdapter();
-            Assert.Equal(1, adapter.GetAttachmentData(ref conn).Rows.Count);
+            DataTable rows = adapter.GetAttachmentData(ref conn);
+            Assert.Equal(1, rows.Rows.Count);
+            var id = int.Parse(rows.Rows[0]["DATE_SERIALNUM"].ToString().Trim());
 
-            Assert.True(adapter.UpdateZipAttachFile(ref conn, "receipt", 9, 1), adapter.ErrMsg);
+            Assert.True(adapter.UpdateZipAttachFile(ref conn, "receipt", id, 1), adapter.ErrMsg);
             var dt = new DataTable();
             Assert.True(conn.OpenTable("select FILE1 from MEDICAL where REC_ID = 'R9'", ref dt), conn.ErrMsg);
             Assert.Equal("receipt", dt.Rows[0][0].ToString().Trim());
