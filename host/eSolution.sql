@@ -350,6 +350,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'gl_compan
 ALTER TABLE CODE ADD COLUMN DEPARTMENT CHAR(50);
 -- The company as a code (COM), which the company lists (intercompany accounts, budget check, bank file, reports) offer.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('COM', 'DEMO', 'Demo Company');
+-- The tax codes (CODE category TAX, named by the ddw_tax_code setting) DDW Tax GL Code maps each tax GL account to, one account a code.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'ddw_tax_code', 'TAX', '');
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('TAX', 'SR', 'Standard Rated'), ('TAX', 'ZR', 'Zero Rated');
 -- The claim report's other report types (ReportForStandardFlexCel offers each only when its setting is on): entitlement overview,
 -- data dump (VALUE its name), approval flow, entitlement claim, template detail (VALUE its name) and travel request (VALUE its
 -- name, SUB_CATEGORY which roles get it: admin, supervisor, entry officer, employee).
