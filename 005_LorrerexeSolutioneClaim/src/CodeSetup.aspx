@@ -4,6 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
+<asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="divTop" runat="server">
 <asp:DropDownList ID="ddlCodeCategory" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCodeCategory_SelectedIndexChanged" AutoPostBack="true" />
@@ -25,14 +26,15 @@
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtCat" runat="server" />
-<asp:TextBox ID="txtCatDesc" runat="server" />
+Category <asp:TextBox ID="txtCat" runat="server" />
+Description <asp:TextBox ID="txtCatDesc" runat="server" />
 <lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>
-<asp:CheckBox ID="cbProcessExisting" runat="server" />
-<asp:Label ID="lbl" runat="server" />
-<asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+<div id="divConfirm" style="display:none"><asp:CheckBox ID="cbProcessExisting" runat="server" Visible="false" />
+<asp:Label ID="lbl" runat="server" Text="The category exists: update its description?" />
+<asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+<input type="button" id="btnClose" value="Close" onclick="document.getElementById('divConfirm').style.display = 'none';" /></div>
 </form>
 </body>
 </html>

@@ -32,9 +32,10 @@
 <asp:TextBox ID="txtDesc" runat="server" />
 <asp:Button ID="btnSaveCode" runat="server" OnClick="btnSaveCode_Click" Text="Save" />
 <asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" Text="Cancel" />
-<asp:CheckBox ID="cbProcessExisting" runat="server" />
-<asp:Label ID="lbl" runat="server" />
+<div id="divConfirm" style="display:none"><asp:CheckBox ID="cbProcessExisting" runat="server" Visible="false" />
+<asp:Label ID="lbl" runat="server" Text="Give the query's employees this flow group's approval flow?" />
 <asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" Text="Confirm" />
+<input type="button" id="btnClose" value="Close" onclick="document.getElementById('divConfirm').style.display = 'none';" /></div>
 </form>
 </body>
 </html>

@@ -28,8 +28,8 @@ Trans No: <asp:Label ID="lblTransNo" runat="server" /> Claim: <asp:Label ID="lbl
 <asp:Panel ID="pnlFooterUserControl" runat="server" />
 <uc:ucClaimGuide ID="ucClaimGuide1" runat="server" />
 <asp:Panel ID="pnlUserControl" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<div id="divReason" style="display:none">Reason for amendment <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" /></div>
 </form>
 </body>
 </html>

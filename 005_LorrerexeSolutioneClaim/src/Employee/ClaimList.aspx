@@ -8,15 +8,15 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Existing Claim" PageName="Claim List" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<table><tr><td id="tdEntryOfficer" runat="server"></td></tr></table>
+<table><tr><td id="tdEntryOfficer" runat="server">Employee</td></tr></table>
 <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" />
 <asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server" />
+Search <asp:DropDownList ID="ddlSearch" runat="server" />
 <asp:TextBox ID="txtSearch" runat="server" />
-<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,MEDICAL_CODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />
@@ -28,13 +28,13 @@
 <asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<lx:TSButton ID="btnSubmitDraft" runat="server" OnClick="btnSubmitDraft_Click" />
-<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
+<lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 </form>
 </body>
 </html>

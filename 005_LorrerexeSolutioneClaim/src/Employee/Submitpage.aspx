@@ -16,9 +16,10 @@
 <asp:PlaceHolder ID="controlsPlaceHolder" runat="server" />
 <asp:Label ID="lblTotal" runat="server" />
 <asp:Panel ID="pnlFooterUserControl" runat="server" />
-<lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" />
-<lx:TSButton ID="btnSubmit" runat="server" />
-<asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" />
+<lx:TSButton ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" Text="Submit" />
+<div id="divConfirm" style="display:none">Submit this claim? <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+<input type="button" id="btnClose" value="Close" onclick="document.getElementById('divConfirm').style.display = 'none';" /></div>
 <asp:HiddenField ID="hidValue" runat="server" />
 </form>
 </body>

@@ -14,9 +14,9 @@
 <asp:Label ID="Label1" runat="server" />
 <asp:DropDownList ID="ddlClaimType" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server" />
+Search <asp:DropDownList ID="ddlSearch" runat="server" />
 <asp:TextBox ID="txtSearch" runat="server" />
-<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,CLAIM_CODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="CREATE_DATE" HeaderText="Date" />
@@ -29,12 +29,12 @@
 <asp:BoundField DataField="ER_AMOUNT" HeaderText="Employer Amount" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnEditClaim" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />
-<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSButton ID="btnEditClaim" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 <asp:HiddenField ID="txtSelectedId" runat="server" />
 </form>
 </body>

@@ -12,7 +12,7 @@
 <div id="accordion" runat="server"></div>
 <asp:DropDownList ID="ddlTravelReq" runat="server" OnSelectedIndexChanged="ddlTravelReq_SelectedIndexChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtSearchTrvReq" runat="server" />
-<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <table id="tblTravelRequestDetail" runat="server"><tr><td></td></tr></table>
 <asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false"><Columns>
 <asp:BoundField DataField="TRANS_NO" HeaderText="Travel Request" />
@@ -22,7 +22,7 @@
 <asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
 <asp:BoundField DataField="REMARK" HeaderText="Purpose" />
 </Columns></asp:GridView>
-<lx:TSButton ID="btnCopy" runat="server" OnClick="btnCopy_Click" />
+<lx:TSButton ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
 <asp:PlaceHolder ID="phTravelRequestDetail" runat="server" />
 <div id="divInput" runat="server"></div>
 <div id="spMultiple1" runat="server"></div>
@@ -32,14 +32,14 @@
 <ec:VStyleHolder ID="vExpenses" runat="server" />
 <asp:Label ID="lblTotal" runat="server" />
 <div id="divButton" runat="server"></div>
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
-<lx:TSButton ID="btnSaveExpenses" runat="server" OnClick="btnSaveExpenses_Click" />
-<lx:TSButton ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
-<asp:Button ID="btnAddRowData" runat="server" OnClick="btnAddRowData_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnSaveExpenses" runat="server" Text="Save Expenses" OnClick="btnSaveExpenses_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
+<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" />
+<div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
-<table><tr id="Tr1" runat="server"><td></td></tr></table>
-<lx:TSButton ID="btnSave" runat="server" />
-<lx:TSButton ID="btnClose" runat="server" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" />
+<lx:TSButton ID="btnClose" runat="server" Text="Close" OnClientClick="document.getElementById('divReason').style.display = 'none'; return false;" /></div>
 </form>
 </body>
 </html>

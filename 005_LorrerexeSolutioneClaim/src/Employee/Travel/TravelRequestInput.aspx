@@ -12,13 +12,13 @@
 <div id="accordionHeader" runat="server"></div>
 <ec:ClmHtmlTableControls ID="vHtmlControls" runat="server" />
 <ec:VStyleHolder ID="vExpenses" runat="server" />
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
-<asp:Button ID="btnAddRowData" runat="server" OnClick="btnAddRowData_Click" />
-<lx:TSButton ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
+<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
+<div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
-<table><tr id="Tr1" runat="server"><td></td></tr></table>
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<lx:TSButton ID="btnClose" runat="server" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnClose" runat="server" Text="Close" OnClientClick="document.getElementById('divReason').style.display = 'none'; return false;" /></div>
 </form>
 </body>
 </html>

@@ -22,12 +22,12 @@
 <asp:BoundField DataField="END_DATE" HeaderText="End Date" DataFormatString="{0:dd/MM/yyyy}" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnApprove" runat="server" OnClick="btnApprove_Click" />
-<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 </form>
 </body>
 </html>
