@@ -6,7 +6,7 @@
 <body>
 <form id="Form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <p824:FreeTextBox ID="FreeTextBox1" runat="server" />
 </form>
 </body>

@@ -13,10 +13,10 @@
 <asp:TemplateField HeaderText="Description"><ItemTemplate><asp:Label ID="lblDescription" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Value" />
 </Columns></asp:GridView>
-<asp:Button ID="btnCreate" runat="server" OnClick="btnCreate_Click" />
-<asp:Button ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<asp:Button ID="btnBack" runat="server" OnClick="btnBack_Click" />
+<asp:Button ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
+<asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 </form>
 </body>
 </html>

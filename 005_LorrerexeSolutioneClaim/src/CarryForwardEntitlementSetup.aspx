@@ -5,9 +5,9 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Button ID="btnProcess" runat="server" OnClick="btnProcess_Click" />
-<asp:Button ID="btnRecalculate" runat="server" OnClick="btnRecalculate_Click" />
+Year <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnProcess" runat="server" Text="Process" OnClick="btnProcess_Click" />
+<asp:Button ID="btnRecalculate" runat="server" Text="Recalculate" OnClick="btnRecalculate_Click" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing" OnRowUpdating="gvEntitlement_RowUpdating" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" AutoGenerateColumns="false"><Columns>
 <asp:CommandField ShowEditButton="true" />

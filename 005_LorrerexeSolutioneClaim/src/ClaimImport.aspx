@@ -9,9 +9,9 @@
 <asp:Label ID="lblTitle" runat="server" />
 <table id="tbUpload" runat="server"><tr><td></td></tr></table>
 <asp:FileUpload ID="txtUpload" runat="server" />
-<asp:Button ID="btnUpload" runat="server" OnClick="btnUpload_Click" />
+<asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
 <table id="tbImport" runat="server"><tr><td></td></tr></table>
-<asp:Button ID="btnImport" runat="server" OnClick="btnImport_Click" />
+<asp:Button ID="btnImport" runat="server" Text="Import" OnClick="btnImport_Click" />
 <asp:Label ID="lblErrorMsg" runat="server" />
 <div id="divPreview" runat="server"></div>
 </form>

@@ -8,15 +8,15 @@
 <input type="hidden" id="hidFilePath" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Current Approval Flow" />
 <div id="divTop" runat="server"></div>
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Button ID="btnUpload" runat="server" OnClick="btnUpload_Click" />
+Flow Group <asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" OnSelectedIndexChanged="ddlFlowGroup_SelectedIndexChanged" AutoPostBack="true" />
+Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" OnSelectedIndexChanged="ddlQuery_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
 <div id="divAnchor" runat="server"></div>
 <asp:CheckBox ID="chkDuplicate" runat="server" OnCheckedChanged="chkDuplicate_CheckedChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
+Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
-<asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:GridView ID="gvApproval" runat="server" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:CommandField ShowEditButton="true" />
@@ -29,16 +29,16 @@
 <asp:TemplateField HeaderText="Query"><ItemTemplate><asp:Label ID="lblQuery" runat="server" /></ItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
 <div id="divBottom" runat="server"></div>
 <div id="divUploadData" runat="server"></div>
 <input type="file" id="UploadFile" runat="server" />
-<asp:Button ID="btnUploadFile" runat="server" OnClick="btnUploadFile_Click" />
-<asp:Button ID="btnBack" runat="server" OnClick="btnBack_Click" />
-<asp:Button ID="btnPreviewData" runat="server" OnClick="btnPreviewData_Click" />
+<asp:Button ID="btnUploadFile" runat="server" Text="Upload File" OnClick="btnUploadFile_Click" />
+<asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+<asp:Button ID="btnPreviewData" runat="server" Text="Preview" OnClick="btnPreviewData_Click" />
 <div id="divSaveData" runat="server"></div>
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<lx:TSButton ID="btnCancel" runat="server" OnClick="btnCancel_Click" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <div id="divPreviewData" runat="server"></div>
 <asp:DataGrid ID="dtgPreview" runat="server" />
 </form>

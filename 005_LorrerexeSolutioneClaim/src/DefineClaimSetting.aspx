@@ -15,8 +15,8 @@
 <asp:TemplateField HeaderText="Process Method"><ItemTemplate><asp:Label ID="lblProcessMethod" runat="server" Text='<%# Eval("PROCESS_METHOD") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlProcessMethod" runat="server" DataSource='<%# DtProcessMethod %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 <asp:HyperLinkField HeaderText="Additional Setting" Text="Setting" DataNavigateUrlFields="CODE" DataNavigateUrlFormatString="AddClaimSetting.aspx?qryCode={0}" />
 </Columns></asp:GridView>
-<lx:TSButton ID="btnExport" runat="server" OnClick="btnExport_Click" />
-<lx:TSButton ID="btnDeleteSetting" runat="server" OnClick="btnDeleteSetting_Click" />
+<lx:TSButton ID="btnExport" runat="server" Text="Export" OnClick="btnExport_Click" />
+<lx:TSButton ID="btnDeleteSetting" runat="server" Text="Delete Setting" OnClick="btnDeleteSetting_Click" />
 <asp:RadioButtonList ID="rblType" runat="server" />
 </form>
 </body>

@@ -18,7 +18,7 @@
 <asp:TemplateField HeaderText="Dependency"><ItemTemplate><asp:Label ID="lblDependency" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlDependency" runat="server" DataTextField="Value" DataValueField="Key" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Company"><EditItemTemplate><select id="ddlCompanyCode" runat="server"></select></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 </form>
 </body>
 </html>

@@ -37,8 +37,8 @@
 <asp:CheckBox ID="chkAlert" runat="server" />
 <table><tr id="trLockPeriod" runat="server"><td></td></tr></table>
 <asp:CheckBox ID="chkLockPeriod" runat="server" />
-<lx:TSButton ID="btnGenerate" runat="server" OnClick="btnGenerate_Click" />
-<lx:TSButton ID="btnView" runat="server" OnClick="btnView_Click" />
+<lx:TSButton ID="btnGenerate" runat="server" Text="Generate" OnClick="btnGenerate_Click" />
+<lx:TSButton ID="btnView" runat="server" Text="View" OnClick="btnView_Click" />
 <ms:MultiSelectDropDownList ID="ucCompany" runat="server" />
 <ms:MultiSelectDropDownList ID="ucEmployee" runat="server" />
 </form>

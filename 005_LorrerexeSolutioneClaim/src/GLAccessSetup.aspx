@@ -8,7 +8,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
 </html>

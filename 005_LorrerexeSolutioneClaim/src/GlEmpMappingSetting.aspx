@@ -7,7 +7,7 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Employee Mapping" EnableViewState="false" />
-<asp:Button ID="btnCreateAll" runat="server" OnClick="btnCreateAll_OnClick" />
+<asp:Button ID="btnCreateAll" runat="server" Text="Create All" OnClick="btnCreateAll_OnClick" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:GridView ID="gvEmpMapping" runat="server" OnRowEditing="gvEmpMapping_RowEditing" OnRowDataBound="gvEmpMapping_RowDataBound" OnRowUpdating="gvEmpMapping_RowUpdating" OnRowCancelingEdit="gvEmpMapping_RowCancelingEdit" OnRowDeleting="gvEmpMapping_RowDeleting" AutoGenerateColumns="false" DataKeyNames="ID,EMP_NO"><Columns>
@@ -17,7 +17,7 @@
 <asp:TemplateField HeaderText="Vendor Code"><ItemTemplate><%# Eval("VENDOR_CODE") %></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtVendorCode" runat="server" Text='<%# Eval("VENDOR_CODE") %>' /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 </form>
 </body>
 </html>

@@ -12,7 +12,7 @@
 <table><tr id="trApprovalFlow" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlApprovalFlow" runat="server" />
 <asp:DropDownList ID="ddlTemplate" runat="server" />
-<asp:Button ID="btnSaveTravelReq" runat="server" OnClick="btnSaveTravelReq_Click" />
+<asp:Button ID="btnSaveTravelReq" runat="server" Text="Save" OnClick="btnSaveTravelReq_Click" />
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label2" runat="server" />
 <asp:GridView ID="gvRequestItem" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvRequestItem_RowDataBound" OnRowCancelingEdit="gvRequestItem_RowCancelingEdit" OnRowEditing="gvRequestItem_RowEditing" OnRowUpdating="gvRequestItem_RowUpdating" OnRowDeleting="gvRequestItem_RowDeleting"><Columns>
@@ -29,7 +29,7 @@
 <table><tr id="trTravelExpAppFlow" runat="server"><td></td></tr></table>
 <asp:DropDownList ID="ddlExpApprovalFlow" runat="server" />
 <asp:DropDownList ID="ddlExpTemplate" runat="server" />
-<asp:Button ID="btnSaveTravelExp" runat="server" OnClick="btnSaveTravelExp_Click" />
+<asp:Button ID="btnSaveTravelExp" runat="server" Text="Save" OnClick="btnSaveTravelExp_Click" />
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label1" runat="server" />
 <asp:GridView ID="gvExpenses" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvExpenses_RowDataBound" OnRowCancelingEdit="gvExpenses_RowCancelingEdit" OnRowEditing="gvExpenses_RowEditing" OnRowUpdating="gvExpenses_RowUpdating" OnRowDeleting="gvExpenses_RowDeleting"><Columns>

@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <textarea id="ftxtPolicy" runat="server"></textarea>
-<lx:TSButton ID="btnSave" runat="server" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
 </html>

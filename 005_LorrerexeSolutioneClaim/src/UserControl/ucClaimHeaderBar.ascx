@@ -1,9 +1,9 @@
 <%@ Control Language="C#" Inherits="Lorrerex.eSolution.eClaim.UserControl.ucClaimHeaderBar" %>
 <div id="divTop" runat="server"></div>
 <asp:Label ID="lblEmpNo" runat="server" />
-<asp:ImageButton ID="btnEmployeeSelector" runat="server" OnClick="btnSearch_Click" />
+<asp:ImageButton ID="btnEmployeeSelector" runat="server" AlternateText="Select Employee" OnClick="btnSearch_Click" />
 <asp:Label ID="lblEmpName" runat="server" />
 <div id="divEntryOfficer" runat="server"></div>
 <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
-<asp:Button ID="btnSelectEmp" runat="server" OnClick="btnSelect_Click" />
+<asp:Button ID="btnSelectEmp" runat="server" Text="Select" OnClick="btnSelect_Click" />
 <asp:Label ID="lblTransNo" runat="server" />

@@ -6,14 +6,14 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server"></div>
-<asp:TextBox ID="txtTransNo" runat="server" />
-<asp:DropDownList ID="ddlEmailFrom" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
-<asp:DropDownList ID="ddlEmailTo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
+Trans No <asp:TextBox ID="txtTransNo" runat="server" />
+From <asp:DropDownList ID="ddlEmailFrom" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
+To <asp:DropDownList ID="ddlEmailTo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
-<lx:TSButton ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
+<lx:TSButton ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <div id="divData" runat="server"></div>
-<lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" />
+<lx:TSButton ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 <div id="divTable" runat="server"></div>
 <asp:DataGrid ID="dgEmailTracker" runat="server" OnItemCommand="dgEmailTracker_ItemCommand" />
 <div id="divDisplay" runat="server"></div>

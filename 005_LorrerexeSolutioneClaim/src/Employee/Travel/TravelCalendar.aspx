@@ -7,8 +7,8 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Calendar" />
 <div id="secForm" runat="server"></div>
-<asp:Button ID="btnPrevMonth" runat="server" OnClick="btnPrevMonth_OnClick" />
-<asp:Button ID="btnNextMonth" runat="server" OnClick="btnNextMonth_OnClick" />
+<asp:Button ID="btnPrevMonth" runat="server" Text="Previous Month" OnClick="btnPrevMonth_OnClick" />
+<asp:Button ID="btnNextMonth" runat="server" Text="Next Month" OnClick="btnNextMonth_OnClick" />
 <asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" />
 <asp:CheckBox ID="chkCurrentWeek" runat="server" AutoPostBack="true" />
 <asp:UpdatePanel ID="updatepanelDiv" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>

@@ -6,7 +6,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <div id="accordion" runat="server"></div>
 <asp:DropDownList ID="ddlExpensesCode" runat="server" />
-<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_OnClick" />
+<lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_OnClick" />
 </form>
 </body>
 </html>

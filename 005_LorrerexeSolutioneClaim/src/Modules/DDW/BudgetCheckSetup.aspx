@@ -12,7 +12,7 @@
 <asp:TemplateField HeaderText="Company"><ItemTemplate><asp:Label ID="lblCompanyCode" runat="server" Text='<%# Eval("CompanyCode") %>' /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlCompanyCode" runat="server" DataSource='<%# DtCompanyCode %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Country"><ItemTemplate><asp:Label ID="lblCountryCode" runat="server" Text='<%# Eval("CountryCode") %>' /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlCountryCode" runat="server" DataSource='<%# DtCountryCode %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 </form>
 </body>
 </html>

@@ -14,7 +14,7 @@
 <asp:TemplateField HeaderText="Credit Account Code"><ItemTemplate><%# Eval("ADDITIONAL_ACCT_CODE") %></ItemTemplate><EditItemTemplate><asp:TextBox ID="txtCreditAcctCode" runat="server" Text='<%# Eval("ADDITIONAL_ACCT_CODE") %>' /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 </form>
 </body>
 </html>

@@ -15,7 +15,7 @@
 <asp:TemplateField HeaderText="Tax Code"><ItemTemplate><%# Eval("MAPCODE") %></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlTaxCode" runat="server" DataSource='<%# DtTaxCode %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 </form>
 </body>
 </html>

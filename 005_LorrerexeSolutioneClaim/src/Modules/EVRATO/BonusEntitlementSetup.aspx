@@ -12,7 +12,7 @@
 <asp:TemplateField HeaderText="Service Length"><ItemTemplate><asp:Label ID="lblServiceLength" runat="server" Text='<%# Eval("SERVICE_LENGTH") %>' /></ItemTemplate><EditItemTemplate><lx:WebNumericEdit ID="wneServiceLength" runat="server" Text='<%# Eval("SERVICE_LENGTH") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Bonus"><ItemTemplate><asp:Label ID="lblBonus" runat="server" Text='<%# Eval("BONUS") %>' /></ItemTemplate><EditItemTemplate><lx:WebNumericEdit ID="wneBonus" runat="server" Text='<%# Eval("BONUS") %>' /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" />
+<lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 </form>
 </body>
 </html>

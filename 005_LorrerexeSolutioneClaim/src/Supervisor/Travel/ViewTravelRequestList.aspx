@@ -28,12 +28,12 @@
 <asp:BoundField DataField="REMARK" HeaderText="Purpose" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<lx:TSButton ID="btnSubmitDraft" runat="server" OnClick="btnSubmitDraft_Click" />
+<lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
 </form>
 </body>
 </html>
