@@ -2,8 +2,11 @@ using System;
 using System.Data;
 using System.IO;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.eClaim.Core.DataObject;
 using Lorrerex.eSolution.eClaim.Data;
+using Lorrerex.eSolution.eClaim.Data.Adapter;
 using NPOI.HSSF.UserModel;
 using Xunit;
 
@@ -61,6 +64,28 @@ namespace Lorrerex.Tests.eClaim
             var dt = new DataTable();
             Assert.True(conn.OpenTable("select FILE1 from MEDICAL where REC_ID = 'R9'", ref dt), conn.ErrMsg);
             Assert.Equal("receipt", dt.Rows[0][0].ToString().Trim());
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void DdwTaxGlKeepsOneAccountForEachShippedTaxCode()
+        {
+            DbConnect conn = db.Open();
+            // DDW Tax GL Code's tax list is the code category the ddw_tax_code setting names; a row whose tax code
+            // another row has is refused, so each saved row needs a code of its own.
+            var token = new EClaimToken(ref conn, "E002");
+            DataTable taxCodes = new DropDownListDataManager().GetDropDownListCat(ref conn, token.DdwTaxCode, string.Empty).ToTable();
+            Assert.Equal(2, taxCodes.Rows.Count);
+            var adapter = new GlTaxAccCodeAdapter();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(adapter.Insert(ref conn), conn.ErrMsg);
+                DataTable rows = adapter.Get(ref conn);
+                var item = new GlIntercoAccCodeItem { Id = Convert.ToInt32(rows.Rows[0]["ID"]), AccCode = "GST" + i, AccDesc = "Tax " + i, CompCode = taxCodes.Rows[i]["ID"].ToString() };
+                Assert.False(adapter.CheckAccCode(ref conn, item));
+                Assert.True(adapter.Update(ref conn, item), adapter.ErrMsg);
+            }
+            Assert.Equal(2, adapter.Get(ref conn).Rows.Count);
             conn.CloseConnection();
         }
     }
