@@ -7,7 +7,7 @@
 <asp:HiddenField ID="hidFilePath" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <asp:Label ID="lblTitle" runat="server" />
-<table id="tbUpload" runat="server"><tr><td></td></tr></table>
+<table id="tbUpload" runat="server"><tr><td>Excel file</td></tr></table>
 <asp:FileUpload ID="txtUpload" runat="server" />
 <asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
 <table id="tbImport" runat="server"><tr><td></td></tr></table>
