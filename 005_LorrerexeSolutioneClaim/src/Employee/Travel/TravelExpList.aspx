@@ -7,11 +7,11 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<table><tr id="trEntryOfficer" runat="server"><td>Employee</td></tr></table>
 <asp:DropDownList ID="ddlEmpNo" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />

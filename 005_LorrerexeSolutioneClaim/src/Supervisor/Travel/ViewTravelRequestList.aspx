@@ -9,11 +9,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Travel Request" />
 <asp:HiddenField ID="hidValue" runat="server" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<table><tr id="trEntryOfficer" runat="server"><td>Employee</td></tr></table>
 <asp:DropDownList ID="ddlEmpNo" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
