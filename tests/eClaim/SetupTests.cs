@@ -2,8 +2,11 @@ using System;
 using System.Data;
 using System.IO;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.eClaim.Core.DataObject;
 using Lorrerex.eSolution.eClaim.Data;
+using Lorrerex.eSolution.eClaim.Data.Adapter;
 using NPOI.HSSF.UserModel;
 using Xunit;
 
@@ -50,14 +53,39 @@ namespace Lorrerex.Tests.eClaim
         public void MigrateWritesTheZippedNameToTheClaimItRead()
         {
             DbConnect conn = db.Open();
-            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, DATE_SERIALNUM, FILE1) values ('R9', 'E001', 'GEN', 9, 'receipt.jpg')"), conn.ErrMsg);
+            // A claim line is saved without DATE_SERIALNUM; the schema numbers it, which Migrate parses.
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, FILE1) values ('R9', 'E001', 'GEN', 'receipt.jpg')"), conn.ErrMsg);
             var adapter = new BusinessLogicsAdapter();
-            Assert.Equal(1, adapter.GetAttachmentData(ref conn).Rows.Count);
+            DataTable rows = adapter.GetAttachmentData(ref conn);
+            Assert.Equal(1, rows.Rows.Count);
+            var id = int.Parse(rows.Rows[0]["DATE_SERIALNUM"].ToString().Trim());
 
-            Assert.True(adapter.UpdateZipAttachFile(ref conn, "receipt", 9, 1), adapter.ErrMsg);
+            Assert.True(adapter.UpdateZipAttachFile(ref conn, "receipt", id, 1), adapter.ErrMsg);
             var dt = new DataTable();
             Assert.True(conn.OpenTable("select FILE1 from MEDICAL where REC_ID = 'R9'", ref dt), conn.ErrMsg);
             Assert.Equal("receipt", dt.Rows[0][0].ToString().Trim());
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void DdwTaxGlKeepsOneAccountForEachShippedTaxCode()
+        {
+            DbConnect conn = db.Open();
+            // DDW Tax GL Code's tax list is the code category the ddw_tax_code setting names; a row whose tax code
+            // another row has is refused, so each saved row needs a code of its own.
+            var token = new EClaimToken(ref conn, "E002");
+            DataTable taxCodes = new DropDownListDataManager().GetDropDownListCat(ref conn, token.DdwTaxCode, string.Empty).ToTable();
+            Assert.Equal(2, taxCodes.Rows.Count);
+            var adapter = new GlTaxAccCodeAdapter();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(adapter.Insert(ref conn), conn.ErrMsg);
+                DataTable rows = adapter.Get(ref conn);
+                var item = new GlIntercoAccCodeItem { Id = Convert.ToInt32(rows.Rows[0]["ID"]), AccCode = "GST" + i, AccDesc = "Tax " + i, CompCode = taxCodes.Rows[i]["ID"].ToString() };
+                Assert.False(adapter.CheckAccCode(ref conn, item));
+                Assert.True(adapter.Update(ref conn, item), adapter.ErrMsg);
+            }
+            Assert.Equal(2, adapter.Get(ref conn).Rows.Count);
             conn.CloseConnection();
         }
     }

@@ -7,11 +7,11 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<table><tr id="trEntryOfficer" runat="server"><td>Employee</td></tr></table>
 <asp:DropDownList ID="ddlEmpNo" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />
@@ -24,15 +24,15 @@
 <asp:BoundField DataField="CLAIM_TYPE" HeaderText="Claim Type" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
 <asp:HiddenField ID="hidValue" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
-<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
+<div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
 </form>
 </body>
 </html>

@@ -9,11 +9,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Request List" />
 <asp:HiddenField ID="hidValue" runat="server" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<table><tr id="trEntryOfficer" runat="server"><td></td></tr></table>
+<table><tr id="trEntryOfficer" runat="server"><td>Employee</td></tr></table>
 <asp:DropDownList ID="ddlEmpNo" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -28,15 +28,15 @@
 <asp:BoundField DataField="REMARK" HeaderText="Purpose" />
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
-<lx:TSButton ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
-<lx:TSButton ID="btnEdit" runat="server" OnClick="btnEdit_Click" />
-<lx:TSButton ID="btnDelete" runat="server" OnClick="btnDelete_Click" />
-<lx:TSButton ID="btnSubmitDraft" runat="server" OnClick="btnSubmitDraft_Click" />
-<lx:TSButton ID="btnReject" runat="server" OnClick="btnReject_Click" />
+<lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<lx:TSButton ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+<lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
+<lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
-<asp:TextBox ID="txtReason" runat="server" />
-<asp:Button ID="btnSubmit" runat="server" OnClick="btnSubmit_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 </form>
 </body>
 </html>
