@@ -67,6 +67,10 @@ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_COD
   VALUES ('E001', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
          ('E002', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
 INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), ('E002', 'umqG7wiKQ1Z2L384i7TkWg==');
+-- The company's payroll row (PAYPARA1, DEFAULT profile): its name, which the reports print, and the administrator's
+-- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
+INSERT INTO PAYPARA1 (PROFILECODE, PROFILEDESC, COMPANY, DEFAULT_COMPANY, MASTEREL, [YEAR])
+  VALUES ('DEFAULT', 'Demo Company', 'Demo Company', 'DEMO', 'RaBQB2HK9XYXjBRh0SS0pg==', CAST(strftime('%Y', 'now') AS INTEGER));
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('LEA', 'ANNU', 'Annual Leave');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
 -- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).

@@ -42,5 +42,13 @@ namespace Lorrerex.Tests.eSolution
             Assert.False(wrong.IsLogin);
             Assert.Equal("Failed", wrong.ErrMsg);
         }
+
+        [Fact]
+        public void TheAdministratorSignsInWithTheMasterPasswordOnly()
+        {
+            var ok = SignIn("ADMIN", "Admin1234");
+            Assert.True(ok.IsLogin, ok.ErrMsg + " " + ok.ErrMsgDetail);
+            Assert.False(SignIn("ADMIN", "").IsLogin);
+        }
     }
 }
