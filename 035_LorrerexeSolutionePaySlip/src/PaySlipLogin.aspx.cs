@@ -727,7 +727,11 @@ namespace Lorrerex.eSolution.ePaySlip
         protected void ddlReportType_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (ddlReportType.SelectedValue.Trim() == "1")
+            {
+                OpenDB();
                 ViewPaySlipMode();
+                CloseDB();
+            }
             else
                 ViewPayHistorySelectMode();
         }

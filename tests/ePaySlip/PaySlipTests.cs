@@ -41,6 +41,24 @@ namespace Lorrerex.Tests.ePaySlip
             }
         }
 
+        class Reports : PaySlipLogin
+        {
+            public Reports Open()
+            {
+                ddlReportType.Items.Add("1");
+                ddlReportType.Items.Add("2");
+                Page_Load(null, null);
+                return this;
+            }
+
+            public string Switch(string type)
+            {
+                ddlReportType.SelectedValue = type;
+                ddlReportType_SelectedIndexChanged(null, null);
+                return ddlYearMonthCycle.Items.Count > 0 ? ddlYearMonthCycle.Items[0].Value : "";
+            }
+        }
+
         class Viewer : PaySlipViewer
         {
             public string Show()
@@ -58,6 +76,14 @@ namespace Lorrerex.Tests.ePaySlip
             Assert.Equal("OK", token.Authenticated);
             Assert.Equal("<p>March 2024: net pay 2,650.00</p>", db.Page<Viewer>().Show());
             Assert.Equal("", token.Authenticated);
+        }
+
+        [Fact]
+        public void ReportSwitchesToPayHistoryAndBackToPayslip()
+        {
+            var page = db.Page<Reports>().Open();
+            Assert.Equal(DateTime.Now.Year.ToString(), page.Switch("2"));
+            Assert.Equal(DateTime.Now.ToString("yyyyMM") + "1", page.Switch("1"));
         }
 
         [Fact]
