@@ -105,6 +105,11 @@ CREATE TABLE E_IRAS (EMPNO CHAR(20), [YEAR] CHAR(4), [TYPE] CHAR(1), REPORT BLOB
 ALTER TABLE EMPLOYEE ADD COLUMN E_PASS CHAR(50);
 INSERT INTO TPAYSLIP (EMPCODE, PERIOD, CYCLE, TPAYSLIP) VALUES ('E001', strftime('%Y%m', 'now'), '1',
   CAST('<table><tr><td>Demo Employee</td><td>Basic pay</td><td>3,000.00</td></tr><tr><td></td><td>Net pay</td><td>2,700.00</td></tr></table>' AS BLOB));
+-- E001's pay history of this year (E_IRAS TYPE 4: the stored page Pay History shows for the year picked); the
+-- ePaySlip setting pay_history 1 shows View Pay History on the menu.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('ePaySlip', 'pay_history', '1', '');
+INSERT INTO E_IRAS (EMPNO, [YEAR], [TYPE], REPORT) VALUES ('E001', strftime('%Y', 'now'), '4',
+  CAST('<table><tr><td>Demo Employee</td><td>Year to date</td><td>Gross pay</td><td>3,000.00</td></tr><tr><td></td><td></td><td>Net pay</td><td>2,700.00</td></tr></table>' AS BLOB));
 -- eCrew and ePaySlip are switched on for the company (their menus, and their tokens and roles at sign-in).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eCrew', 'T', ''), ('System', 'ePaySlip', 'T', '');
 -- The employees' EMPMISC rows (eCrew's calendars and reports join them).
