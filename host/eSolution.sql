@@ -167,6 +167,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd', '1', ''), ('System', 'forgot_pwd', '1', ''),
   ('System', 'feedback_sender', 'esolution@demo.example', ''), ('System', 'feedback_email', 'hr@demo.example', ''),
   ('System', 'smtp_add', '127.0.0.1', '');
+-- The sign-in and Forgot password field labels: Emp No (login_emp_no, shown with VALUE 1, the label in MEMO) and IC No
+-- (lblicno_text, the label in VALUE).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'login_emp_no', '1', 'Emp No:'), ('System', 'lblicno_text', 'IC No:', '');
 INSERT INTO E_SETUP0 (CATEGORY, SUB_CATEGORY, PARAM, VALUE, DESCR, SORT_ORDER) VALUES ('System', 'EMPDIR', 'EMP_NAME', '', 'Name', '1'),
   ('System', 'EMPDIR', 'DEPARTMENT_CODE', '', 'Department', '2'), ('System', 'EMPDIR', 'HIRED_DATE', '', 'Hired Date', '3');
 ALTER TABLE INTPASS ADD COLUMN COMPANY CHAR(50);

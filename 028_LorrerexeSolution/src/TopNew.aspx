@@ -16,7 +16,7 @@
 <asp:Label ID="lblLoginUserInfoVal" runat="server" />
 <asp:Label ID="lblLoginDateTime" runat="server" />
 <asp:Label ID="lblLoginDateTimeVal" runat="server" />
-<a id="lnkLogout" runat="server">Logout</a>
+<a id="lnkLogout" runat="server" href="Logout.aspx" target="_top">Logout</a>
 <asp:Label ID="lblLastLoginDateTime" runat="server" Visible="false" />
 <asp:Button ID="btnIconMenu" runat="server" Text="Icon Menu" Visible="false" OnClick="btnIconMenu_Click" />
 <asp:Label ID="lblResolution" runat="server" Visible="false" />
