@@ -116,6 +116,27 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eCrew', '
 INSERT INTO EMPMISC (EMP_NO) VALUES ('E001'), ('E002');
 -- A training course title (CER) and provider (PDR) the crew training entry lists.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CER', 'HSE', 'HSE Induction'), ('PDR', 'ACME', 'Acme Training');
+-- RIG1's approval flow (Access Setup: CODE ESO/SOLUTION/eCrew, the rig in DESC): E002 is its Rig Coordinator (SUP1)
+-- and Rig Manager (SUP3). This year's DAY shift pattern (one-week cycle from the year's first Monday, on board
+-- Monday to Friday, off board at the weekend, as Shift Pattern Setup saves it) and E001 linked to RIG1, DAY shift,
+-- crew A, with the calendar Shift Linkage generates from them: the crew search pane lists the rigs of the user's
+-- calendar (or flow), the reports and the weekly calendar read it.
+INSERT INTO CODE (CATEGORY, CODE, [DESC], CATEGORY_CODE, SUP1, SUP2, SUP3) VALUES ('ESO', 'SOLUTION', 'RIG1', 'eCrew', 'E002', '', 'E002');
+-- The crew members' positions (OCU) and company (COM), which the crew search and the reports describe.
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('OCU', 'DRL', 'Driller'), ('OCU', 'RCO', 'Rig Coordinator'), ('COM', 'DEMO', 'Demo Company');
+UPDATE EMPLOYEE SET OCCUPATION_CODE = CASE EMP_NO WHEN 'E001' THEN 'DRL' ELSE 'RCO' END WHERE EMP_NO IN ('E001', 'E002');
+INSERT INTO CREW_GRP_HDR (SHIFT_CODE, [YEAR], START_DATE, END_DATE, DAY_OF_WEEK, WEEK_TOTAL, WEEK_NO, MON, TUE, WED, THU, FRI, SAT, SUN)
+  VALUES ('DAY', strftime('%Y', 'now'), date('now', 'start of year', 'weekday 1'), date('now', 'start of year', '+1 year', '-1 day'), 'Monday', 1, 1, 'O', 'O', 'O', 'O', 'O', 'F', 'F');
+WITH RECURSIVE d(dt) AS (SELECT date('now', 'start of year', 'weekday 1') UNION ALL SELECT date(dt, '+1 day') FROM d WHERE dt < date('now', 'start of year', '+1 year', '-1 day')),
+  w(dt, code, mon) AS (SELECT dt, CASE WHEN strftime('%w', dt) IN ('0', '6') THEN 'F' ELSE 'O' END, date(dt, '-' || ((strftime('%w', dt) + 6) % 7) || ' days') FROM d)
+INSERT INTO CREW_GRP_DAY (SHIFT_CODE, [YEAR], [DATE], WORK_CODE, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE, WEEK_NO)
+  SELECT 'DAY', strftime('%Y', dt), dt, code, CASE code WHEN 'O' THEN mon ELSE date(mon, '+5 days') END,
+    CASE code WHEN 'O' THEN date(mon, '+4 days') ELSE date(mon, '+6 days') END, mon, date(mon, '+6 days'), 1 FROM w;
+INSERT INTO CREW_SHIFT_LINKAGE (EMP_NO, RIG_CODE, SHIFT_CODE, CREW_GROUP, START_DATE, END_DATE, MODIFY_DATE, ENTRY_BY)
+  SELECT 'E001', 'RIG1', 'DAY', 'A', MIN([DATE]), MAX([DATE]), date('now'), 'ADMIN' FROM CREW_GRP_DAY;
+INSERT INTO CREW_EMP_CLD (EMP_NO, RIG_CODE, SHIFT_CODE, CREW_GROUP, [DATE], [YEAR], DAY_OF_WEEK, PLAN_STATUS, ACTUAL_STATUS, APPROVER_1, APPROVER_2, APPROVER_3,
+    IS_ORIGINAL_INFO, IS_APPROVED, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE)
+  SELECT 'E001', 'RIG1', SHIFT_CODE, 'A', [DATE], [YEAR], 'Monday', WORK_CODE, WORK_CODE, 'E002', '', 'E002', 1, 0, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE FROM CREW_GRP_DAY;
 -- eClaim: claim records (MEDICAL), their approval steps and routes, the entitlement schemes and claim settings.
 CREATE TABLE MEDICAL (REC_ID CHAR(50) PRIMARY KEY, TRANS_NO CHAR(50), EMPCODE CHAR(50), MEDICAL_CODE CHAR(50), SUBCODE CHAR(50), CURRENCY1 DOUBLE, EXCEEDED_AMOUNT DOUBLE, APPLY_DATE DATE, MEDICAL_DATE DATE, CYEAR INTEGER, CLAIM_APPROVED LOGICAL, STATUS CHAR(10), REASON CHAR(254), REASON_AMENDMENT CHAR(254), MESSAGE CHAR(254), PERIOD_TO_TRANSFER CHAR(20), CURR_SUPERVISOR_CODE CHAR(50), CURR_STANDIN CHAR(50), APPROVED_DATE DATE, APPROVED_HOUR CHAR(10), AMENDED_BY CHAR(50), ALLW_DED_CODE CHAR(50), IS_ALLOWANCE LOGICAL, CLAIM_AMOUNT DOUBLE, EMPLOYEE_AMOUNT DOUBLE, EMPLOYER_AMOUNT DOUBLE, ENTERED_BY CHAR(50), TRAVEL_REQ_TRANS_NO CHAR(50));
 CREATE TABLE EMP_TRANS_FLOW (ID INTEGER PRIMARY KEY, CO_ID CHAR(20), CATEGORY CHAR(10), REC_ID CHAR(50), EMP_NO CHAR(50), LEVEL INTEGER, SUPERVISOR_CODE CHAR(50), STANDIN CHAR(50), APPROVER CHAR(50), APPROVED_DATE DATE, APPROVED_HOUR CHAR(10));

@@ -93,7 +93,7 @@ namespace Lorrerex.Tests.eCrew
             Assert.Equal("Not allow to input blank value on Start Date.", setup.Save());
             DbConnect conn = db.Open();
             int rows = -1;
-            Assert.True(conn.ExecuteScalar("select count(*) from CREW_GRP_HDR", false, ref rows), conn.ErrMsg);
+            Assert.True(conn.ExecuteScalar("select count(*) from CREW_GRP_HDR where [YEAR] = '2024'", false, ref rows), conn.ErrMsg);
             conn.CloseConnection();
             Assert.Equal(0, rows);
         }

@@ -549,8 +549,9 @@ namespace Lorrerex.eSolution.eCrew.Tool
             {
                 // In All mode, reference employee rows in the same range and filters are merged
                 // into the calendar result. This lists crew members even when they have no
-                // calendar entry.
-                if (CrewSearchMode.All == ModeType)
+                // calendar entry. The reference rows are read by rig, so with no rig (a role
+                // without rigs, such as the administrator) the step is skipped.
+                if (CrewSearchMode.All == ModeType && ddlRig.SelectedValue.Trim() != "")
                 {
                     blnResult = adpEmpCld.OpenRefEmpAndCodes(ref DbConn, strRefEmpCLdTableName, DateTime.Parse(wdcStartDate.Value.ToString().Trim()).ToString("yyyy-MM-dd"), DateTime.Parse(wdcEndDate.Value.ToString().Trim()).ToString("yyyy-MM-dd"), ddlRig.SelectedValue.Trim(), txtEmpNo.Text.Trim(), txtEmpName.Text.Trim(), ddlCrewGroup.SelectedValue.Trim(), ddlShift.SelectedValue.Trim());
                     if (!blnResult)
