@@ -58,5 +58,13 @@
 <asp:BulletedList ID="listStaffClaim" runat="server" />
 <asp:Button ID="btnViewStaffClaim" runat="server" Text="ViewStaffClaim" OnClick="btnViewStaffClaim_Click" />
 </form>
+<script type="text/javascript">
+    // The "View Record" links (SummaryList.aspx.cs: javascript:Leave/LeaveGroup/Claim('<solution>')) open the screens
+    // the page's View buttons open: the module's menu in the left frame and its screen in the main frame.
+    function show(s, app, page) { parent.leftframe.location = '/' + s + '/LeftNew.aspx?application=' + app; parent.mainframe.location = '/' + s + page; }
+    function Leave(s) { show(s, 'eLeave', '/eLeave/LeaveView.aspx'); }
+    function LeaveGroup(s) { show(s, 'eLeave', '/GoTo.aspx?system=eLeave&goto=Lv-ViewLeave&access=sup'); }
+    function Claim(s) { show(s, 'eClaim', '/eClaim.New/Supervisor/ApproveGroup.aspx'); }
+</script>
 </body>
 </html>

@@ -616,7 +616,7 @@ namespace Lorrerex.eSolution
         {
             // The frame names leftframe and mainframe must exist in the parent page, or the script
             // fails in the browser.
-            Page.RegisterClientScriptBlock("pageChange", "<script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Left.aspx?application=eLeave';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eLeave/LeaveView.aspx';</script>");
+            Page.RegisterClientScriptBlock("pageChange", "<script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/LeftNew.aspx?application=eLeave';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eLeave/LeaveView.aspx';</script>");
         }
 
         //eAppraisal view record
@@ -640,9 +640,7 @@ namespace Lorrerex.eSolution
         //eLeave view record from supervisor
         protected void btnViewStaffLeave_Click(object sender, EventArgs e)
         {
-            // &amp; is written as an entity inside the script string, so the browser receives it
-            // literally in the query.
-            Page.RegisterClientScriptBlock("onChange4", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Left.aspx?application=eLeave';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/GoTo.aspx?goto=ViewLeave&amp;access=sup';</script>");
+            Page.RegisterClientScriptBlock("onChange4", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/LeftNew.aspx?application=eLeave';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/GoTo.aspx?system=eLeave&goto=Lv-ViewLeave&access=sup';</script>");
         }
 
         //eAttendance view record from supervisor
@@ -661,13 +659,13 @@ namespace Lorrerex.eSolution
         //eClaim view record from supervisor
         protected void btnViewStaffClaim_Click(object sender, EventArgs e)
         {
-            Page.RegisterClientScriptBlock("onChange7", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Left.aspx?application=eClaim';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eClaim/Supervisor/approveGroup.aspx';</script>");
+            Page.RegisterClientScriptBlock("onChange7", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/LeftNew.aspx?application=eClaim';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eClaim.New/Supervisor/ApproveGroup.aspx';</script>");
         }
 
         //eClaim view record
         protected void btnViewClaim_Click(object sender, EventArgs e)
         {
-            Page.RegisterClientScriptBlock("onChange8", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/Left.aspx?application=eClaim';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eClaim/Supervisor/approveGroup.aspx';</script>");
+            Page.RegisterClientScriptBlock("onChange8", " <script>parent.leftframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/LeftNew.aspx?application=eClaim';parent.mainframe.location='/" + Lorrerex.DataUtil.PathUtil.GetSolutionName() + "/eClaim.New/Supervisor/ApproveGroup.aspx';</script>");
         }
     }
 }
