@@ -60,8 +60,13 @@
 </form>
 <script type="text/javascript">
     // The "View Record" links (SummaryList.aspx.cs: javascript:Leave/LeaveGroup/Claim('<solution>')) open the screens
-    // the page's View buttons open: the module's menu in the left frame and its screen in the main frame.
-    function show(s, app, page) { parent.leftframe.location = '/' + s + '/LeftNew.aspx?application=' + app; parent.mainframe.location = '/' + s + page; }
+    // the page's View buttons open: the module's menu in the left frame, then (the module now the session's) its
+    // screen in the main frame.
+    function show(s, app, page) {
+        var left = parent.document.getElementById('leftframe') || parent.document.getElementsByName('leftframe')[0];
+        left.onload = function () { left.onload = null; parent.mainframe.location = '/' + s + page; };
+        left.src = '/' + s + '/LeftNew.aspx?application=' + app;
+    }
     function Leave(s) { show(s, 'eLeave', '/eLeave/LeaveView.aspx'); }
     function LeaveGroup(s) { show(s, 'eLeave', '/GoTo.aspx?system=eLeave&goto=Lv-ViewLeave&access=sup'); }
     function Claim(s) { show(s, 'eClaim', '/eClaim.New/Supervisor/ApproveGroup.aspx'); }
