@@ -1,7 +1,8 @@
 // Stand-in for AjaxPro (not served by any registry): keeps the page methods marked [AjaxMethod] callable
 // from the browser. RegisterTypeForAjax writes a script object named after the type, with one function
 // per marked method; each posts its arguments as a JSON array to ~/ajaxpro.ashx (AjaxPro.AjaxHandler,
-// registered in web.config), which calls the method on a new instance and answers with its result as JSON.
+// registered in web.config), which calls the method on a new instance, in the request's session (the methods open the
+// database from it), and answers with its result as JSON.
 // Only the members the project calls.
 using System;
 using System.Linq;
@@ -33,7 +34,7 @@ namespace AjaxPro
         internal static MethodInfo[] Methods(Type t) => t.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.IsDefined(typeof(AjaxMethodAttribute), true)).ToArray();
     }
 
-    public class AjaxHandler : IHttpHandler
+    public class AjaxHandler : IHttpHandler, System.Web.SessionState.IRequiresSessionState
     {
         public bool IsReusable => true;
 
