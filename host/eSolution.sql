@@ -117,17 +117,17 @@ INSERT INTO EMPMISC (EMP_NO) VALUES ('E001'), ('E002');
 -- A training course title (CER) and provider (PDR) the crew training entry lists.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CER', 'HSE', 'HSE Induction'), ('PDR', 'ACME', 'Acme Training');
 -- RIG1's approval flow (Access Setup: CODE ESO/SOLUTION/eCrew, the rig in DESC): E002 is its Rig Coordinator (SUP1)
--- and Rig Manager (SUP3). This year's DAY shift pattern (one-week cycle from the year's first Monday, on board
--- Monday to Friday, off board at the weekend, as Shift Pattern Setup saves it) and E001 linked to RIG1, DAY shift,
--- crew A, with the calendar Shift Linkage generates from them: the crew search pane lists the rigs of the user's
--- calendar (or flow), the reports and the weekly calendar read it.
+-- and Rig Manager (SUP3). This year's DAY shift pattern (one-week cycle from the year's first Monday to its last full
+-- week, on board Monday to Friday, off board at the weekend, as Shift Pattern Setup saves it) and E001 linked to RIG1,
+-- DAY shift, crew A, with the calendar Shift Linkage generates from them: the crew search pane lists the rigs of the
+-- user's calendar (or flow), the reports and the weekly calendar read it.
 INSERT INTO CODE (CATEGORY, CODE, [DESC], CATEGORY_CODE, SUP1, SUP2, SUP3) VALUES ('ESO', 'SOLUTION', 'RIG1', 'eCrew', 'E002', '', 'E002');
 -- The crew members' positions (OCU) and company (COM), which the crew search and the reports describe.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('OCU', 'DRL', 'Driller'), ('OCU', 'RCO', 'Rig Coordinator'), ('COM', 'DEMO', 'Demo Company');
 UPDATE EMPLOYEE SET OCCUPATION_CODE = CASE EMP_NO WHEN 'E001' THEN 'DRL' ELSE 'RCO' END WHERE EMP_NO IN ('E001', 'E002');
 INSERT INTO CREW_GRP_HDR (SHIFT_CODE, [YEAR], START_DATE, END_DATE, DAY_OF_WEEK, WEEK_TOTAL, WEEK_NO, MON, TUE, WED, THU, FRI, SAT, SUN)
-  VALUES ('DAY', strftime('%Y', 'now'), date('now', 'start of year', 'weekday 1'), date('now', 'start of year', '+1 year', '-1 day'), 'Monday', 1, 1, 'O', 'O', 'O', 'O', 'O', 'F', 'F');
-WITH RECURSIVE d(dt) AS (SELECT date('now', 'start of year', 'weekday 1') UNION ALL SELECT date(dt, '+1 day') FROM d WHERE dt < date('now', 'start of year', '+1 year', '-1 day')),
+  VALUES ('DAY', strftime('%Y', 'now'), date('now', 'start of year', 'weekday 1'), date('now', 'start of year', '+1 year', '-7 days', 'weekday 0'), 'Monday', 1, 1, 'O', 'O', 'O', 'O', 'O', 'F', 'F');
+WITH RECURSIVE d(dt) AS (SELECT date('now', 'start of year', 'weekday 1') UNION ALL SELECT date(dt, '+1 day') FROM d WHERE dt < date('now', 'start of year', '+1 year', '-7 days', 'weekday 0')),
   w(dt, code, mon) AS (SELECT dt, CASE WHEN strftime('%w', dt) IN ('0', '6') THEN 'F' ELSE 'O' END, date(dt, '-' || ((strftime('%w', dt) + 6) % 7) || ' days') FROM d)
 INSERT INTO CREW_GRP_DAY (SHIFT_CODE, [YEAR], [DATE], WORK_CODE, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE, WEEK_NO)
   SELECT 'DAY', strftime('%Y', dt), dt, code, CASE code WHEN 'O' THEN mon ELSE date(mon, '+5 days') END,

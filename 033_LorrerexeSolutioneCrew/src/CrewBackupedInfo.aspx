@@ -10,7 +10,7 @@
 <asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
 <lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
 <asp:Panel ID="pnlEmpSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
-<iframe id="ifrmEmpSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<iframe id="ifrmEmpSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all&amp;call_control_name=elCrew"></iframe></asp:Panel>
 <asp:Label ID="lblStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />

@@ -13,7 +13,7 @@
 <asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
 <lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlCrewSearch" />
 <asp:Panel ID="pnlCrewSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
-<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all&amp;call_control_name=elCrew"></iframe></asp:Panel>
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />
 <asp:Label ID="lblFromToDateFilter" runat="server" />
 <lx:WebDateChooser ID="wdcFilterStartDate" runat="server" />

@@ -14,7 +14,7 @@
 <asp:HiddenField ID="hidIsPostBack" runat="server" />
 <lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlCrewSearch" />
 <asp:Panel ID="pnlCrewSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
-<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all&amp;call_control_name=elCrew"></iframe></asp:Panel>
 <asp:Label ID="lblDateFromTo" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />

@@ -7,6 +7,14 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.js") %>"></script>
 <link rel="stylesheet" type="text/css" href="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.css") %>" />
+<script type="text/javascript">
+    // The supervisor columns' search buttons (AccessSetup.aspx.cs): CallCrewPopUp(crew field, more query) loads the crew
+    // search pane for that field, whose picked row fills it; showPopupViaClient (their click handler) keeps the
+    // button from posting the page; ClearValue empties a field (the clear buttons).
+    function CallCrewPopUp(ctl, more) { document.getElementById('ifrmCrewSearch').src = '../Tool/CrewSearch.aspx?mode=all&call_control_name=' + ctl + more; }
+    function showPopupViaClient(e) { e.preventDefault(); }
+    function ClearValue(id) { document.getElementById(id).value = ''; }
+</script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />

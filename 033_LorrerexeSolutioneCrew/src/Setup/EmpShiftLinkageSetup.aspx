@@ -7,6 +7,8 @@
 <head runat="server"><title>Shift Linkage</title></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.js") %>"></script>
+<link rel="stylesheet" type="text/css" href="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.css") %>" />
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />

@@ -3,6 +3,17 @@
 <head runat="server"><title>Crew Search</title></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript">
+    // The rows' tooltips (the page's $(...).simpletip({ content: ... })): the jQuery Simpletip plugin is served by no
+    // registry; here it gives each label its content as the hover title.
+    $.fn.simpletip = function (o) { return this.attr('title', o.content); };
+    // A row picked (the page's setEmpInfo(no, name, rig, shift, crew group, call_control_name)): the crew field of the
+    // page holding this pane (a CrewList control, named by call_control_name) takes the crew member and assignment.
+    function setEmpInfo(no, name, rig, shift, crew, ctl) {
+        var d = parent.document, set = function (id, v) { var e = d.querySelector('[id^="' + ctl + '_' + id + '"]'); if (e) e.value = v; };
+        set('txtCode', no); set('txtValue', name); set('hidRig', rig); set('hidShift', shift); set('hidCrewGroup', crew);
+    }
+</script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" />
 <table id="Table1" runat="server"><tr><td></td></tr></table>
