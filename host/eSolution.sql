@@ -67,6 +67,10 @@ INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_COD
   VALUES ('E001', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
          ('E002', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
 INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), ('E002', 'umqG7wiKQ1Z2L384i7TkWg==');
+-- The company's payroll row (PAYPARA1, DEFAULT profile): its name, which the reports print, and the administrator's
+-- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
+INSERT INTO PAYPARA1 (PROFILECODE, PROFILEDESC, COMPANY, DEFAULT_COMPANY, MASTEREL, [YEAR])
+  VALUES ('DEFAULT', 'Demo Company', 'Demo Company', 'DEMO', 'RaBQB2HK9XYXjBRh0SS0pg==', CAST(strftime('%Y', 'now') AS INTEGER));
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('LEA', 'ANNU', 'Annual Leave');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
 -- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).
@@ -101,12 +105,38 @@ CREATE TABLE E_IRAS (EMPNO CHAR(20), [YEAR] CHAR(4), [TYPE] CHAR(1), REPORT BLOB
 ALTER TABLE EMPLOYEE ADD COLUMN E_PASS CHAR(50);
 INSERT INTO TPAYSLIP (EMPCODE, PERIOD, CYCLE, TPAYSLIP) VALUES ('E001', strftime('%Y%m', 'now'), '1',
   CAST('<table><tr><td>Demo Employee</td><td>Basic pay</td><td>3,000.00</td></tr><tr><td></td><td>Net pay</td><td>2,700.00</td></tr></table>' AS BLOB));
+-- E001's pay history of this year (E_IRAS TYPE 4: the stored page Pay History shows for the year picked); the
+-- ePaySlip setting pay_history 1 shows View Pay History on the menu.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('ePaySlip', 'pay_history', '1', '');
+INSERT INTO E_IRAS (EMPNO, [YEAR], [TYPE], REPORT) VALUES ('E001', strftime('%Y', 'now'), '4',
+  CAST('<table><tr><td>Demo Employee</td><td>Year to date</td><td>Gross pay</td><td>3,000.00</td></tr><tr><td></td><td></td><td>Net pay</td><td>2,700.00</td></tr></table>' AS BLOB));
 -- eCrew and ePaySlip are switched on for the company (their menus, and their tokens and roles at sign-in).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eCrew', 'T', ''), ('System', 'ePaySlip', 'T', '');
 -- The employees' EMPMISC rows (eCrew's calendars and reports join them).
 INSERT INTO EMPMISC (EMP_NO) VALUES ('E001'), ('E002');
 -- A training course title (CER) and provider (PDR) the crew training entry lists.
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CER', 'HSE', 'HSE Induction'), ('PDR', 'ACME', 'Acme Training');
+-- RIG1's approval flow (Access Setup: CODE ESO/SOLUTION/eCrew, the rig in DESC): E002 is its Rig Coordinator (SUP1)
+-- and Rig Manager (SUP3). This year's DAY shift pattern (one-week cycle from the year's first Monday to its last full
+-- week, on board Monday to Friday, off board at the weekend, as Shift Pattern Setup saves it) and E001 linked to RIG1,
+-- DAY shift, crew A, with the calendar Shift Linkage generates from them: the crew search pane lists the rigs of the
+-- user's calendar (or flow), the reports and the weekly calendar read it.
+INSERT INTO CODE (CATEGORY, CODE, [DESC], CATEGORY_CODE, SUP1, SUP2, SUP3) VALUES ('ESO', 'SOLUTION', 'RIG1', 'eCrew', 'E002', '', 'E002');
+-- The crew members' positions (OCU) and company (COM), which the crew search and the reports describe.
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('OCU', 'DRL', 'Driller'), ('OCU', 'RCO', 'Rig Coordinator'), ('COM', 'DEMO', 'Demo Company');
+UPDATE EMPLOYEE SET OCCUPATION_CODE = CASE EMP_NO WHEN 'E001' THEN 'DRL' ELSE 'RCO' END WHERE EMP_NO IN ('E001', 'E002');
+INSERT INTO CREW_GRP_HDR (SHIFT_CODE, [YEAR], START_DATE, END_DATE, DAY_OF_WEEK, WEEK_TOTAL, WEEK_NO, MON, TUE, WED, THU, FRI, SAT, SUN)
+  VALUES ('DAY', strftime('%Y', 'now'), date('now', 'start of year', 'weekday 1'), date('now', 'start of year', '+1 year', '-7 days', 'weekday 0'), 'Monday', 1, 1, 'O', 'O', 'O', 'O', 'O', 'F', 'F');
+WITH RECURSIVE d(dt) AS (SELECT date('now', 'start of year', 'weekday 1') UNION ALL SELECT date(dt, '+1 day') FROM d WHERE dt < date('now', 'start of year', '+1 year', '-7 days', 'weekday 0')),
+  w(dt, code, mon) AS (SELECT dt, CASE WHEN strftime('%w', dt) IN ('0', '6') THEN 'F' ELSE 'O' END, date(dt, '-' || ((strftime('%w', dt) + 6) % 7) || ' days') FROM d)
+INSERT INTO CREW_GRP_DAY (SHIFT_CODE, [YEAR], [DATE], WORK_CODE, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE, WEEK_NO)
+  SELECT 'DAY', strftime('%Y', dt), dt, code, CASE code WHEN 'O' THEN mon ELSE date(mon, '+5 days') END,
+    CASE code WHEN 'O' THEN date(mon, '+4 days') ELSE date(mon, '+6 days') END, mon, date(mon, '+6 days'), 1 FROM w;
+INSERT INTO CREW_SHIFT_LINKAGE (EMP_NO, RIG_CODE, SHIFT_CODE, CREW_GROUP, START_DATE, END_DATE, MODIFY_DATE, ENTRY_BY)
+  SELECT 'E001', 'RIG1', 'DAY', 'A', MIN([DATE]), MAX([DATE]), date('now'), 'ADMIN' FROM CREW_GRP_DAY;
+INSERT INTO CREW_EMP_CLD (EMP_NO, RIG_CODE, SHIFT_CODE, CREW_GROUP, [DATE], [YEAR], DAY_OF_WEEK, PLAN_STATUS, ACTUAL_STATUS, APPROVER_1, APPROVER_2, APPROVER_3,
+    IS_ORIGINAL_INFO, IS_APPROVED, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE)
+  SELECT 'E001', 'RIG1', SHIFT_CODE, 'A', [DATE], [YEAR], 'Monday', WORK_CODE, WORK_CODE, 'E002', '', 'E002', 1, 0, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE FROM CREW_GRP_DAY;
 -- eClaim: claim records (MEDICAL), their approval steps and routes, the entitlement schemes and claim settings.
 CREATE TABLE MEDICAL (REC_ID CHAR(50) PRIMARY KEY, TRANS_NO CHAR(50), EMPCODE CHAR(50), MEDICAL_CODE CHAR(50), SUBCODE CHAR(50), CURRENCY1 DOUBLE, EXCEEDED_AMOUNT DOUBLE, APPLY_DATE DATE, MEDICAL_DATE DATE, CYEAR INTEGER, CLAIM_APPROVED LOGICAL, STATUS CHAR(10), REASON CHAR(254), REASON_AMENDMENT CHAR(254), MESSAGE CHAR(254), PERIOD_TO_TRANSFER CHAR(20), CURR_SUPERVISOR_CODE CHAR(50), CURR_STANDIN CHAR(50), APPROVED_DATE DATE, APPROVED_HOUR CHAR(10), AMENDED_BY CHAR(50), ALLW_DED_CODE CHAR(50), IS_ALLOWANCE LOGICAL, CLAIM_AMOUNT DOUBLE, EMPLOYEE_AMOUNT DOUBLE, EMPLOYER_AMOUNT DOUBLE, ENTERED_BY CHAR(50), TRAVEL_REQ_TRANS_NO CHAR(50));
 CREATE TABLE EMP_TRANS_FLOW (ID INTEGER PRIMARY KEY, CO_ID CHAR(20), CATEGORY CHAR(10), REC_ID CHAR(50), EMP_NO CHAR(50), LEVEL INTEGER, SUPERVISOR_CODE CHAR(50), STANDIN CHAR(50), APPROVER CHAR(50), APPROVED_DATE DATE, APPROVED_HOUR CHAR(10));
@@ -158,6 +188,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd', '1', ''), ('System', 'forgot_pwd', '1', ''),
   ('System', 'feedback_sender', 'esolution@demo.example', ''), ('System', 'feedback_email', 'hr@demo.example', ''),
   ('System', 'smtp_add', '127.0.0.1', '');
+-- The sign-in and Forgot password field labels: Emp No (login_emp_no, shown with VALUE 1, the label in MEMO) and IC No
+-- (lblicno_text, the label in VALUE).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'login_emp_no', '1', 'Emp No:'), ('System', 'lblicno_text', 'IC No:', '');
 INSERT INTO E_SETUP0 (CATEGORY, SUB_CATEGORY, PARAM, VALUE, DESCR, SORT_ORDER) VALUES ('System', 'EMPDIR', 'EMP_NAME', '', 'Name', '1'),
   ('System', 'EMPDIR', 'DEPARTMENT_CODE', '', 'Department', '2'), ('System', 'EMPDIR', 'HIRED_DATE', '', 'Hired Date', '3');
 ALTER TABLE INTPASS ADD COLUMN COMPANY CHAR(50);
@@ -282,6 +315,12 @@ CREATE TABLE GL_TEMPLATE (ID INTEGER PRIMARY KEY, HEADER_TEXT CHAR(100), TABLENA
 CREATE TABLE RTABLE (ID INTEGER PRIMARY KEY, HEADING CHAR(100), DATABASE1 CHAR(50), FIELD CHAR(50), TYPE1 CHAR(20));
 -- The employee fields an approval query's condition picks from (Define Default Flow's query grid lists RTABLE's EMPLOYEE rows).
 INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1) VALUES ('Employee No', 'EMPLOYEE', 'EMP_NO', 'A'), ('Department', 'EMPLOYEE', 'DEPARTMENT_CODE', 'A');
+-- The query builder's field list (028 Setup/SqlWhereBuilder reads RTABLE's NO, CODE and QUERYNO); a row of DATABASE1 CODE
+-- gives the field named in its CODE a list of codes, of the category in its FIELD: Department lists the DEP codes.
+ALTER TABLE RTABLE ADD COLUMN [NO] INTEGER;
+ALTER TABLE RTABLE ADD COLUMN [CODE] CHAR(50);
+ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
+INSERT INTO RTABLE (HEADING, DATABASE1, FIELD, TYPE1, [CODE]) VALUES ('Department', 'CODE', 'DEP', 'A', 'DEPARTMENT_CODE');
 CREATE TABLE ALLOW_JOBLEVEL (ID INTEGER PRIMARY KEY, JOB_LEVEL CHAR(50), SUBCODE CHAR(50), MEDICAL_CODE CHAR(50), COUNTRY CHAR(50), AMOUNT DOUBLE);
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(20), START_DATE DATE, END_DATE DATE, AMOUNT DOUBLE, [DAY] CHAR(20), DEPART_TIME_FROM TIME, DEPART_TIME_TO TIME, RETURN_TIME_FROM TIME, RETURN_TIME_TO TIME);
 CREATE TABLE PAY_BANK (BANK_ID CHAR(20), BANK_BRANCH CHAR(20), BANK_NAME CHAR(100));

@@ -58,5 +58,18 @@
 <asp:BulletedList ID="listStaffClaim" runat="server" />
 <asp:Button ID="btnViewStaffClaim" runat="server" Text="ViewStaffClaim" OnClick="btnViewStaffClaim_Click" />
 </form>
+<script type="text/javascript">
+    // The "View Record" links (SummaryList.aspx.cs: javascript:Leave/LeaveGroup/Claim('<solution>')) open the screens
+    // the page's View buttons open: the module's menu in the left frame, then (the module now the session's) its
+    // screen in the main frame.
+    function show(s, app, page) {
+        var left = parent.document.getElementById('leftframe') || parent.document.getElementsByName('leftframe')[0];
+        left.onload = function () { left.onload = null; parent.mainframe.location = '/' + s + page; };
+        left.src = '/' + s + '/LeftNew.aspx?application=' + app;
+    }
+    function Leave(s) { show(s, 'eLeave', '/eLeave/LeaveView.aspx'); }
+    function LeaveGroup(s) { show(s, 'eLeave', '/GoTo.aspx?system=eLeave&goto=Lv-ViewLeave&access=sup'); }
+    function Claim(s) { show(s, 'eClaim', '/eClaim.New/Supervisor/ApproveGroup.aspx'); }
+</script>
 </body>
 </html>
