@@ -1242,37 +1242,20 @@ namespace Lorrerex.Solution.Shared.Notify
                             customNameSpace + ".NotifyBatch.{0}",
                             mailConfig.Value.Replace(".aspx", string.Empty));
 
-                        try
-                        {
-                            notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
-                                .CreateInstance(customNameSpace, customNotifyNameSpace, credential, token);
-                        }
-                        catch
-                        {
-                            try
-                            {
-                                notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
-                                    .CreateInstance(nameSpace, nameSpaceNotifyBatch, credential, token);
-                            }
-                            catch
-                            {
-                                notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
-                                    .CreateInstance(nameSpace, nameSpaceNotify, credential, token);
-                            }
-                        }
+                        // CreateInstance gives null for a class that is not there: the next one is tried.
+                        notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                                .CreateInstance(customNameSpace, customNotifyNameSpace, credential, token)
+                            ?? ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                                .CreateInstance(nameSpace, nameSpaceNotifyBatch, credential, token)
+                            ?? ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                                .CreateInstance(nameSpace, nameSpaceNotify, credential, token);
                     }
                     else
                     {
-                        try
-                        {
-                            notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
-                                .CreateInstance(nameSpace, nameSpaceNotifyBatch, credential, token);
-                        }
-                        catch
-                        {
-                            notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                        notifier = ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                                .CreateInstance(nameSpace, nameSpaceNotifyBatch, credential, token)
+                            ?? ((DynamicUtil)ReflectionUtilSingleton.Instance)
                                 .CreateInstance(nameSpace, nameSpaceNotify, credential, token);
-                        }
                     }
                 }
                 catch (Exception ex)
@@ -1338,16 +1321,10 @@ namespace Lorrerex.Solution.Shared.Notify
                         if (!string.IsNullOrEmpty(notify.CustomKey))
                         {
                             string customNameSpace = nameSpace + "." + notify.CustomKey;
-                            try
-                            {
-                                instance2 = ((DynamicUtil)ReflectionUtilSingleton.Instance).
-                                    CreateInstance(customNameSpace, customNameSpace + "." + notify.NameSpace, ctorParams);
-                            }
-                            catch
-                            {
-                                instance2 = ((DynamicUtil)ReflectionUtilSingleton.Instance)
+                            instance2 = ((DynamicUtil)ReflectionUtilSingleton.Instance).
+                                    CreateInstance(customNameSpace, customNameSpace + "." + notify.NameSpace, ctorParams)
+                                ?? ((DynamicUtil)ReflectionUtilSingleton.Instance)
                                     .CreateInstance(nameSpace, nameSpace + "." + notify.NameSpace, ctorParams);
-                            }
                         }
                         else
                         {

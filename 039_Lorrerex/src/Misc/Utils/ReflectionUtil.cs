@@ -16,21 +16,13 @@ namespace Lorrerex.Misc.Utils
         }
 
         /// <summary>
-        /// A new instance through the constructor that takes args. A class missing from an assembly that is
-        /// there throws (the notifiers fall back to another class on that); null when the assembly itself is
-        /// not there (the callers check for null, or take a default).
+        /// A new instance through the constructor that takes args; null when the assembly or class is not found
+        /// (the callers check for null, or take a default).
         /// </summary>
         public object CreateInstance(string assemblyName, string classFullName, params object[] args)
         {
             var type = GetInstanceType(assemblyName, classFullName);
-            if (type == null && HasAssembly(assemblyName)) throw new TypeLoadException(classFullName + ", " + assemblyName);
             return type == null ? null : Activator.CreateInstance(type, args);
-        }
-
-        private static bool HasAssembly(string assemblyName)
-        {
-            try { return System.Reflection.Assembly.Load(assemblyName) != null; }
-            catch (Exception) { return false; }
         }
 
         /// <summary>
