@@ -11,14 +11,15 @@ namespace Lorrerex.Misc.Utils
     {
         /// <summary>
         /// Calls the named method of the class (static, or on a new instance made with no
-        /// arguments) and returns its result; throws when the class or method is not found.
+        /// arguments) and returns its result; throws when the class is not found, null when it has no such
+        /// method (the approval screens fill a drop-down the module's controller does not offer by default).
         /// </summary>
         public object InvokeMethod(string assemblyName, string classFullName, string methodName, object[] args = null)
         {
             var type = GetInstanceType(assemblyName, classFullName);
             if (type == null) throw new TypeLoadException(classFullName + ", " + assemblyName);
             var method = type.GetMethod(methodName);
-            if (method == null) throw new MissingMethodException(classFullName, methodName);
+            if (method == null) return null;
             // A method that takes nothing is called without the arguments some callers still hand
             // it (MappingGroupSetup and EmpSearchSetup give GetPages the credential).
             return method.Invoke(method.IsStatic ? null : Activator.CreateInstance(type), method.GetParameters().Length == 0 ? null : args);
