@@ -160,6 +160,9 @@ INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('copy_flow', '1', 'Sys
 -- (049 BaseParamSetup) shows and edits.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2), ('System', 'pwd_lock', '3', 1, 'Password lock', 'Menu', 3),
   ('System', 'copy_flow', '1', 1, 'Copy flow', 'Approval', 4), ('System', 'change_appr', '1', 1, 'Change flow', 'Approval', 5), ('System', 'upload_flow', '1', 1, 'Upload flow', 'Approval', 6);
+-- The System menu's Role Setup (048's SolutionProcess, which runs the System menu, shows SysRoleSetup with role_setup 1).
+INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('role_setup', '1', 'System');
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'role_setup', '1', 1, 'Role setup', 'Menu', 7);
 -- The query builder's field list (049 SqlWhereBuilder reads RTABLE's QUERYNO and, for a code field, its CODE row).
 ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
 ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);

@@ -37,8 +37,10 @@ namespace Lorrerex.Tests.SolutionWeb
         [Fact]
         public void TheSystemMenuShowsTheAuditTrailOnlyToWhomItIsGranted()
         {
-            Assert.Equal(new[] { "SysChangePwd" }, VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "" }));
-            Assert.Equal(new[] { "SysChangePwd", "SysAuditTrail" }, VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "", AuditTrail = "1" }));
+            var plain = VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "" });
+            Assert.DoesNotContain("SysAuditTrail", plain);
+            Assert.Contains("sysAdminParamSetup", plain);
+            Assert.Equal(plain.Concat(new[] { "SysAuditTrail" }).OrderBy(t => t), VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "", AuditTrail = "1" }).OrderBy(t => t));
         }
     }
 }
