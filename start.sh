@@ -57,6 +57,9 @@ cp host/node_modules/jquery-ui/dist/jquery-ui.min.js "$js/jquery-ui/"
 cp -r host/node_modules/jquery-ui/dist/themes/base/jquery-ui.min.css host/node_modules/jquery-ui/dist/themes/base/images \
   host/node_modules/jquery-ui/dist/themes/ui-lightness "$js/jquery-ui/"
 
+# 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
+mkdir -p "$RUN/www/Solution/Upload/Temp"
+
 # 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.
 mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)

@@ -227,6 +227,10 @@ INSERT INTO CFG_LAYOUT (SORT_NO, WIDTH, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME
 ALTER TABLE BRIRENEX_SHIFT ADD COLUMN OT_START_TIME TIME;
 CREATE TABLE BRIRENEX_SHIFT_PATTERN (ID INTEGER PRIMARY KEY, WORKGROUP CHAR(100), CODE CHAR(100), SORT_NO INTEGER, STARTWEEK CHAR(10), MON CHAR(100), TUE CHAR(100), WED CHAR(100), THU CHAR(100), FRI CHAR(100), SAT CHAR(100), SUN CHAR(100));
 INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('WG1', 'Office', 'WGP');
+-- 049 Import (Import.aspx?role=admin): its import definitions, one a row (the layout XML under <module>/Template/Import/xml/);
+-- TimeSheet's work groups (CODE rows of category WGP) from a .csv.
+CREATE TABLE CFG_IMPORT (ID INTEGER PRIMARY KEY, MODULE CHAR(50), NAME CHAR(100), [VALUE] CHAR(100), XML CHAR(250), CSV CHAR(250), QUERY CHAR(50), IDENTIFIER CHAR(50), URL CHAR(250));
+INSERT INTO CFG_IMPORT (MODULE, NAME, [VALUE], XML) VALUES ('TimeSheet', 'Work Group', 'WorkGroup', 'WorkGroup.xml');
 INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, SHIFT_DESC, TIMEIN, TIMEOUT, SHIFT_HRS, ACTIVE, OT_REQ) VALUES ('WG1', 'D', 'Day', '08:00:00', '17:00:00', 8, 1, '1');
 INSERT INTO BRIRENEX_SHIFT_PATTERN (WORKGROUP, CODE, SORT_NO, STARTWEEK, MON, TUE, WED, THU, FRI, SAT, SUN) VALUES ('WG1', 'P1', 1, '1', 'D', 'D', 'D', 'D', 'D', 'D', 'D');
 -- The employees' calendars, which the payroll side keeps (nothing in Solution inserts EMP_CLD; its calendar screens, shift schedule and duty copy update the days): 2026 and 2027, work group and shift left for the shift schedule.
