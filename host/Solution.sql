@@ -174,7 +174,7 @@ CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR
 CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50));
 CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
-INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY'), ('STD', 'Standard', 'BEN');
+INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY');
 -- HR messages to employees (049 MessageSetup).
 CREATE TABLE SYS_MESSAGE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(50), [TO] CHAR(250), BODY MEMO, [DATE] DATE, [TIME] TIME);
 -- A code's active flag (049 ApprovalChange lists the grouping codes with ACTIVE null or set).
@@ -196,6 +196,9 @@ CREATE TABLE CFG_MENU (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50),
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('STD', 'Standard', 'BEN', 'HR');
+-- Claim: a category of Claim's Code Setup (Claim/Setup/CodeSetup.aspx lists CODE rows of CATEGORY_CODE Claim; LONG_DESC
+-- is the category's description).
+INSERT INTO CODE (CODE, [DESC], [CATEGORY], LONG_DESC, CATEGORY_CODE) VALUES ('CLIENT', 'Client meeting', 'PURPOSE', 'Purpose', 'Claim'), ('OT', 'Overtime', 'PURPOSE', 'Purpose', 'Claim');
 -- Claim: the company and department codes of the shipped employees, which the claim report joins.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('DEMO', 'Demo Company', 'COM', 'HR'), ('HR', 'Human Resources', 'DEP', 'HR');
 -- Claim: employees' family members, which the claim report looks dependants up in.
