@@ -5,7 +5,7 @@
     <p><asp:Label ID="lblMsg2" runat="server" Visible="false" /></p>
     <p><asp:Label ID="lblMsg3" runat="server" Visible="false" /></p>
     <asp:CheckBox ID="chkResetAdminPwd" runat="server" Text="Reset admin password" Visible="false" AutoPostBack="true" OnCheckedChanged="chkResetAdminPwd_Changed" />
-    <div id="trGrouping" runat="server"><uc:DataFilter ID="ddlGrouping" runat="server" /></div>
+    <div id="trGrouping" runat="server"><uc:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" /></div>
     <div id="trPwdType" runat="server" visible="false">Password Type <asp:DropDownList ID="ddlPwdType" runat="server">
         <asp:ListItem Value="Primary">Login</asp:ListItem><asp:ListItem Value="Secondary">Payslip</asp:ListItem></asp:DropDownList></div>
     <div id="trOldPwd" runat="server">Old Password <input type="password" id="txtOldPwd" runat="server" /></div>
