@@ -20,8 +20,10 @@
         <asp:DropDownList ID="ddlLevel" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlLevel_OnSelectedIndexChanged" />
         <asp:Label ID="lblRole" runat="server" Text="Role" />
         <asp:DropDownList ID="ddlRole" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlRole_SelectedIndexChanged" />
+        <asp:Label ID="lblQueryTransNo" runat="server" Text="Trans No" AssociatedControlID="txtTransNo" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
         <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
+        <asp:Label ID="lblFilter" runat="server" Text="Filter" AssociatedControlID="txtFilter" />
         <c1:CustomTextBox ID="txtFilter" runat="server" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,CLAIM_CODE,EMP_NAME,CLAIM_TYPE"
@@ -47,13 +49,17 @@
         <asp:Button ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
         <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
         <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+        <asp:Label ID="lblReason" runat="server" Text="Reason" AssociatedControlID="txtReason" />
         <asp:TextBox ID="txtReason" runat="server" />
         <%-- The Detail pop-up: its script places the cell's copy on CellLayer and the lines on popupPanel. --%>
         <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
         <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
+        <%-- Reject without a reason asks for it here (PromptRejectReason); Confirm rejects with it (hidRejectReason). --%>
+        <div id="divRejectReason" style="display:none"><asp:Label ID="lblRejectReason" runat="server" Text="Reason for reject" AssociatedControlID="txtRejectReason" />
         <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
-        <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <asp:Button ID="btnConfirm" runat="server" Text="Confirm Reject" OnClick="btnConfirm_Click" OnClientClick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value;" /></div>
+        <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
     </form>
 </body>
 </html>

@@ -11,13 +11,13 @@
         <div id="divMainHeader" runat="server"></div>
         <c0:EntryNavigation ID="ucEntryNavigation" runat="server" />
         <asp:Label ID="lblTransNo" runat="server" />
-        <table><tr id="trEmpNo" runat="server"><td></td></tr></table>
-        <asp:Label ID="lblEmpNo" runat="server" />
-        <asp:ImageButton ID="btnSearch" runat="server" OnClick="btnSearch_Click" />
-        <table><tr id="trEmp" runat="server"><td></td></tr></table>
-        <asp:DropDownList ID="ddlEmployee" runat="server" />
-        <asp:Button ID="btnSelect" runat="server" Text="Select" OnClick="btnSelect_Click" />
-        <asp:Label ID="lblClaimCode" runat="server" />
+        <%-- The employee: shown (trEmpNo) for an employee and once an entry officer has picked one (trEmp, hidden until the
+             page shows it to admin, hr and entry). --%>
+        <table><tr id="trEmpNo" runat="server"><td>Employee</td><td><asp:Label ID="lblEmpNo" runat="server" />
+            <asp:ImageButton ID="btnSearch" runat="server" AlternateText="Change employee" OnClick="btnSearch_Click" /></td></tr>
+        <tr id="trEmp" runat="server" visible="false"><td>Employee</td><td><asp:DropDownList ID="ddlEmployee" runat="server" />
+            <asp:Button ID="btnSelect" runat="server" Text="Select" OnClick="btnSelect_Click" /></td></tr></table>
+        <asp:Label ID="lblClaimCode" runat="server" Text="Claim" AssociatedControlID="ddlClaimCode" />
         <asp:DropDownList ID="ddlClaimCode" runat="server" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
         <div id="divMainContent" runat="server"></div>
         <div id="divMainFooter" runat="server"></div>
