@@ -181,6 +181,8 @@ CREATE TABLE SYS_MESSAGE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(5
 ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
+-- Each module's Admin menu shows its Audit Log (LogAudit.aspx?module=<module>, the module's records) with its audit_trail 1.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'audit_trail', '1'), ('CasualLabour', 'audit_trail', '1'), ('Claim', 'audit_trail', '1');
 -- The module rows as the category Module too (049 SolutionBoard lists category Module rows whose VALUE1 is T).
 UPDATE CFG_PARAM SET [CATEGORY] = 'Module' WHERE MODULE = 'Module';
 -- The forgot-password link's expiry stamps (049 ChangePassword2 reads LINK_DATETIME, or TEMP_DATETIME2 for a secondary temporary password).
