@@ -1,8 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/SolutionMaster.master" Inherits="Lorrerex.Solution.Web.Setup.QuerySetup" Title="Query Setup" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
-<asp:Content ID="Content0" ContentPlaceHolderID="head" runat="server">
-    <script type="text/javascript" src="../js/jquery.min.js"></script>
-</asp:Content>
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
     <asp:Label ID="lblFilter" runat="server" Text="Filter" AssociatedControlID="txtFilter" /> <asp:TextBox ID="txtFilter" runat="server" />
     <%-- The query builder opens in a dialog: its Save closes it through this page's $CloseAllDialog and reloads the list. --%>
