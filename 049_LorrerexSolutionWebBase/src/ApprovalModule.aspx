@@ -4,7 +4,9 @@
 <!DOCTYPE html>
 <html>
 <head runat="server"><title>Approval by Employee</title>
-<script type="text/javascript">function ChangedExist(hidId, ctrl) { document.getElementById(hidId).value = '1'; }</script></head>
+<script type="text/javascript">function ChangedExist(hidId, ctrl) { document.getElementById(hidId).value = '1'; }
+    // A supervisor box's keys and change (the page's code names it): the row counts as changed, so Save takes it.
+    function OpenUiEmployee(txtId, hidId) { document.getElementById(hidId).value = '1'; return true; }</script></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
