@@ -72,6 +72,9 @@ for js in "$RUN/www/Solution/js" "$RUN/www/eSolution/js"; do
 done
 mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.js "$RUN/www/eSolution/eClaim.New/JS/"   # eClaim links it from its own JS folder
 
+# 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
+mkdir -p "$RUN/www/Solution/Upload/Temp"
+
 # 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.
 mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)

@@ -164,6 +164,9 @@ INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('copy_flow', '1', 'Sys
 -- (049 BaseParamSetup) shows and edits.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'audit_trail', '1', 1, 'Audit trail', 'Menu', 1), ('System', 'query_setup', '1', 1, 'Query setup', 'Menu', 2), ('System', 'pwd_lock', '3', 1, 'Password lock', 'Menu', 3),
   ('System', 'copy_flow', '1', 1, 'Copy flow', 'Approval', 4), ('System', 'change_appr', '1', 1, 'Change flow', 'Approval', 5), ('System', 'upload_flow', '1', 1, 'Upload flow', 'Approval', 6);
+-- The System menu's Role Setup (048's SolutionProcess, which runs the System menu, shows SysRoleSetup with role_setup 1).
+INSERT INTO E_SETUP0 (PARAM, [VALUE], [CATEGORY]) VALUES ('role_setup', '1', 'System');
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VISIBLE, DESCRIPTION, GROUP_NAME, SORT_NO) VALUES ('System', 'role_setup', '1', 1, 'Role setup', 'Menu', 7);
 -- The query builder's field list (049 SqlWhereBuilder reads RTABLE's QUERYNO and, for a code field, its CODE row).
 ALTER TABLE RTABLE ADD COLUMN QUERYNO CHAR(10);
 ALTER TABLE RTABLE ADD COLUMN CODE CHAR(50);
@@ -175,13 +178,15 @@ CREATE TABLE CFG_DASHBOARD (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR
 CREATE TABLE CLM_MAIL_CC (ID INTEGER PRIMARY KEY, NAME CHAR(100), EVENT CHAR(50));
 CREATE TABLE CLM_MAIL_CC_DTL (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, EMP_NO CHAR(50), CC CHAR(250));
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(50), EVENT INTEGER, [DAY] CHAR(10), START_DATE DATE, END_DATE DATE, START_TIME TIME, END_TIME TIME, AMOUNT DOUBLE);
-INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY'), ('STD', 'Standard', 'BEN');
+INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('SG', 'Singapore', 'CTY'), ('MY', 'Malaysia', 'CTY');
 -- HR messages to employees (049 MessageSetup).
 CREATE TABLE SYS_MESSAGE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(50), [TO] CHAR(250), BODY MEMO, [DATE] DATE, [TIME] TIME);
 -- A code's active flag (049 ApprovalChange lists the grouping codes with ACTIVE null or set).
 ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
+-- Each module's Admin menu shows its Audit Log (LogAudit.aspx?module=<module>, the module's records) with its audit_trail 1.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'audit_trail', '1'), ('CasualLabour', 'audit_trail', '1'), ('Claim', 'audit_trail', '1');
 -- The module rows as the category Module too (049 SolutionBoard lists category Module rows whose VALUE1 is T).
 UPDATE CFG_PARAM SET [CATEGORY] = 'Module' WHERE MODULE = 'Module';
 -- The forgot-password link's expiry stamps (049 ChangePassword2 reads LINK_DATETIME, or TEMP_DATETIME2 for a secondary temporary password).
@@ -197,6 +202,9 @@ CREATE TABLE CFG_MENU (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50),
 -- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('STD', 'Standard', 'BEN', 'HR');
+-- Claim: a category of Claim's Code Setup (Claim/Setup/CodeSetup.aspx lists CODE rows of CATEGORY_CODE Claim; LONG_DESC
+-- is the category's description).
+INSERT INTO CODE (CODE, [DESC], [CATEGORY], LONG_DESC, CATEGORY_CODE) VALUES ('CLIENT', 'Client meeting', 'PURPOSE', 'Purpose', 'Claim'), ('OT', 'Overtime', 'PURPOSE', 'Purpose', 'Claim');
 -- Claim: the company and department codes of the shipped employees, which the claim report joins.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('DEMO', 'Demo Company', 'COM', 'HR'), ('HR', 'Human Resources', 'DEP', 'HR');
 -- Claim: employees' family members, which the claim report looks dependants up in.
@@ -234,6 +242,10 @@ INSERT INTO CFG_LAYOUT (SORT_NO, WIDTH, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME
 ALTER TABLE BRIRENEX_SHIFT ADD COLUMN OT_START_TIME TIME;
 CREATE TABLE BRIRENEX_SHIFT_PATTERN (ID INTEGER PRIMARY KEY, WORKGROUP CHAR(100), CODE CHAR(100), SORT_NO INTEGER, STARTWEEK CHAR(10), MON CHAR(100), TUE CHAR(100), WED CHAR(100), THU CHAR(100), FRI CHAR(100), SAT CHAR(100), SUN CHAR(100));
 INSERT INTO CODE (CODE, [DESC], [CATEGORY]) VALUES ('WG1', 'Office', 'WGP');
+-- 049 Import (Import.aspx?role=admin): its import definitions, one a row (the layout XML under <module>/Template/Import/xml/);
+-- TimeSheet's work groups (CODE rows of category WGP) from a .csv.
+CREATE TABLE CFG_IMPORT (ID INTEGER PRIMARY KEY, MODULE CHAR(50), NAME CHAR(100), [VALUE] CHAR(100), XML CHAR(250), CSV CHAR(250), QUERY CHAR(50), IDENTIFIER CHAR(50), URL CHAR(250));
+INSERT INTO CFG_IMPORT (MODULE, NAME, [VALUE], XML) VALUES ('TimeSheet', 'Work Group', 'WorkGroup', 'WorkGroup.xml');
 INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, SHIFT_DESC, TIMEIN, TIMEOUT, SHIFT_HRS, ACTIVE, OT_REQ) VALUES ('WG1', 'D', 'Day', '08:00:00', '17:00:00', 8, 1, '1');
 INSERT INTO BRIRENEX_SHIFT_PATTERN (WORKGROUP, CODE, SORT_NO, STARTWEEK, MON, TUE, WED, THU, FRI, SAT, SUN) VALUES ('WG1', 'P1', 1, '1', 'D', 'D', 'D', 'D', 'D', 'D', 'D');
 -- The employees' calendars, which the payroll side keeps (nothing in Solution inserts EMP_CLD; its calendar screens, shift schedule and duty copy update the days): 2026 and 2027, work group and shift left for the shift schedule.
