@@ -118,8 +118,8 @@ CREATE TABLE PRIMARYCOLUMNS (PARENT CHAR(50), NAME CHAR(50));
 -- The key the claim grid saves MEDICAL rows by (031 GridHelper.GetPrimaryColumns).
 INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('MEDICAL', 'REC_ID');
 CREATE TABLE AGROUP (ID INTEGER PRIMARY KEY, GROUPNAME CHAR(50), EMP_NO CHAR(50), SYSTEM CHAR(50));
--- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/GEN.xml), approved by E002.
-INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'GEN', 0);
+-- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/DEMO_GEN.xml: forms are listed by the company's prefix), approved by E002.
+INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'DEMO_GEN', 0);
 -- E001's benefit scheme DEMO entitles him to 1000 a year on GEN.
 UPDATE EMPLOYEE SET BENEFIT_SCHEME = 'DEMO' WHERE EMP_NO = 'E001';
 INSERT INTO MEDSCH (TRNNO, SCHEME_CODE, CLAIM_CODE) VALUES (2, 'DEMO', 'GEN');
@@ -220,11 +220,11 @@ INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('CLM_TRAVEL_TRX', 'REC_ID'), (
 -- The field groups of a claim's sub-claims (Field Grouping), which saving an expense line reads (none shipped).
 CREATE TABLE IF NOT EXISTS ECLAIM_GROUPFIELD (GROUP_ID INTEGER PRIMARY KEY, GROUP_NAME CHAR(50), CLAIM_CODE CHAR(50), SUBCODE CHAR(50));
 CREATE TABLE IF NOT EXISTS GROUPFIELD_COLUMN (ID INTEGER PRIMARY KEY, GROUPFIELD_FID INTEGER, COLUMN_NAME CHAR(50), REQUIRED LOGICAL);
--- eClaim travel switched on (travel_request 1) with its request form TRQ and expense form TRX (eClaim.New/XML), both on
+-- eClaim travel switched on (travel_request 1) with its request form TRQ and expense form TRX (eClaim.New/XML/DEMO_TRQ.xml, DEMO_TRX.xml), both on
 -- flow group GF; their cities (CTY), travel types (TRT, the calendar's rows) and expense types (SUB), the expenses each form lists (REQ, EXP), both forms' entitlement.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'travel_request', '1', '');
 INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM, IS_REQUEST_FORM, IS_REQUEST_EXP_FORM) VALUES
-  ('MED', 'TRQ', 'Travel Request', 'Default', 'C', 'GF', 'TRQ', 0, 1, 0), ('MED', 'TRX', 'Travel Expenses', 'Default', 'C', 'GF', 'TRX', 0, 0, 1),
+  ('MED', 'TRQ', 'Travel Request', 'Default', 'C', 'GF', 'DEMO_TRQ', 0, 1, 0), ('MED', 'TRX', 'Travel Expenses', 'Default', 'C', 'GF', 'DEMO_TRX', 0, 0, 1),
   ('CTY', 'SG', 'Singapore', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('CTY', 'MY', 'Malaysia', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
   ('SUB', 'HTL', 'Hotel', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('SUB', 'AIR', 'Air Fare', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
   ('TRT', 'BIZ', 'Business Trip', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('TRT', 'TRN', 'Training', NULL, NULL, NULL, NULL, NULL, NULL, NULL);

@@ -287,6 +287,7 @@ namespace Lorrerex.eSolution.eClaim.Core
             _drow["REC_ID"] = recordId;
             _drow["TRANS_NO"] = TransNo;
             _drow["TRAVEL_REQ_TRANS_NO"] = ReqFormTransNo;
+            _drow["EMPCODE"] = EmpNo;
 
             // SUBCODE, MEDICAL_CODE and ORDERING are set only when there is an expense to add.
             // Otherwise the row keeps only its keys and transaction numbers.
