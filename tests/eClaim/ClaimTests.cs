@@ -133,7 +133,7 @@ namespace Lorrerex.Tests.eClaim
         }
 
         // The host's request: virtual paths map under the application's folder.
-        class HostRequest : System.Web.Hosting.SimpleWorkerRequest
+        internal class HostRequest : System.Web.Hosting.SimpleWorkerRequest
         {
             readonly string root;
             public HostRequest(string root) : base("/eSolution", root, "Submit.aspx", "", new StringWriter()) { this.root = root; }

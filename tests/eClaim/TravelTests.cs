@@ -1,0 +1,71 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.SessionState;
+using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim.Business;
+using Lorrerex.eSolution.eClaim.Core;
+using Lorrerex.eSolution.eClaim.Data;
+using Xunit;
+
+namespace Lorrerex.Tests.eClaim
+{
+    /// <summary>
+    /// A travel request's expense lines over the shipped schema, on the shipped expense form (DEMO_TRX): the lines
+    /// TravelRequestInput lays out for the predefined expenses, saved through the check the page hands them to.
+    /// </summary>
+    public class TravelTests : IDisposable
+    {
+        readonly eCrew.ESolutionDb db = new eCrew.ESolutionDb("E001");
+
+        public void Dispose() => db.Dispose();
+
+        [Fact]
+        public void TravelRequestKeepsEachExpenseLineWithItsDate()
+        {
+            DbConnect conn = db.Open();
+            string root = Path.GetDirectoryName(typeof(TravelTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "host", "eSolution.sql"))) root = Path.GetDirectoryName(root);
+            var expenses = new DataTable();
+            Assert.True(conn.OpenTable("select * from CLM_TRAVEL_EXP_SETTING where CATEGORY = 'REQ'", ref expenses), conn.ErrMsg);
+
+            // A hosted request (as the page's), under which the form's XML is read.
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            {
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            }
+            var context = new HttpContext(new ClaimTests.HostRequest(root));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            HttpContext.Current = context;
+            var provider = new TravelExpensesProvider();
+            provider.SetClaimCard(ref conn, "E001", "TRQ", "T9", "");
+            var lines = new VStyleHolder
+            {
+                IsTravelRequestDetail = true, dbToken = db.Token, EmpNo = "E001", ClaimCode = "TRQ", TransNo = "T9", ReqFormTransNo = "T9",
+                QueryCondition = "TRANS_NO = 'T9'", DtOriginTravelExp = expenses, DelegateGetExpression = provider.GetExpressionDelegate,
+                ToSetControlStatusDelegate = new GroupFieldAdapter().GetControlStatus, dtSubCode = new DropDownListDataManager().GetDropDownListCat(ref conn, "SUB", "").Table,
+                TemplateFileName = Path.Combine(root, "005_LorrerexeSolutioneClaim", "src", "XML", "DEMO_TRX.xml")
+            };
+            // The page it sits in, with the total the lines add up to.
+            HttpContext.Current = null;
+            var page = new System.Web.UI.Page();
+            HttpContext.Current = context;
+            page.Controls.Add(new System.Web.UI.WebControls.Label { ID = "lblTotal" });
+            page.Controls.Add(lines);
+            lines.Initialize(ref conn, expenses, provider.BeforeUpdate, new DropDownListDataManager().GetDropDownListCat);
+
+            // The employee's entries on the two lines (air fare, hotel), each with its own receipt date.
+            DataTable dt = lines.DataAdapter.DS.Tables[0];
+            Assert.Equal(2, dt.Rows.Count);
+            dt.Rows[0]["APPLY_DATE"] = dt.Rows[0]["MEDICAL_DATE"] = new DateTime(2026, 12, 1); dt.Rows[0]["CURRENCY1"] = 300;
+            dt.Rows[1]["APPLY_DATE"] = new DateTime(2026, 12, 2); dt.Rows[1]["MEDICAL_DATE"] = new DateTime(2026, 12, 3); dt.Rows[1]["CURRENCY1"] = 400;
+            Assert.True(provider.BeforeUpdate(ref conn, dt), " " + eClaimContext.Current["ErrorMsg"]);
+            Assert.Equal(new[] { "AIR 2026-12-01", "HTL 2026-12-03" },
+                dt.DefaultView.Cast<DataRowView>().Select(r => r["SUBCODE"].ToString().Trim() + " " + ((DateTime)r["MEDICAL_DATE"]).ToString("yyyy-MM-dd")));
+            conn.CloseConnection();
+        }
+    }
+}
