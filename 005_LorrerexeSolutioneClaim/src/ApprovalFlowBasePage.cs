@@ -438,7 +438,7 @@ namespace Lorrerex.eSolution.eClaim
                     sRefDbField = "DEPARTMENT_CODE";
                     break;
                 case "SEC":
-                    sRefDbField = "SECTION";
+                    sRefDbField = "SECTION_CODE";
                     break;
                 default:
                     break;

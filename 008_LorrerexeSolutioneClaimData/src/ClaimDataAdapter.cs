@@ -692,13 +692,12 @@ namespace Lorrerex.eSolution.eClaim.Data
         }
 
         /// <summary>
-        /// The value passed in is matched against REC_ID, not TRANS_NO. A null result is turned
-        /// into an empty string.
+        /// The category of the claim's lines (TRANS_NO). A null result is turned into an empty string.
         /// </summary>
         public string GetCategoryCode(ref DbConnect dbConn, string sTransNo)
         {
-            string sSQL = @"SELECT TO_CATEGORY FROM MEDICAL WHERE REC_ID = " + dbConn.ParamSyntax + "REC_ID";
-            var dictionary = new Dictionary<string, object>() { { "REC_ID", sTransNo.Trim() } };
+            string sSQL = @"SELECT TO_CATEGORY FROM MEDICAL WHERE TRANS_NO = " + dbConn.ParamSyntax + "TRANS_NO";
+            var dictionary = new Dictionary<string, object>() { { "TRANS_NO", sTransNo.Trim() } };
             string sCategoryCode = string.Empty;
             dbConn.ExecuteScalar(sSQL, false, ref sCategoryCode, dictionary);
 

@@ -269,6 +269,13 @@ namespace Advantage.Data.Provider
                 + " SET " + m.Groups[2].Value + " FROM " + m.Groups[4].Value + " WHERE " + new Regex(@"\bWHERE\b", I).Replace(m.Groups[5].Value, "AND", 1), I | RegexOptions.Singleline);
             // Advantage takes the table's name before a column it sets (UPDATE T SET T.C = ..); SQLite does not.
             sql = Regex.Replace(sql, @"^(\s*UPDATE\s+(\w+)\s+SET\s)(.*?)(?=\bWHERE\b|$)", m => m.Groups[1].Value + Regex.Replace(m.Groups[3].Value, @"\b" + m.Groups[2].Value + @"\.", "", I), I | RegexOptions.Singleline);
+            // Advantage inserts from a bracketed select (INSERT INTO T (..) (SELECT .. UNION ALL ..)); SQLite takes the select bare.
+            Match sub = Regex.Match(sql, @"^\s*INSERT\s+INTO\s+\w+\s*\([^()]*\)\s*(\()\s*SELECT\b", I);
+            if (sub.Success)
+            {
+                int open = sub.Groups[1].Index, close = ScopeEnd(sql, open + 1);
+                sql = sql.Substring(0, open) + sql.Substring(open + 1, close - open - 1) + (close < sql.Length ? sql.Substring(close + 1) : "");
+            }
             // Advantage reads a number run into the next keyword ("DAY = 2where ...") as two tokens.
             sql = Regex.Replace(sql, @"(?<=[\s=(,]\d+(\.\d+)?)(?=(where|and|or|order|group)\b)", " ", I);
             MatchCollection casts = Cast.Matches(sql);
