@@ -13,29 +13,29 @@
 <asp:BoundField HeaderText="Limit From" DataField="LIMIT_FROM" DataFormatString="{0:#,0.00}" ReadOnly="true" />
 <asp:BoundField HeaderText="Limit To" DataField="LIMIT_TO" DataFormatString="{0:#,0.00}" ReadOnly="true" />
 </Columns></asp:GridView>
-<asp:Label ID="Label1" runat="server" />
-<asp:Label ID="lblLimti1" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="New claim limit" />
+<asp:Label ID="lblLimti1" runat="server" Text="from" />
 <lx:WebNumericEdit ID="wneClaimLimitFrom" runat="server" />
-<asp:Label ID="Label2" runat="server" />
+<asp:Label ID="Label2" runat="server" Text="to" />
 <lx:WebNumericEdit ID="wneClaimLimitTo" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 <asp:Button ID="btnAddLimit" runat="server" OnClick="btnAddLimit_Click" Text="Add Limit" />
 <asp:UpdatePanel ID="upUpdateApprover" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Label ID="Label4" runat="server" />
+<asp:Label ID="Label4" runat="server" Text="Replace approver" />
 <asp:DropDownList ID="ddlApproverFrom" runat="server" />
-<asp:Label ID="Label5" runat="server" />
+<asp:Label ID="Label5" runat="server" Text="with" />
 <asp:DropDownList ID="ddlNewApprover" runat="server" />
-<asp:CheckBox ID="chkUpdatePendingClaim" runat="server" />
+<asp:CheckBox ID="chkUpdatePendingClaim" runat="server" Text="also on pending claims" />
 <asp:Button ID="btnUpdateApprover" runat="server" OnClick="btnUpdateApprover_Click" Text="Update Approver" />
-<asp:Label ID="Label6" runat="server" />
+<asp:Label ID="Label6" runat="server" Text="Approver to add" />
 <asp:DropDownList ID="ddlAddApprover" runat="server" />
 <asp:Button ID="btnAddApprover" runat="server" OnClick="btnAddApprover_Click" Text="Add Approver" />
-<asp:Label ID="Label7" runat="server" />
+<asp:Label ID="Label7" runat="server" Text="Approver to delete" />
 <asp:DropDownList ID="ddlDeleteApprover" runat="server" />
 <asp:Button ID="btnDeleteApprover" runat="server" OnClick="btnDeleteApprover_Click" Text="Delete Approver" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:TextBox ID="txtFilterAppPath" runat="server" />
-<asp:Label ID="Label22" runat="server" />
+<asp:Label ID="Label22" runat="server" Text="Filter approval paths" />
 <asp:GridView ID="gvAppPath" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAppPath_RowDataBound" OnRowEditing="gvAppPath_RowEditing" OnRowUpdating="gvAppPath_RowUpdating" OnRowCancelingEdit="gvAppPath_RowCancelingEdit"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Approval Path"><ItemTemplate> <asp:Label ID="lblAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:Label ID="lblEditAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></EditItemTemplate></asp:TemplateField>
@@ -50,7 +50,7 @@
 <asp:TemplateField HeaderText="Level 9"><ItemTemplate><asp:Label ID="lblLevel9" runat="server" Text='<%# Eval("LEVEL9") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlLevel9" runat="server" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Level 10"><ItemTemplate><asp:Label ID="lblLevel10" runat="server" Text='<%# Eval("LEVEL10") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlLevel10" runat="server" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<asp:Label ID="lblStandInText" runat="server" />
+<asp:Label ID="lblStandInText" runat="server" Text="Stand-ins" />
 <asp:GridView ID="gvStandIn" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvStandIn_RowDataBound" OnRowEditing="gvStandIn_RowEditing" OnRowUpdating="gvStandIn_RowUpdating" OnRowCancelingEdit="gvStandIn_RowCancelingEdit"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Approval Path"><ItemTemplate> <asp:Label ID="lblStandInPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:Label ID="lblEditStandInPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></EditItemTemplate></asp:TemplateField>
@@ -66,48 +66,48 @@
 <asp:TemplateField HeaderText="Level 10"><ItemTemplate><asp:Label ID="lblStandInLevel10" runat="server" Text='<%# Eval("STANDIN_LEVEL10") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlStandInLevel10" runat="server" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPagerAppPath" runat="server" OnPageChanged="custPagerAppPath_PageChanged" />
-<asp:Label ID="Label8" runat="server" />
+<asp:Label ID="Label8" runat="server" Text="New approval path name" />
 <asp:TextBox ID="txtAppPathName" runat="server" />
 <table id="tblAppPathSetup" runat="server"><tr><td></td></tr></table>
-<asp:Label ID="Label9" runat="server" />
+<asp:Label ID="Label9" runat="server" Text="Level 1" />
 <asp:DropDownList ID="ddlLevel1" runat="server" />
-<asp:Label ID="Label14" runat="server" />
+<asp:Label ID="Label14" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel1" runat="server" />
-<asp:Label ID="Label10" runat="server" />
+<asp:Label ID="Label10" runat="server" Text="Level 2" />
 <asp:DropDownList ID="ddlLevel2" runat="server" />
-<asp:Label ID="Label15" runat="server" />
+<asp:Label ID="Label15" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel2" runat="server" />
-<asp:Label ID="Label11" runat="server" />
+<asp:Label ID="Label11" runat="server" Text="Level 3" />
 <asp:DropDownList ID="ddlLevel3" runat="server" />
-<asp:Label ID="Label16" runat="server" />
+<asp:Label ID="Label16" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel3" runat="server" />
-<asp:Label ID="Label12" runat="server" />
+<asp:Label ID="Label12" runat="server" Text="Level 4" />
 <asp:DropDownList ID="ddlLevel4" runat="server" />
-<asp:Label ID="Label17" runat="server" />
+<asp:Label ID="Label17" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel4" runat="server" />
-<asp:Label ID="Label13" runat="server" />
+<asp:Label ID="Label13" runat="server" Text="Level 5" />
 <asp:DropDownList ID="ddlLevel5" runat="server" />
-<asp:Label ID="Label18" runat="server" />
+<asp:Label ID="Label18" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel5" runat="server" />
-<asp:Label ID="Label23" runat="server" />
+<asp:Label ID="Label23" runat="server" Text="Level 6" />
 <asp:DropDownList ID="ddlLevel6" runat="server" />
-<asp:Label ID="Label24" runat="server" />
+<asp:Label ID="Label24" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel6" runat="server" />
-<asp:Label ID="Label25" runat="server" />
+<asp:Label ID="Label25" runat="server" Text="Level 7" />
 <asp:DropDownList ID="ddlLevel7" runat="server" />
-<asp:Label ID="Label26" runat="server" />
+<asp:Label ID="Label26" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel7" runat="server" />
-<asp:Label ID="Label27" runat="server" />
+<asp:Label ID="Label27" runat="server" Text="Level 8" />
 <asp:DropDownList ID="ddlLevel8" runat="server" />
-<asp:Label ID="Label28" runat="server" />
+<asp:Label ID="Label28" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel8" runat="server" />
-<asp:Label ID="Label29" runat="server" />
+<asp:Label ID="Label29" runat="server" Text="Level 9" />
 <asp:DropDownList ID="ddlLevel9" runat="server" />
-<asp:Label ID="Label30" runat="server" />
+<asp:Label ID="Label30" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel9" runat="server" />
-<asp:Label ID="Label31" runat="server" />
+<asp:Label ID="Label31" runat="server" Text="Level 10" />
 <asp:DropDownList ID="ddlLevel10" runat="server" />
-<asp:Label ID="Label32" runat="server" />
+<asp:Label ID="Label32" runat="server" Text="Stand-in" />
 <asp:DropDownList ID="ddlStandInLevel10" runat="server" />
 <asp:Button ID="btnAddNewAppPath" runat="server" OnClick="btnAddNewAppPath_Click" Text="Add Approval Path" />
 <asp:GridView ID="gvOverview" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvOverview_RowDataBound"><Columns>
@@ -117,22 +117,22 @@
 <asp:BoundField HeaderText="Approval Path" DataField="APP_PATH_CODE" />
 </Columns></asp:GridView>
 <asp:UpdatePanel ID="UpdatePanel4" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Label ID="Label21" runat="server" />
+<asp:Label ID="Label21" runat="server" Text="Claim type" />
 <asp:DropDownList ID="ddlAFClaimType" runat="server" OnSelectedIndexChanged="ddlAFClaimType_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblAFCategory" runat="server" />
 <asp:DropDownList ID="ddlAFCategory" runat="server" OnSelectedIndexChanged="ddlAFCategory_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvApprovalFlow" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowEditing="gvApprovalFlow_RowEditing" OnRowDataBound="gvApprovalFlow_RowDataBound" OnRowUpdating="gvApprovalFlow_RowUpdating" OnRowCancelingEdit="gvApprovalFlow_RowCancelingEdit" OnRowDeleting="gvApprovalFlow_RowDeleting"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />
-<asp:TemplateField HeaderText="Claim Limit"><ItemTemplate><asp:Label ID="lblClaimLimit" runat="server" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlClaimLimit" runat="server" /></EditItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="Approval Path"><ItemTemplate><asp:Label ID="lblAppPath" runat="server" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlAppPath" runat="server" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Claim Limit"><ItemTemplate><asp:Label ID="lblClaimLimit" runat="server" /><asp:DropDownList ID="ddlClaimLimit" runat="server" Visible="false" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlClaimLimit" runat="server" /><asp:Label ID="lblClaimLimit" runat="server" Visible="false" /></EditItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Approval Path"><ItemTemplate><asp:Label ID="lblAppPath" runat="server" /><asp:DropDownList ID="ddlAppPath" runat="server" Visible="false" /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlAppPath" runat="server" /><asp:Label ID="lblAppPath" runat="server" Visible="false" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <asp:Button ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 <asp:Button ID="btnProcess" runat="server" OnClick="btnProcess_Click" Text="Process" />
 <asp:UpdatePanel ID="updatePanelCopy" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Label ID="Label19" runat="server" />
+<asp:Label ID="Label19" runat="server" Text="Copy the flows of" />
 <asp:DropDownList ID="ddlEmployeeFrom" runat="server" />
-<asp:Label ID="Label20" runat="server" />
+<asp:Label ID="Label20" runat="server" Text="to" />
 <asp:DropDownList ID="ddlEmployeeTo" runat="server" />
 <asp:Button ID="btnCopy" runat="server" OnClick="btnCopy_Click" Text="Copy" />
 <div id="fsNoApproval" runat="server"></div>

@@ -608,13 +608,11 @@ namespace Lorrerex.eSolution.eClaim
 
                 string strClaimLimit = ((DropDownList)grvApprovalFlow.Cells[2].Controls[1]).SelectedItem.Text;
                 // Recovers the numeric limits from the dropdown text, which has the form "from To
-                // to", for example "1,000.00 To 5,000.00". If the formatted numbers contain
-                // commas, splitting on commas takes the wrong pieces, so this relies on the format
-                // that DataFormat.GetDoubleFormat produces.
-                strClaimLimit = strClaimLimit.Replace("To", ",");
+                // to", for example "1,000.00 To 5,000.00".
+                strClaimLimit = strClaimLimit.Replace("To", "|");
 
-                dvUpdateAf[0]["LIMIT_FROM"] = strClaimLimit.Split(',')[0].Trim().ToDouble();
-                dvUpdateAf[0]["LIMIT_TO"] = strClaimLimit.Split(',')[1].Trim().ToDouble();
+                dvUpdateAf[0]["LIMIT_FROM"] = strClaimLimit.Split('|')[0].Trim().ToDouble();
+                dvUpdateAf[0]["LIMIT_TO"] = strClaimLimit.Split('|')[1].Trim().ToDouble();
                 dvUpdateAf[0]["APP_PATH_CODE"] = ((DropDownList)grvApprovalFlow.Cells[3].Controls[1]).SelectedValue.Trim();
             }
 
