@@ -148,8 +148,8 @@ CREATE TABLE PRIMARYCOLUMNS (PARENT CHAR(50), NAME CHAR(50));
 -- The key the claim grid saves MEDICAL rows by (031 GridHelper.GetPrimaryColumns).
 INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('MEDICAL', 'REC_ID');
 CREATE TABLE AGROUP (ID INTEGER PRIMARY KEY, GROUPNAME CHAR(50), EMP_NO CHAR(50), SYSTEM CHAR(50));
--- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/GEN.xml), approved by E002.
-INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'GEN', 0);
+-- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/DEMO_GEN.xml: forms are listed by the company's prefix), approved by E002.
+INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'DEMO_GEN', 0);
 -- E001's benefit scheme DEMO entitles him to 1000 a year on GEN.
 UPDATE EMPLOYEE SET BENEFIT_SCHEME = 'DEMO' WHERE EMP_NO = 'E001';
 INSERT INTO MEDSCH (TRNNO, SCHEME_CODE, CLAIM_CODE) VALUES (2, 'DEMO', 'GEN');
@@ -253,11 +253,11 @@ INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('CLM_TRAVEL_TRX', 'REC_ID'), (
 -- The field groups of a claim's sub-claims (Field Grouping), which saving an expense line reads (none shipped).
 CREATE TABLE IF NOT EXISTS ECLAIM_GROUPFIELD (GROUP_ID INTEGER PRIMARY KEY, GROUP_NAME CHAR(50), CLAIM_CODE CHAR(50), SUBCODE CHAR(50));
 CREATE TABLE IF NOT EXISTS GROUPFIELD_COLUMN (ID INTEGER PRIMARY KEY, GROUPFIELD_FID INTEGER, COLUMN_NAME CHAR(50), REQUIRED LOGICAL);
--- eClaim travel switched on (travel_request 1) with its request form TRQ and expense form TRX (eClaim.New/XML), both on
+-- eClaim travel switched on (travel_request 1) with its request form TRQ and expense form TRX (eClaim.New/XML/DEMO_TRQ.xml, DEMO_TRX.xml), both on
 -- flow group GF; their cities (CTY), travel types (TRT, the calendar's rows) and expense types (SUB), the expenses each form lists (REQ, EXP), both forms' entitlement.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'travel_request', '1', '');
 INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM, IS_REQUEST_FORM, IS_REQUEST_EXP_FORM) VALUES
-  ('MED', 'TRQ', 'Travel Request', 'Default', 'C', 'GF', 'TRQ', 0, 1, 0), ('MED', 'TRX', 'Travel Expenses', 'Default', 'C', 'GF', 'TRX', 0, 0, 1),
+  ('MED', 'TRQ', 'Travel Request', 'Default', 'C', 'GF', 'DEMO_TRQ', 0, 1, 0), ('MED', 'TRX', 'Travel Expenses', 'Default', 'C', 'GF', 'DEMO_TRX', 0, 0, 1),
   ('CTY', 'SG', 'Singapore', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('CTY', 'MY', 'Malaysia', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
   ('SUB', 'HTL', 'Hotel', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('SUB', 'AIR', 'Air Fare', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
   ('TRT', 'BIZ', 'Business Trip', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('TRT', 'TRN', 'Training', NULL, NULL, NULL, NULL, NULL, NULL, NULL);
@@ -306,6 +306,8 @@ CREATE TABLE CLM_APP_FLOW_CHILD (ID INTEGER PRIMARY KEY, MASTER_ID INTEGER, LIMI
 CREATE TABLE CLM_APP_FLOW_MISC (ID INTEGER PRIMARY KEY, ROUTE_TO_SELF_CATEGORY LOGICAL, CATEGORY_CODE CHAR(50));
 CREATE TABLE CLM_APP_FLOW_OVERVIEW (ID INTEGER PRIMARY KEY, CLAIM_TYPE CHAR(50), CATEGORY CHAR(50), CLAIM_LIMIT_ID INTEGER, LIMIT_FROM DOUBLE, LIMIT_TO DOUBLE, APP_PATH_CODE CHAR(50), QUERY CHAR(50));
 CREATE TABLE CLM_APP_FLOW_AUDIT (ID INTEGER PRIMARY KEY, [TYPE] CHAR(254), LOG_DATE TIMESTAMP, LOG_USER CHAR(50), IP CHAR(50));
+-- The category a claim is routed to under the limit approach when flows do not route to the employee's own category.
+ALTER TABLE MEDICAL ADD COLUMN TO_CATEGORY CHAR(50);
 -- Field groups on claim forms, the yearly claim entitlements (EMPCLAIM), the GL export layout and the report field list it picks from (RTABLE),
 -- allowances by job level, per-diem rates, and the banks the bank file names.
 CREATE TABLE IF NOT EXISTS ECLAIM_GROUPFIELD (GROUP_ID INTEGER PRIMARY KEY, GROUP_NAME CHAR(100), CLAIM_CODE CHAR(50), SUBCODE CHAR(50));
@@ -325,8 +327,6 @@ CREATE TABLE ALLOW_JOBLEVEL (ID INTEGER PRIMARY KEY, JOB_LEVEL CHAR(50), SUBCODE
 CREATE TABLE CLM_PER_DIEM (ID INTEGER PRIMARY KEY, COUNTRY_CODE CHAR(20), START_DATE DATE, END_DATE DATE, AMOUNT DOUBLE, [DAY] CHAR(20), DEPART_TIME_FROM TIME, DEPART_TIME_TO TIME, RETURN_TIME_FROM TIME, RETURN_TIME_TO TIME);
 CREATE TABLE PAY_BANK (BANK_ID CHAR(20), BANK_BRANCH CHAR(20), BANK_NAME CHAR(100));
 CREATE TABLE EMP_BNK (ID INTEGER PRIMARY KEY, EMP_CODE CHAR(50), CODE CHAR(20), CATEGORY CHAR(20), BANK_ID CHAR(20), BANK_BRANCH CHAR(20), BANK_NAME CHAR(100), BANK_AC_NO CHAR(50), BENEFICIARY CHAR(100), ROUTE_NO CHAR(50), DESCR1 CHAR(100), RECEIVER_BANK_NAME CHAR(100), B_BANK_ADDR1 CHAR(100), B_BANK_ADDR2 CHAR(100), B_BANK_ADDR3 CHAR(100));
--- E002 and E001 as approvers of the limit approach (an approver's code is its employee number, as Maintain Approval Flow adds them).
-INSERT INTO CLM_APP_APPROVER (APPROVER_CODE, EMP_NO, EMAIL_ALERT, IS_STANDIN, EDITABLE) VALUES ('E002', 'E002', 0, 0, 0), ('E001', 'E001', 0, 0, 0);
 -- Home-to-office mileage per employee (as Solution's); the employees are not terminated (TERMINATION_STATUS F), which the mileage list asks.
 CREATE TABLE CLM_MILEAGE (EMP_NO CHAR(50) PRIMARY KEY, MILEAGE NUMERIC);
 UPDATE EMPLOYEE SET TERMINATION_STATUS = 'F';
