@@ -5,9 +5,13 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title></title></head>
+<head runat="server"><title></title>
+<script type="text/javascript" src="../js/TimeSheet.js"></script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
+<%-- A row's Save As (CopyShift, js/TimeSheet.js) opens ShiftCopy.aspx in this dialog. --%>
+<c0:UiDialog ID="uiDialogCopy" runat="server" Url="about:blank" Title="Save As" DialogWidth="500" DialogHeight="200" />
 <asp:DropDownList ID="ddlWorkGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" />
 <asp:Button ID="btnEditWorkGroup" runat="server" Text="Edit" />
 <asp:Button ID="btnDeleteWorkGroup" runat="server" Text="Delete" OnClick="btnDeleteWorkGroup_Click" />

@@ -184,3 +184,14 @@ function OpenDetailDialog(url) {
     window.open(url, '', '');
     return false;
 }
+
+// Shift Setup: a row's Save As opens the copy page for the row's shift in the page's dialog (no postback); saved, the
+// copy page hands back the work group copied to, whose shifts the list then shows (ShiftSetup.aspx?wg=, its Encode).
+function CopyShift(id) {
+    $OpenDialog('uiDialogCopy', { url: 'ShiftCopy.aspx?id=' + id });
+    return false;
+}
+
+function SetValue(workGroup) {
+    location.href = 'ShiftSetup.aspx?wg=' + encodeURIComponent(workGroup);
+}
