@@ -7,6 +7,7 @@
 <head runat="server">
     <title>Claim</title>
     <script src="../../js/jquery.min.js"></script>
+    <link rel="stylesheet" href="../../css/Claim.css" />
 </head>
 <body>
     <form id="form1" runat="server">
