@@ -23,7 +23,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" EnablePageMethods="true" />
         <table id="tblHeader" runat="server">
             <tr>
-                <td><a id="idLogoLink" runat="server" href="#"><asp:Image ID="imgLogo" runat="server" AlternateText="Solution" /></a></td>
+                <td><a id="idLogoLink" runat="server" href="#"><asp:Image ID="imgLogo" runat="server" AlternateText="Solution" ImageUrl="~/Images/logo.gif" /></a></td>
                 <td>
                     <asp:ImageButton ID="ibtnSetting" runat="server" AlternateText="Setting" />
                     <asp:UpdatePanel ID="UpdatePanel1" runat="server">
