@@ -558,7 +558,7 @@ namespace Lorrerex.Engine.Leave
             {
                 if ((EmailFrom != empOnLeaveArraySort[i] || itmMisc.Action == "AutoApproved") && empOnLeaveArraySort[i] != "")
                 {
-                    if (hdlrControl.CheckNoDuplicateString(empOnLeaveArraySort, empOnLeaveArraySort[i], i + 1))
+                    if (hdlrControl.CheckNoDuplicateString(empOnLeaveArraySort, empOnLeaveArraySort[i], i))
                         hdlrControl.AddText(ref FromList, empOnLeaveArraySort[i], ";");
                 }
             }
