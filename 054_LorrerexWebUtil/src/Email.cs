@@ -75,9 +75,21 @@ namespace Lorrerex.WebUtil
         {
         }
 
+        /// <summary>
+        /// Opens the caller's DbConnect from the session's DbToken when it comes unopened (the leave engine hands over
+        /// its own, which it never opens); true when opened here, to be closed again.
+        /// </summary>
+        private static bool Open(DbConnect db)
+        {
+            if (db == null || db.dbConn != null && db.dbConn.State == ConnectionState.Open) return false;
+            var token = System.Web.HttpContext.Current?.Session?["DbToken"] as DbToken;
+            return token != null && db.OpenConnection(token);
+        }
+
         public EmailConfigItem GetMailConfigItem()
         {
             var item = new EmailConfigItem();
+            bool opened = Open(prm.DbConn);
             DataTable dt = new DataTable();
             if (prm.DbConn.OpenTable("select SMTP_ADD from E_SETUP2", ref dt) && dt.Rows.Count > 0)
                 item.MailServerIP = dt.Rows[0]["SMTP_ADD"].ToString().Trim();
@@ -96,6 +108,7 @@ namespace Lorrerex.WebUtil
                         case "smtp_auth_pwd": item.Password = value; break;
                     }
                 }
+            if (opened) prm.DbConn.CloseConnection();
             return item;
         }
 
@@ -110,7 +123,8 @@ namespace Lorrerex.WebUtil
             try
             {
                 using (var mail = new MailMessage { From = new MailAddress(p.From), Subject = p.Subject, Body = p.Body, IsBodyHtml = true })
-                using (var smtp = new SmtpClient(p.MailServerIP, string.IsNullOrEmpty(p.MailServerPort) ? 25 : Convert.ToInt32(p.MailServerPort)) { EnableSsl = p.EnableSSL })
+                // Without a server or port, mono's SmtpClient takes web.config's mailSettings network host and port (else 25).
+                using (var smtp = new SmtpClient(p.MailServerIP, string.IsNullOrEmpty(p.MailServerPort) ? 0 : Convert.ToInt32(p.MailServerPort)) { EnableSsl = p.EnableSSL })
                 {
                     foreach (string to in p.To.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.To.Add(to.Trim());
                     foreach (string cc in (p.CC ?? "").Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)) mail.CC.Add(cc.Trim());
@@ -133,6 +147,7 @@ namespace Lorrerex.WebUtil
             }
             if (p.IsSaveLog && p.DbConn != null)
             {
+                bool opened = Open(p.DbConn);
                 var values = new Dictionary<string, object>
                 {
                     { "CATEGORY", p.Log.Category }, { "CTYPE", ErrMsg == "" ? "Success" : "Failed" },
@@ -142,6 +157,7 @@ namespace Lorrerex.WebUtil
                     { "TRANS", p.Log.Trans }, { "IP", p.Log.IP }, { "ERRORMSG", ErrMsg }
                 };
                 p.DbConn.ExecuteNonQuery(p.DbConn.PrepareInsertStatement("MAILLOG", values, false), false, values);
+                if (opened) p.DbConn.CloseConnection();
             }
             return ErrMsg == "";
         }
