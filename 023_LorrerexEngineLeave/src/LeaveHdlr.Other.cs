@@ -953,6 +953,15 @@ namespace Lorrerex.Engine.Leave
                             return false;
                         }
                     }
+
+                    // The days' new status counts in the balance: the year is recalculated as ProcessOtherLeaveHeader does.
+                    string _yearS = "", _monthS = "", _firstS = "", _lastS = "";
+                    if (!GetYearMonth(ref _yearS, ref _monthS, ref _firstS, ref _lastS, itmMisc, itmToken, itmCode, itmEmployee) ||
+                        !(itmToken.SetEntpLvl != "" ? LeaveRecalculation(itmToken, itmCode, itmEmployee, _yearS) : CalculateEntitlement(itmToken, itmCode, itmEmployee, _yearS)))
+                    {
+                        ErrMsg += "-10350";
+                        return false;
+                    }
                 }
             }
             catch (Exception e)
