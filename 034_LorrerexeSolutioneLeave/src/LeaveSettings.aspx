@@ -121,27 +121,27 @@
 <table><tr id="Tr1" runat="server"><td></td></tr></table>
 <div id="tab1" runat="server"></div>
 <table><tr id="Tr2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblProrateEnt" runat="server" />
-<asp:DropDownList ID="ddlProrateEnt" runat="server" OnSelectedIndexChanged="ddlProrateEnt_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>A</asp:ListItem><asp:ListItem>B</asp:ListItem><asp:ListItem>Z</asp:ListItem></asp:DropDownList>
+<asp:Label ID="lblProrateEnt" runat="server" Text="Prorate Entitlement" />
+<asp:DropDownList ID="ddlProrateEnt" runat="server" OnSelectedIndexChanged="ddlProrateEnt_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="">- Please Select -</asp:ListItem><asp:ListItem Value="M">Service Month</asp:ListItem><asp:ListItem Value="N">Service Month - (Entitle in 1st month)</asp:ListItem><asp:ListItem Value="F">Full Entitlement</asp:ListItem><asp:ListItem Value="D">Calendar Day</asp:ListItem><asp:ListItem Value="C">Calendar Day - (Entitle in 1st month)</asp:ListItem><asp:ListItem Value="E">Calendar Day - Full</asp:ListItem><asp:ListItem Value="Y">Service Year</asp:ListItem><asp:ListItem Value="$">Service Year - (Entitle in 1st month)</asp:ListItem><asp:ListItem Value="J">Service Year - Financial</asp:ListItem><asp:ListItem Value="S">Service Year - (cut off July)</asp:ListItem><asp:ListItem Value="A">Anniversary - Full</asp:ListItem><asp:ListItem Value="B">Anniversary - 1st Prorate &amp; 2nd Full</asp:ListItem><asp:ListItem Value="Z">Anniversary</asp:ListItem><asp:ListItem Value="W">Working Day - (Entitle in 1st month)</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidProrateEnt" runat="server" />
-<asp:Label ID="lblCurLv" runat="server" />
-<asp:DropDownList ID="ddlCurLv" runat="server" />
+<asp:Label ID="lblCurLv" runat="server" Text="Current Leave" />
+<asp:DropDownList ID="ddlCurLv" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="A">Always round up to whole</asp:ListItem><asp:ListItem Value="Q">Round up to .25</asp:ListItem><asp:ListItem Value="K">Round to nearest half</asp:ListItem><asp:ListItem Value="G">Round to whole</asp:ListItem><asp:ListItem Value="L">Round down to half</asp:ListItem><asp:ListItem Value="X">Round up to half</asp:ListItem><asp:ListItem Value="C">Always round down</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidCurLv" runat="server" />
-<asp:Label ID="lblLvCutOffDay" runat="server" />
+<asp:Label ID="lblLvCutOffDay" runat="server" Text="Leave Cut Off Day" />
 <asp:TextBox ID="txtLvCutOffDay" runat="server" />
 <asp:DropDownList ID="ddlCutOff" runat="server" />
 <asp:HiddenField ID="hidLvCutOffDay" runat="server" />
-<asp:Label ID="lblEntBy" runat="server" />
-<asp:DropDownList ID="ddlEntBy" runat="server" />
+<asp:Label ID="lblEntBy" runat="server" Text="Entitlement By" />
+<asp:DropDownList ID="ddlEntBy" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Y">Year</asp:ListItem><asp:ListItem Value="M">Month</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidEntBy" runat="server" />
-<asp:Label ID="lblSatFull1" runat="server" />
-<asp:DropDownList ID="ddlSatFull" runat="server" />
+<asp:Label ID="lblSatFull1" runat="server" Text="Saturday as Full Day" />
+<asp:DropDownList ID="ddlSatFull" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="Y">Yes</asp:ListItem><asp:ListItem Value="N">No</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidSatFull" runat="server" />
-<asp:Label ID="lblLvBFMethod" runat="server" />
-<asp:DropDownList ID="ddlLvBFMethod" runat="server" />
+<asp:Label ID="lblLvBFMethod" runat="server" Text="B/F Method" />
+<asp:DropDownList ID="ddlLvBFMethod" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="F">Full</asp:ListItem><asp:ListItem Value="P">Prorated</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidLvBFMethod" runat="server" />
 <asp:Label ID="lblProSickLv" runat="server" />
-<asp:DropDownList ID="ddlProSickLv" runat="server" />
+<asp:DropDownList ID="ddlProSickLv" runat="server"><asp:ListItem Value="">- Please Select -</asp:ListItem><asp:ListItem Value="S">Yes</asp:ListItem><asp:ListItem Value="N">No</asp:ListItem><asp:ListItem Value="H">Pro-rate Sick &amp; Hospitalisation</asp:ListItem></asp:DropDownList>
 <asp:HiddenField ID="hidProSickLv" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" />
