@@ -152,6 +152,8 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eClaim', 
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup', '11110111111111111', ''), ('eLeave', 'lv_rmd', '1', '');
 -- eLeave's menu also shows the eLeave administrator the System panel (user_adm_view) and everyone Feedback (feedback_form).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_view', '11111111', ''), ('eLeave', 'feedback_form', '1', '');
+-- The menu's View Leave and Check/Approve Leave (GoTo's Lv-ViewLeave, Lv-CheckLeave) open LeaveView2 (dev_test 1; else LeaveView).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through this machine: web.config drops the mail into the data folder); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).

@@ -102,22 +102,19 @@
 <igtbl:UltraGridColumn Key="ID" />
 </Columns>
 <Bands><igtbl:UltraGridBand><Columns><igtbl:UltraGridColumn Key="colSelect" Type="CheckBox" /></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
-<table><tr id="trReason" runat="server"><td></td></tr></table>
-<asp:Label ID="lblReason" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<table><tr id="trAccessEmp" runat="server"><td></td></tr></table>
-<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<table><tr id="trReason" runat="server"><td><asp:Label ID="lblReason" runat="server" Text="Reason:" />
+<asp:TextBox ID="txtReason" runat="server" /></td></tr></table>
+<table><tr id="trAccessEmp" runat="server"><td><asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnEditMain" runat="server" Text="Edit Main" OnClick="btnEditMain_Click" />
 <asp:Button ID="btnEditDetails" runat="server" Text="Edit Details" OnClick="btnEditDetails_Click" />
 <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
-<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<table><tr id="trAccessSup" runat="server"><td></td></tr></table>
-<asp:Button ID="btnAuthorise" runat="server" Text="Authorise" OnClick="btnAuthorise_Click" />
-<asp:Button ID="btnUnAuthorise" runat="server" Text="Un Authorise" OnClick="btnUnAuthorise_Click" />
-<asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" /></td></tr></table>
+<asp:Button ID="btnAuthorise" runat="server" Text="Authorise" Visible="false" OnClick="btnAuthorise_Click" />
+<asp:Button ID="btnUnAuthorise" runat="server" Text="Un Authorise" Visible="false" OnClick="btnUnAuthorise_Click" />
+<table><tr id="trAccessSup" runat="server"><td><asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" />
-<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" />
+<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" /></td></tr></table>
 <table><tr id="trLegend" runat="server" visible="false"><td></td></tr></table>
 <asp:HiddenField ID="lblChkLvEmpNo" runat="server" />
 <asp:HiddenField ID="lblChkLvLeaveCode" runat="server" />
