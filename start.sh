@@ -1,12 +1,13 @@
 #!/usr/bin/env bash
 # Builds the suite, lays out the Web Forms applications under run/www and serves them on
 # http://127.0.0.1:$PORT (default 8080) through nginx and mono-fastcgi-server4.
-#   ./start.sh        build, lay out and start;   ./start.sh stop   stop both servers.
+#   ./start.sh        build, lay out and start;   ./start.sh stop   stop the servers (and the mail server).
 set -euo pipefail
 cd "$(dirname "$0")"
-ROOT=$PWD RUN=${RUN:-$PWD/run} PORT=${PORT:-8080} FCGI=${FCGI:-9080}
+ROOT=$PWD RUN=${RUN:-$PWD/run} PORT=${PORT:-8080} FCGI=${FCGI:-9080} SMTP=${SMTP:-2525}
 stop() {
   [ -f "$RUN/nginx.pid" ] && nginx -c "$RUN/nginx.conf" -s stop 2>/dev/null || true
+  [ -f "$RUN/smtp.pid" ] && kill "$(cat "$RUN/smtp.pid")" 2>/dev/null && rm -f "$RUN/smtp.pid" || true
   pkill -f "fastcgi-mono-server4.exe.*$FCGI" 2>/dev/null || true
 }
 if [ "${1:-}" = stop ]; then stop; exit 0; fi
@@ -63,7 +64,7 @@ mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lis
 
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
-find "$RUN/www" -name web.config -exec sed -i "s#@DATA@#$RUN/data#g" {} +
+find "$RUN/www" -name web.config -exec sed -i -e "s#@DATA@#$RUN/data#g" -e "s#@SMTP@#$SMTP#g" {} +
 co=$(sed -n 's/.*key="DefaultCompany" value="\([^"]*\)".*/\1/p' 028_LorrerexeSolution/src/web.config)
 if [ ! -f "$RUN/data/Company/$co/$co.add" ]; then
   mkdir -p "$RUN/data/Company/$co" && sqlite3 "$RUN/data/Company/$co/$co.add" < host/eSolution.sql && ln -sf "$co.add" "$RUN/data/Company/$co/$co.ADD"
@@ -77,6 +78,16 @@ if [ ! -f "$RUN/data/Solution/Company/$co/$co.ADD" ]; then
   mkdir -p "$RUN/data/Solution/Company/$co" && sqlite3 "$RUN/data/Solution/Company/$co/$co.ADD" < host/Solution.sql && ln -sf "$co.ADD" "$RUN/data/Solution/Company/$co/$co.add"
 fi
 done
+
+# The mail server both applications send to (Debian's python3-aiosmtpd) on 127.0.0.1:$SMTP: each mail it takes is a
+# file in the maildir $RUN/mail/new (made by the server); it takes lines of any length, as the mails' HTML comes in long
+# lines. The shipped settings name 127.0.0.1 (E_SETUP2.SMTP_ADD and web.config's mailSettings in eSolution, CFG_PARAM
+# smtp_add in Solution); the port is written here, into the System smtp_port of each data file.
+for f in "$RUN"/data/Company/*/*.add; do sqlite3 "$f" "UPDATE E_SETUP0 SET VALUE = '$SMTP' WHERE CATEGORY = 'System' AND PARAM = 'smtp_port'"; done
+for f in "$RUN"/data/Solution/Company/*/*.ADD; do sqlite3 "$f" "UPDATE CFG_PARAM SET VALUE1 = '$SMTP' WHERE MODULE = 'System' AND CODE = 'smtp_port'"; done
+nohup /usr/bin/python3 -c 'import sys, aiosmtpd.smtp, aiosmtpd.main; aiosmtpd.smtp.SMTP.line_length_limit = 1 << 20; aiosmtpd.main.main(sys.argv[1:])' \
+  -n -l "127.0.0.1:$SMTP" -c aiosmtpd.handlers.Mailbox "$RUN/mail" > "$RUN/smtp.log" 2>&1 &
+echo $! > "$RUN/smtp.pid"
 
 sed -e "s#@RUN@#$RUN#g" -e "s#@PORT@#$PORT#g" -e "s#@FCGI@#$FCGI#g" host/nginx.conf > "$RUN/nginx.conf"
 export MONO_IOMAP=all LORREREX_DATA="$RUN/data"

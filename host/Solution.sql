@@ -134,6 +134,8 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'A
 -- issue 25
 -- 043's sign-in checks the administrator's password (PAYPARA1.MASTEREL, Rijndael) by the System parameter pwd_encrypt.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'pwd_encrypt', '1');
+-- The mail server start.sh runs on this machine (043's MailManager and SMTP Setup read these; start.sh writes its port).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'smtp_add', '127.0.0.1'), ('System', 'smtp_port', '2525');
 -- 051's import service checks the caller's licence in CLIENT_LICENSE and its companies in CLIENT_COMPANY (of company
 -- ClientInfoDB); no licence is shipped, so every call is refused.
 CREATE TABLE CLIENT_LICENSE (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), LICENSE CHAR(250));

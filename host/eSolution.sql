@@ -155,11 +155,15 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_
 -- The menu's View Leave and Check/Approve Leave (GoTo's Lv-ViewLeave, Lv-CheckLeave) open LeaveView2 (dev_test 1; else LeaveView).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
--- mails HR (feedback_sender to feedback_email, through this machine: web.config drops the mail into the data folder); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
+-- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd', '1', ''), ('System', 'forgot_pwd', '1', ''),
   ('System', 'feedback_sender', 'esolution@demo.example', ''), ('System', 'feedback_email', 'hr@demo.example', ''),
   ('System', 'smtp_add', '127.0.0.1', '');
+-- The mail server start.sh runs: eLeave and 028's screens send to E_SETUP2.SMTP_ADD on the System smtp_port (start.sh writes
+-- its SMTP port there); smtp_auth 1 sends LeaveView's approval mail through System.Net.Mail on that port (else port 25).
+INSERT INTO E_SETUP2 (SMTP_ADD) VALUES ('127.0.0.1');
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'smtp_auth', '1', ''), ('System', 'smtp_port', '2525', '');
 INSERT INTO E_SETUP0 (CATEGORY, SUB_CATEGORY, PARAM, VALUE, DESCR, SORT_ORDER) VALUES ('System', 'EMPDIR', 'EMP_NAME', '', 'Name', '1'),
   ('System', 'EMPDIR', 'DEPARTMENT_CODE', '', 'Department', '2'), ('System', 'EMPDIR', 'HIRED_DATE', '', 'Hired Date', '3');
 ALTER TABLE INTPASS ADD COLUMN COMPANY CHAR(50);
