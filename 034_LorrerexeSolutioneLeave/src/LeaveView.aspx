@@ -3,6 +3,16 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// A row's check-leave button hands its employee, leave code and dates to the hidden fields btnCheckLeave_Click reads, then posts back.
+function PassItem(empNo, leaveCode, startDate, endDate) {
+  document.getElementById('lblChkLvEmpNo').value = empNo;
+  document.getElementById('lblChkLvLeaveCode').value = leaveCode;
+  document.getElementById('lblChkLvStartDate').value = startDate;
+  document.getElementById('lblChkLvEndDate').value = endDate;
+  return true;
+}
+</script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table><tr id="trGrid" runat="server"><td></td></tr></table>
@@ -113,7 +123,7 @@
 <igtbl:UltraGridColumn Key="VIEWATT" />
 <igtbl:TemplatedColumn Key="VIEWATT2"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:TemplatedColumn Key="VIEWFORM2"><CellTemplate><a id="aViewForm" runat="server">View Form</a></CellTemplate></igtbl:TemplatedColumn>
-<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="START_DATE" />
 <igtbl:UltraGridColumn Key="END_DATE" />
 <igtbl:UltraGridColumn Key="_APRROVED_" />

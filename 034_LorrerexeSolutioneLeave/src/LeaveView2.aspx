@@ -3,6 +3,16 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// A row's check-leave button hands its employee, leave code and dates to the hidden fields btnCheckLeave_Click reads, then posts back.
+function PassItem(empNo, leaveCode, startDate, endDate) {
+  document.getElementById('lblChkLvEmpNo').value = empNo;
+  document.getElementById('lblChkLvLeaveCode').value = leaveCode;
+  document.getElementById('lblChkLvStartDate').value = startDate;
+  document.getElementById('lblChkLvEndDate').value = endDate;
+  return true;
+}
+</script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table><tr id="trEmpInfo" runat="server"><td></td></tr></table>
@@ -26,7 +36,7 @@
 <asp:DropDownList ID="ddlDept" runat="server" Visible="false" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
 <igtbl:UltraGridColumn Key="REFERENCE" />
-<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="CHECKLV2" Hidden="true"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="VIEWDET" />
 <igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="DEPARTMENT_CODE" />
