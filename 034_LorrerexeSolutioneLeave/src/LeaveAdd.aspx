@@ -10,28 +10,29 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
 <asp:Panel ID="pnlLeaveInfo" runat="server" />
-<asp:Label ID="lblFullEntitle" runat="server" />
+<asp:Label ID="lblFullEntitle" runat="server" Text="Full Entitlement" />
 <asp:TextBox ID="txtFullEntitle" runat="server" />
-<asp:Label ID="lblBF" runat="server" />
+<asp:Label ID="lblBF" runat="server" Text="B/F" />
 <asp:TextBox ID="txtBF" runat="server" />
-<asp:Label ID="lblAdjust" runat="server" />
+<asp:Label ID="lblAdjust" runat="server" Text="Adjustment" />
 <asp:TextBox ID="txtAdjust" runat="server" />
-<asp:Label ID="lblCurrentEntitle" runat="server" />
+<asp:Label ID="lblCurrentEntitle" runat="server" Text="Current Entitlement" />
 <asp:TextBox ID="txtCurrentEntitle" runat="server" />
-<asp:Label ID="lblTaken" runat="server" />
+<asp:Label ID="lblTaken" runat="server" Text="Taken" />
 <asp:TextBox ID="txtTaken" runat="server" />
-<asp:Label ID="lblBalance" runat="server" />
+<asp:Label ID="lblBalance" runat="server" Text="Balance" />
 <asp:TextBox ID="txtBalance" runat="server" />
-<asp:Label ID="lblFullYear" runat="server" />
+<asp:Label ID="lblFullYear" runat="server" Text="Full Year" />
 <asp:TextBox ID="txtFullYear" runat="server" />
-<asp:Label ID="lblTotalTaken" runat="server" />
+<asp:Label ID="lblTotalTaken" runat="server" Text="Total Taken" />
 <asp:TextBox ID="txtTotalTaken" runat="server" />
-<asp:Label ID="lblTotalBalance" runat="server" />
+<asp:Label ID="lblTotalBalance" runat="server" Text="Total Balance" />
 <asp:TextBox ID="txtTotalBalance" runat="server" />
-<asp:Label ID="lblOIL" runat="server" />
+<asp:Label ID="lblOIL" runat="server" Text="Off in Lieu" />
 <asp:TextBox ID="txtOIL" runat="server" />
-<asp:Label ID="lblTotalEntitle" runat="server" />
+<asp:Label ID="lblTotalEntitle" runat="server" Text="Total Entitlement" />
 <asp:TextBox ID="txtTotalEntitle" runat="server" />
+<div style="display:none">
 <asp:TextBox ID="txtTotalEntitleANNU" runat="server" />
 <asp:TextBox ID="txtYtdAllocation" runat="server" />
 <asp:TextBox ID="txtBfMinusTaken" runat="server" />
@@ -46,121 +47,94 @@
 <asp:TextBox ID="txtLoginPeriodEntitle" runat="server" />
 <asp:TextBox ID="txtLoginPeriodBalInfo" runat="server" />
 <asp:TextBox ID="txtLoginPeriodTakenInfo" runat="server" />
-<table><tr id="trLvMsg" runat="server"><td></td></tr></table>
-<asp:Panel ID="pnlLvMsg" runat="server" />
-<table id="Table1" runat="server"></table>
-<asp:Label ID="lblLeaveCode" runat="server" />
+</div>
+<table><tr id="trLvMsg" runat="server" visible="false"><td><asp:Panel ID="pnlLvMsg" runat="server" /></td></tr></table>
+<table id="Table1" runat="server"><tr><td>
+<asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" />
-<table><tr id="trRemarkOption" runat="server"><td></td></tr></table>
-<asp:Label ID="lblRemarkOption" runat="server" />
-<asp:DropDownList ID="ddlRemarkOption" runat="server" />
-<table><tr id="trDescription" runat="server"><td></td></tr></table>
-<asp:Label ID="lbRemarkDesc" runat="server" />
-<asp:Label ID="lblEmpNo" runat="server" />
+<table><tr id="trRemarkOption" runat="server"><td><asp:Label ID="lblRemarkOption" runat="server" Text="Remark Option" />
+<asp:DropDownList ID="ddlRemarkOption" runat="server" /></td></tr></table>
+<table><tr id="trDescription" runat="server"><td><asp:Label ID="lbRemarkDesc" runat="server" /></td></tr></table>
+<asp:Label ID="lblEmpNo" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" />
 <asp:ImageButton ID="ibtnEmpSearch" runat="server" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" />
-<asp:ImageButton ID="imgInfo" runat="server" />
-<table><tr id="trEmpInfo" runat="server"><td></td></tr></table>
-<table id="tblInfo" runat="server"></table>
-<table><tr id="trInfoWorkingDay" runat="server"><td></td></tr></table>
-<asp:Label ID="lblTotalWorkingDayTitle" runat="server" />
-<asp:Label ID="lblTotalWorkingDay" runat="server" />
-<table><tr id="trBlockLeaveStatus" runat="server"><td></td></tr></table>
-<asp:Label ID="lblBlockLeaveStatus" runat="server" />
-<asp:CheckBox ID="chkBlockLeaveStatus" runat="server" />
-<asp:Label ID="lblDept" runat="server" />
+<asp:ImageButton ID="imgInfo" runat="server" Visible="false" />
+<table><tr id="trEmpInfo" runat="server" visible="false"><td><table id="tblInfo" runat="server"></table></td></tr></table>
+<table><tr id="trInfoWorkingDay" runat="server" visible="false"><td><asp:Label ID="lblTotalWorkingDayTitle" runat="server" Text="Total Working Days" />
+<asp:Label ID="lblTotalWorkingDay" runat="server" /></td></tr></table>
+<table><tr id="trBlockLeaveStatus" runat="server" visible="false"><td><asp:Label ID="lblBlockLeaveStatus" runat="server" Text="Block Leave" />
+<asp:CheckBox ID="chkBlockLeaveStatus" runat="server" /></td></tr></table>
+<asp:Label ID="lblDept" runat="server" Text="Department" />
 <asp:Label ID="txtDept" runat="server" />
-<table><tr id="trRelation" runat="server"><td></td></tr></table>
-<asp:Label ID="lblChild" runat="server" />
-<asp:DropDownList ID="ddlChild" runat="server" />
-<asp:Label ID="lblStartDate" runat="server" />
+<table><tr id="trRelation" runat="server"><td><asp:Label ID="lblChild" runat="server" Text="Child" />
+<asp:DropDownList ID="ddlChild" runat="server" /></td></tr></table>
+<asp:Label ID="lblStartDate" runat="server" Text="Start Date" />
 <input type="text" id="txtStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlStartTime" runat="server" />
-<asp:Label ID="lblEndDate" runat="server" />
+<asp:Label ID="lblEndDate" runat="server" Text="End Date" />
 <input type="text" id="txtEndDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlEndTime" runat="server" />
-<table><tr id="trNoOfDay" runat="server"><td></td></tr></table>
-<asp:Label ID="lblNoOfDay" runat="server" />
-<asp:Label ID="valNoOfDay" runat="server" />
-<table><tr id="trNoOfHour" runat="server"><td></td></tr></table>
-<asp:Label ID="lblNoOfHour" runat="server" />
+<table><tr id="trNoOfDay" runat="server"><td><asp:Label ID="lblNoOfDay" runat="server" Text="No. of Days" />
+<asp:Label ID="valNoOfDay" runat="server" /></td></tr></table>
+<table><tr id="trNoOfHour" runat="server"><td><asp:Label ID="lblNoOfHour" runat="server" Text="No. of Hours" />
 <asp:DropDownList ID="ddlHour" runat="server" />
 <asp:CheckBox ID="chkViewDetails2" runat="server" />
 <asp:DropDownList ID="ddlFactor" runat="server" />
-<asp:Label ID="valNoOfHour" runat="server" />
-<table><tr id="trAMPM" runat="server"><td></td></tr></table>
-<asp:Label ID="lblAMPM" runat="server" />
+<asp:Label ID="valNoOfHour" runat="server" /></td></tr></table>
+<table><tr id="trAMPM" runat="server"><td><asp:Label ID="lblAMPM" runat="server" Text="AM/PM" />
 <asp:DropDownList ID="ddlAMPM" runat="server"><asp:ListItem Value="" /><asp:ListItem>AM</asp:ListItem><asp:ListItem>PM</asp:ListItem></asp:DropDownList>
-<asp:CheckBox ID="chkViewDetails" runat="server" AutoPostBack="true" OnCheckedChanged="chkViewDetails_CheckedChanged" />
-<table><tr id="trShift" runat="server"><td></td></tr></table>
-<asp:Label ID="lblShift" runat="server" />
-<asp:DropDownList ID="ddlShift" runat="server" />
-<table><tr id="trTimeReason" runat="server"><td></td></tr></table>
-<asp:Label ID="lblTimeReason" runat="server" />
-<asp:DropDownList ID="ddlTimeReason" runat="server" />
-<table><tr id="trTime" runat="server"><td></td></tr></table>
-<asp:Label ID="lblTime" runat="server" />
+<asp:CheckBox ID="chkViewDetails" runat="server" Text="View Details" AutoPostBack="true" OnCheckedChanged="chkViewDetails_CheckedChanged" /></td></tr></table>
+<table><tr id="trShift" runat="server" visible="false"><td><asp:Label ID="lblShift" runat="server" Text="Shift" />
+<asp:DropDownList ID="ddlShift" runat="server" /></td></tr></table>
+<table><tr id="trTimeReason" runat="server"><td><asp:Label ID="lblTimeReason" runat="server" Text="Time Reason" />
+<asp:DropDownList ID="ddlTimeReason" runat="server" /></td></tr></table>
+<table><tr id="trTime" runat="server"><td><asp:Label ID="lblTime" runat="server" Text="Time" />
 <asp:DropDownList ID="ddlTimeIn" runat="server" />
-<asp:DropDownList ID="ddlTimeOut" runat="server" />
-<table><tr id="trCcEmpGrp" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCcEmpGrp" runat="server" />
+<asp:DropDownList ID="ddlTimeOut" runat="server" /></td></tr></table>
+<table><tr id="trCcEmpGrp" runat="server"><td><asp:Label ID="lblCcEmpGrp" runat="server" Text="CC Employee Group" />
 <asp:CheckBox ID="chkCcEmpGrp" runat="server" />
-<asp:LinkButton ID="lnkSetupEmpGrp" runat="server" Text="Setup Emp Grp" />
-<table><tr id="trReference" runat="server"><td></td></tr></table>
-<asp:Label ID="lblReference" runat="server" />
-<input type="text" id="txtReference" runat="server" />
-<table><tr id="trType" runat="server"><td></td></tr></table>
-<asp:Label ID="lblType" runat="server" />
-<asp:DropDownList ID="ddlType" runat="server" />
-<table><tr id="trRemarks" runat="server"><td></td></tr></table>
-<asp:Label ID="lblRemarks" runat="server" />
-<input type="text" id="txtRemarks" runat="server" />
-<table><tr id="trFamily" runat="server"><td></td></tr></table>
-<asp:Label ID="lblFamily" runat="server" />
-<asp:TextBox ID="txtFamily" runat="server" />
-<table><tr id="trAttachment" runat="server"><td></td></tr></table>
-<asp:Label ID="lblAttachment" runat="server" />
+<asp:LinkButton ID="lnkSetupEmpGrp" runat="server" Text="Setup Emp Grp" /></td></tr></table>
+<table><tr id="trReference" runat="server"><td><asp:Label ID="lblReference" runat="server" Text="Reference" />
+<input type="text" id="txtReference" runat="server" /></td></tr></table>
+<table><tr id="trType" runat="server" visible="false"><td><asp:Label ID="lblType" runat="server" Text="Type" />
+<asp:DropDownList ID="ddlType" runat="server" /></td></tr></table>
+<table><tr id="trRemarks" runat="server"><td><asp:Label ID="lblRemarks" runat="server" Text="Remarks" />
+<input type="text" id="txtRemarks" runat="server" /></td></tr></table>
+<table><tr id="trFamily" runat="server"><td><asp:Label ID="lblFamily" runat="server" Text="Family Accompanied" />
+<asp:TextBox ID="txtFamily" runat="server" /></td></tr></table>
+<table><tr id="trAttachment" runat="server"><td><asp:Label ID="lblAttachment" runat="server" Text="Attachment" />
 <asp:FileUpload ID="fuFile" runat="server" />
-<asp:HyperLink ID="valAttachment1" runat="server" Text="val Attachment1" />
-<table><tr id="trAttachInfo" runat="server"><td></td></tr></table>
-<asp:Label ID="lblInfo" runat="server" />
-<table><tr id="trApprovalFlow" runat="server"><td></td></tr></table>
-<asp:Label ID="lblApprovalFlow" runat="server" />
-<asp:Literal ID="litApprovalFlow" runat="server" />
-<table><tr id="trAuthoriser" runat="server"><td></td></tr></table>
-<asp:Label ID="lblAuthoriser" runat="server" />
-<asp:DropDownList ID="ddlAuthoriser" runat="server" />
-<table><tr id="trCDOfficer" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCoverDutyOfficer" runat="server" />
-<asp:DropDownList ID="ddlCDOfficer" runat="server" />
-<table><tr id="trSup1" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl1stSup" runat="server" />
+<asp:HyperLink ID="valAttachment1" runat="server" Text="val Attachment1" /></td></tr></table>
+<table><tr id="trAttachInfo" runat="server"><td><asp:Label ID="lblInfo" runat="server" /></td></tr></table>
+<table><tr id="trApprovalFlow" runat="server"><td><asp:Label ID="lblApprovalFlow" runat="server" Text="Approval Flow" />
+<asp:Literal ID="litApprovalFlow" runat="server" /></td></tr></table>
+<table><tr id="trAuthoriser" runat="server"><td><asp:Label ID="lblAuthoriser" runat="server" Text="Authoriser" />
+<asp:DropDownList ID="ddlAuthoriser" runat="server" /></td></tr></table>
+<table><tr id="trCDOfficer" runat="server"><td><asp:Label ID="lblCoverDutyOfficer" runat="server" Text="Cover Duty Officer" />
+<asp:DropDownList ID="ddlCDOfficer" runat="server" /></td></tr></table>
+<table><tr id="trSup1" runat="server"><td><asp:Label ID="lbl1stSup" runat="server" Text="1st Supervisor" />
 <asp:DropDownList ID="ddlSup1" runat="server" />
-<asp:LinkButton ID="lnkSaveSup" runat="server" Text="Save Sup" />
-<table><tr id="trSup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl2ndSup" runat="server" />
-<asp:DropDownList ID="ddlSup2" runat="server" />
-<table><tr id="trSup3" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl3rdSup" runat="server" />
-<asp:DropDownList ID="ddlSup3" runat="server" />
-<table><tr id="trSup4" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl4thSup" runat="server" />
-<asp:DropDownList ID="ddlSup4" runat="server" />
-<table><tr id="trSup5" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl5thSup" runat="server" />
-<asp:DropDownList ID="ddlSup5" runat="server" />
-<table><tr id="trLink" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLink" runat="server" />
-<a id="aLink" runat="server">Link</a>
-<table><tr id="trConvertNPL" runat="server"><td></td></tr></table>
-<asp:Label ID="lblConvertNPL" runat="server" />
+<asp:LinkButton ID="lnkSaveSup" runat="server" Text="Save Sup" /></td></tr></table>
+<table><tr id="trSup2" runat="server"><td><asp:Label ID="lbl2ndSup" runat="server" Text="2nd Supervisor" />
+<asp:DropDownList ID="ddlSup2" runat="server" /></td></tr></table>
+<table><tr id="trSup3" runat="server"><td><asp:Label ID="lbl3rdSup" runat="server" Text="3rd Supervisor" />
+<asp:DropDownList ID="ddlSup3" runat="server" /></td></tr></table>
+<table><tr id="trSup4" runat="server"><td><asp:Label ID="lbl4thSup" runat="server" Text="4th Supervisor" />
+<asp:DropDownList ID="ddlSup4" runat="server" /></td></tr></table>
+<table><tr id="trSup5" runat="server"><td><asp:Label ID="lbl5thSup" runat="server" Text="5th Supervisor" />
+<asp:DropDownList ID="ddlSup5" runat="server" /></td></tr></table>
+<table><tr id="trLink" runat="server" visible="false"><td><asp:Label ID="lblLink" runat="server" />
+<a id="aLink" runat="server">Link</a></td></tr></table>
+<table><tr id="trConvertNPL" runat="server" visible="false"><td><asp:Label ID="lblConvertNPL" runat="server" />
 <asp:RadioButton ID="rbConvertNPL1" runat="server" />
-<asp:RadioButton ID="rbConvertNPL2" runat="server" />
+<asp:RadioButton ID="rbConvertNPL2" runat="server" /></td></tr></table>
 <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+</td></tr></table>
+<div style="display:none">
 <asp:Label ID="lblPage" runat="server" />
 <asp:Label ID="valPage" runat="server" />
 <asp:Label ID="lblID" runat="server" />
@@ -244,10 +218,10 @@
 <asp:Label ID="lblEmateBlock" runat="server" />
 <asp:Label ID="lblDayWorkPerWeek" runat="server" />
 <asp:Label ID="lblPrLevel" runat="server" />
-<table><tr id="trTravel" runat="server"><td></td></tr></table>
-<asp:DataGrid ID="DataGrid1" runat="server" />
-<table><tr id="trTravel2" runat="server"><td></td></tr></table>
-<asp:TextBox ID="txtTravelDestination" runat="server" />
+</div>
+<table id="Table2" runat="server" visible="false"><tr><td>
+<table><tr id="trTravel" runat="server"><td><asp:DataGrid ID="DataGrid1" runat="server" /></td></tr></table>
+<table><tr id="trTravel2" runat="server"><td><asp:TextBox ID="txtTravelDestination" runat="server" />
 <asp:TextBox ID="txtTravelReason" runat="server" />
 <asp:TextBox ID="txtTravelDeparture" runat="server" />
 <asp:TextBox ID="txtTravelReturn" runat="server" />
@@ -260,8 +234,7 @@
 <asp:TextBox ID="txtOtherService" runat="server" />
 <asp:TextBox ID="txtHotelInfo" runat="server" />
 <asp:TextBox ID="txtAdvanceCash" runat="server" />
-<asp:TextBox ID="txtTravelRemark" runat="server" />
-<table id="Table2" runat="server"></table>
+<asp:TextBox ID="txtTravelRemark" runat="server" /></td></tr></table>
 <asp:Label ID="lblSecondPage1" runat="server" />
 <asp:Label ID="lblSecondPage2" runat="server" />
 <asp:Label ID="lblSecondPage3" runat="server" />
@@ -278,13 +251,14 @@
 <asp:Button ID="btnCancel2" runat="server" Text="Cancel2" OnClick="btnCancel2_Click" />
 <asp:Label ID="Label1" runat="server" />
 <asp:Label ID="Label3" runat="server" />
-<table id="Table3" runat="server"></table>
+</td></tr></table>
+<table id="Table3" runat="server" visible="false"><tr><td>
 <asp:Label ID="lblThirdPage1" runat="server" />
 <asp:Label ID="lblThirdPage2" runat="server" />
 <asp:Label ID="lblThirdPage3" runat="server" />
 <asp:Label ID="lblThirdPage4" runat="server" />
 <asp:Button ID="btnAcknowledge" runat="server" Text="Acknowledge" OnClick="btnAcknowledge_Click" />
-<asp:Button ID="btnCancel3" runat="server" Text="Cancel3" OnClick="btnCancel3_Click" />
+<asp:Button ID="btnCancel3" runat="server" Text="Cancel3" OnClick="btnCancel3_Click" /></td></tr></table>
 <input type="hidden" id="hidPrompt" runat="server" />
 <ajax:ModalPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
 <asp:Panel ID="pnlEmpSearch" runat="server" />
