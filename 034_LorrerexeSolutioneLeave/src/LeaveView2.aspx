@@ -12,6 +12,10 @@ function PassItem(empNo, leaveCode, startDate, endDate) {
   document.getElementById('lblChkLvEndDate').value = endDate;
   return true;
 }
+// The check-leave result (btnCheckLeave_Click registers this call when it has filled it) is shown in its box.
+function PromptAddValue() {
+  document.getElementById('divCheckLeave').style.display = '';
+}
 </script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
@@ -130,11 +134,13 @@ function PassItem(empNo, leaveCode, startDate, endDate) {
 <asp:HiddenField ID="lblChkLvLeaveCode" runat="server" />
 <asp:HiddenField ID="lblChkLvStartDate" runat="server" />
 <asp:HiddenField ID="lblChkLvEndDate" runat="server" />
-<asp:Label ID="Label2" runat="server" />
-<asp:ImageButton ID="imgClose" runat="server" />
+<div id="divCheckLeave" style="display:none">
+<asp:Label ID="Label2" runat="server" Text="Leave Checking" />
+<asp:ImageButton ID="imgClose" runat="server" AlternateText="Close" />
 <asp:Panel ID="pnlLeaveInfoChkLv" runat="server" />
 <asp:Label ID="lblCheckLeave" runat="server" />
 <asp:DataGrid ID="DataGrid1" runat="server" />
+</div>
 </form>
 </body>
 </html>

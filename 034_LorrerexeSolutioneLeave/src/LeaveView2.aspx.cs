@@ -2777,7 +2777,7 @@ namespace Lorrerex.eSolution.eLeave
 
                                             //V1.9S
                                             LeaveTrxAdapter.Parameter leavtrxItem = new LeaveTrxAdapter.Parameter();
-                                            leavtrxItem.Field = LeaveTrxAdapter.Field.All;
+                                            leavtrxItem.Field = LeaveTrxAdapter.Field.StaffOnLeave;
                                             leavtrxItem.InnerJoin.Employee.Table = LeaveTrxAdapter.Table.leav_trx;
                                             leavtrxItem.InnerJoin.Empleave.Table = LeaveTrxAdapter.Table.leav_trx;
                                             leavtrxItem.InnerJoin.Employee.Query.EmpNo = "EMPCODE";
