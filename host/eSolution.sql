@@ -61,7 +61,7 @@ CREATE TABLE USER_PROFILE (PW_ERR_COUNT DOUBLE, USERID CHAR(50), USER_PW CHAR(50
 CREATE TABLE YRCODE (YRCODE CHAR(50), [CODE] CHAR(50));
 -- One company (DEMO, this file), one employee E001 signing in with the password Pass1234 (stored as the
 -- sign-in code compares it: E_SETUP0 pwd_encrypt 1 = RijndaelEncrypt of the typed password), the
--- supervisor E002 (same password) who approves E001's leave, one leave type (ANNU, 14 days a year).
+-- supervisor E002 (same password) who approves E001's leave, one leave type (ANNU, 14 days a year, taken in working days: METHOD W, which the engine sums).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'pwd_encrypt', '1', '');
 INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE, CONFIRM_ON_DATE, DOB, SUPERVISOR_CODE, DAY_WORK_PERWEEK)
   VALUES ('E001', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
@@ -71,7 +71,7 @@ INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), 
 -- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
 INSERT INTO PAYPARA1 (PROFILECODE, PROFILEDESC, COMPANY, DEFAULT_COMPANY, MASTEREL, [YEAR])
   VALUES ('DEFAULT', 'Demo Company', 'Demo Company', 'DEMO', 'RaBQB2HK9XYXjBRh0SS0pg==', CAST(strftime('%Y', 'now') AS INTEGER));
-INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('LEA', 'ANNU', 'Annual Leave');
+INSERT INTO CODE (CATEGORY, CODE, [DESC], METHOD) VALUES ('LEA', 'ANNU', 'Annual Leave', 'W');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
 -- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).
 -- The leave year's prorate method F (Full Entitlement: the year's allocation from its first month) is how the engine
@@ -182,8 +182,10 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eClaim', 
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup', '11110111111111111', ''), ('eLeave', 'lv_rmd', '1', '');
 -- eLeave's menu also shows the eLeave administrator the System panel (user_adm_view) and everyone Feedback (feedback_form).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_view', '11111111', ''), ('eLeave', 'feedback_form', '1', '');
+-- The menu's View Leave and Check/Approve Leave (GoTo's Lv-ViewLeave, Lv-CheckLeave) open LeaveView2 (dev_test 1; else LeaveView).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
--- mails HR (feedback_sender to feedback_email, through this machine: web.config drops the mail into the data folder); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
+-- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd', '1', ''), ('System', 'forgot_pwd', '1', ''),
   ('System', 'feedback_sender', 'esolution@demo.example', ''), ('System', 'feedback_email', 'hr@demo.example', ''),
@@ -191,6 +193,10 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'view_pwd'
 -- The sign-in and Forgot password field labels: Emp No (login_emp_no, shown with VALUE 1, the label in MEMO) and IC No
 -- (lblicno_text, the label in VALUE).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'login_emp_no', '1', 'Emp No:'), ('System', 'lblicno_text', 'IC No:', '');
+-- The mail server start.sh runs: eLeave and 028's screens send to E_SETUP2.SMTP_ADD on the System smtp_port (start.sh writes
+-- its SMTP port there); smtp_auth 1 sends LeaveView's approval mail through System.Net.Mail on that port (else port 25).
+INSERT INTO E_SETUP2 (SMTP_ADD) VALUES ('127.0.0.1');
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'smtp_auth', '1', ''), ('System', 'smtp_port', '2525', '');
 INSERT INTO E_SETUP0 (CATEGORY, SUB_CATEGORY, PARAM, VALUE, DESCR, SORT_ORDER) VALUES ('System', 'EMPDIR', 'EMP_NAME', '', 'Name', '1'),
   ('System', 'EMPDIR', 'DEPARTMENT_CODE', '', 'Department', '2'), ('System', 'EMPDIR', 'HIRED_DATE', '', 'Hired Date', '3');
 ALTER TABLE INTPASS ADD COLUMN COMPANY CHAR(50);

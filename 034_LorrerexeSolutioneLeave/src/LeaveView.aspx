@@ -3,6 +3,20 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// A row's check-leave button hands its employee, leave code and dates to the hidden fields btnCheckLeave_Click reads, then posts back.
+function PassItem(empNo, leaveCode, startDate, endDate) {
+  document.getElementById('lblChkLvEmpNo').value = empNo;
+  document.getElementById('lblChkLvLeaveCode').value = leaveCode;
+  document.getElementById('lblChkLvStartDate').value = startDate;
+  document.getElementById('lblChkLvEndDate').value = endDate;
+  return true;
+}
+// The check-leave result (btnCheckLeave_Click registers this call when it has filled it) is shown in its box.
+function PromptAddValue() {
+  document.getElementById('divCheckLeave').style.display = '';
+}
+</script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table><tr id="trGrid" runat="server"><td></td></tr></table>
@@ -113,7 +127,7 @@
 <igtbl:UltraGridColumn Key="VIEWATT" />
 <igtbl:TemplatedColumn Key="VIEWATT2"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:TemplatedColumn Key="VIEWFORM2"><CellTemplate><a id="aViewForm" runat="server">View Form</a></CellTemplate></igtbl:TemplatedColumn>
-<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="START_DATE" />
 <igtbl:UltraGridColumn Key="END_DATE" />
 <igtbl:UltraGridColumn Key="_APRROVED_" />
@@ -237,10 +251,12 @@
 <asp:HiddenField ID="lblChkLvLeaveCode" runat="server" />
 <asp:HiddenField ID="lblChkLvStartDate" runat="server" />
 <asp:HiddenField ID="lblChkLvEndDate" runat="server" />
-<asp:Label ID="Label2" runat="server" />
+<div id="divCheckLeave" style="display:none">
+<asp:Label ID="Label2" runat="server" Text="Leave Checking" />
 <asp:Panel ID="pnlLeaveInfoChkLv" runat="server" />
 <asp:Label ID="lblCheckLeave" runat="server" />
 <asp:DataGrid ID="DataGrid1" runat="server" />
+</div>
 <asp:Panel ID="pnlGrid" runat="server" />
 </form>
 </body>

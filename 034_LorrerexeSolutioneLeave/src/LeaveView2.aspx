@@ -3,6 +3,20 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// A row's check-leave button hands its employee, leave code and dates to the hidden fields btnCheckLeave_Click reads, then posts back.
+function PassItem(empNo, leaveCode, startDate, endDate) {
+  document.getElementById('lblChkLvEmpNo').value = empNo;
+  document.getElementById('lblChkLvLeaveCode').value = leaveCode;
+  document.getElementById('lblChkLvStartDate').value = startDate;
+  document.getElementById('lblChkLvEndDate').value = endDate;
+  return true;
+}
+// The check-leave result (btnCheckLeave_Click registers this call when it has filled it) is shown in its box.
+function PromptAddValue() {
+  document.getElementById('divCheckLeave').style.display = '';
+}
+</script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table><tr id="trEmpInfo" runat="server"><td></td></tr></table>
@@ -26,7 +40,7 @@
 <asp:DropDownList ID="ddlDept" runat="server" Visible="false" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
 <igtbl:UltraGridColumn Key="REFERENCE" />
-<igtbl:TemplatedColumn Key="CHECKLV2"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:TemplatedColumn Key="CHECKLV2" Hidden="true"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="VIEWDET" />
 <igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
 <igtbl:UltraGridColumn Key="DEPARTMENT_CODE" />
@@ -102,32 +116,31 @@
 <igtbl:UltraGridColumn Key="ID" />
 </Columns>
 <Bands><igtbl:UltraGridBand><Columns><igtbl:UltraGridColumn Key="colSelect" Type="CheckBox" /></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
-<table><tr id="trReason" runat="server"><td></td></tr></table>
-<asp:Label ID="lblReason" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
-<table><tr id="trAccessEmp" runat="server"><td></td></tr></table>
-<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<table><tr id="trReason" runat="server"><td><asp:Label ID="lblReason" runat="server" Text="Reason:" />
+<asp:TextBox ID="txtReason" runat="server" /></td></tr></table>
+<table><tr id="trAccessEmp" runat="server"><td><asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnEditMain" runat="server" Text="Edit Main" OnClick="btnEditMain_Click" />
 <asp:Button ID="btnEditDetails" runat="server" Text="Edit Details" OnClick="btnEditDetails_Click" />
 <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
-<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<table><tr id="trAccessSup" runat="server"><td></td></tr></table>
-<asp:Button ID="btnAuthorise" runat="server" Text="Authorise" OnClick="btnAuthorise_Click" />
-<asp:Button ID="btnUnAuthorise" runat="server" Text="Un Authorise" OnClick="btnUnAuthorise_Click" />
-<asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" /></td></tr></table>
+<asp:Button ID="btnAuthorise" runat="server" Text="Authorise" Visible="false" OnClick="btnAuthorise_Click" />
+<asp:Button ID="btnUnAuthorise" runat="server" Text="Un Authorise" Visible="false" OnClick="btnUnAuthorise_Click" />
+<table><tr id="trAccessSup" runat="server"><td><asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" />
-<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" />
+<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" /></td></tr></table>
 <table><tr id="trLegend" runat="server" visible="false"><td></td></tr></table>
 <asp:HiddenField ID="lblChkLvEmpNo" runat="server" />
 <asp:HiddenField ID="lblChkLvLeaveCode" runat="server" />
 <asp:HiddenField ID="lblChkLvStartDate" runat="server" />
 <asp:HiddenField ID="lblChkLvEndDate" runat="server" />
-<asp:Label ID="Label2" runat="server" />
-<asp:ImageButton ID="imgClose" runat="server" />
+<div id="divCheckLeave" style="display:none">
+<asp:Label ID="Label2" runat="server" Text="Leave Checking" />
+<asp:ImageButton ID="imgClose" runat="server" AlternateText="Close" />
 <asp:Panel ID="pnlLeaveInfoChkLv" runat="server" />
 <asp:Label ID="lblCheckLeave" runat="server" />
 <asp:DataGrid ID="DataGrid1" runat="server" />
+</div>
 </form>
 </body>
 </html>
