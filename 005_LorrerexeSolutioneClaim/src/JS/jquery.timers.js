@@ -1,1 +1,0 @@
-// Linked by eClaim's BasePage on every page; no eClaim page calls a function of it.
