@@ -71,6 +71,8 @@ for js in "$RUN/www/Solution/js" "$RUN/www/eSolution/js"; do
   cp $n/jquery-numeric/jquery.numeric.js $n/jquery.maskedinput/src/jquery.maskedinput.js $n/jquery.scrollto/jquery.scrollTo.js "$js/"
 done
 mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.js "$RUN/www/eSolution/eClaim.New/JS/"   # eClaim links it from its own JS folder
+# eClaim's travel and approval-flow pages (their markup links it) block and unblock the page with jQuery BlockUI.
+cp $n/block-ui/jquery.blockUI.js "$RUN/www/eSolution/js/"
 
 # 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
 mkdir -p "$RUN/www/Solution/Upload/Temp"

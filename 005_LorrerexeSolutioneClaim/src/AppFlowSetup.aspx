@@ -8,8 +8,6 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" ModuleName="Setup" PageName="Approval Flow Setup" />
 <input type="hidden" id="hidValue" runat="server" />
 <input type="hidden" id="approverList" runat="server" />
-<div id="divPrompt" style="display:none; border:1px solid #888; padding:6px"><iframe id="ifrPrompt" style="width:100%; height:140px; border:0"></iframe>
-<a href="MaintainApprovalFlow.aspx">Maintain Approval Flow</a></div>
 <div id="accordionCategory" runat="server"><h3>Step 1: Approval Category</h3></div>
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label1" runat="server" Text="Route claims by" />
@@ -177,12 +175,6 @@ function ShowApprovers() {
         };
         ul.appendChild(li);
     }
-}
-// The prompt when approval flows exist (the page's startup script calls it): PromptClearApprovalFlow asks whether to
-// clear them and set them up again (this page with ?repopulate=1).
-function ShowFancyBox() {
-    document.getElementById('ifrPrompt').src = 'PromptClearApprovalFlow.aspx';
-    document.getElementById('divPrompt').style.display = 'block';
 }
 (function () {
     var hid = document.getElementById('<%= hidValue.ClientID %>'), boxes = document.getElementsByName('chkCategory');

@@ -6,6 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<script type="text/javascript" src="../js/jquery.blockUI.js"></script>
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Maintain Approval Flow" />
 <div id="accordion" runat="server"></div>
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -36,7 +37,7 @@
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:TextBox ID="txtFilterAppPath" runat="server" />
 <asp:Label ID="Label22" runat="server" Text="Filter approval paths" />
-<asp:GridView ID="gvAppPath" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAppPath_RowDataBound" OnRowEditing="gvAppPath_RowEditing" OnRowUpdating="gvAppPath_RowUpdating" OnRowCancelingEdit="gvAppPath_RowCancelingEdit"><Columns>
+<asp:GridView ID="gvAppPath" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAppPath_RowDataBound" OnRowEditing="gvAppPath_RowEditing" OnRowUpdating="gvAppPath_RowUpdating" OnRowCancelingEdit="gvAppPath_RowCancelingEdit"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Approval Path"><ItemTemplate> <asp:Label ID="lblAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:Label ID="lblEditAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Level 1"><ItemTemplate><asp:Label ID="lblLevel1" runat="server" Text='<%# Eval("LEVEL1") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlLevel1" runat="server" /></EditItemTemplate></asp:TemplateField>
@@ -51,7 +52,7 @@
 <asp:TemplateField HeaderText="Level 10"><ItemTemplate><asp:Label ID="lblLevel10" runat="server" Text='<%# Eval("LEVEL10") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlLevel10" runat="server" /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <asp:Label ID="lblStandInText" runat="server" Text="Stand-ins" />
-<asp:GridView ID="gvStandIn" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvStandIn_RowDataBound" OnRowEditing="gvStandIn_RowEditing" OnRowUpdating="gvStandIn_RowUpdating" OnRowCancelingEdit="gvStandIn_RowCancelingEdit"><Columns>
+<asp:GridView ID="gvStandIn" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvStandIn_RowDataBound" OnRowEditing="gvStandIn_RowEditing" OnRowUpdating="gvStandIn_RowUpdating" OnRowCancelingEdit="gvStandIn_RowCancelingEdit"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Approval Path"><ItemTemplate> <asp:Label ID="lblStandInPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:Label ID="lblEditStandInPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Level 1"><ItemTemplate><asp:Label ID="lblStandInLevel1" runat="server" Text='<%# Eval("STANDIN_LEVEL1") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlStandInLevel1" runat="server" /></EditItemTemplate></asp:TemplateField>
@@ -138,7 +139,7 @@
 <div id="fsNoApproval" runat="server"></div>
 <table id="tblgvFlow" runat="server"><tr><td></td></tr></table>
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:GridView ID="gvCopyAppFlow" runat="server" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowDataBound="gvAppFlow_RowDataBound"><Columns>
+<asp:GridView ID="gvCopyAppFlow" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowDataBound="gvAppFlow_RowDataBound"><Columns>
 <asp:BoundField HeaderText="Employee" DataField="EMPNAME" />
 <asp:TemplateField HeaderText="Join Date"><ItemTemplate><asp:Label ID="lblJoinDate" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Copy Flow From"><ItemTemplate><asp:DropDownList ID="ddlEmployeeFlow" runat="server" /></ItemTemplate></asp:TemplateField>

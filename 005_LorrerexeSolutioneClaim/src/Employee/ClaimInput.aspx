@@ -1,4 +1,5 @@
 <%@ Page Language="C#" Inherits="Lorrerex.eSolution.eClaim.ClaimInput" %>
+<%@ Import Namespace="Lorrerex.eSolution.eClaim.Core" %>
 <%@ Register TagPrefix="ec" Namespace="Lorrerex.eSolution.eClaim.Core" Assembly="Lorrerex.eSolution.eClaim.Core" %>
 <%@ Register TagPrefix="uc" TagName="ucEntryNavigation" Src="../ucEntryNavigation.ascx" %>
 <%@ Register TagPrefix="uc" TagName="ucPageNavigation" Src="../ucPageNavigation.ascx" %>
@@ -14,6 +15,7 @@
 <input type="hidden" id="hdnSubCatCode" runat="server" />
 <input type="hidden" id="hdnParentChildCode" runat="server" />
 <input type="hidden" id="hdnDropDownCode" runat="server" />
+<input type="hidden" id="hidFancyBoxUrl" value="<%: eClaimContext.Current[eClaimResources.PromptBeforeSubmitUrl] %>" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" EnableViewState="false" />
 <asp:Panel ID="pnlHeaderUserControl" runat="server" />

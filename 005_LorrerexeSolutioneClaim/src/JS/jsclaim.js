@@ -38,6 +38,46 @@ function PromptReasonForRecAmendment(row) {
     };
 }
 
+// ShowFancyBox opens the page's pop-up box (fancybox, ~/js/fancybox, holding another eClaim page in a frame). The page
+// in it hands its answer back through parent.setValue and parent.SubmitForm: the answer goes into the page's hidValue
+// and the page posts back with the button whose handler reads it. Per page: the page the box shows, that button.
+var FancyBoxes = {
+    submitpage: ['../SelfSelectApproval.aspx?trans_no=', 'btnConfirm'],      // Submit: the approvers the employee picks
+    travelrequestinput: ['TravelExpensesItem.aspx', 'btnAddRowData'],       // Add Row: the new line's expense item
+    travelexpinput: ['TravelExpensesItem.aspx', 'btnAddRowData'],
+    travelrequestlist: ['../../EntryOfficerSelectEmp.aspx', 'btnProceed'],  // the entry officer's Add: the employee
+    travelexplist: ['../../EntryOfficerSelectEmp.aspx', 'btnProceed'],
+    viewtravelrequestlist: ['../../EntryOfficerSelectEmp.aspx', 'btnProceed'],
+    claiminput: ['', 'btnSubmit'],        // a line over its limit: the offset page the server names (hidFancyBoxUrl)
+    appflowsetup: ['PromptClearApprovalFlow.aspx', '']                      // flows exist: clear them, set up anew?
+};
+
+function FancyBox() {
+    return FancyBoxes[location.pathname.replace(/.*\//, '').replace(/\.aspx$/i, '').toLowerCase()];
+}
+
+// Submit passes its trans_no, which goes on the pop-up's address. The library is loaded on first use where the page
+// has not linked it (BasePage links it only for self-selected approvers).
+function ShowFancyBox(transNo) {
+    var href = FancyBox()[0] || document.getElementById('hidFancyBoxUrl').value;
+    if (transNo != null) href += encodeURIComponent(transNo);
+    if (!$.fancybox) {
+        var folder = $('script[src$="jsclaim.js"]').attr('src').replace('jsclaim.js', '../../js/fancybox/');
+        $('<link rel="stylesheet" type="text/css" />').attr('href', folder + 'jquery.fancybox.css').appendTo('head');
+        $.getScript(folder + 'jquery.fancybox.js', function () { ShowFancyBox(transNo); });
+        return;
+    }
+    $.fancybox.open({ href: href, type: 'iframe' });
+}
+
+function setValue(value) {
+    document.getElementById('hidValue').value = value;
+}
+
+function SubmitForm() {
+    document.getElementById(FancyBox()[1]).click();
+}
+
 // The entry forms' panels (class minimize) can be closed; the closed ones are listed at the top of the page (div_list)
 // to open again and remembered in the cookie ECLAIM. HideDiv(panel, '') closes it without changing the cookie.
 function HideDiv(panel, save) {

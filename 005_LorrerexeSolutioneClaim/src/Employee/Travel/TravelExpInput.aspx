@@ -6,6 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<script type="text/javascript" src="../../../js/jquery.blockUI.js"></script>
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Expenses" />
 <input type="hidden" id="hidValue" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
@@ -35,7 +36,7 @@
 <lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 <lx:TSButton ID="btnSaveExpenses" runat="server" Text="Save Expenses" OnClick="btnSaveExpenses_Click" />
 <lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
-<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" />
+<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" style="display:none" />
 <div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
 <lx:TSButton ID="btnSave" runat="server" Text="Save" />

@@ -32,7 +32,7 @@ Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="d
 <asp:HiddenField ID="hidValue" runat="server" />
 <div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
-<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" style="display:none" />
 </form>
 </body>
 </html>

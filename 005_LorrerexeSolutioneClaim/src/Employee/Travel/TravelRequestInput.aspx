@@ -6,6 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
+<script type="text/javascript" src="../../../js/jquery.blockUI.js"></script>
 <uc:ucPageNavigation ID="ucPageNavigation2" runat="server" />
 <input type="hidden" id="hdnSubCode" runat="server" />
 <input type="hidden" id="hidValue" runat="server" />
@@ -13,7 +14,7 @@
 <ec:ClmHtmlTableControls ID="vHtmlControls" runat="server" />
 <ec:VStyleHolder ID="vExpenses" runat="server" />
 <lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
-<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" />
+<asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" style="display:none" />
 <lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
 <div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />

@@ -34,7 +34,7 @@ Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
 <lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" style="display:none" />
 <div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 </form>

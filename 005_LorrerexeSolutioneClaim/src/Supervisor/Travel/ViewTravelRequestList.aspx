@@ -33,7 +33,7 @@ Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <lx:TSButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
 <lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" style="display:none" />
 </form>
 </body>
 </html>
