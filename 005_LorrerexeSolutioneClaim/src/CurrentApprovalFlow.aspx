@@ -17,7 +17,7 @@ Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" 
 Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
-<asp:GridView ID="gvApproval" runat="server" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
+<asp:GridView ID="gvApproval" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvApproval_RowDataBound" OnRowDeleting="gvApproval_RowDeleting" OnRowUpdating="gvApproval_RowUpdating" OnRowCancelingEdit="gvApproval_RowCancelingEdit" OnRowEditing="gvApproval_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:CommandField ShowEditButton="true" />
 <asp:BoundField DataField="FLOW_GROUP" HeaderText="Flow Group" ReadOnly="true" />

@@ -9,7 +9,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Employee Approval Flows" />
 Employee <asp:DropDownList ID="ddlEmpNo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmpNo_OnSelectedIndexChanged" />
 Filter <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvEmpApproval" runat="server" OnRowEditing="gvEmpApproval_RowEditing" OnRowDataBound="gvEmpApproval_RowDataBound" OnRowUpdating="gvEmpApproval_RowUpdating" OnRowCancelingEdit="gvEmpApproval_RowCancelingEdit" AutoGenerateColumns="false" DataKeyNames="MASTER_ID,LIMIT_TO"><Columns>
+<asp:GridView ID="gvEmpApproval" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowEditing="gvEmpApproval_RowEditing" OnRowDataBound="gvEmpApproval_RowDataBound" OnRowUpdating="gvEmpApproval_RowUpdating" OnRowCancelingEdit="gvEmpApproval_RowCancelingEdit" AutoGenerateColumns="false" DataKeyNames="MASTER_ID,LIMIT_TO"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:BoundField DataField="EMP_NO_NAME" HeaderText="Employee" ReadOnly="true" />
 <asp:BoundField DataField="CLAIM_TYPE_DESC" HeaderText="Claim Type" ReadOnly="true" />

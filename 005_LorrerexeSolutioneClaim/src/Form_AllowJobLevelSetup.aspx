@@ -7,7 +7,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Allow Job Level Setup" />
 <div id="divTop" runat="server"></div>
-<asp:GridView ID="gvAllowance" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAllowance_RowDataBound" OnRowDeleting="gvAllowance_RowDeleting" OnRowUpdating="gvAllowance_RowUpdating" OnRowCommand="gvAllowance_RowCommand" OnRowCancelingEdit="gvAllowance_RowCancelingEdit" OnRowEditing="gvAllowance_RowEditing"><Columns>
+<asp:GridView ID="gvAllowance" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAllowance_RowDataBound" OnRowDeleting="gvAllowance_RowDeleting" OnRowUpdating="gvAllowance_RowUpdating" OnRowCommand="gvAllowance_RowCommand" OnRowCancelingEdit="gvAllowance_RowCancelingEdit" OnRowEditing="gvAllowance_RowEditing"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Job Level"><ItemTemplate><asp:Label ID="lblJobLevel" runat="server" Text='<%# Eval("JOB_LEVEL") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtJobLevel" runat="server" Text='<%# Eval("JOB_LEVEL") %>' /></EditItemTemplate></asp:TemplateField>

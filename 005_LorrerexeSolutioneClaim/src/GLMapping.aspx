@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Mapping" />
-<asp:GridView ID="gvGLMapping" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvGLMapping_RowDataBound" OnRowDeleting="gvGLMapping_RowDeleting" OnRowUpdating="gvGLMapping_RowUpdating" OnRowCommand="gvGLMapping_RowCommand" OnRowCancelingEdit="gvGLMapping_RowCancelingEdit" OnRowEditing="gvGLMapping_RowEditing"><Columns>
+<asp:GridView ID="gvGLMapping" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvGLMapping_RowDataBound" OnRowDeleting="gvGLMapping_RowDeleting" OnRowUpdating="gvGLMapping_RowUpdating" OnRowCommand="gvGLMapping_RowCommand" OnRowCancelingEdit="gvGLMapping_RowCancelingEdit" OnRowEditing="gvGLMapping_RowEditing"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Claim Type"><ItemTemplate><asp:Label ID="lblClaimType" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlClaimType" runat="server" DataSource='<%# dtClaimType %>' DataTextField="NAME" DataValueField="ID" SelectedValue='<%# Eval("MEDICAL_CODE").ToString().Trim() %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Sub Claim"><ItemTemplate><asp:Label ID="lblSubClaim" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlSubClaim" runat="server" DataSource='<%# dtSubClaim %>' DataTextField="NAME" DataValueField="ID" SelectedValue='<%# Eval("SUBCODE").ToString().Trim() %>' /></EditItemTemplate></asp:TemplateField>

@@ -10,7 +10,7 @@
 <asp:Button ID="btnCreateAll" runat="server" Text="Create All" OnClick="btnCreateAll_OnClick" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:GridView ID="gvEmpMapping" runat="server" OnRowEditing="gvEmpMapping_RowEditing" OnRowDataBound="gvEmpMapping_RowDataBound" OnRowUpdating="gvEmpMapping_RowUpdating" OnRowCancelingEdit="gvEmpMapping_RowCancelingEdit" OnRowDeleting="gvEmpMapping_RowDeleting" AutoGenerateColumns="false" DataKeyNames="ID,EMP_NO"><Columns>
+<asp:GridView ID="gvEmpMapping" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowEditing="gvEmpMapping_RowEditing" OnRowDataBound="gvEmpMapping_RowDataBound" OnRowUpdating="gvEmpMapping_RowUpdating" OnRowCancelingEdit="gvEmpMapping_RowCancelingEdit" OnRowDeleting="gvEmpMapping_RowDeleting" AutoGenerateColumns="false" DataKeyNames="ID,EMP_NO"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />
 <asp:TemplateField HeaderText="Employee"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" /></EditItemTemplate></asp:TemplateField>

@@ -7,7 +7,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Template Setup" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTemplate" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,TABLENAME" OnRowEditing="gvTemplate_RowEditing" OnRowDataBound="gvTemplate_RowDataBound" OnRowUpdating="gvTemplate_RowUpdating" OnRowCancelingEdit="gvTemplate_RowCancelingEdit" OnRowDeleting="gvTemplate_RowDeleting"><Columns>
+<asp:GridView ID="gvTemplate" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID,TABLENAME" OnRowEditing="gvTemplate_RowEditing" OnRowDataBound="gvTemplate_RowDataBound" OnRowUpdating="gvTemplate_RowUpdating" OnRowCancelingEdit="gvTemplate_RowCancelingEdit" OnRowDeleting="gvTemplate_RowDeleting"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />
 <asp:TemplateField HeaderText="Header Text"><ItemTemplate><asp:Label ID="lblHeaderText" runat="server" Text='<%# Eval("HEADER_TEXT") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtHeaderText" runat="server" Text='<%# Eval("HEADER_TEXT") %>' /></EditItemTemplate></asp:TemplateField>

@@ -13,7 +13,7 @@
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" Text="Search" />
 </div>
-<asp:GridView ID="gvUserSetting" runat="server" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowCancelingEdit="gvUserSetting_RowCancelingEdit" OnRowDataBound="gvUserSetting_RowDataBound" OnRowDeleting="gvUserSetting_RowDeleting" OnRowEditing="gvUserSetting_RowEditing" OnRowUpdating="gvUserSetting_RowUpdating"><Columns>
+<asp:GridView ID="gvUserSetting" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowCancelingEdit="gvUserSetting_RowCancelingEdit" OnRowDataBound="gvUserSetting_RowDataBound" OnRowDeleting="gvUserSetting_RowDeleting" OnRowEditing="gvUserSetting_RowEditing" OnRowUpdating="gvUserSetting_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:HyperLinkField HeaderText="Emp No" DataTextField="EMP_NO" DataNavigateUrlFields="EMP_NO,EMP_NAME" DataNavigateUrlFormatString="UserSettingChild.aspx?empno={0}&amp;empname={1}" />
 <asp:BoundField HeaderText="Name" DataField="EMP_NAME" ReadOnly="true" />

@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Internal Order" EnableViewState="false" />
-<asp:GridView ID="gvInOrder" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,MAPCODE,DEPARTMENT" OnRowCancelingEdit="gvInOrder_RowCancelingEdit" OnRowCommand="gvInOrder_RowCommand" OnRowDataBound="gvInOrder_RowDataBound" OnRowDeleting="gvInOrder_RowDeleting" OnRowEditing="gvInOrder_RowEditing" OnRowUpdating="gvInOrder_RowUpdating"><Columns>
+<asp:GridView ID="gvInOrder" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID,MAPCODE,DEPARTMENT" OnRowCancelingEdit="gvInOrder_RowCancelingEdit" OnRowCommand="gvInOrder_RowCommand" OnRowDataBound="gvInOrder_RowDataBound" OnRowDeleting="gvInOrder_RowDeleting" OnRowEditing="gvInOrder_RowEditing" OnRowUpdating="gvInOrder_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Internal Order"><ItemTemplate><asp:Label ID="lblInOrder" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:TextBox ID="txtInOrder" runat="server" Text='<%# Eval("CODE") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="GL Account"><ItemTemplate><asp:Label ID="lblGlAcc" runat="server" Text='<%# Eval("MAPCODE") %>' /></ItemTemplate><EditItemTemplate> <asp:DropDownList ID="ddlGlAcc" runat="server" DataSource='<%# dtGlAcc %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>

@@ -17,7 +17,7 @@
 Search <asp:DropDownList ID="ddlSearch" runat="server" />
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
-<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,CLAIM_CODE"><Columns>
+<asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,CLAIM_CODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="CREATE_DATE" HeaderText="Date" />
 <asp:BoundField DataField="CLAIM_TYPE" HeaderText="Claim Type" />

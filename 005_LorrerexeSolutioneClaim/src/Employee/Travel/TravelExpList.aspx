@@ -12,7 +12,7 @@
 Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
+<asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Date" />
 <asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />

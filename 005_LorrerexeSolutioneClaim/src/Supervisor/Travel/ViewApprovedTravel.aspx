@@ -12,7 +12,7 @@
 <asp:DropDownList ID="ddlMonth" runat="server" />
 <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
+<asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
 <asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
 <asp:BoundField DataField="EMP_NO" HeaderText="Emp No" />

@@ -13,7 +13,7 @@
 <asp:DropDownList ID="ddlMonth" runat="server" />
 <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvClaim" runat="server" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
+<asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
 <asp:BoundField DataField="CREATE_DATE" HeaderText="Date" />
 <asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
 <asp:BoundField DataField="TRAVEL_REQ_TRANS_NO" HeaderText="Travel Request" />

@@ -15,7 +15,7 @@ Year <asp:DropDownList ID="ddlPeriod" runat="server" />
 Month <asp:DropDownList ID="ddlMonth" runat="server" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
+<asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" OnPageIndexChanging="gvTravel_PageIndexChanging" OnDataBound="gvTravel_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
 <asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />
