@@ -195,7 +195,7 @@ namespace Lorrerex.eSolution.eClaim
               
                 // Construct Selected Claim Code
                 StringBuilder sQueryString = new StringBuilder();
-                sQueryString.Append("TravelRequestInput.aspx?trans_no=" + lstSelectedTransNo[0].Trim());
+                sQueryString.Append("../../Employee/Travel/TravelRequestInput.aspx?trans_no=" + lstSelectedTransNo[0].Trim());
                 sQueryString.Append("&claim=" + GetTravelCode());
                 sQueryString.Append("&edit=" + loginEmpno.Trim());
                 sQueryString.Append("&claimapprove=" + claimapproved);
@@ -322,7 +322,7 @@ namespace Lorrerex.eSolution.eClaim
             {
                 string claimSetCode = dtSetting.Rows[0]["CODE"].ToString().Trim(); // Get Setting Code
 
-                string queryString = "TravelRequestInput.aspx?trans_no=" + dm.CreateNewTransNo(EClaimSession.PostGenerateTransNo); // Construct QueryString
+                string queryString = "../../Employee/Travel/TravelRequestInput.aspx?trans_no=" + dm.CreateNewTransNo(EClaimSession.PostGenerateTransNo); // Construct QueryString
                 queryString += "&claim=" + claimSetCode;
 
                 if (!string.IsNullOrEmpty(sEntryEmpNo))

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
@@ -26,6 +27,22 @@ namespace Lorrerex.Tests.eClaim
         public void TravelRequestKeepsEachExpenseLineWithItsDate()
         {
             DbConnect conn = db.Open();
+            var lines = Lines(ref conn, "TRQ", out TravelExpensesProvider provider);
+
+            // The employee's entries on the two lines (air fare, hotel), each with its own receipt date.
+            DataTable dt = lines.DataAdapter.DS.Tables[0];
+            Assert.Equal(2, dt.Rows.Count);
+            dt.Rows[0]["APPLY_DATE"] = dt.Rows[0]["MEDICAL_DATE"] = new DateTime(2026, 12, 1); dt.Rows[0]["CURRENCY1"] = 300;
+            dt.Rows[1]["APPLY_DATE"] = new DateTime(2026, 12, 2); dt.Rows[1]["MEDICAL_DATE"] = new DateTime(2026, 12, 3); dt.Rows[1]["CURRENCY1"] = 400;
+            Assert.True(provider.BeforeUpdate(ref conn, dt), " " + eClaimContext.Current["ErrorMsg"]);
+            Assert.Equal(new[] { "AIR 2026-12-01", "HTL 2026-12-03" },
+                dt.DefaultView.Cast<DataRowView>().Select(r => r["SUBCODE"].ToString().Trim() + " " + ((DateTime)r["MEDICAL_DATE"]).ToString("yyyy-MM-dd")));
+            conn.CloseConnection();
+        }
+
+        // The request's or claim's expense lines (laid out on the shipped expense form) in the page they sit in.
+        VStyleHolder Lines(ref DbConnect conn, string claim, out TravelExpensesProvider provider)
+        {
             string root = Path.GetDirectoryName(typeof(TravelTests).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "host", "eSolution.sql"))) root = Path.GetDirectoryName(root);
             var expenses = new DataTable();
@@ -40,11 +57,11 @@ namespace Lorrerex.Tests.eClaim
             var context = new HttpContext(new ClaimTests.HostRequest(root));
             SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
             HttpContext.Current = context;
-            var provider = new TravelExpensesProvider();
-            provider.SetClaimCard(ref conn, "E001", "TRQ", "T9", "");
+            provider = new TravelExpensesProvider();
+            provider.SetClaimCard(ref conn, "E001", claim, "T9", "");
             var lines = new VStyleHolder
             {
-                IsTravelRequestDetail = true, dbToken = db.Token, EmpNo = "E001", ClaimCode = "TRQ", TransNo = "T9", ReqFormTransNo = "T9",
+                IsTravelRequestDetail = claim == "TRQ", IsTravelExpenses = claim == "TRX", dbToken = db.Token, EmpNo = "E001", ClaimCode = claim, TransNo = "T9", ReqFormTransNo = "T9",
                 QueryCondition = "TRANS_NO = 'T9'", DtOriginTravelExp = expenses, DelegateGetExpression = provider.GetExpressionDelegate,
                 ToSetControlStatusDelegate = new GroupFieldAdapter().GetControlStatus, dtSubCode = new DropDownListDataManager().GetDropDownListCat(ref conn, "SUB", "").Table,
                 TemplateFileName = Path.Combine(root, "005_LorrerexeSolutioneClaim", "src", "XML", "DEMO_TRX.xml")
@@ -56,15 +73,29 @@ namespace Lorrerex.Tests.eClaim
             page.Controls.Add(new System.Web.UI.WebControls.Label { ID = "lblTotal" });
             page.Controls.Add(lines);
             lines.Initialize(ref conn, expenses, provider.BeforeUpdate, new DropDownListDataManager().GetDropDownListCat);
+            return lines;
+        }
 
-            // The employee's entries on the two lines (air fare, hotel), each with its own receipt date.
-            DataTable dt = lines.DataAdapter.DS.Tables[0];
-            Assert.Equal(2, dt.Rows.Count);
-            dt.Rows[0]["APPLY_DATE"] = dt.Rows[0]["MEDICAL_DATE"] = new DateTime(2026, 12, 1); dt.Rows[0]["CURRENCY1"] = 300;
-            dt.Rows[1]["APPLY_DATE"] = new DateTime(2026, 12, 2); dt.Rows[1]["MEDICAL_DATE"] = new DateTime(2026, 12, 3); dt.Rows[1]["CURRENCY1"] = 400;
-            Assert.True(provider.BeforeUpdate(ref conn, dt), " " + eClaimContext.Current["ErrorMsg"]);
-            Assert.Equal(new[] { "AIR 2026-12-01", "HTL 2026-12-03" },
-                dt.DefaultView.Cast<DataRowView>().Select(r => r["SUBCODE"].ToString().Trim() + " " + ((DateTime)r["MEDICAL_DATE"]).ToString("yyyy-MM-dd")));
+        [Fact]
+        public void ExpenseClaimSavesWithItsUntouchedLines()
+        {
+            // An expense claim's lines as TravelExpInput lays them out: a line the employee has not touched (its
+            // Date filled with today by the page, as Add Row's new line is) counts as blank, so the save goes on.
+            DbConnect conn = db.Open();
+            var lines = Lines(ref conn, "TRX", out _);
+            lines.SaveData(null, null);
+            Assert.True(lines.IsValid);
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void SupervisorsTravelRequestListOpensTheRequestForm()
+        {
+            // Travel Requests (Supervisor/Travel) adds a request in the request form, which sits in Employee/Travel.
+            DbConnect conn = db.Open();
+            var page = db.Page<ViewTravelRequestList>();
+            try { page.RedirectPage(""); } catch (Exception) { }
+            Assert.Contains("/Employee/Travel/TravelRequestInput.aspx?trans_no=", db.Context.Response.RedirectLocation);
             conn.CloseConnection();
         }
     }
