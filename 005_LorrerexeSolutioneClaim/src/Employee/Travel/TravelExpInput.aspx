@@ -39,7 +39,7 @@
 <asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" style="display:none" />
 <div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
-<lx:TSButton ID="btnSave" runat="server" Text="Save" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClientClick="document.getElementById('btnSaveExpenses').click(); return false;" />
 <lx:TSButton ID="btnClose" runat="server" Text="Close" OnClientClick="document.getElementById('divReason').style.display = 'none'; return false;" /></div>
 </form>
 </body>

@@ -18,7 +18,7 @@
 <lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
 <div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
-<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" OnClientClick="document.getElementById('btnSubmit').click(); return false;" />
 <lx:TSButton ID="btnClose" runat="server" Text="Close" OnClientClick="document.getElementById('divReason').style.display = 'none'; return false;" /></div>
 </form>
 </body>
