@@ -15,7 +15,7 @@ Year <asp:DropDownList ID="ddlPeriod" runat="server" />
 Month <asp:DropDownList ID="ddlMonth" runat="server" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" />
-<asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
+<asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
 <asp:BoundField DataField="EMPCODE" HeaderText="Emp No" />
@@ -34,7 +34,7 @@ Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <lx:TSButton ID="btnSubmitDraft" runat="server" Text="Submit" OnClick="btnSubmitDraft_Click" />
 <lx:TSButton ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <lx:TSPopupPanel ID="pPopup" runat="server" />
-<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" style="display:none" />
 <div id="divReason" style="display:none">Reason for rejection <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnSubmit" runat="server" Text="Reject" OnClick="btnSubmit_Click" /></div>
 </form>
