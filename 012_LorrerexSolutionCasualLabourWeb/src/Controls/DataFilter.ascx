@@ -1,17 +1,18 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Base.Controls.BaseDataFilter" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/DataFilter.js") %>"></script>
 <%@ Register TagPrefix="c1" TagName="BaseEmployeeList" Src="~/Controls/EmployeeList.ascx" %>
 <div id="divCrossDB" runat="server"></div>
 <div id="tdCrossDB" runat="server"></div>
 <asp:DropDownList ID="ddlCrossDB" runat="server" OnSelectedIndexChanged="ddlCrossDB_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DataList ID="dlMapField" runat="server"><ItemTemplate>
 <table id="tblMapGroup" runat="server"><tr><td id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></td>
-<td><asp:Label ID="valKey" runat="server" Visible="false" Text='<%# Eval("KEY") %>' /><asp:Label ID="valField" runat="server" Visible="false" Text='<%# Eval("FIELD") %>' /><c0:BaseUiMultiSelect ID="uimsMapField" runat="server" /><img id="imgMapField" runat="server" alt="" /></td></tr></table>
+<td><asp:Label ID="valKey" runat="server" Visible="false" Text='<%# Eval("KEY") %>' /><asp:Label ID="valField" runat="server" Visible="false" Text='<%# Eval("FIELD") %>' /><c0:BaseUiMultiSelect ID="uimsMapField" runat="server" /><img id="imgMapField" runat="server" src="~/Images/magnify.gif" alt="" /></td></tr></table>
 </ItemTemplate></asp:DataList>
 <div id="tdEmp" runat="server"></div>
 <asp:Label ID="lblEmp" runat="server" />
 <asp:HiddenField ID="hidIsSelectedValueChanged" runat="server" />
-<c0:BaseUiMultiSelect ID="uimsEmp" runat="server" />
+<c0:BaseUiMultiSelect ID="uimsEmp" runat="server" /><img id="imgEmp" src="<%= ResolveUrl("~/Images/magnify.gif") %>" alt="" />
 <asp:HiddenField ID="hidEmpSortBy" runat="server" />
 <asp:CheckBox ID="chkStandIn" runat="server" OnCheckedChanged="chkStandIn_CheckedChanged" AutoPostBack="true" />
 <div id="divEmpNevigator" runat="server"></div>
@@ -23,5 +24,5 @@
 <div id="tdEmpPopup" runat="server"></div>
 <asp:Label ID="lblEmpPopup" runat="server" />
 <c1:BaseEmployeeList ID="empList" runat="server" />
-<asp:Button ID="btnEmpListPostback" runat="server" Text="btnEmpListPostback" OnClick="btnEmpListPostback_Click" />
+<asp:Button ID="btnEmpListPostback" runat="server" style="display:none" OnClick="btnEmpListPostback_Click" />
 <asp:CheckBox ID="chkStandIn2" runat="server" />

@@ -1,6 +1,7 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Web.Controls.DataFilter" %>
 <%@ Register TagPrefix="lw" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <%@ Register TagPrefix="uc" TagName="EmployeeList" Src="~/Controls/EmployeeList.ascx" %>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/DataFilter.js") %>"></script>
 <div id="divCrossDB" runat="server"><table><tr>
     <td id="tdCrossDB" runat="server">Database</td>
     <td><asp:DropDownList ID="ddlCrossDB" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlCrossDB_SelectedIndexChanged" /></td>
@@ -9,7 +10,7 @@
     <ItemTemplate>
         <table id="tblMapGroup" runat="server"><tr>
             <td id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></td>
-            <td><lw:UiMultiSelect ID="uimsMapField" runat="server" /> <img id="imgMapField" runat="server" alt="" />
+            <td><lw:UiMultiSelect ID="uimsMapField" runat="server" /> <img id="imgMapField" runat="server" src="~/Images/magnify.gif" alt="" />
                 <asp:Label ID="valKey" runat="server" Text='<%# Eval("KEY") %>' Visible="false" />
                 <asp:Label ID="valField" runat="server" Text='<%# Eval("FIELD") %>' Visible="false" /></td>
         </tr></table>
@@ -18,7 +19,7 @@
 <div id="tblEmp" runat="server">
     <div id="trEmp" runat="server">
         <span id="tdEmp" runat="server"><asp:Label ID="lblEmp" runat="server" /></span>
-        <span><lw:UiMultiSelect ID="uimsEmp" runat="server" /> <asp:CheckBox ID="chkStandIn" runat="server" Text="Stand-in" Visible="false" AutoPostBack="true" OnCheckedChanged="chkStandIn_CheckedChanged" />
+        <span><lw:UiMultiSelect ID="uimsEmp" runat="server" /> <img id="imgEmp" src="<%= ResolveUrl("~/Images/magnify.gif") %>" alt="" /> <asp:CheckBox ID="chkStandIn" runat="server" Text="Stand-in" Visible="false" AutoPostBack="true" OnCheckedChanged="chkStandIn_CheckedChanged" />
             <div id="divEmpNevigator" runat="server"><asp:ImageButton ID="ibtnPrevious" runat="server" AlternateText="Previous" OnClick="ibtnPrevious_Click" /> <asp:ImageButton ID="ibtnNext" runat="server" AlternateText="Next" OnClick="ibtnNext_Click" /></div></span>
     </div>
     <div id="trEmpPopup" runat="server">
