@@ -13,7 +13,9 @@
 <%-- A row's Save As (CopyShift, js/TimeSheet.js) opens ShiftCopy.aspx in this dialog. --%>
 <c0:UiDialog ID="uiDialogCopy" runat="server" Url="about:blank" Title="Save As" DialogWidth="500" DialogHeight="200" />
 <asp:DropDownList ID="ddlWorkGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" />
-<asp:Button ID="btnEditWorkGroup" runat="server" Text="Edit" />
+<%-- Edit opens the selected work group in WorkGroupSetup.aspx in this dialog; saved, it hands back the code (SetValue). --%>
+<c0:UiDialog ID="uiDialogWorkGroup" runat="server" Url="about:blank" Title="Work Group" DialogWidth="500" DialogHeight="200" />
+<asp:Button ID="btnEditWorkGroup" runat="server" Text="Edit" OnClientClick="$OpenDialog('uiDialogWorkGroup', { url: 'WorkGroupSetup.aspx?id=' + $('#ddlWorkGroup').val() }); return false;" />
 <asp:Button ID="btnDeleteWorkGroup" runat="server" Text="Delete" OnClick="btnDeleteWorkGroup_Click" />
 <asp:GridView ID="gvShift" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,WORKGROUP,SHIFT,WDAY" OnRowCommand="gvShift_RowCommand" OnRowDataBound="gvShift_RowDataBound" OnRowEditing="gvShift_RowEditing" OnRowDeleting="gvShift_RowDeleting" />
 </form>
