@@ -1,5 +1,6 @@
 using System;
 using Lorrerex.Misc.Attributes;
+using Lorrerex.Shared.Attributes;
 
 namespace Lorrerex.Solution.Shared.Entities
 {
@@ -13,7 +14,7 @@ namespace Lorrerex.Solution.Shared.Entities
 
         public ParamEntity() : base(_table, _key) { }
 
-        [Field("ID")]
+        [Field("ID")] [IsIdentity]
         public int? Id { get; set; }
 
         private string _module = string.Empty;
