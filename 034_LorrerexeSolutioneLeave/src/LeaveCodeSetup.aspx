@@ -4,6 +4,8 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript" src="<%= ClientScript.GetWebResourceUrl(typeof(Lorrerex.Web.Controls.CustomDataGrid), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js") %>"></script>
+<link rel="stylesheet" type="text/css" href="<%= ClientScript.GetWebResourceUrl(typeof(Lorrerex.Web.Controls.CustomDataGrid), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.css") %>" />
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' AutoGenerateColumns="false"><Columns>

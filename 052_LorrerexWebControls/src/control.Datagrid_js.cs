@@ -1,6 +1,9 @@
 using System;
 using System.Web;
 
+[assembly: System.Web.UI.WebResource("Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js", "text/javascript")]
+[assembly: System.Web.UI.WebResource("Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.css", "text/css")]
+
 namespace Lorrerex.Web.Controls
 {
     /// <summary>
