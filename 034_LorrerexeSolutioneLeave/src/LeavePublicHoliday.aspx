@@ -3,6 +3,12 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// The add-holiday box (Add and a refused Add Hldy register this call) is shown; Close posts back, which hides it again.
+function PromptAddValue() {
+  document.getElementById('divAddValue').style.display = '';
+}
+</script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Label ID="lblPeriod" runat="server" />
@@ -18,12 +24,13 @@
 </Columns></asp:GridView>
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnDelHldy" runat="server" Text="Del Hldy" OnClick="btnDelHldy_Click" />
+<div id="divAddValue" style="display:none">
 <asp:Label ID="lblLvSchCode" runat="server" />
 <lx:WebDateChooser ID="wdcDate" runat="server" />
 <asp:Label ID="lblDescription" runat="server" />
 <asp:TextBox ID="txtDescription" runat="server" />
 <asp:Button ID="btnAddHldy" runat="server" Text="Add Hldy" OnClick="btnAddHldy_Click" />
-<asp:Button ID="btnClose" runat="server" Text="Close" />
+<asp:Button ID="btnClose" runat="server" Text="Close" /></div>
 </form>
 </body>
 </html>

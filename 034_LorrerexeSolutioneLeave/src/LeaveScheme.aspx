@@ -3,6 +3,12 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// The add-scheme box (Add Schm1 and a refused Add Schm register this call) is shown; Close posts back, which hides it again.
+function PromptAddValue() {
+  document.getElementById('divAddValue').style.display = '';
+}
+</script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table><tr id="trCompany" runat="server"><td></td></tr></table>
@@ -16,12 +22,13 @@
 <asp:Button ID="btnAddSchm1" runat="server" Text="Add Schm1" OnClick="btnAddSchm1_Click" />
 <asp:Button ID="btnUpdSchm" runat="server" Text="Upd Schm" OnClick="btnUpdSchm_Click" />
 <asp:Button ID="btnDelSchm" runat="server" Text="Del Schm" OnClick="btnDelSchm_Click" />
+<div id="divAddValue" style="display:none">
 <asp:Label ID="lblLvSchCode" runat="server" />
 <asp:TextBox ID="txtLvSchCode" runat="server" />
 <asp:Label ID="lblDescription" runat="server" />
 <asp:TextBox ID="txtLvSchmDesc" runat="server" />
 <asp:Button ID="btnAddSchm" runat="server" Text="Add Schm" OnClick="btnAddSchm_Click" />
-<asp:Button ID="btnClose" runat="server" Text="Close" />
+<asp:Button ID="btnClose" runat="server" Text="Close" /></div>
 <asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" />
 </form>
 </body>
