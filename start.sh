@@ -75,6 +75,8 @@ mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.j
 
 # 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
 mkdir -p "$RUN/www/Solution/Upload/Temp"
+# eLeave keeps attachments (a leave's, a certificate's) in ~/eLeave/Upload, where its screens link them.
+mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 
 # 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.

@@ -3,6 +3,16 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// Reject (and a Reason without one) registers PromptAddValue: the reject-reason box is shown; Approve or Reason with
+// rows that failed registers PromptResult: the result box (divResult) is shown. Close and Close2 post back, which hides them.
+function PromptAddValue() {
+  document.getElementById('divAddValue').style.display = '';
+}
+function PromptResult() {
+  document.getElementById('divPromptResult').style.display = '';
+}
+</script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="Table1" runat="server"></table>
@@ -27,14 +37,15 @@
 <asp:TemplateColumn HeaderText="Approver"><ItemTemplate><asp:Label ID="lblApprover" runat="server" /><asp:HiddenField ID="txtApprover" runat="server" Value='<%# Eval("APPROVER") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="Reason" Visible="false"><ItemTemplate><asp:Label ID="lblReason" runat="server" /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
-<table><tr id="trBtnApprover" runat="server" visible="false"><td></td></tr></table>
-<asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
-<asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+<table><tr id="trBtnApprover" runat="server" visible="false"><td><asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" /></td></tr></table>
+<div id="divAddValue" style="display:none">
 <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnReason" runat="server" Text="Reason" OnClick="btnReason_Click" />
-<asp:Button ID="btnClose" runat="server" Text="Close" />
+<asp:Button ID="btnClose" runat="server" Text="Close" /></div>
+<div id="divPromptResult" style="display:none">
 <div id="divResult" runat="server"></div>
-<asp:Button ID="btnClose2" runat="server" Text="Close2" />
+<asp:Button ID="btnClose2" runat="server" Text="Close" /></div>
 </form>
 </body>
 </html>
