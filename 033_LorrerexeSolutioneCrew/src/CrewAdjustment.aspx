@@ -6,6 +6,35 @@
 <head id="Head1" runat="server"><title>Crew Adjustment</title></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.js") %>"></script>
+<link rel="stylesheet" type="text/css" href="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.css") %>" />
+<script type="text/javascript">
+    // A row's (or the header's) replacement search button (CrewAdjustment.5.aspx.cs): CallCrewPopUp(2, crew field, more
+    // query) loads the crew search pane in replacement mode for that field; showPopupViaClient (its click handler) keeps
+    // the button from posting the page; ClearValue empties a field (the clear button).
+    function CallCrewPopUp(type, ctl, more) { document.getElementById('ifrmCrewSearch').src = 'Tool/CrewSearch.aspx?mode=' + (type == 2 ? 'replacement' : 'all') + '&call_control_name=' + ctl + more; }
+    function showPopupViaClient(e) { e.preventDefault(); }
+    function ClearValue(id) { document.getElementById(id).value = ''; }
+    // A detail status picked in a row: the overtime one (hidOvertimeCode) sets that row's OT/UT fields to overtime.
+    function CopyOTUTFromDetail(code, desc, hid, txt) {
+        if (code == document.getElementById('hidOvertimeCode').value) { document.getElementById(hid).value = code; document.getElementById(txt).value = desc; }
+    }
+    // The header's Copy All buttons: the header field's value goes into that column's field (in a row's control: part)
+    // of every row of the grid.
+    function CopyToRows(grid, from, field, part) {
+        var v = document.getElementById(from).value;
+        $('#' + grid + ' [id*="_' + field + '_"]' + (part ? '[id*="_' + part + '_"]' : '')).each(function () { if (!this.disabled && !this.readOnly) this.value = v; });
+        return false;
+    }
+    function CopyMainRemarkToAll(grid, txt) { return CopyToRows(grid, txt, 'txtRemark'); }
+    function CopyMainActualStatusToAll(grid, txt, hid) { CopyToRows(grid, hid, 'txtActualStatusSubCode'); return CopyToRows(grid, txt, 'txtActualStatusSubDesc'); }
+    function CopyMainDetailStatusToAll(grid, txt, hid) { CopyToRows(grid, hid, 'txtDetailStatusSubCode'); return CopyToRows(grid, txt, 'txtDetailStatusSubDesc'); }
+    function CopyMainIsOTUTToAll(grid, txt, hid) { CopyToRows(grid, hid, 'hidIsOTUTSubCode'); return CopyToRows(grid, txt, 'txtIsOTUTSubDesc'); }
+    function CopyMainelReplacedCrewToAll(grid, code, name) { CopyToRows(grid, code, 'elReplaceCrew', 'txtCode'); return CopyToRows(grid, name, 'elReplaceCrew', 'txtValue'); }
+    function CopyMainRigToAll(grid, txt, hid) { CopyToRows(grid, hid, 'hidRigCode'); return CopyToRows(grid, txt, 'txtRigDesc'); }
+    function CopyMainShiftToAll(grid, txt, hid) { CopyToRows(grid, hid, 'hidShiftCode'); return CopyToRows(grid, txt, 'txtShiftDesc'); }
+    function CopyMainCrewGroupToAll(grid, txt, hid) { CopyToRows(grid, hid, 'hidCrewGroupCode'); return CopyToRows(grid, txt, 'txtCrewGroupDesc'); }
+</script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />
