@@ -20,7 +20,7 @@
 <asp:Literal ID="litMobileMenu" runat="server" />
 <ul id="ulTabWindowNav" runat="server" visible="false"></ul>
 <div style="flex:1;display:flex">
-<iframe id="leftframe" runat="server" style="height:100%;border:0;"></iframe>
+<iframe id="leftframe" name="leftframe" runat="server" style="height:100%;border:0;"></iframe>
 <iframe name="mainframe" src="Main.aspx" style="flex:1;height:100%;border:0"></iframe>
 </div>
 <asp:Literal ID="ltMenuScript" runat="server" />
