@@ -76,7 +76,7 @@
 <asp:DropDownList ID="ddlAllCrewGroup" runat="server" />
 <uc:MultiSelectDropDownList ID="mddlCrewGroup" runat="server" />
 <fieldset id="fsEmpFilter" runat="server"></fieldset>
-<asp:RadioButton ID="rbtnEmpFilter" runat="server" GroupName="filter" />
+<asp:RadioButton ID="rbtnEmpFilter" runat="server" GroupName="filter" Checked="true" />
 <asp:Label ID="lblCrew" runat="server" />
 <ec:CrewList ID="elCrew" runat="server" />
 <asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
