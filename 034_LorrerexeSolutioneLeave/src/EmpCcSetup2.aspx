@@ -7,19 +7,16 @@
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Panel ID="pnlBlockUI" runat="server" />
 <asp:Label ID="Label2" runat="server" />
-<table><tr id="trEmployee" runat="server"><td></td></tr></table>
-<asp:Label ID="lblEmployee" runat="server" />
-<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trCompany" runat="server"><td></td></tr></table>
-<asp:Label ID="lblDatabase" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trEmployee" runat="server" visible="false"><td><asp:Label ID="lblEmployee" runat="server" />
+<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trCompany" runat="server" visible="false"><td><asp:Label ID="lblDatabase" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:Label ID="lblCC" runat="server" />
 <asp:DropDownList ID="ddlCC" runat="server" />
 <asp:TextBox ID="txtCC" runat="server" />
-<table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLeaveCode" runat="server" />
-<asp:DropDownList ID="ddlLeaveCode" runat="server" />
-<asp:Button ID="btnAdd" runat="server" OnClick="btnAdd_Click" />
+<table><tr id="trLeaveCode" runat="server" visible="false"><td><asp:Label ID="lblLeaveCode" runat="server" />
+<asp:DropDownList ID="ddlLeaveCode" runat="server" /></td></tr></table>
+<asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Label ID="lblEmpInfo" runat="server" />
 <asp:GridView ID="gvEmpCcGrp" runat="server" OnRowDataBound="gvEmpCcGrp_RowDataBound" AutoGenerateColumns="false"><Columns>
 <asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnDelete" runat="server" AlternateText="Delete" OnClick="btnDelete_Click" /><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
@@ -33,8 +30,8 @@
 <div id="divShowResignStaff" runat="server"></div>
 <asp:Label ID="lblShowResignStaff" runat="server" />
 <asp:RadioButtonList ID="rblShowResign" runat="server" OnSelectedIndexChanged="rblShowResign_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Y</asp:ListItem><asp:ListItem Selected="True">N</asp:ListItem></asp:RadioButtonList>
-<asp:Button ID="btnSave" runat="server" OnClick="btnSave_Click" />
-<asp:Button ID="btnPreview" runat="server" OnClick="btnPreview_Click" />
+<asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+<asp:Button ID="btnPreview" runat="server" Text="Preview" Visible="false" OnClick="btnPreview_Click" />
 <asp:DataGrid ID="grdCcSetup" runat="server" />
 </form>
 </body>
