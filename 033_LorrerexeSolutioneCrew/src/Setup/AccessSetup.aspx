@@ -14,6 +14,16 @@
     function CallCrewPopUp(ctl, more) { document.getElementById('ifrmCrewSearch').src = '../Tool/CrewSearch.aspx?mode=all&call_control_name=' + ctl + more; }
     function showPopupViaClient(e) { e.preventDefault(); }
     function ClearValue(id) { document.getElementById(id).value = ''; }
+    // The header's Copy All buttons (CopySup1ToAll, CopySup2ToAll, CopySup3ToAll): the header's supervisor (code, name) goes
+    // into that column's fields of every row of the grid.
+    function CopyToRows(grid, from, field, part) {
+        var v = document.getElementById(from).value;
+        $('#' + grid + ' [id*="_' + field + '_"]' + (part ? '[id*="_' + part + '_"]' : '')).each(function () { if (!this.disabled) this.value = v; });
+        return false;
+    }
+    function CopySup1ToAll(grid, code, name) { CopyToRows(grid, code, 'elSup1', 'txtCode'); return CopyToRows(grid, name, 'elSup1', 'txtValue'); }
+    function CopySup2ToAll(grid, code, name) { CopyToRows(grid, code, 'txtSup2Code'); return CopyToRows(grid, name, 'txtSup2Desc'); }
+    function CopySup3ToAll(grid, code, name) { CopyToRows(grid, code, 'elSup3', 'txtCode'); return CopyToRows(grid, name, 'elSup3', 'txtValue'); }
 </script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
