@@ -6,6 +6,12 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <script type="text/javascript" src="<%= ClientScript.GetWebResourceUrl(typeof(Lorrerex.Web.Controls.CustomDataGrid), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js") %>"></script>
 <link rel="stylesheet" type="text/css" href="<%= ClientScript.GetWebResourceUrl(typeof(Lorrerex.Web.Controls.CustomDataGrid), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.css") %>" />
+<script type="text/javascript">
+// Enter in the Emp No or Name box (AccessSetup.aspx.cs binds this to their key presses) presses Search, not the form's Save.
+function doClick(button, e) {
+  if (e.keyCode == 13) { e.preventDefault(); e.stopPropagation(); document.getElementById(button).click(); }
+}
+</script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <input type="hidden" id="hdCategory" runat="server" />
