@@ -3,6 +3,18 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+// A day's Day and AM/PM lists (LeaveEditDetails.5.aspx.cs binds these to their changes) keep each other right: a half day
+// has its AM or PM, a full day none.
+function dropDownddlDayChanged(day, ampm) {
+  var d = document.getElementById(day), a = document.getElementById(ampm);
+  if (d.value == '0.5') { if (a.selectedIndex == 0) a.selectedIndex = 1; } else a.selectedIndex = 0;
+}
+function dropDownddlAMPMChanged(day, ampm) {
+  var d = document.getElementById(day), a = document.getElementById(ampm);
+  if (a.selectedIndex > 0) { if (d.value == '1') d.value = '0.5'; } else if (d.value == '0.5') d.value = '1';
+}
+</script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Label ID="lblEmployee" runat="server" />

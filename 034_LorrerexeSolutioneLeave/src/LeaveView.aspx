@@ -16,6 +16,10 @@ function PassItem(empNo, leaveCode, startDate, endDate) {
 function PromptAddValue() {
   document.getElementById('divCheckLeave').style.display = '';
 }
+// Approve2 and Reject2 (one leave) register this: the window that opened the page, if any, shows the new status.
+function ReloadOpener() {
+  if (window.opener) window.opener.location.reload();
+}
 </script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
