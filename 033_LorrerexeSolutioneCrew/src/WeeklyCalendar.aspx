@@ -7,6 +7,16 @@
 <head id="Head1" runat="server"><title>Weekly Calendar</title></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+<script type="text/javascript">
+// Back from Crew Adjustment in the crew filter (CrewWeeklyCalenda.aspx.cs registers this call): the rig, shift and crew
+// group lists are off while the crew filter is picked, and on again when the other filter is.
+function SetFilterUI() {
+    $(function () {
+        var set = function () { $('#ddlRig, #ddlShift, #ddlCrewGroup').prop('disabled', $('#rbtnEmpFilter').prop('checked')); };
+        $('#rbtnMultiFilter, #rbtnEmpFilter').click(set); set();
+    });
+}
+</script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />
