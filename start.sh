@@ -77,6 +77,8 @@ cp $n/block-ui/jquery.blockUI.js "$RUN/www/eSolution/js/"
 
 # 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
 mkdir -p "$RUN/www/Solution/Upload/Temp"
+# eLeave keeps attachments (a leave's, a certificate's) in ~/eLeave/Upload, where its screens link them.
+mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 
 # 051 Service, its own application (WCF services and the import error log, ~/Log).
 app Service 051_Service=.
