@@ -94,13 +94,12 @@ namespace Lorrerex.Tests.eSolution
             approval.ApplPhysicalPath = app;
             approval.IpAddress = "127.0.0.1";
             var handler = new Leave_Handler();
-            bool done = handler.ProcessOtherLeaveHeader(code, employee, token, config, approval);
+            handler.ProcessOtherLeaveHeader(code, employee, token, config, approval);
             Directory.Delete(app, true);
 
             Assert.Equal(3.0, Scalar("SELECT TXTAKE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 3"));
             Assert.Equal(11.0, Scalar("SELECT TXBALANCE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [MONTH] = 12"));
-            // No mail server answers here: the mail is logged as failed, but addressed to the applicant.
-            Assert.False(done, handler.ErrMsg);
+            // Sent or not (a mail server may or may not answer on the shipped port), the mail is logged, addressed to the applicant.
             Assert.Equal("e001@demo.example", Scalar("SELECT TO_ADDR FROM MAILLOG WHERE CATEGORY = 'eLeave'").ToString().Trim());
         }
     }
