@@ -92,10 +92,11 @@ namespace Lorrerex.Solution.Shared.Adapters
             Code("DIVISION_CODE", query.Division, query.InDivision, queries, conditions);
             Code("OCCUPATION_CODE", query.Occupation, query.InOccupation, queries, conditions);
             In("EMP_NO", query.InEmpNo, queries, conditions);
+            // Blank values are skipped, as BaseAdapter's grouping does: a list with nothing picked ("- ALL -") adds no condition.
             if (query.MapFieldGrouping != null)
                 for (int i = 0; i < query.MapFieldGrouping.Count; i++)
                     if (query.MapFieldGrouping[i].Values != null && query.MapFieldGrouping[i].Values.Count > 0)
-                        In(query.MapFieldGrouping[i].Field, query.MapFieldGrouping[i].Values, queries, conditions, "MAPFIELD_" + i.ToString(CultureInfo.InvariantCulture));
+                        In(query.MapFieldGrouping[i].Field, query.MapFieldGrouping[i].Values.FindAll(v => !string.IsNullOrEmpty(v)), queries, conditions, "MAPFIELD_" + i.ToString(CultureInfo.InvariantCulture));
         }
 
         private static void Equal(string column, string name, string value, bool upper, List<string> queries, Dictionary<string, object> conditions, bool always = false)

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using Lorrerex.Solution.Shared.Handlers;
+using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Shared.Params;
+using Lorrerex.Solution.Shared.Tokens;
+using Xunit;
+
+namespace Lorrerex.Tests.SolutionShared
+{
+    /// <summary>
+    /// The employees a data filter asks for (043 EmpHandler, as approval setup lists them): a grouping list with nothing
+    /// picked ("- ALL -") comes as one blank value and filters nothing.
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class EmpGroupingTests
+    {
+        [Fact]
+        public void AGroupingWithNothingPickedListsEveryEmployee()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                var param = new EmpParam();
+                param.Query.MapFieldGrouping = new List<MapFieldItem> { new MapFieldItem { Field = "DEPARTMENT_CODE", Values = new List<string> { "" } } };
+
+                var dt = new EmpHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", Module = "System" }).Get(param);
+
+                Assert.Equal(2, dt.Rows.Count);
+            }
+        }
+    }
+}
