@@ -21,7 +21,7 @@
         <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
     </td></tr></table>
     <table id="pnlAdvance" runat="server"><tr><td>
-        <asp:Label ID="lblSortBy" runat="server" Text="Sort by" /> <asp:DropDownList ID="ddlSortBy" runat="server" />
+        <asp:Label ID="lblSortBy" runat="server" Text="Sort by" /> <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="EmpName" Text="Name" /><asp:ListItem Value="EmpNo" Text="Emp No" /></asp:DropDownList>
         <asp:Label ID="lblEmp" runat="server" Text="Employee" /> <asp:TextBox ID="txtEmp" runat="server" />
         <asp:Label ID="lblSup" runat="server" Text="Supervisor" /> <asp:TextBox ID="txtSup" runat="server" />
         <asp:ImageButton ID="ibtnEmpSearch" runat="server" AlternateText="Search employee" />
