@@ -14,14 +14,14 @@
 <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
 <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
 <ul>
-<li id="liStatus" runat="server"><c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
-<li id="liQuery" runat="server"><asp:DropDownList ID="ddlQuery" runat="server" /></li>
-<li id="liOptions" runat="server"><asp:CheckBox ID="chkOdd" runat="server" Text="Odd" /><asp:CheckBox ID="chkLeave" runat="server" Text="Leave" /><asp:CheckBox ID="chkOff" runat="server" Text="Off" /></li>
+<li id="liStatus" runat="server" visible="false"><c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
+<li id="liQuery" runat="server" visible="false"><asp:DropDownList ID="ddlQuery" runat="server" /></li>
+<li id="liOptions" runat="server" visible="false"><asp:CheckBox ID="chkOdd" runat="server" Text="Odd" /><asp:CheckBox ID="chkLeave" runat="server" Text="Leave" /><asp:CheckBox ID="chkOff" runat="server" Text="Off" /></li>
 </ul>
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
-<asp:Button ID="btnReset" runat="server" Text="Reset" OnClick="btnReset_Click" />
+<asp:Button ID="btnReset" runat="server" Text="Reset" Visible="false" OnClick="btnReset_Click" />
 <c0:BaseCustomGridView ID="gv" runat="server" AutoGenerateColumns="false" ShowFooter="true" OnRowDataBound="gv_RowDataBound" />
 </form>
 </body>
