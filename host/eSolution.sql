@@ -239,6 +239,8 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'emp_data'
 ALTER TABLE MEDICAL ADD COLUMN REMARK CHAR(254);
 -- a travel expense claim's lines sort by their expense's ORDERING (as the request's lines do).
 ALTER TABLE MEDICAL ADD COLUMN ORDERING INTEGER;
+-- a travel expense claim's lines copied from its request (Copy) are marked IS_COPIED, which Copy reads to copy once.
+ALTER TABLE MEDICAL ADD COLUMN IS_COPIED LOGICAL;
 -- eClaim: the supervisors' and stand-ins' list (SETUP rows with a name) that the approval-flow screens and self-select read.
 UPDATE SETUP SET EMPNAME = 'Demo Supervisor' WHERE EMPID = 'E002';
 INSERT INTO SETUP (EMPID, EMPNAME) VALUES ('E001', 'Demo Employee');

@@ -89,6 +89,34 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ExpenseClaimCopiesTheRequestsLinesOnce()
+        {
+            // TravelExpInput's Copy: the request's lines become the claim's, marked copied (MEDICAL.IS_COPIED).
+            DbConnect conn = db.Open();
+            var lines = Lines(ref conn, "TRX", out _);
+            // The form's system columns (XML/DefaultTemplate.xml), read beside the shipped forms.
+            var context = new HttpContext(new FormsRequest(Path.GetDirectoryName(Path.GetDirectoryName(lines.TemplateFileName))));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            HttpContext.Current = context;
+            string[] columns = { "REC_ID", "TRANS_NO", "SUBCODE", "REMARK", "CURRENCY1", "EMPLOYER_AMOUNT" };
+            var request = new DataTable();
+            foreach (string column in columns) request.Columns.Add(column);
+            request.Rows.Add("R1", "Q1", "AIR", "Flight", 300, 300);
+            request.Rows.Add("R2", "Q1", "HTL", "Hotel", 400, 400);
+            new TravelExpensesManager().CopyDataToExpenses(ref conn, request, lines.DtOriginTravelExp, "TRX", new[] { "REC_ID" },
+                columns.Concat(new[] { "MEDICAL_CODE", "TRAVEL_REQ_TRANS_NO", "APPLY_DATE", "STATUS" }).ToArray(), "C1", "Q1", "TRANS_NO = 'C1'");
+            Assert.True(new ClmTravelRequestDetailAdapter().IsDataCopied(ref conn, "C1", "Q1"), conn.ErrMsg);
+            conn.CloseConnection();
+        }
+
+        // Maps the page's folder (eClaim.New) to 005's src, where the forms are.
+        class FormsRequest : ClaimTests.HostRequest
+        {
+            public FormsRequest(string src) : base(src) { }
+            public override string MapPath(string path) => base.MapPath(path.Replace("/eSolution/eClaim.New/", ""));
+        }
+
+        [Fact]
         public void SupervisorsTravelRequestListOpensTheRequestForm()
         {
             // Travel Requests (Supervisor/Travel) adds a request in the request form, which sits in Employee/Travel.
