@@ -18,7 +18,7 @@
 <asp:TemplateField HeaderText="To Previous Level"><ItemTemplate><asp:Label ID="lblRouteToPrev" runat="server" Text='<%# Eval("bRouteToPrevLevel") %>' /></ItemTemplate><EditItemTemplate> <asp:CheckBox ID="chkRouteToPrev" runat="server" Checked='<%# Convert.ToBoolean(Eval("bRouteToPrevLevel")) %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="To Next Level"><ItemTemplate><asp:Label ID="lblRouteToNext" runat="server" Text='<%# Eval("bRouteToNextLevel") %>' /></ItemTemplate><EditItemTemplate> <asp:CheckBox ID="chkRouteToNext" runat="server" Checked='<%# Convert.ToBoolean(Eval("bRouteToNextLevel")) %>' /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<lx:TSButton ID="btnCreateRoute" runat="server" OnClick="btnCreateRoute_Click" />
+<lx:TSButton ID="btnCreateRoute" runat="server" Text="Create Route" OnClick="btnCreateRoute_Click" />
 </div>
 </form>
 </body>

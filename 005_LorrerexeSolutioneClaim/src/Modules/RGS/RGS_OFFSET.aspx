@@ -19,8 +19,8 @@
 <table><tr id="trChooseOption" runat="server"><td></td></tr></table>
 <asp:RadioButtonList ID="rblOffset" runat="server" />
 <table><tr id="trOffsetNone" runat="server"><td></td></tr></table>
-<asp:Button ID="btnProceed" runat="server" OnClick="btnProceed_Click" />
-<asp:Button ID="btnCancel" runat="server" />
+<asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
+<asp:Button ID="btnCancel" runat="server" Text="Cancel" />
 </form>
 </body>
 </html>
