@@ -122,8 +122,8 @@ INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CER', 'HSE', 'HSE Induction')
 -- DAY shift, crew A, with the calendar Shift Linkage generates from them: the crew search pane lists the rigs of the
 -- user's calendar (or flow), the reports and the weekly calendar read it.
 INSERT INTO CODE (CATEGORY, CODE, [DESC], CATEGORY_CODE, SUP1, SUP2, SUP3) VALUES ('ESO', 'SOLUTION', 'RIG1', 'eCrew', 'E002', '', 'E002');
--- The crew members' positions (OCU) and company (COM), which the crew search and the reports describe.
-INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('OCU', 'DRL', 'Driller'), ('OCU', 'RCO', 'Rig Coordinator'), ('COM', 'DEMO', 'Demo Company');
+-- The crew members' positions (OCU), which the crew search and the reports describe (their company, COM DEMO, is shipped below).
+INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('OCU', 'DRL', 'Driller'), ('OCU', 'RCO', 'Rig Coordinator');
 UPDATE EMPLOYEE SET OCCUPATION_CODE = CASE EMP_NO WHEN 'E001' THEN 'DRL' ELSE 'RCO' END WHERE EMP_NO IN ('E001', 'E002');
 INSERT INTO CREW_GRP_HDR (SHIFT_CODE, [YEAR], START_DATE, END_DATE, DAY_OF_WEEK, WEEK_TOTAL, WEEK_NO, MON, TUE, WED, THU, FRI, SAT, SUN)
   VALUES ('DAY', strftime('%Y', 'now'), date('now', 'start of year', 'weekday 1'), date('now', 'start of year', '+1 year', '-7 days', 'weekday 0'), 'Monday', 1, 1, 'O', 'O', 'O', 'O', 'O', 'F', 'F');

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eLeave;
 using Lorrerex.eSolution.eLeave.Adapter;
@@ -80,6 +81,17 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("Head Office", row["SECTION_NAME"].ToString().Trim());
             Assert.Equal(2.0, Convert.ToDouble(row["DAYSHOW"]));
             Assert.Equal(12.0, Convert.ToDouble(row["TXBALANCE"]));
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheCompanyListOfTheLeaveScreensHoldsEachCompanyOnce()
+        {
+            DbConnect db = data.Open();
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = new ELeaveToken(ref db, "E002");
+            var ddlCompany = new System.Web.UI.WebControls.DropDownList();
+            Assert.True(new LeaveAdapter().BindDataDDLEntpGrp1(ref db, ref ddlCompany));
+            Assert.Equal(new[] { "DEMO" }, ddlCompany.Items.Cast<System.Web.UI.WebControls.ListItem>().Select(i => i.Value));
             db.CloseConnection();
         }
 
