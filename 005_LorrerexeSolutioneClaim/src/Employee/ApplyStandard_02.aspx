@@ -9,7 +9,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <uc:ucEntryNavigation ID="ucEntryNavigation1" runat="server" EnableViewState="false" />
 <uc:ucClaimHeaderBar ID="ClaimHeaderBar" runat="server" />
-<asp:DropDownList ID="ddlClaims" runat="server" DataValueField="Claim_Code" DataTextField="Template_Description" OnSelectedIndexChanged="ddlClaims_SelectedIndexChanged" AutoPostBack="true" />
+Claim: <asp:DropDownList ID="ddlClaims" runat="server" DataValueField="Claim_Code" DataTextField="Template_Description" OnSelectedIndexChanged="ddlClaims_SelectedIndexChanged" AutoPostBack="true" />
 </form>
 </body>
 </html>
