@@ -5,11 +5,8 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<table id="tbControl" runat="server"><tr><td></td></tr></table>
-<table><tr><td id="tdClaimCode" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlClaimCode_OnSelectedIndexChanged" AutoPostBack="true" />
-<table><tr><td id="tdEmp" runat="server"></td></tr></table>
-<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+<table id="tbControl" runat="server"><tr><td id="tdClaimCode" runat="server">Claim Code <asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlClaimCode_OnSelectedIndexChanged" AutoPostBack="true" /></td>
+<td id="tdEmp" runat="server">Employee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" />
 <table id="tbSub" runat="server"><tr><td></td></tr></table>
 <asp:GridView ID="gvSubEntitlement" runat="server" OnRowDataBound="gvSubEntitlement_RowDataBound" />
