@@ -61,14 +61,25 @@ function FancyBox() {
 function ShowFancyBox(transNo) {
     var href = FancyBox()[0] || document.getElementById('hidFancyBoxUrl').value;
     if (transNo != null) href += encodeURIComponent(transNo);
+    OpenFancyBox(href);
+}
+
+function OpenFancyBox(href) {
     if (!$.fancybox) {
         var folder = $('script[src$="jsclaim.js"]').attr('src').replace('jsclaim.js', '../../js/fancybox/');
         $('<link rel="stylesheet" type="text/css" />').attr('href', folder + 'jquery.fancybox.css').appendTo('head');
-        $.getScript(folder + 'jquery.fancybox.js', function () { ShowFancyBox(transNo); });
+        $.getScript(folder + 'jquery.fancybox.js', function () { OpenFancyBox(href); });
         return;
     }
     $.fancybox.open({ href: href, type: 'iframe' });
 }
+
+// Travel Calendar: each trip's "Click Here To View Detail" link (006 TravelCalendarManager, class aclass) names its
+// detail page (TravelCalendarDetail.aspx) in rel, which opens in the pop-up box.
+$(document).on('click', 'a.aclass', function () {
+    OpenFancyBox($(this).attr('rel'));
+    return false;
+});
 
 function setValue(value) {
     document.getElementById('hidValue').value = value;

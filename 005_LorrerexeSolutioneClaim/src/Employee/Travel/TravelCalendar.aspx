@@ -9,8 +9,8 @@
 <div id="secForm" runat="server"></div>
 <asp:Button ID="btnPrevMonth" runat="server" Text="Previous Month" OnClick="btnPrevMonth_OnClick" />
 <asp:Button ID="btnNextMonth" runat="server" Text="Next Month" OnClick="btnNextMonth_OnClick" />
-<asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" />
-<asp:CheckBox ID="chkCurrentWeek" runat="server" AutoPostBack="true" />
+Week <asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" />
+<asp:CheckBox ID="chkCurrentWeek" runat="server" Text="Current Week" AutoPostBack="true" />
 <asp:UpdatePanel ID="updatepanelDiv" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <lx:DataCalendar ID="dcEntry" runat="server" FirstDayOfWeek="Sunday" DayField="EventDay" OnPreRender="dcEntry_PreRender" OnItemDataBound="dcEntry_ItemDataBound"><ItemTemplate>
 <asp:GridView ID="gvTravelCal" runat="server" OnRowDataBound="gvTravelCal_RowDataBound" AutoGenerateColumns="false" ShowHeader="false"><Columns><asp:TemplateField><ItemTemplate>
