@@ -5,13 +5,13 @@
 <body>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblQuery" runat="server" />
-<asp:DropDownList ID="ddlQuery" runat="server" />
+<asp:Label ID="lblQuery" runat="server" Text="Query" />
+<asp:DropDownList ID="ddlQuery" runat="server"><asp:ListItem>Cut Off Day</asp:ListItem></asp:DropDownList>
 <table><tr id="trCutOffDay" runat="server"><td></td></tr></table>
-<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="New Query Name" />
 <asp:TextBox ID="txtDesc" runat="server" />
 <asp:Button ID="btnCutOffAdd" runat="server" Text="Cut Off Add" OnClick="btnCutOffAdd_Click" />
-<asp:Label ID="Label2" runat="server" />
+<asp:Label ID="Label2" runat="server" Text="Query Name" />
 <asp:DropDownList ID="ddlCutOff" runat="server" OnSelectedIndexChanged="ddlCutOff_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnCutOffDel" runat="server" Text="Cut Off Del" OnClick="btnCutOffDel_Click" />
 <asp:GridView ID="clGridView" runat="server" AutoGenerateColumns="false" OnRowDataBound="clGridView_RowDataBound" OnRowDeleting="clGridView_RowDeleting"><Columns>

@@ -5,17 +5,17 @@
 <body>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:LinkButton ID="lbProfileSetup" runat="server" Text="lb Profile Setup" OnClick="lbProfileSetup_Click" />
-<asp:LinkButton ID="lbAdministration" runat="server" Text="lb Administration" OnClick="lbAdministration_Click" />
-<asp:LinkButton ID="lbAllocation" runat="server" Text="lb Allocation" OnClick="lbAllocation_Click" />
+<asp:LinkButton ID="lbProfileSetup" runat="server" Text="Profile Setup" OnClick="lbProfileSetup_Click" />
+<asp:LinkButton ID="lbAdministration" runat="server" Text="Administration" OnClick="lbAdministration_Click" />
+<asp:LinkButton ID="lbAllocation" runat="server" Text="Allocation" OnClick="lbAllocation_Click" />
 <table id="tbl1" runat="server"></table>
 <table id="Table2" runat="server"></table>
-<asp:Label ID="lblCompany" runat="server" />
+<asp:Label ID="lblCompany" runat="server" Text="Company" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblLvSchm1" runat="server" />
+<asp:Label ID="lblLvSchm1" runat="server" Text="Leave Scheme" />
 <asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvCode" runat="server" />
+<asp:Label ID="lblLvCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
 <table><tr id="trProfileSetup" runat="server"><td></td></tr></table>
@@ -78,43 +78,43 @@
 <asp:TemplateColumn HeaderText="Leave Method" Visible="false"><ItemTemplate><asp:TextBox ID="txtLvMethod" runat="server" Text='<%# Eval("VAR_BUDGET") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="CC Employee 2"><ItemTemplate><asp:TextBox ID="txtCcEmp2" runat="server" Text='<%# Eval("CCEMP2") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
-<asp:Button ID="btnSave1" runat="server" Text="Save1" OnClick="btnSave1_Click" />
+<asp:Button ID="btnSave1" runat="server" Text="Save" OnClick="btnSave1_Click" />
 <table><tr id="trCopyRemove" runat="server"><td></td></tr></table>
 <asp:Literal ID="litCopyRemove" runat="server" />
-<asp:Label ID="lblSettingsTxt" runat="server" />
-<asp:RadioButton ID="selection1" runat="server" />
-<asp:RadioButton ID="selection2" runat="server" />
+<asp:Label ID="lblSettingsTxt" runat="server" Text="Copy / remove the selected leave codes for:" />
+<asp:RadioButton ID="selection1" runat="server" Text="All companies and schemes" />
+<asp:RadioButton ID="selection2" runat="server" Text="All schemes of company" />
 <asp:DropDownList ID="ddlCompany1" runat="server" />
-<asp:RadioButton ID="selection3" runat="server" />
+<asp:RadioButton ID="selection3" runat="server" Text="Scheme in all companies" />
 <asp:DropDownList ID="ddlScheme1" runat="server" />
-<asp:RadioButton ID="selection4" runat="server" />
+<asp:RadioButton ID="selection4" runat="server" Text="Company and scheme" />
 <asp:DropDownList ID="ddlCompany2" runat="server" />
 <asp:DropDownList ID="ddlScheme2" runat="server" />
-<asp:CheckBox ID="chkSelection" runat="server" />
-<asp:Button ID="btnCopy1" runat="server" Text="Copy1" OnClick="btnCopy1_Click" />
-<asp:Button ID="btnDel1" runat="server" Text="Del1" OnClick="btnDel1_Click" />
+<asp:CheckBox ID="chkSelection" runat="server" Text="Copy all settings" />
+<asp:Button ID="btnCopy1" runat="server" Text="Copy" OnClick="btnCopy1_Click" />
+<asp:Button ID="btnDel1" runat="server" Text="Remove" OnClick="btnDel1_Click" />
 <table><tr id="trAddDelete" runat="server"><td></td></tr></table>
 <asp:Literal ID="litAddDelete" runat="server" />
-<asp:Label ID="lblHeader" runat="server" />
-<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:Label ID="lblHeader" runat="server" Text="Add Leave Code" />
+<asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:TextBox ID="txtLeaveCode" runat="server" />
-<asp:Label ID="lblPublishAll" runat="server" />
+<asp:Label ID="lblPublishAll" runat="server" Text="Publish to All" />
 <asp:CheckBox ID="chkPublish" runat="server" />
-<asp:Button ID="btnSaveLvCode" runat="server" Text="Save Lv Code" OnClick="btnSaveLvCode_Click" />
+<asp:Button ID="btnSaveLvCode" runat="server" Text="Save" OnClick="btnSaveLvCode_Click" />
 <asp:Table ID="tblDelLvCode" runat="server" />
-<asp:Label ID="lblHeader2" runat="server" />
-<asp:Label ID="lblLeaveCode2" runat="server" />
+<asp:Label ID="lblHeader2" runat="server" Text="Delete Leave Code" />
+<asp:Label ID="lblLeaveCode2" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="cboLeaveCode" runat="server" />
-<asp:Label ID="lblDelAll" runat="server" />
+<asp:Label ID="lblDelAll" runat="server" Text="Remove from All" />
 <asp:CheckBox ID="chkRemove" runat="server" />
-<asp:Button ID="btnDelLvCode" runat="server" Text="Del Lv Code" />
+<asp:Button ID="btnDelLvCode" runat="server" Text="Delete" />
 <table><tr id="trAdministration" runat="server"><td></td></tr></table>
 <table id="tableAdministration" runat="server"></table>
-<asp:Label ID="lblPeriod" runat="server" />
+<asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <asp:HiddenField ID="hidDate1" runat="server" />
-<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="to" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <asp:HiddenField ID="hidDate2" runat="server" />
 <asp:Label ID="lblTab1" runat="server" />
@@ -153,9 +153,9 @@
 <asp:TemplateColumn HeaderText="Current Year C/F"><ItemTemplate><asp:TextBox ID="txtCurrCF" runat="server" Text='<%# Eval("CURYR_BF") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="Max B/F"><ItemTemplate><asp:TextBox ID="txtMaxBF2" runat="server" Text='<%# Eval("BF") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
-<asp:Button ID="btnSave2" runat="server" Text="Save2" OnClick="btnSave2_Click" />
-<asp:Button ID="btnAdd2" runat="server" Text="Add2" OnClick="btnAdd2_Click" />
-<asp:Button ID="btnDel2" runat="server" Text="Del2" OnClick="btnDel2_Click" />
+<asp:Button ID="btnSave2" runat="server" Text="Save" OnClick="btnSave2_Click" />
+<asp:Button ID="btnAdd2" runat="server" Text="Add" OnClick="btnAdd2_Click" />
+<asp:Button ID="btnDel2" runat="server" Text="Delete" OnClick="btnDel2_Click" />
 <asp:Label ID="lblScheme" runat="server" />
 </form>
 </body>
