@@ -1,7 +1,6 @@
 <%@ Control Language="C#" Inherits="Lorrerex.eSolution.Controls.MultiSelectListBox" %>
 <table id="tblMultiSelectListControl" runat="server"></table>
-<table><tr id="trFilter" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlCodeList" runat="server" OnSelectedIndexChanged="ddlCodeList_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trFilter" runat="server"><td><asp:DropDownList ID="ddlCodeList" runat="server" Visible="false" OnSelectedIndexChanged="ddlCodeList_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <table id="tblSelected" runat="server"></table>
 <asp:Label ID="lblSelectedListTitle" runat="server" />
 <asp:ListBox ID="ListSelected" runat="server" />

@@ -8,17 +8,15 @@
 <uc:EmployeeList ID="EmployeeList1" runat="server" />
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
-<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblComp" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblScheme" runat="server" />
-<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblEmp" runat="server" />
+<table><tr id="trEntpSetup" runat="server"><td><asp:Label ID="lblComp" runat="server" Text="Company" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEntpSetup2" runat="server"><td><asp:Label ID="lblScheme" runat="server" Text="Leave Scheme" />
+<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<asp:Label ID="lblEmp" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmp" runat="server" OnSelectedIndexChanged="ddlEmp_SelectedIndexChanged" AutoPostBack="true" />
 <asp:ImageButton ID="ibtnEmpSearch" runat="server" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
-<asp:Label ID="lblCode" runat="server" />
+<asp:Label ID="lblCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlCode" runat="server" OnSelectedIndexChanged="ddlCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="clGridView" runat="server" OnRowCancelingEdit="clGridView_RowCancelingEdit" OnRowCommand="clGridView_RowCommand" OnRowDataBound="clGridView_RowDataBound" OnRowDeleting="clGridView_RowDeleting" OnRowEditing="clGridView_RowEditing" OnRowUpdating="clGridView_RowUpdating" AutoGenerateColumns="false"><Columns>
 <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />

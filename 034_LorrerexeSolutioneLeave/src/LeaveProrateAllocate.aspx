@@ -5,15 +5,13 @@
 <body>
 <form id="Form2" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="Year" />
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCompany" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvSchm1" runat="server" />
-<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="Label2" runat="server" />
+<table><tr id="trEntpSetup" runat="server"><td><asp:Label ID="lblCompany" runat="server" Text="Company" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEntpSetup2" runat="server"><td><asp:Label ID="lblLvSchm1" runat="server" Text="Leave Scheme" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<asp:Label ID="Label2" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="clGridView" runat="server" OnRowDeleting="clGridView_RowDeleting" OnRowDataBound="clGridView_RowDataBound" AutoGenerateColumns="false"><Columns>
 <asp:TemplateField HeaderText=""><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /><asp:Label ID="lblID" runat="server" Visible="false" Text='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
@@ -30,7 +28,7 @@
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
-<asp:DropDownList ID="ddlNat" runat="server" />
+<asp:DropDownList ID="ddlNat" runat="server" Style="display:none" />
 </form>
 </body>
 </html>
