@@ -5,11 +5,11 @@
 <body>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblDept" runat="server" />
+<asp:Label ID="lblDept" runat="server" Text="Department" />
 <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblMethod" runat="server" />
-<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>year_end</asp:ListItem><asp:ListItem>year_mid</asp:ListItem><asp:ListItem>year_mid_ent</asp:ListItem></asp:DropDownList>
-<asp:Label ID="lblPeriod" runat="server" />
+<asp:Label ID="lblMethod" runat="server" Text="Method" />
+<asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="year_end" Text="Year End" /><asp:ListItem Value="year_mid" Text="Year Mid" /><asp:ListItem Value="year_mid_ent" Text="Year Mid with Entitlement" /></asp:DropDownList>
+<asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
 <asp:DataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.employee %>' AutoGenerateColumns="false"><Columns>
@@ -24,7 +24,7 @@
 <asp:TemplateColumn HeaderText="E-mail"><ItemTemplate><asp:Label ID="lblEMail" runat="server" /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="E-mail Body"><ItemTemplate><asp:Label ID="lblEMailBody" runat="server" /></ItemTemplate></asp:TemplateColumn>
 </Columns></asp:DataGrid>
-<asp:Label ID="lblCC" runat="server" />
+<asp:Label ID="lblCC" runat="server" Text="CC" />
 <asp:TextBox ID="txtCC" runat="server" />
 <asp:Button ID="btnSendMail" runat="server" Text="Send Mail" OnClick="btnSendMail_Click" />
 <asp:Label ID="lblAction" runat="server" />

@@ -7,14 +7,14 @@
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Panel ID="pnlBlockUI" runat="server" />
 <asp:Label ID="Label2" runat="server" />
-<table><tr id="trEmployee" runat="server" visible="false"><td><asp:Label ID="lblEmployee" runat="server" />
+<table><tr id="trEmployee" runat="server" visible="false"><td><asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
-<table><tr id="trCompany" runat="server" visible="false"><td><asp:Label ID="lblDatabase" runat="server" />
+<table><tr id="trCompany" runat="server" visible="false"><td><asp:Label ID="lblDatabase" runat="server" Text="Company" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
-<asp:Label ID="lblCC" runat="server" />
+<asp:Label ID="lblCC" runat="server" Text="CC" />
 <asp:DropDownList ID="ddlCC" runat="server" />
 <asp:TextBox ID="txtCC" runat="server" />
-<table><tr id="trLeaveCode" runat="server" visible="false"><td><asp:Label ID="lblLeaveCode" runat="server" />
+<table><tr id="trLeaveCode" runat="server" visible="false"><td><asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" /></td></tr></table>
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Label ID="lblEmpInfo" runat="server" />
@@ -27,9 +27,8 @@
 <asp:TemplateField HeaderText="Approve"><ItemTemplate><asp:CheckBox ID="chkApprove" runat="server" /><asp:HiddenField ID="hidApprove" runat="server" Value='<%# Eval("APPROVE") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Termination Date"><ItemTemplate><asp:Label ID="lblTerminationDate" runat="server" Text='<%# Eval("TERMINATION_DATE") %>' /></ItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<div id="divShowResignStaff" runat="server"></div>
-<asp:Label ID="lblShowResignStaff" runat="server" />
-<asp:RadioButtonList ID="rblShowResign" runat="server" OnSelectedIndexChanged="rblShowResign_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Y</asp:ListItem><asp:ListItem Selected="True">N</asp:ListItem></asp:RadioButtonList>
+<div id="divShowResignStaff" runat="server"><asp:Label ID="lblShowResignStaff" runat="server" Text="Show Resigned Staff" />
+<asp:RadioButtonList ID="rblShowResign" runat="server" OnSelectedIndexChanged="rblShowResign_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="Y" Text="Yes" /><asp:ListItem Value="N" Text="No" Selected="True" /></asp:RadioButtonList></div>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnPreview" runat="server" Text="Preview" Visible="false" OnClick="btnPreview_Click" />
 <asp:DataGrid ID="grdCcSetup" runat="server" />

@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblStateCode" runat="server" />
+<asp:Label ID="lblStateCode" runat="server" Text="State" />
 <asp:DropDownList ID="ddlStateCode" runat="server" OnSelectedIndexChanged="ddlStateCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="clGridView" runat="server" OnRowCancelingEdit="clGridView_RowCancelingEdit" OnRowCommand="clGridView_RowCommand" OnRowDataBound="clGridView_RowDataBound" OnRowDeleting="clGridView_RowDeleting" OnRowEditing="clGridView_RowEditing" OnRowUpdating="clGridView_RowUpdating" />
 <asp:Label ID="lblErrorMsg" runat="server" />
