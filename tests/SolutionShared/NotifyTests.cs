@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Lorrerex.Solution.Shared.Entities;
+using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Notify;
 using Lorrerex.Solution.Shared.Tokens;
@@ -44,6 +46,19 @@ namespace Lorrerex.Tests.SolutionShared
                 Assert.Equal("|e001@example.com,e002@example.com", preview.Run());
             }
             finally { AppDomain.Unload(domain); }
+        }
+
+        [Fact]
+        public void TheMailLogTakesASentMailWithItsKeys()
+        {
+            // The row 043's MailManager writes for each mail (KEY1-3: a notification's company, module and mail value).
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                var credential = new CredentialToken { Company = SolutionSharedDb.Company, Module = "TimeSheet", EmpNo = "ADMIN", LoginId = "ADMIN" };
+                var log = new MailLogEntity { Status = "Success", To = "e001@example.com", Subject = "Reminder", Body = "<p>Dear</p>", Key1 = "DEMO", Key2 = "TimeSheet", Key3 = "Reminder" };
+                Assert.Equal(1, new MailLogHandler(credential).Insert(log));
+                Assert.Equal("Reminder", db.Scalar("SELECT KEY3 FROM LOG_MAIL WHERE [TO] = 'e001@example.com'"));
+            }
         }
     }
 }
