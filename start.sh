@@ -26,7 +26,7 @@ app() {
     [ -f "$ROOT/$part/$part.csproj" ] || continue
     (cd "$ROOT/$part/src" && find . -type f \( -name '*.aspx' -o -name '*.ascx' -o -iname '*.master' -o -name '*.asax' \
         -o -name '*.asmx' -o -name '*.ashx' -o -name '*.svc' -o -name '*.config' -o -name '*.css' -o -name '*.js' \
-        -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -iname '*.xml' -o -name '*.xls' -o -name '*.xlsx' \) -print0 |
+        -o -name '*.html' -o -name '*.gif' -o -name '*.png' -o -name '*.jpg' -o -iname '*.xml' -o -name '*.xls' -o -name '*.xlsx' \) -print0 |
       while IFS= read -r -d '' f; do mkdir -p "$dir/$sub/$(dirname "$f")"; cp "$f" "$dir/$sub/$f"; done)
   done
   # the assemblies of the net48 parts only (a .NET 10 part's would break the page compiler's references)
