@@ -24,7 +24,7 @@
         <asp:Label ID="lblSortBy" runat="server" Text="Sort by" /> <asp:DropDownList ID="ddlSortBy" runat="server"><asp:ListItem Value="EmpName" Text="Name" /><asp:ListItem Value="EmpNo" Text="Emp No" /></asp:DropDownList>
         <asp:Label ID="lblEmp" runat="server" Text="Employee" /> <asp:TextBox ID="txtEmp" runat="server" />
         <asp:Label ID="lblSup" runat="server" Text="Supervisor" /> <asp:TextBox ID="txtSup" runat="server" />
-        <asp:ImageButton ID="ibtnEmpSearch" runat="server" AlternateText="Search employee" />
+        <asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/Images/magnify.gif" AlternateText="Search employee" />
         <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
         <asp:Button ID="btnCopyFlow" runat="server" Text="Copy Flow" /> <asp:Button ID="btnChangeFlow" runat="server" Text="Change Flow" />
         <asp:Button ID="btnUploadFlow" runat="server" Text="Upload Flow" /> <asp:Button ID="btnExport" runat="server" Text="Export" OnClick="btnExport_Click" />

@@ -17,6 +17,7 @@
     function SetMailList(gvId, controlid) { if (window.parent && window.parent.SetMailList && window.parent != window) window.parent.SetMailList(mails().join(';'), controlid); return false; }
 </script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <uc:DataFilter ID="dfMapping" runat="server" />
