@@ -416,3 +416,7 @@ INSERT INTO MEDENT (EMP_NO, CLAIM_CODE, SUBCLAIM, [YEAR], BF, [CURRENT], BALANCE
  ('E002', 'TRQ', '', '2026', 0, 5000, 5000, 0, 0), ('E001', 'TRX', '', '2026', 0, 5000, 5000, 0, 0), ('E002', 'TRX', '', '2026', 0, 5000, 5000, 0, 0);
 -- The cost centre of a travel request's expense line (as MEDICAL's), which the travel request report reads from CLM_TRAVEL_REQ_DETAIL.
 ALTER TABLE CLM_TRAVEL_REQ_DETAIL ADD COLUMN COST_CENTRE CHAR(50);
+-- The audit trail (030 Audit.cs): one AUDITDET row per audited save (its TRNNO the new row's number) and one AUDITDTL
+-- row per changed field; System's Audit Trail (AuditLog.aspx) lists AUDITDET by module, operation, date and user.
+CREATE TABLE AUDITDET (TRNNO INTEGER PRIMARY KEY, USERID CHAR(50), [DATE] DATE, [TIME] CHAR(10), EMPCODE CHAR(50), OPERATION CHAR(100), [PERIOD] CHAR(6), CYCLE CHAR(5), [CATEGORY] CHAR(50), KEYID INTEGER, MODULE CHAR(100), TABLENAME CHAR(100));
+CREATE TABLE AUDITDTL (ID INTEGER PRIMARY KEY, TRNNO INTEGER, OLD_VALUE MEMO, NEW_VALUE MEMO, FIELD CHAR(100));
