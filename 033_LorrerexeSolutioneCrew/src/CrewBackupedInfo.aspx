@@ -16,7 +16,7 @@
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <asp:Label ID="lblEmployee" runat="server" />
 <ec:CrewList ID="elCrew" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" AlternateText="ibtnEmpSearch" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 <table id="tblGridView" runat="server"><tr><td></td></tr></table>

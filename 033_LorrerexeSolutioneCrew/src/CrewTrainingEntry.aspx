@@ -20,7 +20,7 @@
 <lx:WebDateChooser ID="wdcFilterEndDate" runat="server" />
 <asp:Label ID="lblEmpFilter" runat="server" />
 <ec:CrewList ID="elCrewFilter" runat="server" />
-<asp:ImageButton ID="ibtnCrewFilterSearch" runat="server" AlternateText="ibtnCrewFilterSearch" />
+<asp:ImageButton ID="ibtnCrewFilterSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 <table id="tblEmpTraining" runat="server"><tr><td></td></tr></table>
@@ -46,7 +46,7 @@
 <asp:Label ID="lblEmpName" runat="server" />
 <asp:Label ID="lblEmpNameMandatory" runat="server" />
 <ec:CrewList ID="elCrew" runat="server" />
-<asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
+<asp:ImageButton ID="ibtnCrewSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="lblCourseTitle" runat="server" />
 <asp:Label ID="lblCourseTitleMandatory" runat="server" />
 <asp:DropDownList ID="ddlCourseTitle" runat="server" />

@@ -14,7 +14,7 @@
 <iframe id="ifrmCrewSearch" runat="server" src="Tool/CrewSearch.aspx?mode=all&amp;call_control_name=elCrew"></iframe></asp:Panel>
 <asp:Label ID="lblEmpNo" runat="server" />
 <ec:CrewList ID="elCrew" runat="server" />
-<asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
+<asp:ImageButton ID="ibtnCrewSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" />
 <asp:Label ID="lblDateFromTo" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />

@@ -34,7 +34,7 @@ function SetFilterUI() {
 <asp:Label ID="lblViewCldBy" runat="server" />
 <asp:DropDownList ID="rbtlCldView" runat="server"><asp:ListItem Value="PLAN_STATUS" Text="Plan Status" /><asp:ListItem Value="ACTUAL_STATUS" Text="Actual Status" /><asp:ListItem Value="DETAILS_STATUS" Text="Details Status" /></asp:DropDownList>
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-<asp:Button ID="btnExportXls" runat="server" Text="ExportXls" OnClick="btnExportXls_Click" />
+<asp:Button ID="btnExportXls" runat="server" Text="Export Excel" OnClick="btnExportXls_Click" />
 <fieldset id="fsMultiFilter" runat="server"></fieldset>
 <asp:RadioButton ID="rbtnMultiFilter" runat="server" GroupName="filter" Checked="true" />
 <asp:Label ID="lblRig" runat="server" />
@@ -50,7 +50,7 @@ function SetFilterUI() {
 <asp:RadioButton ID="rbtnEmpFilter" runat="server" GroupName="filter" />
 <asp:Label ID="lblEmpNo" runat="server" />
 <ec:CrewList ID="elCrew" runat="server" />
-<asp:ImageButton ID="ibtnCrewSearch" runat="server" AlternateText="ibtnCrewSearch" />
+<asp:ImageButton ID="ibtnCrewSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:Label ID="lblEmpCld" runat="server" />
 <lx:UltraWebGrid ID="ugCalendar" runat="server" OnInitializeLayout="ugCalendar_InitializeLayout" OnDblClick="ugCalendar_DblClick" />

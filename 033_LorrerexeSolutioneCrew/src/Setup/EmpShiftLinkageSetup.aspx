@@ -30,17 +30,17 @@
 <uc:MultiSelectDropDownList ID="mddlCrewGroup" runat="server" />
 <asp:Label ID="lblCrewNo" runat="server" />
 <uc:EmployeeList ID="elEmpFilter" runat="server" />
-<asp:ImageButton ID="ibtnEmpFilterSearch" runat="server" AlternateText="ibtnEmpFilterSearch" />
-<asp:ImageButton ID="ibtnClearEmpFilter" runat="server" AlternateText="ibtnClearEmpFilter" />
+<asp:ImageButton ID="ibtnEmpFilterSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
+<asp:ImageButton ID="ibtnClearEmpFilter" runat="server" ImageUrl="~/img/clear.gif" AlternateText="Clear" ToolTip="Clear" />
 <asp:HiddenField ID="hidEmpNoCtrl" runat="server" />
 <asp:HiddenField ID="hidEmpNameCtrl" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:HiddenField ID="hidStartDate" runat="server" />
 <asp:HiddenField ID="hidEndDate" runat="server" />
 <eo:ProgressBar ID="prgbarMain" runat="server" StartTaskButton="btnPopulate" OnRunTask="prgbarMain_RunTask" />
-<asp:ImageButton ID="imgbtnEdit" runat="server" AlternateText="imgbtnEdit" />
-<asp:ImageButton ID="imgbtnSave" runat="server" AlternateText="imgbtnSave" />
-<asp:ImageButton ID="imgbtnCancel" runat="server" AlternateText="imgbtnCancel" />
+<asp:ImageButton ID="imgbtnEdit" runat="server" ImageUrl="~/img/edit.gif" AlternateText="Edit" ToolTip="Edit" Style="display:none" />
+<asp:ImageButton ID="imgbtnSave" runat="server" ImageUrl="~/img/save.gif" AlternateText="Save" ToolTip="Save" Style="display:none" />
+<asp:ImageButton ID="imgbtnCancel" runat="server" ImageUrl="~/img/cancel.gif" AlternateText="Cancel" ToolTip="Cancel" Style="display:none" />
 <asp:DropDownList ID="ddlOccupations" runat="server" />
 <asp:DropDownList ID="ddlCrews" runat="server" />
 <asp:DropDownList ID="ddlShifts" runat="server" />
@@ -55,8 +55,8 @@
 <div id="divStatus" runat="server"></div>
 <asp:GridView ID="gvShiftLinkage" runat="server" AutoGenerateColumns="false" OnRowEditing="gvShiftLinkage_RowEditing" OnRowCancelingEdit="gvShiftLinkage_RowCancelingEdit" OnRowCommand="gvShiftLinkage_RowCommand">
 <Columns>
-<asp:ButtonField ButtonType="Image" CommandName="Edit" Text="Edit" />
-<asp:ButtonField ButtonType="Image" CommandName="Cancel" Text="Cancel" />
+<asp:ButtonField ButtonType="Image" CommandName="Edit" Text="Edit" ImageUrl="~/img/edit.gif" />
+<asp:ButtonField ButtonType="Image" CommandName="Cancel" Text="Cancel" ImageUrl="~/img/cancel.gif" />
 <asp:TemplateField HeaderText="ChkCol"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /><asp:HiddenField ID="hidID" runat="server" Value='<%# Eval("SHF_LINKAGE_ID") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="IsGenerateTimeSheetCol"><ItemTemplate><asp:Label ID="lblTotalDays" runat="server" /><asp:Label ID="lblTotalGeneratedDays" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="PrgBarCol"><ItemTemplate><eo:ProgressBar ID="pgbar" runat="server" /></ItemTemplate></asp:TemplateField>
@@ -66,17 +66,17 @@
 <asp:TemplateField HeaderText="RigCol"><HeaderTemplate>RigCol<asp:TextBox ID="txtMainRigDesc" runat="server" /><asp:HiddenField ID="hidMainRigCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblRigDesc" runat="server" Text='<%# Eval("RIG_DESC") %>' /><asp:TextBox ID="txtRigDesc" runat="server" onchange="document.getElementById(this.id.replace('txtRigDesc', 'hidRigCode')).value = this.value;" /><asp:HiddenField ID="hidOriRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /><asp:HiddenField ID="hidRigCode" runat="server" Value='<%# Eval("RIG_CODE") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="ShfCodeCol"><HeaderTemplate>ShfCodeCol<asp:TextBox ID="txtMainShiftDesc" runat="server" /><asp:HiddenField ID="hidMainShiftCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblShiftDesc" runat="server" Text='<%# Eval("SHIFT_DESC") %>' /><asp:TextBox ID="txtShiftDesc" runat="server" onchange="document.getElementById(this.id.replace('txtShiftDesc', 'hidShiftCode')).value = this.value;" /><asp:HiddenField ID="hidOriShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /><asp:HiddenField ID="hidShiftCode" runat="server" Value='<%# Eval("SHIFT_CODE") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="CrewCol"><HeaderTemplate>CrewCol<asp:TextBox ID="txtMainCrewGroupDesc" runat="server" /><asp:HiddenField ID="hidMainCrewGroupCode" runat="server" /></HeaderTemplate><ItemTemplate><asp:Label ID="lblCrewGroupDesc" runat="server" Text='<%# Eval("CREW_GROUP_DESC") %>' /><asp:TextBox ID="txtCrewGroupDesc" runat="server" onchange="document.getElementById(this.id.replace('txtCrewGroupDesc', 'hidCrewGroupCode')).value = this.value;" /><asp:HiddenField ID="hidOriCrewGroup" runat="server" Value='<%# Eval("CREW_GROUP") %>' /><asp:HiddenField ID="hidCrewGroupCode" runat="server" Value='<%# Eval("CREW_GROUP") %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="FromDate"><HeaderTemplate>FromDate<asp:Button ID="btnFromDateCopy" runat="server" Text="FromDateCopy" /><lx:WebDateChooser ID="wdcMainFromDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /><asp:HiddenField ID="hidFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /></ItemTemplate></asp:TemplateField>
-<asp:TemplateField HeaderText="ToDate"><HeaderTemplate>ToDate<asp:Button ID="btnToDateCopy" runat="server" Text="ToDateCopy" /><lx:WebDateChooser ID="wdcMainToDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcToDate" runat="server" Value='<%# Eval("END_DATE") %>' /><asp:HiddenField ID="hidToDate" runat="server" Value='<%# Eval("END_DATE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="FromDate"><HeaderTemplate>FromDate<asp:Button ID="btnFromDateCopy" runat="server" Text="Copy All" /><lx:WebDateChooser ID="wdcMainFromDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /><asp:HiddenField ID="hidFromDate" runat="server" Value='<%# Eval("START_DATE") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="ToDate"><HeaderTemplate>ToDate<asp:Button ID="btnToDateCopy" runat="server" Text="Copy All" /><lx:WebDateChooser ID="wdcMainToDate" runat="server" /></HeaderTemplate><ItemTemplate><lx:WebDateChooser ID="wdcToDate" runat="server" Value='<%# Eval("END_DATE") %>' /><asp:HiddenField ID="hidToDate" runat="server" Value='<%# Eval("END_DATE") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="WrkPatternCol"><ItemTemplate><asp:LinkButton ID="lbtnDetailInfo" runat="server" Text="Details" CommandName="WorkPattern" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Backup"><ItemTemplate><asp:LinkButton ID="lbtnBackupInfo" runat="server" Text="Backup" CommandName="BackupInfo" CommandArgument='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>
 </Columns>
 </asp:GridView>
 <asp:CheckBox ID="chkReplaceOldRecords" runat="server" />
 <asp:Button ID="btnPopulate" runat="server" Text="Populate" />
-<asp:Button ID="btnClearEntries" runat="server" Text="ClearEntries" OnClick="btnClearEntries_Click" />
-<asp:Button ID="btnStopPopulate" runat="server" Text="StopPopulate" />
-<asp:Button ID="btnSaveAll" runat="server" Text="SaveAll" OnClick="btnSaveAll_Click" />
+<asp:Button ID="btnClearEntries" runat="server" Text="Clear Entries" OnClick="btnClearEntries_Click" />
+<asp:Button ID="btnStopPopulate" runat="server" Text="Stop" />
+<asp:Button ID="btnSaveAll" runat="server" Text="Save All" OnClick="btnSaveAll_Click" />
 </form>
 </body>
 </html>

@@ -21,23 +21,23 @@
 <asp:DropDownList ID="ddlShiftEditView" runat="server" />
 </asp:View>
 </asp:MultiView>
-<asp:Button ID="btnNewSetup" runat="server" Text="NewSetup" OnClick="btnNewSetup_Click" />
-<asp:Button ID="btnEditSetup" runat="server" Text="EditSetup" OnClick="btnEditSetup_Click" />
-<asp:Button ID="btnDeleteSetup" runat="server" Text="DeleteSetup" OnClick="btnDeleteSetup_Click" />
+<asp:Button ID="btnNewSetup" runat="server" Text="New Setup" OnClick="btnNewSetup_Click" />
+<asp:Button ID="btnEditSetup" runat="server" Text="Edit Setup" OnClick="btnEditSetup_Click" />
+<asp:Button ID="btnDeleteSetup" runat="server" Text="Delete Setup" OnClick="btnDeleteSetup_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:Label ID="lblDayOfWeek" runat="server" />
 <asp:DropDownList ID="ddlDayOfWeek" runat="server" OnSelectedIndexChanged="ddlDayOfWeek_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Monday</asp:ListItem><asp:ListItem>Tuesday</asp:ListItem><asp:ListItem>Wednesday</asp:ListItem><asp:ListItem>Thursday</asp:ListItem><asp:ListItem>Friday</asp:ListItem><asp:ListItem>Saturday</asp:ListItem><asp:ListItem>Sunday</asp:ListItem></asp:DropDownList>
 <asp:Label ID="lblNoOfWeek" runat="server" />
 <asp:TextBox ID="txtNoOfWeek" runat="server" Text="1" />
-<asp:Button ID="btnGeneratePat" runat="server" Text="GeneratePat" OnClick="btnGeneratePat_Click" />
+<asp:Button ID="btnGeneratePat" runat="server" Text="Generate Pattern" OnClick="btnGeneratePat_Click" />
 <asp:Label ID="lblFromToDate" runat="server" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
-<asp:Button ID="btnGenerateCal" runat="server" Text="GenerateCal" OnClick="btnGenerateCal_Click" />
+<asp:Button ID="btnGenerateCal" runat="server" Text="Generate Calendar" OnClick="btnGenerateCal_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Label ID="lblTemplatePattern" runat="server" />
-<asp:LinkButton ID="lbtnCopyTemp" runat="server" Text="CopyTemp" />
-<asp:LinkButton ID="lbtnHideCopyTemp" runat="server" Text="HideCopyTemp" />
+<asp:LinkButton ID="lbtnCopyTemp" runat="server" Text="Copy Template" />
+<asp:LinkButton ID="lbtnHideCopyTemp" runat="server" Text="Hide Template" />
 <asp:DropDownList ID="ddlCopyShifTemp" runat="server" OnSelectedIndexChanged="ddlCopyShifTemp_SelectedIndexChanged" AutoPostBack="true" />
 <lx:UltraWebGrid ID="ugPattern" runat="server" OnInitializeLayout="ugPattern_InitializeLayout" />
 <asp:Label ID="lblWorkingPattern" runat="server" />
