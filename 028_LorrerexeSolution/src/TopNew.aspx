@@ -5,12 +5,13 @@
 <form id="form1" runat="server">
 <table><tr id="tdLoginInfo" runat="server"><td></td></tr></table>
 <table><tr><td id="tdHeader1" runat="server"></td></tr></table>
-<asp:Image ID="Image1" runat="server" />
-<div id="dvPageTheme" runat="server"></div>
-<input type="button" id="btnSwithSkin" runat="server" />
+<asp:Image ID="Image1" runat="server" ImageUrl="Image/logo.gif" AlternateText="Logo" />
+<div id="dvPageTheme" runat="server" style="display:none">
+<input type="button" id="btnSwithSkin" runat="server" value="Switch Skin" />
 <input type="button" id="Button1" runat="server" />
 <input type="button" id="Button2" runat="server" />
 <input type="button" id="Button3" runat="server" />
+</div>
 <table><tr><td id="tdHeader3" runat="server"></td></tr></table>
 <asp:Label ID="lblLoginUserInfo" runat="server" />
 <asp:Label ID="lblLoginUserInfoVal" runat="server" />
@@ -22,11 +23,9 @@
 <asp:Label ID="lblResolution" runat="server" Visible="false" />
 <asp:Label ID="lblLoginPeriod" runat="server" />
 <asp:Label ID="lblLoginPeriodVal" runat="server" />
-<table><tr><td id="tdHeader4" runat="server" visible="false"></td></tr></table>
-<asp:DropDownList ID="ddlLanguage" runat="server" />
-<table><tr><td id="tdHeader5" runat="server" visible="false"></td></tr></table>
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<span id="spanSwitch" runat="server"></span>
+<table><tr><td id="tdHeader4" runat="server" visible="false"><asp:DropDownList ID="ddlLanguage" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlbLanguage_SelectedIndexChanged" /></td></tr></table>
+<table><tr><td id="tdHeader5" runat="server" visible="false"><asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<span id="spanSwitch" runat="server"></span></td></tr></table>
 <table><tr><td id="tdArrowTop" runat="server"></td></tr></table>
 <a id="aLink" runat="server" visible="false">Link</a>
 <asp:ImageButton ID="imgLink" runat="server" Visible="false" OnClick="imgLink_Click" />
