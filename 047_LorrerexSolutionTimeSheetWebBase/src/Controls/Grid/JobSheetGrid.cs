@@ -326,11 +326,12 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                                                             edit: false,
                                                                             save: false,
                                                                             addParams : { 
-                                                                                            keys: true ,
                                                                                             recreateForm: true,
+                                                                                            addRowParams: { keys: true ,
                                                                                             extraparam: { LINK_ID: GetUrlQueryString()['id'] },
                                                                                             aftersavefunc:function(p,d){aftersaveHandler(p,d);},
                                                                                             url:'WebService/TimeSheetService.asmx/SaveJobSheet'               
+                                                                                            }
                                                                                         },
                                                                             editParams : {recreateForm: true, 
                                                                                             extraparam: { LINK_ID: GetUrlQueryString()['id'] },
