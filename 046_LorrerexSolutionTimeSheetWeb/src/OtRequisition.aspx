@@ -10,15 +10,15 @@
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
-<ts:DataFilter ID="ddlGrouping" runat="server" />
-<c0:BaseUiDatePicker ID="StartDate" runat="server" />
-<c0:BaseUiDatePicker ID="EndDate" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
+Date <c0:BaseUiDatePicker ID="StartDate" runat="server" />
+- <c0:BaseUiDatePicker ID="EndDate" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-<asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" OnClick="btnWithdraw_Click" />
-<asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
-<asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
-<asp:TextBox ID="txtReason" runat="server" />
+<asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" Visible="false" OnClick="btnWithdraw_Click" />
+<asp:Button ID="btnApprove" runat="server" Text="Approve" Visible="false" OnClick="btnApprove_Click" />
+<asp:Button ID="btnReject" runat="server" Text="Reject" Visible="false" OnClick="btnReject_Click" />
+Reason <asp:TextBox ID="txtReason" runat="server" />
 <asp:HiddenField ID="hidID" runat="server" />
 <c1:OtReqGrid ID="reqGrid" runat="server"><ClientEvents OnSelectRow="OtReqSelectRow" OnSelectAll="OtReqSelectRow" /></c1:OtReqGrid>
 <ts:CustomPager ID="pager" runat="server" />

@@ -4,12 +4,12 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
-<ts:DataFilter ID="ddlGrouping" runat="server" />
-<c0:BaseUiDatePicker ID="StartDate" runat="server" /> - <c0:BaseUiDatePicker ID="EndDate" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
+Date <c0:BaseUiDatePicker ID="StartDate" runat="server" /> - <c0:BaseUiDatePicker ID="EndDate" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-<div id="divWithdraw" runat="server"><asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" OnClick="btnWithdraw_Click" /></div>
-<div id="divApprove" runat="server"><asp:TextBox ID="txtReason" runat="server" />
+<div id="divWithdraw" runat="server" visible="false"><asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" OnClick="btnWithdraw_Click" /></div>
+<div id="divApprove" runat="server" visible="false">Reason <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" /></div>
 <asp:HiddenField ID="hidID" runat="server" />
