@@ -19,103 +19,123 @@ function PromptAddValue() {
 </script>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<table><tr id="trEmpInfo" runat="server"><td></td></tr></table>
-<asp:Panel ID="pnlEmpInfo" runat="server" />
-<asp:Label ID="lblEmployee" runat="server" />
+<table><tr id="trEmpInfo" runat="server"><td><asp:Panel ID="pnlEmpInfo" runat="server" />
+<asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlIndirect" runat="server" Visible="false" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblLeave" runat="server" />
+<asp:Label ID="lblLeave" runat="server" Text="Leave" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblStatus" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
-<asp:Panel ID="pnlLeaveInfo" runat="server" />
-<table><tr id="trMsg" runat="server" visible="false"><td></td></tr></table>
-<asp:Label ID="lblMsg" runat="server" />
-<table><tr id="trApproval" runat="server"><td></td></tr></table>
-<asp:Panel ID="pnlApproval" runat="server" />
-<asp:Label ID="lblStatusAppr" runat="server" />
+<asp:Label ID="lblStatus" runat="server" Text="Status" />
+<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trLeaveInfo" runat="server"><td><asp:Panel ID="pnlLeaveInfo" runat="server" /></td></tr></table>
+<table><tr id="trMsg" runat="server" visible="false"><td><asp:Label ID="lblMsg" runat="server" /></td></tr></table>
+<table><tr id="trApproval" runat="server" visible="false"><td><asp:Panel ID="pnlApproval" runat="server" />
+<asp:Label ID="lblStatusAppr" runat="server" Text="Status" />
 <asp:DropDownList ID="ddlStatusAppr" runat="server" OnSelectedIndexChanged="ddlStatusAppr_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblDept" runat="server" />
-<asp:DropDownList ID="ddlDept" runat="server" Visible="false" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlDept" runat="server" Visible="false" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
-<igtbl:UltraGridColumn Key="REFERENCE" />
-<igtbl:TemplatedColumn Key="CHECKLV2" Hidden="true"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
-<igtbl:UltraGridColumn Key="VIEWDET" />
-<igtbl:TemplatedColumn Key="colSelect"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
-<igtbl:UltraGridColumn Key="DEPARTMENT_CODE" />
-<igtbl:UltraGridColumn Key="EMPCODE" />
-<igtbl:UltraGridColumn Key="EMP_NAME" />
-<igtbl:UltraGridColumn Key="_APRROVED" />
-<igtbl:UltraGridColumn Key="LEAVE_CODE" />
-<igtbl:UltraGridColumn Key="AUTOINC" />
-<igtbl:UltraGridColumn Key="DATE" />
-<igtbl:UltraGridColumn Key="AM_PM" />
-<igtbl:UltraGridColumn Key="DAY" />
-<igtbl:UltraGridColumn Key="SUPERVISOR_CODE" />
-<igtbl:UltraGridColumn Key="SUPERVISOR_CODE2" />
-<igtbl:UltraGridColumn Key="SUPERVISOR_CODE3" />
-<igtbl:UltraGridColumn Key="SUPERVISOR_CODE4" />
-<igtbl:UltraGridColumn Key="SUPERVISOR_CODE5" />
-<igtbl:UltraGridColumn Key="STIN" />
-<igtbl:UltraGridColumn Key="STIN2" />
-<igtbl:UltraGridColumn Key="STIN3" />
-<igtbl:UltraGridColumn Key="STIN4" />
-<igtbl:UltraGridColumn Key="STIN5" />
-<igtbl:UltraGridColumn Key="STIN_2" />
-<igtbl:UltraGridColumn Key="STIN2_2" />
-<igtbl:UltraGridColumn Key="STIN3_2" />
-<igtbl:UltraGridColumn Key="STIN4_2" />
-<igtbl:UltraGridColumn Key="STIN5_2" />
-<igtbl:UltraGridColumn Key="STIN_3" />
-<igtbl:UltraGridColumn Key="STIN2_3" />
-<igtbl:UltraGridColumn Key="STIN3_3" />
-<igtbl:UltraGridColumn Key="STIN4_3" />
-<igtbl:UltraGridColumn Key="STIN5_3" />
-<igtbl:UltraGridColumn Key="CANNUID" />
-<igtbl:UltraGridColumn Key="HR_RECOMMEND" />
-<igtbl:UltraGridColumn Key="CANCEL_FLAG" />
-<igtbl:UltraGridColumn Key="_APRROVED_" />
-<igtbl:UltraGridColumn Key="APRROVED" />
-<igtbl:UltraGridColumn Key="START_DATE" />
-<igtbl:UltraGridColumn Key="END_DATE" />
-<igtbl:UltraGridColumn Key="REMARKS" />
-<igtbl:UltraGridColumn Key="VIEWATT" />
-<igtbl:UltraGridColumn Key="VIEWTRAVEL" />
-<igtbl:UltraGridColumn Key="VIEWFORM" />
-<igtbl:UltraGridColumn Key="FAMILYACCOMPANIED" />
-<igtbl:TemplatedColumn Key="VIEWATT2"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
-<igtbl:UltraGridColumn Key="SUP1_NAME" />
-<igtbl:UltraGridColumn Key="SUP2_NAME" />
-<igtbl:UltraGridColumn Key="SUP3_NAME" />
-<igtbl:UltraGridColumn Key="SUP4_NAME" />
-<igtbl:UltraGridColumn Key="SUP5_NAME" />
-<igtbl:UltraGridColumn Key="SEND_DATE" />
-<igtbl:UltraGridColumn Key="APPROVED_DATE" />
-<igtbl:UltraGridColumn Key="REMARKS2" />
-<igtbl:UltraGridColumn Key="AMPM" />
-<igtbl:UltraGridColumn Key="AUTHORISED" />
-<igtbl:UltraGridColumn Key="AUTHORISER_NAME" />
-<igtbl:UltraGridColumn Key="MATE" />
-<igtbl:UltraGridColumn Key="OVERSEAS" />
-<igtbl:UltraGridColumn Key="COUNTRY" />
-<igtbl:UltraGridColumn Key="CTY_REMARKS" />
-<igtbl:UltraGridColumn Key="HOSPITAL" />
-<igtbl:UltraGridColumn Key="PATIENTS" />
-<igtbl:UltraGridColumn Key="HOUR" />
-<igtbl:UltraGridColumn Key="STATUS" />
-<igtbl:UltraGridColumn Key="LEAVE_DESC" />
-<igtbl:UltraGridColumn Key="ISURGENT" />
-<igtbl:UltraGridColumn Key="AUTHORISER" />
-<igtbl:UltraGridColumn Key="ATTACHMENT1" />
-<igtbl:UltraGridColumn Key="APPROVER1" />
-<igtbl:UltraGridColumn Key="APPROVER2" />
-<igtbl:UltraGridColumn Key="APPROVER3" />
-<igtbl:UltraGridColumn Key="APPROVER4" />
-<igtbl:UltraGridColumn Key="APPROVER5" />
-<igtbl:UltraGridColumn Key="ID" />
+<igtbl:UltraGridColumn Key="VIEWDET" HeaderText="Details" Hidden="true" />
+<igtbl:TemplatedColumn Key="colSelect" HeaderText="Select"><CellTemplate><asp:CheckBox ID="chkSelect" runat="server" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="DEPARTMENT_CODE" HeaderText="Department" Hidden="true" />
+<igtbl:UltraGridColumn Key="EMPCODE" HeaderText="Emp No" Hidden="true" />
+<igtbl:UltraGridColumn Key="EMP_NAME" HeaderText="Employee Name" Hidden="true" />
+<igtbl:UltraGridColumn Key="LEAVE_DESC" HeaderText="Leave Type" />
+<igtbl:UltraGridColumn Key="START_DATE" HeaderText="Start Date" Format="dd/MM/yyyy" />
+<igtbl:UltraGridColumn Key="END_DATE" HeaderText="End Date" Format="dd/MM/yyyy" />
+<igtbl:UltraGridColumn Key="DAY" HeaderText="Day(s)" />
+<igtbl:UltraGridColumn Key="HOUR" HeaderText="Hour" />
+<igtbl:UltraGridColumn Key="AMPM" HeaderText="AM/PM" />
+<igtbl:UltraGridColumn Key="STATUS" HeaderText="Status" />
+<igtbl:TemplatedColumn Key="CHECKLV2" HeaderText="Check Leave" Hidden="true"><CellTemplate><asp:Button ID="btnCheckLeave" runat="server" Text="Check Leave" OnClick="btnCheckLeave_Click" /></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="REFERENCE" HeaderText="Reference" />
+<igtbl:UltraGridColumn Key="REMARKS" HeaderText="Remarks" />
+<igtbl:UltraGridColumn Key="VIEWATT" HeaderText="Attachment" />
+<igtbl:TemplatedColumn Key="VIEWATT2" HeaderText="Attachment" Hidden="true"><CellTemplate><a id="aAttach" runat="server">Attach</a></CellTemplate></igtbl:TemplatedColumn>
+<igtbl:UltraGridColumn Key="VIEWTRAVEL" HeaderText="Travel" Hidden="true" />
+<igtbl:UltraGridColumn Key="VIEWFORM" HeaderText="Form" Hidden="true" />
+<igtbl:UltraGridColumn Key="FAMILYACCOMPANIED" HeaderText="Family Accompanied" Hidden="true" />
+<igtbl:UltraGridColumn Key="MATE" HeaderText="Child/Relation" Hidden="true" />
+<igtbl:UltraGridColumn Key="OVERSEAS" HeaderText="Overseas" Hidden="true" />
+<igtbl:UltraGridColumn Key="COUNTRY" HeaderText="Country" Hidden="true" />
+<igtbl:UltraGridColumn Key="CTY_REMARKS" HeaderText="Country Remarks" Hidden="true" />
+<igtbl:UltraGridColumn Key="HOSPITAL" HeaderText="Hospital" Hidden="true" />
+<igtbl:UltraGridColumn Key="PATIENTS" HeaderText="Patients" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUP1_NAME" HeaderText="Supervisor 1" />
+<igtbl:UltraGridColumn Key="SUP2_NAME" HeaderText="Supervisor 2" />
+<igtbl:UltraGridColumn Key="SUP3_NAME" HeaderText="Supervisor 3" />
+<igtbl:UltraGridColumn Key="SUP4_NAME" HeaderText="Supervisor 4" />
+<igtbl:UltraGridColumn Key="SUP5_NAME" HeaderText="Supervisor 5" />
+<igtbl:UltraGridColumn Key="AUTHORISED" HeaderText="Authorised" Hidden="true" />
+<igtbl:UltraGridColumn Key="AUTHORISER_NAME" HeaderText="Authoriser" Hidden="true" />
+<igtbl:UltraGridColumn Key="SEND_DATE" HeaderText="Applied On" Format="dd/MM/yyyy" />
+<igtbl:UltraGridColumn Key="APPROVED_DATE" HeaderText="Approved On" Format="dd/MM/yyyy" />
+<igtbl:UltraGridColumn Key="REMARKS2" HeaderText="Supervisor Remarks" />
+<igtbl:UltraGridColumn Key="_APRROVED" Hidden="true" />
+<igtbl:UltraGridColumn Key="LEAVE_CODE" Hidden="true" />
+<igtbl:UltraGridColumn Key="AUTOINC" Hidden="true" />
+<igtbl:UltraGridColumn Key="DATE" Hidden="true" />
+<igtbl:UltraGridColumn Key="AM_PM" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE2" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE3" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE4" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPERVISOR_CODE5" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN3" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN4" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN5" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN_2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN2_2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN3_2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN4_2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN5_2" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN_3" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN2_3" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN3_3" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN4_3" Hidden="true" />
+<igtbl:UltraGridColumn Key="STIN5_3" Hidden="true" />
+<igtbl:UltraGridColumn Key="CANNUID" Hidden="true" />
+<igtbl:UltraGridColumn Key="HR_RECOMMEND" Hidden="true" />
+<igtbl:UltraGridColumn Key="CANCEL_FLAG" Hidden="true" />
+<igtbl:UltraGridColumn Key="_APRROVED_" Hidden="true" />
+<igtbl:UltraGridColumn Key="APRROVED" Hidden="true" />
+<igtbl:UltraGridColumn Key="ISURGENT" Hidden="true" />
+<igtbl:UltraGridColumn Key="AUTHORISER" Hidden="true" />
+<igtbl:UltraGridColumn Key="ATTACHMENT1" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPROVER1" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPROVER2" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPROVER3" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPROVER4" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPROVER5" Hidden="true" />
+<igtbl:UltraGridColumn Key="ID" Hidden="true" />
+<igtbl:UltraGridColumn Key="MODIFIED_DATE" Hidden="true" />
+<igtbl:UltraGridColumn Key="PERIOD" Hidden="true" /><igtbl:UltraGridColumn Key="YEAR" Hidden="true" />
+<igtbl:UltraGridColumn Key="MONTH" Hidden="true" /><igtbl:UltraGridColumn Key="CONFIRM" Hidden="true" />
+<igtbl:UltraGridColumn Key="SEND_WHO" Hidden="true" /><igtbl:UltraGridColumn Key="WHICH_SENT" Hidden="true" />
+<igtbl:UltraGridColumn Key="SEND_HOUR" Hidden="true" /><igtbl:UltraGridColumn Key="OFFDATE" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPLIER" Hidden="true" /><igtbl:UltraGridColumn Key="USERID" Hidden="true" />
+<igtbl:UltraGridColumn Key="OFF_DAY" Hidden="true" /><igtbl:UltraGridColumn Key="BATCH" Hidden="true" />
+<igtbl:UltraGridColumn Key="SENT" Hidden="true" /><igtbl:UltraGridColumn Key="MARRIAGE" Hidden="true" />
+<igtbl:UltraGridColumn Key="CDOFF" Hidden="true" /><igtbl:UltraGridColumn Key="CRVR" Hidden="true" />
+<igtbl:UltraGridColumn Key="MDFNO" Hidden="true" /><igtbl:UltraGridColumn Key="SUPPDOC_SENDDATE" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPPDOC_SENDHR" Hidden="true" /><igtbl:UltraGridColumn Key="ETC_LINK" Hidden="true" />
+<igtbl:UltraGridColumn Key="TRN_ID" Hidden="true" /><igtbl:UltraGridColumn Key="EMAIL_CC" Hidden="true" />
+<igtbl:UltraGridColumn Key="COMP_PERSON" Hidden="true" /><igtbl:UltraGridColumn Key="TEMP1" Hidden="true" />
+<igtbl:UltraGridColumn Key="TEMP2" Hidden="true" /><igtbl:UltraGridColumn Key="TEMP3" Hidden="true" />
+<igtbl:UltraGridColumn Key="SHIFT" Hidden="true" /><igtbl:UltraGridColumn Key="TIMEIN" Hidden="true" />
+<igtbl:UltraGridColumn Key="TIMEOUT" Hidden="true" /><igtbl:UltraGridColumn Key="EMAIL_CC2" Hidden="true" />
+<igtbl:UltraGridColumn Key="APPLY_DATE" Hidden="true" /><igtbl:UltraGridColumn Key="TRANS_NO" Hidden="true" />
+<igtbl:UltraGridColumn Key="CLIENT_CODE" Hidden="true" /><igtbl:UltraGridColumn Key="COUNTRY_CODE" Hidden="true" />
+<igtbl:UltraGridColumn Key="CASH_ADVANCE" Hidden="true" /><igtbl:UltraGridColumn Key="CO_ID" Hidden="true" />
+<igtbl:UltraGridColumn Key="EMP_MODIFIED_DATE" Hidden="true" /><igtbl:UltraGridColumn Key="SUP_MODIFIED_DATE" Hidden="true" />
+<igtbl:UltraGridColumn Key="TEMP4" Hidden="true" /><igtbl:UltraGridColumn Key="TEMP5" Hidden="true" />
+<igtbl:UltraGridColumn Key="UNITS" Hidden="true" /><igtbl:UltraGridColumn Key="SUPPDOC2" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPPDOC2_SENDDATE" Hidden="true" /><igtbl:UltraGridColumn Key="SUPPDOC2_TOTALSEND" Hidden="true" />
+<igtbl:UltraGridColumn Key="SUPPDOC2_DATE" Hidden="true" /><igtbl:UltraGridColumn Key="SUPPDOC2_NO" Hidden="true" />
 </Columns>
-<Bands><igtbl:UltraGridBand><Columns><igtbl:UltraGridColumn Key="colSelect" Type="CheckBox" /></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
+<Bands><igtbl:UltraGridBand><Columns><igtbl:UltraGridColumn Key="colSelect" HeaderText="Select" Type="CheckBox" /></Columns></igtbl:UltraGridBand></Bands></lx:UltraWebGrid>
 <table><tr id="trReason" runat="server"><td><asp:Label ID="lblReason" runat="server" Text="Reason:" />
 <asp:TextBox ID="txtReason" runat="server" /></td></tr></table>
 <table><tr id="trAccessEmp" runat="server"><td><asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
