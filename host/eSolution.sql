@@ -184,6 +184,8 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_view', '11111111', ''), ('eLeave', 'feedback_form', '1', '');
 -- The menu's View Leave and Check/Approve Leave (GoTo's Lv-ViewLeave, Lv-CheckLeave) open LeaveView2 (dev_test 1; else LeaveView).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
+-- View Leave's attachment column is the link to the file in eLeave/Upload (view_attach 1: VIEWATT2; LeaveView2 has no click handler for VIEWATT).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'view_attach', '1', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).

@@ -11,7 +11,7 @@ namespace Lorrerex.eSolution.eLeave
     /// The members of the apply page that none of its pieces holds, written from the pieces that
     /// call them: the query text and result the page load shares (strSQL, blnResult), BindData
     /// (the employee's details, the leave type's settings and the entitlement figures) and
-    /// btnSave_Click (the application and its days saved, pending or approved).
+    /// btnSave_Click (the application, its attachment and its days saved, pending or approved).
     /// </summary>
     public partial class LeaveAdd
     {
@@ -146,6 +146,14 @@ namespace Lorrerex.eSolution.eLeave
                 return;
             }
 
+            // The attached file is kept in eLeave/Upload as Certification Add keeps a certificate; EMPLEAVE.ATTACHMENT1 names it.
+            string sAttach = "";
+            if (fuFile.HasFile)
+            {
+                sAttach = sEmpNo + "_" + sLeaveCode + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + System.IO.Path.GetExtension(fuFile.FileName);
+                fuFile.SaveAs(Server.MapPath(".") + "\\Upload\\" + sAttach);
+            }
+
             // "F" keeps it for the details step, "Y" is approved at once, "" waits for the supervisors (its days "c").
             string sApproved = chkViewDetails.Checked ? "F" : lblAutoApproved.Text == "1" ? "Y" : "";
             var p = new Dictionary<string, object> {
@@ -153,11 +161,11 @@ namespace Lorrerex.eSolution.eLeave
                 { "@Start", dStart.ToString("yyyy-MM-dd") }, { "@End", dEnd.ToString("yyyy-MM-dd") }, { "@Day", dSumDay }, { "@AmPm", sAmPm },
                 { "@Approved", sApproved }, { "@Today", DateTime.Now.ToString("yyyy-MM-dd") }, { "@Applier", LoginSession.EmpNo },
                 { "@Remarks", txtRemarks.Value }, { "@Reference", ELeaveSession.HidReference == "2" ? ddlType.SelectedValue : txtReference.Value },
-                { "@Mate", ddlChild.SelectedValue }, { "@Shift", ddlShift.SelectedValue } };
+                { "@Mate", ddlChild.SelectedValue }, { "@Shift", ddlShift.SelectedValue }, { "@Attach", sAttach } };
             strSQL = "insert into EMPLEAVE (EMPCODE,LEAVE_CODE,PERIOD,YEAR,MONTH,START_DATE,END_DATE,DAY,HOUR,AMPM,APRROVED,APPROVED_DATE,SEND_DATE,APPLY_DATE," +
-                     "MODIFIED_DATE,APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
+                     "MODIFIED_DATE,APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,ATTACHMENT1,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
                      "select @EmpNo,@Code,@Period,@Year,@Month,@Start,@End,@Day,0,@AmPm,@Approved,case when @Approved = 'Y' then @Today end,@Today,@Today," +
-                     "@Today,@Applier,'0',@Remarks,@Reference,@Mate,@Shift,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
+                     "@Today,@Applier,'0',@Remarks,@Reference,@Mate,@Shift,@Attach,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
                      "from EMPLOYEE where EMP_NO = @EmpNo";
             long iId = 0;
             blnResult = DbConn.ExecuteNonQuery(strSQL, false, p) &&
