@@ -62,10 +62,11 @@ CREATE TABLE YRCODE (YRCODE CHAR(50), [CODE] CHAR(50));
 -- One company (DEMO, this file), one employee E001 signing in with the password Pass1234 (stored as the
 -- sign-in code compares it: E_SETUP0 pwd_encrypt 1 = RijndaelEncrypt of the typed password), the
 -- supervisor E002 (same password) who approves E001's leave, one leave type (ANNU, 14 days a year, taken in working days: METHOD W, which the engine sums).
+-- Each employee's EMP_ALIAS is the name eLeave shows (View Leave's grid) and mails by (the approval mail's subject).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'pwd_encrypt', '1', '');
-INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE, CONFIRM_ON_DATE, DOB, SUPERVISOR_CODE, DAY_WORK_PERWEEK)
-  VALUES ('E001', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
-         ('E002', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
+INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, EMP_ALIAS, NEW_IC, SEX, MARITAL_STATUS, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE, CONFIRM_ON_DATE, DOB, SUPERVISOR_CODE, DAY_WORK_PERWEEK)
+  VALUES ('E001', 'Demo Employee', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
+         ('E002', 'Demo Supervisor', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
 INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), ('E002', 'umqG7wiKQ1Z2L384i7TkWg==');
 -- The company's payroll row (PAYPARA1, DEFAULT profile): its name, which the reports print, and the administrator's
 -- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
