@@ -62,10 +62,11 @@ CREATE TABLE YRCODE (YRCODE CHAR(50), [CODE] CHAR(50));
 -- One company (DEMO, this file), one employee E001 signing in with the password Pass1234 (stored as the
 -- sign-in code compares it: E_SETUP0 pwd_encrypt 1 = RijndaelEncrypt of the typed password), the
 -- supervisor E002 (same password) who approves E001's leave, one leave type (ANNU, 14 days a year, taken in working days: METHOD W, which the engine sums).
+-- Each employee's EMP_ALIAS is the name eLeave shows (View Leave's grid) and mails by (the approval mail's subject).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'pwd_encrypt', '1', '');
-INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, NEW_IC, SEX, MARITAL_STATUS, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE, CONFIRM_ON_DATE, DOB, SUPERVISOR_CODE, DAY_WORK_PERWEEK)
-  VALUES ('E001', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
-         ('E002', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
+INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, EMP_ALIAS, NEW_IC, SEX, MARITAL_STATUS, COMPANY_CODE, DEPARTMENT_CODE, HIRED_DATE, CONFIRM_ON_DATE, DOB, SUPERVISOR_CODE, DAY_WORK_PERWEEK)
+  VALUES ('E001', 'Demo Employee', 'Demo Employee', 'S0000001A', 'M', 'S', 'DEMO', 'ADMIN', '2020-01-02', '2020-04-01', '1990-05-06', 'E002', 5),
+         ('E002', 'Demo Supervisor', 'Demo Supervisor', 'S0000002B', 'F', 'M', 'DEMO', 'ADMIN', '2018-01-02', '2018-04-01', '1980-07-08', '', 5);
 INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), ('E002', 'umqG7wiKQ1Z2L384i7TkWg==');
 -- The company's payroll row (PAYPARA1, DEFAULT profile): its name, which the reports print, and the administrator's
 -- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
@@ -184,6 +185,8 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'tp8_setup
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_view', '11111111', ''), ('eLeave', 'feedback_form', '1', '');
 -- The menu's View Leave and Check/Approve Leave (GoTo's Lv-ViewLeave, Lv-CheckLeave) open LeaveView2 (dev_test 1; else LeaveView).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
+-- View Leave's attachment column is the link to the file in eLeave/Upload (view_attach 1: VIEWATT2; LeaveView2 has no click handler for VIEWATT).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'view_attach', '1', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).
