@@ -279,6 +279,8 @@ INSERT INTO MEDTBL (TRNNO, [FROM], [TO], MAX_CLAIM) VALUES (230, 0, 99, 5000), (
 -- eClaim's code setup keeps a category's description (LONG_DESC) and the claim a code maps to (MAPCLAIM) on CODE.
 ALTER TABLE CODE ADD COLUMN LONG_DESC CHAR(254);
 ALTER TABLE CODE ADD COLUMN MAPCLAIM CHAR(50);
+-- The travel expense types map to the expense form TRX: Travel Request Setup lists the SUB codes mapped to it.
+UPDATE CODE SET MAPCLAIM = 'TRX' WHERE CATEGORY = 'SUB' AND CODE IN ('HTL', 'AIR');
 -- eClaim's entitlement setup writes the claim type of a scheme's claim (MEDSCH.CLAIMTYPE).
 ALTER TABLE MEDSCH ADD COLUMN CLAIMTYPE CHAR(10);
 -- eClaim's yearly entitlement per employee and claim code (MEDENT, as Solution's), with E001's and E002's for 2026.

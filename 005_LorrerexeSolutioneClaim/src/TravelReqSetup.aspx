@@ -7,14 +7,13 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Travel Request Setup" />
 <div id="accordion" runat="server"></div>
-<asp:TextBox ID="txtCode" runat="server" />
-<asp:TextBox ID="txtDescription" runat="server" />
-<table><tr id="trApprovalFlow" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlApprovalFlow" runat="server" />
-<asp:DropDownList ID="ddlTemplate" runat="server" />
+Travel Request Code <asp:TextBox ID="txtCode" runat="server" />
+Description <asp:TextBox ID="txtDescription" runat="server" />
+<table><tr id="trApprovalFlow" runat="server"><td>Approval Flow <asp:DropDownList ID="ddlApprovalFlow" runat="server" /></td></tr></table>
+Template <asp:DropDownList ID="ddlTemplate" runat="server" />
 <asp:Button ID="btnSaveTravelReq" runat="server" Text="Save" OnClick="btnSaveTravelReq_Click" />
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Label ID="Label2" runat="server" />
+<asp:Label ID="Label2" runat="server" Text="Travel Request Items" />
 <asp:GridView ID="gvRequestItem" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvRequestItem_RowDataBound" OnRowCancelingEdit="gvRequestItem_RowCancelingEdit" OnRowEditing="gvRequestItem_RowEditing" OnRowUpdating="gvRequestItem_RowUpdating" OnRowDeleting="gvRequestItem_RowDeleting"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
@@ -24,14 +23,13 @@
 </Columns></asp:GridView>
 <asp:Button ID="btn" runat="server" OnClick="btnAddRequestItem_Click" Text="Add" />
 <asp:UpdatePanel ID="UpdatePanelExp" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:TextBox ID="txtExpCode" runat="server" />
-<asp:TextBox ID="txtExpDesc" runat="server" />
-<table><tr id="trTravelExpAppFlow" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlExpApprovalFlow" runat="server" />
-<asp:DropDownList ID="ddlExpTemplate" runat="server" />
+Travel Expenses Code <asp:TextBox ID="txtExpCode" runat="server" />
+Description <asp:TextBox ID="txtExpDesc" runat="server" />
+<table><tr id="trTravelExpAppFlow" runat="server"><td>Approval Flow <asp:DropDownList ID="ddlExpApprovalFlow" runat="server" /></td></tr></table>
+Template <asp:DropDownList ID="ddlExpTemplate" runat="server" />
 <asp:Button ID="btnSaveTravelExp" runat="server" Text="Save" OnClick="btnSaveTravelExp_Click" />
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:Label ID="Label1" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="Travel Expenses Items" />
 <asp:GridView ID="gvExpenses" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvExpenses_RowDataBound" OnRowCancelingEdit="gvExpenses_RowCancelingEdit" OnRowEditing="gvExpenses_RowEditing" OnRowUpdating="gvExpenses_RowUpdating" OnRowDeleting="gvExpenses_RowDeleting"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>

@@ -126,5 +126,15 @@ namespace Lorrerex.Tests.eClaim
             Assert.Contains("/Employee/Travel/TravelRequestInput.aspx?trans_no=", db.Context.Response.RedirectLocation);
             conn.CloseConnection();
         }
+
+        [Fact]
+        public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
+        {
+            // Travel Request Setup's item lists hold the SUB codes mapped to the expense form (TRX); Edit/Update saves one.
+            DbConnect conn = db.Open();
+            DataTable dt = new DropDownListDataManager().GetDropDownListCat(ref conn, "SUB", "TRX").ToTable();
+            Assert.Equal(new[] { "AIR", "HTL" }, dt.Rows.Cast<DataRow>().Select(r => r["ID"].ToString().Trim()).OrderBy(s => s));
+            conn.CloseConnection();
+        }
     }
 }
