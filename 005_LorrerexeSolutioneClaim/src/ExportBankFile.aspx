@@ -8,38 +8,24 @@
 <form id="form1" runat="server">
 <input type="hidden" id="TokenValue" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<table><tr id="trDateRange" runat="server"><td>Date Range</td></tr></table>
-<lx:WebDateChooser ID="wdcStartDate" runat="server" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" />
-<table><tr id="trCompany" runat="server"><td>Company</td></tr></table>
-<asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" />
-<table><tr id="trEmployee" runat="server"><td>Employee</td></tr></table>
-<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" />
-<table><tr id="trPaymentType" runat="server"><td>Payment Type</td></tr></table>
-<asp:DropDownList ID="ddlPaymentType" runat="server" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trCurrencyCode" runat="server"><td>Currency</td></tr></table>
-<asp:DropDownList ID="ddlCurrencyCode" runat="server" />
-<table><tr id="trTransDate" runat="server"><td>Transaction Date</td></tr></table>
-<asp:Label ID="lblTransDate" runat="server" />
-<lx:WebDateChooser ID="wdcTransDate" runat="server" />
-<table><tr id="trFileName" runat="server"><td>File Name</td></tr></table>
-<asp:TextBox ID="txtFileName" runat="server" />
-<table><tr id="trReference" runat="server"><td>Reference</td></tr></table>
-<asp:TextBox ID="txtReference" runat="server" />
-<table><tr id="trPaymentDesc" runat="server"><td>Payment Description</td></tr></table>
-<asp:TextBox ID="txtPaymentDesc" runat="server" />
-<table><tr id="trSequenceNo" runat="server"><td>Sequence No</td></tr></table>
-<asp:TextBox ID="txtSequenceNo" runat="server" />
-<table><tr id="trConvoyId" runat="server"><td>Convoy Id</td></tr></table>
-<asp:TextBox ID="txtConvoyId" runat="server" />
-<table><tr id="trSortBy" runat="server"><td>Sort By</td></tr></table>
-<asp:DropDownList ID="ddlSortBy" runat="server" />
-<table><tr id="trAlert" runat="server"><td>E-mail Alert</td></tr></table>
-<asp:CheckBox ID="chkAlert" runat="server" />
-<table><tr id="trLockPeriod" runat="server"><td>Lock Period</td></tr></table>
-<asp:CheckBox ID="chkLockPeriod" runat="server" />
+<table><tr id="trDateRange" runat="server"><td>Date Range <lx:WebDateChooser ID="wdcStartDate" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" /></td></tr></table>
+<table><tr id="trCompany" runat="server"><td>Company <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" /></td></tr></table>
+<table><tr id="trEmployee" runat="server"><td>Employee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" /></td></tr></table>
+<table><tr id="trPaymentType" runat="server"><td>Payment Type <asp:DropDownList ID="ddlPaymentType" runat="server" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trCurrencyCode" runat="server"><td>Currency <asp:DropDownList ID="ddlCurrencyCode" runat="server" /></td></tr></table>
+<table><tr id="trTransDate" runat="server"><td><asp:Label ID="lblTransDate" runat="server" />
+<lx:WebDateChooser ID="wdcTransDate" runat="server" /></td></tr></table>
+<table><tr id="trFileName" runat="server"><td>File Name <asp:TextBox ID="txtFileName" runat="server" /></td></tr></table>
+<table><tr id="trReference" runat="server"><td>Reference <asp:TextBox ID="txtReference" runat="server" /></td></tr></table>
+<table><tr id="trPaymentDesc" runat="server"><td>Payment Description <asp:TextBox ID="txtPaymentDesc" runat="server" /></td></tr></table>
+<table><tr id="trSequenceNo" runat="server"><td>Sequence No <asp:TextBox ID="txtSequenceNo" runat="server" /></td></tr></table>
+<table><tr id="trConvoyId" runat="server"><td>Convoy Id <asp:TextBox ID="txtConvoyId" runat="server" /></td></tr></table>
+<table><tr id="trSortBy" runat="server"><td>Sort By <asp:DropDownList ID="ddlSortBy" runat="server" /></td></tr></table>
+<table><tr id="trAlert" runat="server"><td>E-mail Alert <asp:CheckBox ID="chkAlert" runat="server" /></td></tr></table>
+<table><tr id="trLockPeriod" runat="server"><td>Lock Period <asp:CheckBox ID="chkLockPeriod" runat="server" /></td></tr></table>
 <lx:TSButton ID="btnGenerate" runat="server" Text="Generate" OnClick="btnGenerate_Click" />
-<lx:TSButton ID="btnView" runat="server" Text="View" OnClick="btnView_Click" />
+<lx:TSButton ID="btnView" runat="server" Text="View" Visible="false" OnClick="btnView_Click" />
 <ms:MultiSelectDropDownList ID="ucCompany" runat="server" />
 <ms:MultiSelectDropDownList ID="ucEmployee" runat="server" />
 </form>
