@@ -293,6 +293,8 @@ namespace Lorrerex.eSolution.eClaim
                 lblRole.Visible = false;
                 ddlRole.Visible = false;
             }
+            // The year and claim-type filters are read only for Valrobex (BindData).
+            trFilter.Visible = EClaimSession.IsValrobex;
 
             ValidateSupervisorAccess();
 

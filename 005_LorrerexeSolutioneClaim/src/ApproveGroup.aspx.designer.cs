@@ -14,6 +14,8 @@ namespace Lorrerex.eSolution.eClaim
 
         protected global::System.Web.UI.WebControls.DropDownList ddlRole;
 
+        protected global::System.Web.UI.HtmlControls.HtmlTableRow trFilter;
+
         protected global::System.Web.UI.WebControls.DropDownList ddlYearFilter;
 
         protected global::System.Web.UI.WebControls.Label Label1;

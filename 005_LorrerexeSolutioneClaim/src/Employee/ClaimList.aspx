@@ -8,13 +8,12 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Existing Claim" PageName="Claim List" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<table><tr><td id="tdEntryOfficer" runat="server">Employee</td></tr></table>
-<asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
+<table><tr><td id="tdEntryOfficer" runat="server" visible="false">Employee <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" /></td></tr></table>
 Year <asp:DropDownList ID="ddlPeriod" runat="server" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
-<asp:TextBox ID="txtFilter" runat="server" />
-Search <asp:DropDownList ID="ddlSearch" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
+Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMPCODE" /><asp:ListItem Text="Name" Value="EMP_NAME" /><asp:ListItem Text="Trans No" Value="TRANS_NO" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,MEDICAL_CODE"><Columns>

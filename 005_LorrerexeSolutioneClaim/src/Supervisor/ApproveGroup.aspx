@@ -8,13 +8,13 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<asp:Label ID="lblRole" runat="server" />
+<asp:Label ID="lblRole" runat="server" Text="Role" />
 <asp:DropDownList ID="ddlRole" runat="server" OnSelectedIndexChanged="ddlRole_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlYearFilter" runat="server" />
-<asp:Label ID="Label1" runat="server" />
-<asp:DropDownList ID="ddlClaimType" runat="server" />
-<asp:TextBox ID="txtFilter" runat="server" />
-Search <asp:DropDownList ID="ddlSearch" runat="server" />
+<table><tr id="trFilter" runat="server" visible="false"><td>Year <asp:DropDownList ID="ddlYearFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="Label1" runat="server" Text="Claim Type" />
+<asp:DropDownList ID="ddlClaimType" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
+Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /><asp:ListItem Text="Trans No" Value="TRANS_NO" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" AutoGenerateColumns="false" DataKeyNames="TRANS_NO,EMP_NO,CLAIM_CODE"><Columns>
