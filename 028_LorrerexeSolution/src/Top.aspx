@@ -4,7 +4,7 @@
 <body>
 <form id="Form1" runat="server">
 <table><tr id="tdLoginInfo" runat="server">
-<td id="tdLogo" runat="server"><asp:Image ID="Image1" runat="server" /></td>
+<td id="tdLogo" runat="server"><asp:Image ID="Image1" runat="server" ImageUrl="Image/logo.gif" AlternateText="Logo" /></td>
 <td id="tdLogInfo" runat="server">
 <asp:Label ID="lblLoginUserInfo" runat="server" />
 <asp:Label ID="lblLoginUserInfoVal" runat="server" />
