@@ -20,19 +20,19 @@
 <table><tr id="trDetailsSearch" runat="server"><td></td></tr></table>
 <asp:HiddenField ID="hidCallCodeControl" runat="server" />
 <asp:Panel ID="pnlDetailSearch" runat="server"></asp:Panel>
-<table><tr id="trCodes" runat="server"><td></td></tr></table>
-<asp:Label ID="lblRig" runat="server" />
+<table><tr id="trCodes" runat="server"><td>
+<asp:Label ID="lblRig" runat="server" Text="Rig" />
 <asp:DropDownList ID="ddlRig" runat="server" OnSelectedIndexChanged="ddlRig_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblCrewGroup" runat="server" />
+<asp:Label ID="lblCrewGroup" runat="server" Text="Crew Group" />
 <asp:DropDownList ID="ddlCrewGroup" runat="server" OnSelectedIndexChanged="ddlCrewGroup_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblShift" runat="server" />
-<asp:DropDownList ID="ddlShift" runat="server" OnSelectedIndexChanged="ddlShift_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblShift" runat="server" Text="Shift" />
+<asp:DropDownList ID="ddlShift" runat="server" OnSelectedIndexChanged="ddlShift_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <table><tr id="trDateRange" runat="server"><td></td></tr></table>
-<asp:Label ID="lblFromDate" runat="server" />
+<asp:Label ID="lblFromDate" runat="server" Text="From" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" OnValueChanged="wdcStartDate_ValueChanged" AutoPostBack-ValueChanged="true" />
-<asp:Label ID="lblToDate" runat="server" />
+<asp:Label ID="lblToDate" runat="server" Text="To" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" OnValueChanged="wdcEndDate_ValueChanged" AutoPostBack-ValueChanged="true" />
-<asp:Label ID="lblCrew" runat="server" />
+<asp:Label ID="lblCrew" runat="server" Text="Crew (No / Name)" />
 <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:TextBox ID="txtEmpName" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
@@ -52,19 +52,19 @@
 <asp:TemplateColumn HeaderText="Detail Status"><ItemTemplate><asp:Label ID="lblDetailStatus" runat="server" Text='<%# Eval("DETAILSTATUS_DESC") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns>
 </asp:DataGrid>
-<table><tr id="trPaging" runat="server"><td></td></tr></table>
+<table><tr id="trPaging" runat="server"><td>
 <asp:Label ID="lblTotal" runat="server" />
 <asp:Label ID="valRecordMsg" runat="server" />
-<asp:Label ID="lblPageSize" runat="server" />
+<asp:Label ID="lblPageSize" runat="server" Text="Page Size" />
 <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>100</asp:ListItem><asp:ListItem>50</asp:ListItem><asp:ListItem>20</asp:ListItem><asp:ListItem>10</asp:ListItem></asp:DropDownList>
 <asp:Button ID="btnFirst" runat="server" Text="First" OnClick="btnFirst_Click" />
 <asp:Button ID="btnPrevious" runat="server" Text="Previous" OnClick="btnPrevious_Click" />
-<asp:Label ID="lblPage" runat="server" />
+<asp:Label ID="lblPage" runat="server" Text="Page" />
 <asp:DropDownList ID="ddlPageIndex" runat="server" OnSelectedIndexChanged="ddlPageIndex_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblOf" runat="server" />
+<asp:Label ID="lblOf" runat="server" Text="of" />
 <asp:Label ID="valPageCount" runat="server" />
 <asp:Button ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />
-<asp:Button ID="btnLast" runat="server" Text="Last" OnClick="btnLast_Click" />
+<asp:Button ID="btnLast" runat="server" Text="Last" OnClick="btnLast_Click" /></td></tr></table>
 </form>
 </body>
 </html>
