@@ -506,7 +506,7 @@ namespace Lorrerex.eSolution.eClaim
 
             string refreshPage = Request.RawUrl;
             string script = "window.alert('Record(s) has been submitted.');" +
-                                "window.location.href = '" + refreshPage + "' ";
+                                "window.location.href = '" + refreshPage + "';";
             Helper.LogPageEvent("TravelRequestList - Submit Draft Done");
             ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "SubmitPageScript", script, true);
             WebHelper.ClearSession("SessionToAdd");

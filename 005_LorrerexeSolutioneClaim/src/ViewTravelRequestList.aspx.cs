@@ -288,7 +288,7 @@ namespace Lorrerex.eSolution.eClaim
                 }
 
                 string currentUrl = Request.RawUrl;
-                string script = "window.alert('Record(s) has been submitted.');window.location.href = '" + System.Web.HttpUtility.JavaScriptStringEncode(currentUrl) + "' ";
+                string script = "window.alert('Record(s) has been submitted.');window.location.href = '" + System.Web.HttpUtility.JavaScriptStringEncode(currentUrl) + "';";
                 ScriptManager.RegisterStartupScript(Page, typeof(Page), "SubmitPageScript", script, true);
                 WebHelper.ClearSession("SessionToAdd");
 

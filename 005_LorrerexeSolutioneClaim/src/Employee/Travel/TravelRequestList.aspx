@@ -9,12 +9,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Travel Request List" />
 <asp:HiddenField ID="hidValue" runat="server" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<table><tr id="trEntryOfficer" runat="server"><td>Employee</td></tr></table>
-<asp:DropDownList ID="ddlEmpNo" runat="server" />
-Year <asp:DropDownList ID="ddlPeriod" runat="server" />
-Month <asp:DropDownList ID="ddlMonth" runat="server" />
-Status <asp:DropDownList ID="ddlStatus" runat="server" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<table><tr id="trEntryOfficer" runat="server" visible="false"><td>Employee <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
