@@ -9,11 +9,11 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Approved Claim" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
 Year <asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" Visible="false" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
-<asp:Label ID="Label1" runat="server" />
-<asp:DropDownList ID="ddlClaimType" runat="server" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:Label ID="Label1" runat="server" Text="Claim Type" Visible="false" />
+<asp:DropDownList ID="ddlClaimType" runat="server" Visible="false" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:Panel ID="Panel1" runat="server" />
 Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /><asp:ListItem Text="Trans No" Value="TRANS_NO" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />

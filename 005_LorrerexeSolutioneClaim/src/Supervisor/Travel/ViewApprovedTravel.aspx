@@ -8,10 +8,10 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Supervisor" PageName="View Approved Travel Request" />
 <input type="hidden" id="hidLoginEmp" runat="server" />
-<asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
-<asp:DropDownList ID="ddlMonth" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
-<asp:TextBox ID="txtFilter" runat="server" />
+Year <asp:DropDownList ID="ddlPeriod" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
+<asp:DropDownList ID="ddlMonth" runat="server" Visible="false" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged"><asp:ListItem Text="- ALL -" Value="" /><asp:ListItem Text="Approved" Value="1" /><asp:ListItem Text="Rejected" Value="0" /></asp:DropDownList>
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,TRANS_NO,MEDICAL_CODE,EMP_NO,STATUS"><Columns>
 <asp:BoundField DataField="APPLY_DATE" HeaderText="Apply Date" DataFormatString="{0:dd/MM/yyyy}" />
 <asp:BoundField DataField="TRANS_NO" HeaderText="Trans No" />
