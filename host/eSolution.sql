@@ -265,13 +265,13 @@ INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('CLM_TRAVEL_TRX', 'REC_ID'), (
 CREATE TABLE IF NOT EXISTS ECLAIM_GROUPFIELD (GROUP_ID INTEGER PRIMARY KEY, GROUP_NAME CHAR(50), CLAIM_CODE CHAR(50), SUBCODE CHAR(50));
 CREATE TABLE IF NOT EXISTS GROUPFIELD_COLUMN (ID INTEGER PRIMARY KEY, GROUPFIELD_FID INTEGER, COLUMN_NAME CHAR(50), REQUIRED LOGICAL);
 -- eClaim travel switched on (travel_request 1) with its request form TRQ and expense form TRX (eClaim.New/XML/DEMO_TRQ.xml, DEMO_TRX.xml), both on
--- flow group GF; their cities (CTY), travel types (TRT, the calendar's rows) and expense types (SUB), the expenses each form lists (REQ, EXP), both forms' entitlement.
+-- flow group GF; their cities (CTY), travel types (TTT, the calendar's rows and the travel report's Travel Type) and expense types (SUB), the expenses each form lists (REQ, EXP), both forms' entitlement.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'travel_request', '1', '');
 INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM, IS_REQUEST_FORM, IS_REQUEST_EXP_FORM) VALUES
   ('MED', 'TRQ', 'Travel Request', 'Default', 'C', 'GF', 'DEMO_TRQ', 0, 1, 0), ('MED', 'TRX', 'Travel Expenses', 'Default', 'C', 'GF', 'DEMO_TRX', 0, 0, 1),
   ('CTY', 'SG', 'Singapore', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('CTY', 'MY', 'Malaysia', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
   ('SUB', 'HTL', 'Hotel', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('SUB', 'AIR', 'Air Fare', NULL, NULL, NULL, NULL, NULL, NULL, NULL),
-  ('TRT', 'BIZ', 'Business Trip', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('TRT', 'TRN', 'Training', NULL, NULL, NULL, NULL, NULL, NULL, NULL);
+  ('TTT', 'BIZ', 'Business Trip', NULL, NULL, NULL, NULL, NULL, NULL, NULL), ('TTT', 'TRN', 'Training', NULL, NULL, NULL, NULL, NULL, NULL, NULL);
 INSERT INTO CLM_TRAVEL_EXP_SETTING (EXPENSES_CODE, CATEGORY, FIELDNAME, COLUMN_TEXT, FIELDTYPE, CODE_CATEGORY, REQUIRED, ORDERING, GROUP_NAME, PREDEFINED) VALUES
   ('AIR', 'REQ', 'CURRENCY1', 'Air Fare', 'Dollar', '', 0, 1, '', 1), ('HTL', 'REQ', 'CURRENCY1', 'Hotel', 'Dollar', '', 0, 2, '', 1),
   ('AIR', 'EXP', 'CURRENCY1', 'Air Fare', 'Dollar', '', 0, 1, '', 1), ('HTL', 'EXP', 'CURRENCY1', 'Hotel', 'Dollar', '', 0, 2, '', 1);

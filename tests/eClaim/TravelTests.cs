@@ -136,5 +136,18 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal(new[] { "AIR", "HTL" }, dt.Rows.Cast<DataRow>().Select(r => r["ID"].ToString().Trim()).OrderBy(s => s));
             conn.CloseConnection();
         }
+
+        [Fact]
+        public void TravelReportListsTheRequestFormsTravelTypes()
+        {
+            // The claim report's Travel Type lists category TTT, the category of the request form's TRAVEL_TYPE field.
+            DbConnect conn = db.Open();
+            DataTable dt = new DropDownListDataManager().GetDropDownListCat(ref conn, "TTT", string.Empty).ToTable();
+            Assert.Equal(new[] { "BIZ", "TRN" }, dt.Rows.Cast<DataRow>().Select(r => r["ID"].ToString().Trim()).OrderBy(s => s));
+            string src = Path.GetDirectoryName(Path.GetDirectoryName(Lines(ref conn, "TRQ", out _).TemplateFileName));
+            HttpContext.Current = new HttpContext(new FormsRequest(src));
+            Assert.Equal("TTT", new TravelCalendarManager().GetTravelTypeCategory(ref conn, "TRQ"));
+            conn.CloseConnection();
+        }
     }
 }
