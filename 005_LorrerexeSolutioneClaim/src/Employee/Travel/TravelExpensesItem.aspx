@@ -5,7 +5,7 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <div id="accordion" runat="server"></div>
-<asp:DropDownList ID="ddlExpensesCode" runat="server" />
+Expenses <asp:DropDownList ID="ddlExpensesCode" runat="server" />
 <lx:TSButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_OnClick" />
 </form>
 </body>
