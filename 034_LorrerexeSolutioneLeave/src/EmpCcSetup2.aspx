@@ -19,7 +19,7 @@
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:Label ID="lblEmpInfo" runat="server" />
 <asp:GridView ID="gvEmpCcGrp" runat="server" OnRowDataBound="gvEmpCcGrp_RowDataBound" AutoGenerateColumns="false"><Columns>
-<asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnDelete" runat="server" AlternateText="Delete" OnClick="btnDelete_Click" /><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnDelete" runat="server" ImageUrl="~/img/clear.gif" AlternateText="Delete" ToolTip="Delete" OnClick="btnDelete_Click" /><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="CC List"><ItemTemplate><asp:Label ID="lblShow" runat="server" /><asp:HiddenField ID="hidEmpNo" runat="server" Value='<%# Eval("LINKNO") %>' /><asp:HiddenField ID="hidEmpName" runat="server" Value='<%# Eval("EMP_NAME") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Company"><ItemTemplate><asp:Label ID="lblComp" runat="server" Text='<%# Eval("LINKCOM") %>' /></ItemTemplate></asp:TemplateField>
 <asp:BoundField DataField="LEAVE_CODE" HeaderText="Leave Code" />

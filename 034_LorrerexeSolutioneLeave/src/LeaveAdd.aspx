@@ -57,7 +57,7 @@
 <table><tr id="trDescription" runat="server"><td><asp:Label ID="lbRemarkDesc" runat="server" /></td></tr></table>
 <asp:Label ID="lblEmpNo" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" />
 <asp:ImageButton ID="imgInfo" runat="server" Visible="false" />
 <table><tr id="trEmpInfo" runat="server" visible="false"><td><table id="tblInfo" runat="server"></table></td></tr></table>
@@ -248,7 +248,7 @@
 <asp:Label ID="lblSecondPage7" runat="server" />
 <asp:TextBox ID="txtSecondPage2" runat="server" />
 <asp:Button ID="btnProceed" runat="server" Text="Proceed" OnClick="btnProceed_Click" />
-<asp:Button ID="btnCancel2" runat="server" Text="Cancel2" OnClick="btnCancel2_Click" />
+<asp:Button ID="btnCancel2" runat="server" Text="Cancel" OnClick="btnCancel2_Click" />
 <asp:Label ID="Label1" runat="server" />
 <asp:Label ID="Label3" runat="server" />
 </td></tr></table>
@@ -258,14 +258,14 @@
 <asp:Label ID="lblThirdPage3" runat="server" />
 <asp:Label ID="lblThirdPage4" runat="server" />
 <asp:Button ID="btnAcknowledge" runat="server" Text="Acknowledge" OnClick="btnAcknowledge_Click" />
-<asp:Button ID="btnCancel3" runat="server" Text="Cancel3" OnClick="btnCancel3_Click" /></td></tr></table>
+<asp:Button ID="btnCancel3" runat="server" Text="Cancel" OnClick="btnCancel3_Click" /></td></tr></table>
 <input type="hidden" id="hidPrompt" runat="server" />
 <ajax:ModalPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
 <asp:Panel ID="pnlEmpSearch" runat="server" />
 <asp:Label ID="lblSerachTitle1" runat="server" />
 <div id="ifrmEmpSearch" runat="server"></div>
 <asp:Label ID="Label2" runat="server" />
-<asp:ImageButton ID="imgClose" runat="server" />
+<asp:ImageButton ID="imgClose" runat="server" ImageUrl="~/img/cancel.gif" AlternateText="Close" ToolTip="Close" />
 <asp:Label ID="lblCurMonthHead" runat="server" />
 <asp:GridView ID="gvCurMonth" runat="server" />
 <asp:Label ID="lblServiceYearHead" runat="server" />

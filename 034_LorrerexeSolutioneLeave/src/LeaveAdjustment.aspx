@@ -14,7 +14,7 @@
 <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:Label ID="lblEmp" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmp" runat="server" OnSelectedIndexChanged="ddlEmp_SelectedIndexChanged" AutoPostBack="true" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
 <asp:Label ID="lblCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlCode" runat="server" OnSelectedIndexChanged="ddlCode_SelectedIndexChanged" AutoPostBack="true" />

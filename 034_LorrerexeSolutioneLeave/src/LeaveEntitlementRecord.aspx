@@ -19,7 +19,7 @@
 <asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table></td></tr></table>
 <asp:Label ID="lblNameTitle" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
 <asp:Label ID="lblCodeTitle" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" AutoPostBack="true" />
@@ -49,7 +49,18 @@
 <asp:TextBox ID="txtBF" runat="server" />
 <asp:Label ID="Label7" runat="server" Text="Forfeited" />
 <asp:TextBox ID="txtForfeit" runat="server" />
-<lx:CustomDataGrid ID="grdEmpLvtx" runat="server" />
+<lx:CustomDataGrid ID="grdEmpLvtx" runat="server" AutoGenerateColumns="false"><Columns>
+<asp:BoundColumn HeaderText="Month" DataField="DESC" />
+<asp:BoundColumn HeaderText="Entitled Days" DataField="ENTITLE_DAY" />
+<asp:BoundColumn HeaderText="Full Entitlement" DataField="TXTOTAL" />
+<asp:BoundColumn HeaderText="B/F" DataField="TXBF" />
+<asp:BoundColumn HeaderText="Current Entitlement" DataField="TXENTITLE" />
+<asp:BoundColumn HeaderText="YTD Entitlement" DataField="TXENTITLE_1" />
+<asp:BoundColumn HeaderText="Adjustment" DataField="TXADJU" />
+<asp:BoundColumn HeaderText="Forfeited" DataField="TXFORFEIT" />
+<asp:BoundColumn HeaderText="Taken" DataField="TXTAKE" />
+<asp:BoundColumn HeaderText="Balance" DataField="TXBALANCE" />
+</Columns></lx:CustomDataGrid>
 <asp:HiddenField ID="hfHiredDate" runat="server" />
 <asp:HiddenField ID="hfEntMethod" runat="server" />
 <asp:HiddenField ID="hfLeaveScheme" runat="server" />

@@ -34,47 +34,47 @@
 <asp:Label ID="Label1" runat="server" />
 <asp:TextBox ID="txtSup1" runat="server" />
 <asp:Label ID="lblSup1" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="Label2" runat="server" />
 <asp:TextBox ID="txtSup2" runat="server" />
 <asp:Label ID="lblSup2" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch2" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch2" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="Label3" runat="server" />
 <asp:TextBox ID="txtSup3" runat="server" />
 <asp:Label ID="lblSup3" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch3" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch3" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <table><tr id="trSup4" runat="server" visible="false"><td></td></tr></table>
 <asp:Label ID="Label4" runat="server" />
 <asp:TextBox ID="txtSup4" runat="server" />
 <asp:Label ID="lblSup4" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch4" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch4" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <table><tr id="trSup5" runat="server" visible="false"><td></td></tr></table>
 <asp:Label ID="Label5" runat="server" />
 <asp:TextBox ID="txtSup5" runat="server" />
 <asp:Label ID="lblSup5" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch5" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch5" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="Label8" runat="server" />
 <asp:TextBox ID="txtStin1" runat="server" />
 <asp:Label ID="lblStin1" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch6" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch6" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="Label9" runat="server" />
 <asp:TextBox ID="txtStin2" runat="server" />
 <asp:Label ID="lblStin2" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch7" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch7" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Label ID="Label10" runat="server" />
 <asp:TextBox ID="txtStin3" runat="server" />
 <asp:Label ID="lblStin3" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch8" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch8" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <table><tr id="trStin4" runat="server"><td></td></tr></table>
 <asp:Label ID="Label11" runat="server" />
 <asp:TextBox ID="txtStin4" runat="server" />
 <asp:Label ID="lblStin4" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch9" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch9" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <table><tr id="trStin5" runat="server"><td></td></tr></table>
 <asp:Label ID="Label12" runat="server" />
 <asp:TextBox ID="txtStin5" runat="server" />
 <asp:Label ID="lblStin5" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch10" runat="server" Visible="false" />
+<asp:ImageButton ID="ibtnEmpSearch10" runat="server" Visible="false" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnSaveApprovalFlow" runat="server" Text="Save Approval Flow" OnClick="btnSaveApprovalFlow_Click" />
 <table id="tblCcList" runat="server"></table>
 <asp:Label ID="lblTitle2" runat="server" />

@@ -21,7 +21,7 @@
 <asp:DropDownList ID="ddlGroup" runat="server" OnSelectedIndexChanged="ddlGroup_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnDelGroup" runat="server" Text="Del Group" OnClick="btnDelGroup_Click" />
 <asp:Label ID="Label4" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnAddSup" runat="server" Text="Add Sup" OnClick="btnAddSup_Click" />
 <asp:GridView ID="gvLeaveGroupSup" runat="server" AutoGenerateColumns="false" OnRowDataBound="clGridView_RowDataBound" OnRowDeleting="clGridView_RowDeleting"><Columns>
 <asp:CommandField ShowDeleteButton="true" />

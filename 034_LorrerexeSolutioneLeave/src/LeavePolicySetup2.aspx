@@ -7,7 +7,7 @@
 <input type="hidden" id="company" runat="server" />
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="tblCompany" runat="server"></table>
-<asp:Label ID="lblDept" runat="server" />
+<asp:Label ID="lblDept" runat="server" Text="Department" />
 <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <textarea id="policy" runat="server"></textarea>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />

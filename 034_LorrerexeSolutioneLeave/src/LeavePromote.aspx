@@ -9,7 +9,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <table><tr id="trEmpSearch" runat="server"><td></td></tr></table>
 <asp:Label ID="Label2" runat="server" />
-<asp:ImageButton ID="ibtnEmpSearch" runat="server" />
+<asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
 <asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
 <asp:Label ID="lblEmpName" runat="server" />
 <asp:DropDownList ID="ddlEmpLvSchm" runat="server" />

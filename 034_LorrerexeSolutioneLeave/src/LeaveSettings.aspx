@@ -14,11 +14,10 @@
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblLvSchm1" runat="server" Text="Leave Scheme" />
 <asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvCode" runat="server" Text="Leave Code" />
+<table><tr id="trLeaveCode" runat="server"><td><asp:Label ID="lblLvCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
-<table><tr id="trProfileSetup" runat="server"><td></td></tr></table>
+<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" /></td></tr></table>
+<table><tr id="trProfileSetup" runat="server"><td>
 <table id="Table1" runat="server"></table>
 <lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' AutoGenerateColumns="false"><Columns>
 <asp:TemplateColumn HeaderText="Select"><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateColumn>
@@ -79,8 +78,7 @@
 <asp:TemplateColumn HeaderText="CC Employee 2"><ItemTemplate><asp:TextBox ID="txtCcEmp2" runat="server" Text='<%# Eval("CCEMP2") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
 <asp:Button ID="btnSave1" runat="server" Text="Save" OnClick="btnSave1_Click" />
-<table><tr id="trCopyRemove" runat="server"><td></td></tr></table>
-<asp:Literal ID="litCopyRemove" runat="server" />
+<table><tr id="trCopyRemove" runat="server"><td><asp:Literal ID="litCopyRemove" runat="server" />
 <asp:Label ID="lblSettingsTxt" runat="server" Text="Copy / remove the selected leave codes for:" />
 <asp:RadioButton ID="selection1" runat="server" Text="All companies and schemes" />
 <asp:RadioButton ID="selection2" runat="server" Text="All schemes of company" />
@@ -92,9 +90,8 @@
 <asp:DropDownList ID="ddlScheme2" runat="server" />
 <asp:CheckBox ID="chkSelection" runat="server" Text="Copy all settings" />
 <asp:Button ID="btnCopy1" runat="server" Text="Copy" OnClick="btnCopy1_Click" />
-<asp:Button ID="btnDel1" runat="server" Text="Remove" OnClick="btnDel1_Click" />
-<table><tr id="trAddDelete" runat="server"><td></td></tr></table>
-<asp:Literal ID="litAddDelete" runat="server" />
+<asp:Button ID="btnDel1" runat="server" Text="Remove" OnClick="btnDel1_Click" /></td></tr></table>
+<table><tr id="trAddDelete" runat="server"><td><asp:Literal ID="litAddDelete" runat="server" />
 <asp:Label ID="lblHeader" runat="server" Text="Add Leave Code" />
 <asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:TextBox ID="txtLeaveCode" runat="server" />
@@ -102,13 +99,14 @@
 <asp:CheckBox ID="chkPublish" runat="server" />
 <asp:Button ID="btnSaveLvCode" runat="server" Text="Save" OnClick="btnSaveLvCode_Click" />
 <asp:Table ID="tblDelLvCode" runat="server" />
-<asp:Label ID="lblHeader2" runat="server" Text="Delete Leave Code" />
-<asp:Label ID="lblLeaveCode2" runat="server" Text="Leave Code" />
-<asp:DropDownList ID="cboLeaveCode" runat="server" />
-<asp:Label ID="lblDelAll" runat="server" Text="Remove from All" />
-<asp:CheckBox ID="chkRemove" runat="server" />
-<asp:Button ID="btnDelLvCode" runat="server" Text="Delete" />
-<table><tr id="trAdministration" runat="server"><td></td></tr></table>
+<asp:Label ID="lblHeader2" runat="server" Text="Delete Leave Code" Visible="false" />
+<asp:Label ID="lblLeaveCode2" runat="server" Text="Leave Code" Visible="false" />
+<asp:DropDownList ID="cboLeaveCode" runat="server" Visible="false" />
+<asp:Label ID="lblDelAll" runat="server" Text="Remove from All" Visible="false" />
+<asp:CheckBox ID="chkRemove" runat="server" Visible="false" />
+<asp:Button ID="btnDelLvCode" runat="server" Text="Delete" Visible="false" /></td></tr></table>
+</td></tr></table>
+<table><tr id="trAdministration" runat="server"><td>
 <table id="tableAdministration" runat="server"></table>
 <asp:Label ID="lblPeriod" runat="server" Text="Period" />
 <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />
@@ -145,7 +143,8 @@
 <asp:HiddenField ID="hidProSickLv" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" />
-<table><tr id="trAllocation" runat="server"><td></td></tr></table>
+</td></tr></table>
+<table><tr id="trAllocation" runat="server"><td>
 <table id="tblAlloc" runat="server"></table>
 <lx:CustomDataGrid ID="DataGrid2" runat="server" DataSource='<%# dataSet12.code %>' AutoGenerateColumns="false"><Columns>
 <asp:TemplateColumn HeaderText="From - To"><ItemTemplate><asp:TextBox ID="txtFrom" runat="server" Text='<%# Eval("FROM") %>' /> - <asp:TextBox ID="txtTo" runat="server" Text='<%# Eval("TO") %>' /><asp:HiddenField ID="txtId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateColumn>
@@ -156,6 +155,7 @@
 <asp:Button ID="btnSave2" runat="server" Text="Save" OnClick="btnSave2_Click" />
 <asp:Button ID="btnAdd2" runat="server" Text="Add" OnClick="btnAdd2_Click" />
 <asp:Button ID="btnDel2" runat="server" Text="Delete" OnClick="btnDel2_Click" />
+</td></tr></table>
 <asp:Label ID="lblScheme" runat="server" />
 </form>
 </body>

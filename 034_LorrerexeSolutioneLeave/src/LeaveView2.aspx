@@ -156,7 +156,7 @@ function PromptAddValue() {
 <asp:HiddenField ID="lblChkLvEndDate" runat="server" />
 <div id="divCheckLeave" style="display:none">
 <asp:Label ID="Label2" runat="server" Text="Leave Checking" />
-<asp:ImageButton ID="imgClose" runat="server" AlternateText="Close" />
+<asp:ImageButton ID="imgClose" runat="server" ImageUrl="~/img/cancel.gif" AlternateText="Close" ToolTip="Close" />
 <asp:Panel ID="pnlLeaveInfoChkLv" runat="server" />
 <asp:Label ID="lblCheckLeave" runat="server" />
 <asp:DataGrid ID="DataGrid1" runat="server" />
