@@ -11,16 +11,13 @@ function disableButton() {
 </script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCompany" runat="server" Text="Company" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvSchm" runat="server" Text="Leave Scheme" />
-<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvCode" runat="server" Text="Leave Code" />
+<table><tr id="trEntpSetup" runat="server"><td><asp:Label ID="lblCompany" runat="server" Text="Company" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEntpSetup2" runat="server"><td><asp:Label ID="lblLvSchm" runat="server" Text="Leave Scheme" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trLeaveCode" runat="server"><td><asp:Label ID="lblLvCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLvCode" runat="server" OnSelectedIndexChanged="ddlLvCode_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
+<asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" /></td></tr></table>
 <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
 <asp:Label ID="lblPeriod" runat="server" Text="Leave Year" />
 <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddlPeriod_SelectedIndexChanged" AutoPostBack="true" />

@@ -17,40 +17,41 @@ function dropDownddlAMPMChanged(day, ampm) {
 </script>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblEmployee" runat="server" />
+<asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:Label ID="lblEmpName" runat="server" />
-<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:TextBox ID="txtLeaveCode" runat="server" />
 <asp:Label ID="lblLeaveDesc" runat="server" />
-<asp:Label ID="lblStartDate" runat="server" />
+<asp:Label ID="lblStartDate" runat="server" Text="Start Date" />
 <asp:TextBox ID="txtStartDate" runat="server" />
-<asp:Label ID="lblEndDate" runat="server" />
+<asp:Label ID="lblEndDate" runat="server" Text="End Date" />
 <asp:TextBox ID="txtEndDate" runat="server" />
 <table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
 <asp:Panel ID="pnlLeaveInfo" runat="server" />
-<asp:Label ID="lblFullEntitle" runat="server" />
+<asp:Label ID="lblFullEntitle" runat="server" Text="Full Entitlement" />
 <asp:TextBox ID="txtFullEntitle" runat="server" />
-<asp:Label ID="lblBF" runat="server" />
+<asp:Label ID="lblBF" runat="server" Text="B/F" />
 <asp:TextBox ID="txtBF" runat="server" />
-<asp:Label ID="lblAdjust" runat="server" />
+<asp:Label ID="lblAdjust" runat="server" Text="Adjustment" />
 <asp:TextBox ID="txtAdjust" runat="server" />
-<asp:Label ID="lblCurrentEntitle" runat="server" />
+<asp:Label ID="lblCurrentEntitle" runat="server" Text="Current Entitlement" />
 <asp:TextBox ID="txtCurrentEntitle" runat="server" />
-<asp:Label ID="lblTaken" runat="server" />
+<asp:Label ID="lblTaken" runat="server" Text="Taken" />
 <asp:TextBox ID="txtTaken" runat="server" />
-<asp:Label ID="lblBalance" runat="server" />
+<asp:Label ID="lblBalance" runat="server" Text="Balance" />
 <asp:TextBox ID="txtBalance" runat="server" />
-<asp:Label ID="lblFullYear" runat="server" />
+<asp:Label ID="lblFullYear" runat="server" Text="Full Year" />
 <asp:TextBox ID="txtFullYear" runat="server" />
-<asp:Label ID="lblTotalTaken" runat="server" />
+<asp:Label ID="lblTotalTaken" runat="server" Text="Total Taken" />
 <asp:TextBox ID="txtTotalTaken" runat="server" />
-<asp:Label ID="lblTotalBalance" runat="server" />
+<asp:Label ID="lblTotalBalance" runat="server" Text="Total Balance" />
 <asp:TextBox ID="txtTotalBalance" runat="server" />
-<asp:Label ID="lblOIL" runat="server" />
+<asp:Label ID="lblOIL" runat="server" Text="Off in Lieu" />
 <asp:TextBox ID="txtOIL" runat="server" />
-<asp:Label ID="lblTotalEntitle" runat="server" />
+<asp:Label ID="lblTotalEntitle" runat="server" Text="Total Entitlement" />
 <asp:TextBox ID="txtTotalEntitle" runat="server" />
+<div style="display:none">
 <asp:TextBox ID="txtYtdAllocation" runat="server" />
 <asp:TextBox ID="txtBfMinusTaken" runat="server" />
 <asp:TextBox ID="txtBfMinusTotalTaken" runat="server" />
@@ -61,12 +62,12 @@ function dropDownddlAMPMChanged(day, ampm) {
 <asp:TextBox ID="txtFullBfMinusTaken" runat="server" />
 <asp:TextBox ID="txtFullEmpEnt" runat="server" />
 <asp:TextBox ID="txtForfeit" runat="server" />
-<table><tr id="trConvertNPL" runat="server" visible="false"><td></td></tr></table>
-<asp:Label ID="lblConvertNPL" runat="server" />
+</div>
+<table><tr id="trConvertNPL" runat="server" visible="false"><td><asp:Label ID="lblConvertNPL" runat="server" />
 <asp:RadioButton ID="rbConvertNPL1" runat="server" />
-<asp:RadioButton ID="rbConvertNPL2" runat="server" />
+<asp:RadioButton ID="rbConvertNPL2" runat="server" /></td></tr></table>
 <asp:DataGrid ID="DataGrid1" runat="server" Visible="false" AutoGenerateColumns="false" DataSource='<%# dataSet11.leav_trx2 %>'><Columns>
-<asp:BoundColumn DataField="ID" /><asp:BoundColumn DataField="LEAVE_CODE" /><asp:BoundColumn DataField="DATE" HeaderText="Leave Date" />
+<asp:BoundColumn DataField="ID" HeaderText="ID" /><asp:BoundColumn DataField="LEAVE_CODE" HeaderText="Leave Code" /><asp:BoundColumn DataField="DATE" HeaderText="Leave Date" />
 <asp:TemplateColumn HeaderText="Day"><ItemTemplate><asp:DropDownList ID="ddlDay" runat="server"><asp:ListItem>1</asp:ListItem><asp:ListItem>0.5</asp:ListItem></asp:DropDownList><asp:Label ID="valDay" runat="server" Visible="false" Text='<%# Eval("DAY") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="AM/PM"><ItemTemplate><asp:DropDownList ID="ddlAMPM" runat="server"><asp:ListItem Value="" /><asp:ListItem>AM</asp:ListItem><asp:ListItem>PM</asp:ListItem></asp:DropDownList><asp:Label ID="valAMPM" runat="server" Visible="false" Text='<%# Eval("AM_PM") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="Hour"><ItemTemplate><asp:DropDownList ID="ddlHour" runat="server" /><asp:Label ID="valHour" runat="server" Visible="false" Text='<%# Eval("HOUR") %>' /><asp:Label ID="valShift" runat="server" Visible="false" Text='<%# Eval("SHIFT") %>' /></ItemTemplate></asp:TemplateColumn>
@@ -77,6 +78,7 @@ function dropDownddlAMPMChanged(day, ampm) {
 </Columns></asp:DataGrid>
 <asp:Button ID="btnUpdate" runat="server" Text="Update" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
+<div style="display:none">
 <asp:Label ID="lblID" runat="server" />
 <asp:Label ID="lblOID" runat="server" />
 <asp:Label ID="lblChildMaxDay" runat="server" />
@@ -110,6 +112,7 @@ function dropDownddlAMPMChanged(day, ampm) {
 <asp:Label ID="lblDecYtd" runat="server" />
 <asp:Label ID="lblEntMethod" runat="server" />
 <asp:Label ID="lblMaxDayPerApp" runat="server" />
+</div>
 </form>
 </body>
 </html>

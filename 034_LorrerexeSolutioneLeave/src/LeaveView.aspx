@@ -30,7 +30,7 @@ function ReloadOpener() {
 <asp:DropDownList ID="ddlViewBy" runat="server" OnSelectedIndexChanged="ddlViewBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="0" Text="Division" /><asp:ListItem Value="1" Text="Department" /><asp:ListItem Value="2" Text="Team" /></asp:DropDownList>
 <asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlIndirect" runat="server" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlIndirect" runat="server" Visible="false" OnSelectedIndexChanged="ddlIndirect_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblLeave" runat="server" Text="Leave" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblStatus" runat="server" Text="Status" />
@@ -61,6 +61,7 @@ function ReloadOpener() {
 <asp:TextBox ID="txtOIL" runat="server" />
 <asp:Label ID="lblTotalEntitle" runat="server" Text="Total Entitlement" />
 <asp:TextBox ID="txtTotalEntitle" runat="server" />
+<div style="display:none">
 <asp:TextBox ID="txtYtdAllocation" runat="server" />
 <asp:TextBox ID="txtBfMinusTaken" runat="server" />
 <asp:TextBox ID="txtBfMinusTotalTaken" runat="server" />
@@ -73,6 +74,7 @@ function ReloadOpener() {
 <asp:TextBox ID="txtToClear" runat="server" />
 <asp:TextBox ID="txtFullBfMinusTaken" runat="server" />
 <asp:TextBox ID="txtFullEmpEnt" runat="server" />
+</div>
 <table><tr id="trMsg" runat="server"><td></td></tr></table>
 <asp:Label ID="lblMsg" runat="server" />
 <lx:UltraWebGrid ID="UltraWebGrid1" runat="server" DataSource='<%# dataSet11.empleave %>'><Columns>
@@ -192,10 +194,10 @@ function ReloadOpener() {
 <asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" /></td></tr></table>
 <asp:Label ID="lblSortedBy" runat="server" Text="Sort By" />
 <asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="LeaveCode" Text="Leave Code" /><asp:ListItem Value="LeaveCodeD" Text="Leave Code (Descending)" /><asp:ListItem Value="LeaveDateA" Text="Leave Date" /><asp:ListItem Value="LeaveDate" Text="Leave Date (Descending)" /><asp:ListItem Value="EmpName" Text="Employee Name" /><asp:ListItem Value="EmpNameD" Text="Employee Name (Descending)" /><asp:ListItem Value="EmpCode" Text="Employee No" /><asp:ListItem Value="Department" Text="Department" /><asp:ListItem Value="DepartmentD" Text="Department (Descending)" /></asp:DropDownList>
-<asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
+Department <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
 <table><tr id="trReason" runat="server"><td><asp:Label ID="lblReason" runat="server" Text="Reason:" />
 <asp:TextBox ID="txtReason" runat="server" /></td></tr></table>
-<asp:CheckBox ID="chkRecommend" runat="server" OnCheckedChanged="chkRecommend_CheckedChanged" AutoPostBack="true" />
+<asp:CheckBox ID="chkRecommend" runat="server" Text="Recommended" OnCheckedChanged="chkRecommend_CheckedChanged" AutoPostBack="true" />
 <table><tr id="trForm" runat="server" visible="false"><td><asp:Label ID="lblHeader" runat="server" />
 <asp:Label ID="lblEmpName" runat="server" />
 <asp:Label ID="valEmpName" runat="server" />

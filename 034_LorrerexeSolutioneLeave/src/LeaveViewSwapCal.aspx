@@ -19,9 +19,8 @@
 <asp:TemplateColumn HeaderText="Supervisor 3"><ItemTemplate><asp:Label ID="lblsup3" runat="server" /><asp:HiddenField ID="txtSup3" runat="server" Value='<%# Eval("SUPERVISOR_CODE3") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="Supervisor 4"><ItemTemplate><asp:Label ID="lblsup4" runat="server" /><asp:HiddenField ID="txtSup4" runat="server" Value='<%# Eval("SUPERVISOR_CODE4") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
-<table><tr id="trBtnApprover" runat="server" visible="false"><td></td></tr></table>
-<asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
-<asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
+<table><tr id="trBtnApprover" runat="server" visible="false"><td><asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
+<asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" /></td></tr></table>
 </form>
 </body>
 </html>
