@@ -17,11 +17,10 @@ function PromptResult() {
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="Table1" runat="server"></table>
 <table><tr><td id="td0" runat="server"></td></tr></table>
-<table><tr id="trFilter" runat="server"><td></td></tr></table>
-<asp:Label ID="lblEmployee" runat="server" Text="Employee" />
+<table><tr id="trFilter" runat="server"><td><asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
-<asp:DropDownList ID="ddlLeaveCode" runat="server" />
+<asp:DropDownList ID="ddlLeaveCode" runat="server" /></td></tr></table>
 <lx:CustomDataGrid ID="DataGrid1" runat="server" DataSource='<%# dataSet11.code %>' OnItemDataBound="DataGrid1_ItemDataBound" AutoGenerateColumns="false"><Columns>
 <asp:TemplateColumn HeaderText="Select" Visible="false"><ItemTemplate><asp:CheckBox ID="chkCheck" runat="server" /><asp:HiddenField ID="txtId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="Status"><ItemTemplate><asp:Label ID="lblStatus" runat="server" /><asp:HiddenField ID="txtStatus" runat="server" Value='<%# Eval("STATUS") %>' /></ItemTemplate></asp:TemplateColumn>

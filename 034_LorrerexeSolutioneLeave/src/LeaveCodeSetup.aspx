@@ -73,19 +73,17 @@
 <asp:TemplateColumn HeaderText="Max Days Per Application" Visible="false"><ItemTemplate><asp:TextBox ID="txtMaxDay" runat="server" Text='<%# Eval("PERCENTS") %>' /></ItemTemplate></asp:TemplateColumn>
 </Columns></lx:CustomDataGrid>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
-<asp:DropDownList ID="ddlLvCd" runat="server" />
-<asp:DropDownList ID="ddlLvSchm" runat="server" />
+<asp:DropDownList ID="ddlLvCd" runat="server" Style="display:none" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" Style="display:none" />
 <asp:Table ID="tblLvCode" runat="server" Visible="false" />
-<asp:Table ID="tblAddLvCode" runat="server" Visible="false" />
-<asp:Label ID="lblHeader" runat="server" />
-<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:Table ID="tblAddLvCode" runat="server" Visible="false"><asp:TableRow><asp:TableCell><asp:Label ID="lblHeader" runat="server" Text="Add Leave Code" />
+<asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:TextBox ID="txtLeaveCode" runat="server" />
-<asp:Button ID="btnSaveLvCode" runat="server" Text="Save Lv Code" OnClick="btnSaveLvCode_Click" />
-<asp:Table ID="tblDelLvCode" runat="server" Visible="false" />
-<asp:Label ID="lblHeader2" runat="server" />
-<asp:Label ID="lblLeaveCode2" runat="server" />
+<asp:Button ID="btnSaveLvCode" runat="server" Text="Save" OnClick="btnSaveLvCode_Click" /></asp:TableCell></asp:TableRow></asp:Table>
+<asp:Table ID="tblDelLvCode" runat="server" Visible="false"><asp:TableRow><asp:TableCell><asp:Label ID="lblHeader2" runat="server" Text="Delete Leave Code" />
+<asp:Label ID="lblLeaveCode2" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" />
-<asp:Button ID="btnDelLvCode" runat="server" Text="Del Lv Code" OnClick="btnDelLvCode_Click" />
+<asp:Button ID="btnDelLvCode" runat="server" Text="Delete" OnClick="btnDelLvCode_Click" /></asp:TableCell></asp:TableRow></asp:Table>
 </form>
 </body>
 </html>

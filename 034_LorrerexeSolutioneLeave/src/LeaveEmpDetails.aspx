@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblEmpNo" runat="server" />
+<asp:Label ID="lblEmpNo" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnPreview" runat="server" Text="Preview" OnClick="btnPreview_Click" />
 <flx:FlexCelAspViewer ID="rptViewer" runat="server" Visible="false" />

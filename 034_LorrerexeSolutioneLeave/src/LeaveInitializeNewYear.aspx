@@ -13,23 +13,18 @@ function disableButton() {
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <asp:Label ID="lblYear" runat="server" Text="Year" />
 <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trMth" runat="server"><td></td></tr></table>
-<asp:Label ID="lblMth" runat="server" Text="Month" />
-<asp:DropDownList ID="ddlMth" runat="server" OnSelectedIndexChanged="ddlMth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
-<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCompany" runat="server" Text="Company" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblScheme" runat="server" Text="Leave Scheme" />
-<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr id="trMth" runat="server"><td><asp:Label ID="lblMth" runat="server" Text="Month" />
+<asp:DropDownList ID="ddlMth" runat="server" OnSelectedIndexChanged="ddlMth_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList></td></tr></table>
+<table><tr id="trEntpSetup" runat="server"><td><asp:Label ID="lblCompany" runat="server" Text="Company" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEntpSetup2" runat="server"><td><asp:Label ID="lblScheme" runat="server" Text="Leave Scheme" />
+<asp:DropDownList ID="ddlScheme" runat="server" OnSelectedIndexChanged="ddlScheme_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:Label ID="lblMethod" runat="server" Text="Carry Forward Method" />
 <asp:DropDownList ID="ddlMethod" runat="server" OnSelectedIndexChanged="ddlMethod_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>3</asp:ListItem></asp:DropDownList>
-<table><tr id="trMax" runat="server"><td></td></tr></table>
-<asp:Label ID="lblMax" runat="server" Text="Max Carry Forward" />
-<asp:TextBox ID="txtMax" runat="server" />
-<table><tr id="trEmp" runat="server"><td></td></tr></table>
-<asp:Label ID="Label4" runat="server" Text="Hired or Changed in Month" />
-<asp:DropDownList ID="ddlMonth" runat="server"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList>
+<table><tr id="trMax" runat="server"><td><asp:Label ID="lblMax" runat="server" Text="Max Carry Forward" />
+<asp:TextBox ID="txtMax" runat="server" /></td></tr></table>
+<table><tr id="trEmp" runat="server"><td><asp:Label ID="Label4" runat="server" Text="Hired or Changed in Month" />
+<asp:DropDownList ID="ddlMonth" runat="server"><asp:ListItem>1</asp:ListItem><asp:ListItem>2</asp:ListItem><asp:ListItem>3</asp:ListItem><asp:ListItem>4</asp:ListItem><asp:ListItem>5</asp:ListItem><asp:ListItem>6</asp:ListItem><asp:ListItem>7</asp:ListItem><asp:ListItem>8</asp:ListItem><asp:ListItem>9</asp:ListItem><asp:ListItem>10</asp:ListItem><asp:ListItem>11</asp:ListItem><asp:ListItem>12</asp:ListItem></asp:DropDownList></td></tr></table>
 <asp:Label ID="Label1" runat="server" Text="Employee No" />
 <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:Label ID="lblQuery" runat="server" />

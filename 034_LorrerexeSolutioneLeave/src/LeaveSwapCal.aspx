@@ -7,16 +7,16 @@
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="Table1" runat="server"></table>
 <table id="Table2" runat="server"></table>
-<asp:DropDownList ID="ddlEmpNo1" runat="server" />
-<asp:DropDownList ID="ddlEmpNo2" runat="server" />
-<lx:WebDateChooser ID="wdcDate1" runat="server" />
-<lx:WebDateChooser ID="wdcDate2" runat="server" />
-<asp:TextBox ID="txtReason" runat="server" />
+Employee <asp:DropDownList ID="ddlEmpNo1" runat="server" />
+Swap With <asp:DropDownList ID="ddlEmpNo2" runat="server" />
+Date <lx:WebDateChooser ID="wdcDate1" runat="server" />
+Swap Date <lx:WebDateChooser ID="wdcDate2" runat="server" />
+Reason <asp:TextBox ID="txtReason" runat="server" />
 <asp:Button ID="btnView" runat="server" Text="View" OnClick="btnView_Click" />
 <asp:HiddenField ID="hfEmp1DeptCode" runat="server" />
 <asp:HiddenField ID="hidEmp1State" runat="server" />
 <asp:HiddenField ID="hidEmp2State" runat="server" />
-<table><tr id="trStatus" runat="server"><td></td></tr></table>
+<table><tr id="trStatus" runat="server"><td>
 <table id="Table3" runat="server"></table>
 <table id="Table4" runat="server"></table>
 <asp:Label ID="lblMemo" runat="server" />
@@ -29,13 +29,13 @@
 <asp:Label ID="lblDate2Status" runat="server" />
 <asp:Label ID="lblEmpWork2" runat="server" />
 <asp:Label ID="lblSwapWork2" runat="server" />
-<asp:Label ID="lblSupNote" runat="server" />
+<asp:Label ID="lblSupNote" runat="server" Text="Supervisor" />
 <asp:Label ID="lblSupList" runat="server" />
-<asp:Label ID="lblReasonText" runat="server" />
+<asp:Label ID="lblReasonText" runat="server" Text="Reason" />
 <asp:Label ID="lblReason" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<asp:Label ID="lblSwapSign1" runat="server" />
+<asp:Label ID="lblSwapSign1" runat="server" /></td></tr></table>
 </form>
 </body>
 </html>

@@ -6,7 +6,7 @@
 <asp:Button ID="btnCheckAttachment" runat="server" Text="Check Attachment" OnClick="btnCheckAttachment_Click" />
 <asp:Label ID="lblAttachmentCount" runat="server" />
 <asp:Button ID="btnMigrateAttachment" runat="server" Text="Migrate Attachment" OnClick="btnMigrateAttachment_Click" />
-<asp:TextBox ID="txtAttachmentMigrateCount" runat="server" />
+Records to migrate <asp:TextBox ID="txtAttachmentMigrateCount" runat="server" />
 <asp:Label ID="lblMigrateAttachmentMsg" runat="server" />
 </form>
 </body>
