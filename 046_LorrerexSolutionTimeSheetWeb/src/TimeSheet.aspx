@@ -10,28 +10,28 @@
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
-<c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
-<c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
+- <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
 <c0:UiDialog ID="uiDialogInfo" runat="server" Url="about:blank" />
 <c0:BaseUiDialog ID="uiUpload" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnSendMail" runat="server" Text="Send Mail" OnClick="btnSendMail_Click" Visible="false" />
 <asp:Button ID="btnUpload" runat="server" Text="Upload" Visible="false" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
-<asp:DropDownList ID="ddlField" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
+Filter <asp:DropDownList ID="ddlField" runat="server" />
 <asp:DropDownList ID="ddlOperator" runat="server"><asp:ListItem Value="" /><asp:ListItem Value="=" /><asp:ListItem Value="&gt;" /><asp:ListItem Value="&lt;" /><asp:ListItem Value="&gt;=" /><asp:ListItem Value="&lt;=" /><asp:ListItem Value="&lt;&gt;" /></asp:DropDownList>
-<asp:DropDownList ID="ddlFrozenColumns" runat="server" />
+<asp:TextBox ID="txtValue" runat="server" />
+Frozen Columns <asp:DropDownList ID="ddlFrozenColumns" runat="server" />
 <asp:HiddenField ID="hidColumns" runat="server" />
 <asp:HiddenField ID="hidCollapse" runat="server" />
 <div id="ulPanel" runat="server"></div>
 <div id="divHrFunction" runat="server" visible="false"><asp:Button ID="btnImport" runat="server" Text="Import" OnClick="btnImport_Click" Visible="false" /></div>
-<div id="divApprove" runat="server" visible="false"><asp:TextBox ID="txtReason" runat="server" /></div>
+<div id="divApprove" runat="server" visible="false">Reason <asp:TextBox ID="txtReason" runat="server" /></div>
 <div id="divEmpRemark" runat="server" visible="false"></div>
 <div id="divSupRemark" runat="server" visible="false"></div>
 <input type="button" id="btnColumn" runat="server" value="Columns" visible="false" />
 <input type="button" id="btnRecalculate" runat="server" value="Recalculate" visible="false" />
 <input type="button" id="btnReset" runat="server" value="Reset" visible="false" />
-<asp:TextBox ID="txtValue" runat="server" />
 <%-- A day opens in the grid's edit form on a double click; its $EDIT column opens its OT requisition, $JOB its job sheet (js/TimeSheet.js). --%>
 <c1:TimeSheetGrid ID="timesheetGrid" runat="server"><TimeSheetClientEvents GridComplete="gridCompleteLoadedHandler" OndblClickRow="TimeSheetRowEdit"
   BeforeFormSubmit="TimeSheetBeforeSubmit" AfterFormEdtiComplete="TimeSheetSaved" EnterTimingEditing="EnteringTimingEdit" ExitTimingEditing="ExitingTimingEdit"
