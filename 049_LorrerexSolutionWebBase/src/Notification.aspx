@@ -11,6 +11,10 @@
 <body>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
+    <%-- Send mails the first ticked row; while the code leaves hidProcess at 1, the next row goes by Continue. --%>
+    <script type="text/javascript">
+        Sys.WebForms.PageRequestManager.getInstance().add_endRequest(function () { if (document.getElementById('<%= hidProcess.ClientID %>').value == '1') document.getElementById('<%= btnProcess.ClientID %>').click(); });
+    </script>
     <table>
         <tr><td><asp:Label ID="lblValue" runat="server" Text="Value" /></td><td><asp:DropDownList ID="ddlValue" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlValue_SelectedIndexChanged" /></td></tr>
         <tr><td><asp:Label ID="lblMode" runat="server" Text="Mode" /></td><td><asp:DropDownList ID="ddlMode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlValue_SelectedIndexChanged">
