@@ -9,9 +9,9 @@
 <asp:DropDownList ID="ddlModule" runat="server" OnSelectedIndexChanged="ddlModule_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="Label1" runat="server" Text="Operation" />
 <asp:DropDownList ID="ddlOperation" runat="server" />
-<asp:Label ID="Label2" runat="server" Text="Date (From / To)" />
+<asp:Label ID="Label2" runat="server" Text="Date From" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+to <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <asp:Label ID="Label4" runat="server" Text="User ID" />
 <asp:TextBox ID="txtUserId" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
