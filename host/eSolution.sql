@@ -187,6 +187,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'user_adm_
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'dev_test', '1', '');
 -- View Leave's attachment column is the link to the file in eLeave/Upload (view_attach 1: VIEWATT2; LeaveView2 has no click handler for VIEWATT).
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'view_attach', '1', '');
+-- Apply Leave lists Remark Settings' options (CODE category ROP) for the leave code in VALUE (remark_option: MEMO 1 the
+-- ROP list, SUB_CATEGORY the method, 1 keeping the remarks box); it also shows Remark Settings in the admin menu.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO, SUB_CATEGORY) VALUES ('eLeave', 'remark_option', 'ANNU', '1', '1');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).

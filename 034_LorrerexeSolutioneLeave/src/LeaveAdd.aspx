@@ -53,7 +53,7 @@
 <asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlLeaveCode_SelectedIndexChanged" />
 <table><tr id="trRemarkOption" runat="server"><td><asp:Label ID="lblRemarkOption" runat="server" Text="Remark Option" />
-<asp:DropDownList ID="ddlRemarkOption" runat="server" /></td></tr></table>
+<asp:DropDownList ID="ddlRemarkOption" runat="server" OnSelectedIndexChanged="ddlRemarkOption_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <table><tr id="trDescription" runat="server"><td><asp:Label ID="lbRemarkDesc" runat="server" /></td></tr></table>
 <asp:Label ID="lblEmpNo" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" />
