@@ -220,21 +220,27 @@
 <asp:Label ID="lblPrLevel" runat="server" />
 </div>
 <table id="Table2" runat="server" visible="false"><tr><td>
-<table><tr id="trTravel" runat="server"><td><asp:DataGrid ID="DataGrid1" runat="server" /></td></tr></table>
-<table><tr id="trTravel2" runat="server"><td><asp:TextBox ID="txtTravelDestination" runat="server" />
-<asp:TextBox ID="txtTravelReason" runat="server" />
-<asp:TextBox ID="txtTravelDeparture" runat="server" />
-<asp:TextBox ID="txtTravelReturn" runat="server" />
-<asp:DropDownList ID="ddlTravelClass" runat="server" />
-<asp:TextBox ID="txtTravelRoute" runat="server" />
-<asp:TextBox ID="txtTravelTransport" runat="server" />
-<asp:TextBox ID="txtTravelTicket" runat="server" />
-<asp:DropDownList ID="ddlFlightInsurance" runat="server" />
-<asp:DropDownList ID="ddlCarTransfer" runat="server" />
-<asp:TextBox ID="txtOtherService" runat="server" />
-<asp:TextBox ID="txtHotelInfo" runat="server" />
-<asp:TextBox ID="txtAdvanceCash" runat="server" />
-<asp:TextBox ID="txtTravelRemark" runat="server" /></td></tr></table>
+<table><tr id="trTravel" runat="server"><td><asp:DataGrid ID="DataGrid1" runat="server" AutoGenerateColumns="false"><Columns>
+<asp:TemplateColumn HeaderText="Date"><ItemTemplate><lx:WebDateChooser ID="wdcTravelDate" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Place"><ItemTemplate><asp:TextBox ID="txtPlace" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Travel Info"><ItemTemplate><asp:TextBox ID="txtTravelInfo" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Address"><ItemTemplate><asp:TextBox ID="txtTravelAddr" runat="server" /></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="Phone"><ItemTemplate><asp:TextBox ID="txtTravelPhone" runat="server" /></ItemTemplate></asp:TemplateColumn>
+</Columns></asp:DataGrid></td></tr></table>
+<table><tr id="trTravel2" runat="server"><td><label for="txtTravelDestination">Destination</label> <asp:TextBox ID="txtTravelDestination" runat="server" />
+<label for="txtTravelReason">Reason</label> <asp:TextBox ID="txtTravelReason" runat="server" />
+<label for="txtTravelDeparture">Departure</label> <asp:TextBox ID="txtTravelDeparture" runat="server" />
+<label for="txtTravelReturn">Return</label> <asp:TextBox ID="txtTravelReturn" runat="server" />
+<label for="ddlTravelClass">Class</label> <asp:DropDownList ID="ddlTravelClass" runat="server" />
+<label for="txtTravelRoute">Route</label> <asp:TextBox ID="txtTravelRoute" runat="server" />
+<label for="txtTravelTransport">Transport</label> <asp:TextBox ID="txtTravelTransport" runat="server" />
+<label for="txtTravelTicket">Ticket</label> <asp:TextBox ID="txtTravelTicket" runat="server" />
+<label for="ddlFlightInsurance">Flight Insurance</label> <asp:DropDownList ID="ddlFlightInsurance" runat="server" />
+<label for="ddlCarTransfer">Car Transfer</label> <asp:DropDownList ID="ddlCarTransfer" runat="server" />
+<label for="txtOtherService">Other Service</label> <asp:TextBox ID="txtOtherService" runat="server" />
+<label for="txtHotelInfo">Hotel</label> <asp:TextBox ID="txtHotelInfo" runat="server" />
+<label for="txtAdvanceCash">Advance Cash</label> <asp:TextBox ID="txtAdvanceCash" runat="server" />
+<label for="txtTravelRemark">Remark</label> <asp:TextBox ID="txtTravelRemark" runat="server" /></td></tr></table>
 <asp:Label ID="lblSecondPage1" runat="server" />
 <asp:Label ID="lblSecondPage2" runat="server" />
 <asp:Label ID="lblSecondPage3" runat="server" />
