@@ -11,7 +11,8 @@ namespace Lorrerex.eSolution.eLeave
         /// supervisor), the statuses (all and pending before the markup's), the leave types, then the leave list.
         /// The button rows follow the access as LeaveView2's load has them: an employee or entry officer gets the
         /// employee's row (the authoriser's two buttons instead with trans=Authorise), a supervisor or super
-        /// account the supervisor's row and reason only with trans=Approve.
+        /// account the supervisor's row (with its sort, department and recommended filters) and reason only with
+        /// trans=Approve; the department list is filled only then, as LeaveView2's with its approval row.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -37,6 +38,7 @@ namespace Lorrerex.eSolution.eLeave
             ddlViewBy_SelectedIndexChanged(ddlViewBy, e);
             if (ddlEmployee.Items.FindByValue(Request["emp_no"] ?? "") != null) ddlEmployee.SelectedValue = Request["emp_no"];
             OpenDB();
+            FillDDLDepartment();
             GetLeaveList();
             FillDDLLeaveCode(Selected_Emp);
             if (ddlLeaveCode.Items.FindByValue(Request["leave_code"] ?? "") != null) ddlLeaveCode.SelectedValue = Request["leave_code"];

@@ -36,7 +36,7 @@ function ReloadOpener() {
 <asp:Label ID="lblStatus" runat="server" Text="Status" />
 <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Approved</asp:ListItem><asp:ListItem>Rejected</asp:ListItem><asp:ListItem>Cancelled</asp:ListItem><asp:ListItem>SupInbox</asp:ListItem></asp:DropDownList>
 <asp:Label ID="lblSort" runat="server" Text="Sort" />
-<asp:DropDownList ID="ddlSort" runat="server" OnSelectedIndexChanged="ddlSort_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlSort" runat="server" OnSelectedIndexChanged="ddlSort_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="START_DATE desc,LEAVE_CODE" Text="Leave Date (Descending)" /><asp:ListItem Value="START_DATE,LEAVE_CODE" Text="Leave Date" /><asp:ListItem Value="LEAVE_CODE,START_DATE desc" Text="Leave Code" /><asp:ListItem Value="LEAVE_CODE DESC,START_DATE desc" Text="Leave Code (Descending)" /></asp:DropDownList>
 <table><tr id="trLeaveInfo" runat="server"><td></td></tr></table>
 <asp:Panel ID="pnlLeaveInfo" runat="server" />
 <asp:Label ID="lblFullEntitle" runat="server" Text="Full Entitlement" />
@@ -191,13 +191,13 @@ function ReloadOpener() {
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
 <asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" />
-<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" /></td></tr></table>
+<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" />
 <asp:Label ID="lblSortedBy" runat="server" Text="Sort By" />
 <asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="LeaveCode" Text="Leave Code" /><asp:ListItem Value="LeaveCodeD" Text="Leave Code (Descending)" /><asp:ListItem Value="LeaveDateA" Text="Leave Date" /><asp:ListItem Value="LeaveDate" Text="Leave Date (Descending)" /><asp:ListItem Value="EmpName" Text="Employee Name" /><asp:ListItem Value="EmpNameD" Text="Employee Name (Descending)" /><asp:ListItem Value="EmpCode" Text="Employee No" /><asp:ListItem Value="Department" Text="Department" /><asp:ListItem Value="DepartmentD" Text="Department (Descending)" /></asp:DropDownList>
 Department <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
+<asp:CheckBox ID="chkRecommend" runat="server" Text="Recommended" OnCheckedChanged="chkRecommend_CheckedChanged" AutoPostBack="true" /></td></tr></table>
 <table><tr id="trReason" runat="server"><td><asp:Label ID="lblReason" runat="server" Text="Reason:" />
 <asp:TextBox ID="txtReason" runat="server" /></td></tr></table>
-<asp:CheckBox ID="chkRecommend" runat="server" Text="Recommended" OnCheckedChanged="chkRecommend_CheckedChanged" AutoPostBack="true" />
 <table><tr id="trForm" runat="server" visible="false"><td><asp:Label ID="lblHeader" runat="server" />
 <asp:Label ID="lblEmpName" runat="server" />
 <asp:Label ID="valEmpName" runat="server" />
