@@ -81,8 +81,8 @@
 <asp:Label ID="valNoOfDay" runat="server" /></td></tr></table>
 <table><tr id="trNoOfHour" runat="server"><td><asp:Label ID="lblNoOfHour" runat="server" Text="No. of Hours" />
 <asp:DropDownList ID="ddlHour" runat="server" />
-<asp:CheckBox ID="chkViewDetails2" runat="server" />
-<asp:DropDownList ID="ddlFactor" runat="server" />
+<asp:CheckBox ID="chkViewDetails2" runat="server" Text="View Details" AutoPostBack="true" OnCheckedChanged="chkViewDetails2_CheckedChanged" />
+<asp:DropDownList ID="ddlFactor" runat="server" Visible="false" />
 <asp:Label ID="valNoOfHour" runat="server" /></td></tr></table>
 <table><tr id="trAMPM" runat="server"><td><asp:Label ID="lblAMPM" runat="server" Text="AM/PM" />
 <asp:DropDownList ID="ddlAMPM" runat="server"><asp:ListItem Value="" /><asp:ListItem>AM</asp:ListItem><asp:ListItem>PM</asp:ListItem></asp:DropDownList>
