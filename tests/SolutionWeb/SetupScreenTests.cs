@@ -77,5 +77,22 @@ namespace Lorrerex.Tests.SolutionWeb
                 Assert.Equal("All staff", Read("_Blank").Policy.Trim());
             }
         }
-    }
+    
+
+        [Fact]
+        public void AnHrMessageIsListedWithItsKeyAndDeletedByIt()
+        {
+            // BaseMessageSetup's list keys its rows by the entity's Id (SYS_MESSAGE.GID); Delete removes by it.
+            using (var db = Db())
+            {
+                var handler = new MessageHandler(new CredentialToken { Company = SolutionSharedDb.Company, Module = "System", EmpNo = "ADMIN", LoginId = "ADMIN" });
+                handler.Insert(new MessageEntity { Date = System.DateTime.Now, Time = System.DateTime.Now, From = "ADMIN", To = "E001", EmpNo = "E001", Body = "Hello" });
+                var listed = System.Linq.Enumerable.Single(handler.GetEntities(new MessageParam { Query = { To = "E001" } }));
+                Assert.True(listed.Id > 0);
+
+                handler.Delete(new MessageEntity { Id = listed.Id });
+                Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM SYS_MESSAGE"));
+            }
+        }
+}
 }
