@@ -21,9 +21,10 @@
         <asp:DropDownList ID="ddlPeriodYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlPeriodYear_SelectedIndexChanged" />
         <asp:Label ID="lblStatus" runat="server" Text="Status" />
         <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" />
+        <asp:Label ID="lblQueryTransNo" runat="server" Text="Trans No" AssociatedControlID="txtTransNo" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
         <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,MEDICAL_CODE,EMP_NAME,CLAIM_TYPE,STATUS_CODE"
             OnRowCommand="gvClaim_RowCommand" OnRowDataBound="gvClaim_RowDataBound">
@@ -58,11 +59,17 @@
         <div id="CellLayer" style="display:none; position:absolute; background:#fff;"></div>
         <c0:PopupPanel ID="popupPanel" runat="server" style="display:none; position:absolute; background:#fff; border:1px solid #999;" />
         <c1:UiDialog ID="udRejectReason" runat="server" />
+        <%-- Reject without a reason asks for it here (PromptRejectReason); Confirm rejects with it (hidRejectReason). --%>
+        <div id="divRejectReason" style="display:none"><asp:Label ID="lblRejectReason" runat="server" Text="Reason for reject" AssociatedControlID="txtRejectReason" />
         <asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
-        <asp:Button ID="btnConfirm" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <asp:Button ID="btnConfirm" runat="server" Text="Confirm Reject" OnClick="btnConfirm_Click" OnClientClick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value;" /></div>
         <c1:UiDialog ID="udWithdrawReason" runat="server" />
+        <%-- Withdraw under the withdraw-reason setting asks for it here (PromptWithdrawReason); Confirm withdraws with it (hidWithdrawReason). --%>
+        <div id="divWithdrawReason" style="display:none"><asp:Label ID="lblWithdrawReason" runat="server" Text="Reason for withdraw" AssociatedControlID="txtWithdrawReason" />
         <asp:TextBox ID="txtWithdrawReason" runat="server" TextMode="MultiLine" />
-        <asp:Button ID="Button1" runat="server" Text="Confirm" OnClick="btnConfirm_Click" />
+        <asp:Button ID="Button1" runat="server" Text="Confirm Withdraw" OnClick="btnConfirm_Click" OnClientClick="document.getElementById('hidWithdrawReason').value = document.getElementById('txtWithdrawReason').value;" /></div>
+        <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }
+            function PromptWithdrawReason() { document.getElementById('divWithdrawReason').style.display = ''; }</script>
         <c1:UiDialog ID="udChangePeriod" runat="server" />
     </form>
 </body>
