@@ -26,8 +26,7 @@
         <asp:HiddenField ID="hidTotal" runat="server" />
         <asp:PlaceHolder ID="controlsPlaceHolder" runat="server" />
         <asp:Label ID="lblTotal" runat="server" />
-        <div id="divSelfSelect" runat="server"></div>
-        <uc:DataSelect ID="dsSelfSelect" runat="server" />
+        <div id="divSelfSelect" runat="server"><uc:DataSelect ID="dsSelfSelect" runat="server" /></div>
         <div id="divMainFooter" runat="server"></div>
         <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
         <asp:Button ID="btnSubmit" runat="server" Text="Submit" OnClick="btnConfirm_Click" />

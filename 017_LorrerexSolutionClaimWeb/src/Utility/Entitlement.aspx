@@ -10,14 +10,12 @@
     <form id="form1" runat="server">
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <div id="divMainHeader" runat="server"></div>
-        <table><tr id="trEmp" runat="server"><td></td></tr></table>
-        <asp:Label ID="lblEmployee" runat="server" />
-        <c0:UiMultiSelect ID="ddlEmployee" runat="server" />
-        <c0:CustomTextBox ID="txtFilter1" runat="server" />
-        <table><tr id="trClaimCode" runat="server"><td></td></tr></table>
-        <asp:Label ID="lblClaimCode" runat="server" />
-        <asp:DropDownList ID="ddlClaimCode" runat="server" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
-        <c0:CustomTextBox ID="txtFilter2" runat="server" />
+        <table><tr id="trEmp" runat="server"><td><asp:Label ID="lblEmployee" runat="server" Text="Employee" /></td>
+        <td><c0:UiMultiSelect ID="ddlEmployee" runat="server" /></td></tr></table>
+        <c0:CustomTextBox ID="txtFilter1" runat="server" Visible="false" />
+        <table><tr id="trClaimCode" runat="server"><td><asp:Label ID="lblClaimCode" runat="server" Text="Claim" /></td>
+        <td><asp:DropDownList ID="ddlClaimCode" runat="server" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+        <c0:CustomTextBox ID="txtFilter2" runat="server" Visible="false" />
         <asp:GridView ID="gvEntitlement" runat="server" AutoGenerateColumns="false" ShowFooter="true" OnRowCommand="gvEntitlement_RowCommand" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting">
             <Columns>
                 <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /></ItemTemplate><FooterTemplate><asp:Label ID="lblTotal" runat="server" /></FooterTemplate></asp:TemplateField>
