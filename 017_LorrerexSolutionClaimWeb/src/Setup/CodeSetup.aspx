@@ -15,7 +15,7 @@
             <asp:Button ID="btnAddNew" runat="server" Text="New" OnClick="btnAddNew_Click" />
             <asp:Button ID="btnEditCategory" runat="server" Text="Edit" OnClick="btnEdit_Click" />
             <asp:Button ID="btnDeleteCategory" runat="server" Text="Delete" OnClick="btnDelete_Click" />
-            <c1:CustomTextBox ID="txtFilter" runat="server" />
+            <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         </div>
         <div id="subHeader" runat="server" visible="false">
             <asp:Label ID="lblCategoryCodeNew" runat="server" Text="Category Code" />

@@ -13,7 +13,7 @@
         <asp:Button ID="btnAddNew" runat="server" Text="New" OnClick="btnAddNew_Click" />
         <asp:Button ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
         <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
-        <lw:CustomTextBox ID="txtFilter" runat="server" />
+        <lw:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
     </div>
     <div id="subHeader" runat="server" visible="false">
         <asp:Label ID="lblNewGroupName" runat="server" Text="Cc Group Name" /> <asp:TextBox ID="txtNewGroupName" runat="server" />

@@ -14,7 +14,7 @@
             <asp:DropDownList ID="ddlTemplateFile" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTemplateFile_SelectedIndexChanged" />
             <asp:Button ID="btnAddNew" runat="server" Text="New" OnClick="btnAddNew_Click" />
             <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
-            <c1:CustomTextBox ID="txtFilter" runat="server" />
+            <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         </div>
         <div id="subHeader" runat="server" visible="false">
             <asp:Label ID="lblFileName1" runat="server" Text="File Name" />
