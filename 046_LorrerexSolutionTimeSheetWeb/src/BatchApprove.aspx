@@ -11,11 +11,11 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />
-<c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
-<c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
+to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
 <ul>
-<li id="liStatus" runat="server" visible="false"><c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
-<li id="liQuery" runat="server" visible="false"><asp:DropDownList ID="ddlQuery" runat="server" /></li>
+<li id="liStatus" runat="server" visible="false">Status <c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
+<li id="liQuery" runat="server" visible="false">Query <asp:DropDownList ID="ddlQuery" runat="server" /></li>
 <li id="liOptions" runat="server" visible="false"><asp:CheckBox ID="chkOdd" runat="server" Text="Odd" /><asp:CheckBox ID="chkLeave" runat="server" Text="Leave" /><asp:CheckBox ID="chkOff" runat="server" Text="Off" /></li>
 </ul>
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />

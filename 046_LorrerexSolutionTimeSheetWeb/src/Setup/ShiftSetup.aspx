@@ -12,6 +12,7 @@
 <form id="form1" runat="server">
 <%-- A row's Save As (CopyShift, js/TimeSheet.js) opens ShiftCopy.aspx in this dialog. --%>
 <c0:UiDialog ID="uiDialogCopy" runat="server" Url="about:blank" Title="Save As" DialogWidth="500" DialogHeight="200" />
+<asp:Label ID="lblWorkGroup" runat="server" Text="Work Group" AssociatedControlID="ddlWorkGroup" />
 <asp:DropDownList ID="ddlWorkGroup" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWorkGroup_SelectedIndexChanged" />
 <%-- Edit opens the selected work group in WorkGroupSetup.aspx in this dialog; saved, it hands back the code (SetValue). --%>
 <c0:UiDialog ID="uiDialogWorkGroup" runat="server" Url="about:blank" Title="Work Group" DialogWidth="500" DialogHeight="200" />
