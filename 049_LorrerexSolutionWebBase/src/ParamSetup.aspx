@@ -11,7 +11,7 @@
 </script></head>
 <body>
 <form id="form1" runat="server">
-    <asp:DropDownList ID="ddlApplication" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlApplication_SelectedIndexChanged" />
+    <asp:DropDownList ID="ddlApplication" runat="server" Visible="false" AutoPostBack="true" OnSelectedIndexChanged="ddlApplication_SelectedIndexChanged" />
     <div id="tblSystem" runat="server"><table>
         <tr><td><asp:Label ID="lblDomain" runat="server" Text="Domain" /></td><td><asp:TextBox ID="txtDomain" runat="server" /></td></tr>
         <tr><td><asp:Label ID="lblStopApplication" runat="server" Text="Stop application" /></td><td><asp:CheckBox ID="chkStopApplication" runat="server" /></td>
