@@ -19,9 +19,10 @@
         <asp:DropDownList ID="ddlPeriodYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlPeriodYear_SelectedIndexChanged" />
         <asp:Label ID="lblStatus" runat="server" Text="Status" />
         <asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" />
+        <asp:Label ID="lblQueryTransNo" runat="server" Text="Trans No" AssociatedControlID="txtTransNo" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
         <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,MEDICAL_CODE,EMP_NAME,CLAIM_TYPE,STATUS_CODE"
             OnRowCommand="gvClaim_RowCommand" OnRowDataBound="gvClaim_RowDataBound">
