@@ -149,6 +149,9 @@ CREATE TABLE PRIMARYCOLUMNS (PARENT CHAR(50), NAME CHAR(50));
 -- The key the claim grid saves MEDICAL rows by (031 GridHelper.GetPrimaryColumns).
 INSERT INTO PRIMARYCOLUMNS (PARENT, NAME) VALUES ('MEDICAL', 'REC_ID');
 CREATE TABLE AGROUP (ID INTEGER PRIMARY KEY, GROUPNAME CHAR(50), EMP_NO CHAR(50), SYSTEM CHAR(50));
+-- eClaim's mail log: each claim mail's transaction number (ESCALATOR_SUPERVISOR_CODE), which 008's EmailTrackerAdapter
+-- writes with every mail and Email Tracker's Search reads (it failed "no such column", so the tracker listed nothing).
+ALTER TABLE EMAIL ADD COLUMN ESCALATOR_SUPERVISOR_CODE CHAR(50);
 -- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/DEMO_GEN.xml: forms are listed by the company's prefix), approved by E002.
 INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'DEMO_GEN', 0);
 -- E001's benefit scheme DEMO entitles him to 1000 a year on GEN.

@@ -88,5 +88,18 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal(2, adapter.Get(ref conn).Rows.Count);
             conn.CloseConnection();
         }
+
+        [Fact]
+        public void EmailTrackerFindsTheClaimMailItLogged()
+        {
+            DbConnect conn = db.Open();
+            // Each claim mail is logged with its transaction number, by which Email Tracker's Search finds it.
+            var adapter = new EmailTrackerAdapter();
+            adapter.InsertEmail(ref conn, false, "e002@demo.local", "e001@demo.local", "Claim approved", "body", "T100", true, string.Empty);
+            DataTable rows = adapter.GetEmail(ref conn, DateTime.Today, DateTime.Today, string.Empty, string.Empty, "T100");
+            Assert.True(rows != null, conn.ErrMsg);
+            Assert.Equal("e001@demo.local", rows.Rows[0]["MAIL_TO"].ToString().Trim());
+            conn.CloseConnection();
+        }
     }
 }
