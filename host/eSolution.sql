@@ -152,6 +152,11 @@ CREATE TABLE AGROUP (ID INTEGER PRIMARY KEY, GROUPNAME CHAR(50), EMP_NO CHAR(50)
 -- eClaim's mail log: each claim mail's transaction number (ESCALATOR_SUPERVISOR_CODE), which 008's EmailTrackerAdapter
 -- writes with every mail and Email Tracker's Search reads (it failed "no such column", so the tracker listed nothing).
 ALTER TABLE EMAIL ADD COLUMN ESCALATOR_SUPERVISOR_CODE CHAR(50);
+-- A claim's offset claims (SUBMEDICAL: TRANS_NO the offset, TRANS_NO_FK the claim), which 008's SubMedicalAdapter writes and
+-- Submit, Claim List and Approve Claim read, and the employees' placements (EMP_PLACEMENT: contract period and benefit
+-- scheme), which Apply Claim reads for its claim list (both read "no such table", taken for none).
+CREATE TABLE SUBMEDICAL (ID INTEGER PRIMARY KEY, TRANS_NO CHAR(50), TRANS_NO_FK CHAR(50));
+CREATE TABLE EMP_PLACEMENT (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50), START_DATE DATE, END_DATE DATE, BENEFIT_SCHEME CHAR(50));
 -- eClaim: a general claim type for the claim entry screen (template eClaim.New/XML/DEMO_GEN.xml: forms are listed by the company's prefix), approved by E002.
 INSERT INTO CODE (CATEGORY, CODE, [DESC], PROCESS_METHOD, METHOD, FLOW_GROUP, TEMPLATE_FILE, IS_TRANSPORT_CLAIM) VALUES ('MED', 'GEN', 'General Claim', 'Default', 'C', 'GF', 'DEMO_GEN', 0);
 -- E001's benefit scheme DEMO entitles him to 1000 a year on GEN.
