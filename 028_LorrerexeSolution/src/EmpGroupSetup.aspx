@@ -5,9 +5,8 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<table><tr><td id="trCompany" runat="server"></td></tr></table>
-<asp:Label ID="lblCompany" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<table><tr><td id="trCompany" runat="server"><asp:Label ID="lblCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:Label ID="lblDepartment" runat="server" />
 <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Label ID="lblEmployeeGroup" runat="server" />
@@ -30,12 +29,12 @@
 <asp:Label ID="valDepartment" runat="server" Text='<%# Eval("DEPARTMENT_CODE") %>' />
 <asp:Label ID="valPosition" runat="server" Text='<%# Eval("OCCUPATION_CODE") %>' /></ItemTemplate>
 </asp:DataList>
-<asp:Button ID="btnAddMember" runat="server" Text="AddMember" OnClick="btnAddMember_Click" />
-<asp:Button ID="btnRemoveMember" runat="server" Text="RemoveMember" OnClick="btnRemoveMember_Click" />
+<asp:Button ID="btnAddMember" runat="server" Text="Add Member" OnClick="btnAddMember_Click" />
+<asp:Button ID="btnRemoveMember" runat="server" Text="Remove Member" OnClick="btnRemoveMember_Click" />
 <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
-<asp:Button ID="btnNewGroup" runat="server" Text="NewGroup" OnClick="btnNewGroup_Click" />
-<asp:Button ID="btnDeleteGroup" runat="server" Text="DeleteGroup" OnClick="btnDeleteGroup_Click" />
-<asp:Button ID="btnSaveGroup" runat="server" Text="SaveGroup" OnClick="btnSaveGroup_Click" />
+<asp:Button ID="btnNewGroup" runat="server" Text="New Group" OnClick="btnNewGroup_Click" />
+<asp:Button ID="btnDeleteGroup" runat="server" Text="Delete Group" OnClick="btnDeleteGroup_Click" />
+<asp:Button ID="btnSaveGroup" runat="server" Text="Save Group" OnClick="btnSaveGroup_Click" />
 </form>
 </body>
 </html>
