@@ -7,7 +7,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlCodeCategory" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCodeCategory_SelectedIndexChanged" AutoPostBack="true" />
+Category <asp:DropDownList ID="ddlCodeCategory" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCodeCategory_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAddCat" runat="server" OnClick="btnAddCat_Click" Text="Add Category" />
 <asp:Button ID="btnEditCat" runat="server" OnClick="btnEditCat_Click" Text="Edit Category" />
 <asp:Button ID="btnDeleteCat" runat="server" OnClick="btnDeleteCat_Click" Text="Delete Category" />

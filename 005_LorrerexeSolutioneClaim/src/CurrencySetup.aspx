@@ -7,11 +7,11 @@
 <input type="hidden" id="hidTableName" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Currency Setup" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlCurrencyCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCurrencyCode_SelectedIndexChanged" AutoPostBack="true" />
+Currency <asp:DropDownList ID="ddlCurrencyCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCurrencyCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAdd" runat="server" OnClick="btnAdd_Click" Text="Add" />
 <asp:Button ID="btnEdit" runat="server" OnClick="btnEdit_Click" Text="Edit" />
 <asp:Button ID="btnDelete" runat="server" OnClick="btnDelete_Click" Text="Delete" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvCurrency" runat="server" AutoGenerateColumns="false" DataKeyNames="Id" OnRowEditing="gvCurrency_RowEditing" OnRowDataBound="gvCurrency_RowDataBound" OnRowCancelingEdit="gvCurrency_RowCancelingEdit" OnRowUpdating="gvCurrency_RowUpdating" OnRowDeleting="gvCurrency_RowDeleting"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>

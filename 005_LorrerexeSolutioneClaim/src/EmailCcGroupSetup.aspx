@@ -7,7 +7,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlGroupName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlGroupName_SelectedIndexChanged" AutoPostBack="true" />
+CC Group <asp:DropDownList ID="ddlGroupName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlGroupName_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAddGroup" runat="server" OnClick="btnAddGroup_Click" Text="Add Group" />
 <asp:Button ID="btnEditGroup" runat="server" OnClick="btnEditGroup_Click" Text="Edit Group" />
 <asp:Button ID="btnDeleteGroup" runat="server" OnClick="btnDeleteGroup_Click" Text="Delete Group" />

@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlHeaderName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlHeaderName_SelectedIndexChanged" AutoPostBack="true" />
+Header <asp:DropDownList ID="ddlHeaderName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlHeaderName_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAddHeader" runat="server" OnClick="btnAddHeader_Click" Text="Add Header" />
 <asp:Button ID="btnEditHeader" runat="server" OnClick="btnEditHeader_Click" Text="Edit Header" />
 <asp:Button ID="btnDeleteHeader" runat="server" OnClick="btnDeleteHeader_Click" Text="Delete Header" />

@@ -6,9 +6,9 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
-<asp:DropDownList ID="ddlEvent" runat="server" DataTextField="NAME" DataValueField="ID" />
+Flow Group <asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" />
+Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" />
+Event <asp:DropDownList ID="ddlEvent" runat="server" DataTextField="NAME" DataValueField="ID" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" Text="Search" />
 <asp:GridView ID="gvEmailRoute" runat="server" AutoGenerateColumns="false" DataKeyNames="iEmailRouteID,iDefaultFlowFID" OnRowEditing="gvEmailRoute_RowEditing" OnRowDataBound="gvEmailRoute_RowDataBound" OnRowCancelingEdit="gvEmailRoute_RowCancelingEdit" OnRowUpdating="gvEmailRoute_RowUpdating" OnRowDeleting="gvEmailRoute_RowDeleting"><Columns>
 <asp:CommandField ShowEditButton="true" />

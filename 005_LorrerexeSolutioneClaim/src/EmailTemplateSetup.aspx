@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlTemplateName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlTemplateName_SelectedIndexChanged" AutoPostBack="true" />
+Template <asp:DropDownList ID="ddlTemplateName" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlTemplateName_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAddTemplate" runat="server" OnClick="btnAddTemplate_Click" Text="Add Template" />
 <asp:Button ID="btnEditTemplate" runat="server" OnClick="btnEditTemplate_Click" Text="Edit Template" />
 <asp:Button ID="btnDeleteTemplate" runat="server" OnClick="btnDeleteTemplate_Click" Text="Delete Template" />

@@ -6,8 +6,8 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" OnSelectedIndexChanged="ddlSubClaim_SelectedIndexChanged" AutoPostBack="true" />
+Claim <asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" AutoPostBack="true" />
+Sub Claim <asp:DropDownList ID="ddlSubClaim" runat="server" DataTextField="SUBCLAIM" DataValueField="CODE" OnSelectedIndexChanged="ddlSubClaim_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvGroupField" runat="server" AutoGenerateColumns="false" DataKeyNames="EROWID,GROWID" OnRowCancelingEdit="gvGroupField_RowCancelingEdit" OnRowDataBound="gvGroupField_RowDataBound" OnRowDeleting="gvGroupField_RowDeleting" OnRowEditing="gvGroupField_RowEditing" OnRowUpdating="gvGroupField_RowUpdating"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>

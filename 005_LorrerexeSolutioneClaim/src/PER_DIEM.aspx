@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlCountryCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCountryCode_SelectedIndexChanged" AutoPostBack="true" />
+Country <asp:DropDownList ID="ddlCountryCode" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlCountryCode_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvPerDiem" runat="server" AutoGenerateColumns="false" DataKeyNames="Id" OnRowCancelingEdit="gvPerDiem_RowCancelingEdit" OnRowCommand="gvPerDiem_RowCommand" OnRowDataBound="gvPerDiem_RowDataBound" OnRowDeleting="gvPerDiem_RowDeleting" OnRowEditing="gvPerDiem_RowEditing" OnRowUpdating="gvPerDiem_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />

@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlTemplateFile" runat="server" OnSelectedIndexChanged="ddlTemplateFile_SelectedIndexChanged" AutoPostBack="true" />
+Template File <asp:DropDownList ID="ddlTemplateFile" runat="server" OnSelectedIndexChanged="ddlTemplateFile_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAddTemplateFile" runat="server" OnClick="btnAddTemplateFile_Click" Text="Add Template" />
 <asp:Button ID="btnDelTemplateFile" runat="server" OnClick="btnDelTemplateFile_Click" Text="Delete Template" />
 <asp:GridView ID="gvTemplate" runat="server" AutoGenerateColumns="false" DataKeyNames="Id" OnRowCancelingEdit="gvTemplate_RowCancelingEdit" OnRowCommand="gvTemplate_RowCommand" OnRowDataBound="gvTemplate_RowDataBound" OnRowDeleting="gvTemplate_RowDeleting" OnRowEditing="gvTemplate_RowEditing" OnRowUpdating="gvTemplate_RowUpdating"><Columns>

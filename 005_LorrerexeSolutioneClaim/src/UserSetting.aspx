@@ -7,9 +7,9 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="User Setting" EnableViewState="false" />
 <div id="divTop" runat="server">
-<asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
-<asp:TextBox ID="txtFilter" runat="server" />
-<asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
+Department <asp:DropDownList ID="ddlDepartment" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
+Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="btnSearch_Click" Text="Search" />
 </div>
