@@ -84,9 +84,6 @@ mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 app Service 051_Service=.
 mkdir -p "$RUN/www/Service/Log"   # the import error logs (051 ErrorLog.aspx lists them)
 
-# EmployeeDirectory's photo folder (~/Image/Employee) with the picture it falls back to (demo.jpg).
-mkdir -p "$RUN/www/eSolution/Image/Employee"; cp 028_LorrerexeSolution/src/Image/Employee/demo.jpg "$RUN/www/eSolution/Image/Employee/"
-
 # The data: one SQLite file per application, made from the shipped schema when missing. eSolution opens
 # its company's file where its settings put it (AdvDBRoot\Company\<company>\<company>.add, both spellings).
 find "$RUN/www" -name web.config -exec sed -i -e "s#@DATA@#$RUN/data#g" -e "s#@SMTP@#$SMTP#g" {} +
