@@ -10,7 +10,7 @@
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <table><tr><td id="tdEntryOfficer" runat="server" visible="false">Employee <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" /></td></tr></table>
 Year <asp:DropDownList ID="ddlPeriod" runat="server" />
-Month <asp:DropDownList ID="ddlMonth" runat="server" />
+<asp:DropDownList ID="ddlMonth" runat="server" Visible="false" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMPCODE" /><asp:ListItem Text="Name" Value="EMP_NAME" /><asp:ListItem Text="Trans No" Value="TRANS_NO" /></asp:DropDownList>

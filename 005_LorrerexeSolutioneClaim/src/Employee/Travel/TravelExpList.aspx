@@ -9,7 +9,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <table><tr id="trEntryOfficer" runat="server" visible="false"><td>Employee <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" Visible="false" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvClaim" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvClaim_RowDataBound" OnPageIndexChanging="gvClaim_PageIndexChanging" OnDataBound="gvClaim_DataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE,TRAVEL_REQ_TRANS_NO"><Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="cbRow" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -11,7 +11,7 @@
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <table><tr id="trEntryOfficer" runat="server" visible="false"><td>Employee <asp:DropDownList ID="ddlEmpNo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 Year <asp:DropDownList ID="ddlPeriod" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
-Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" Visible="false" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddl_SelectedIndexChanged" AutoPostBack="true" />
 <asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvTravel" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false" DataKeyNames="CLAIM_APPROVED,STATUS,EMPCODE"><Columns>
