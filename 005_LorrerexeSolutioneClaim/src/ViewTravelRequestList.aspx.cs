@@ -139,6 +139,27 @@ namespace Lorrerex.eSolution.eClaim
 
         protected void btnDelete_Click(object sender, EventArgs e)
         {
+            ClaimProvider adapter = new ClaimProvider { IsTravelRequest = true };
+            List<string> selectedTranNo = WebHelper.GetSelectedValue(gvTravel, "cbRow", TransNoCol);
+            if (selectedTranNo.Count < 1)
+            {
+                MsgBox.MsgPrompt(Page, "Please select record(s) to delete.");
+                return;
+            }
+
+            OpenDB();
+            foreach (string trans_no in selectedTranNo)
+            {
+                if (!adapter.RemoveClaim(ref DbConn, trans_no))
+                {
+                    MsgBox.MsgPrompt(Page, adapter.ClmCardProcessor.ErrorMessage);
+                    CloseDB();
+                    return;
+                }
+            }
+            BindData();
+            CloseDB();
+            MsgBox.MsgPrompt(Page, "Claim Deleted Successfully.");
         }
 
         protected void btnAdd_Click(object sender, EventArgs e)
