@@ -8,7 +8,7 @@
 Year <asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnProcess" runat="server" Text="Process" OnClick="btnProcess_Click" />
 <asp:Button ID="btnRecalculate" runat="server" Text="Recalculate" OnClick="btnRecalculate_Click" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvEntitlement" runat="server" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing" OnRowUpdating="gvEntitlement_RowUpdating" OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" AutoGenerateColumns="false"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Emp No"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>

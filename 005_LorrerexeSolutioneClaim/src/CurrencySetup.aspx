@@ -22,8 +22,8 @@ Currency <asp:DropDownList ID="ddlCurrencyCode" runat="server" DataTextField="NA
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtCurrencyCode" runat="server" />
-<asp:TextBox ID="txtDescription" runat="server" />
+Currency Code <asp:TextBox ID="txtCurrencyCode" runat="server" />
+Description <asp:TextBox ID="txtDescription" runat="server" />
 <lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>

@@ -13,7 +13,7 @@ Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" 
 <asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
 <div id="divAnchor" runat="server"></div>
 <asp:CheckBox ID="chkDuplicate" runat="server" OnCheckedChanged="chkDuplicate_CheckedChanged" AutoPostBack="true" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Text="Emp No" Value="EMP_NO" /><asp:ListItem Text="Name" Value="EMP_NAME" /></asp:DropDownList>
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />

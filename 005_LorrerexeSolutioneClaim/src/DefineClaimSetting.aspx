@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Claim Setting" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvClaimSetting" runat="server" OnRowDataBound="gvClaimSetting_RowDataBound" OnRowDeleting="gvClaimSetting_RowDeleting" OnRowUpdating="gvClaimSetting_RowUpdating" OnRowCancelingEdit="gvClaimSetting_RowCancelingEdit" OnRowEditing="gvClaimSetting_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID,CODE"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:BoundField DataField="CODE" HeaderText="Code" ReadOnly="true" />

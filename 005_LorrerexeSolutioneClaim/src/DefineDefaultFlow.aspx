@@ -5,14 +5,14 @@
 <body>
 <form id="Form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Define Default Flow" />
-<div id="divTop" runat="server"></div>
+<div id="divTop" runat="server">
 <lx:TSButton ID="btnProcessApproval" runat="server" Text="Process Approval" />
 <lx:TSButton ID="btnClearExistingFlow" runat="server" OnClick="btnClearExistingFlow_Click" Text="Clear Existing Flow" />
-<asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" AutoPostBack="true" />
+Flow Group <asp:DropDownList ID="ddlFlowGroup" runat="server" DataTextField="sFlowGroupDesc" DataValueField="sFlowGroup" AutoPostBack="true" />
 <asp:Button ID="btnNewFlowGroup" runat="server" CommandName="FLOWGROUP" OnClick="btnNewFlowGroup_Click" Text="New" />
 <asp:Button ID="btnEditNewFlowGroup" runat="server" CommandName="UPDATEFLOW" OnClick="btnEditNewFlowGroup_Click" Text="Edit" />
 <asp:Button ID="btnDeleteFlow" runat="server" OnClick="btnDeleteFlow_Click" Text="Delete" />
-<asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" AutoPostBack="true" />
+Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="sQueryDesc" DataValueField="sQueryCode" AutoPostBack="true" />
 <asp:Button ID="btnNewQuery" runat="server" CommandName="QUERY" OnClick="btnNewQuery_Click" Text="New" />
 <asp:Button ID="btnEditNewQuery" runat="server" CommandName="UPDATEQUERY" OnClick="btnEditNewQuery_Click" Text="Edit" />
 <asp:Button ID="btnDeleteQuery" runat="server" OnClick="btnDeleteQuery_Click" Text="Delete" />
@@ -25,13 +25,13 @@
 <asp:EditCommandColumn EditText="Edit" UpdateText="Update" CancelText="Cancel" />
 <asp:ButtonColumn CommandName="Delete" Text="Delete" />
 </Columns></asp:DataGrid>
-<asp:Button ID="btnQueryAddRow" runat="server" OnClick="btnQueryAddRow_Click" Text="Add Row" />
-<div id="divBottom" runat="server"></div>
+<asp:Button ID="btnQueryAddRow" runat="server" OnClick="btnQueryAddRow_Click" Text="Add Row" /></div>
+<div id="divBottom" runat="server" visible="false">
 <asp:Literal ID="litText" runat="server" />
-<asp:TextBox ID="txtCode" runat="server" />
-<asp:TextBox ID="txtDesc" runat="server" />
+Code <asp:TextBox ID="txtCode" runat="server" />
+Description <asp:TextBox ID="txtDesc" runat="server" />
 <asp:Button ID="btnSaveCode" runat="server" OnClick="btnSaveCode_Click" Text="Save" />
-<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" Text="Cancel" />
+<asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" Text="Cancel" /></div>
 <div id="divConfirm" style="display:none"><asp:CheckBox ID="cbProcessExisting" runat="server" Visible="false" />
 <asp:Label ID="lbl" runat="server" Text="Give the query's employees this flow group's approval flow?" />
 <asp:Button ID="btnConfirm" runat="server" OnClick="btnConfirm_Click" Text="Confirm" />

@@ -20,7 +20,7 @@ Header <asp:DropDownList ID="ddlHeaderName" runat="server" DataTextField="NAME" 
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtHeaderName" runat="server" />
+Header Name <asp:TextBox ID="txtHeaderName" runat="server" />
 <lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>

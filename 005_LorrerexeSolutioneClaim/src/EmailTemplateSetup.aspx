@@ -20,12 +20,12 @@ Template <asp:DropDownList ID="ddlTemplateName" runat="server" DataTextField="NA
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtTemplateName" runat="server" />
-<table><tr id="trContent" runat="server"><td></td></tr></table>
+Template Name <asp:TextBox ID="txtTemplateName" runat="server" />
+<table><tr id="trContent" runat="server"><td>Content</td></tr></table>
 <asp:TextBox ID="txtEmailContent" runat="server" TextMode="MultiLine" />
-<asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" />
-<asp:DropDownList ID="ddlHeader" runat="server" DataTextField="NAME" DataValueField="ID" />
-<asp:DropDownList ID="ddlStyle" runat="server" DataTextField="NAME" DataValueField="ID" />
+Claim <asp:DropDownList ID="ddlClaimCode" runat="server" DataTextField="NAME" DataValueField="ID" />
+Header <asp:DropDownList ID="ddlHeader" runat="server" DataTextField="NAME" DataValueField="ID" />
+Style <asp:DropDownList ID="ddlStyle" runat="server" DataTextField="NAME" DataValueField="ID" />
 <lx:TSButton ID="btnCommand" runat="server" OnClick="btn_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>

@@ -8,7 +8,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Employee Approval Flows" />
 Employee <asp:DropDownList ID="ddlEmpNo" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmpNo_OnSelectedIndexChanged" />
-Filter <asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvEmpApproval" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowEditing="gvEmpApproval_RowEditing" OnRowDataBound="gvEmpApproval_RowDataBound" OnRowUpdating="gvEmpApproval_RowUpdating" OnRowCancelingEdit="gvEmpApproval_RowCancelingEdit" AutoGenerateColumns="false" DataKeyNames="MASTER_ID,LIMIT_TO"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:BoundField DataField="EMP_NO_NAME" HeaderText="Employee" ReadOnly="true" />

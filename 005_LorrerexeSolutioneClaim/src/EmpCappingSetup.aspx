@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <asp:Button ID="btnUpdate" runat="server" Text="Update" OnClick="btnUpdate_Click" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvCapping" runat="server" OnRowDataBound="gvCapping_RowDataBound" OnRowEditing="gvCapping_RowEditing" OnRowUpdating="gvCapping_RowUpdating" OnRowCancelingEdit="gvCapping_RowCancelingEdit" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Emp No"><ItemTemplate><asp:Label ID="lblEmpNo" runat="server" Text='<%# Eval("EMP_NO") %>' /></ItemTemplate></asp:TemplateField>

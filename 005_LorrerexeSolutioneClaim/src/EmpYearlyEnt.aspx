@@ -10,7 +10,7 @@
 <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
 <asp:Button ID="btnExport" runat="server" OnClick="btnExport_Click" Text="Export" />
 <div id="divAnchor" runat="server"></div>
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvEmpEnt" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowCancelingEdit="gvEmpEnt_RowCancelingEdit" OnRowDataBound="gvEmpEnt_RowDataBound" OnRowEditing="gvEmpEnt_RowEditing" OnRowUpdating="gvEmpEnt_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:BoundField HeaderText="Emp No" DataField="EMP_NO" ReadOnly="true" />

@@ -6,7 +6,7 @@
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <div id="DivTop" runat="server">
-<asp:DropDownList ID="ddlBenefitScheme" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlBenefitScheme_SelectedIndexChanged" AutoPostBack="true" />
+Benefit Scheme <asp:DropDownList ID="ddlBenefitScheme" runat="server" DataTextField="NAME" DataValueField="ID" OnSelectedIndexChanged="ddlBenefitScheme_SelectedIndexChanged" AutoPostBack="true" />
 <asp:Button ID="btnAdd" runat="server" OnClick="btnAdd_Click" Text="Add" />
 <asp:Button ID="btnEdit" runat="server" OnClick="btnEdit_Click" Text="Edit" />
 <asp:Button ID="btnDelete" runat="server" OnClick="btnDelete_Click" Text="Delete" />
@@ -23,8 +23,8 @@
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtBenefitScheme" runat="server" />
-<asp:TextBox ID="txtDesc" runat="server" />
+Benefit Scheme <asp:TextBox ID="txtBenefitScheme" runat="server" />
+Description <asp:TextBox ID="txtDesc" runat="server" />
 <lx:TSButton ID="btnCommand" runat="server" OnClick="btnCommand_Click" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>

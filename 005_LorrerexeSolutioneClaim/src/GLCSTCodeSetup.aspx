@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Cost Centre" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvCstCode" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID,CODE" OnRowCancelingEdit="gvCstCode_RowCancelingEdit" OnRowDataBound="gvCstCode_RowDataBound" OnRowEditing="gvCstCode_RowEditing" OnRowUpdating="gvCstCode_RowUpdating"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Cost Centre"><ItemTemplate><asp:Label ID="lblCstCode" runat="server" Text='<%# Eval("CODE") %>' /></ItemTemplate></asp:TemplateField>

@@ -8,7 +8,7 @@
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Employee Mapping" EnableViewState="false" />
 <asp:Button ID="btnCreateAll" runat="server" Text="Create All" OnClick="btnCreateAll_OnClick" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:UpdatePanel ID="UpdatePanel3" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:GridView ID="gvEmpMapping" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowEditing="gvEmpMapping_RowEditing" OnRowDataBound="gvEmpMapping_RowDataBound" OnRowUpdating="gvEmpMapping_RowUpdating" OnRowCancelingEdit="gvEmpMapping_RowCancelingEdit" OnRowDeleting="gvEmpMapping_RowDeleting" AutoGenerateColumns="false" DataKeyNames="ID,EMP_NO"><Columns>
 <asp:CommandField ShowEditButton="true" />

@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="GL Template Setup" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvTemplate" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID,TABLENAME" OnRowEditing="gvTemplate_RowEditing" OnRowDataBound="gvTemplate_RowDataBound" OnRowUpdating="gvTemplate_RowUpdating" OnRowCancelingEdit="gvTemplate_RowCancelingEdit" OnRowDeleting="gvTemplate_RowDeleting"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />

@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Sub Claim Setup" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvSubClaim" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE" OnRowCancelingEdit="gvSubClaim_RowCancelingEdit" OnRowDataBound="gvSubClaim_RowDataBound" OnRowDeleting="gvSubClaim_RowDeleting" OnRowEditing="gvSubClaim_RowEditing" OnRowUpdating="gvSubClaim_RowUpdating"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>

@@ -31,10 +31,10 @@ Template File <asp:DropDownList ID="ddlTemplateFile" runat="server" OnSelectedIn
 <lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
 </div>
 <div id="divSetup" runat="server" visible="false">
-<asp:TextBox ID="txtTemplateName" runat="server" />
+Template Name <asp:TextBox ID="txtTemplateName" runat="server" />
 <asp:Button ID="btnCommand" runat="server" OnClick="btn_Click" />
-<asp:DropDownList ID="ddlCopyTemplate" runat="server" />
-<asp:TextBox ID="txtCopyFileName" runat="server" />
+Copy Template <asp:DropDownList ID="ddlCopyTemplate" runat="server" />
+New File Name <asp:TextBox ID="txtCopyFileName" runat="server" />
 <asp:Button ID="btnCopy" runat="server" OnClick="btnCopy_Click" Text="Copy" />
 <lx:TSButton ID="btnBack" runat="server" OnClick="btnBack_Click" Text="Back" />
 </div>

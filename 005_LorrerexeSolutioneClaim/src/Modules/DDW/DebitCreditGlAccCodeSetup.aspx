@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Debit/Credit GL Account Code" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvGlAccCode" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowDataBound="gvGlAccCode_RowDataBound" OnRowDeleting="gvGlAccCode_RowDeleting" OnRowUpdating="gvGlAccCode_RowUpdating" OnRowCommand="gvGlAccCode_RowCommand" OnRowCancelingEdit="gvGlAccCode_RowCancelingEdit" OnRowEditing="gvGlAccCode_RowEditing" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:CommandField ShowEditButton="true" ShowDeleteButton="true" />
 <asp:TemplateField HeaderText="Claim Type"><ItemTemplate><asp:Label ID="lblClaimType" runat="server" /></ItemTemplate><EditItemTemplate><asp:DropDownList ID="ddlClaimType" runat="server" DataSource='<%# ClaimType %>' DataTextField="NAME" DataValueField="ID" /></EditItemTemplate></asp:TemplateField>

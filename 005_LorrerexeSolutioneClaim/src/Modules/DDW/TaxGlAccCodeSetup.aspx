@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvAcctCode" runat="server" AllowPaging="true" PagerSettings-Visible="false" OnRowEditing="gvAcctCode_RowEditing" OnRowDataBound="gvAcctCode_RowDataBound" OnRowUpdating="gvAcctCode_RowUpdating" OnRowCancelingEdit="gvAcctCode_RowCancelingEdit" OnRowDeleting="gvAcctCode_RowDeleting" AutoGenerateColumns="false" DataKeyNames="ID"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:ButtonField CommandName="Delete" Text="Delete" />

@@ -6,7 +6,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="gvGlAccCode" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID,MEDICAL_CODE,SUBCODE" OnRowCancelingEdit="gvGlAccCode_RowCancelingEdit" OnRowDataBound="gvGlAccCode_RowDataBound" OnRowDeleting="gvGlAccCode_RowDeleting" OnRowEditing="gvGlAccCode_RowEditing" OnRowUpdating="gvGlAccCode_RowUpdating"><Columns>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbEdit" runat="server" CommandName="Edit" Text="Edit" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbUpdate" runat="server" CommandName="Update" Text="Update" /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField><ItemTemplate><asp:LinkButton ID="lbDelete" runat="server" CommandName="Delete" Text="Delete" /></ItemTemplate><EditItemTemplate><asp:LinkButton ID="lbCancel" runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate></asp:TemplateField>
