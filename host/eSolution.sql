@@ -198,6 +198,9 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'view_atta
 -- Apply Leave lists Remark Settings' options (CODE category ROP) for the leave code in VALUE (remark_option: MEMO 1 the
 -- ROP list, SUB_CATEGORY the method, 1 keeping the remarks box); it also shows Remark Settings in the admin menu.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO, SUB_CATEGORY) VALUES ('eLeave', 'remark_option', 'ANNU', '1', '1');
+-- Remark Settings' reasons (CODE ROP: APY_MSG the reason, DESC its description); Apply Leave opens the remarks box for Other.
+INSERT INTO CODE (CATEGORY, APY_MSG, [DESC]) VALUES ('ROP', 'Medical Appointment', 'A medical or dental appointment'),
+  ('ROP', 'Family Matters', 'A family event or emergency'), ('ROP', 'Other', 'Give the reason in Remarks');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).

@@ -96,7 +96,8 @@ namespace Lorrerex.eSolution.eLeave
             OpenDB();
             BindData();
             string sEmpNo = Selected_Emp, sLeaveCode = ddlLeaveCode.SelectedValue, sAmPm = ddlAMPM.SelectedValue, sYear, sMonth, sFirst, sLast, sPeriod;
-            DateTime dStart = Convert.ToDateTime(wdcStartDate.Value), dEnd = Convert.ToDateTime(wdcEndDate.Value);
+            // The dates only: the start date the page opens with (today) carries the time it was opened at.
+            DateTime dStart = Convert.ToDateTime(wdcStartDate.Value).Date, dEnd = Convert.ToDateTime(wdcEndDate.Value).Date;
             if (dStart > dEnd)
             {
                 MsgBox.MsgPrompt(this, "Start date must not be later than end date.");
@@ -156,22 +157,41 @@ namespace Lorrerex.eSolution.eLeave
 
             // "F" keeps it for the details step, "Y" is approved at once, "" waits for the supervisors (its days "c").
             string sApproved = chkViewDetails.Checked ? "F" : lblAutoApproved.Text == "1" ? "Y" : "";
+            // Remarks as the page reads them back: the reason picked, "Other : " and the remarks, or "(time range) " and the remarks.
+            string sRemarks = txtRemarks.Value;
+            if (ELeaveSession.RemarkOptLvCd == sLeaveCode && ELeaveSession.RemarkOption != "" && ELeaveSession.RemarkOptMth != "")
+                sRemarks = ELeaveSession.RemarkOption != "1" ? "(" + ddlTimeReason.SelectedValue + ") " + sRemarks :
+                           ddlRemarkOption.SelectedValue == "Other" ? "Other : " + sRemarks : ddlRemarkOption.SelectedValue;
             var p = new Dictionary<string, object> {
                 { "@EmpNo", sEmpNo }, { "@Code", sLeaveCode }, { "@Period", sYear }, { "@Year", sYear }, { "@Month", sMonth },
                 { "@Start", dStart.ToString("yyyy-MM-dd") }, { "@End", dEnd.ToString("yyyy-MM-dd") }, { "@Day", dSumDay }, { "@AmPm", sAmPm },
+                { "@Hour", lblMethod.Text == "H" ? Convert.ToDouble(ddlHour.SelectedValue) : 0 },
                 { "@Approved", sApproved }, { "@Today", DateTime.Now.ToString("yyyy-MM-dd") }, { "@Applier", LoginSession.EmpNo },
-                { "@Remarks", txtRemarks.Value }, { "@Reference", ELeaveSession.HidReference == "2" ? ddlType.SelectedValue : txtReference.Value },
+                { "@Remarks", sRemarks }, { "@Reference", ELeaveSession.HidReference == "2" ? ddlType.SelectedValue : txtReference.Value },
                 { "@Mate", ddlChild.SelectedValue }, { "@Shift", ddlShift.SelectedValue }, { "@Attach", sAttach } };
-            strSQL = "insert into EMPLEAVE (EMPCODE,LEAVE_CODE,PERIOD,YEAR,MONTH,START_DATE,END_DATE,DAY,HOUR,AMPM,APRROVED,APPROVED_DATE,SEND_DATE,APPLY_DATE," +
-                     "MODIFIED_DATE,APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,ATTACHMENT1,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
-                     "select @EmpNo,@Code,@Period,@Year,@Month,@Start,@End,@Day,0,@AmPm,@Approved,case when @Approved = 'Y' then @Today end,@Today,@Today," +
-                     "@Today,@Applier,'0',@Remarks,@Reference,@Mate,@Shift,@Attach,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
-                     "from EMPLOYEE where EMP_NO = @EmpNo";
             long iId = 0;
-            blnResult = DbConn.ExecuteNonQuery(strSQL, false, p) &&
-                        DbConn.ExecuteScalar("select max(AUTOINC) from EMPLEAVE where EMPCODE = @EmpNo", false, ref iId, p);
-            p["@Id"] = iId;
-            blnResult = blnResult && DbConn.ExecuteNonQuery("update EMPLEAVE set ID = AUTOINC where AUTOINC = @Id", false, p);
+            if (lblID.Text != "")
+            {
+                // Editing (?id=): the application itself is changed, marked modified, and its days replaced below.
+                long.TryParse(lblID.Text, out iId);
+                p["@Id"] = iId;
+                strSQL = "update EMPLEAVE set LEAVE_CODE = @Code,PERIOD = @Period,YEAR = @Year,MONTH = @Month,START_DATE = @Start,END_DATE = @End,DAY = @Day,HOUR = @Hour," +
+                         "AMPM = @AmPm,APRROVED = @Approved,APPROVED_DATE = case when @Approved = 'Y' then @Today end,SEND_DATE = @Today,MODIFIED_DATE = @Today," +
+                         "REMARKS = @Remarks,REFERENCE = @Reference,SHIFT = @Shift,ATTACHMENT1 = case when @Attach = '' then ATTACHMENT1 else @Attach end where AUTOINC = @Id";
+                blnResult = DbConn.ExecuteNonQuery(strSQL, false, p) && DbConn.ExecuteNonQuery("delete from LEAV_TRX where ID = @Id", false, p);
+            }
+            else
+            {
+                strSQL = "insert into EMPLEAVE (EMPCODE,LEAVE_CODE,PERIOD,YEAR,MONTH,START_DATE,END_DATE,DAY,HOUR,AMPM,APRROVED,APPROVED_DATE,SEND_DATE,APPLY_DATE," +
+                         "APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,ATTACHMENT1,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
+                         "select @EmpNo,@Code,@Period,@Year,@Month,@Start,@End,@Day,@Hour,@AmPm,@Approved,case when @Approved = 'Y' then @Today end,@Today,@Today," +
+                         "@Applier,'0',@Remarks,@Reference,@Mate,@Shift,@Attach,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
+                         "from EMPLOYEE where EMP_NO = @EmpNo";
+                blnResult = DbConn.ExecuteNonQuery(strSQL, false, p) &&
+                            DbConn.ExecuteScalar("select max(AUTOINC) from EMPLEAVE where EMPCODE = @EmpNo", false, ref iId, p);
+                p["@Id"] = iId;
+                blnResult = blnResult && DbConn.ExecuteNonQuery("update EMPLEAVE set ID = AUTOINC where AUTOINC = @Id", false, p);
+            }
             foreach (var day in days)
             {
                 if (!blnResult || !GetAnnYearMonth(day.Key, out sYear, out sMonth, out sFirst, out sLast) ||
@@ -185,7 +205,7 @@ namespace Lorrerex.eSolution.eLeave
                 p["@TrxApproved"] = sApproved == "Y" ? "Y" : "c";
                 p["@Log"] = "UID=ELEAVE DT:" + DateTime.Now.ToString("yyyyMMddhhmmss");
                 blnResult = DbConn.ExecuteNonQuery("insert into LEAV_TRX (EMPCODE,LEAVE_CODE,[DATE],YEAR,MONTH,PERIOD,CYCLE,C_L_TYPE,APPROVED,DAY,HOUR,AM_PM,SHIFT,HR_RECOMMEND,ID,LOG_MSG) " +
-                                                   "values (@EmpNo,@Code,@Date,@Year,@Month,@Period,'E','C',@TrxApproved,@Day,0,@AmPm,@Shift,'0',@Id,@Log)", false, p);
+                                                   "values (@EmpNo,@Code,@Date,@Year,@Month,@Period,'E','C',@TrxApproved,@Day,@Hour,@AmPm,@Shift,'0',@Id,@Log)", false, p);
             }
             if (!blnResult || (sApproved == "Y" && !adpLeave.CalculateEntitlementLeaveAdd(ref DbConn, sYear, sEmpNo, sLeaveCode, sEntpSubSql)))
             {
