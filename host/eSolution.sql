@@ -201,6 +201,10 @@ INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO, SUB_CATEGORY) VALUES ('eLeav
 -- Remark Settings' reasons (CODE ROP: APY_MSG the reason, DESC its description); Apply Leave opens the remarks box for Other.
 INSERT INTO CODE (CATEGORY, APY_MSG, [DESC]) VALUES ('ROP', 'Medical Appointment', 'A medical or dental appointment'),
   ('ROP', 'Family Matters', 'A family event or emergency'), ('ROP', 'Other', 'Give the reason in Remarks');
+-- Check/Approve Leave's Edit Mainby Sup and Edit Details By Sup, which have no handler, are hidden (hid_editmainsup, hid_editdtlsup);
+-- Supporting Document's reminder is mailed to HR (hr_email), on the mail server start.sh runs.
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'hid_editmainsup', '1', ''), ('eLeave', 'hid_editdtlsup', '1', ''),
+  ('eLeave', 'hr_email', 'hr@demo.example', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).

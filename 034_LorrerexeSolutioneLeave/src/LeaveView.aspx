@@ -190,8 +190,8 @@ function ReloadOpener() {
 <table><tr id="trAccessSup" runat="server"><td><asp:CheckBox ID="chkAll" runat="server" Text="Select All" OnCheckedChanged="chkAllsCheckedChanged" AutoPostBack="true" />
 <asp:Button ID="btnApprove" runat="server" Text="Approve" OnClick="btnApprove_Click" />
 <asp:Button ID="btnReject" runat="server" Text="Reject" OnClick="btnReject_Click" />
-<asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" />
-<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" />
+<asp:Button ID="btnEditMainbySup" runat="server" Text="Edit Mainby Sup" Visible="false" />
+<asp:Button ID="btnEditDetailsBySup" runat="server" Text="Edit Details By Sup" Visible="false" />
 <asp:Label ID="lblSortedBy" runat="server" Text="Sort By" />
 <asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="LeaveCode" Text="Leave Code" /><asp:ListItem Value="LeaveCodeD" Text="Leave Code (Descending)" /><asp:ListItem Value="LeaveDateA" Text="Leave Date" /><asp:ListItem Value="LeaveDate" Text="Leave Date (Descending)" /><asp:ListItem Value="EmpName" Text="Employee Name" /><asp:ListItem Value="EmpNameD" Text="Employee Name (Descending)" /><asp:ListItem Value="EmpCode" Text="Employee No" /><asp:ListItem Value="Department" Text="Department" /><asp:ListItem Value="DepartmentD" Text="Department (Descending)" /></asp:DropDownList>
 Department <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
