@@ -9,6 +9,7 @@
 <input type="hidden" id="hidDate2" runat="server" />
 <input type="hidden" id="hidCode1" runat="server" />
 <input type="hidden" id="hidCode2" runat="server" />
+<div style="display:none">
 <input type="text" id="access" runat="server" />
 <input type="text" id="cat" runat="server" />
 <input type="text" id="emp" runat="server" />
@@ -45,87 +46,72 @@
 <input type="text" id="query" runat="server" />
 <input type="text" id="cgiempno" runat="server" />
 <input type="text" id="jsprint" runat="server" />
+</div>
 <input type="hidden" id="hidErrMsg" runat="server" />
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:Label ID="lblReport" runat="server" />
+<asp:Label ID="lblReport" runat="server" Text="Report" />
 <asp:DropDownList ID="ddlReport" runat="server" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trFormat" runat="server"><td></td></tr></table>
-<asp:Label ID="lblFormat" runat="server" />
-<asp:DropDownList ID="ddlFormat" runat="server" OnSelectedIndexChanged="ddlFormat_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>ExcelFile</asp:ListItem><asp:ListItem>PDF</asp:ListItem></asp:DropDownList>
-<table><tr id="trEntpSetup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCompany" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEntpSetup2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLvSchm" runat="server" />
-<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trDepartment" runat="server"><td></td></tr></table>
-<asp:Label ID="lblDepartment" runat="server" />
+<table><tr id="trFormat" runat="server"><td><asp:Label ID="lblFormat" runat="server" Text="Format" />
+<asp:DropDownList ID="ddlFormat" runat="server" OnSelectedIndexChanged="ddlFormat_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>ExcelFile</asp:ListItem><asp:ListItem>PDF</asp:ListItem></asp:DropDownList></td></tr></table>
+<table><tr id="trEntpSetup" runat="server"><td><asp:Label ID="lblCompany" runat="server" Text="Company" />
+<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEntpSetup2" runat="server"><td><asp:Label ID="lblLvSchm" runat="server" Text="Leave Scheme" />
+<asp:DropDownList ID="ddlLvSchm" runat="server" OnSelectedIndexChanged="ddlLvSchm_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trDepartment" runat="server"><td><asp:Label ID="lblDepartment" runat="server" Text="Department" />
 <asp:DropDownList ID="ddlDepartment1" runat="server" OnSelectedIndexChanged="ddlDepartment1_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblTo4" runat="server" />
-<asp:DropDownList ID="ddlDepartment2" runat="server" OnSelectedIndexChanged="ddlDepartment2_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trCategory" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCat" runat="server" />
-<asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trSection" runat="server"><td></td></tr></table>
-<asp:Label ID="lblSec" runat="server" />
-<asp:DropDownList ID="ddlSection" runat="server" OnSelectedIndexChanged="ddlSection_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trEmployee" runat="server"><td></td></tr></table>
-<asp:Label ID="lblEmployee" runat="server" />
+<asp:Label ID="lblTo4" runat="server" Text="to" />
+<asp:DropDownList ID="ddlDepartment2" runat="server" OnSelectedIndexChanged="ddlDepartment2_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trCategory" runat="server"><td><asp:Label ID="lblCat" runat="server" Text="Category" />
+<asp:DropDownList ID="ddlCategory" runat="server" OnSelectedIndexChanged="ddlCategory_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trSection" runat="server"><td><asp:Label ID="lblSec" runat="server" Text="Section" />
+<asp:DropDownList ID="ddlSection" runat="server" OnSelectedIndexChanged="ddlSection_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trEmployee" runat="server"><td><asp:Label ID="lblEmployee" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee1" runat="server" OnSelectedIndexChanged="ddlEmployee1_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblTo0" runat="server" />
-<asp:DropDownList ID="ddlEmployee2" runat="server" OnSelectedIndexChanged="ddlEmployee2_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trLeaveCode" runat="server"><td></td></tr></table>
-<asp:Label ID="lblLeaveCode" runat="server" />
+<asp:Label ID="lblTo0" runat="server" Text="to" />
+<asp:DropDownList ID="ddlEmployee2" runat="server" OnSelectedIndexChanged="ddlEmployee2_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trLeaveCode" runat="server"><td><asp:Label ID="lblLeaveCode" runat="server" Text="Leave Code" />
 <asp:DropDownList ID="ddlLeaveCode1" runat="server" OnSelectedIndexChanged="ddlLeaveCode1_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblTo1" runat="server" />
-<asp:DropDownList ID="ddlLeaveCode2" runat="server" OnSelectedIndexChanged="ddlLeaveCode2_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trDateRangeBy" runat="server"><td></td></tr></table>
-<asp:Label ID="lblBy1" runat="server" />
-<asp:DropDownList ID="ddlBy" runat="server" OnSelectedIndexChanged="ddlBy_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trDateRange" runat="server"><td></td></tr></table>
-<asp:Label ID="lblDateRange" runat="server" />
+<asp:Label ID="lblTo1" runat="server" Text="to" />
+<asp:DropDownList ID="ddlLeaveCode2" runat="server" OnSelectedIndexChanged="ddlLeaveCode2_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trDateRangeBy" runat="server"><td><asp:Label ID="lblBy1" runat="server" Text="Date Range By" />
+<asp:DropDownList ID="ddlBy" runat="server" OnSelectedIndexChanged="ddlBy_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trDateRange" runat="server"><td><asp:Label ID="lblDateRange" runat="server" Text="Date Range" />
 <input type="text" id="txtStartDate" runat="server" visible="false" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" />
-<asp:Label ID="lblTo2" runat="server" />
+<asp:Label ID="lblTo2" runat="server" Text="to" />
 <input type="text" id="txtEndDate" runat="server" visible="false" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" />
-<table><tr id="trDate2" runat="server"><td></td></tr></table>
-<asp:Label ID="lblDate2" runat="server" />
-<lx:WebDateChooser ID="wdcStartDate2" runat="server" />
-<table><tr id="trYear1" runat="server"><td></td></tr></table>
-<asp:Label ID="lblYear1" runat="server" />
-<asp:DropDownList ID="ddlYear1" runat="server" />
-<table><tr id="trMonthYear" runat="server"><td></td></tr></table>
-<asp:Label ID="lblMonthYear2" runat="server" />
+<lx:WebDateChooser ID="wdcEndDate" runat="server" /></td></tr></table>
+<table><tr id="trDate2" runat="server"><td><asp:Label ID="lblDate2" runat="server" Text="Date" />
+<lx:WebDateChooser ID="wdcStartDate2" runat="server" /></td></tr></table>
+<table><tr id="trYear1" runat="server"><td><asp:Label ID="lblYear1" runat="server" Text="Year" />
+<asp:DropDownList ID="ddlYear1" runat="server" /></td></tr></table>
+<table><tr id="trMonthYear" runat="server"><td><asp:Label ID="lblMonthYear2" runat="server" Text="Month/Year Range" />
 <asp:DropDownList ID="ddlMonth2" runat="server" />
 <asp:DropDownList ID="ddlYear2" runat="server" />
-<asp:Label ID="lblTo3" runat="server" />
+<asp:Label ID="lblTo3" runat="server" Text="to" />
 <asp:DropDownList ID="ddlMonth3" runat="server" />
-<asp:DropDownList ID="ddlYear3" runat="server" />
-<table><tr id="trMonthYear4" runat="server"><td></td></tr></table>
-<asp:Label ID="lblMonthYear4" runat="server" />
+<asp:DropDownList ID="ddlYear3" runat="server" /></td></tr></table>
+<table><tr id="trMonthYear4" runat="server"><td><asp:Label ID="lblMonthYear4" runat="server" Text="Month/Year" />
 <asp:DropDownList ID="ddlMonth4" runat="server" />
-<asp:DropDownList ID="ddlYear4" runat="server" />
-<table><tr id="trCustom" runat="server"><td></td></tr></table>
-<asp:Label ID="lblCustom" runat="server" />
-<asp:DropDownList ID="ddlCustom" runat="server" />
-<table><tr id="trSortBy" runat="server"><td></td></tr></table>
-<asp:Label ID="lblSortBy" runat="server" />
-<asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trChkLeave" runat="server"><td></td></tr></table>
-<asp:Label ID="lblChkLeave" runat="server" />
-<asp:CheckBox ID="chkChkLeave" runat="server" />
-<table><tr id="trToClear" runat="server" visible="false"><td></td></tr></table>
-<asp:Label ID="lblToClear" runat="server" />
-<asp:CheckBox ID="chkToClear" runat="server" />
+<asp:DropDownList ID="ddlYear4" runat="server" /></td></tr></table>
+<table><tr id="trCustom" runat="server"><td><asp:Label ID="lblCustom" runat="server" Text="As At" />
+<asp:DropDownList ID="ddlCustom" runat="server" /></td></tr></table>
+<table><tr id="trSortBy" runat="server"><td><asp:Label ID="lblSortBy" runat="server" Text="Sort By" />
+<asp:DropDownList ID="ddlSortBy" runat="server" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
+<table><tr id="trChkLeave" runat="server"><td><asp:Label ID="lblChkLeave" runat="server" Text="Check Leave" />
+<asp:CheckBox ID="chkChkLeave" runat="server" /></td></tr></table>
+<table><tr id="trToClear" runat="server" visible="false"><td><asp:Label ID="lblToClear" runat="server" Text="Show To Clear" />
+<asp:CheckBox ID="chkToClear" runat="server" /></td></tr></table>
 <asp:Button ID="btnPrint" runat="server" Text="Print" OnClick="btnPrint_Click" />
 <asp:Button ID="btnPreview" runat="server" Text="Preview" OnClick="btnPreview_Click" />
+<div style="display:none">
 <asp:Label ID="lblSex" runat="server" />
 <asp:Label ID="lblCategory" runat="server" />
 <asp:Label ID="lblLeaveScheme" runat="server" />
 <asp:Label ID="lblCutOffDate" runat="server" />
 <asp:Label ID="lblDeptField" runat="server" />
 <asp:Label ID="lblSecField" runat="server" />
+</div>
 </form>
 </body>
 </html>

@@ -5,8 +5,8 @@
 <body>
 <form id="Form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem>Y</asp:ListItem><asp:ListItem>N</asp:ListItem></asp:DropDownList>
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
+Document <asp:DropDownList ID="ddlStatus" runat="server" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" AutoPostBack="true"><asp:ListItem Value="Y" Text="Received" /><asp:ListItem Value="N" Text="Not Received" /></asp:DropDownList>
+Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DataGrid ID="DataGrid1" runat="server" AutoGenerateColumns="false"><Columns>
 <asp:TemplateColumn HeaderText="Received"><ItemTemplate><asp:CheckBox ID="chkSuppDoc" runat="server" EnableViewState="false" /><asp:Label ID="lblSuppDoc" runat="server" Visible="false" /></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn HeaderText="Name" DataField="Emp_Name" />
