@@ -37,10 +37,10 @@ namespace Lorrerex.eSolution.eLeave
             objLeaveClass.Company = lblEntpCategory1.Text;
             objLeaveClass.LeaveScheme = lblEntpCategory2.Text;
             objLeaveClass.LeaveCode = ddlLeaveCode.SelectedValue;
-            objLeaveClass.Field = " METHOD,REFFLAG,FIL,FULL_HALF,AUTOAPPR,CC_REQUIRED,HR_ALERT,ADV_ON,SUPPDOC,PAGE,NO_ALERT,CHILD_LEAVE,SELECTED,VAR_BUDGET,MONTH_APPLICABLE,DECYTD ";
+            objLeaveClass.Field = " METHOD,REFFLAG,FIL,FULL_HALF,AUTOAPPR,CC_REQUIRED,HR_ALERT,ADV_ON,SUPPDOC,SUPPDOC2,PAGE,NO_ALERT,CHILD_LEAVE,SELECTED,VAR_BUDGET,MONTH_APPLICABLE,DECYTD ";
             if (!adpLeave.GetDRCode(ref DbConn, ref dt, objLeaveClass, ref iQueryUsed)) { MsgBox.MsgPrompt(this, adpLeave.ErrMsg); return; }
             Fill(dt, lblMethod, "METHOD", lblRefFlag, "REFFLAG", lblFil, "FIL", lblFullHalf, "FULL_HALF", lblAutoApproved, "AUTOAPPR",
-                 lblCcRequired, "CC_REQUIRED", lblHRAlert, "HR_ALERT", lblAdvOn, "ADV_ON", lblSuppDoc, "SUPPDOC", lblPage, "PAGE", lblNoAlert, "NO_ALERT",
+                 lblCcRequired, "CC_REQUIRED", lblHRAlert, "HR_ALERT", lblAdvOn, "ADV_ON", lblSuppDoc, "SUPPDOC", lblSuppDoc2, "SUPPDOC2", lblPage, "PAGE", lblNoAlert, "NO_ALERT",
                  lblChildLeave, "CHILD_LEAVE", lblSelected, "SELECTED", lblVarBudget, "VAR_BUDGET", lblAdvEntLv, "MONTH_APPLICABLE", lblDecYtd, "DECYTD");
             // As on the edit page: administrators' applications are approved at once.
             if (LoginSession.EmpNo.ToUpper() == "ADMIN" || LoginSession.EmpNo.ToUpper() == "ADMINISTRATOR" || LoginSession.IsProfileAdmin == "1" || LoginSession.ELeaveAccess == "admin")
@@ -168,7 +168,8 @@ namespace Lorrerex.eSolution.eLeave
                 { "@Hour", lblMethod.Text == "H" ? Convert.ToDouble(ddlHour.SelectedValue) : 0 },
                 { "@Approved", sApproved }, { "@Today", DateTime.Now.ToString("yyyy-MM-dd") }, { "@Applier", LoginSession.EmpNo },
                 { "@Remarks", sRemarks }, { "@Reference", ELeaveSession.HidReference == "2" ? ddlType.SelectedValue : txtReference.Value },
-                { "@Mate", ddlChild.SelectedValue }, { "@Shift", ddlShift.SelectedValue }, { "@Attach", sAttach } };
+                { "@Mate", ddlChild.SelectedValue }, { "@Shift", ddlShift.SelectedValue }, { "@Attach", sAttach },
+                { "@SuppDoc2", lblSuppDoc2.Text == "1" ? "N" : "" } };
             long iId = 0;
             if (lblID.Text != "")
             {
@@ -183,9 +184,9 @@ namespace Lorrerex.eSolution.eLeave
             else
             {
                 strSQL = "insert into EMPLEAVE (EMPCODE,LEAVE_CODE,PERIOD,YEAR,MONTH,START_DATE,END_DATE,DAY,HOUR,AMPM,APRROVED,APPROVED_DATE,SEND_DATE,APPLY_DATE," +
-                         "APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,ATTACHMENT1,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
+                         "APPLIER,HR_RECOMMEND,REMARKS,REFERENCE,MATE,SHIFT,ATTACHMENT1,SUPPDOC2,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5) " +
                          "select @EmpNo,@Code,@Period,@Year,@Month,@Start,@End,@Day,@Hour,@AmPm,@Approved,case when @Approved = 'Y' then @Today end,@Today,@Today," +
-                         "@Applier,'0',@Remarks,@Reference,@Mate,@Shift,@Attach,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
+                         "@Applier,'0',@Remarks,@Reference,@Mate,@Shift,@Attach,@SuppDoc2,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5 " +
                          "from EMPLOYEE where EMP_NO = @EmpNo";
                 blnResult = DbConn.ExecuteNonQuery(strSQL, false, p) &&
                             DbConn.ExecuteScalar("select max(AUTOINC) from EMPLEAVE where EMPCODE = @EmpNo", false, ref iId, p);
