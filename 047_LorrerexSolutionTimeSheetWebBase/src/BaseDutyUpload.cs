@@ -10,6 +10,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using static Lorrerex.Shared.Resource;
+using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
@@ -100,29 +101,14 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
         }
       }
       if(succ) {
-        OleDbConnection conn = null;
         try  {
-          // HDR=YES makes row 1 of the sheet the column names; IMEX=1 reads mixed-type columns as
-          // text so dates and codes are not turned into nulls.
-          string connnectionStr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + path + ";Extended Properties=\"Excel 8.0;IMEX=1;HDR=YES;\"";
-          // .xls uses the Jet provider; .xlsx needs the ACE provider.
-          if(format.Equals(".XLSX")) {
-            connnectionStr = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + path + ";Extended Properties=\"Excel 12.0 Xml;IMEX=1;HDR=YES;\"";
-          }
-          conn = new OleDbConnection(connnectionStr);
-          conn.Open();
-          OleDbCommand command = new OleDbCommand("SELECT * FROM [Sheet1$]", conn);
-          OleDbDataAdapter oda = new OleDbDataAdapter();
-          oda.SelectCommand = command;
-          oda.Fill(ds);
-          conn.Close();
+          // Row 1 of the sheet is the column names, and the cells come as text, so dates and codes are
+          // not turned into nulls. Read through NPOI (ExcelReader): mono has no OLE DB Excel provider.
+          ds.Tables.Add(ExcelReader.GetSheet(path, "Sheet1$"));
         }
         catch {
           succ = false;
           MsgBox.Prompt(this, "Fail to load data from excel.");
-          if((conn != null)) {
-            conn.Close();
-          }
         }
       }
       // The temp file is removed whether or not loading succeeded; failures are ignored.

@@ -13,6 +13,7 @@ using System.Web.UI.WebControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Utils;
 using Lorrerex.Web.Misc;
+using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Core;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Tokens;
@@ -225,38 +226,16 @@ namespace Lorrerex.Solution.Web.Base
 
             if (isSuccess)
             {
-                OleDbConnection cn = null;
-
                 try
                 {
-                    string connectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + savePath + ";Extended Properties=Excel 8.0";
-                    if (excelExtension.Equals(".XLSX"))
-                    {
-                        // .xlsx needs the ACE provider; IMEX=1 reads mixed-type columns as text,
-                        // so numeric-looking employee numbers keep their form.
-                        connectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + savePath +
-                                           ";Extended Properties=\"Excel 12.0 Xml;IMEX=1;HDR=YES;\"";
-                    }
-
-                    cn = new OleDbConnection(connectionString);
-                    cn.Open();
-
-                    // Only the sheet named Sheet1 is read; any other sheet name fails the load.
-                    OleDbCommand cmd = new OleDbCommand("SELECT * FROM [Sheet1$]", cn);
-                    OleDbDataAdapter da = new OleDbDataAdapter();
-                    da.SelectCommand = cmd;
-                    da.Fill(ds);
-                    cn.Close();
+                    // Only the sheet named Sheet1 is read; any other sheet name fails the load. The workbook is read
+                    // through NPOI (ExcelReader): mono has no OLE DB Excel provider.
+                    ds.Tables.Add(ExcelReader.GetSheet(savePath, "Sheet1$"));
                 }
                 catch
                 {
                     isSuccess = false;
                     dvError.InnerHtml = "Could not load data from excel.";
-
-                    if (cn != null)
-                    {
-                        cn.Close();
-                    }
                 }
             }
 

@@ -12,6 +12,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Lorrerex.Misc;
 using Lorrerex.Misc.Attributes;
+using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Misc.Utils;
@@ -305,7 +306,7 @@ namespace Lorrerex.Solution.Web.Base
                 }
             }
 
-            // Anything that is not CSV goes through OLE DB: Jet for .xls, ACE 12.0 for .xlsx.
+            // Anything that is not CSV is read as a workbook, through NPOI (ExcelReader): mono has no OLE DB Excel provider.
             if (validated && olapExt == ".CSV")
             {
                 string message = "";
@@ -330,35 +331,16 @@ namespace Lorrerex.Solution.Web.Base
             {
                 if (validated)
                 {
-                    OleDbConnection olapConn = null;
                     try
                     {
-                        string conString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fullPathOlapFile + ";Extended Properties=Excel 8.0";
-                        if (olapExt.Equals(".XLSX"))
-                        {
-                            conString =
-@"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + fullPathOlapFile +
-@";Extended Properties=""Excel 12.0 Xml;IMEX=1;HDR=YES;""";
-                        }
-                        olapConn = new OleDbConnection(conString);
-                        olapConn.Open();
-
                         // Only the sheet named "Sheet1" is read; a workbook without it fails and
-                        // shows the OLE DB message.
-                        OleDbCommand cmd1 = new OleDbCommand("SELECT * FROM [Sheet1$]", olapConn);
-                        OleDbDataAdapter da = new OleDbDataAdapter { SelectCommand = cmd1 };
-                        da.Fill(tmpDs);
-
-                        olapConn.Close();
+                        // shows the reader's message.
+                        tmpDs.Tables.Add(ExcelReader.GetSheet(fullPathOlapFile, "Sheet1$"));
                     }
                     catch (Exception ex)
                     {
                         validated = false;
                         MsgBox.Prompt(this, "Could not load data from excel. " + ex.Message);
-                        if (olapConn != null)
-                        {
-                            olapConn.Close();
-                        }
                     }
                 }
             }

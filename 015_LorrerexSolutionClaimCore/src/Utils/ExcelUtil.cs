@@ -2,11 +2,12 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using Lorrerex.Misc;
+using Lorrerex.Solution.Shared;
 
 namespace Lorrerex.Solution.Claim.Core.Utils
 {
     /// <summary>
-    /// Reads every sheet of an Excel workbook through OLE DB.
+    /// Reads every sheet of an Excel workbook.
     /// </summary>
     public class ExcelUtil
     {
@@ -45,34 +46,15 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         public static DataSet GetDataSet(string extension, string dataSource, ref string errorMsg)
         {
             var ds = new DataSet();
-            
-            string sqlConnectionString = GetConnectionString(extension, dataSource);
-            OleDbConnection sqlConn = null;
 
             try
             {
-                sqlConn = new OleDbConnection(sqlConnectionString);
-                sqlConn.Open();
-                DataTable dataBookTemplate = sqlConn.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
-                // If the schema query returns null the result is null while errorMsg stays
-                // unchanged.
-                if (dataBookTemplate == null) return null;
-
-                if (dataBookTemplate.Rows.Count > 0)
-                {
-                    for (int loopCt2 = 0; loopCt2 < dataBookTemplate.Rows.Count; loopCt2++)
-                    {
-                        string tblName = dataBookTemplate.Rows[loopCt2]["TABLE_NAME"].ToTrim();
-                        // Sheet names come back as Sheet1$ or 'My Sheet$'; the DataTable name
-                        // drops the $ and the quotes, but the query uses the raw name.
-                        var dt1 = new DataTable(tblName.Replace("$", "").Replace("'", ""));
-                        string strsql = "SELECT * FROM [{0}]";
-                        strsql = string.Format(strsql, tblName);
-                        var da = new OleDbDataAdapter(strsql, sqlConn);
-                        da.Fill(dt1);
-                        ds.Tables.Add(dt1);
-                    }
-                }
+                // Mono has no OLE DB Excel provider (GetConnectionString): the workbook is read through NPOI, each sheet
+                // a table named as OLE DB names it (Sheet1$ or 'My Sheet$'); the DataTable name drops the $ and the
+                // quotes.
+                ds = ExcelReader.GetDataSet(dataSource);
+                foreach (DataTable dt1 in ds.Tables)
+                    dt1.TableName = dt1.TableName.Replace("$", "").Replace("'", "");
             }
             catch(Exception ex)
             {
@@ -80,12 +62,6 @@ namespace Lorrerex.Solution.Claim.Core.Utils
                 // dropped.
                 errorMsg = ex.Message;
                 return null;
-            }
-            finally
-            {
-                // The connection is closed on every path, including the early null return.
-                if (sqlConn != null && sqlConn.State == ConnectionState.Open)
-                    sqlConn.Close();
             }
 
             return ds;

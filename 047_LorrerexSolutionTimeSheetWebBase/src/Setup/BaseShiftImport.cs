@@ -6,6 +6,7 @@ using System.IO;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Lorrerex.Solution.Shared;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Web.Base.Core;
@@ -130,34 +131,20 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             {
                 try
                 {
-                    // Connection String to Excel Workbook
-                    string excelConnection = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fileTemp + ";Extended Properties=Excel 8.0";
-                    // Jet 4.0 reads only .xls. .xlsx needs the ACE 12.0 provider, with IMEX=1 so
-                    // that mixed-type columns are read as text and HDR=YES so that the first row
-                    // is treated as column names.
-                    if (strFileType.Equals(".XLSX"))
-                    {
-                        excelConnection = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + fileTemp + ";Extended Properties=\"Excel 12.0 Xml;IMEX=1;HDR=YES;\"";
-                    }
-
-                    // Load Tables included
-                    OleDbConnection cnnxls = new OleDbConnection(excelConnection);
-                    cnnxls.Open();
-
-                    DataTable dtSchema;
-                    dtSchema = cnnxls.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new object[] { null, null, null, "TABLE" });
-                    cnnxls.Close();
+                    // Load Tables included: the workbook's sheets, named as OLE DB names them (Sheet1$), read
+                    // through NPOI (ExcelReader): mono has no OLE DB Excel provider.
+                    DataSet book = ExcelReader.GetDataSet(fileTemp);
 
                     // Load Sheets into Data Table collection.
-                    if (dtSchema != null)
+                    if (book != null)
                     {
-                        for (int i = 0; i < dtSchema.Rows.Count; i++)
+                        for (int i = 0; i < book.Tables.Count; i++)
                         {
                             // Only take excel sheet, and exclude names containing "$"
-                            if (dtSchema.Rows[i]["TABLE_NAME"].ToString().EndsWith("$"))
+                            if (book.Tables[i].TableName.EndsWith("$"))
                             {
                                 // LoadSheet from Excel sheet to Data Table, while sheeetName = Table Name = Data Table Name
-                                DataTable tmpSheet = LoadSheet(fileTemp, dtSchema.Rows[i]["TABLE_NAME"].ToString());
+                                DataTable tmpSheet = LoadSheet(fileTemp, book.Tables[i].TableName);
                                 // Add data sheek as Table to Dataset.
                                 ds.Tables.Add(tmpSheet);
                             }
@@ -255,28 +242,14 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
         }
 
         /// <summary>
-        /// Opens its own connection for each sheet. The sheet name, with "$" removed, becomes the
+        /// Reads the workbook again for each sheet. The sheet name, with "$" removed, becomes the
         /// DataTable name, which is how ImportBrirenexData can tell the sheets apart.
         /// </summary>
         private static DataTable LoadSheet(string filename, string sheetName)
         {
-            string excelConnection = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + filename + ";Extended Properties=Excel 8.0";
-
-            if (Path.GetExtension(filename).ToUpper().Trim().Equals(".XLSX"))
-            {
-                excelConnection = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filename + ";Extended Properties=\"Excel 12.0 Xml;IMEX=1;HDR=YES;\"";
-            }
-            OleDbConnection cnnxls = new OleDbConnection(excelConnection);
-            cnnxls.Open();
-
-            DataTable dt = new DataTable();
-            // Brackets are needed because sheet names end in "$" and may contain spaces.
-            OleDbDataAdapter oda = new OleDbDataAdapter("select * from [" + sheetName + "]", cnnxls);
-            oda.Fill(dt);
+            DataTable dt = ExcelReader.GetSheet(filename, sheetName);
 
             dt.TableName = sheetName.Replace("$", "");
-
-            cnnxls.Close();
 
             return dt;
         }
