@@ -77,6 +77,8 @@ cp $n/block-ui/jquery.blockUI.js "$RUN/www/eSolution/js/"
 
 # 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
 mkdir -p "$RUN/www/Solution/Upload/Temp"
+# Claim's Import Transaction, Claim Import and Adjust Entitlement Import keep the upload in ~/Claim/Template/Import.
+mkdir -p "$RUN/www/Solution/Claim/Template/Import"
 # eLeave keeps attachments (a leave's, a certificate's) in ~/eLeave/Upload, where its screens link them.
 mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 
