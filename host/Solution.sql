@@ -187,6 +187,9 @@ CREATE TABLE SYS_MESSAGE (GID INTEGER PRIMARY KEY, EMP_NO CHAR(50), [FROM] CHAR(
 ALTER TABLE CODE ADD COLUMN ACTIVE CHAR(1);
 -- The Claim admin and hr menus' switches (018's SolutionProcess) for these screens.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_per_diem', '1'), ('Claim', 'mail_cc', '1'), ('Claim', 'quicksetup', '1'), ('Claim', 'map_field_setup', '1'), ('Claim', 'import_trans', '1');
+-- Claim's Import Transaction (018 ClaimImportTrans, hr): its layout, a sheet Sheet1 headed by these field names, each read from
+-- the column its IDENTIFIER numbers (0 the first).
+INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], [ROLE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE, IDENTIFIER) VALUES (1, 'Claim', 'importTrans', 'hr', 'EMPCODE', 'Employee No', 'Sheet1', '1', '0'), (2, 'Claim', 'importTrans', 'hr', 'MEDICAL_CODE', 'Claim Code', 'Sheet1', '1', '1'), (3, 'Claim', 'importTrans', 'hr', 'MEDICAL_DATE', 'Receipt Date', 'Sheet1', '1', '2'), (4, 'Claim', 'importTrans', 'hr', 'BILL_NO', 'Receipt No', 'Sheet1', '1', '3'), (5, 'Claim', 'importTrans', 'hr', 'RECEIPT_AMOUNT', 'Receipt Amount', 'Sheet1', '1', '4');
 -- Each module's Admin menu shows its Audit Log (LogAudit.aspx?module=<module>, the module's records) with its audit_trail 1.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'audit_trail', '1'), ('CasualLabour', 'audit_trail', '1'), ('Claim', 'audit_trail', '1');
 -- The module rows as the category Module too (049 SolutionBoard lists category Module rows whose VALUE1 is T).
