@@ -6,14 +6,14 @@
 <asp:ScriptManager ID="ScritpManager1" runat="server" />
 <asp:Button ID="btnGo" runat="server" Text="Go" OnClick="btnGo_Click" />
 <asp:TextBox ID="txtPwd" runat="server" />
-<div id="divInput" runat="server"></div>
+<div id="divInput" runat="server">
 <asp:Label ID="lblCompany" runat="server" />
 <asp:CheckBoxList ID="chkblCompany" runat="server" />
 <asp:Label ID="lblEApplication" runat="server" />
 <asp:CheckBoxList ID="chkblApplication" runat="server" />
-<asp:Button ID="btnLoadScript" runat="server" Text="LoadScript" OnClick="btnLoadScript_Click" />
-<asp:Button ID="btnRunScript" runat="server" Text="RunScript" OnClick="btnRunScript_Click" />
-<asp:Button ID="btnForcePostBack" runat="server" Text="ForcePostBack" />
+<asp:Button ID="btnLoadScript" runat="server" Text="Load Script" OnClick="btnLoadScript_Click" />
+<asp:Button ID="btnRunScript" runat="server" Text="Run Script" OnClick="btnRunScript_Click" />
+<asp:Button ID="btnForcePostBack" runat="server" Text="Refresh" /></div>
 <asp:Label ID="lblErrorMessage" runat="server" />
 <div id="divDisplay" runat="server"></div>
 <asp:UpdatePanel ID="upDbScriptInfo" runat="server" />
@@ -33,7 +33,7 @@
 <asp:UpdatePanel ID="udpPopup" runat="server" />
 <asp:Label ID="lblUpdateScriptTitle" runat="server" />
 <asp:Label ID="ltlPopupScript" runat="server" />
-<asp:Button ID="btnHidden" runat="server" Text="Hidden" OnClick="btnHidden_Click" />
+<asp:Button ID="btnHidden" runat="server" Text="Hidden" OnClick="btnHidden_Click" Style="display:none" />
 </form>
 </body>
 </html>

@@ -53,7 +53,7 @@ namespace Lorrerex.eSolution
             }
 
             //指定ICON
-            this.imgIcon.ImageUrl = "image/Icon/Message/" + Get_IconType(mbi.IconType);  
+            this.imgIcon.ImageUrl = "Image/Icon/Message/" + Get_IconType(mbi.IconType);  
             //訊息本體
             this.lblMessage.Text = mbi.Body;
             //指定連結按鈕

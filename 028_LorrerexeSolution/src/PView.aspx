@@ -6,9 +6,8 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<table id="tblBody" runat="server"></table>
-<asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" OnClick="btnEncrypt_OnClick" />
-<asp:Button ID="btnEncryptPayslip" runat="server" Text="EncryptPayslip" OnClick="btnEncryptPayslip_OnClick" />
+<table id="tblBody" runat="server"><tr><td><asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" OnClick="btnEncrypt_OnClick" />
+<asp:Button ID="btnEncryptPayslip" runat="server" Text="Encrypt Payslip" OnClick="btnEncryptPayslip_OnClick" />
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" AllowPaging="true" PagerSettings-Visible="false">
 <Columns>
@@ -20,7 +19,7 @@
 <asp:HyperLink ID="valAttachment1" runat="server" />
 <asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" />
 <asp:CheckBox ID="chkAll" runat="server" OnCheckedChanged="chkAll_CheckedChanged" AutoPostBack="true" />
-<asp:Button ID="btnSendEmailPwd" runat="server" Text="SendEmailPwd" OnClick="btnSendEmailPwd_Click" />
+<asp:Button ID="btnSendEmailPwd" runat="server" Text="Email Password" OnClick="btnSendEmailPwd_Click" /></td></tr></table>
 </form>
 </body>
 </html>
