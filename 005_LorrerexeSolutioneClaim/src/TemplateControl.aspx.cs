@@ -405,22 +405,23 @@ namespace Lorrerex.eSolution.eClaim
             string iId = gvTemplate.DataKeys[e.RowIndex].Values[0].ToString().Trim();
             GridViewRow row = gvTemplate.Rows[e.RowIndex];
 
+            // The flags are written as "true"/"false", as the shipped forms hold them and the claim grid (031 TSDataGrid) compares them.
             Dictionary<string, object> tpDict = new Dictionary<string, object>
                 {
                     { "ColNum",((Infragistics.WebUI.WebDataInput.WebTextEdit)((Infragistics.WebUI.WebDataInput.WebNumericEdit)row.Cells[IdxColNum].Controls[1])).Value.ToInt() },
                     { "HeaderText", ((TextBox)row.Cells[IdxColHeaderText].Controls[1]).Text.Trim() },
                     { "UseField", ((DropDownList)row.Cells[IdxColFieldName].Controls[1]).Text.Trim() },
-                    { "ViewFolder", ((CheckBox)row.Cells[IdxColVisible].Controls[1]).Checked},
-                    { "EditForm", ((CheckBox)row.Cells[IdxColEditable].Controls[1]).Checked},
+                    { "ViewFolder", ((CheckBox)row.Cells[IdxColVisible].Controls[1]).Checked.ToString().ToLower()},
+                    { "EditForm", ((CheckBox)row.Cells[IdxColEditable].Controls[1]).Checked.ToString().ToLower()},
                     { "DefaultValue", ((TextBox)row.Cells[IdxColDefaultValue].Controls[1]).Text.Trim() },
                     { "FieldType", ((DropDownList)row.Cells[IdxColFieldType].Controls[1]).Text.Trim() },
-                    { "Required", ((CheckBox)row.Cells[IdxColRequired].Controls[1]).Checked },
+                    { "Required", ((CheckBox)row.Cells[IdxColRequired].Controls[1]).Checked.ToString().ToLower() },
                     { "SelectCat", ((TextBox)row.Cells[IdxColCategory].Controls[1]).Text.Trim() },
                     { "Width", ((Infragistics.WebUI.WebDataInput.WebTextEdit)((Infragistics.WebUI.WebDataInput.WebNumericEdit)row.Cells[IdxColWidth].Controls[1])).Value.ToInt() },
                     { "Length", ((Infragistics.WebUI.WebDataInput.WebTextEdit)((Infragistics.WebUI.WebDataInput.WebNumericEdit)row.Cells[IdxColLength].Controls[1])).Value.ToInt() },
                     { "Align", ((DropDownList)row.Cells[IdxColAlignment].Controls[1]).Text.Trim() },
                     { "Expression", ((TextBox)row.Cells[IdxColExpression].Controls[1]).Text.Trim() },
-                    { "SumTotal", ((CheckBox)row.Cells[IdxColSumTotal].Controls[1]).Checked },
+                    { "SumTotal", ((CheckBox)row.Cells[IdxColSumTotal].Controls[1]).Checked.ToString().ToLower() },
                     { "Example",((TextBox)row.Cells[IdxColExample].Controls[1]).Text.Trim() }
                 };
 

@@ -101,5 +101,21 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal("e001@demo.local", rows.Rows[0]["MAIL_TO"].ToString().Trim());
             conn.CloseConnection();
         }
+
+        [Theory]
+        [InlineData("DEMO_GEN", "Receipt Date")]
+        [InlineData("DEMO_TRQ", "From")]
+        [InlineData("DEMO_TRX", "Date")]
+        public void ShippedFormsStandAsTemplateControlReadsThem(string form, string secondHeader)
+        {
+            // Template Control reads Templates/Template rows by their Id; the claim screens read the same file's first table.
+            string root = Path.GetDirectoryName(typeof(SetupTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "host", "eSolution.sql"))) root = Path.GetDirectoryName(root);
+            string path = Path.Combine(root, "005_LorrerexeSolutioneClaim", "src", "XML", form + ".xml");
+            var doc = new System.Xml.XmlDocument();
+            doc.Load(path);
+            Assert.NotNull(doc.SelectSingleNode("Templates/Template[@Id='1']"));
+            Assert.Equal(secondHeader, new TemplateHelper().GetTemplate(path).Header[1]);
+        }
     }
 }
