@@ -227,9 +227,9 @@ namespace Lorrerex.eSolution.eClaim
                     txtCc.Text = string.Empty;
                 }
 
-                //  Email Content
+                //  Email Content (a whole page with its own form: shown in a frame, so its </form> does not end the page's form)
                 string body = dvMail[0].Row["Mail_Body"].ToString().Trim();
-                pnlContent.Controls.Add(new LiteralControl(body));
+                pnlContent.Controls.Add(new LiteralControl("<iframe width=\"100%\" height=\"500\" srcdoc=\"" + HttpUtility.HtmlAttributeEncode(body) + "\"></iframe>"));
 
                 divTop.Visible = false;
                 divTable.Visible =false;

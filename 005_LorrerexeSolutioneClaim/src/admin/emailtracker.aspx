@@ -7,8 +7,8 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <div id="divTop" runat="server">
 Trans No <asp:TextBox ID="txtTransNo" runat="server" />
-From <asp:DropDownList ID="ddlEmailFrom" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
-To <asp:DropDownList ID="ddlEmailTo" runat="server" DataTextField="EMP_NAME" DataValueField="EMP_NO" />
+From <asp:DropDownList ID="ddlEmailFrom" runat="server" DataTextField="EMP_NAME" DataValueField="EMAIL" />
+To <asp:DropDownList ID="ddlEmailTo" runat="server" DataTextField="EMP_NAME" DataValueField="EMAIL" />
 Queued (From / To) <lx:WebDateChooser ID="wdcStartDate" runat="server" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <lx:TSButton ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
