@@ -143,6 +143,19 @@ namespace Lorrerex.Tests.CasualLabour
         }
 
         [Fact]
+        public void CostCentreCodesAreReadByTheirCategoryAndCodeList()
+        {
+            Sql("CREATE TABLE CODE (ID INTEGER PRIMARY KEY AUTOINCREMENT, CODE CHAR(20), [DESC] CHAR(50), CATEGORY CHAR(20))");
+            Sql("INSERT INTO CODE (CODE, [DESC], CATEGORY) VALUES ('CC1', 'Cost centre 1', 'CST'), ('CC2', 'Cost centre 2', 'CST'), ('HR', 'Human Resources', 'DEP')");
+            var param = new Lorrerex.Solution.CasualLabour.Params.CodeParam { Query = { Category = "CST", InCode = new List<string> { "CC2", "HR" } } };
+
+            var dt = new Lorrerex.Solution.CasualLabour.Handlers.CodeHandler(credential).Get(param);
+
+            Assert.Equal(1, dt.Rows.Count);
+            Assert.Equal("CC2", dt.Rows[0]["CODE"].ToString().Trim());
+        }
+
+        [Fact]
         public void ApprovingMovesTheRecordToTheNextSupervisor()
         {
             Sql("CREATE TABLE EMPLOYEE (ID INTEGER PRIMARY KEY AUTOINCREMENT, LOGIN_ID, DOB DATETIME, HIRED_DATE DATETIME, TERMINATION_DATE DATETIME, "

@@ -66,14 +66,6 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
             var param = (CodeParam)iparam;
 
-            if (param.Query.Id != null)
-            {
-                // The condition key matches the name after {0} in the query text, so the two must
-                // change together.
-                conditions.Add("ID", param.Query.Id);
-                queries.Add("ID={0}ID \n");
-            }
-
             // A null or empty Mcode adds no filter rather than matching blank values.
             if (!string.IsNullOrEmpty(param.Query.Mcode))
             {

@@ -11,6 +11,7 @@ namespace Lorrerex.Solution.CasualLabour.Params
         public GroupBys GroupBy;
         public CodeParam.OrderBys OrderBy;
         public CodeQuerys Query = new CodeQuerys();
+        public CodeParam() { base.Query = Query; }
 
         public enum Fields
         {            
