@@ -74,6 +74,7 @@ done
 mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.js "$RUN/www/eSolution/eClaim.New/JS/"   # eClaim links it from its own JS folder
 # eClaim's travel and approval-flow pages (their markup links it) block and unblock the page with jQuery BlockUI.
 cp $n/block-ui/jquery.blockUI.js "$RUN/www/eSolution/js/"
+cp $n/block-ui/jquery.blockUI.js "$RUN/www/Solution/js/"   # CasualLabour's Migrate unblocks the page after each step
 
 # 049 Import keeps the uploaded file in ~/Upload/Temp while it reads it.
 mkdir -p "$RUN/www/Solution/Upload/Temp"
