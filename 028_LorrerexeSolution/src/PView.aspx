@@ -11,7 +11,7 @@
 <asp:TextBox ID="txtFilter" runat="server" />
 <asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" AllowPaging="true" PagerSettings-Visible="false">
 <Columns>
-<asp:TemplateField><ItemTemplate><input type="checkbox" id="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField><ItemTemplate><input type="checkbox" id="chkSelect" runat="server" value='<%# Eval("Emp_No") %>' /></ItemTemplate></asp:TemplateField>
 </Columns>
 </asp:GridView>
 <uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />

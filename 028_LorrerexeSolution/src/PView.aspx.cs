@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution
                     sBuffer = CreateEmailBody(sCheck, sPassword, sEmpAlias).Split(',');
                     sBuffer[0] = sBuffer[0].Trim().Replace("#$#", ",");
 
-                    Email mySendMail = new Email(sMailServer, "", sSMTP_FROM, sEmail, "", sBuffer[1].Trim(), sBuffer[0].Trim(), bSendEmailSecure, sSMTP_USER_ID, sSMTP_PWD);
+                    Email mySendMail = new Email(sMailServer, "", sEmail, sSMTP_FROM, "", sBuffer[1].Trim(), sBuffer[0].Trim(), bSendEmailSecure, sSMTP_USER_ID, sSMTP_PWD);
 
                     result = mySendMail.Send();
 
