@@ -8,7 +8,7 @@
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="tblBody" runat="server"><tr><td><asp:Button ID="btnEncrypt" runat="server" Text="Encrypt" OnClick="btnEncrypt_OnClick" />
 <asp:Button ID="btnEncryptPayslip" runat="server" Text="Encrypt Payslip" OnClick="btnEncryptPayslip_OnClick" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <asp:GridView ID="GridView1" runat="server" OnRowDataBound="GridView1_RowDataBound" AllowPaging="true" PagerSettings-Visible="false">
 <Columns>
 <asp:TemplateField><ItemTemplate><input type="checkbox" id="chkSelect" runat="server" value='<%# Eval("Emp_No") %>' /></ItemTemplate></asp:TemplateField>

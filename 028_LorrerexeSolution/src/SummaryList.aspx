@@ -19,7 +19,7 @@
 <asp:HyperLink ID="lnkLeave" runat="server" />
 <asp:BulletedList ID="listLeaveStaff" runat="server" />
 <asp:Button ID="btnViewStaffLeave" runat="server" Text="View Staff Leave" OnClick="btnViewStaffLeave_Click" />
-<asp:DropDownList ID="ddlLeave" runat="server" />
+<asp:DropDownList ID="ddlLeave" runat="server" Style="display:none" />
 <asp:Button ID="btnViewLeave" runat="server" Text="View Leave" OnClick="btnViewLeave_Click" /></td></tr></table>
 <table><tr id="trEAppraisal" runat="server" Visible="false"><td><asp:Label ID="lblEAppraisal" runat="server" />
 <asp:Label ID="lblSelfAppraisal" runat="server" />
@@ -37,7 +37,7 @@
 <asp:Label ID="lblAttendanceGroup" runat="server" />
 <asp:ImageButton ID="ibtnAddAssetAtt" runat="server" Visible="false" />
 <asp:HyperLink ID="lnkAttendance" runat="server" />
-<asp:DropDownList ID="ddlAttendance" runat="server" />
+<asp:DropDownList ID="ddlAttendance" runat="server" Style="display:none" />
 <asp:Button ID="btnViewAttendance" runat="server" Text="View Attendance" OnClick="btnViewAttendance_Click" />
 <asp:BulletedList ID="listStaffAttendance" runat="server" />
 <asp:Button ID="btnViewStaffAttendance" runat="server" Text="View Staff Attendance" OnClick="btnViewStaffAttendance_Click" /></td></tr></table>
@@ -47,12 +47,12 @@
 <asp:Label ID="lblClaimGroup" runat="server" />
 <asp:ImageButton ID="ibtnAddAssetCl" runat="server" Visible="false" />
 <asp:HyperLink ID="lnkClaim" runat="server" />
-<asp:DropDownList ID="ddlClaim" runat="server" />
+<asp:DropDownList ID="ddlClaim" runat="server" Style="display:none" />
 <asp:Button ID="btnViewClaim" runat="server" Text="View Claim" OnClick="btnViewClaim_Click" />
 <asp:BulletedList ID="listStaffClaim" runat="server" />
 <asp:Button ID="btnViewStaffClaim" runat="server" Text="View Staff Claim" OnClick="btnViewStaffClaim_Click" /></td></tr></table>
 <asp:Panel ID="Panel1" runat="server" />
-<asp:DropDownList ID="ddlHR" runat="server" />
+<asp:DropDownList ID="ddlHR" runat="server" Style="display:none" />
 </form>
 <script type="text/javascript">
     // The "View Record" links (SummaryList.aspx.cs: javascript:Leave/LeaveGroup/Claim('<solution>')) open the screens
