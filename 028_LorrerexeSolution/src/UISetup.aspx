@@ -13,7 +13,7 @@
 <tr><td><asp:Label ID="lblNews" runat="server" Text="Sign-in News" /></td><td><asp:TextBox ID="txtNews" runat="server" /></td></tr>
 </table>
 <table id="tblELeave" runat="server">
-<tr><td><asp:Label ID="lblLvMsg" runat="server" Text="eLeave Message" /></td><td><asp:TextBox ID="txtLvMsg" runat="server" /></td></tr>
+<tr><td><asp:Label ID="lblLvMsg" runat="server" Text="eLeave Message" Visible="false" /></td><td><asp:TextBox ID="txtLvMsg" runat="server" Visible="false" /></td></tr>
 </table>
 </form>
 </body>

@@ -9,7 +9,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <%-- The query builder (SqlWhereBuilder) opens in a dialog over this page; its Save closes the dialog (parent.$.fancybox)
      and reloads this list. The delete handler reads the code from the third cell (lblCode) of the row whose Delete
      was pressed (the row index is the command argument, which the grid's Delete command reads). --%>
