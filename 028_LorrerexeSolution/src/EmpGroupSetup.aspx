@@ -5,14 +5,14 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
-<table><tr><td id="trCompany" runat="server"><asp:Label ID="lblCompany" runat="server" />
+<table><tr><td id="trCompany" runat="server"><asp:Label ID="lblCompany" runat="server" Text="Company" />
 <asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
-<asp:Label ID="lblDepartment" runat="server" />
+<asp:Label ID="lblDepartment" runat="server" Text="Department" />
 <asp:DropDownList ID="ddlDepartment" runat="server" OnSelectedIndexChanged="ddlDepartment_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblEmployeeGroup" runat="server" />
+<asp:Label ID="lblEmployeeGroup" runat="server" Text="Employee Group" />
 <asp:CustomValidator ID="cvEmployeeGroup" runat="server" OnServerValidate="cvEmployeeGroup_ServerValidate" />
 <asp:DropDownList ID="ddlEmployeeGroup" runat="server" OnSelectedIndexChanged="ddlEmployeeGroup_SelectedIndexChanged" AutoPostBack="true" />
-<asp:TextBox ID="txtEmployeeGroup" runat="server" />
+<asp:TextBox ID="txtEmployeeGroup" runat="server" Visible="false" />
 <asp:Label ID="lblDepartmentHeader1" runat="server" />
 <asp:Label ID="lblSelectEmployeeHeader1" runat="server" />
 <asp:DataList ID="dlistDepartmentDetail" runat="server">
