@@ -5,7 +5,7 @@
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScritpManager1" runat="server" />
 <asp:Button ID="btnGo" runat="server" Text="Go" OnClick="btnGo_Click" />
-<asp:TextBox ID="txtPwd" runat="server" />
+Password <asp:TextBox ID="txtPwd" runat="server" />
 <div id="divInput" runat="server">
 <asp:Label ID="lblCompany" runat="server" />
 <asp:CheckBoxList ID="chkblCompany" runat="server" />

@@ -5,10 +5,10 @@
 <body>
 <form id="form1" runat="server">
 <uc:SiteMapBar ID="SiteMapBar1" runat="server" />
-<asp:DropDownList ID="ddlModule" runat="server" OnSelectedIndexChanged="ddlModule_SelectedIndexChanged" AutoPostBack="true">
+Module <asp:DropDownList ID="ddlModule" runat="server" OnSelectedIndexChanged="ddlModule_SelectedIndexChanged" AutoPostBack="true">
 <asp:ListItem Value="eLeave" /><asp:ListItem Value="eClaim" />
 </asp:DropDownList>
-<asp:DropDownList ID="ddlType" runat="server" OnSelectedIndexChanged="ddlType_SelectedIndexChanged" AutoPostBack="true">
+Role <asp:DropDownList ID="ddlType" runat="server" OnSelectedIndexChanged="ddlType_SelectedIndexChanged" AutoPostBack="true">
 <asp:ListItem Value="dm" Text="Administrator" /><asp:ListItem Value="entry" Text="Entry Officer" />
 </asp:DropDownList>
 <lx:CustomGridView ID="clGridView" runat="server" OnRowDataBound="clGridView_RowDataBound" OnRowCommand="clGridView_RowCommand" OnRowEditing="clGridView_RowEditing" OnRowUpdating="clGridView_RowUpdating" OnRowCancelingEdit="clGridView_RowCancelingEdit" OnRowDeleting="clGridView_RowDeleting" AutoGenerateColumns="false">
