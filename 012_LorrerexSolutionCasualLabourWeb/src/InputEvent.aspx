@@ -17,7 +17,7 @@
   <asp:Label ID="lblTo" runat="server" Text="to" /> <c0:BaseUiDatePicker ID="dpEndDate" runat="server" /></td></tr>
 <tr id="trPax" runat="server"><td>Pax</td><td><asp:Label ID="lblPax" runat="server" /></td></tr>
 <tr id="trTotalHrs" runat="server"><td>Total Hours</td><td><asp:Label ID="lblTotalHrs" runat="server" /></td></tr>
-<tr id="trRemark" runat="server"><td>Remark</td><td><asp:Label ID="lblRemark" runat="server" /></td></tr>
+<tr id="trRemark" runat="server" visible="false"><td>Remark</td><td><asp:Label ID="lblRemark" runat="server" /></td></tr>
 </table>
 <asp:ListView ID="lvApprovalRemark" runat="server"><ItemTemplate><div><%# Eval("REMARK") %></div></ItemTemplate></asp:ListView>
 <asp:Button ID="btnAddRow" runat="server" Text="Add Shift" OnClick="btnAddRow_Click" />

@@ -162,9 +162,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Approval
         {
             ddl.Items.Clear();
 
-            // The text and the value are the same string for each flow type.
-            ddl.Items.Add(new ListItem("event", "event"));
-            ddl.Items.Add(new ListItem("casualLabour", "casualLabour"));
+            ddl.Items.Add(new ListItem("Event", "event"));
+            ddl.Items.Add(new ListItem("Casual Labour", "casualLabour"));
 
             return true;
         }

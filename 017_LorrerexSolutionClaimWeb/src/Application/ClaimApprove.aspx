@@ -23,8 +23,8 @@
         <asp:Label ID="lblQueryTransNo" runat="server" Text="Trans No" AssociatedControlID="txtTransNo" />
         <c1:CustomTextBox ID="txtTransNo" runat="server" />
         <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
-        <asp:Label ID="lblFilter" runat="server" Text="Filter" AssociatedControlID="txtFilter" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <asp:Label ID="lblFilter" runat="server" Text="Filter" AssociatedControlID="txtFilter" Visible="false" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvClaim" runat="server" AutoGenerateColumns="false" AllowPaging="true"
             DataKeyNames="CLAIM_APPROVED,STATUS,EMP_NO,CLAIM_CODE,EMP_NAME,CLAIM_TYPE"
             OnRowCommand="gvClaim_RowCommand" OnRowDataBound="gvClaim_RowDataBound">

@@ -17,7 +17,7 @@
             <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
             <asp:Label ID="lblClaimCode" runat="server" Text="Claim" />
             <asp:DropDownList ID="ddlClaimCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" />
-            <c1:CustomTextBox ID="txtFilter" runat="server" />
+            <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         </div>
         <div id="subHeader" runat="server" visible="false">
             <asp:Label ID="lblCode" runat="server" Text="Benefit Scheme" />
