@@ -11,7 +11,7 @@
     <div><asp:Label ID="lblRole" runat="server" Text="Role" /> <asp:DropDownList ID="ddlRole" runat="server" /></div>
     <div><asp:Label ID="lblProfile" runat="server" Text="Profile" /> <asp:TextBox ID="txtProfile" runat="server" /></div>
     <div><asp:Label ID="lblFlow" runat="server" Text="Flow" /> <asp:DropDownList ID="ddlFlow" runat="server" /></div>
-    <div><asp:Label ID="lblReport" runat="server" Text="Report" /> <asp:DropDownList ID="ddlReport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" /> <asp:TextBox ID="txtReportName" runat="server" /></div>
+    <div><asp:Label ID="lblReport" runat="server" Text="Report" /> <asp:DropDownList ID="ddlReport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" /> <asp:Label ID="lblReportName" runat="server" Text="Name" /> <asp:TextBox ID="txtReportName" runat="server" /></div>
     <div><asp:Label ID="lblTemplate" runat="server" Text="Template" /> <asp:TextBox ID="txtTemplate" runat="server" /></div>
     <div><asp:Label ID="lblSql" runat="server" Text="SQL" /> <asp:TextBox ID="txtSql" runat="server" TextMode="MultiLine" /></div>
     <div id="trNameSpace" runat="server"><asp:Label ID="lblNameSpace" runat="server" Text="Name Space" /> <asp:TextBox ID="txtNameSpace" runat="server" /></div>
