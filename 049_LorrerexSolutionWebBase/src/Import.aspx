@@ -19,7 +19,7 @@
     </table>
     <p><asp:Label ID="lblStep1" runat="server" Text="1. Download the template" /> <asp:Label ID="lblDownloadTempDesc" runat="server" />
         <asp:Button ID="btnDownload" runat="server" Text="Download" /></p>
-    <p><asp:Label ID="lblStep2" runat="server" Text="2. Fill in the rows (.csv, no header line)" /></p>
+    <p><asp:Label ID="lblStep2" runat="server" Text="2. Fill in the rows (.csv, no header line; or Sheet1 of an .xls/.xlsx, under a row of column names)" /></p>
     <p><asp:Label ID="lblStep3" runat="server" Text="3. Upload the file" /> <asp:FileUpload ID="fuUploads" runat="server" />
         <asp:Button ID="btnUpload" runat="server" Text="Upload" OnClick="btnUpload_Click" /></p>
     <asp:GridView ID="gvError" runat="server" AutoGenerateColumns="true" />
