@@ -17,7 +17,7 @@
         <asp:Label ID="lblYear" runat="server" Text="Year" />
         <asp:DropDownList ID="ddlYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" />
         <asp:Button ID="btnExport" runat="server" Text="Export" OnClick="btnExport_Click" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvEntitlement" runat="server" AutoGenerateColumns="false" AllowPaging="true" DataKeyNames="ID"
             OnRowCommand="gvEntitlement_RowCommand" OnRowDataBound="gvEntitlement_RowDataBound" OnRowEditing="gvEntitlement_RowEditing"
             OnRowCancelingEdit="gvEntitlement_RowCancelingEdit" OnRowUpdating="gvEntitlement_RowUpdating" OnRowDeleting="gvEntitlement_RowDeleting">

@@ -13,7 +13,7 @@
         <asp:DropDownList ID="ddlClaimCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" />
         <asp:Label ID="lblEvent" runat="server" Text="Event" />
         <asp:DropDownList ID="ddlEvent" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEvent_SelectedIndexChanged" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvMail" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" ShowHeaderWhenEmpty="true"
             OnRowCommand="gvMail_RowCommand" OnRowDataBound="gvMail_RowDataBound" OnRowEditing="gvMail_RowEditing"
             OnRowCancelingEdit="gvMail_RowCancelingEdit" OnRowUpdating="gvMail_RowUpdating" OnRowDeleting="gvMail_RowDeleting">

@@ -11,7 +11,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblClaimCode" runat="server" Text="Claim" />
         <asp:DropDownList ID="ddlClaimCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlClaimCode_SelectedIndexChanged" />
-        <c1:CustomTextBox ID="txtFilter" runat="server" />
+        <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
         <asp:GridView ID="gvSubClaim" runat="server" AutoGenerateColumns="false" DataKeyNames="Id,Code" ShowHeaderWhenEmpty="true"
             OnRowCommand="gvSubClaim_RowCommand" OnRowDataBound="gvSubClaim_RowDataBound" OnRowEditing="gvSubClaim_RowEditing"
             OnRowCancelingEdit="gvSubClaim_RowCancelingEdit" OnRowUpdating="gvSubClaim_RowUpdating" OnRowDeleting="gvSubClaim_RowDeleting">
