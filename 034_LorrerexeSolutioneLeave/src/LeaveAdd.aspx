@@ -58,7 +58,7 @@
 <asp:Label ID="lblEmpNo" runat="server" Text="Employee" />
 <asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" />
 <asp:ImageButton ID="ibtnEmpSearch" runat="server" ImageUrl="~/img/magnify.gif" AlternateText="Search" ToolTip="Search" />
-<asp:Button ID="btnEmpList" runat="server" Text="Emp List" />
+<asp:Button ID="btnEmpList" runat="server" Text="Emp List" OnClick="btnEmpList_Click" />
 <asp:ImageButton ID="imgInfo" runat="server" Visible="false" />
 <table><tr id="trEmpInfo" runat="server" visible="false"><td><table id="tblInfo" runat="server"></table></td></tr></table>
 <table><tr id="trInfoWorkingDay" runat="server" visible="false"><td><asp:Label ID="lblTotalWorkingDayTitle" runat="server" Text="Total Working Days" />
@@ -70,11 +70,11 @@
 <table><tr id="trRelation" runat="server"><td><asp:Label ID="lblChild" runat="server" Text="Child" />
 <asp:DropDownList ID="ddlChild" runat="server" /></td></tr></table>
 <asp:Label ID="lblStartDate" runat="server" Text="Start Date" />
-<input type="text" id="txtStartDate" runat="server" />
+<input type="text" id="txtStartDate" runat="server" style="display:none" />
 <lx:WebDateChooser ID="wdcStartDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlStartTime" runat="server" />
 <asp:Label ID="lblEndDate" runat="server" Text="End Date" />
-<input type="text" id="txtEndDate" runat="server" />
+<input type="text" id="txtEndDate" runat="server" style="display:none" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" AutoPostBack-ValueChanged="true" />
 <asp:DropDownList ID="ddlEndTime" runat="server" />
 <table><tr id="trNoOfDay" runat="server"><td><asp:Label ID="lblNoOfDay" runat="server" Text="No. of Days" />
@@ -96,7 +96,7 @@
 <asp:DropDownList ID="ddlTimeOut" runat="server" /></td></tr></table>
 <table><tr id="trCcEmpGrp" runat="server"><td><asp:Label ID="lblCcEmpGrp" runat="server" Text="CC Employee Group" />
 <asp:CheckBox ID="chkCcEmpGrp" runat="server" />
-<asp:LinkButton ID="lnkSetupEmpGrp" runat="server" Text="Setup Emp Grp" /></td></tr></table>
+<asp:LinkButton ID="lnkSetupEmpGrp" runat="server" Text="Setup Emp Grp" OnClick="lnkSetupEmpGrp_Click" /></td></tr></table>
 <table><tr id="trReference" runat="server"><td><asp:Label ID="lblReference" runat="server" Text="Reference" />
 <input type="text" id="txtReference" runat="server" /></td></tr></table>
 <table><tr id="trType" runat="server" visible="false"><td><asp:Label ID="lblType" runat="server" Text="Type" />

@@ -834,7 +834,8 @@ namespace Lorrerex.eSolution.eLeave
 
                         trDescription.Visible = true;
 
-                        txtRemarks.Value = "";
+                        // An edited "Other" leave keeps the remarks read back above.
+                        if (ddlRemarkOption.SelectedValue != "Other") txtRemarks.Value = "";
 
                         lbRemarkDesc.Text = adpLeave.GetRemarkOptionDescription(ddlRemarkOption.SelectedValue);
                     }
