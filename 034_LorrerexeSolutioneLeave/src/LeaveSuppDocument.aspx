@@ -26,7 +26,7 @@ Month <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddl
 </Columns></asp:DataGrid>
 <asp:Label ID="test" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
-<asp:Button ID="btnSent" runat="server" Text="Sent" OnClick="btnSent_Click" />
+<asp:Button ID="btnSent" runat="server" Text="Send Reminder" OnClick="btnSent_Click" />
 <table id="tblBody" runat="server"></table>
 </form>
 </body>
