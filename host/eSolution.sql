@@ -207,6 +207,11 @@ INSERT INTO CODE (CATEGORY, APY_MSG, [DESC]) VALUES ('ROP', 'Medical Appointment
 -- Supporting Document's reminder is mailed to HR (hr_email), on the mail server start.sh runs.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'hid_editmainsup', '1', ''), ('eLeave', 'hid_editdtlsup', '1', ''),
   ('eLeave', 'hr_email', 'hr@demo.example', '');
+-- eLeave's Reminder (ELV_27_Reminder) mails each ticked employee the text lv_rmd_msg (MEMO; without it the row's mail body is
+-- empty and nothing is sent) from the System setting mail_sender (the session's sender; without it the send fails).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'lv_rmd_msg', '',
+  'Dear <#EMP_ALIAS>, your leave balance is <#BALANCE> day(s). Please clear <#CLEAR_DAY> day(s) before the end of <#YEAR>.');
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'mail_sender', 'hr@demo.example', '');
 -- 028's screens: the password list shows passwords (view_pwd), SignIn offers Forgot password (forgot_pwd), Feedback
 -- mails HR (feedback_sender to feedback_email, through the mail server start.sh runs on this machine); the directory's fields (SUB_CATEGORY EMPDIR, DESCR their label);
 -- the password list's company (INTPASS.COMPANY) and the summary's transfers (EMP_PROS.DEPARTMENT/OLD_DEPARTMENT).
