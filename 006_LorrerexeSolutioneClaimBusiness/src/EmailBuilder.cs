@@ -732,7 +732,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             EmailHeaderColumnAdapter ehc = new EmailHeaderColumnAdapter();
             EmailCommonAdapter eca = new EmailCommonAdapter();
             ClmEmployeeAdapter cea = new ClmEmployeeAdapter();
-            EmailHeaderColumnItem[] itmEmailHeaderCol = ehc.GetEmailHeaderColItem(ref dbConn, iHeaderId).ToArray();
+            EmailHeaderColumnItem[] itmEmailHeaderCol = (ehc.GetEmailHeaderColItem(ref dbConn, iHeaderId) ?? Enumerable.Empty<EmailHeaderColumnItem>()).ToArray();
             DataTable dtEmployee = cea.GetEmployeeData(ref dbConn, sEmpNo, string.Empty);
             DataTable dtMedical = eca.GetMedicalDataForEmail(ref dbConn, sTransNo, FormatString(sRecId), IsTravelRequest);
 
@@ -1142,7 +1142,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         public EmailDisplayColItem[] GetEmailDisplayCol(ref DbConnect dbConn, int iEmailTemplateId)
         {
             var edca = new EmailDisplayColumnAdapter();
-            return edca.GetEmailDisplayColItem(ref dbConn, iEmailTemplateId).ToArray().OrderBy(edci => edci.iDisplayColOrder).ToArray();
+            return (edca.GetEmailDisplayColItem(ref dbConn, iEmailTemplateId) ?? Enumerable.Empty<EmailDisplayColItem>()).ToArray().OrderBy(edci => edci.iDisplayColOrder).ToArray();
         }
 
         public EmailTemplateItem[] GetEmailTemplate(ref DbConnect dbConn, string sClaimCode)
