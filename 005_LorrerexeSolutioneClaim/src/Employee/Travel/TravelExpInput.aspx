@@ -11,10 +11,10 @@
 <input type="hidden" id="hidValue" runat="server" />
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <div id="accordion" runat="server"></div>
-<asp:DropDownList ID="ddlTravelReq" runat="server" OnSelectedIndexChanged="ddlTravelReq_SelectedIndexChanged" AutoPostBack="true" />
-<asp:TextBox ID="txtSearchTrvReq" runat="server" />
+Travel Request <asp:DropDownList ID="ddlTravelReq" runat="server" OnSelectedIndexChanged="ddlTravelReq_SelectedIndexChanged" AutoPostBack="true" />
+or Trans No <asp:TextBox ID="txtSearchTrvReq" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
-<table id="tblTravelRequestDetail" runat="server"><tr><td></td></tr></table>
+<table id="tblTravelRequestDetail" runat="server"><tr><td>
 <asp:GridView ID="gvTravel" runat="server" OnRowDataBound="gvTravel_RowDataBound" AutoGenerateColumns="false"><Columns>
 <asp:BoundField DataField="TRANS_NO" HeaderText="Travel Request" />
 <asp:BoundField DataField="DEPARTURE_FROM" HeaderText="From" />
@@ -24,18 +24,18 @@
 <asp:BoundField DataField="REMARK" HeaderText="Purpose" />
 </Columns></asp:GridView>
 <lx:TSButton ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
-<asp:PlaceHolder ID="phTravelRequestDetail" runat="server" />
-<div id="divInput" runat="server"></div>
-<div id="spMultiple1" runat="server"></div>
-<div id="spMultiple2" runat="server"></div>
+<asp:PlaceHolder ID="phTravelRequestDetail" runat="server" /></td></tr></table>
+<div id="divInput" runat="server" visible="false">
+<div id="spMultiple1" runat="server" visible="false">Other expense claims of this travel request:</div>
+<div id="spMultiple2" runat="server" visible="false"></div>
 <div id="lblMultipleTrvExpNo" runat="server"></div>
-<asp:Label ID="lblTransNo" runat="server" />
+Trans No <asp:Label ID="lblTransNo" runat="server" />
 <ec:VStyleHolder ID="vExpenses" runat="server" />
-<asp:Label ID="lblTotal" runat="server" />
-<div id="divButton" runat="server"></div>
+Total <asp:Label ID="lblTotal" runat="server" /></div>
+<div id="divButton" runat="server" visible="false">
 <lx:TSButton ID="btnAddRow" runat="server" Text="Add Row" OnClick="btnAddRow_Click" />
 <lx:TSButton ID="btnSaveExpenses" runat="server" Text="Save Expenses" OnClick="btnSaveExpenses_Click" />
-<lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" />
+<lx:TSButton ID="btnSubmit" runat="server" Text="Submit" OnClick="btnSubmit_Click" /></div>
 <asp:Button ID="btnAddRowData" runat="server" Text="Add" OnClick="btnAddRowData_Click" style="display:none" />
 <div id="divReason" style="display:none"><table><tr id="Tr1" runat="server"><td>Reason for amendment</td></tr></table>
 <asp:TextBox ID="txtReason" runat="server" />
