@@ -6,8 +6,8 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
-<asp:DropDownList ID="ddlYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
-<asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
+Year <asp:DropDownList ID="ddlYear" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
+Employee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" AutoPostBack="true" OnSelectedIndexChanged="ddl_SelectedIndexChanged" />
 <asp:Button ID="btnExport" runat="server" OnClick="btnExport_Click" Text="Export" />
 <div id="divAnchor" runat="server"></div>
 <asp:TextBox ID="txtFilter" runat="server" Visible="false" />

@@ -9,7 +9,7 @@
 <input type="hidden" id="TokenValue" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" EnableViewState="false" />
 <table><tr id="trDateRange" runat="server"><td>Date Range <lx:WebDateChooser ID="wdcStartDate" runat="server" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" /></td></tr></table>
+to <lx:WebDateChooser ID="wdcEndDate" runat="server" /></td></tr></table>
 <table><tr id="trCompany" runat="server"><td>Company <asp:DropDownList ID="ddlCompany" runat="server" DataTextField="NAME" DataValueField="ID" /></td></tr></table>
 <table><tr id="trEmployee" runat="server"><td>Employee <asp:DropDownList ID="ddlEmployee" runat="server" DataTextField="NAME" DataValueField="ID" /></td></tr></table>
 <table><tr id="trPaymentType" runat="server"><td>Payment Type <asp:DropDownList ID="ddlPaymentType" runat="server" OnSelectedIndexChanged="ddlPaymentType_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>

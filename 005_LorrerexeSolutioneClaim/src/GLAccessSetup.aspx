@@ -6,8 +6,8 @@
 <form id="form1" runat="server">
 <input type="hidden" id="hidPath" runat="server" />
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<lx:WebDateChooser ID="wdcStartDate" runat="server" />
-<lx:WebDateChooser ID="wdcEndDate" runat="server" />
+Date From <lx:WebDateChooser ID="wdcStartDate" runat="server" />
+Date To <lx:WebDateChooser ID="wdcEndDate" runat="server" />
 <lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
