@@ -17,7 +17,7 @@ Template <asp:DropDownList ID="ddlTemplateName" runat="server" DataTextField="NA
 <asp:TemplateField HeaderText="Display Order"><ItemTemplate><asp:Label ID="lblOrder" runat="server" Text='<%# Eval("iDisplayColOrder") %>' /></ItemTemplate><EditItemTemplate> <lx:WebNumericEdit ID="wneOrder" runat="server" Text='<%# Eval("iDisplayColOrder") %>' /></EditItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Visibility"><ItemTemplate><asp:Label ID="lblDisplay" runat="server" Text='<%# Eval("bDisplay") %>' /></ItemTemplate><EditItemTemplate> <asp:CheckBox ID="chkDisplay" runat="server" Checked='<%# Eval("bDisplay") %>' /></EditItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
-<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" />
+<lx:TSButton ID="btnAddRow" runat="server" OnClick="btnAddRow_Click" Text="Add Row" Visible="false" />
 </div>
 <div id="divSetup" runat="server" visible="false">
 Template Name <asp:TextBox ID="txtTemplateName" runat="server" />
