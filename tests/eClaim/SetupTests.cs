@@ -102,6 +102,19 @@ namespace Lorrerex.Tests.eClaim
             conn.CloseConnection();
         }
 
+        [Fact]
+        public void ClaimMailIsBuiltUnderAHeaderWithoutColumns()
+        {
+            DbConnect conn = db.Open();
+            // A header just added on Email Header Setup has no columns; the mail's claim details are its title row only.
+            Assert.True(new EmailHeaderSetupAdapter().Insert(ref conn, "Bare"), conn.ErrMsg);
+            var dt = new DataTable();
+            Assert.True(conn.OpenTable("select max(EMAIL_HEADER_ID) from EMAILHEADER", ref dt), conn.ErrMsg);
+            string header = new EmailBuilder().GenerateHeader(ref conn, Convert.ToInt32(dt.Rows[0][0]), "E001", "T1", "R1", false);
+            Assert.EndsWith("Details</td></tr>", header);
+            conn.CloseConnection();
+        }
+
         [Theory]
         [InlineData("DEMO_GEN", "Receipt Date")]
         [InlineData("DEMO_TRQ", "From")]
