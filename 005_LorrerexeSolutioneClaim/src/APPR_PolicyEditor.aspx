@@ -7,7 +7,7 @@
 <form id="Form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
 <lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
-<p824:FreeTextBox ID="FreeTextBox1" runat="server" />
+Claim Policy <p824:FreeTextBox ID="FreeTextBox1" runat="server" />
 </form>
 </body>
 </html>

@@ -5,7 +5,7 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" />
-<textarea id="ftxtPolicy" runat="server"></textarea>
+Claim Policy <textarea id="ftxtPolicy" runat="server"></textarea>
 <lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
