@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web.UI;
 using Lorrerex.DataUtil;
+using Lorrerex.Misc;
 using Lorrerex.WebUtil;
 
 namespace Lorrerex.eSolution.eLeave
@@ -62,10 +63,14 @@ namespace Lorrerex.eSolution.eLeave
                 p["@Year"] = sYear;
                 p["@Month"] = i == 0 ? sMonth : "12";
                 dt = new DataTable();
-                strSQL = "select TXTOTAL,TXBF,TXADJU,TXENTITLE,TXTAKE,TXBALANCE from EMP_LVTX where EMPCODE = @EmpNo and LEAVE_CODE = @Code and [YEAR] = @Year and [MONTH] = @Month";
+                strSQL = "select TXTOTAL,TXBF,TXADJU,TXENTITLE,TXTAKE,TXBALANCE,TXFORFEIT from EMP_LVTX where EMPCODE = @EmpNo and LEAVE_CODE = @Code and [YEAR] = @Year and [MONTH] = @Month";
                 if (!DbConn.FillTable(strSQL, false, ref dt, p)) { MsgBox.MsgPrompt(this, DbConn.ErrMsg); return; }
                 if (i == 0)
+                {
                     Fill(dt, txtFullEntitle, "TXTOTAL", txtBF, "TXBF", txtAdjust, "TXADJU", txtCurrentEntitle, "TXENTITLE", txtTaken, "TXTAKE", txtBalance, "TXBALANCE");
+                    // As LeaveView shows it: TXBF carries the adjustment and the forfeit, which have their own boxes.
+                    if (dt.Rows.Count > 0) txtBF.Text = Convert.ToString(dt.Rows[0]["TXBF"].ToDouble() - dt.Rows[0]["TXADJU"].ToDouble() - dt.Rows[0]["TXFORFEIT"].ToDouble());
+                }
                 else
                     Fill(dt, txtTotalEntitle, "TXTOTAL", txtFullYear, "TXENTITLE", txtTotalTaken, "TXTAKE", txtTotalBalance, "TXBALANCE", lblDecBalance, "TXBALANCE");
             }
