@@ -452,10 +452,8 @@ namespace Lorrerex.eSolution.eLeave
 
                     bool bResult, bResult2;
 
-                    // The row details are read only when adjustment mail is enabled, because only
-                    // the email uses them. The recalculation below also takes its leave code and
-                    // year from objAdjust.
-                    if (ELeaveSession.AdjustMail == "1")
+                    // The row details: the recalculation below takes its leave code and year from
+                    // objAdjust, the email (when adjustment mail is enabled) all of them.
                     {
                         objAdjust.EmpNo = EmpNo;
 
