@@ -502,6 +502,7 @@ namespace Lorrerex.eSolution.eClaim
                     this.CloseDB();
                     return;
                 }
+                new ClmMiscHelperAdapter().UpdateTravalRequestDetail(ref this.DbConn, trans_no);
             }
 
             string refreshPage = Request.RawUrl;
