@@ -7,9 +7,9 @@
 <body>
 <form id="form1" runat="server">
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Employee" PageName="Change Password" />
-<asp:TextBox ID="txtOldPassword" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtNewPassword" runat="server" TextMode="Password" />
-<asp:TextBox ID="txtNewPassword2" runat="server" TextMode="Password" />
+Old Password <asp:TextBox ID="txtOldPassword" runat="server" TextMode="Password" />
+New Password <asp:TextBox ID="txtNewPassword" runat="server" TextMode="Password" />
+Confirm New Password <asp:TextBox ID="txtNewPassword2" runat="server" TextMode="Password" />
 <lx:TSButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
