@@ -8,24 +8,20 @@
 <uc:SiteMapBar ID="ucSiteMapBar" runat="server" />
 <table id="tblBody" runat="server"></table>
 <lwu:TabControl ID="tabEmpDirectory" runat="server" />
-<asp:Label ID="lblName" runat="server" />
-<asp:TextBox ID="txtName" runat="server" />
-<asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
-<asp:Label ID="lblDepartment" runat="server" />
-<asp:DropDownList ID="ddlDepartment" runat="server" />
-<table><tr id="trOccup" runat="server"><td></td></tr></table>
-<asp:Label ID="lblOccupation" runat="server" />
-<asp:DropDownList ID="ddlOccupation" runat="server" />
-<table><tr id="trHD" runat="server"><td></td></tr></table>
-<asp:Label ID="lblHiredDate" runat="server" />
-<asp:DropDownList ID="ddlHDOperator" runat="server" />
-<lx:WebDateChooser ID="wdcHiredDate" runat="server" />
-<table><tr id="trTD" runat="server"><td></td></tr></table>
-<asp:Label ID="lblTerminationDate" runat="server" />
-<asp:DropDownList ID="ddlTDOperator" runat="server" />
-<lx:WebDateChooser ID="wdcTerminationDate" runat="server" />
-<asp:Label ID="lblAlias" runat="server" />
-<asp:TextBox ID="txtAlias" runat="server" />
+<table><tr><td><asp:Label ID="lblName" runat="server" Text="Name" /></td>
+<td><asp:TextBox ID="txtName" runat="server" /> <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" /></td></tr>
+<tr><td><asp:Label ID="lblDepartment" runat="server" Text="Department" /></td>
+<td><asp:DropDownList ID="ddlDepartment" runat="server" /></td></tr>
+<tr id="trOccup" runat="server"><td><asp:Label ID="lblOccupation" runat="server" Text="Occupation" /></td>
+<td><asp:DropDownList ID="ddlOccupation" runat="server" /></td></tr>
+<tr id="trHD" runat="server"><td><asp:Label ID="lblHiredDate" runat="server" Text="Hired Date" /></td>
+<td><asp:DropDownList ID="ddlHDOperator" runat="server"><asp:ListItem Value="=" /><asp:ListItem Value="&gt;=" /><asp:ListItem Value="&lt;=" /></asp:DropDownList>
+<lx:WebDateChooser ID="wdcHiredDate" runat="server" /></td></tr>
+<tr id="trTD" runat="server"><td><asp:Label ID="lblTerminationDate" runat="server" Text="Termination Date" /></td>
+<td><asp:DropDownList ID="ddlTDOperator" runat="server"><asp:ListItem Value="=" /><asp:ListItem Value="&gt;=" /><asp:ListItem Value="&lt;=" /></asp:DropDownList>
+<lx:WebDateChooser ID="wdcTerminationDate" runat="server" /></td></tr>
+<tr><td><asp:Label ID="lblAlias" runat="server" Text="Alias" /></td>
+<td><asp:TextBox ID="txtAlias" runat="server" /></td></tr></table>
 <asp:Label ID="lblTitle" runat="server" />
 <asp:Repeater ID="rptEmpMain" runat="server">
 <ItemTemplate><table><tr><td><asp:Image ID="imgEmpPhoto" runat="server" /></td>
