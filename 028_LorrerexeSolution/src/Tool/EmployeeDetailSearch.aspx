@@ -13,15 +13,13 @@
 <asp:TextBox ID="txtKeyWord" runat="server" />
 <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
 <asp:Panel ID="pnlAdvacedSearch" runat="server" />
-<table><tr id="trDatabase" runat="server"><td></td></tr></table>
-<asp:Label ID="lblDatabase" runat="server" />
-<asp:DropDownList ID="ddlDatabase" runat="server" OnSelectedIndexChanged="ddlDatabase_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trCodeFilter" runat="server"><td></td></tr></table>
-<asp:Label ID="lbl" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblFilterBy" runat="server" />
+<table><tr id="trDatabase" runat="server" visible="false"><td><asp:Label ID="lblDatabase" runat="server" Text="Database" /></td>
+<td><asp:DropDownList ID="ddlDatabase" runat="server" OnSelectedIndexChanged="ddlDatabase_SelectedIndexChanged" AutoPostBack="true" /></td></tr>
+<tr id="trCodeFilter" runat="server"><td><asp:Label ID="lbl" runat="server" Text="Company" /></td>
+<td><asp:DropDownList ID="ddlCompany" runat="server" OnSelectedIndexChanged="ddlCompany_SelectedIndexChanged" AutoPostBack="true" />
+<asp:Label ID="lblFilterBy" runat="server" Text="Filter By" />
 <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
 <asp:UpdatePanel ID="upnlGrid" runat="server" />
 <asp:Label ID="lblHeadEmpNo" runat="server" />
 <asp:Label ID="lblHeadEmpName" runat="server" />
