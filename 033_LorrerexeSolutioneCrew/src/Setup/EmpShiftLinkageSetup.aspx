@@ -15,7 +15,7 @@
 <asp:Panel ID="pnlBlockUI" runat="server" Style="display:none"><asp:Image ID="imgLoading" runat="server" /><asp:Label ID="Label1" runat="server" Text="Loading..." /></asp:Panel>
 <lx:AjaxModelPopupExtender ID="mpeEmpSearch" runat="server" PopupControlID="pnlEmpSearch" />
 <asp:Panel ID="pnlEmpSearch" runat="server"><asp:Label ID="lblSerachTitle1" runat="server" Text="Crew Search" />
-<iframe id="ifrmEmpSearch" runat="server" src="../Tool/CrewSearch.aspx?mode=all"></iframe></asp:Panel>
+<iframe id="ifrmEmpSearch" runat="server" src="../Tool/CrewSearch.aspx?mode=all&amp;call_control_name=elEmpFilter"></iframe></asp:Panel>
 <lx:WebDateChooser ID="wdcStartDate" runat="server" Style="display:none" />
 <lx:WebDateChooser ID="wdcEndDate" runat="server" Style="display:none" />
 <asp:Label ID="lblYear" runat="server" Text="Year" />
