@@ -36,8 +36,8 @@
 <asp:Button ID="btnGenerateCal" runat="server" Text="Generate Calendar" OnClick="btnGenerateCal_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:Label ID="lblTemplatePattern" runat="server" Text="Template Pattern" />
-<asp:LinkButton ID="lbtnCopyTemp" runat="server" Text="Copy Template" />
-<asp:LinkButton ID="lbtnHideCopyTemp" runat="server" Text="Hide Template" />
+<asp:LinkButton ID="lbtnCopyTemp" runat="server" Text="Copy Template" OnClientClick="document.getElementById('ddlCopyShifTemp').style.display = ''; document.getElementById('lbtnHideCopyTemp').style.display = ''; this.style.display = 'none'; return false;" />
+<asp:LinkButton ID="lbtnHideCopyTemp" runat="server" Text="Hide Template" OnClientClick="document.getElementById('ddlCopyShifTemp').style.display = 'none'; document.getElementById('lbtnCopyTemp').style.display = ''; this.style.display = 'none'; return false;" />
 <asp:DropDownList ID="ddlCopyShifTemp" runat="server" OnSelectedIndexChanged="ddlCopyShifTemp_SelectedIndexChanged" AutoPostBack="true" />
 <lx:UltraWebGrid ID="ugPattern" runat="server" OnInitializeLayout="ugPattern_InitializeLayout" />
 <asp:Label ID="lblWorkingPattern" runat="server" Text="Working Pattern" />
