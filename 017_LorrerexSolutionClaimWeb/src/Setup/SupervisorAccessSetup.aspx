@@ -20,7 +20,7 @@
                 OnRowCommand="gvAccess_RowCommand" OnRowDataBound="gvAccess_RowDataBound" OnRowEditing="gvAccess_RowEditing"
                 OnRowCancelingEdit="gvAccess_RowCancelingEdit" OnRowUpdating="gvAccess_RowUpdating" OnRowDeleting="gvAccess_RowDeleting">
                 <Columns>
-                    <asp:CommandField ShowDeleteButton="true" ButtonType="Image" DeleteText="Delete" DeleteImageUrl="~/Images/delete.gif" />
+                    <asp:CommandField ShowDeleteButton="true" ButtonType="Image" DeleteText="Delete" DeleteImageUrl="~/Images/trash.gif" />
                     <asp:TemplateField HeaderText="Claim"><ItemTemplate><asp:Label ID="lblClaimCode" runat="server" /></ItemTemplate></asp:TemplateField>
                     <asp:TemplateField HeaderText="Level"><ItemTemplate><asp:Label ID="lblLevel" runat="server" /></ItemTemplate></asp:TemplateField>
                     <asp:TemplateField HeaderText="Editable"><ItemTemplate><asp:CheckBox ID="chkEditable" runat="server" /></ItemTemplate></asp:TemplateField>
