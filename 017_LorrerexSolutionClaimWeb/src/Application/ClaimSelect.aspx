@@ -15,7 +15,7 @@
         <%-- The employee: shown (trEmpNo) for an employee and once an entry officer has picked one (trEmp, hidden until the
              page shows it to admin, hr and entry). --%>
         <table><tr id="trEmpNo" runat="server"><td>Employee</td><td><asp:Label ID="lblEmpNo" runat="server" />
-            <asp:ImageButton ID="btnSearch" runat="server" ImageUrl="~/Images/magnify.gif" AlternateText="Change employee" OnClick="btnSearch_Click" /></td></tr>
+            <asp:ImageButton ID="btnSearch" runat="server" ImageUrl="~/Images/magnify.gif" AlternateText="Change employee" ToolTip="Change employee" OnClick="btnSearch_Click" /></td></tr>
         <tr id="trEmp" runat="server" visible="false"><td>Employee</td><td><asp:DropDownList ID="ddlEmployee" runat="server" />
             <asp:Button ID="btnSelect" runat="server" Text="Select" OnClick="btnSelect_Click" /></td></tr></table>
         <asp:Label ID="lblClaimCode" runat="server" Text="Claim" AssociatedControlID="ddlClaimCode" />

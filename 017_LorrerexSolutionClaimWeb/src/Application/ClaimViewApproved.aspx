@@ -40,7 +40,7 @@
                 <asp:TemplateField HeaderText="Submitted"><ItemTemplate><asp:Label ID="lblSubmissionDate" runat="server" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Last Action By"><ItemTemplate><asp:Label ID="lblLastActionBy" runat="server" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Last Action"><ItemTemplate><asp:Label ID="lblLastActionDate" runat="server" /></ItemTemplate></asp:TemplateField>
-                <asp:TemplateField><ItemTemplate><asp:ImageButton ID="btnPrint" runat="server" ImageUrl="~/Images/Copy.png" AlternateText="Print" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Print"><ItemTemplate><asp:ImageButton ID="btnPrint" runat="server" ImageUrl="~/Images/Copy.png" AlternateText="Print" ToolTip="Print" /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
         <uc:CustomPager ID="pager" runat="server" OnPageChanged="pager_PageChanged" />

@@ -16,7 +16,7 @@
             <asp:TemplateField HeaderText="With GST"><ItemTemplate><asp:CheckBox ID="chkWithGst" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="With Sub Claim"><ItemTemplate><asp:CheckBox ID="chkWithSubClaim" runat="server" /></ItemTemplate></asp:TemplateField>
             <asp:TemplateField><ItemTemplate><asp:Button ID="btnAction" runat="server" Text="Install" CommandName="Install" /></ItemTemplate></asp:TemplateField>
-            <asp:TemplateField HeaderText="Entitlement"><ItemTemplate><asp:ImageButton ID="btnGoTo" runat="server" ImageUrl="~/Images/next1.gif" AlternateText="Entitlement" CommandName="GOTO" /></ItemTemplate></asp:TemplateField>
+            <asp:TemplateField HeaderText="Entitlement"><ItemTemplate><asp:ImageButton ID="btnGoTo" runat="server" ImageUrl="~/Images/next1.gif" AlternateText="Entitlement" ToolTip="Entitlement" CommandName="GOTO" /></ItemTemplate></asp:TemplateField>
         </Columns>
     </asp:GridView>
 </form>
