@@ -22,9 +22,6 @@ using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Managers.Approval;
-using OleDbCommand = System.Data.OleDb.OleDbCommand;
-using OleDbConnection = System.Data.OleDb.OleDbConnection;
-using OleDbDataAdapter = System.Data.OleDb.OleDbDataAdapter;
 
 #endregion
 

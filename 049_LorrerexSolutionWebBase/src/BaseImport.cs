@@ -23,7 +23,6 @@ using Lorrerex.Solution.Web.Service.Managers;
 using Lorrerex.Web.Misc.MsgBoxs;
 using Lorrerex.Web.Controls;
 using Lorrerex.Web.Controls.GridViewTemplate;
-using System.Data.OleDb;
 using Lorrerex.Shared;
 using Lorrerex.Data;
 namespace Lorrerex.Solution.Web.Base

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared;
 
@@ -11,31 +10,6 @@ namespace Lorrerex.Solution.Claim.Core.Utils
     /// </summary>
     public class ExcelUtil
     {
-        /// <summary>
-        /// Return the connection string
-        /// </summary>
-        /// <param name="extension"></param>
-        /// <param name="dataSource"></param>
-        /// <returns></returns>
-        private static string GetConnectionString(string extension, string dataSource)
-        {
-            string extended = "Excel 8.0";
-            string jetKey = "Microsoft.Jet.OLEDB.4.0";
-
-            //Support both xls and xlsx extension
-            if (extension.Equals(".xlsx", StringComparison.CurrentCultureIgnoreCase))
-            {
-                extended = "Excel 12.0";
-                jetKey = "Microsoft.ACE.OLEDB.12.0";
-            }
-
-            string connectionString = "Provider={0};Data Source={1};Extended Properties={2};Persist Security Info=False;";
-            connectionString = string.Format(connectionString, jetKey, dataSource, extended);
-            
-            return connectionString;
-        }
-
-
         /// <summary>
         /// Return The dataset data based on the source
         /// </summary>
@@ -49,7 +23,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
 
             try
             {
-                // Mono has no OLE DB Excel provider (GetConnectionString): the workbook is read through NPOI, each sheet
+                // Mono has no OLE DB Excel provider: the workbook is read through NPOI, each sheet
                 // a table named as OLE DB names it (Sheet1$ or 'My Sheet$'); the DataTable name drops the $ and the
                 // quotes.
                 ds = ExcelReader.GetDataSet(dataSource);
