@@ -456,3 +456,19 @@ ALTER TABLE INTPASS ADD COLUMN AUTOID INTEGER;
 ALTER TABLE INTPASS ADD COLUMN OTP CHAR(50);
 ALTER TABLE INTPASS ADD COLUMN OTP_DATETIME TIMESTAMP;
 UPDATE INTPASS SET AUTOID = rowid;
+-- eLeave's menu items and screens under their settings (ProcessLeftNew): Leave Carry Forward (lv_carry_fw), the new calendar
+-- LeaveCalendar2 (new_calendar; cal_show_ddlemp/ddldep/ddlsec 2 show its Employee, Department and Section lists with an
+-- "All" entry), Swap Work Day (swap_emp_cal), certificates (cert_appr), Authorise Leave (authorise_lv: for the
+-- AUTHORISER of a leave), the supervisor's Adjustment (sup_adjust: MEMO the supervisors), Supporting Document
+-- (supp_doc 1: LeaveSupDoc), the administrator's Apply On Behalf panel (adm_app_behalf with admin_menu; show_rpt_hr its
+-- report) and a super account's Check/Approve Leave (sa_app_behalf: VALUE the super accounts).
+INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'lv_carry_fw', '1', ''), ('eLeave', 'new_calendar', '1', ''),
+  ('eLeave', 'cal_show_ddlemp', '2', ''), ('eLeave', 'cal_show_ddldep', '2', ''), ('eLeave', 'cal_show_ddlsec', '2', ''),
+  ('eLeave', 'swap_emp_cal', '1', ''), ('eLeave', 'cert_appr', '1', ''), ('eLeave', 'authorise_lv', '1', ''),
+  ('eLeave', 'sup_adjust', '', 'E002'), ('eLeave', 'supp_doc', '1', ''), ('eLeave', 'adm_app_behalf', '1', ''),
+  ('eLeave', 'admin_menu', '1', ''), ('eLeave', 'show_rpt_hr', '1', ''), ('eLeave', 'sa_app_behalf', 'E002', '');
+-- E002 is also eLeave's entry officer over entry group G1 (SETUP.ENTRY_GROUP; E001's APPLYSTP) and a super account (SETUP.CAT hr).
+UPDATE SETUP SET ENTRY_GROUP = 'G1', CAT = 'hr' WHERE EMPID = 'E002';
+UPDATE EMPLOYEE SET APPLYSTP = 'G1' WHERE EMP_NO = 'E001';
+-- The employees' employment rows (EMPLOYMT), whose STATE (none: '') picks the public holidays the new calendar shows.
+INSERT INTO EMPLOYMT (EMP_NO, [STATE]) VALUES ('E001', ''), ('E002', '');
