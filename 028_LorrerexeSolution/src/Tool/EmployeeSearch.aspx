@@ -1,10 +1,11 @@
 <%@ Page Language="C#" Inherits="Lorrerex.eSolution.Tool.EmployeeSearch" %>
+<%-- The class of S_EmployeeSearch.aspx.cs, served as Tool/EmployeeSearch.aspx, which 031's EmpPopUpSearch opens. --%>
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<asp:Literal ID="litCode" runat="server" />
-<asp:Literal ID="litValue" runat="server" />
+<div style="display:none"><asp:Literal ID="litCode" runat="server" />
+<asp:Literal ID="litValue" runat="server" /></div>
 <asp:Label ID="Label1" runat="server" Text="Emp No" />
 <asp:TextBox ID="txtEmpNo" runat="server" />
 <asp:Label ID="Label3" runat="server" Text="IC No" />
