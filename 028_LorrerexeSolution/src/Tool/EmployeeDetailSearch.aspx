@@ -2,12 +2,17 @@
 <html>
 <head id="Head1" runat="server"><title></title></head>
 <body>
+<script type="text/javascript">
+    // The keyword box's watermark (the code attaches these to txtKeyWord with its "Type to search" text).
+    function OnFocus(id, text) { var t = document.getElementById(id); if (t.value == text) t.value = ''; t.className = 'normal'; }
+    function OnBlur(id, text) { var t = document.getElementById(id); if (t.value == '') { t.value = text; t.className = 'watermark'; } }
+</script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" />
 <table><tr id="trDetailsSearch" runat="server"><td></td></tr></table>
 <asp:HiddenField ID="hidCallCodeControl" runat="server" />
 <asp:Panel ID="pnlSmartSearch" runat="server" />
-<asp:DropDownList ID="ddlSearchBy" runat="server">
+Search By <asp:DropDownList ID="ddlSearchBy" runat="server">
 <asp:ListItem Value="EMP_NAME" Text="Name" /><asp:ListItem Value="EMP_NO" Text="Emp No" /><asp:ListItem Value="NEW_IC" Text="IC No" />
 </asp:DropDownList>
 <asp:TextBox ID="txtKeyWord" runat="server" />
@@ -20,7 +25,7 @@
 <asp:Label ID="lblFilterBy" runat="server" Text="Filter By" />
 <asp:DropDownList ID="ddlFilterBy" runat="server" OnSelectedIndexChanged="ddlFilterBy_SelectedIndexChanged" AutoPostBack="true" />
 <asp:DropDownList ID="ddlFilter" runat="server" OnSelectedIndexChanged="ddlFilter_SelectedIndexChanged" AutoPostBack="true" /></td></tr></table>
-<asp:UpdatePanel ID="upnlGrid" runat="server" />
+<asp:UpdatePanel ID="upnlGrid" runat="server"><ContentTemplate>
 <asp:Label ID="lblHeadEmpNo" runat="server" />
 <asp:Label ID="lblHeadEmpName" runat="server" />
 <table><tr><td id="tdEmpAlias" runat="server"></td></tr></table>
@@ -46,18 +51,19 @@
 </asp:DataGrid>
 <asp:Label ID="lblTotal" runat="server" />
 <asp:Label ID="valRecordMsg" runat="server" />
-<asp:Label ID="lblPageSize" runat="server" />
+<asp:Label ID="lblPageSize" runat="server" Text="Page Size" />
 <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" AutoPostBack="true">
 <asp:ListItem Value="10" /><asp:ListItem Value="20" /><asp:ListItem Value="50" />
 </asp:DropDownList>
 <asp:Button ID="btnFirst" runat="server" Text="First" OnClick="btnFirst_Click" />
 <asp:Button ID="btnPrevious" runat="server" Text="Previous" OnClick="btnPrevious_Click" />
-<asp:Label ID="lblPage" runat="server" />
+<asp:Label ID="lblPage" runat="server" Text="Page" />
 <asp:DropDownList ID="ddlPageIndex" runat="server" OnSelectedIndexChanged="ddlPageIndex_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblOf" runat="server" />
+<asp:Label ID="lblOf" runat="server" Text="of" />
 <asp:Label ID="valPageCount" runat="server" />
 <asp:Button ID="btnNext" runat="server" Text="Next" OnClick="btnNext_Click" />
 <asp:Button ID="btnLast" runat="server" Text="Last" OnClick="btnLast_Click" />
+</ContentTemplate><Triggers><asp:AsyncPostBackTrigger ControlID="btnSearch" EventName="Click" /></Triggers></asp:UpdatePanel>
 </form>
 </body>
 </html>
