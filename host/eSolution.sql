@@ -414,6 +414,9 @@ ALTER TABLE MEDICAL ADD COLUMN TRANSFER_TO_PAYROLL LOGICAL;
 INSERT INTO CODE (CATEGORY, CODE, [DESC]) VALUES ('CST', 'CC100', 'Head Office'), ('CST', 'CC200', 'Operations');
 -- The employees' cost centre (the GL interface joins EMPLOYEE.COST_CENTRE_CODE to it, so without one it lists no claim).
 UPDATE EMPLOYEE SET COST_CENTRE_CODE = 'CC100' WHERE EMP_NO IN ('E001', 'E002');
+-- GEN's GL mapping (GL Mapping: no sub-code, no amount field), by which GL Interface posts an approved GEN claim's employer amount to
+-- account 6100 (without any mapping its export stops).
+INSERT INTO GL_MAPPING (MEDICAL_CODE, SUBCODE, CODE, MAPCODE, TAXABLE, FIELD, ACCOUNT_CODE, ACCOUNT_DESC, DR_CR, GROUP_NAME) VALUES ('GEN', '', '', '', 0, '', '6100', 'Staff Claims', 'DR', '');
 -- A claim line's serial number and its three attachment files of the older attachment layout (Migrate zips them).
 ALTER TABLE MEDICAL ADD COLUMN DATE_SERIALNUM INTEGER;
 ALTER TABLE MEDICAL ADD COLUMN FILE1 CHAR(254);
