@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Core.DataObject;
@@ -113,6 +115,26 @@ namespace Lorrerex.Tests.eClaim
             string header = new EmailBuilder().GenerateHeader(ref conn, Convert.ToInt32(dt.Rows[0][0]), "E001", "T1", "R1", false);
             Assert.EndsWith("Details</td></tr>", header);
             conn.CloseConnection();
+        }
+
+        [Fact]
+        public void GlInterfaceExportsATransferredClaimOnTheShippedMapping()
+        {
+            DbConnect conn = db.Open();
+            // An approved GEN claim that Transfer stamped with period 202612, cycle 1 (Export's picks).
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CLAIM_APPROVED, APPROVED_DATE, EMPLOYER_AMOUNT, GST_AMOUNT, PERIOD_TO_TRANSFER, CYCLE) values ('R1', 'T1', 'E001', 'GEN', 1, '2026-12-10', 40, 0, '202612', '1')"), conn.ErrMsg);
+            var prm = new GLInterfaceAdapter.Parameter();
+            prm.Query.PeriodToTransfer = "202612";
+            prm.Query.Cycle = "1";
+            DataTable claims = new GLInterfaceAdapter().GetGLData(ref conn, prm);
+            GLMappingItem[] mapping = new GLAcctCodeAdapter().GetGLAccCode(ref conn, "").ToArray();
+            GLCSTCodeItem[] cst = new GLCSTCodeSetupAdapter().GetGlCst(ref conn, "").ToArray();
+            conn.CloseConnection();
+
+            DataTable lines = db.Page<GLInterface>().ProcessData(claims, mapping, cst);
+            Assert.Equal(1, lines.Rows.Count);
+            Assert.Equal("-6100-00", lines.Rows[0]["New_Account"]);
+            Assert.Equal(40.0, lines.Rows[0]["Debit"]);
         }
 
         [Theory]
