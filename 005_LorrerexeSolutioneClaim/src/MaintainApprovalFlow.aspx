@@ -35,8 +35,8 @@
 <asp:DropDownList ID="ddlDeleteApprover" runat="server" />
 <asp:Button ID="btnDeleteApprover" runat="server" OnClick="btnDeleteApprover_Click" Text="Delete Approver" />
 <asp:UpdatePanel ID="updatepanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<asp:TextBox ID="txtFilterAppPath" runat="server" />
-<asp:Label ID="Label22" runat="server" Text="Filter approval paths" />
+<asp:TextBox ID="txtFilterAppPath" runat="server" Visible="false" />
+<asp:Label ID="Label22" runat="server" Text="Filter approval paths" Visible="false" />
 <asp:GridView ID="gvAppPath" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="ID" OnRowDataBound="gvAppPath_RowDataBound" OnRowEditing="gvAppPath_RowEditing" OnRowUpdating="gvAppPath_RowUpdating" OnRowCancelingEdit="gvAppPath_RowCancelingEdit"><Columns>
 <asp:CommandField ShowEditButton="true" />
 <asp:TemplateField HeaderText="Approval Path"><ItemTemplate> <asp:Label ID="lblAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></ItemTemplate><EditItemTemplate> <asp:Label ID="lblEditAppPathCode" runat="server" Text='<%# Eval("APP_PATH_CODE") %>' /></EditItemTemplate></asp:TemplateField>
@@ -120,7 +120,7 @@
 <asp:UpdatePanel ID="UpdatePanel4" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:Label ID="Label21" runat="server" Text="Claim type" />
 <asp:DropDownList ID="ddlAFClaimType" runat="server" OnSelectedIndexChanged="ddlAFClaimType_SelectedIndexChanged" AutoPostBack="true" />
-<asp:Label ID="lblAFCategory" runat="server" />
+Category <asp:Label ID="lblAFCategory" runat="server" />
 <asp:DropDownList ID="ddlAFCategory" runat="server" OnSelectedIndexChanged="ddlAFCategory_SelectedIndexChanged" AutoPostBack="true" />
 <asp:GridView ID="gvApprovalFlow" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnRowEditing="gvApprovalFlow_RowEditing" OnRowDataBound="gvApprovalFlow_RowDataBound" OnRowUpdating="gvApprovalFlow_RowUpdating" OnRowCancelingEdit="gvApprovalFlow_RowCancelingEdit" OnRowDeleting="gvApprovalFlow_RowDeleting"><Columns>
 <asp:CommandField ShowEditButton="true" />

@@ -8,7 +8,7 @@
 <uc:ucPageNavigation ID="ucPageNavigation1" runat="server" ModuleName="Setup" PageName="Supervisor Access Setup" />
 <div id="divTop" runat="server"></div>
 <asp:RadioButtonList ID="rdbAccess" runat="server"><asp:ListItem Text="Supervisors cannot edit" Value="0" /><asp:ListItem Text="All supervisors can edit" Value="1" /><asp:ListItem Text="Selected supervisors can edit" Value="2" /></asp:RadioButtonList>
-<asp:TextBox ID="txtFilter" runat="server" />
+<asp:TextBox ID="txtFilter" runat="server" Visible="false" />
 <div id="divGrid" runat="server">
 <asp:GridView ID="gvAccess" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="AUTOID"><Columns>
 <asp:BoundField HeaderText="Flow Group" DataField="FLOW_GROUP" />

@@ -19,7 +19,7 @@
 <asp:HiddenField ID="hidEmpType" runat="server" />
 <asp:HiddenField ID="hidCompany" runat="server" />
 <asp:HiddenField ID="hidNRIC" runat="server" />
-<asp:DropDownList ID="ddlCompany" runat="server" />
+<asp:DropDownList ID="ddlCompany" runat="server" Visible="false" />
 </form>
 </body>
 </html>
