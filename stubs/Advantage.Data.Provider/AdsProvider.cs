@@ -267,6 +267,11 @@ namespace Advantage.Data.Provider
             // Advantage updates through a join (UPDATE W SET .. FROM T W JOIN U X ON ..); SQLite names the table and joins in FROM .. WHERE.
             sql = Regex.Replace(sql, @"^\s*UPDATE\s+(\w+)\s+SET\s+(.+?)\s+FROM\s+(\w+)\s+\1\s+JOIN\s+(\w+\s+\w+)\s+ON\s+(.+)$", m => "UPDATE " + m.Groups[3].Value + " AS " + m.Groups[1].Value
                 + " SET " + m.Groups[2].Value + " FROM " + m.Groups[4].Value + " WHERE " + new Regex(@"\bWHERE\b", I).Replace(m.Groups[5].Value, "AND", 1), I | RegexOptions.Singleline);
+            // .. or names the table and joins it in FROM (UPDATE T SET .. FROM T [A] INNER JOIN U X ON c [INNER JOIN ..] WHERE w, each
+            // statement of a batch): SQLite aliases the target and takes the join to it into WHERE (FROM U X [INNER JOIN ..] WHERE c AND w).
+            sql = Regex.Replace(sql, @"\bUPDATE\s+(\w+)\s+SET\s+([^;]+?)\s+FROM\s+\1(\s+(?!INNER\b)\w+)?\s+INNER\s+JOIN\s+(\w+\s+(?:AS\s+)?\w+)\s+ON\s+([^;]+?)(\s+INNER\s+JOIN\s[^;]+?)?\s+WHERE\b",
+                m => "UPDATE " + m.Groups[1].Value + (m.Groups[3].Success ? " AS" + m.Groups[3].Value : "") + " SET " + m.Groups[2].Value + " FROM " + m.Groups[4].Value
+                    + m.Groups[6].Value + " WHERE " + m.Groups[5].Value + " AND", I);
             // Advantage takes the table's name before a column it sets (UPDATE T SET T.C = ..); SQLite does not.
             sql = Regex.Replace(sql, @"^(\s*UPDATE\s+(\w+)\s+SET\s)(.*?)(?=\bWHERE\b|$)", m => m.Groups[1].Value + Regex.Replace(m.Groups[3].Value, @"\b" + m.Groups[2].Value + @"\.", "", I), I | RegexOptions.Singleline);
             // Advantage inserts from a bracketed select (INSERT INTO T (..) (SELECT .. UNION ALL ..)); SQLite takes the select bare.
