@@ -272,6 +272,8 @@ namespace Advantage.Data.Provider
             sql = Regex.Replace(sql, @"\bUPDATE\s+(\w+)\s+SET\s+([^;]+?)\s+FROM\s+\1(\s+(?!INNER\b)\w+)?\s+INNER\s+JOIN\s+(\w+\s+(?:AS\s+)?\w+)\s+ON\s+([^;]+?)(\s+INNER\s+JOIN\s[^;]+?)?\s+WHERE\b",
                 m => "UPDATE " + m.Groups[1].Value + (m.Groups[3].Success ? " AS" + m.Groups[3].Value : "") + " SET " + m.Groups[2].Value + " FROM " + m.Groups[4].Value
                     + m.Groups[6].Value + " WHERE " + m.Groups[5].Value + " AND", I);
+            // TIMESTAMPADD(SQL_TSI_DAY, n, x): the date n days from x.
+            sql = Regex.Replace(sql, @"\bTIMESTAMPADD\s*\(\s*SQL_TSI_DAY\s*,\s*(-?\d+)\s*,\s*([^()]+?)\s*\)", "date($2, '$1 days')", I);
             // Advantage takes the table's name before a column it sets (UPDATE T SET T.C = ..); SQLite does not.
             sql = Regex.Replace(sql, @"^(\s*UPDATE\s+(\w+)\s+SET\s)(.*?)(?=\bWHERE\b|$)", m => m.Groups[1].Value + Regex.Replace(m.Groups[3].Value, @"\b" + m.Groups[2].Value + @"\.", "", I), I | RegexOptions.Singleline);
             // Advantage inserts from a bracketed select (INSERT INTO T (..) (SELECT .. UNION ALL ..)); SQLite takes the select bare.

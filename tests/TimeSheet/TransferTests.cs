@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
@@ -9,7 +10,8 @@ using Xunit;
 namespace Lorrerex.Tests.TimeSheet
 {
     /// <summary>
-    /// Transfer to payroll (047 BaseTransfer on 045 TransferManager), on the shipped schema and mapping (host/Solution.sql).
+    /// Transfer to payroll (047 BaseTransfer on 045 TransferManager) and Duty Copy (047 BaseDutyCopy on 045
+    /// CalendarHandler.Copy), on the shipped schema and mapping (host/Solution.sql).
     /// </summary>
     [Collection(SolutionSharedDb.Collection)]
     public class TransferTests
@@ -34,6 +36,22 @@ namespace Lorrerex.Tests.TimeSheet
                 manager.Transfer(p, ref table);
                 Assert.Equal("E001 P_HTRX PAYDAY 1.5|E002 P_HTRX PAYDAY 6.0", db.Scalar("SELECT group_concat(EMP_NO || ' ' || TABLE_NAME || ' ' || FIELD || ' ' || [VALUE], '|') FROM (SELECT * FROM TABLE_REF ORDER BY EMP_NO)"));
                 Assert.Equal("E001 1.5 202612|E002 6.0 202612", db.Scalar("SELECT group_concat(EMP_NO || ' ' || [VALUE] || ' ' || PERIOD, '|') FROM (SELECT * FROM TABLE_REF_LOG ORDER BY EMP_NO)"));
+            }
+        }
+
+        [Fact]
+        public void DutyCopyCopiesTheDaysOntoTheStartDate()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("UPDATE EMP_CLD SET GROUP_CODE = 'WG1', SHIFT = 'D' WHERE EMP_NO = 'E001' AND [DATE] = '2026-12-24'",
+                       "UPDATE EMP_CLD SET GROUP_CODE = 'WG1', SHIFT = 'N' WHERE [DATE] = '2026-12-29'");
+
+                // (TIMESTAMPADD(SQL_TSI_DAY, n, ..) and UPDATE EMP_CLD .. FROM EMP_CLD INNER JOIN EMP_CLD AS C, one statement an employee)
+                new CalendarHandler(Credential("E002")).Copy("E001", new[] { "E001", "E002" }.ToList(), new DateTime(2026, 12, 24), new DateTime(2026, 12, 25), new DateTime(2026, 12, 28), false);
+
+                Assert.Equal("E001 2026-12-28 WG1 D|E001 2026-12-29  |E002 2026-12-28 WG1 D|E002 2026-12-29  ",
+                             db.Scalar("SELECT group_concat(EMP_NO || ' ' || [DATE] || ' ' || ifnull(GROUP_CODE, '') || ' ' || ifnull(SHIFT, ''), '|') FROM (SELECT * FROM EMP_CLD WHERE [DATE] IN ('2026-12-28', '2026-12-29') ORDER BY EMP_NO, [DATE])"));
             }
         }
     }
