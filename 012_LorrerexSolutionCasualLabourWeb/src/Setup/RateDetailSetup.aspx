@@ -4,6 +4,7 @@
 <html>
 <head runat="server"><title>Rate Detail Setup</title><script type="text/javascript">function ConfirmPopup(m) { return confirm(m); }</script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:ScriptManager ID="ScriptManager1" runat="server" />
 <div>Rate <asp:Label ID="lblRateTitle" runat="server" /> <asp:Label ID="lblRateDescription" runat="server" /></div>
