@@ -7,10 +7,10 @@
 <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <asp:HiddenField ID="hidStartDate" runat="server" />
 <asp:HiddenField ID="hidEndDate" runat="server" />
-<button id="btnQuery" runat="server" OnServerClick="btnQuery_Click">btnQuery</button>
+<button id="btnQuery" runat="server" OnServerClick="btnQuery_Click">Query</button>
 <div id="dvShift" runat="server"></div>
 <asp:DropDownList ID="ddlShift" runat="server" />
-<asp:Button ID="btnProcess" runat="server" Text="btnProcess" OnClick="btnProcess_Click" />
+<asp:Button ID="btnProcess" runat="server" Text="Process" OnClick="btnProcess_Click" />
 <c0:CustomGridView ID="gvDutyRoster" runat="server" AutoGenerateColumns="false">
 <Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>

@@ -2,18 +2,15 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
-<asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
-<div id="divSwitch" runat="server"></div>
-<asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
-<asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
-<asp:LinkButton ID="btnEmp" runat="server" Text="btnEmp" OnClick="btnEmp_Click" />
-<div id="divEmp" runat="server"></div>
-<asp:Label ID="lblEmployee" runat="server" />
-<asp:DropDownList ID="ddlEmp" runat="server" />
-<asp:Label ID="lblDate" runat="server" />
-<c0:UiDatePicker ID="dpDate" runat="server" />
-<asp:Label ID="lblStatus" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:Button ID="btnAction" runat="server" Text="Action" style="display:none" OnClick="btnAction_Click" />
+<div id="divSwitch" runat="server">
+<asp:LinkButton ID="btnDay" runat="server" Text="Day" OnClick="btnDay_Click" />
+<asp:LinkButton ID="btnList" runat="server" Text="List" OnClick="btnList_Click" />
+<asp:LinkButton ID="btnEmp" runat="server" Text="Employee" OnClick="btnEmp_Click" />
+</div>
+<div id="divEmp" runat="server"><asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmp" runat="server" /></div>
+<asp:Label ID="lblDate" runat="server" Text="Date" /> <c0:UiDatePicker ID="dpDate" runat="server" />
+<asp:Label ID="lblStatus" runat="server" Text="Status" /> <asp:DropDownList ID="ddlStatus" runat="server" />
 <input type="checkbox" id="chkAll" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
 <asp:ListView ID="lvTimesheet" runat="server" OnPreRender="lvTimesheet_PreRender" OnItemDataBound="lvTimesheet_ItemDataBound">
@@ -26,6 +23,6 @@
 <td><%# SetApprovalStatus(Eval("STATUS").ToString()) %></td>
 </tr></ItemTemplate>
 </asp:ListView>
-<asp:LinkButton ID="btnApprove" runat="server" Text="btnApprove" />
-<asp:LinkButton ID="btnReject" runat="server" Text="btnReject" />
+<asp:LinkButton ID="btnApprove" runat="server" Text="Approve" />
+<asp:LinkButton ID="btnReject" runat="server" Text="Reject" />
 </asp:Content>

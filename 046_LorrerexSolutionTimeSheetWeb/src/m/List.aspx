@@ -2,18 +2,17 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:UpdatePanel ID="UpdatePanel1" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
-<button id="btnDay" runat="server" OnServerClick="btnDay_Click">btnDay</button>
-<button id="btnList" runat="server" OnServerClick="btnList_Click">btnList</button>
-<button id="btnEmp" runat="server" OnServerClick="btnEmp_ServerClick">btnEmp</button>
+<button id="btnDay" runat="server" OnServerClick="btnDay_Click">Day</button>
+<button id="btnList" runat="server" OnServerClick="btnList_Click">List</button>
+<button id="btnEmp" runat="server" OnServerClick="btnEmp_ServerClick">Employee</button>
 <input type="hidden" id="widgetState" runat="server" />
 <div id="widgetFilter" runat="server"></div>
-<div id="divEmp" runat="server"></div>
-<asp:DropDownList ID="ddlEmp" runat="server" />
+<div id="divEmp" runat="server">Employee <asp:DropDownList ID="ddlEmp" runat="server" /></div>
 <c0:UiDatePicker ID="dpStartDate" runat="server" />
 <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
-<asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
+<asp:Button ID="btnAction" runat="server" Text="Action" style="display:none" OnClick="btnAction_Click" />
 <asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
 <LayoutTemplate><table><tr id="itemPlaceholder" runat="server"></tr></table></LayoutTemplate>
 <ItemTemplate><tr>

@@ -1,8 +1,8 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.TimeSheet.Web.m.OtReqDaily" %>
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
-<asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
-<asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
+<asp:LinkButton ID="btnDay" runat="server" Text="Day" OnClick="btnDay_Click" />
+<asp:LinkButton ID="btnList" runat="server" Text="List" OnClick="btnList_Click" />
 <asp:Label ID="lblEmp" runat="server" />
 <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 <c0:UiDatePicker ID="dpDate" runat="server" />

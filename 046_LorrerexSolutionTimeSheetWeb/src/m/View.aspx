@@ -2,24 +2,19 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
-<asp:Button ID="btnAction" runat="server" Text="btnAction" OnClick="btnAction_Click" />
-<div id="divSwitch" runat="server"></div>
-<asp:LinkButton ID="btnDay" runat="server" Text="btnDay" OnClick="btnDay_Click" />
-<asp:LinkButton ID="btnList" runat="server" Text="btnList" OnClick="btnList_Click" />
-<asp:LinkButton ID="btnEmp" runat="server" Text="btnEmp" OnClick="btnEmp_Click" />
-<div id="divEmp" runat="server"></div>
-<asp:Label ID="lblEmployee" runat="server" />
-<asp:DropDownList ID="ddlEmp" runat="server" />
+<asp:Button ID="btnAction" runat="server" Text="Action" style="display:none" OnClick="btnAction_Click" />
+<div id="divSwitch" runat="server">
+<asp:LinkButton ID="btnDay" runat="server" Text="Day" OnClick="btnDay_Click" />
+<asp:LinkButton ID="btnList" runat="server" Text="List" OnClick="btnList_Click" />
+<asp:LinkButton ID="btnEmp" runat="server" Text="Employee" Visible="false" OnClick="btnEmp_Click" />
+</div>
+<div id="divEmp" runat="server"><asp:Label ID="lblEmployee" runat="server" Text="Employee" /> <asp:DropDownList ID="ddlEmp" runat="server" /></div>
 <asp:Label ID="lblYearMonthDateRange" runat="server" />
 <asp:CheckBox ID="chkYearMonthDateRange" runat="server" OnCheckedChanged="chkYearMonthDateRange_CheckedChanged" AutoPostBack="true" />
-<table><tr id="trYearMonth" runat="server"><td></td></tr></table>
-<asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
-<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" />
-<table><tr id="trDateRange" runat="server"><td></td></tr></table>
-<c0:UiDatePicker ID="dpStartDate" runat="server" />
-<c0:UiDatePicker ID="dpEndDate" runat="server" />
-<asp:Label ID="lblStatus" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+<table><tr id="trYearMonth" runat="server"><td><asp:DropDownList ID="ddlYear" runat="server" OnSelectedIndexChanged="ddlYear_SelectedIndexChanged" AutoPostBack="true" />
+<asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" /></td></tr>
+<tr id="trDateRange" runat="server"><td><c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" /></td></tr></table>
+<asp:Label ID="lblStatus" runat="server" Text="Status" /> <asp:DropDownList ID="ddlStatus" runat="server" />
 <input type="checkbox" id="chkAll" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
 <asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
@@ -32,6 +27,6 @@
 <td><%# SetApprovalStatus(Eval("STATUS").ToString()) %></td>
 </tr></ItemTemplate>
 </asp:ListView>
-<asp:LinkButton ID="btnApprove" runat="server" Text="btnApprove" />
-<asp:LinkButton ID="btnReject" runat="server" Text="btnReject" />
+<asp:LinkButton ID="btnApprove" runat="server" Text="Approve" />
+<asp:LinkButton ID="btnReject" runat="server" Text="Reject" />
 </asp:Content>

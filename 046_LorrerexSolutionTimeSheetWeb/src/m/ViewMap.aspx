@@ -4,5 +4,5 @@
 <asp:Label ID="lblTime" runat="server" />
 <asp:Label ID="lblLocation" runat="server" />
 <asp:Label ID="lblEmp" runat="server" />
-<asp:LinkButton ID="btnBack" runat="server" Text="btnBack" OnClick="btnBack_Click" />
+<asp:LinkButton ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
 </asp:Content>
