@@ -2,7 +2,14 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>Payroll Transfer</title></head>
+<head runat="server"><title>Payroll Transfer</title>
+<script type="text/javascript">
+    // The grid header's Transfer? box (BaseTransfer.BindData): ticks or clears every row box whose id holds the name (cbrow).
+    function CheckAllInDataGrid(name, checked) {
+        var boxes = document.getElementsByTagName('input');
+        for (var i = 0; i < boxes.length; i++) if (boxes[i].type == 'checkbox' && boxes[i].id.indexOf(name) >= 0) boxes[i].checked = checked;
+    }
+</script></head>
 <body>
 <form id="form1" runat="server">
 <table>
