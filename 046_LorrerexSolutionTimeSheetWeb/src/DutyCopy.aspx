@@ -13,8 +13,8 @@
 <table>
 <tr><td>Copy From</td><td><asp:DropDownList ID="ddlEmployee" runat="server" />
 <asp:RadioButtonList ID="rblOrderBy" runat="server" AutoPostBack="true" RepeatDirection="Horizontal" OnSelectedIndexChanged="rblOrderBy_SelectedIndexChanged"><asp:ListItem Value="EmpNo" Selected="True">Emp No</asp:ListItem><asp:ListItem Value="EmpName">Name</asp:ListItem></asp:RadioButtonList></td></tr>
-<tr><td>Date</td><td><c0:BaseUiDatePicker ID="dpFromDate" runat="server" AutoPostBack="true" OnDateChanged="dpFromDate_DateChanged" /> - <c0:BaseUiDatePicker ID="dpToDate" runat="server" AutoPostBack="true" OnDateChanged="dpToDate_DateChanged" /></td></tr>
-<tr><td>Copy To</td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" OnDateChanged="dpStartDate_DateChanged" /> - <asp:TextBox ID="txtEndDate" runat="server" ToolTip="End Date" /></td></tr>
+<tr><td>Date</td><td><c0:UiDatePicker ID="dpFromDate" runat="server" AutoPostBack="true" OnDateChanged="dpFromDate_DateChanged" /> - <c0:UiDatePicker ID="dpToDate" runat="server" AutoPostBack="true" OnDateChanged="dpToDate_DateChanged" /></td></tr>
+<tr><td>Copy To</td><td><c0:UiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" OnDateChanged="dpStartDate_DateChanged" /> - <asp:TextBox ID="txtEndDate" runat="server" ToolTip="End Date" /></td></tr>
 </table>
 <asp:Button ID="btnCopy" runat="server" Text="Copy" OnClick="btnCopy_Click" />
 <asp:GridView ID="gvEmp" runat="server" AutoGenerateColumns="false" ShowHeaderWhenEmpty="true">
