@@ -188,7 +188,9 @@ namespace Advantage.Data.Provider
                 while (r.Read())
                 {
                     object[] values = new object[r.FieldCount];
-                    r.GetValues(values);
+                    // An empty string written to a DATE column (a blank date box) reads as an empty date, as on Advantage.
+                    for (int i = 0; i < values.Length; i++)
+                        try { values[i] = r.GetValue(i); } catch (FormatException) when (r.GetString(i) == "") { values[i] = DBNull.Value; }
                     for (int i = 0; i < values.Length; i++) if (t.Columns[i].DataType == typeof(TimeSpan) && values[i] is DateTime) values[i] = ((DateTime)values[i]).TimeOfDay;
                     rows.Add(values);
                 }
