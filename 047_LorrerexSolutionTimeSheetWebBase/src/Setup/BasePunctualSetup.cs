@@ -344,7 +344,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 
                     if (!string.IsNullOrEmpty(dr["no"].ToTrim()))
                     {
-                        if (BaseHandler.GetEntity<ParamEntity>(new ParamParam()
+                        // GetEntity gives an empty entity, never null, when no record matches.
+                        if (BaseHandler.Get<ParamEntity>(new ParamParam()
                         {
                             Query =
                             {
@@ -352,7 +353,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                                 Code = paramEntity.Code,
                                 Module = "TimeSheet"
                             }
-                        }) != null)
+                        }).Rows.Count > 0)
                         {
                             // Conditions choose the record to update or delete by category and
                             // code.
