@@ -70,7 +70,7 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 foreach (var tag in new[] { "brirenexAdminIncentiveSetup", "brirenexAdminPunctualSetup", "brirenexAdminPhEveSetup", "brirenexAdminTransferSetup", "brirenexAdminShiftProfile", "brirenexAdminCodeSetup", "brirenexHrPayrollTransfer" })
                     Assert.Contains(tag, admin);
                 var e002 = Menu("E002");
-                foreach (var tag in new[] { "brirenexSupCodeDependancy", "brirenexSupJournal", "brirenexEntryTimeSheet", "brirenexEntryDutyCopy", "brirenexViewerReport" })
+                foreach (var tag in new[] { "brirenexSupCodeDependancy", "brirenexSupJournal", "brirenexEntryTimeSheet", "brirenexEntryJournal", "brirenexViewerReport" })
                     Assert.Contains(tag, e002);
                 Assert.DoesNotContain("brirenexAdminIncentiveSetup", e002);
             }
@@ -130,10 +130,10 @@ namespace Lorrerex.Tests.TimeSheetWeb
             using (SolutionSharedDb.Shipped())
             {
                 var manager = new TransferManager(Credential);
-                manager.Insert(new TransferEntity { Category = "Payroll", Selected = "1", Component = "NM_HRS", MappingField = "NORMAL", DateFrom = "", DateTo = "" });
+                manager.Insert(new TransferEntity { Category = "Payroll", Selected = "1", Component = "LT_HRS", MappingField = "LATE", DateFrom = "", DateTo = "" });
                 var dt = manager.Get(new TransferParam { Query = { IsNullQuery = true }, OrderBy = TransferParam.OrderBys.Component });
-                var row = dt.Select("COMPONENT = 'NM_HRS'").Single();
-                Assert.Equal("NORMAL", row["MAP_FIELD"].ToString().Trim());
+                var row = dt.Select("COMPONENT = 'LT_HRS'").Single();
+                Assert.Equal("LATE", row["MAP_FIELD"].ToString().Trim());
                 Assert.True(row.IsNull("DATE_FROM"));
             }
         }
