@@ -281,3 +281,10 @@ ALTER TABLE CL_TRANS ADD COLUMN OLD_SHIFT_ID INTEGER;
 ALTER TABLE CODE ADD COLUMN S_SUP1 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP2 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP3 CHAR(50);
+
+-- issue 56
+-- Claim News Editor (018 BaseNewsEditor) saves the news into the CLM row: its first-row insert runs only when no row is
+-- read, and the shared handler reads an empty entity then, so the row ships.
+INSERT INTO CLM_NEWS (CATEGORY, NEWS) VALUES ('CLM', '');
+-- A claim code edited on Define Template (014 CodeManager.GlobalUpdateCode) is renamed in the claims' Cc routes too.
+CREATE TABLE CLM_MAIL_CC_ROUTE (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, CLAIM_CODE CHAR(50), EVENT CHAR(50));
