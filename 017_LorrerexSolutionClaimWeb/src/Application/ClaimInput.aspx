@@ -50,7 +50,9 @@
         <div id="divRejectReason" style="display:none"><asp:TextBox ID="txtRejectReason" runat="server" TextMode="MultiLine" />
         <asp:Button ID="btnConfirmReject" runat="server" Text="Confirm Reject" OnClick="btnConfirmReject_Click" OnClientClick="document.getElementById('hidRejectReason').value = document.getElementById('txtRejectReason').value;" /></div>
         <script>function PromptRejectReason() { document.getElementById('divRejectReason').style.display = ''; }</script>
-        <c1:UiDialog ID="udSmartSearch" runat="server" />
+        <%-- A SmartSearch field's magnifier (ClmEditSmartSearchTemplate) opens its list here; a row picked there (SmartSearch.aspx's SetCode) fills the field. --%>
+        <c1:UiDialog ID="udSmartSearch" runat="server" Title="Smart Search" Url="SmartSearch.aspx" />
+        <script>function ShowSmartSearch(url) { $OpenDialog('<%= udSmartSearch.ClientID %>', { url: url }); }</script>
     </form>
 </body>
 </html>
