@@ -288,3 +288,5 @@ ALTER TABLE CODE ADD COLUMN S_SUP3 CHAR(50);
 INSERT INTO CLM_NEWS (CATEGORY, NEWS) VALUES ('CLM', '');
 -- A claim code edited on Define Template (014 CodeManager.GlobalUpdateCode) is renamed in the claims' Cc routes too.
 CREATE TABLE CLM_MAIL_CC_ROUTE (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, CLAIM_CODE CHAR(50), EVENT CHAR(50));
+-- Index's logo opens 049's Dashboard (the System parameter dashboard 1).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'dashboard', '1');

@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <%@ Register TagPrefix="uc" TagName="DataFilter" Src="~/Controls/DataFilter.ascx" %>
 <%@ Register TagPrefix="uc" TagName="CustomPager" Src="~/Controls/CustomPager.ascx" %>
+<%@ Register TagPrefix="uc" TagName="ApprovalStatus" Src="~/Controls/ApprovalStatus/ApprovalStatus.ascx" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -40,6 +41,7 @@
                 <asp:TemplateField HeaderText="Submitted"><ItemTemplate><asp:Label ID="lblSubmissionDate" runat="server" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Last Action By"><ItemTemplate><asp:Label ID="lblLastActionBy" runat="server" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Last Action"><ItemTemplate><asp:Label ID="lblLastActionDate" runat="server" /></ItemTemplate></asp:TemplateField>
+                <asp:TemplateField HeaderText="Approval Status"><ItemTemplate><uc:ApprovalStatus ID="asApprover" runat="server" /></ItemTemplate></asp:TemplateField>
                 <asp:TemplateField HeaderText="Print"><ItemTemplate><asp:ImageButton ID="btnPrint" runat="server" ImageUrl="~/Images/Copy.png" AlternateText="Print" ToolTip="Print" /></ItemTemplate></asp:TemplateField>
             </Columns>
         </asp:GridView>
