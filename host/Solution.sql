@@ -290,3 +290,8 @@ INSERT INTO CLM_NEWS (CATEGORY, NEWS) VALUES ('CLM', '');
 CREATE TABLE CLM_MAIL_CC_ROUTE (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, CLAIM_CODE CHAR(50), EVENT CHAR(50));
 -- Index's logo opens 049's Dashboard (the System parameter dashboard 1).
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'dashboard', '1');
+-- The Claim menus' switches (018's SolutionProcess) for Approval Profile Setup, Import, Mail, Report and Menu Setup,
+-- Notification, the employee's Change Password and the charts.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'approval_profile', '1'), ('Claim', 'import', '1'), ('Claim', 'mail_setup', '1'), ('Claim', 'report_setup', '1'), ('Claim', 'menu_setup', '1'), ('Claim', 'notification', '1'), ('Claim', 'change_pwd', '1'), ('Claim', 'chart', '1');
+-- Claim's entry role for E002 (his company's employees), whose Entry menu shows the chart.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$COMPANY');
