@@ -3,6 +3,7 @@
 <html>
 <head runat="server"><title>News Editor</title></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <asp:Label ID="lblNews" runat="server" Text="News" AssociatedControlID="txtNews" /><br />
