@@ -23,7 +23,7 @@ namespace Lorrerex.Tests.ClaimWeb
     [Collection(SolutionSharedDb.Collection)]
     public class ClaimWebTests
     {
-        static SolutionSharedDb Db()
+        internal static SolutionSharedDb Db()
         {
             var dir = Directory.GetCurrentDirectory();
             while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
@@ -38,7 +38,7 @@ namespace Lorrerex.Tests.ClaimWeb
             return db;
         }
 
-        static CredentialToken User(string empNo, string role)
+        internal static CredentialToken User(string empNo, string role)
         {
             return new CredentialToken { Company = SolutionSharedDb.Company, LoginId = empNo, EmpNo = empNo, Role = role, Module = "Claim", Period = "202405", Language = "En", DbType = "ADS" };
         }

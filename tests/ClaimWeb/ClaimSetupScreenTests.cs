@@ -1,0 +1,123 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Web.SessionState;
+using Lorrerex.Solution.Claim.Business.Handlers;
+using Lorrerex.Solution.Claim.Business.Managers;
+using Lorrerex.Solution.Claim.Core.Entities;
+using Lorrerex.Solution.Claim.Core.Params;
+using Lorrerex.Solution.Shared.Core.Handlers;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Shared.Items;
+using Lorrerex.Tests.SolutionShared;
+using Xunit;
+
+namespace Lorrerex.Tests.ClaimWeb
+{
+    /// <summary>
+    /// 018's Claim setup screens served in issue 56 (currency, grouping field, news, define setting, smart search) and
+    /// Claim's menu, through the handlers and managers their pages call, on the shipped schema (host/Solution.sql).
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class ClaimSetupScreenTests
+    {
+        [Fact]
+        public void ACurrencyRateIsSavedAndAnOverlappingRangeFound()
+        {
+            using (ClaimWebTests.Db())
+            {
+                // BaseCurrencySetup: btnSave (ADD) the code, then gvCurrency_RowUpdating on an added row after the overlap check.
+                var admin = ClaimWebTests.User("E001", "admin");
+                var handler = new BaseHandler(admin);
+                var currencies = new CurrencyManager(admin);
+                handler.Insert<CurrencyEntity>(new CurrencyEntity { Code = "USD", Description = "US Dollar" });
+                Assert.True(currencies.IsCodeExist("USD"));
+                handler.Insert<CurrencyDetailEntity>(new CurrencyDetailEntity { CurrencyCode = "USD", StartDate = new DateTime(2026, 1, 1), EndDate = new DateTime(2026, 12, 31), ExchangeRate = 1.35 });
+                Assert.True(currencies.IsDateOverlapped(0, "USD", new DateTime(2026, 6, 1), new DateTime(2027, 5, 31)));
+                Assert.False(currencies.IsDateOverlapped(0, "USD", new DateTime(2027, 1, 1), new DateTime(2027, 12, 31)));
+                var rates = handler.Get<CurrencyDetailEntity>(new CurrencyDetailParam { Field = CurrencyDetailParam.Fields.All, Query = { CurrencyCode = "USD" }, OrderBy = CurrencyDetailParam.OrderBys.StartDate });
+                Assert.Equal(1.35, Convert.ToDouble(rates.Rows.Cast<DataRow>().Single()["EXCHANGE_RATE"]));
+            }
+        }
+
+        [Fact]
+        public void AFieldGroupIsListedWithTheKeysItsGridEdits()
+        {
+            using (ClaimWebTests.Db())
+            {
+                // BaseGroupFieldSetup.gvGroupField_RowUpdating on an added row; BindData lists it (DataKeyNames ID, GROWID).
+                var handler = new BaseHandler(ClaimWebTests.User("E001", "admin"));
+                var id = handler.InsertReturnId<GroupFieldEntity>(new GroupFieldEntity { ClaimCode = "MEAL", SubClaim = "LUNCH" });
+                handler.Insert<GroupFieldDetailEntity>(new GroupFieldDetailEntity { LinkId = id, Field = "REMARK", IsRequired = true });
+                var row = new GroupFieldManager(ClaimWebTests.User("E001", "admin")).GetGroupField("MEAL", "LUNCH").Rows.Cast<DataRow>().Single();
+                Assert.Equal(id, Convert.ToInt32(row["ID"]));
+                Assert.True(Convert.ToInt32(row["GROWID"]) > 0);
+                Assert.Equal("REMARK", row["FIELD"].ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void TheNewsAndAClaimSettingAreSavedIntoTheirRows()
+        {
+            using (var db = ClaimWebTests.Db())
+            {
+                // BaseNewsEditor.btnSave updates the shipped CLM row; BaseDefineSettingConfig's Create inserts a setting, Save updates it.
+                var handler = new BaseHandler(ClaimWebTests.User("E001", "admin"));
+                handler.Update(new NewsEntity { News = "Claims close on the 25th.", Conditions = new[] { new ConditionItem { Name = "Category", Value = "CLM" } } });
+                Assert.Equal("Claims close on the 25th.", handler.GetEntity<NewsEntity>(new NewsParam { Field = NewsParam.Fields.News, Query = { Category = "CLM" } }).News);
+
+                handler.Insert<SettingEntity>(new SettingEntity { Category = "MED", BenefitScheme = "STD", ClaimCode = "MEAL", SettingKey = "1", SettingValue = "True" });
+                var param = new SettingParam { Field = SettingParam.Fields.All, Query = { BenefitScheme = "STD", ClaimCode = "MEAL", Category = "MED" } };
+                var id = Convert.ToInt32(handler.Get<SettingEntity>(param).Rows[0]["ID"]);
+                handler.Update<SettingEntity>(new SettingEntity { Id = id, ClaimCode = "MEAL", Category = "MED", BenefitScheme = "STD", SettingKey = "1", SettingValue = "False" });
+                Assert.Equal("False", db.Scalar("SELECT SETTINGVALUE FROM CLM_SETTING WHERE ID = " + id).ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void MealsPurposeFieldSearchesThePurposeCodes()
+        {
+            using (ClaimWebTests.Db())
+            {
+                // ClaimDataGrid's SmartSearch field hands its SelectCat to SmartSearch.aspx, whose BindData opens it.
+                var dir = Directory.GetCurrentDirectory();
+                while (!Directory.Exists(Path.Combine(dir, "host"))) dir = Path.GetDirectoryName(dir);
+                var form = new DataSet();
+                form.ReadXml(Path.Combine(dir, "017_LorrerexSolutionClaimWeb", "src", "Template", "Xml", "DEMO_MEAL.xml"));
+                var sql = form.Tables["Template"].Select("FieldType = 'SmartSearch'").Single()["SelectCat"].ToString();
+                var codes = new BaseHandler(ClaimWebTests.User("E001", "emp")).Open(sql, null, null);
+                Assert.Equal(new[] { "CLIENT:Client meeting", "OT:Overtime" }, codes.Select("", "CODE").Select(r => r["CODE"].ToString().Trim() + ":" + r["DESC"].ToString().Trim()));
+            }
+        }
+
+        [Fact]
+        public void E002sClaimMenuShowsTheEntryPanelAndTheItemsTheShippedSwitchesTurnOn()
+        {
+            using (ClaimWebTests.Db())
+            {
+                // Index's Claim menu: the shipped menu_Claim.xml through MenuHandler with 018's SolutionProcess.GetMenu.
+                var dir = Directory.GetCurrentDirectory();
+                while (!Directory.Exists(Path.Combine(dir, "host"))) dir = Path.GetDirectoryName(dir);
+                var handler = new MenuHandler(new CredentialToken { Company = SolutionSharedDb.Company }, Path.Combine(dir, "048_LorrerexSolutionWeb", "src", "Menu"));
+                var menu = handler.LoadMenu("Claim");
+                var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Index.aspx", ""), new HttpResponse(TextWriter.Null));
+                SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                    new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+                HttpContext.Current = ctx;
+                ctx.Session["SignInToken"] = new SignInToken { LoginId = "E002", EmpNo = "E002", Company = SolutionSharedDb.Company };
+                ctx.Session["ClaimToken"] = new BaseHandler(ClaimWebTests.User("E002", "emp")).ClaimToken;
+                var actions = new Lorrerex.Solution.Claim.Web.Base.Core.SolutionProcess().GetMenu("Claim");
+                HttpContext.Current = null;
+                var roles = handler.ProcessRoleMenu(menu.Tables["Role"], actions.Items, menu.Tables["MenuItem"]);
+                var items = handler.ProcessMenuItem(menu.Tables["MenuItem"], actions.Items);
+                var visible = items.Select("VISIBLE = 'Y'").Where(r => roles.Select("VISIBLE = 'Y' AND ROLE_ID = '" + r["ROLE_ID"] + "'").Any())
+                    .Select(r => r["TAG"].ToString()).ToArray();
+                Assert.Contains("clmEntryChart", visible);
+                Assert.Contains("clmEmpPassword", visible);
+                Assert.DoesNotContain("clmEntryReportLog", visible); // rpt_service is not shipped
+            }
+        }
+    }
+}
