@@ -297,3 +297,15 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'incentive_set
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'code_setup', '1'), ('TimeSheet', 'import_data', '1'), ('TimeSheet', 'mail_setup', '1'), ('TimeSheet', 'mail_template_setup', '1'), ('TimeSheet', 'emp_search', '1'), ('TimeSheet', 'menu_setup', '1'), ('TimeSheet', 'layout_setup', '1'), ('TimeSheet', 'report_setup', '1'), ('TimeSheet', 'map_field_setup', '1'), ('TimeSheet', 'location_setup', '1'), ('TimeSheet', 'inout', '1'), ('TimeSheet', 'notification', '1'), ('TimeSheet', 'change_pwd', '1'), ('TimeSheet', 'duty_copy', 'sup,entry,hr'), ('TimeSheet', 'journal', 'emp,sup');
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'map_field_setup', '1'), ('CasualLabour', 'mail_setup', '1'), ('CasualLabour', 'menu_setup', '1');
 INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('TimeSheet', 'E002', 'entry', 'timesheet', '$COMPANY'), ('TimeSheet', 'E002', 'entry', 'otreq', '$COMPANY'), ('TimeSheet', 'E002', 'viewer', 'timesheet', '$COMPANY');
+-- Claim News Editor (018 BaseNewsEditor) saves the news into the CLM row: its first-row insert runs only when no row is
+-- read, and the shared handler reads an empty entity then, so the row ships.
+INSERT INTO CLM_NEWS (CATEGORY, NEWS) VALUES ('CLM', '');
+-- A claim code edited on Define Template (014 CodeManager.GlobalUpdateCode) is renamed in the claims' Cc routes too.
+CREATE TABLE CLM_MAIL_CC_ROUTE (ID INTEGER PRIMARY KEY, LINK_ID INTEGER, CLAIM_CODE CHAR(50), EVENT CHAR(50));
+-- Index's logo opens 049's Dashboard (the System parameter dashboard 1).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'dashboard', '1');
+-- The Claim menus' switches (018's SolutionProcess) for Approval Profile Setup, Import, Mail, Report and Menu Setup,
+-- Notification, the employee's Change Password and the charts.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'approval_profile', '1'), ('Claim', 'import', '1'), ('Claim', 'mail_setup', '1'), ('Claim', 'report_setup', '1'), ('Claim', 'menu_setup', '1'), ('Claim', 'notification', '1'), ('Claim', 'change_pwd', '1'), ('Claim', 'chart', '1');
+-- Claim's entry role for E002 (his company's employees), whose Entry menu shows the chart.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$COMPANY');
