@@ -105,7 +105,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         {
             #region Shifts
             DropDownList ddl = (DropDownList)sender;
-            int rowIndex = (ddl.ClientID.Replace("body_gvEmpPeriodSetup_ddlWorkGroup_", "")).ToInt();
+            // The row the list stands in (its client id, body_gvEmpPeriodSetup_ddlWorkGroup_<row> on .NET, is
+            // ctl00_body_gvEmpPeriodSetup_ctl02_ddlWorkGroup_<row> under mono).
+            int rowIndex = ((GridViewRow)ddl.NamingContainer).RowIndex;
             DropDownList ddlNewShift = (DropDownList)this.gvEmpPeriodSetup.Rows[rowIndex].FindControl("ddlShift");
 
             ShiftHandler handler = new ShiftHandler(Credential);

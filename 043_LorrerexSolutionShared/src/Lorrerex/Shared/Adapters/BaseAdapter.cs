@@ -293,16 +293,20 @@ namespace Lorrerex.Shared.Adapters
         }
 
         /// <summary>
-        /// The audit header: who did what, where, to which record (the fields marked Key 1-3).
+        /// The audit header: who did what, where, to which record (its key as RECORD_ID, which a record's edit log
+        /// reads it by, and the fields marked Key 1-3).
         /// </summary>
         public RecordEntity GetAudit(BaseEntity ent)
         {
             var keys = new string[4];
+            int? recordId = null;
             foreach (var pi in ent.GetType().GetProperties())
             {
                 var field = (FieldAttribute)pi.GetCustomAttributes(typeof(FieldAttribute), false).FirstOrDefault();
                 if (field != null && field.Key >= 1 && field.Key <= 3)
                     keys[field.Key] = pi.GetValue(ent, null).ToTrim();
+                if (field != null && field.Name == ent.Key)
+                    recordId = pi.GetValue(ent, null).ToIntNull();
             }
             var now = DateTime.Now;
             return new RecordEntity
@@ -316,6 +320,7 @@ namespace Lorrerex.Shared.Adapters
                 Ip = ent.Audit.Ip,
                 Location = ent.Audit.Location,
                 Action = ent.Audit.Action,
+                RecordId = recordId,
                 TableName = ent.Table,
                 Key1 = ent.Audit.Key1 ?? keys[1],
                 Key2 = ent.Audit.Key2 ?? keys[2],
