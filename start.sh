@@ -80,6 +80,8 @@ cp $n/block-ui/jquery.blockUI.js "$RUN/www/Solution/js/"   # CasualLabour's Migr
 mkdir -p "$RUN/www/Solution/Upload/Temp"
 # Claim's Import Transaction, Claim Import and Adjust Entitlement Import keep the upload in ~/Claim/Template/Import.
 mkdir -p "$RUN/www/Solution/Claim/Template/Import"
+# TimeSheet's Duty Upload and Shift Import keep the upload in ~/TimeSheet/Upload/Temp while they read it.
+mkdir -p "$RUN/www/Solution/TimeSheet/Upload/Temp"
 # eLeave keeps attachments (a leave's, a certificate's) in ~/eLeave/Upload, where its screens link them.
 mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 

@@ -281,3 +281,23 @@ ALTER TABLE CL_TRANS ADD COLUMN OLD_SHIFT_ID INTEGER;
 ALTER TABLE CODE ADD COLUMN S_SUP1 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP2 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP3 CHAR(50);
+
+-- issue 54
+-- TimeSheet Duty Roster (duty_roster: the emp, sup, entry, viewer and hr items), by week (cal_select_week: the DutyRoster periods of
+-- Period Setup) with the supervisor's Approve/Reject (cal_submit_appr: EMP_CLD.STATUS); Duty Upload (duty_upload: the sup, entry and hr
+-- items; its third value shows the roster's Export); Employee Period and Period Setup (weekly_shift, the employee period for sup and
+-- entry); Shift Import (import_shift), Calendar by Day (emp_cal2), Chart (chart) and the employee's Change Period (change_period).
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VALUE2, VALUE3) VALUES ('TimeSheet', 'duty_roster', 'emp,sup,entry,viewer,hr', NULL, NULL), ('TimeSheet', 'cal_select_week', '1', NULL, NULL), ('TimeSheet', 'cal_submit_appr', '1', NULL, NULL),
+ ('TimeSheet', 'duty_upload', 'sup,entry,hr', NULL, '1'), ('TimeSheet', 'weekly_shift', '1', 'sup,entry', NULL), ('TimeSheet', 'import_shift', '1', NULL, NULL),
+ ('TimeSheet', 'emp_cal2', '1', NULL, NULL), ('TimeSheet', 'chart', '1', NULL, NULL), ('TimeSheet', 'change_period', '1', NULL, NULL);
+-- TimeSheet Timing (Timing.aspx, the grid's $TIMING column): a punch's picture, which its page method reads.
+CREATE TABLE BRIRENEX_JOURNAL_IMAGE (ID INTEGER PRIMARY KEY, IMAGE BLOB, FILE_NAME CHAR(100));
+-- TimeSheet grid: a day's punches ($TIMING, Timing.aspx) and its edits ($EDITLOG, EditLog.aspx).
+INSERT INTO CFG_LAYOUT (SORT_NO, WIDTH, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (15, 40, 'TimeSheet', 'timesheet', '$TIMING', 'Timing', 'BRIRENEX_TRANS', '1'), (16, 40, 'TimeSheet', 'timesheet', '$EDITLOG', 'Edit Log', 'BRIRENEX_TRANS', '1');
+-- TimeSheet Chart (Chart's list): the work hours of the date range by employee, drawn as bars on a plain canvas (as Claim's chart).
+INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], SORT_NO, ACTIVE, [TYPE], FLOW, [NAMESPACE], CHART_TYPE, [SQL], CHART_HTML, CHART_SCRIPT) VALUES ('TimeSheet', 'Chart', 'Work Hours by Employee', '', 2, '1', 'chart', 'timesheet', 'Lorrerex.Solution.TimeSheet', 'bar',
+ 'select T.EMP_NO as ITEM, E.EMP_NAME as ITEM_NAME, ''WK_HRS'' as ELEMENT, ''Work Hours'' as ELEMENT_NAME, sum(T.WK_HRS) as VALUE from BRIRENEX_TRANS T inner join EMPLOYEE E on E.EMP_NO = T.EMP_NO where T.WK_HRS is not null {and T.EMP_NO in (#EMP_NO)} {and T.[DATE] >= ''#START_DATE''} {and T.[DATE] <= ''#END_DATE''} {and #SUB_QUERY} group by T.EMP_NO, E.EMP_NAME',
+ '<canvas id="chart@INDEX" width="600" height="300"></canvas>@TABLE',
+ '(function () { var cv = document.getElementById(''chart@INDEX''), cx = cv.getContext(''2d''), labels = [@LABELS], sets = [<{ label: "@TITLE", color: "@COLOR", values: [@VALUES] }>], max = 1, w = cv.width / (labels.length * (sets.length + 1)); sets.forEach(function (s) { s.values.forEach(function (v) { max = Math.max(max, v); }); }); labels.forEach(function (l, i) { sets.forEach(function (s, j) { var h = (cv.height - 20) * s.values[i] / max; cx.fillStyle = s.color; cx.fillRect(w * (i * (sets.length + 1) + j), cv.height - 20 - h, w - 2, h); }); cx.fillStyle = "#000"; cx.fillText(l, w * i * (sets.length + 1), cv.height - 5); }); })();');
+-- TimeSheet Employee Period: the weekly shift it gives an employee's periods (SHIFT_TYPE W, which its lists offer).
+INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, SHIFT_DESC, SHIFT_TYPE, SHIFT_HRS, ACTIVE) VALUES ('WG1', 'W44', 'Weekly 44 hours', 'W', 44, 1);

@@ -32,10 +32,10 @@ Frozen Columns <asp:DropDownList ID="ddlFrozenColumns" runat="server" />
 <input type="button" id="btnColumn" runat="server" value="Columns" visible="false" />
 <input type="button" id="btnRecalculate" runat="server" value="Recalculate" visible="false" />
 <input type="button" id="btnReset" runat="server" value="Reset" visible="false" />
-<%-- A day opens in the grid's edit form on a double click; its $EDIT column opens its OT requisition, $JOB its job sheet (js/TimeSheet.js). --%>
+<%-- A day opens in the grid's edit form on a double click; its $EDIT column opens its OT requisition, $JOB its job sheet, $TIMING its punches, $EDITLOG its edits (js/TimeSheet.js). --%>
 <c1:TimeSheetGrid ID="timesheetGrid" runat="server"><TimeSheetClientEvents GridComplete="gridCompleteLoadedHandler" OndblClickRow="TimeSheetRowEdit"
   BeforeFormSubmit="TimeSheetBeforeSubmit" AfterFormEdtiComplete="TimeSheetSaved" EnterTimingEditing="EnteringTimingEdit" ExitTimingEditing="ExitingTimingEdit"
-  DigiInputConstraint="FloatInputControl" EditColumnClick="OtReqColumnClick" JobNoColumnClick="JobNoColumnClick" BeforeSubmitDelete="GridBeforeDelete" /></c1:TimeSheetGrid>
+  DigiInputConstraint="FloatInputControl" EditColumnClick="OtReqColumnClick" JobNoColumnClick="JobNoColumnClick" HistoryColumnClick="TimingColumnClick" EditLogColumnClick="EditLogColumnClick" BeforeSubmitDelete="GridBeforeDelete" /></c1:TimeSheetGrid>
 <ts:CustomPager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
 <ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
 </form>

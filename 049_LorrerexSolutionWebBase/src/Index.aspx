@@ -12,6 +12,9 @@
             anchor.onclick = function () { menu.style.display = menu.style.display == 'none' ? 'block' : 'none'; };
         } };
         function ProcessLinkGoTo(url, target) { document.getElementsByName(target)[0].src = url; }
+        // ChangePeriod.aspx (in the Main frame) calls it after changing the session's period: the header's update panel
+        // posts back, where BaseIndex shows the period (lblLoginPeriod).
+        function ChangePeriod() { __doPostBack('UpdatePanel1', ''); }
         document.onclick = function (e) {
             var item = e.target;
             if (item.id && item.id.indexOf('nav-menu-item_') == 0) ProcessLinkGoTo(item.getAttribute('rel'), 'Main');

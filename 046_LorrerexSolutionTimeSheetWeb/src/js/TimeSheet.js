@@ -98,6 +98,15 @@ function JobNoColumnClick(id, gridId) {
     $OpenDialog(GridControl_GlobalObject.PopupWindowObj, { url: 'JobSheet.aspx?id=' + id + '&ids=' + encodeURIComponent(ids), title: 'Job Sheet' });
 }
 
+// A day's punches (Timing, the day and the next) and its edits (EditLog, the audit trail's updates) open in the page's dialog.
+function TimingColumnClick(id) {
+    $OpenDialog(GridControl_GlobalObject.PopupWindowObj, { url: 'Timing.aspx?id=' + id, title: 'Timing' });
+}
+
+function EditLogColumnClick(id) {
+    $OpenDialog(GridControl_GlobalObject.PopupWindowObj, { url: 'EditLog.aspx?id=' + id, title: 'Edit Log' });
+}
+
 // OtRequisitionInput, saved in the dialog, closes it.
 function EditIsDoneHandler(obj, row) {
     $CloseDialog(GridControl_GlobalObject.PopupWindowObj);
