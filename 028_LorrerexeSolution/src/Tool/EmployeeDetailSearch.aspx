@@ -6,9 +6,11 @@
     // The keyword box's watermark (the code attaches these to txtKeyWord with its "Type to search" text).
     function OnFocus(id, text) { var t = document.getElementById(id); if (t.value == text) t.value = ''; t.className = 'normal'; }
     function OnBlur(id, text) { var t = document.getElementById(id); if (t.value == '') { t.value = text; t.className = 'watermark'; } }
+    // A row picked (the code's setEmpInfo(no, name, call_control_name)): handed to the opening page's setEmpInfo<call_control_name>, if any.
+    function setEmpInfo(empNo, empName, ctrl) { var w = window.opener || parent; if (w != window && w['setEmpInfo' + ctrl]) w['setEmpInfo' + ctrl](empNo, empName); }
 </script>
 <form id="form1" runat="server">
-<asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" />
+<asp:ScriptManager ID="ScriptManagerDtlSearch" runat="server" ScriptMode="Release" />
 <table><tr id="trDetailsSearch" runat="server"><td></td></tr></table>
 <asp:HiddenField ID="hidCallCodeControl" runat="server" />
 <asp:Panel ID="pnlSmartSearch" runat="server" />
