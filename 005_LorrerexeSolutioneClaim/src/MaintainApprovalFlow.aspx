@@ -136,7 +136,7 @@ Category <asp:Label ID="lblAFCategory" runat="server" />
 <asp:Label ID="Label20" runat="server" Text="to" />
 <asp:DropDownList ID="ddlEmployeeTo" runat="server" />
 <asp:Button ID="btnCopy" runat="server" OnClick="btnCopy_Click" Text="Copy" />
-<div id="fsNoApproval" runat="server"></div>
+<div id="fsNoApproval" runat="server">
 <table id="tblgvFlow" runat="server"><tr><td></td></tr></table>
 <asp:UpdatePanel ID="UpdatePanel2" runat="server"><ContentTemplate></ContentTemplate></asp:UpdatePanel>
 <asp:GridView ID="gvCopyAppFlow" runat="server" AllowPaging="true" PagerSettings-Visible="false" AutoGenerateColumns="false" DataKeyNames="EMP_NO" OnRowDataBound="gvAppFlow_RowDataBound"><Columns>
@@ -146,6 +146,7 @@ Category <asp:Label ID="lblAFCategory" runat="server" />
 <asp:TemplateField><ItemTemplate><asp:Button ID="btnCopyAppFlow" runat="server" Text="Copy" OnClick="btnCopyAppFlow_Click" /></ItemTemplate></asp:TemplateField>
 </Columns></asp:GridView>
 <uc:Pager ID="custPager" runat="server" OnPageChanged="custPager_PageChanged" />
+</div>
 <lx:AjaxFileUpload ID="AsyncFileUp" runat="server" />
 <input type="hidden" id="hidPath" runat="server" />
 </form>
