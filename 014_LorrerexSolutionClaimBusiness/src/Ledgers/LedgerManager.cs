@@ -200,7 +200,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
             xlsFile.Open(path + param.Template);
             var report = new FlexCelReport();
             // A null result means no data. The caller gets null and finds the reason in ErrMsg.
-            object dataList = ledger.LoadData(param);
+            dynamic dataList = ledger.LoadData(param);
             if (dataList != null)
             {
                 report.AddTable(dataList);
@@ -230,7 +230,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
             ledger.Token = Token;
             ledger.InitParam(ref param);
             var txtFile = new StringBuilder();
-            object dataList = ledger.LoadData(param);
+            dynamic dataList = ledger.LoadData(param);
             if (dataList != null)
             {
                 ledger.GenerateText(ref txtFile, dataList);
@@ -252,7 +252,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
             ledger.Token = Token;
             ledger.InitParam(ref param);
             var csvFile = new StringBuilder();
-            object dataList = ledger.LoadData(param);
+            dynamic dataList = ledger.LoadData(param);
             if (dataList != null)
             {
                 ledger.GenerateCsv(ref csvFile, dataList);

@@ -179,7 +179,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
           type = typeof(double);
         // Template rows without a field fall back to their header text, so two rows resolving to
         // the same name make Columns.Add throw.
-        var headerText = !string.IsNullOrEmpty(field) ? field : Misc.Extensions.ToTrim(dTemplateRow["HEADER_TEXT"]);
+        var headerText = !string.IsNullOrEmpty(field) ? field : Misc.Extensions.ToTrim(dTemplateRow["HEADER"]);
         var col = new DataColumn(headerText, type);
         dtFinalData.Columns.Add(col);
       }
@@ -331,7 +331,7 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
               var fieldName = dr["FIELD"].ToTrim();
               // Fill column data must match the field name or, failing that, the header text used
               // as the column name when the schema was built.
-              fieldName = string.IsNullOrEmpty(fieldName) ? dr["HEADER_TEXT"].ToTrim() : fieldName; //  Fill column data must equal field or header text
+              fieldName = string.IsNullOrEmpty(fieldName) ? dr["HEADER"].ToTrim() : fieldName; //  Fill column data must equal field or header text
               if (string.IsNullOrEmpty(fieldName))
                 continue;
 

@@ -419,8 +419,8 @@ namespace Lorrerex.Solution.Claim.Core.Utils
                         {
                             string field = dtTemplate.Rows[i]["FIELD"].ToTrim();
                             string format = dtTemplate.Rows[i]["FORMAT"].ToTrim();
-                            string tableName = dtTemplate.Rows[i]["TABLENAME"].ToTrim();
-                            string headerText = dtTemplate.Rows[i]["HEADER_TEXT"].ToTrim();
+                            string tableName = dtTemplate.Rows[i]["TABLE"].ToTrim();
+                            string headerText = dtTemplate.Rows[i]["HEADER"].ToTrim();
                             string tableAccountCode = dtGroupFilter.Rows[s]["ACCOUNT_CODE"].ToTrim();
                             string tableAccountField = dtGroupFilter.Rows[s]["FIELD"].ToTrim();
 
