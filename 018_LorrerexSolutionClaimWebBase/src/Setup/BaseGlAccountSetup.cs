@@ -89,8 +89,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
         }
 
         /// <summary>
-        /// Debit/credit choices cached in ViewState the same way. Keys are display text and values
-        /// are stored codes.
+        /// Debit/credit choices cached in ViewState the same way. Keys are stored codes and values
+        /// are display text.
         /// </summary>
         private Dictionary<string, string> DrCrDictionary
         {
@@ -300,7 +300,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
 
                 var lblDrCr = (Label)e.Row.FindControl("lblDrCr");
                 if (lblDrCr != null && !string.IsNullOrEmpty(drv["DR_CR"].ToTrim()))
-                    lblDrCr.Text = DrCrDictionary.FirstOrDefault(o => o.Value == drv["DR_CR"].ToTrim()).Key;
+                    lblDrCr.Text = DrCrDictionary.FirstOrDefault(o => o.Key == drv["DR_CR"].ToTrim()).Value;
 
                 var ddlDrCr = (DropDownList)e.Row.FindControl("ddlDrCr");
                 if (ddlDrCr != null)
