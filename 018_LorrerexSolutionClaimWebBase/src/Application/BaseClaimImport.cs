@@ -93,7 +93,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 case "hr":
                 case "entry":
                     trEmp.Visible = true;
-                    FillDdlEmployee();
+                    // Filled on the first load only: refilled on a postback, the list lost the employee picked for the upload.
+                    if (!Page.IsPostBack) FillDdlEmployee();
                     EmpNo = ddlEmployee.SelectedValue;
                     break;
                 case "emp":
