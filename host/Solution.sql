@@ -281,3 +281,15 @@ ALTER TABLE CL_TRANS ADD COLUMN OLD_SHIFT_ID INTEGER;
 ALTER TABLE CODE ADD COLUMN S_SUP1 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP2 CHAR(50);
 ALTER TABLE CODE ADD COLUMN S_SUP3 CHAR(50);
+
+-- issue 56
+-- Claim Adjust Entitlement (018 BaseAdjustEntitlement, its import): an employee's entitlement for a claim code and year, which
+-- the entitlement then takes instead of the scheme's (enable_entitlement_adjustment).
+CREATE TABLE EMPCLAIM (ID INTEGER PRIMARY KEY, [YEAR] CHAR(4), EMPCODE CHAR(50), MEDICAL_CODE CHAR(50), [CATEGORY] CHAR(50), ENTITLE DOUBLE, TAKEN DOUBLE, BALANCE DOUBLE, PERCLAIMLIMIT DOUBLE);
+-- Claim GL Account Setup (018 BaseGlAccountSetup): a company's GL accounts per claim code and sub claim, which the GL export reads.
+CREATE TABLE CLM_GL_MAPPING (ID INTEGER PRIMARY KEY, COMPANY CHAR(50), ACCOUNT_CODE CHAR(50), ACCOUNT_DESC CHAR(100), CLAIM_CODE CHAR(50), SUB_CLAIM CHAR(50), CODE CHAR(50), MAPCODE CHAR(50), ADDITIONAL_ACCOUNT_CODE CHAR(50), FIELD CHAR(50), DR_CR CHAR(10), [GROUP] CHAR(50), ORDER_NO CHAR(10), IS_TAXABLE LOGICAL, IS_COST_CENTRE_CODE LOGICAL, IS_PRODUCT_CODE LOGICAL);
+-- The Claim menus' switches (018's SolutionProcess) for Adjust Entitlement, Import Claim, the GL setups and Export GL, GST
+-- Setup and Mail Template Setup.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_entitlement_adjustment', '1'), ('Claim', 'import_claim', '1'), ('Claim', 'claim_gl', '1'), ('Claim', 'range_gst', '1'), ('Claim', 'mail_template_setup', '1');
+-- Claim's entry role for E002 (the employees of his department), whose Entry menu shows Import Claim for them.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$DEPARTMENT');

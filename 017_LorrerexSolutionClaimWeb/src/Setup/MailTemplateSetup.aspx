@@ -1,0 +1,47 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorrerex.Solution.Claim.Web.Base.Setup.BaseMailTemplateSetup" %>
+<%@ Register TagPrefix="c1" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Mail Template Setup</title>
+</head>
+<body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
+    <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
+        <div id="mainHeader" runat="server">
+            <asp:Label ID="lblTemplate" runat="server" Text="Template Name" />
+            <asp:DropDownList ID="ddlTemplate" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlTemplate_SelectedIndexChanged" />
+            <asp:Button ID="btnAddNew" runat="server" Text="New" OnClick="btnAddNew_Click" />
+            <asp:Button ID="btnEdit" runat="server" Text="Edit" OnClick="btnEdit_Click" />
+            <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+            <c1:CustomTextBox ID="txtFilter" runat="server" Visible="false" />
+        </div>
+        <div id="subHeader" runat="server" visible="false">
+            <asp:Label ID="lblTemplateName" runat="server" Text="Template Name" />
+            <asp:TextBox ID="txtTemplateName" runat="server" />
+            <asp:Label ID="lblClaimCode" runat="server" Text="Claim" />
+            <asp:DropDownList ID="ddlClaimCode" runat="server" />
+            <asp:Label ID="lblHeader" runat="server" Text="Header" />
+            <asp:DropDownList ID="ddlHeader" runat="server" />
+            <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+            <asp:Button ID="btnBack" runat="server" Text="Back" OnClick="btnBack_Click" />
+        </div>
+        <div id="mainContent" runat="server">
+            <asp:GridView ID="gvMail" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,FIELD" ShowHeaderWhenEmpty="true"
+                OnRowCommand="gvMail_RowCommand" OnRowDataBound="gvMail_RowDataBound" OnRowEditing="gvMail_RowEditing"
+                OnRowCancelingEdit="gvMail_RowCancelingEdit" OnRowUpdating="gvMail_RowUpdating" OnRowDeleting="gvMail_RowDeleting">
+                <Columns>
+                    <asp:TemplateField>
+                        <ItemTemplate><asp:LinkButton runat="server" CommandName="Edit" Text="Edit" /> <asp:LinkButton runat="server" CommandName="Delete" Text="Delete" OnClientClick="return confirm('Are you sure you want to delete?');" /></ItemTemplate>
+                        <EditItemTemplate><asp:LinkButton runat="server" CommandName="Update" Text="Update" /> <asp:LinkButton runat="server" CommandName="Cancel" Text="Cancel" /></EditItemTemplate>
+                    </asp:TemplateField>
+                    <asp:TemplateField HeaderText="Header Text"><ItemTemplate><asp:Label ID="lblHeaderText" runat="server" /></ItemTemplate><EditItemTemplate><asp:Label ID="lblHeaderText" runat="server" /></EditItemTemplate></asp:TemplateField>
+                    <asp:TemplateField HeaderText="Order"><ItemTemplate><asp:Label ID="lblOrder" runat="server" /></ItemTemplate><EditItemTemplate><c1:CustomTextBox ID="txtOrder" runat="server" /></EditItemTemplate></asp:TemplateField>
+                    <asp:TemplateField HeaderText="Visible"><ItemTemplate><asp:Label ID="lblVisible" runat="server" /></ItemTemplate><EditItemTemplate><asp:CheckBox ID="chkVisible" runat="server" /></EditItemTemplate></asp:TemplateField>
+                </Columns>
+            </asp:GridView>
+        </div>
+    </form>
+</body>
+</html>
