@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Lorrerex.Misc;
+using Lorrerex.Solution.Claim.Business;
+using Lorrerex.Solution.Claim.Business.Handlers;
+using Lorrerex.Solution.Claim.Business.Ledgers;
+using Lorrerex.Solution.Claim.Business.Managers;
+using Lorrerex.Solution.Claim.Core;
+using Lorrerex.Solution.Claim.Core.Entities;
+using Lorrerex.Solution.Claim.Core.Items;
+using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Shared.Managers.Approval;
+using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Tests.SolutionShared;
+using NPOI.SS.UserModel;
+using Xunit;
+
+namespace Lorrerex.Tests.ClaimWeb
+{
+    /// <summary>
+    /// Claim's setup and import screens (018 AdjustEntitlement, ClaimImport, GlAccountSetup with Export GL, GstSetup,
+    /// MailHeaderSetup and MailTemplateSetup) through the handlers their pages call, on the shipped schema and the
+    /// shipped Claim folder (017's src, laid out as ~/Claim: claim forms, Template/Ledger).
+    /// </summary>
+    [Collection(SolutionSharedDb.Collection)]
+    public class ClaimSetupTests
+    {
+        static SolutionSharedDb Db()
+        {
+            var db = SolutionSharedDb.Shipped();
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            var file = Path.Combine(System.Configuration.ConfigurationManager.AppSettings[SolutionSharedDb.Company + "-AdvDBRoot"], "Company", SolutionSharedDb.Company, SolutionSharedDb.Company);
+            System.Diagnostics.Process.Start("ln", "-s " + file + ".ADD " + file + ".add").WaitForExit();
+            SolutionSharedDb.Settings.Set("AdvServerMode", "LOCAL");
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            var app = Path.Combine(Path.GetTempPath(), "lorrerex-app-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(app);
+            System.Diagnostics.Process.Start("ln", "-s " + Path.Combine(dir, "017_LorrerexSolutionClaimWeb", "src") + " " + Path.Combine(app, "Claim")).WaitForExit();
+            SolutionSharedDb.Settings.Set("SolutionPath", app);
+            return db;
+        }
+
+        static CredentialToken User(string empNo, string role)
+        {
+            return new CredentialToken { Company = SolutionSharedDb.Company, LoginId = empNo, EmpNo = empNo, Role = role, Module = "Claim", Period = "202405", Language = "En", DbType = "ADS" };
+        }
+
+        [Fact]
+        public void AnAdjustedEntitlementIsListedAndTakenInsteadOfTheScheme()
+        {
+            using (var db = Db())
+            {
+                // gvEntitlement_RowUpdating on an added row, then the list it rebinds (enable_entitlement_adjustment is shipped on).
+                var admin = User("E001", "admin");
+                new BaseHandler(admin).Insert(new EmpClaimEntity { Year = "2024", EmpNo = "E001", ClaimCode = "MEAL", Entitlement = 800 });
+                var list = new EntitlementManager(admin).GetAdjustEntitlement(2024, (List<string>)null, null);
+                Assert.Equal("E001 MEAL 800", string.Join(",", list.Rows.Cast<DataRow>().Select(r => r["EMPCODE"].ToTrim() + " " + r["MEDICAL_CODE"].ToTrim() + " " + r["ENTITLE"].ToDouble())));
+                // The import finds that row by year, employee and claim code (to update it); the entitlement takes it, not the scheme's 500.
+                Assert.Equal(1, new EntitlementManager(admin).GetAdjustEntitlement(2024, "E001", "MEAL", null).Rows.Count);
+                var ent = new EntitlementManager(User("E001", "emp")).GetClaimsEntitlement(SolutionSharedDb.Company, "E001", "202405");
+                Assert.Equal(800.0, ent.Rows.Cast<DataRow>().Single(r => r["CLAIM_CODE"].ToTrim() == "MEAL")["ENTITLEMENT"].ToDouble());
+            }
+        }
+
+        [Fact]
+        public void AClaimImportedOnTheShippedFormIsSavedAsADraft()
+        {
+            using (var db = Db())
+            {
+                // ClaimImport's Import: the sheet's rows in the claim form's table (GetClaimTable), the lines InitTransactions
+                // fills (EXCEEDED_AMOUNT among them), ClaimProvider's check and MedicalHandler.Import.
+                var emp = User("E001", "emp");
+                var token = new BaseHandler(emp).ClaimToken;
+                var dt = new TemplateManager(emp, token).GetClaimTable(Lorrerex.Solution.Claim.Core.Utils.AppPathUtil.TemplateXmlPath + "DEMO_MEAL.xml", "");
+                foreach (var c in new[] { "PROCESS_STATE", "CYEAR", "ALLW_DED_CODE" }) dt.Columns.Add(c, typeof(string));
+                dt.Columns.Add("IS_ALLOWANCE", typeof(bool));
+                var row = dt.NewRow();
+                foreach (var v in new Dictionary<string, object> { { "MEDICAL_DATE", "06/05/2024" }, { "RECEIPT_AMOUNT", "12.30" }, { "REMARK", "taxi" }, { "EMPCODE", "E001" }, { "MEDICAL_CODE", "MEAL" },
+                    { "CLAIM_AMOUNT", "12.30" }, { "APPLY_DATE", DateTime.Now }, { "TRANS_NO", "T9" }, { "REC_ID", "91" }, { "ENTERED_BY", "E001" }, { "EXCEEDED_AMOUNT", 0.0 } })
+                    row[v.Key] = v.Value;
+                dt.Rows.Add(row);
+                var batch = new ClaimCardBatchItem { EmpNo = "E001", ClaimCode = "MEAL", TransNo = "T9", ClaimCards = dt.ToCollection<ClaimCardItem>(false, true, false) };
+                var provider = new ClaimProvider(emp, token) { Actor = new Actor("emp", "Import"), IsTravelRequest = false };
+                foreach (var card in batch.ClaimCards) provider.SetClaimCard(card);
+                Assert.True(provider.ProcessImportClaim(batch, dt.DefaultView, 0), Lorrerex.Solution.Claim.Core.Resource.Variable.ErrorMessage);
+                Assert.Equal(1, new MedicalHandler(emp).Import(dt, 0));
+                Assert.Equal("taxi 12.3", db.Scalar("SELECT REMARK || ' ' || RECEIPT_AMOUNT FROM MEDICAL WHERE TRANS_NO = 'T9'"));
+            }
+        }
+
+        [Fact]
+        public void AnApprovedClaimIsExportedToTheGlAccountItIsMappedTo()
+        {
+            using (var db = Db())
+            {
+                // GL Account Setup's gvAccount_RowUpdating (accounts in a group), GL Template Setup's rows (a field of each table
+                // and a running-number format row), then Export GL (Standard ledger, the shipped Template/Ledger) as Excel and text.
+                var hr = User("E001", "hr");
+                var handler = new BaseHandler(hr);
+                handler.Insert<GlMappingEntity>(new GlMappingEntity { Company = "DEMO", AccountCode = "6100", ClaimCode = "MEAL", DrCr = "DR", Group = "G1" });
+                handler.Insert<GlMappingEntity>(new GlMappingEntity { Company = "DEMO", AccountCode = "2100", ClaimCode = "MEAL", DrCr = "CR", Group = "G1" });
+                db.Run("INSERT INTO CLM_GL_TEMPLATE (HEADER, [TABLE], FIELD, SORT_NO, START_INDEX, END_INDEX) VALUES ('Name', 'EMPLOYEE', 'EMP_NAME', 1, 1, 10), ('Account', 'OTHER', 'ACCOUNT_CODE', 2, 11, 6), ('Amount', 'MEDICAL', 'CLAIM_AMOUNT', 3, 17, 8)",
+                       "INSERT INTO CLM_GL_TEMPLATE (HEADER, FORMAT, SORT_NO, START_INDEX, END_INDEX) VALUES ('Line', '{RN:1}', 4, 25, 3)",
+                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, STATUS, CLAIM_APPROVED, APPROVED_DATE) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, '1', 1, '2024-05-08')");
+                var manager = new LedgerManager(hr, new BaseHandler(hr).ClaimToken);
+                Func<Resource.LedgerFormat, LedgerParam> param = f => new LedgerParam { ClientName = "Standard", LedgerFormat = f, StartDate = new DateTime(2024, 5, 1), EndDate = new DateTime(2024, 5, 31), MapFieldGrouping = new List<MapFieldItem>(), GroupBy = "", SortBy = "EMP_NO" };
+                var dir = Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SolutionPath"], "Claim", "Template", "Ledger") + "/";
+                var stream = new MemoryStream();
+                manager.GetXls(dir, param(Resource.LedgerFormat.Excel)).Save(stream);
+                stream.Position = 0;
+                var line = WorkbookFactory.Create(stream).GetSheetAt(0).GetRow(1);
+                Assert.Equal("E001 MEAL 6100 25", string.Join(" ", line.Cells.Select(c => c.ToString())));
+                Assert.Equal("Demo User 6100  25      1  ", manager.GetTxt(dir, param(Resource.LedgerFormat.Text)).ToString());
+            }
+        }
+
+        [Fact]
+        public void AGstRateIsSavedAndAnOverlappingRangeRefused()
+        {
+            using (var db = Db())
+            {
+                // gvGst_RowUpdating: the overlap check, then the insert.
+                var gst = new GstHandler(User("E001", "admin"));
+                gst.Insert(new GstEntity { StartDate = new DateTime(2024, 1, 1), EndDate = new DateTime(2024, 12, 31), Value = 0.09 });
+                Assert.True(gst.IsDateOverlapped(0, new DateTime(2024, 6, 1), new DateTime(2025, 5, 31)));
+                Assert.False(gst.IsDateOverlapped(0, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31)));
+                Assert.Equal(0.09, db.Scalar("SELECT [VALUE] FROM CLM_GST").ToDouble());
+            }
+        }
+
+        [Fact]
+        public void TheMailHeaderAndTemplateSetUpMakeTheSubmittedClaimsMail()
+        {
+            using (var db = Db())
+            {
+                // Mail Header Setup's btnSave and gvMail_RowUpdating, Mail Template Setup's btnSave (its columns from the claim
+                // form), then the view the submit mail (014 Notify.Submit) renders Template/Mail/Claim.aspx from.
+                var admin = User("E001", "admin");
+                var handler = new BaseHandler(admin);
+                handler.Insert<MailHeaderEntity>(new MailHeaderEntity { Name = "Claim Header" });
+                handler.Insert<MailHeaderDetailEntity>(new MailHeaderDetailEntity { LinkId = 1, ColumnTable = "MEDICAL", ColumnField = "TRANS_NO", ColumnDescription = "Trans No" });
+                var token = handler.ClaimToken;
+                var form = new TemplateManager(admin, token).GetTemplateByClaimCode(Lorrerex.Solution.Claim.Core.Utils.AppPathUtil.TemplateXmlPath, "MEAL");
+                Assert.True(new MailManager(admin).InsertTemplate(new MailTemplateEntity { LinkId = 1, ClaimCode = "MEAL", Name = "Meal Mail" }, form));
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, RECEIPT_AMOUNT, EMPLOYER_AMOUNT, REMARK, STATUS) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, 'lunch', '1')");
+                var emp = User("E001", "emp");
+                var item = new ClaimItem { EmpNo = "E001", ClaimCode = "MEAL", TransNo = "T1", EventId = "0",
+                    TransData = new TransManager(emp, token).GetTrans("T1", null, false, false), EmpData = new EmployeeHandler(emp).Get("E001") };
+                var view = (IDictionary<string, object>)new Lorrerex.Solution.Claim.Business.Notify.Submit(emp, token).GetViewBag(item);
+                Assert.Contains("<td width='25%'>Trans No</td><td width='25%'>T1</td>", (string)view["Header"]);
+                Assert.Contains("<td align='center'>lunch</td>", (string)view["ClaimDetailColumn"]);
+            }
+        }
+    }
+}
