@@ -307,8 +307,6 @@ INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'dashboard', '1')
 -- The Claim menus' switches (018's SolutionProcess) for Approval Profile Setup, Import, Mail, Report and Menu Setup,
 -- Notification, the employee's Change Password and the charts.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'approval_profile', '1'), ('Claim', 'import', '1'), ('Claim', 'mail_setup', '1'), ('Claim', 'report_setup', '1'), ('Claim', 'menu_setup', '1'), ('Claim', 'notification', '1'), ('Claim', 'change_pwd', '1'), ('Claim', 'chart', '1');
--- Claim's entry role for E002 (his company's employees), whose Entry menu shows the chart.
-INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$COMPANY');
 -- TimeSheet Duty Roster (duty_roster: the emp, sup, entry, viewer and hr items), by week (cal_select_week: the DutyRoster periods of
 -- Period Setup) with the supervisor's Approve/Reject (cal_submit_appr: EMP_CLD.STATUS); Duty Upload (duty_upload: the sup, entry and hr
 -- items; its third value shows the roster's Export); Employee Period and Period Setup (weekly_shift, the employee period for sup and
@@ -327,3 +325,13 @@ INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], SORT_NO, ACTIVE, [TYPE], 
  '(function () { var cv = document.getElementById(''chart@INDEX''), cx = cv.getContext(''2d''), labels = [@LABELS], sets = [<{ label: "@TITLE", color: "@COLOR", values: [@VALUES] }>], max = 1, w = cv.width / (labels.length * (sets.length + 1)); sets.forEach(function (s) { s.values.forEach(function (v) { max = Math.max(max, v); }); }); labels.forEach(function (l, i) { sets.forEach(function (s, j) { var h = (cv.height - 20) * s.values[i] / max; cx.fillStyle = s.color; cx.fillRect(w * (i * (sets.length + 1) + j), cv.height - 20 - h, w - 2, h); }); cx.fillStyle = "#000"; cx.fillText(l, w * i * (sets.length + 1), cv.height - 5); }); })();');
 -- TimeSheet Employee Period: the weekly shift it gives an employee's periods (SHIFT_TYPE W, which its lists offer).
 INSERT INTO BRIRENEX_SHIFT (WORKGROUP, SHIFT, SHIFT_DESC, SHIFT_TYPE, SHIFT_HRS, ACTIVE) VALUES ('WG1', 'W44', 'Weekly 44 hours', 'W', 44, 1);
+-- Claim Adjust Entitlement (018 BaseAdjustEntitlement, its import): an employee's entitlement for a claim code and year, which
+-- the entitlement then takes instead of the scheme's (enable_entitlement_adjustment).
+CREATE TABLE EMPCLAIM (ID INTEGER PRIMARY KEY, [YEAR] CHAR(4), EMPCODE CHAR(50), MEDICAL_CODE CHAR(50), [CATEGORY] CHAR(50), ENTITLE DOUBLE, TAKEN DOUBLE, BALANCE DOUBLE, PERCLAIMLIMIT DOUBLE);
+-- Claim GL Account Setup (018 BaseGlAccountSetup): a company's GL accounts per claim code and sub claim, which the GL export reads.
+CREATE TABLE CLM_GL_MAPPING (ID INTEGER PRIMARY KEY, COMPANY CHAR(50), ACCOUNT_CODE CHAR(50), ACCOUNT_DESC CHAR(100), CLAIM_CODE CHAR(50), SUB_CLAIM CHAR(50), CODE CHAR(50), MAPCODE CHAR(50), ADDITIONAL_ACCOUNT_CODE CHAR(50), FIELD CHAR(50), DR_CR CHAR(10), [GROUP] CHAR(50), ORDER_NO CHAR(10), IS_TAXABLE LOGICAL, IS_COST_CENTRE_CODE LOGICAL, IS_PRODUCT_CODE LOGICAL);
+-- The Claim menus' switches (018's SolutionProcess) for Adjust Entitlement, Import Claim, the GL setups and Export GL, GST
+-- Setup and Mail Template Setup.
+INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_entitlement_adjustment', '1'), ('Claim', 'import_claim', '1'), ('Claim', 'claim_gl', '1'), ('Claim', 'range_gst', '1'), ('Claim', 'mail_template_setup', '1');
+-- Claim's entry role for E002 (the employees of his department), whose Entry menu shows Import Claim for them and the chart.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$DEPARTMENT');
