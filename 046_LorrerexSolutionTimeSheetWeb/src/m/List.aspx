@@ -8,11 +8,10 @@
 <input type="hidden" id="widgetState" runat="server" />
 <div id="widgetFilter" runat="server"></div>
 <div id="divEmp" runat="server">Employee <asp:DropDownList ID="ddlEmp" runat="server" /></div>
-<c0:UiDatePicker ID="dpStartDate" runat="server" />
-<c0:UiDatePicker ID="dpEndDate" runat="server" />
-<asp:DropDownList ID="ddlStatus" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" />
+Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
-<asp:Button ID="btnAction" runat="server" Text="Action" style="display:none" OnClick="btnAction_Click" />
+<asp:Button ID="btnAction" runat="server" ClientIDMode="Static" Text="Search" OnClick="btnAction_Click" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'Search'}&quot;); return false;" />
 <asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
 <LayoutTemplate><table><tr id="itemPlaceholder" runat="server"></tr></table></LayoutTemplate>
 <ItemTemplate><tr>

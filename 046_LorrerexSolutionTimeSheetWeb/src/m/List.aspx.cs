@@ -144,7 +144,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
         protected void btnDay_Click(object sender, EventArgs e)
         {
             var hashtext = EncryptUtil.AesEncrypt("role=" + SignInToken.Role);
-            Response.Redirect("Day.aspx?" + hashtext);
+            Response.Redirect("Daily.aspx?" + hashtext);
         }
 
         protected void btnList_Click(object sender, EventArgs e)

@@ -2,7 +2,6 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <asp:Label ID="lblTitle" runat="server" />
-<asp:Button ID="btnAction" runat="server" Text="Action" style="display:none" OnClick="btnAction_Click" />
 <div id="divSwitch" runat="server">
 <asp:LinkButton ID="btnDay" runat="server" Text="Day" OnClick="btnDay_Click" />
 <asp:LinkButton ID="btnList" runat="server" Text="List" OnClick="btnList_Click" />
@@ -15,6 +14,7 @@
 <asp:DropDownList ID="ddlMonth" runat="server" OnSelectedIndexChanged="ddlMonth_SelectedIndexChanged" AutoPostBack="true" /></td></tr>
 <tr id="trDateRange" runat="server"><td><c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" /></td></tr></table>
 <asp:Label ID="lblStatus" runat="server" Text="Status" /> <asp:DropDownList ID="ddlStatus" runat="server" />
+<asp:Button ID="btnAction" runat="server" ClientIDMode="Static" Text="Search" OnClick="btnAction_Click" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'Search'}&quot;); return false;" />
 <input type="checkbox" id="chkAll" runat="server" />
 <asp:Label ID="lblPendingRecord" runat="server" />
 <asp:ListView ID="lvTimesheet" runat="server" OnItemDataBound="lvTimesheet_ItemDataBound" OnPreRender="lvTimesheet_PreRender">
@@ -27,6 +27,6 @@
 <td><%# SetApprovalStatus(Eval("STATUS").ToString()) %></td>
 </tr></ItemTemplate>
 </asp:ListView>
-<asp:LinkButton ID="btnApprove" runat="server" Text="Approve" />
-<asp:LinkButton ID="btnReject" runat="server" Text="Reject" />
+<asp:LinkButton ID="btnApprove" runat="server" Text="Approve" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'approve'}&quot;); return false;" />
+<asp:LinkButton ID="btnReject" runat="server" Text="Reject" OnClientClick="__doPostBack('btnAction', &quot;{'Action':'reject'}&quot;); return false;" />
 </asp:Content>
