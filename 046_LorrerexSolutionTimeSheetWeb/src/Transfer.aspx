@@ -11,10 +11,11 @@
     }
 </script></head>
 <body>
+<script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <table>
 <tr><td>Pay Period</td><td><c0:BaseUiDatePicker ID="wdcPayPeriod" runat="server" /> <asp:DropDownList ID="ddlPayCycle" runat="server" /></td></tr>
-<tr><td>Date</td><td><c0:BaseUiDatePicker ID="wdcDateFrom" runat="server" /> - <c0:BaseUiDatePicker ID="wdcDateTo" runat="server" /></td></tr>
+<tr><td>Date</td><td><c0:UiDatePicker ID="wdcDateFrom" runat="server" AutoPostBack="true" /> - <c0:UiDatePicker ID="wdcDateTo" runat="server" AutoPostBack="true" /></td></tr>
 <tr><td>Company</td><td><c0:BaseUiMultiSelect ID="ddlCompany" runat="server" /></td></tr>
 <tr><td>Category</td><td><c0:BaseUiMultiSelect ID="ddlCategory" runat="server" /></td></tr>
 <tr><td>Department</td><td><c0:BaseUiMultiSelect ID="ddlDepartment" runat="server" /></td></tr>
@@ -34,8 +35,8 @@
 <asp:Button ID="btnPreview" runat="server" Text="Preview" OnClick="btnPreview_Click" />
 <asp:Button ID="btnTransfer" runat="server" Text="Transfer" OnClick="btnTransfer_Click" />
 <asp:Button ID="btnClear" runat="server" Text="Clear" OnClick="btnClear_Click" />
-<c0:BaseUiDialog ID="UiDialogTransfer" runat="server" ConfirmDialog="true" Text="Transfer the selected records?" />
-<c0:BaseUiDialog ID="UiDialogClear" runat="server" ConfirmDialog="true" Text="Clear the transfer cache?" />
+<c0:UiDialog ID="UiDialogTransfer" runat="server" ConfirmDialog="true" HtmlContent="Transfer the selected records?" />
+<c0:UiDialog ID="UiDialogClear" runat="server" ConfirmDialog="true" HtmlContent="Clear the transfer cache?" />
 <asp:GridView ID="gvTransfer" runat="server" AutoGenerateColumns="false" />
 </form>
 </body>
