@@ -5,8 +5,8 @@
 <asp:LinkButton ID="btnDay" runat="server" Text="Day" OnClick="btnDay_Click" />
 <asp:LinkButton ID="btnList" runat="server" Text="List" OnClick="btnList_Click" />
 <asp:Label ID="lblEmp" runat="server" />
-<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-<c0:UiDatePicker ID="dpDate" runat="server" />
+Employee <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+Date <c0:UiDatePicker ID="dpDate" runat="server" />
 <div id="dvAdd" runat="server"></div>
 <asp:LinkButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
 <asp:HiddenField ID="hidButtonClickId" runat="server" />

@@ -2,15 +2,13 @@
 <%@ Register TagPrefix="c0" Namespace="Lorrerex.Web.Controls" Assembly="052_LorrerexWebControls" %>
 <asp:Content ContentPlaceHolderID="MainContentPlaceHolder" runat="server">
 <div id="widgetFilter" runat="server"></div>
-<asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
-<c0:UiDatePicker ID="dpStartDate" runat="server" />
-<c0:UiDatePicker ID="dpEndDate" runat="server" />
+Employee <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <asp:HiddenField ID="hidStartDate" runat="server" />
 <asp:HiddenField ID="hidEndDate" runat="server" />
 <button id="btnQuery" runat="server" OnServerClick="btnQuery_Click">Query</button>
-<div id="dvShift" runat="server"></div>
-<asp:DropDownList ID="ddlShift" runat="server" />
-<asp:Button ID="btnProcess" runat="server" Text="Process" OnClick="btnProcess_Click" />
+<div id="dvShift" runat="server">Shift <asp:DropDownList ID="ddlShift" runat="server" />
+<asp:Button ID="btnProcess" runat="server" Text="Process" OnClick="btnProcess_Click" /></div>
 <c0:CustomGridView ID="gvDutyRoster" runat="server" AutoGenerateColumns="false">
 <Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /></ItemTemplate></asp:TemplateField>

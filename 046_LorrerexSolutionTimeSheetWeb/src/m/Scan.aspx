@@ -21,23 +21,19 @@
 <asp:LinkButton ID="btnRefresh" runat="server" Text="Refresh" OnClientClick="return geolocateUser();" />
 <asp:Label ID="lblMap" runat="server" />
 <div id="divMap" runat="server"></div>
-<div id="divLocation" runat="server"></div>
-<asp:Label ID="lblLocation" runat="server" />
+<div id="divLocation" runat="server"><asp:Label ID="lblLocation" runat="server" /></div>
 <asp:HiddenField ID="hidLocation" runat="server" />
 <c0:UiDatePicker ID="udpDate" runat="server" OnDateChanged="udpDate_DateChanged" />
 <asp:TextBox ID="txtTime" runat="server" />
 <asp:Label ID="lblNotice" runat="server" />
 <asp:Label ID="lblStatus" runat="server" />
 <asp:RadioButtonList ID="rbtnStatus" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="In">In</asp:ListItem><asp:ListItem Value="Out">Out</asp:ListItem></asp:RadioButtonList>
-<div id="divJobNo" runat="server"></div>
-<asp:Label ID="lblJobNo" runat="server" />
-<asp:DropDownList ID="ddlJobNo" runat="server" OnSelectedIndexChanged="ddlJobNo_SelectedIndexChanged" AutoPostBack="true" />
-<div id="divActivityNo" runat="server"></div>
-<asp:Label ID="lblActivityNo" runat="server" />
-<asp:DropDownList ID="ddlActivityNo" runat="server" />
-<div id="divTaskNo" runat="server"></div>
-<asp:Label ID="lblTaskNo" runat="server" />
-<asp:DropDownList ID="ddlTaskNo" runat="server" />
+<div id="divJobNo" runat="server"><asp:Label ID="lblJobNo" runat="server" Text="Job No" />
+<asp:DropDownList ID="ddlJobNo" runat="server" OnSelectedIndexChanged="ddlJobNo_SelectedIndexChanged" AutoPostBack="true" /></div>
+<div id="divActivityNo" runat="server"><asp:Label ID="lblActivityNo" runat="server" Text="Activity No" />
+<asp:DropDownList ID="ddlActivityNo" runat="server" /></div>
+<div id="divTaskNo" runat="server"><asp:Label ID="lblTaskNo" runat="server" Text="Task No" />
+<asp:DropDownList ID="ddlTaskNo" runat="server" /></div>
 <asp:Label ID="lblDate" runat="server" />
 <asp:ListView ID="lvEmployee" runat="server" OnPreRender="lvEmployee_PreRender" OnItemDataBound="lvEmployee_ItemDataBound"><LayoutTemplate><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></LayoutTemplate><ItemTemplate><p><asp:CheckBox ID="chkRow" runat="server" /><asp:HiddenField ID="hidEmpNo" runat="server" Value='<%# Eval("EmpNo") %>' /> <asp:HyperLink ID="hplItem" runat="server"><asp:Label ID="lblEmp" runat="server" /> <asp:Label ID="lblTime" runat="server" /></asp:HyperLink></p></ItemTemplate></asp:ListView>
 <asp:LinkButton ID="btnSubmit" runat="server" Text="Submit" OnClientClick="return ScanAction('submit');" />
