@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using Lorrerex.Solution.Shared.Tokens;
+using Xunit;
+
+namespace Lorrerex.Tests.TimeSheetWeb
+{
+    /// <summary>The mobile time sheet list (046 m/List): its Day button opens the day page, Daily.aspx (it sent to Day.aspx, which exists nowhere).</summary>
+    public class MobileListTests
+    {
+        [Fact]
+        public void DayButtonOpensTheDailyPage()
+        {
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/m/List.aspx", ""), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Role = "sup" };
+            // The page is given the request (as ESolutionDb.Page) but none is current: Mono reads the web configuration (the query's key) only outside one.
+            var page = new Lorrerex.Solution.TimeSheet.Web.m.List();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            try { page.GetType().GetMethod("btnDay_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty }); }
+            catch (TargetInvocationException) { }   // Redirect ends the response
+            Assert.Contains("Daily.aspx?", ctx.Response.RedirectLocation);
+        }
+    }
+}
