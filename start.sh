@@ -70,6 +70,7 @@ for js in "$RUN/www/Solution/js" "$RUN/www/eSolution/js"; do
   cp $n/fancybox/dist/js/jquery.fancybox.js $n/fancybox/dist/img/* "$js/fancybox/"
   sed 's#\.\./img/##' $n/fancybox/dist/css/jquery.fancybox.css > "$js/fancybox/jquery.fancybox.css"
   cp $n/jquery-numeric/jquery.numeric.js $n/jquery.maskedinput/src/jquery.maskedinput.js $n/jquery.scrollto/jquery.scrollTo.js "$js/"
+  cp stubs/jquery.easy-confirm-dialog/jquery.easy-confirm-dialog.js "$js/"   # the stand-in for the confirm plug-in 052's UiDialog links
 done
 mkdir -p "$RUN/www/eSolution/eClaim.New/JS"; cp $n/jquery.cookie/jquery.cookie.js "$RUN/www/eSolution/eClaim.New/JS/"   # eClaim links it from its own JS folder
 # eClaim's travel and approval-flow pages (their markup links it) block and unblock the page with jQuery BlockUI.

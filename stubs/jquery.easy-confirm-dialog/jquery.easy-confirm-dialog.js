@@ -1,5 +1,5 @@
-// The Easy Confirm Dialog plug-in as 052's UiDialog calls it for a confirm dialog (no registry serves it, so it is written
-// from that caller): $(selector).easyconfirm({ locale: { text, title, resizable, draggable, modal, width, height,
+// Stand-in for the Easy Confirm Dialog jQuery plug-in (an outside script no registry serves), written from its one
+// caller, 052's UiDialog: $(selector).easyconfirm({ locale: { text, title, resizable, draggable, modal, width, height,
 // button: [cancel, confirm] } }). A click on the element first asks in a jQuery UI dialog; Confirm clicks it again and
 // lets that click go on (a button's post back), Cancel drops it.
 (function ($) {
