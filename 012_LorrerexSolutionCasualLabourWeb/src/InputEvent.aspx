@@ -13,8 +13,8 @@
 <tr><td><asp:Label ID="lblLocation" runat="server" Text="Location" /></td><td><asp:DropDownList ID="ddlLocation" runat="server" /></td></tr>
 <tr><td><asp:Label ID="lblEventName" runat="server" Text="Event Title" /></td><td><asp:TextBox ID="txtEventName" runat="server" /></td></tr>
 <tr><td><asp:Label ID="lblDescription" runat="server" Text="Description" /></td><td><asp:TextBox ID="txtDescription" runat="server" /></td></tr>
-<tr><td><asp:Label ID="lblStartDate" runat="server" Text="Date" /></td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" OnDateChanged="dpStartDate_DateChanged" />
-  <asp:Label ID="lblTo" runat="server" Text="to" /> <c0:BaseUiDatePicker ID="dpEndDate" runat="server" /></td></tr>
+<tr><td><asp:Label ID="lblStartDate" runat="server" Text="Date" /></td><td><c0:UiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" OnDateChanged="dpStartDate_DateChanged" />
+  <asp:Label ID="lblTo" runat="server" Text="to" /> <c0:UiDatePicker ID="dpEndDate" runat="server" /></td></tr>
 <tr id="trPax" runat="server"><td>Pax</td><td><asp:Label ID="lblPax" runat="server" /></td></tr>
 <tr id="trTotalHrs" runat="server"><td>Total Hours</td><td><asp:Label ID="lblTotalHrs" runat="server" /></td></tr>
 <tr id="trRemark" runat="server" visible="false"><td>Remark</td><td><asp:Label ID="lblRemark" runat="server" /></td></tr>

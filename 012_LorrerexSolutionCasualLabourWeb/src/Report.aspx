@@ -11,7 +11,7 @@
 <table>
 <tr id="trReport" runat="server"><td><asp:Label ID="lblReport" runat="server" Text="Report" /></td><td><asp:DropDownList ID="ddlReport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" /></td></tr>
 <tr id="trGrouping" runat="server"><td colspan="2"><uc:DataFilter ID="ddlGrouping" runat="server" /></td></tr>
-<tr id="trDateRange" runat="server"><td><asp:Label ID="lblDateRange" runat="server" Text="Date" /></td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" /> to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" AutoPostBack="true" /></td></tr>
+<tr id="trDateRange" runat="server"><td><asp:Label ID="lblDateRange" runat="server" Text="Date" /></td><td><c0:UiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" /> to <c0:UiDatePicker ID="dpEndDate" runat="server" AutoPostBack="true" /></td></tr>
 <tr id="trWeek" runat="server"><td><asp:Label ID="lblWeek" runat="server" Text="Week" /></td><td><asp:DropDownList ID="ddlWeek" runat="server" /></td></tr>
 <tr id="trEvent" runat="server"><td><asp:Label ID="lblEvent" runat="server" Text="Event" /></td><td><asp:DropDownList ID="ddlEvent" runat="server" /></td></tr>
 <tr id="trInCostCertres" runat="server"><td><asp:Label ID="lblCostCentre" runat="server" Text="Cost Centre" /></td><td><c0:BaseUiMultiSelect ID="uiCostCentres" runat="server" /></td></tr>

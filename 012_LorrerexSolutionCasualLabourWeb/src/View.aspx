@@ -5,7 +5,7 @@
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
 <uc:DataFilter ID="ddlGrouping" runat="server" />
 <table>
-<tr><td><asp:Label ID="lblDate" runat="server" Text="Date" /></td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" OnDateChanged="dpStartDate_DateChanged" /> to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" AutoPostBack="true" OnDateChanged="dpEndDate_DateChanged" /></td></tr>
+<tr><td><asp:Label ID="lblDate" runat="server" Text="Date" /></td><td><c0:UiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" OnDateChanged="dpStartDate_DateChanged" /> to <c0:UiDatePicker ID="dpEndDate" runat="server" AutoPostBack="true" OnDateChanged="dpEndDate_DateChanged" /></td></tr>
 <tr><td><asp:Label ID="lblEvent" runat="server" Text="Event" /></td><td><asp:DropDownList ID="ddlEvent" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEvent_SelectedIndexChanged" /> <asp:DropDownList ID="ddlShift" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlShift_SelectedIndexChanged" /></td></tr>
 <tr id="trStatus" runat="server"><td>Status</td><td><asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" /></td></tr>
 <tr><td>Emp No</td><td><asp:TextBox ID="txtEmpNo" runat="server" /></td></tr>

@@ -5,7 +5,7 @@
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
 <uc:DataFilter ID="ddlGrouping" runat="server" />
 <table>
-<tr><td><asp:Label ID="lblDate" runat="server" Text="Date" /></td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" /> to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" /></td></tr>
+<tr><td><asp:Label ID="lblDate" runat="server" Text="Date" /></td><td><c0:UiDatePicker ID="dpStartDate" runat="server" AutoPostBack="true" /> to <c0:UiDatePicker ID="dpEndDate" runat="server" AutoPostBack="true" /></td></tr>
 <tr><td><asp:Label ID="lblEventName" runat="server" Text="Event Title" /></td><td><asp:TextBox ID="txtEventName" runat="server" /></td></tr>
 <tr id="trStatus" runat="server"><td>Status</td><td><asp:DropDownList ID="ddlStatus" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlStatus_SelectedIndexChanged" /></td></tr>
 </table>
