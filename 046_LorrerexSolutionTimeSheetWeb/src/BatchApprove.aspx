@@ -11,8 +11,8 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />
-Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
-to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" />
+to <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <ul>
 <li id="liStatus" runat="server" visible="false">Status <c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
 <li id="liQuery" runat="server" visible="false">Query <asp:DropDownList ID="ddlQuery" runat="server" /></li>

@@ -11,7 +11,7 @@
 <ts:DataFilter ID="ddlGrouping" runat="server" />
 <%-- The date range, or with cal_select_week the week (a DutyRoster period of Period Setup); a row's Edit gives each day's shift list, Update saves the changed days. --%>
 <table>
-<tr id="trDateRange" runat="server"><td>Date</td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" /> to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" /></td></tr>
+<tr id="trDateRange" runat="server"><td>Date</td><td><c0:UiDatePicker ID="dpStartDate" runat="server" /> to <c0:UiDatePicker ID="dpEndDate" runat="server" /></td></tr>
 <tr id="trWeek" runat="server" visible="false"><td>Week</td><td><asp:DropDownList ID="ddlWeek" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlWeek_SelectedIndexChanged" /></td></tr>
 </table>
 <asp:Button ID="btnSearch" runat="server" Text="Query" OnClick="btnSearch_Click" />

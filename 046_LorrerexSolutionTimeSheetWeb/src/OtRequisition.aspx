@@ -11,8 +11,8 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
-Date <c0:BaseUiDatePicker ID="StartDate" runat="server" />
-- <c0:BaseUiDatePicker ID="EndDate" runat="server" />
+Date <c0:UiDatePicker ID="StartDate" runat="server" />
+- <c0:UiDatePicker ID="EndDate" runat="server" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" Visible="false" OnClick="btnWithdraw_Click" />

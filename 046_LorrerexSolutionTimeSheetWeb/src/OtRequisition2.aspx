@@ -5,7 +5,7 @@
 <%@ Register TagPrefix="c1" Namespace="Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid" Assembly="Lorrerex.Solution.TimeSheet.Web.Base" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="body" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
-Date <c0:BaseUiDatePicker ID="StartDate" runat="server" /> - <c0:BaseUiDatePicker ID="EndDate" runat="server" />
+Date <c0:UiDatePicker ID="StartDate" runat="server" /> - <c0:UiDatePicker ID="EndDate" runat="server" />
 Status <asp:DropDownList ID="ddlStatus" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <div id="divWithdraw" runat="server" visible="false"><asp:Button ID="btnWithdraw" runat="server" Text="Withdraw" OnClick="btnWithdraw_Click" /></div>

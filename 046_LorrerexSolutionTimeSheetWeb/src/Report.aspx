@@ -12,8 +12,8 @@
 <tr><td>Report</td><td><asp:DropDownList ID="ddlReport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlReport_SelectedIndexChanged" /></td></tr>
 <tr id="trGrouping" runat="server"><td>Grouping</td><td><ts:DataFilter ID="ddlGrouping" runat="server" /></td></tr>
 <tr id="trJobNo" runat="server"><td>Job No</td><td><c0:BaseUiMultiSelect ID="ddlJobNo" runat="server" /></td></tr>
-<tr id="trDateRange" runat="server"><td>Date</td><td><c0:BaseUiDatePicker ID="dpStartDate" runat="server" /> - <c0:BaseUiDatePicker ID="dpEndDate" runat="server" /></td></tr>
-<tr id="trDate" runat="server"><td>Date</td><td><c0:BaseUiDatePicker ID="dpDate" runat="server" /></td></tr>
+<tr id="trDateRange" runat="server"><td>Date</td><td><c0:UiDatePicker ID="dpStartDate" runat="server" /> - <c0:UiDatePicker ID="dpEndDate" runat="server" /></td></tr>
+<tr id="trDate" runat="server"><td>Date</td><td><c0:UiDatePicker ID="dpDate" runat="server" /></td></tr>
 <tr id="trYearMonth" runat="server"><td><asp:Label ID="lblYearMonth" runat="server" /></td><td><asp:DropDownList ID="ddlYear" runat="server" /><asp:DropDownList ID="ddlMonth" runat="server" /></td></tr>
 <tr id="trPeriodRange" runat="server"><td>Period</td><td><asp:DropDownList ID="ddlStartPeriod" runat="server" /> - <asp:DropDownList ID="ddlEndPeriod" runat="server" /></td></tr>
 <tr id="trPeriod" runat="server"><td>Period</td><td><asp:DropDownList ID="ddlPeriod" runat="server" /></td></tr>

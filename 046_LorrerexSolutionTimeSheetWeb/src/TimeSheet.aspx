@@ -10,8 +10,8 @@
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
-Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
-- <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" />
+- <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <c0:UiDialog ID="uiDialogInfo" runat="server" Url="about:blank" />
 <c0:BaseUiDialog ID="uiUpload" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />

@@ -14,7 +14,7 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <table>
-<tr><td>Pay Period</td><td><c0:BaseUiDatePicker ID="wdcPayPeriod" runat="server" /> <asp:DropDownList ID="ddlPayCycle" runat="server" /></td></tr>
+<tr><td>Pay Period</td><td><c0:UiDatePicker ID="wdcPayPeriod" runat="server" /> <asp:DropDownList ID="ddlPayCycle" runat="server" /></td></tr>
 <tr><td>Date</td><td><c0:UiDatePicker ID="wdcDateFrom" runat="server" AutoPostBack="true" /> - <c0:UiDatePicker ID="wdcDateTo" runat="server" AutoPostBack="true" /></td></tr>
 <tr><td>Company</td><td><c0:BaseUiMultiSelect ID="ddlCompany" runat="server" /></td></tr>
 <tr><td>Category</td><td><c0:BaseUiMultiSelect ID="ddlCategory" runat="server" /></td></tr>

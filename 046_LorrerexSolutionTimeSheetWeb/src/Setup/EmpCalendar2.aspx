@@ -9,7 +9,7 @@
 <form id="form1" runat="server">
 <%-- The selected employees' calendar days (EMP_CLD) of the date, listed again when the employee filter changes; Save writes the ticked rows' work group and shift. --%>
 <ts:DataFilter ID="ddlGrouping" runat="server" />
-Date <c0:BaseUiDatePicker ID="dpDate" runat="server" />
+Date <c0:UiDatePicker ID="dpDate" runat="server" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <asp:GridView ID="gvEmployeeCalendar" runat="server" AutoGenerateColumns="false" OnRowDataBound="gvEmployeeCalendar_RowDataBound">
 <Columns>

@@ -10,8 +10,8 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" EmpDefaultEmpty="false" />
-Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
-- <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" />
+- <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnExportToExcel" runat="server" Text="Export" OnClick="btnExportToExcel_Click" />
 <asp:Button ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />

@@ -7,7 +7,7 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <asp:Label ID="lblYear" runat="server" Text="Year" AssociatedControlID="ddlYear" /> <asp:DropDownList ID="ddlYear" runat="server" />
-Date <c0:BaseUiDatePicker ID="udpDate" runat="server" />
+Date <c0:UiDatePicker ID="udpDate" runat="server" />
 <asp:Label ID="lblDesc" runat="server" Text="Description" AssociatedControlID="txtDesc" /> <asp:TextBox ID="txtDesc" runat="server" />
 <asp:Label ID="lblState" runat="server" Text="State" AssociatedControlID="txtState" /> <asp:TextBox ID="txtState" runat="server" />
 <asp:Button ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
@@ -16,7 +16,7 @@ Date <c0:BaseUiDatePicker ID="udpDate" runat="server" />
 <Columns>
 <asp:TemplateField><ItemTemplate><asp:CheckBox ID="chkSelect" runat="server" /><asp:HiddenField ID="hidId" runat="server" Value='<%# Eval("ID") %>' /></ItemTemplate></asp:TemplateField>
 <asp:BoundField HeaderText="Year" DataField="FINPERIOD" />
-<asp:TemplateField HeaderText="Date"><ItemTemplate><asp:HiddenField ID="hidDate" runat="server" Value='<%# Eval("DATE") %>' /><c0:BaseUiDatePicker ID="udpSubDate" runat="server" /></ItemTemplate></asp:TemplateField>
+<asp:TemplateField HeaderText="Date"><ItemTemplate><asp:HiddenField ID="hidDate" runat="server" Value='<%# Eval("DATE") %>' /><c0:UiDatePicker ID="udpSubDate" runat="server" CssClass="udpSubDate" /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="Description"><ItemTemplate><asp:TextBox ID="txtSubDesc" runat="server" Text='<%# Eval("DESC") %>' /></ItemTemplate></asp:TemplateField>
 <asp:TemplateField HeaderText="State"><ItemTemplate><asp:TextBox ID="txtSubState" runat="server" Text='<%# Eval("STATE") %>' /></ItemTemplate></asp:TemplateField>
 </Columns>
