@@ -9,7 +9,7 @@
     <lw:BaseUiDialog ID="uiDialog" runat="server" />
     <asp:Label ID="lblLocation" runat="server" Text="Location" /> <asp:DropDownList ID="ddlLocation" runat="server" />
     <asp:Label ID="lblOperation" runat="server" Text="Operation" /> <asp:DropDownList ID="ddlOperation" runat="server" /><br />
-    <asp:Label ID="lblDateRange" runat="server" Text="Date" /> <lw:BaseUiDatePicker ID="txtStartDate" runat="server" /> - <lw:BaseUiDatePicker ID="txtEndDate" runat="server" />
+    <asp:Label ID="lblDateRange" runat="server" Text="Date" /> <lw:UiDatePicker ID="txtStartDate" runat="server" /> - <lw:UiDatePicker ID="txtEndDate" runat="server" />
     <asp:Label ID="lblUserId" runat="server" Text="User Id" /> <asp:TextBox ID="txtUserId" runat="server" /><br />
     <asp:Label ID="lblKey1" runat="server" Text="Key 1" /> <asp:TextBox ID="txtKey1" runat="server" />
     <asp:Label ID="lblKey2" runat="server" Text="Key 2" /> <asp:TextBox ID="txtKey2" runat="server" />

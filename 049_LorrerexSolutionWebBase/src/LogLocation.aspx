@@ -11,7 +11,7 @@
 <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <uc:DataFilter ID="ddlGrouping" runat="server" />
-    <asp:Label ID="lblDateRange" runat="server" Text="Date" /> <lw:BaseUiDatePicker ID="txtStartDate" runat="server" /> - <lw:BaseUiDatePicker ID="txtEndDate" runat="server" />
+    <asp:Label ID="lblDateRange" runat="server" Text="Date" /> <lw:UiDatePicker ID="txtStartDate" runat="server" /> - <lw:UiDatePicker ID="txtEndDate" runat="server" />
     <asp:Label ID="lblUserId" runat="server" Text="Administrator" /> <asp:CheckBox ID="chkAdmin" runat="server" />
     <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
     <asp:Button ID="btnExport" runat="server" Text="Export" OnClick="btnExport_Click" />
