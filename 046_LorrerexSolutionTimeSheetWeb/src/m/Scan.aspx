@@ -23,7 +23,7 @@
 <div id="divMap" runat="server"></div>
 <div id="divLocation" runat="server"><asp:Label ID="lblLocation" runat="server" /></div>
 <asp:HiddenField ID="hidLocation" runat="server" />
-<c0:UiDatePicker ID="udpDate" runat="server" OnDateChanged="udpDate_DateChanged" />
+<c0:UiDatePicker ID="udpDate" runat="server" AutoPostBack="true" OnDateChanged="udpDate_DateChanged" />
 <asp:TextBox ID="txtTime" runat="server" />
 <asp:Label ID="lblNotice" runat="server" />
 <asp:Label ID="lblStatus" runat="server" />
