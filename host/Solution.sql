@@ -333,5 +333,5 @@ CREATE TABLE CLM_GL_MAPPING (ID INTEGER PRIMARY KEY, COMPANY CHAR(50), ACCOUNT_C
 -- The Claim menus' switches (018's SolutionProcess) for Adjust Entitlement, Import Claim, the GL setups and Export GL, GST
 -- Setup and Mail Template Setup.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_entitlement_adjustment', '1'), ('Claim', 'import_claim', '1'), ('Claim', 'claim_gl', '1'), ('Claim', 'range_gst', '1'), ('Claim', 'mail_template_setup', '1');
--- Claim's entry role for E002 (the employees of his department), whose Entry menu shows Import Claim for them and the chart.
-INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$DEPARTMENT');
+-- Claim's entry role for E002 (the employees of his company, as his TimeSheet roles), whose Entry menu shows Import Claim for them and the chart.
+INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$COMPANY');

@@ -93,6 +93,22 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void ViewClaimAfterAnEntryImportListsTheClaimsOfTheEntryRolesCompany()
+        {
+            using (var db = Db())
+            {
+                // BaseClaimView's BindData for E002's shipped entry role ($COMPANY): the expanded query is put on the list's
+                // employee alias (CODE has a COMPANY_CODE too, so a bare name was ambiguous and View Claim failed).
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25)");
+                var entry = User("E002", "entry");
+                var token = new BaseHandler(entry).ClaimToken;
+                var query = new Lorrerex.Solution.Shared.Managers.QueryManager(entry).GetExpression(token.Role.GetRoleQueryCode("entry", "claim"));
+                var list = new TransManager(entry, token).GetClaimCardGroup(new TransQueryItem { LoginUser = "E002", IsEntryOfficer = true, RoleQuery = query, Status = "", LoginDate = new DateTime(2024, 1, 1) });
+                Assert.Equal("T1", list.Rows.Cast<DataRow>().Single()["TRANS_NO"].ToTrim());
+            }
+        }
+
+        [Fact]
         public void AnApprovedClaimIsExportedToTheGlAccountItIsMappedTo()
         {
             using (var db = Db())

@@ -61,7 +61,7 @@ namespace Lorrerex.Solution.Shared.Managers
                     if (str.StartsWith("$M.")) {
                         continue;
                     }
-                    // "$DEPT:A|B" gives "(DEPT_CODE = 'A' or DEPT_CODE = 'B')"; a "$" value stands
+                    // "$DEPT:A|B" gives "([DEPT_CODE] = 'A' or [DEPT_CODE] = 'B')"; a "$" value stands
                     // for the user's own code. Earlier clauses end up inside the same parentheses,
                     // so order matters.
                     if (str.Contains(":"))
@@ -73,7 +73,7 @@ namespace Lorrerex.Solution.Shared.Managers
                         var arrValue = arr[1].Split('|');
                         foreach (var strValue in arrValue)
                         {
-                            var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryFieldTmp}" : queryFieldTmp)} = '{EscapeLiteral(strValue == "$" ? CredentialToken.EmpField[queryFieldTmp] : strValue)}'";
+                            var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryFieldTmp}" : $"[{queryFieldTmp}]")} = '{EscapeLiteral(strValue == "$" ? CredentialToken.EmpField[queryFieldTmp] : strValue)}'";
                             if (!string.IsNullOrEmpty(result))
                                 result = $"{result} or {exp}";
                             else
@@ -88,9 +88,10 @@ namespace Lorrerex.Solution.Shared.Managers
                         // An explicit empField replaces the user's value for every plain field in
                         // the code.
                         var fieldValue = !string.IsNullOrEmpty(empField) ? empField : CredentialToken.EmpField[queryField];
-                        var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryField}" : queryField)} = '{EscapeLiteral(fieldValue)}'";
+                        var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryField}" : $"[{queryField}]")} = '{EscapeLiteral(fieldValue)}'";
                        
-                        // "$DEPT,$SITE" gives "DEPT_CODE = 'x' and SITE_CODE = 'y'".
+                        // "$DEPT,$SITE" gives "[DEPT_CODE] = 'x' and [SITE_CODE] = 'y'": bracketed when no alias is given, so a
+                        // reader that puts its employee alias before each "[" (Claim's lists) names the column.
                         if (!string.IsNullOrEmpty(result))
                             result = $"{result} and {exp}";
                         else
