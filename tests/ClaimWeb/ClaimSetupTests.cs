@@ -121,7 +121,7 @@ namespace Lorrerex.Tests.ClaimWeb
                 handler.Insert<GlMappingEntity>(new GlMappingEntity { Company = "DEMO", AccountCode = "2100", ClaimCode = "MEAL", DrCr = "CR", Group = "G1" });
                 db.Run("INSERT INTO CLM_GL_TEMPLATE (HEADER, [TABLE], FIELD, SORT_NO, START_INDEX, END_INDEX) VALUES ('Name', 'EMPLOYEE', 'EMP_NAME', 1, 1, 10), ('Account', 'OTHER', 'ACCOUNT_CODE', 2, 11, 6), ('Amount', 'MEDICAL', 'CLAIM_AMOUNT', 3, 17, 8)",
                        "INSERT INTO CLM_GL_TEMPLATE (HEADER, FORMAT, SORT_NO, START_INDEX, END_INDEX) VALUES ('Line', '{RN:1}', 4, 25, 3)",
-                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, STATUS, CLAIM_APPROVED, APPROVED_DATE) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, '1', 1, '2024-05-08')");
+                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, STATUS, CLAIM_APPROVED, APPROVED_DATE) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, '1', 1, '2024-05-08'), (8, 'E001', 'MEAL', 'T1', 'R2', '2024-05-07', 10, '1', 1, '2024-05-08')");
                 var manager = new LedgerManager(hr, new BaseHandler(hr).ClaimToken);
                 Func<Resource.LedgerFormat, LedgerParam> param = f => new LedgerParam { ClientName = "Standard", LedgerFormat = f, StartDate = new DateTime(2024, 5, 1), EndDate = new DateTime(2024, 5, 31), MapFieldGrouping = new List<MapFieldItem>(), GroupBy = "", SortBy = "EMP_NO" };
                 var dir = Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SolutionPath"], "Claim", "Template", "Ledger") + "/";
@@ -130,7 +130,7 @@ namespace Lorrerex.Tests.ClaimWeb
                 stream.Position = 0;
                 var line = WorkbookFactory.Create(stream).GetSheetAt(0).GetRow(1);
                 Assert.Equal("E001 MEAL 6100 25", string.Join(" ", line.Cells.Select(c => c.ToString())));
-                Assert.Equal("Demo User 6100  25      1  ", manager.GetTxt(dir, param(Resource.LedgerFormat.Text)).ToString());
+                Assert.Equal("Demo User 6100  25      1  " + Environment.NewLine + "Demo User 6100  10      2  ", manager.GetTxt(dir, param(Resource.LedgerFormat.Text)).ToString()); // a line each
             }
         }
 

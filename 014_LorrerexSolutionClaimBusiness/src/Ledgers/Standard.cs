@@ -326,6 +326,8 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
         {
           for (int i = 0; i < dtFinalData.Rows.Count; i++)
           {
+            // One record a line, as eClaim's Standard ledger writes them.
+            if (i > 0) sb.Append(Environment.NewLine);
             foreach (DataRow dr in dtTemplate.Rows)
             {
               var fieldName = dr["FIELD"].ToTrim();
