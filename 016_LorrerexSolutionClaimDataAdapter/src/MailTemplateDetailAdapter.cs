@@ -94,6 +94,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                     orderBy = "ID \n";
                     break;
                 case (MailTemplateDetailParam.OrderBys.SortNo):
+                case (MailTemplateDetailParam.OrderBys.sortno_asc): // the mail's columns (MailManager.GetMailTemplateColumn)
                     // Sorts by SORT_NO to give the display order of template fields.
                     orderBy = "SORT_NO \n";
                     break;

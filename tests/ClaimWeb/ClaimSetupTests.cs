@@ -162,13 +162,14 @@ namespace Lorrerex.Tests.ClaimWeb
                 var token = handler.ClaimToken;
                 var form = new TemplateManager(admin, token).GetTemplateByClaimCode(Lorrerex.Solution.Claim.Core.Utils.AppPathUtil.TemplateXmlPath, "MEAL");
                 Assert.True(new MailManager(admin).InsertTemplate(new MailTemplateEntity { LinkId = 1, ClaimCode = "MEAL", Name = "Meal Mail" }, form));
+                db.Run("UPDATE CLM_MAIL_TEMPLATE_DTL SET SORT_NO = 9 WHERE FIELD = 'REMARK'"); // gvMail_RowUpdating: Remark's Order 9, last
                 db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, RECEIPT_AMOUNT, EMPLOYER_AMOUNT, REMARK, STATUS) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, 'lunch', '1')");
                 var emp = User("E001", "emp");
                 var item = new ClaimItem { EmpNo = "E001", ClaimCode = "MEAL", TransNo = "T1", EventId = "0",
                     TransData = new TransManager(emp, token).GetTrans("T1", null, false, false), EmpData = new EmployeeHandler(emp).Get("E001") };
                 var view = (IDictionary<string, object>)new Lorrerex.Solution.Claim.Business.Notify.Submit(emp, token).GetViewBag(item);
                 Assert.Contains("<td width='25%'>Trans No</td><td width='25%'>T1</td>", (string)view["Header"]);
-                Assert.Contains("<td align='center'>lunch</td>", (string)view["ClaimDetailColumn"]);
+                Assert.EndsWith("<td align='center'>lunch</td></tr>", (string)view["ClaimDetailColumn"]);
             }
         }
     }
