@@ -93,6 +93,22 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void ViewClaimAfterAnEntryImportListsTheClaimsOfTheEntryRolesCompany()
+        {
+            using (var db = Db())
+            {
+                // BaseClaimView's BindData for E002's shipped entry role ($COMPANY): the expanded query is put on the list's
+                // employee alias (CODE has a COMPANY_CODE too, so a bare name was ambiguous and View Claim failed).
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, EMPLOYER_AMOUNT) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25)");
+                var entry = User("E002", "entry");
+                var token = new BaseHandler(entry).ClaimToken;
+                var query = new Lorrerex.Solution.Shared.Managers.QueryManager(entry).GetExpression(token.Role.GetRoleQueryCode("entry", "claim"));
+                var list = new TransManager(entry, token).GetClaimCardGroup(new TransQueryItem { LoginUser = "E002", IsEntryOfficer = true, RoleQuery = query, Status = "", LoginDate = new DateTime(2024, 1, 1) });
+                Assert.Equal("T1", list.Rows.Cast<DataRow>().Single()["TRANS_NO"].ToTrim());
+            }
+        }
+
+        [Fact]
         public void AnApprovedClaimIsExportedToTheGlAccountItIsMappedTo()
         {
             using (var db = Db())
@@ -105,7 +121,7 @@ namespace Lorrerex.Tests.ClaimWeb
                 handler.Insert<GlMappingEntity>(new GlMappingEntity { Company = "DEMO", AccountCode = "2100", ClaimCode = "MEAL", DrCr = "CR", Group = "G1" });
                 db.Run("INSERT INTO CLM_GL_TEMPLATE (HEADER, [TABLE], FIELD, SORT_NO, START_INDEX, END_INDEX) VALUES ('Name', 'EMPLOYEE', 'EMP_NAME', 1, 1, 10), ('Account', 'OTHER', 'ACCOUNT_CODE', 2, 11, 6), ('Amount', 'MEDICAL', 'CLAIM_AMOUNT', 3, 17, 8)",
                        "INSERT INTO CLM_GL_TEMPLATE (HEADER, FORMAT, SORT_NO, START_INDEX, END_INDEX) VALUES ('Line', '{RN:1}', 4, 25, 3)",
-                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, STATUS, CLAIM_APPROVED, APPROVED_DATE) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, '1', 1, '2024-05-08')");
+                       "INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, CLAIM_AMOUNT, STATUS, CLAIM_APPROVED, APPROVED_DATE) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, '1', 1, '2024-05-08'), (8, 'E001', 'MEAL', 'T1', 'R2', '2024-05-07', 10, '1', 1, '2024-05-08')");
                 var manager = new LedgerManager(hr, new BaseHandler(hr).ClaimToken);
                 Func<Resource.LedgerFormat, LedgerParam> param = f => new LedgerParam { ClientName = "Standard", LedgerFormat = f, StartDate = new DateTime(2024, 5, 1), EndDate = new DateTime(2024, 5, 31), MapFieldGrouping = new List<MapFieldItem>(), GroupBy = "", SortBy = "EMP_NO" };
                 var dir = Path.Combine(System.Configuration.ConfigurationManager.AppSettings["SolutionPath"], "Claim", "Template", "Ledger") + "/";
@@ -114,7 +130,7 @@ namespace Lorrerex.Tests.ClaimWeb
                 stream.Position = 0;
                 var line = WorkbookFactory.Create(stream).GetSheetAt(0).GetRow(1);
                 Assert.Equal("E001 MEAL 6100 25", string.Join(" ", line.Cells.Select(c => c.ToString())));
-                Assert.Equal("Demo User 6100  25      1  ", manager.GetTxt(dir, param(Resource.LedgerFormat.Text)).ToString());
+                Assert.Equal("Demo User 6100  25      1  " + Environment.NewLine + "Demo User 6100  10      2  ", manager.GetTxt(dir, param(Resource.LedgerFormat.Text)).ToString()); // a line each
             }
         }
 
@@ -146,13 +162,14 @@ namespace Lorrerex.Tests.ClaimWeb
                 var token = handler.ClaimToken;
                 var form = new TemplateManager(admin, token).GetTemplateByClaimCode(Lorrerex.Solution.Claim.Core.Utils.AppPathUtil.TemplateXmlPath, "MEAL");
                 Assert.True(new MailManager(admin).InsertTemplate(new MailTemplateEntity { LinkId = 1, ClaimCode = "MEAL", Name = "Meal Mail" }, form));
+                db.Run("UPDATE CLM_MAIL_TEMPLATE_DTL SET SORT_NO = 9 WHERE FIELD = 'REMARK'"); // gvMail_RowUpdating: Remark's Order 9, last
                 db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, MEDICAL_DATE, RECEIPT_AMOUNT, EMPLOYER_AMOUNT, REMARK, STATUS) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '2024-05-06', 25, 25, 'lunch', '1')");
                 var emp = User("E001", "emp");
                 var item = new ClaimItem { EmpNo = "E001", ClaimCode = "MEAL", TransNo = "T1", EventId = "0",
                     TransData = new TransManager(emp, token).GetTrans("T1", null, false, false), EmpData = new EmployeeHandler(emp).Get("E001") };
                 var view = (IDictionary<string, object>)new Lorrerex.Solution.Claim.Business.Notify.Submit(emp, token).GetViewBag(item);
                 Assert.Contains("<td width='25%'>Trans No</td><td width='25%'>T1</td>", (string)view["Header"]);
-                Assert.Contains("<td align='center'>lunch</td>", (string)view["ClaimDetailColumn"]);
+                Assert.EndsWith("<td align='center'>lunch</td></tr>", (string)view["ClaimDetailColumn"]);
             }
         }
     }
