@@ -197,5 +197,31 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 Assert.Equal("in_indicator", dt.Rows.Cast<DataRow>().Single()["CODE"].ToString().Trim());
             }
         }
+
+        /// <summary>Calendar (BaseEmpCalendar) lists the days of each employee ticked in its filter (two listed nothing).</summary>
+        [Fact]
+        public void CalendarListsTheDaysOfTwoTickedEmployees()
+        {
+            using (SolutionSharedDb.Shipped())
+            {
+                Session(new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN" });
+                var page = new BaseEmpCalendar();
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, Credential);
+                var filter = new Lorrerex.Solution.Web.Base.Controls.BaseDataFilter { EmpLookUp = "1" };
+                var emps = new Lorrerex.Web.Controls.BaseUiMultiSelect();
+                foreach (var emp in new[] { "E001", "E002" }) emps.Items.Add(new System.Web.UI.WebControls.ListItem(emp) { Selected = true });
+                foreach (var field in new object[] { new System.Web.UI.WebControls.DataList(), emps })
+                    typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetFields(BindingFlags.NonPublic | BindingFlags.Instance).First(f => f.FieldType == field.GetType()).SetValue(filter, field);
+                page.ddlGrouping = filter;
+                var fields = typeof(BaseEmpCalendar).GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+                var grid = new System.Web.UI.WebControls.GridView();
+                fields.Single(f => f.Name == "gvEmployeeCalendar").SetValue(page, grid);
+                foreach (var picker in new[] { "dpStartDate", "dpEndDate" })
+                    fields.Single(f => f.Name == picker).SetValue(page, new Lorrerex.Web.Controls.BaseUiDatePicker { Text = "01/12/2026" });
+                typeof(BaseEmpCalendar).GetMethod("BindData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
+                HttpContext.Current = null;
+                Assert.Equal("E001,E002", string.Join(",", ((DataTable)grid.DataSource).Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString().Trim())));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -192,7 +193,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                                               {
                                                   GreaterEqualDate = dpStartDate.Text.ToDateTimeNull() ?? DateTime.Now.Date,
                                                   LesserEqualDate = dpEndDate.Text.ToDateTimeNull() ?? DateTime.Now.Date,
-                                                  EmpNo = SelectedEmployees
+                                                  InEmpNo = SelectedEmployees.Split(',').ToList()
                                               },
                                           OrderBy = CalendarParam.OrderBys.EmpNloDate
                                       };
