@@ -1,9 +1,13 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using Lorrerex.Shared;
+using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Handlers;
 using Lorrerex.Solution.TimeSheet.Managers;
+using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
 
@@ -32,6 +36,21 @@ namespace Lorrerex.Tests.TimeSheet
 
                 var table = manager.Calculate(p);
                 Assert.Equal(new[] { "E001 12", "E002 6" }, table.AsEnumerable().Select(r => r["Emp No"] + " " + r["Normal Hours"]));
+
+                // Preview (BaseTransfer.btnPreview_Click) fills the shipped PayrollTransfer.xls with a copy of the rows, its total row added, and the HEADER row.
+                var rows = table.Copy();
+                rows.TableName = "DataSource";
+                rows.Rows.Add(null, "Total", 18);
+                var head = new DataTable("HEADER");
+                head.Columns.Add("PAY_PERIOD"); head.Columns.Add("PAY_CYCLE"); head.Columns.Add("DATE_FROM", typeof(DateTime)); head.Columns.Add("DATE_TO", typeof(DateTime));
+                head.Rows.Add("202612", "E", p.DateFrom, p.DateTo);
+                var data = new DataSet();
+                data.Tables.Add(rows); data.Tables.Add(head);
+                var dir = Directory.GetCurrentDirectory();
+                while (!Directory.Exists(Path.Combine(dir, "host"))) dir = Path.GetDirectoryName(dir);
+                var xls = new BaseReportManager(Credential("ADMIN"), new TimeSheetToken()).GetXls(Path.Combine(dir, "046_LorrerexSolutionTimeSheetWeb", "src", "Template", "Report"),
+                    new BaseReportParam { ReportId = -1, ReportName = "PayrollTransfer", Template = "PayrollTransfer.xls", ReportFormat = Resource.ReportFormat.XLS, Data = data });
+                Assert.Equal("202612 E001 12 E002 6 Total 18", string.Join(" ", new[] { xls.GetCellValue(2, 2) }.Concat(Enumerable.Range(6, 3).SelectMany(r => new[] { xls.GetCellValue(r, 1), xls.GetCellValue(r, 2) }))));
 
                 manager.Transfer(p, ref table);
                 Assert.Equal("E001 P_HTRX PAYDAY 1.5|E002 P_HTRX PAYDAY 6.0", db.Scalar("SELECT group_concat(EMP_NO || ' ' || TABLE_NAME || ' ' || FIELD || ' ' || [VALUE], '|') FROM (SELECT * FROM TABLE_REF ORDER BY EMP_NO)"));
