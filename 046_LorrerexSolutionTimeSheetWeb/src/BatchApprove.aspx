@@ -15,7 +15,7 @@ Date <c0:BaseUiDatePicker ID="dpStartDate" runat="server" />
 to <c0:BaseUiDatePicker ID="dpEndDate" runat="server" />
 <ul>
 <li id="liStatus" runat="server" visible="false">Status <c0:BaseUiMultiSelect ID="uimsStatus" runat="server" /></li>
-<li id="liQuery" runat="server" visible="false">Query <asp:DropDownList ID="ddlQuery" runat="server" /></li>
+<li id="liQuery" runat="server" visible="false">Query <asp:DropDownList ID="ddlQuery" runat="server" DataTextField="QueryName" DataValueField="QueryName" /></li>
 <li id="liOptions" runat="server" visible="false"><asp:CheckBox ID="chkOdd" runat="server" Text="Odd" /><asp:CheckBox ID="chkLeave" runat="server" Text="Leave" /><asp:CheckBox ID="chkOff" runat="server" Text="Off" /></li>
 </ul>
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
+using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Solution.TimeSheet.Params;
 using Lorrerex.Tests.SolutionShared;
@@ -131,19 +132,26 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
-        /// <summary>Batch Approve lists each employee by name: the import leaves the day rows' own name empty.</summary>
+        /// <summary>
+        /// Batch Approve lists each employee by name: the import leaves the day rows' own name empty. With weekly
+        /// shifts on (shipped weekly_shift 1) it also reads the week rows by its layout type, which ships for them.
+        /// </summary>
         [Fact]
         public void BatchApproveListsTheEmployeesName()
         {
             using (var db = Db())
             {
-                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS, WK_HRS) VALUES ('E001', '2024-05-06', 'Pending', 8), ('E001', '2024-05-07', 'Pending', 9)");
-                var manager = new TimeSheetManager(new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E002,E002,sup,202405,TimeSheet"));
+                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS, WK_HRS) VALUES ('E001', '2024-05-06', 'Pending', 8), ('E001', '2024-05-07', 'Pending', 9)",
+                       "INSERT INTO BRIRENEX_TRANS_WEEK (EMP_NO, [DATE], PERIOD) VALUES ('E001', '2024-05-06', '1')");
+                var credential = new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E002,E002,sup,202405,TimeSheet");
+                var manager = new TimeSheetManager(credential);
 
                 var dt = manager.GetBatch("E001", null, new DateTime(2024, 5, 6), new DateTime(2024, 5, 7));
 
                 Assert.Equal("Demo User", dt.Rows[0]["EMP_NAME"].ToString().Trim());
                 Assert.Equal(17d, Convert.ToDouble(dt.Rows[0]["WK_HRS"]));
+                var weeks = new WeeklySheetManager(credential).Get(new QueryItem { DataType = "timesheetInBatchApprove", Employees = "E001", StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 7) });
+                Assert.Equal("E001", weeks.Rows[0]["EMP_NO"].ToString().Trim());
             }
         }
 
