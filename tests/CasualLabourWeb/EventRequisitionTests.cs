@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Lorrerex.Solution.CasualLabour.Entities;
 using Lorrerex.Solution.CasualLabour.Items;
 using EventHandler = Lorrerex.Solution.CasualLabour.Handlers.EventHandler;
@@ -55,6 +56,24 @@ namespace Lorrerex.Tests.CasualLabourWeb
                 Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_EVENT").ToString().Trim());
                 Assert.Equal("A", db.Scalar("SELECT STATUS FROM CL_APPROVAL").ToString().Trim());
             }
+        }
+
+        /// <summary>
+        /// Admin's Mail Template Setup edits CasualLabour/Template/Mail, where each mail of 010's Notify classes
+        /// (the event's and the casual labour's) takes its body from: each template named ships in 012.
+        /// </summary>
+        [Fact]
+        public void EachMailTheFlowsSendHasItsTemplate()
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            var names = typeof(Lorrerex.Solution.CasualLabour.Notify.Notify).Assembly.GetTypes()
+                .Where(t => t.Namespace == "Lorrerex.Solution.CasualLabour.Notify" && typeof(Lorrerex.Solution.Shared.Notify.BaseNotify).IsAssignableFrom(t))
+                .Select(t => ((Lorrerex.Solution.Shared.Notify.BaseNotify)Activator.CreateInstance(t, User("E001", "emp"), new Lorrerex.Solution.CasualLabour.Tokens.CasualLabourToken())).TemplateName)
+                .Where(n => n != "").ToList();
+            Assert.Equal(17, names.Count);
+            foreach (var name in names)
+                Assert.True(File.Exists(Path.Combine(dir, "012_LorrerexSolutionCasualLabourWeb", "src", "Template", "Mail", name)), name);
         }
 
         [Fact]

@@ -1,0 +1,9 @@
+<%@ Page Language="C#" Inherits="Lorrerex.Solution.Web.Misc.Notify.ViewPage" %>
+<%-- CasualLabour's Reject mail (010 Notify.Reject, subject "CasualLabour Has Been Rejected"), rendered by 050's Sender from the ViewBag 010's Notify gives. --%>
+<% var viewBag = (System.Collections.Generic.IDictionary<string, object>)ViewBag; %>
+<html><body>
+<p>A casual labour record has been rejected.</p>
+<p>Employee: <%= viewBag["EmpName"] %> [<%= viewBag["EmpNo"] %>], <%= viewBag["Date"] %>, event <%= viewBag["EventCode"] %>, shift <%= viewBag["ShiftStartTime"] %> - <%= viewBag["ShiftEndTime"] %>, cost centre <%= viewBag["CostCentreCode"] %>, location <%= viewBag["LocationCode"] %></p>
+<p>Reason: <%= viewBag["Reason"] %></p>
+<p><%= viewBag["LINK"] %></p>
+</body></html>
