@@ -340,6 +340,3 @@ CREATE TABLE CLM_GL_MAPPING (ID INTEGER PRIMARY KEY, COMPANY CHAR(50), ACCOUNT_C
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('Claim', 'enable_entitlement_adjustment', '1'), ('Claim', 'import_claim', '1'), ('Claim', 'claim_gl', '1'), ('Claim', 'range_gst', '1'), ('Claim', 'mail_template_setup', '1');
 -- Claim's entry role for E002 (the employees of his company, as his TimeSheet roles), whose Entry menu shows Import Claim for them and the chart.
 INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('Claim', 'E002', 'entry', 'claim', '$COMPANY');
--- TimeSheet Batch Approve with weekly shifts on (weekly_shift 1) also reads the weeks (BRIRENEX_TRANS_WEEK) by their layout,
--- and stopped on none ('Columns is not setup.'): the employee, hidden (the grid's columns are the day rows').
-INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (4, 'TimeSheet', 'timesheetInBatchApprove', 'EMP_NO', 'Emp No', 'BRIRENEX_TRANS_WEEK', '0');

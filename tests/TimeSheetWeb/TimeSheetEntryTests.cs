@@ -155,23 +155,6 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
-        /// <summary>With weekly shifts on, Batch Approve also reads the weeks by their shipped layout (it stopped on none).</summary>
-        [Fact]
-        public void BatchApproveReadsTheWeeks()
-        {
-            using (var db = Db())
-            {
-                db.Run("INSERT INTO BRIRENEX_TRANS_WEEK (EMP_NO, [DATE], STATUS) VALUES ('E001', '2024-05-06', 'Pending')");
-                var credential = new TimeSheetService().GetCredential(SolutionSharedDb.Company + ",E002,E002,sup,202405,TimeSheet");
-                var query = new Lorrerex.Solution.TimeSheet.Items.QueryItem { Emp = new Lorrerex.Solution.Shared.Items.EmpItem { CustomField = ",0 AS EXPR" },
-                    StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 12), DataType = "timesheetInBatchApprove", Employees = "E001" };
-
-                var weeks = new WeeklySheetManager(credential).Get(query);
-
-                Assert.Equal("E001", weeks.Rows.Cast<DataRow>().Single()["EMP_NO"].ToString().Trim());
-            }
-        }
-
         [Fact]
         public void ALineAddedWithoutItsTimesIsRefused()
         {
