@@ -2,12 +2,16 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
 using Lorrerex.Solution.Claim.Core.Entities;
 using Lorrerex.Solution.Claim.Core.Params;
+using Lorrerex.Solution.Claim.Web.Base.Setup;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Shared.Items;
@@ -17,7 +21,7 @@ using Xunit;
 namespace Lorrerex.Tests.ClaimWeb
 {
     /// <summary>
-    /// 018's Claim setup screens served in issue 56 (currency, grouping field, news, define setting, smart search) and
+    /// 018's Claim setup screens served in issue 56 (currency, grouping field, news, define template and setting, smart search) and
     /// Claim's menu, through the handlers and managers their pages call, on the shipped schema (host/Solution.sql).
     /// </summary>
     [Collection(SolutionSharedDb.Collection)]
@@ -73,6 +77,55 @@ namespace Lorrerex.Tests.ClaimWeb
                 var id = Convert.ToInt32(handler.Get<SettingEntity>(param).Rows[0]["ID"]);
                 handler.Update<SettingEntity>(new SettingEntity { Id = id, ClaimCode = "MEAL", Category = "MED", BenefitScheme = "STD", SettingKey = "1", SettingValue = "False" });
                 Assert.Equal("False", db.Scalar("SELECT SETTINGVALUE FROM CLM_SETTING WHERE ID = " + id).ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void DefineTemplateRenamesAnEditedCodeInTheEntitlementsAndGlAccountsEachTime()
+        {
+            using (var db = ClaimWebTests.Db())
+            {
+                // Two requests, each an Update of MEAL's row on gvClaimTemplate: the rename is carried into EMPCLAIM and
+                // CLM_GL_MAPPING from the page's snapshot of the codes (VsTemplate), which each update keeps for the next.
+                db.Run("INSERT INTO EMPCLAIM ([YEAR], EMPCODE, MEDICAL_CODE, ENTITLE) VALUES ('2026', 'E001', 'MEAL', 300)", "INSERT INTO CLM_GL_MAPPING (COMPANY, CLAIM_CODE) VALUES ('ACME', 'MEAL')");
+                var admin = ClaimWebTests.User("ADMIN", "admin");
+                object snapshot = null;
+                foreach (var code in new[] { "TAXI", "CAB" })
+                {
+                    var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Claim/Setup/DefineTemplate.aspx", ""), new HttpResponse(TextWriter.Null));
+                    SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                        new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+                    ctx.Session["ClaimToken"] = new BaseHandler(admin).ClaimToken;
+                    ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN" };
+                    var page = new BaseDefineTemplate();
+                    HttpContext.Current = ctx;
+                    typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, admin);
+                    var grid = new GridView { AutoGenerateColumns = false, DataKeyNames = new[] { "ID", "CODE" }, EditIndex = 0 };
+                    grid.Columns.Add(new TemplateField { EditItemTemplate = new EditRow() });
+                    typeof(BaseDefineTemplate).GetField("gvClaimTemplate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, grid);
+                    typeof(BaseDefineTemplate).GetMethod("BindData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { false });
+                    var viewState = (StateBag)typeof(Control).GetProperty("ViewState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page, null);
+                    viewState["VsTemplate"] = code == "TAXI" ? grid.DataSource : snapshot; // the first load's snapshot, then the one the last update kept
+                    grid.DataSource = null; // a postback's grid comes back from its view state
+                    ((TextBox)grid.Rows[0].FindControl("txtCode")).Text = code;
+                    typeof(BaseDefineTemplate).GetMethod("gvClaimTemplate_RowUpdating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { grid, new GridViewUpdateEventArgs(0) });
+                    snapshot = viewState["VsTemplate"];
+                    HttpContext.Current = null;
+                }
+                Assert.Equal("CAB", db.Scalar("SELECT MEDICAL_CODE FROM EMPCLAIM").ToString().Trim());
+                Assert.Equal("CAB", db.Scalar("SELECT CLAIM_CODE FROM CLM_GL_MAPPING").ToString().Trim());
+            }
+        }
+
+        /// <summary>The boxes gvClaimTemplate_RowUpdating reads from the edited row (DefineTemplate.aspx's edit templates).</summary>
+        class EditRow : ITemplate
+        {
+            public void InstantiateIn(Control row)
+            {
+                foreach (var id in new[] { "txtCode", "txtDesc", "txtSupQuery", "txtRangeAmount" }) row.Controls.Add(new TextBox { ID = id });
+                foreach (var id in new[] { "ddlTemplateFile", "ddlAllowanceCode", "ddlIsNegativeClaim", "ddlDependant" }) row.Controls.Add(new DropDownList { ID = id });
+                foreach (var id in new[] { "chkIsTransportClaim", "chkIsIncludePending", "chkCappingException", "chkIsHiddenClaim" }) row.Controls.Add(new CheckBox { ID = id });
+                row.Controls.Add(new Lorrerex.Web.Controls.UiMultiSelect { ID = "ddlCompanyCode" });
             }
         }
 

@@ -368,8 +368,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
 
                 // Edit mode is cleared before rebinding so the saved row shows read-only.
                 gvClaimTemplate.EditIndex = -1;
-                StoreDataToViewState();
                 BindData();
+                StoreDataToViewState();
 
                 // For an insert vo.Id is still 0 here, which selects the "inserted" message.
                 MsgBox.Prompt(Page, vo.Id > 0 ? "Record has been updated." : "Record has been inserted.");
