@@ -32,8 +32,9 @@ namespace Lorrerex.Solution.Web.Base
         }
         private string Module
         {
-            get { return !String.IsNullOrEmpty(Request["m"]) ?
-                Request["m"].Substring(0, 1).ToUpper() + Request["m"].Substring(1, Request["m"].Length - 1) : String.Empty; }
+            // The menu hands m= inside its encrypted query (RequestKeys); a batch URL hands it plain.
+            get { var m = !String.IsNullOrEmpty(Request["m"]) ? Request["m"] : RequestKeys["m"];
+                return !String.IsNullOrEmpty(m) ? m.Substring(0, 1).ToUpper() + m.Substring(1, m.Length - 1) : String.Empty; }
         }
         private bool IsExportEmailAsFile
         {
@@ -98,6 +99,7 @@ namespace Lorrerex.Solution.Web.Base
         #region Event
         protected override void OnPreInit(EventArgs e)
         {
+            GetRequestKeys();
             if (Session["SignInToken"] == null)
             {
                 SignInToken = new SignInToken

@@ -1,7 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
+using System.Web.UI;
 using System.Web.SessionState;
+using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core;
@@ -41,6 +45,26 @@ namespace Lorrerex.Tests.SolutionWeb
             Assert.DoesNotContain("SysAuditTrail", plain);
             Assert.Contains("sysAdminParamSetup", plain);
             Assert.Equal(plain.Concat(new[] { "SysAuditTrail" }).OrderBy(t => t), VisibleItems(new SignInToken { LoginId = "ADMIN", PwdLock = "", AuditTrail = "1" }).OrderBy(t => t));
+        }
+
+        [Fact]
+        public void NotificationTakesTheModuleFromTheMenusEncryptedQuery()
+        {
+            // Claim Admin's Notification item (Notification.aspx?role=admin&m=Claim), whose query MenuHandler encrypts.
+            SolutionShared.SolutionSharedDb.Settings.Set("DefaultCompany", "DEMO"); // read by the page while the request is set
+            var query = EncryptUtil.AesEncrypt("rawurl=Notification.aspx&sid=s&role=admin&m=Claim");
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Notification.aspx", query), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            var token = new SignInToken { LoginId = "ADMIN", Company = "DEMO", Module = "System" };
+            ctx.Session["SignInToken"] = token;
+            var page = new Lorrerex.Solution.Web.Base.BaseNotification();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = ctx;
+            try { typeof(Page).GetMethod("OnPreInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { EventArgs.Empty }); }
+            finally { HttpContext.Current = null; }
+            Assert.Equal("Claim", token.Module);
         }
     }
 }
