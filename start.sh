@@ -82,6 +82,8 @@ mkdir -p "$RUN/www/Solution/Upload/Temp"
 mkdir -p "$RUN/www/Solution/Claim/Template/Import"
 # TimeSheet's Duty Upload and Shift Import keep the upload in ~/TimeSheet/Upload/Temp while they read it.
 mkdir -p "$RUN/www/Solution/TimeSheet/Upload/Temp"
+# The System module's mail templates live in ~/Template/Mail (049 Mail Template Setup lists it, SMTP Setup saves TestMail.xml there).
+mkdir -p "$RUN/www/Solution/Template/Mail"
 # eLeave keeps attachments (a leave's, a certificate's) in ~/eLeave/Upload, where its screens link them.
 mkdir -p "$RUN/www/eSolution/eLeave/Upload"
 

@@ -15,7 +15,7 @@ namespace Lorrerex.Tests.SolutionWeb
 {
     /// <summary>
     /// Index's top menu for one module: the shipped Menu/menu_System.xml through MenuHandler, with the
-    /// visibility the module's SolutionProcess.GetMenu gives for the signed-in user.
+    /// visibility the module's SolutionProcess.GetMenu gives for the signed-in user; pages menu items open.
     /// </summary>
     public class MenuTests
     {
@@ -65,6 +65,33 @@ namespace Lorrerex.Tests.SolutionWeb
             try { typeof(Page).GetMethod("OnPreInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { EventArgs.Empty }); }
             finally { HttpContext.Current = null; }
             Assert.Equal("Claim", token.Module);
+        }
+
+        /// <summary>Runs where the program's folder holds Menu/module.xml (ModuleHandler reads it there): the tests' folder.</summary>
+        public class SystemTemplates : MarshalByRefObject
+        {
+            class Setup : Lorrerex.Solution.Web.Base.Setup.BaseMailTemplateSetup
+            {
+                public override CredentialToken Credential => new CredentialToken { Company = SolutionShared.SolutionSharedDb.Company, Module = "System" };
+                public string Search(string dir) { var error = ""; var files = DirSearch(dir, ref error); return error + "|" + (files == null ? "" : string.Join(",", files)); }
+            }
+
+            public string Run(string dir)
+            {
+                using (SolutionShared.SolutionSharedDb.Shipped()) return new Setup().Search(dir);
+            }
+        }
+
+        [Fact]
+        public void MailTemplateSetupListsTheSystemModulesTemplates()
+        {
+            // System's Mail Template Setup with the session on the System module (after a ?module=System page): 049
+            // BaseMailTemplateSetup searches the site root's Template/Mail, and the System module has no module token.
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lorrerex-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(dir, "UnlockPwd.aspx"), "<html><body></body></html>");
+            var domain = AppDomain.CreateDomain("templates", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(SystemTemplates).Assembly.Location) + "/" });
+            try { Assert.Equal("|" + Path.Combine(dir, "UnlockPwd.aspx"), ((SystemTemplates)domain.CreateInstanceAndUnwrap(typeof(SystemTemplates).Assembly.FullName, typeof(SystemTemplates).FullName)).Run(dir)); }
+            finally { AppDomain.Unload(domain); Directory.Delete(dir, true); }
         }
     }
 }

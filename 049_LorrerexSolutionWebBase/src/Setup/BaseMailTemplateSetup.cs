@@ -256,7 +256,8 @@ namespace Lorrerex.Solution.Web.Base.Setup
             List<string> result = new List<string> { Credential.Company.ToUpper(), "BATCH" };
             ModuleHandler moduleHandler = new ModuleHandler(Credential, false);
             BaseToken token = (BaseToken)moduleHandler.InitializeToken(Credential);
-            if (!string.IsNullOrEmpty(token.MailTemplateSetupFolder))
+            // The System module (templates under the site root, GetTemplatePath) has no module token.
+            if (token != null && !string.IsNullOrEmpty(token.MailTemplateSetupFolder))
             {
                 // Token entries are added as written, without trimming or upper-casing.
                 result.AddRange(token.MailTemplateSetupFolder.Split(','));
