@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Lorrerex.eSolution;
+using Lorrerex.WebUtil;
+using Xunit;
+
+namespace Lorrerex.Tests.eSolution
+{
+    /// <summary>ADMIN's System Setup module (menu_SystemSetup.xml): the System panel and items its menu code shows.</summary>
+    public class SystemSetupMenuTests
+    {
+        [Fact]
+        public void EachSystemItemTheMenuCodeShowsIsInTheSystemPanel()
+        {
+            using (new ESolutionDb())
+            {
+                System.Web.HttpContext.Current.Session["LoginToken"] = new LoginToken
+                    { Company = "DEMO", EmpNo = "ADMIN", ViewPwd = "1", PwdLock = "1", EmpGroup = "1", RoleSetup = "1", QuerySetup = "1" };
+                var actions = (List<MenuActionItem>)typeof(Indexer).GetMethod("GetMenuActionItemList", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(new Indexer(), new object[] { "SystemSetup" });
+
+                string dir = Path.GetDirectoryName(typeof(SystemSetupMenuTests).Assembly.Location);
+                while (!Directory.Exists(Path.Combine(dir, "028_LorrerexeSolution"))) dir = Path.GetDirectoryName(dir);
+                var menu = new DataSet();
+                menu.ReadXml(Path.Combine(dir, "028_LorrerexeSolution", "src", "Menu", "menu_SystemSetup.xml"));
+                string sys = menu.Tables["Role"].Select("Type = 'sys'").Single()["Role_Id"].ToString();
+
+                Assert.Contains(actions, a => a.Action == "VisibleRoleMenu" && a.Role == "sys" && a.ActionValue1 == "true");
+                var shown = actions.Where(a => a.Action == "VisibleMenuItem" && a.ActionValue2 == "true").Select(a => a.ActionValue1).ToList();
+                Assert.Equal(new[] { "SysViewPwd", "SysClearPwdLock", "SysEmpGroupSetup", "SysRoleSetup", "SysQuerySetup" }, shown);
+                foreach (string tag in shown)
+                    Assert.Single(menu.Tables["MenuItem"].Select("Role_Id = '" + sys + "' AND Tag = '" + tag + "'"));
+            }
+        }
+    }
+}
