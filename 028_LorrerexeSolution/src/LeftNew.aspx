@@ -3,7 +3,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="form1" runat="server">
-<asp:DropDownList ID="ddlApplication" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlModule_SelectedIndexChanged" />
+<% if (ddlApplication.Visible) { %>Module<% } %> <asp:DropDownList ID="ddlApplication" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlModule_SelectedIndexChanged" />
 <div id="dvMenu" runat="server"></div>
 <asp:PlaceHolder ID="controlHolder" runat="server" />
 <table><tr><td id="tdArrowLeft" runat="server"></td></tr></table>

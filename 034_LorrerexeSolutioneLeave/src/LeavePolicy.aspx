@@ -4,6 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <form id="Form1" runat="server">
+Leave Policy<br />
 <textarea id="policy" runat="server"></textarea>
 <asp:Panel ID="pnlLocation" runat="server" />
 <table id="Table1" runat="server"></table>
