@@ -9,7 +9,7 @@
 <table id="tblCompany" runat="server"></table>
 <asp:Label ID="lblDept" runat="server" Text="Department" />
 <asp:DropDownList ID="ddlDept" runat="server" OnSelectedIndexChanged="ddlDept_SelectedIndexChanged" AutoPostBack="true" />
-<textarea id="policy" runat="server"></textarea>
+Policy <textarea id="policy" runat="server"></textarea>
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 </form>
 </body>
