@@ -77,6 +77,18 @@ namespace Lorrerex.Tests.TimeSheetWeb
         }
 
         [Fact]
+        public void CodeSetupHasItsCodeAndDescriptionColumns()
+        {
+            using (SolutionSharedDb.Shipped())
+            {
+                // the layout 049 BaseCodeSetup builds its grid's columns from (without rows it showed Edit/Delete only)
+                var layout = new LayoutHandler(Credential).Get(new LayoutParam { Query = { Module = "TimeSheet", Type = "codesetup" } });
+                Assert.Equal("DEFAULT CODE,DEFAULT DESC", string.Join(",", layout.Rows.Cast<DataRow>().OrderBy(r => System.Convert.ToInt32(r["SORT_NO"]))
+                    .Select(r => r["CATEGORY"].ToString().Trim() + " " + r["FIELD_NAME"].ToString().Trim())));
+            }
+        }
+
+        [Fact]
         public void PunctualSetupSavesANewRuleAndThenUpdatesIt()
         {
             using (var db = SolutionSharedDb.Shipped())
