@@ -50,7 +50,7 @@
             </ItemTemplate>
         </asp:DataList>
     </div>
-    <asp:TextBox ID="txtParamPwd" runat="server" TextMode="Password" /> <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
+    Password <asp:TextBox ID="txtParamPwd" runat="server" TextMode="Password" /> <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
     <asp:Label ID="lblResult" runat="server" />
 </form>
 </body>

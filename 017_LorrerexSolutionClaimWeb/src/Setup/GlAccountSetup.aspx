@@ -14,7 +14,7 @@
         <asp:Button ID="btnCreate" runat="server" Text="Create" OnClick="btnCreate_Click" />
         <asp:Label ID="lblSortBy" runat="server" Text="Sort By" />
         <asp:DropDownList ID="ddlSortBy" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged"><asp:ListItem Value="CLAIM_CODE" Text="Claim" /><asp:ListItem Value="ACCOUNT_CODE" Text="Account Code" /><asp:ListItem Value="ORDER_NO" Text="Order" /></asp:DropDownList>
-        <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="ACCOUNT_CODE" Text="Account Code" /><asp:ListItem Value="ACCOUNT_DESC" Text="Account Description" /><asp:ListItem Value="CLAIM_CODE" Text="Claim" /></asp:DropDownList>
+        Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="ACCOUNT_CODE" Text="Account Code" /><asp:ListItem Value="ACCOUNT_DESC" Text="Account Description" /><asp:ListItem Value="CLAIM_CODE" Text="Claim" /></asp:DropDownList>
         <asp:TextBox ID="txtSearch" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
         <asp:GridView ID="gvAccount" runat="server" AutoGenerateColumns="false" AllowPaging="true" DataKeyNames="ID" ShowHeaderWhenEmpty="true"

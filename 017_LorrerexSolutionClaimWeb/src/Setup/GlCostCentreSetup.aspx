@@ -12,7 +12,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblSortBy" runat="server" Text="Sort By" />
         <asp:DropDownList ID="ddlSortBy" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged"><asp:ListItem Value="CODE" Text="Cost Centre" /><asp:ListItem Value="MAPCODE" Text="GL Code" /></asp:DropDownList>
-        <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="CODE" Text="Cost Centre" /><asp:ListItem Value="MAPCODE" Text="GL Code" /></asp:DropDownList>
+        Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="CODE" Text="Cost Centre" /><asp:ListItem Value="MAPCODE" Text="GL Code" /></asp:DropDownList>
         <asp:TextBox ID="txtSearch" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
         <asp:GridView ID="gvCstCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID,CODE" ShowHeaderWhenEmpty="true"

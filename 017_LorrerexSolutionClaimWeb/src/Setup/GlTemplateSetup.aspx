@@ -12,7 +12,7 @@
         <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:Label ID="lblSortBy" runat="server" Text="Sort By" />
         <asp:DropDownList ID="ddlSortBy" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlSortBy_SelectedIndexChanged"><asp:ListItem Value="SORT_NO" Text="Order" /><asp:ListItem Value="HEADER" Text="Header" /></asp:DropDownList>
-        <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="HEADER" Text="Header" /><asp:ListItem Value="FIELD" Text="Field" /></asp:DropDownList>
+        Search <asp:DropDownList ID="ddlSearch" runat="server"><asp:ListItem Value="HEADER" Text="Header" /><asp:ListItem Value="FIELD" Text="Field" /></asp:DropDownList>
         <asp:TextBox ID="txtSearch" runat="server" />
         <asp:Button ID="btnSearch" runat="server" Text="Search" OnClick="btnSearch_Click" />
         <asp:Label ID="lblMsg" runat="server" />

@@ -10,8 +10,8 @@
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <form id="form1" runat="server">
 <ts:DataFilter ID="ddlGrouping" runat="server" />
-<c0:UiDatePicker ID="dpStartDate" runat="server" />
-<c0:UiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" />
+to <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
 <%-- BaseEmpCalendar reads cell 2 as the date, writes the day name into cell 3, and saves each row's hidId, txtWorkGroup (GROUP_CODE) and txtShift. --%>

@@ -14,7 +14,7 @@ function HighlightRow(rows) { }
 window.onload = function () { if (document.getElementById('<%= hidRun.ClientID %>').value == '1') __doPostBack('<%= btnRun.ClientID %>', ''); };
 </script>
 <ts:DataFilter ID="ddlGrouping" runat="server" />
-<c0:UiDatePicker ID="dpStartDate" runat="server" /> <c0:UiDatePicker ID="dpEndDate" runat="server" />
+Date <c0:UiDatePicker ID="dpStartDate" runat="server" /> to <c0:UiDatePicker ID="dpEndDate" runat="server" />
 <div id="divBlankSchedule" runat="server" visible="false"><asp:CheckBox ID="chkBlankWorkGroup" runat="server" Text="Blank work group" /> <asp:CheckBox ID="chkBlankPattern" runat="server" Text="Blank pattern" /></div>
 <asp:Button ID="btnQuery" runat="server" Text="Query" OnClick="btnQuery_Click" />
 <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />

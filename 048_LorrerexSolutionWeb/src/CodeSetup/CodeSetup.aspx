@@ -15,7 +15,7 @@
             <asp:LinkButton ID="lbtnAdd" runat="server" Text="Add Category" />
             <asp:LinkButton ID="lbtnDelete" runat="server" Text="Delete Category" OnClick="lbtnDelete_Click" /></td>
         <td id="tdMapCode" runat="server">Map Code <asp:DropDownList ID="ddlMapCode" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlMapCode_SelectedIndexChanged" /></td>
-        <td><asp:TextBox ID="txtParamPwd" runat="server" TextMode="Password" AutoPostBack="true" OnTextChanged="txtParamPwd_TextChanged" /></td>
+        <td>Password <asp:TextBox ID="txtParamPwd" runat="server" TextMode="Password" AutoPostBack="true" OnTextChanged="txtParamPwd_TextChanged" /></td>
     </tr></table>
     <div id="divList" runat="server">
         <asp:GridView ID="gvCode" runat="server" AutoGenerateColumns="false" DataKeyNames="ID" OnDataBound="gvCode_DataBound" OnRowDataBound="gvCode_RowDataBound"
