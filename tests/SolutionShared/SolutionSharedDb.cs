@@ -96,8 +96,8 @@ namespace Lorrerex.Tests.SolutionShared
                 var system = Field.GetValue(null);
                 loaded = system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(system, null) as Configuration
                     ?? loaded ?? ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                files = (IInternalConfigSystem)system;
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.Web.HttpRuntime).TypeHandle);
-                files = (IInternalConfigSystem)Field.GetValue(null);
                 Field.SetValue(null, new Settings { Configuration = loaded });
             }
 
