@@ -147,5 +147,19 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 Assert.Contains("<canvas", html);
             }
         }
+
+        /// <summary>Chart's filter line names the employee typed in the look-up box (mode 3, TimeSheet's emp_search 1): it had no texts, a 500.</summary>
+        [Fact]
+        public void TheTypedEmployeeIsNamed()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var filter = new Lorrerex.Solution.Web.Base.Controls.BaseDataFilter { EmpLookUp = "3" };
+            var emp = new Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList();
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList).GetField("txtCode", flags).SetValue(emp, new System.Web.UI.WebControls.TextBox { Text = "E002" });
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList).GetField("txtValue", flags).SetValue(emp, new System.Web.UI.WebControls.TextBox { Text = "Demo Supervisor" });
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetField("dlMapField", flags).SetValue(filter, new System.Web.UI.WebControls.DataList());
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetField("empList", flags).SetValue(filter, emp);
+            Assert.Equal("Demo Supervisor", string.Join(",", filter.FilterItem.EmpSelectedTexts));
+        }
     }
 }

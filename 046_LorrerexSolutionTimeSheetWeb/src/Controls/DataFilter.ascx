@@ -8,12 +8,12 @@
 </tr></table></div>
 <asp:DataList ID="dlMapField" runat="server"><ItemTemplate>
 <table id="tblMapGroup" runat="server"><tr><td id="tdMapFieldDesc" runat="server"><asp:Label ID="lblDesc" runat="server" Text='<%# Eval("DESCRIPTION") %>' /></td>
-<td><asp:Label ID="valKey" runat="server" Visible="false" Text='<%# Eval("KEY") %>' /><asp:Label ID="valField" runat="server" Visible="false" Text='<%# Eval("FIELD") %>' /><c0:BaseUiMultiSelect ID="uimsMapField" runat="server" /><img id="imgMapField" runat="server" src="~/Images/magnify.gif" alt="" /></td></tr></table>
+<td><asp:Label ID="valKey" runat="server" Visible="false" Text='<%# Eval("KEY") %>' /><asp:Label ID="valField" runat="server" Visible="false" Text='<%# Eval("FIELD") %>' /><c0:UiMultiSelect ID="uimsMapField" runat="server" /><img id="imgMapField" runat="server" src="~/Images/magnify.gif" alt="" /></td></tr></table>
 </ItemTemplate></asp:DataList>
 <div id="tblEmp" runat="server">
     <div id="trEmp" runat="server">
         <span id="tdEmp" runat="server"><asp:Label ID="lblEmp" runat="server" /></span>
-        <span><c0:BaseUiMultiSelect ID="uimsEmp" runat="server" /><img id="imgEmp" src="<%= ResolveUrl("~/Images/magnify.gif") %>" alt="" /> <asp:CheckBox ID="chkStandIn" runat="server" Text="Stand-in" Visible="false" OnCheckedChanged="chkStandIn_CheckedChanged" AutoPostBack="true" />
+        <span><c0:UiMultiSelect ID="uimsEmp" runat="server" /><img id="imgEmp" src="<%= ResolveUrl("~/Images/magnify.gif") %>" alt="" /> <asp:CheckBox ID="chkStandIn" runat="server" Text="Stand-in" Visible="false" OnCheckedChanged="chkStandIn_CheckedChanged" AutoPostBack="true" />
             <div id="divEmpNevigator" runat="server"><asp:ImageButton ID="ibtnPrevious" runat="server" AlternateText="Previous" OnClick="ibtnPrevious_Click" /> <asp:ImageButton ID="ibtnNext" runat="server" AlternateText="Next" OnClick="ibtnNext_Click" /></div></span>
     </div>
     <div id="trEmpPopup" runat="server">

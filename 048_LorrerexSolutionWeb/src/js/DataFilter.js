@@ -1,6 +1,6 @@
 // The data filter's pictures beside its multi-select lists (imgEmp, imgMapField; 049 BaseDataFilter binds them): the
 // entries selected in the list, in a jQuery UI dialog of the title given. A page that has not loaded jQuery UI (the
-// TimeSheet and CasualLabour filters' plain lists) gets it from ~/js, beside this file, on the first click.
+// CasualLabour filter's plain lists) gets it from ~/js, beside this file, on the first click.
 var DataFilterScripts = document.currentScript.src.replace(/[^\/]*$/, '');
 
 function OpenDdlDialog(title, multiSelectClientId) {

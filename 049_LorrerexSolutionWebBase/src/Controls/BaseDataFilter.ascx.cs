@@ -588,8 +588,11 @@ namespace Lorrerex.Solution.Web.Base.Controls
                 else if (EmpLookUp == "3" || EmpLookUp == "4")
                 {
                     if (!string.IsNullOrEmpty(empList.EmpNo))
+                    {
                         item.EmpSelectedValues =
                             empList.EmpNo.Split(',').ToList();
+                        item.EmpSelectedTexts = empList.EmpName.Split(',').ToList();
+                    }
                 }
 
                 return item;
