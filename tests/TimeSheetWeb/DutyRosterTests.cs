@@ -75,27 +75,34 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
-        /// <summary>Shift Import reads the shipped template's five sheets by the shipped layouts.</summary>
+        /// <summary>
+        /// Shift Import reads the shipped template's five sheets by the shipped layouts; the same workbook again updates
+        /// its shifts, a blank Day matching the stored one.
+        /// </summary>
         [Fact]
         public void ShiftsAreImportedFromTheTemplatesSheets()
         {
             using (var db = SolutionSharedDb.Shipped())
             {
-                var book = new DataSet();
-                foreach (var sheet in new[] { "Shift", "Round", "Ratio", "Break", "Allowance" })
+                foreach (var run in new[] { 1, 2 })
                 {
-                    var dt = ExcelReader.GetSheet(Part("Template", "Import", "xls", "ShiftTemplate.xls"), sheet + "$");
-                    dt.TableName = sheet;
-                    book.Tables.Add(dt);
-                }
-                book.Tables["Shift"].Rows.Add("WG2", "N", "", "Night", "", "20:00:00", "05:00:00", "8", "1", "1");
-                book.Tables["Ratio"].Rows.Add("WG2", "N", "", "OT", "OT1", "1.5", "4");
-                string error = "", xml = Part("Template", "Import", "xml") + Path.DirectorySeparatorChar;
+                    var book = new DataSet();
+                    foreach (var sheet in new[] { "Shift", "Round", "Ratio", "Break", "Allowance" })
+                    {
+                        var dt = ExcelReader.GetSheet(Part("Template", "Import", "xls", "ShiftTemplate.xls"), sheet + "$");
+                        dt.TableName = sheet;
+                        book.Tables.Add(dt);
+                    }
+                    book.Tables["Shift"].Rows.Add("WG2", "N", "", "Night", "", "20:00:00", "05:00:00", "8", "1", "1");
+                    book.Tables["Ratio"].Rows.Add("WG2", "N", "", "OT", "OT1", "1.5", "4");
+                    string error = "", xml = Part("Template", "Import", "xml") + Path.DirectorySeparatorChar;
 
-                Assert.True(new BrirenexImportHandler(new TimeSheetService().GetCredential(Auth)).ImportBrirenexData(book, xml + "Shift.xml", xml + "ShiftRnd.xml",
-                    xml + "ShiftRatio.xml", xml + "ShiftBreak.xml", xml + "ShiftAllowance.xml", ref error), error);
+                    Assert.True(new BrirenexImportHandler(new TimeSheetService().GetCredential(Auth)).ImportBrirenexData(book, xml + "Shift.xml", xml + "ShiftRnd.xml",
+                        xml + "ShiftRatio.xml", xml + "ShiftBreak.xml", xml + "ShiftAllowance.xml", ref error), error);
+                }
                 Assert.Equal("Night|1.5", db.Scalar("SELECT S.SHIFT_DESC || '|' || R.RATE FROM BRIRENEX_SHIFT S JOIN BRIRENEX_SHIFT_RATIO R ON R.WORKGROUP = S.WORKGROUP AND R.SHIFT = S.SHIFT WHERE S.WORKGROUP = 'WG2'").ToString());
                 Assert.Equal("1", db.Scalar("SELECT COUNT(*) FROM CODE WHERE CATEGORY = 'WGP' AND CODE = 'WG2'").ToString());
+                Assert.Equal("1|1", db.Scalar("SELECT COUNT(*) || '|' || (SELECT COUNT(*) FROM BRIRENEX_SHIFT_RATIO WHERE WORKGROUP = 'WG2') FROM BRIRENEX_SHIFT WHERE WORKGROUP = 'WG2'").ToString());
             }
         }
 

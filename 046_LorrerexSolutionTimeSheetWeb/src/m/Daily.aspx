@@ -8,7 +8,7 @@
 Employee <asp:DropDownList ID="ddlEmployee" runat="server" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" AutoPostBack="true" />
 Date <c0:UiDatePicker ID="dpDate" runat="server" />
 <div id="dvAdd" runat="server"></div>
-<asp:LinkButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" />
+<asp:LinkButton ID="btnAdd" runat="server" Text="Add" OnClick="btnAdd_Click" Visible="false" />
 <asp:HiddenField ID="hidButtonClickId" runat="server" />
 <asp:HiddenField ID="hidClickedId" runat="server" />
 <asp:HiddenField ID="valId" runat="server" />

@@ -19,7 +19,7 @@
 </Columns>
 </c0:CustomGridView>
 <asp:LinkButton ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
-<asp:LinkButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" />
+<asp:LinkButton ID="btnDelete" runat="server" Text="Delete" OnClick="btnDelete_Click" Visible="false" />
 <asp:LinkButton ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" />
 <asp:LinkButton ID="btnBackToDay" runat="server" Text="Back to Day" OnClick="btnBackToDay_Click" />
 </asp:Content>
