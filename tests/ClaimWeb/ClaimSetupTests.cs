@@ -67,6 +67,35 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void AdjustEntitlementImportOfANewYearLeavesTheYearBefore()
+        {
+            using (var db = Db())
+            {
+                // BaseAdjustEntitlementImport's Import of a sheet row 2027, E001, MEAL, 800 beside E001's 2026 adjustment.
+                var admin = User("E001", "admin");
+                new BaseHandler(admin).Insert(new EmpClaimEntity { Year = "2026", EmpNo = "E001", ClaimCode = "MEAL", Entitlement = 300 });
+                var book = new NPOI.HSSF.UserModel.HSSFWorkbook();
+                var sheet = book.CreateSheet("Sheet1");
+                var cells = new object[] { "YEAR", "EMP_NO", "CLAIM_CODE", "AMOUNT", 2027, "E001", "MEAL", 800 };
+                for (int i = 0; i < 8; i++) (sheet.GetRow(i / 4) ?? sheet.CreateRow(i / 4)).CreateCell(i % 4).SetCellValue(cells[i].ToString());
+                var file = Path.Combine(Path.GetTempPath(), "ENTITLE_" + Guid.NewGuid().ToString("N") + ".xls");
+                using (var f = File.Create(file)) book.Write(f);
+                var page = new Lorrerex.Solution.Claim.Web.Base.Setup.BaseAdjustEntitlementImport();
+                System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
+                    new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                System.Web.HttpContext.Current.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001" };
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", flags).SetValue(page, admin);
+                typeof(Lorrerex.Solution.Claim.Web.Base.Core.BasePage).GetField("_handler", flags).SetValue(page, new BaseHandler(admin));
+                page.GetType().GetField("hidFilePath", flags).SetValue(page, new System.Web.UI.WebControls.HiddenField { Value = file });
+                Assert.True((bool)page.GetType().GetMethod("Import", flags).Invoke(page, new object[] { new List<string>() }));
+                System.Web.HttpContext.Current = null;
+                Assert.Equal("2026 300.0,2027 800.0", db.Scalar("SELECT group_concat(y, ',') FROM (SELECT [YEAR] || ' ' || ENTITLE AS y FROM EMPCLAIM ORDER BY [YEAR])"));
+            }
+        }
+
+        [Fact]
         public void AClaimImportedOnTheShippedFormIsSavedAsADraft()
         {
             using (var db = Db())

@@ -316,12 +316,13 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                          ClaimCode = Lorrerex.Misc.Extensions.ToTrim(dr["CLAIM_CODE"]),
                          Entitlement = Lorrerex.Misc.Extensions.ToDouble(dr["AMOUNT"]),
                      };
-                     // Passing null as the id means any existing record for the year, employee and
-                     // claim code is found, and the first match gets updated.
+                     // Passing null as the id finds the employee and claim code's records of the year
+                     // and the one before; only the row of the sheet's year is updated.
                      var tbEm = em.GetAdjustEntitlement(entity.Year.ToInt(), entity.EmpNo, entity.ClaimCode, null);
-                     if (tbEm != null && tbEm.Rows.Count >0)
+                     var drArr = tbEm != null ? tbEm.Select("YEAR='" + entity.Year + "'") : new DataRow[0];
+                     if (drArr.Length > 0)
                      {
-                         entity.Id = Lorrerex.Solution.Claim.Core.Extensions.ToInt32(tbEm.Rows[0]["ID"]);
+                         entity.Id = Lorrerex.Solution.Claim.Core.Extensions.ToInt32(drArr[0]["ID"]);
                          // The last two arguments are passed the same way to Update and Insert.
                          // Each row is saved on its own, so rows saved before a failure stay
                          // saved.
