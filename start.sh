@@ -112,8 +112,9 @@ done
 # The mail server both applications send to (Debian's python3-aiosmtpd) on 127.0.0.1:$SMTP: each mail it takes is a
 # file in the maildir $RUN/mail/new (made by the server); it takes lines of any length, as the mails' HTML comes in long
 # lines. The shipped settings name 127.0.0.1 (E_SETUP2.SMTP_ADD and web.config's mailSettings in eSolution, CFG_PARAM
-# smtp_add in Solution); the port is written here, into the System smtp_port of each data file.
-for f in "$RUN"/data/Company/*/*.add; do sqlite3 "$f" "UPDATE E_SETUP0 SET VALUE = '$SMTP' WHERE CATEGORY = 'System' AND PARAM = 'smtp_port'"; done
+# smtp_add in Solution); the port is written here, into the System smtp_port of each data file, and eSolution's
+# address, which its mails' links start with, into E_SETUP2.DOMAIN.
+for f in "$RUN"/data/Company/*/*.add; do sqlite3 "$f" "UPDATE E_SETUP0 SET VALUE = '$SMTP' WHERE CATEGORY = 'System' AND PARAM = 'smtp_port'; UPDATE E_SETUP2 SET DOMAIN = 'http://127.0.0.1:$PORT'"; done
 for f in "$RUN"/data/Solution/Company/*/*.ADD; do sqlite3 "$f" "UPDATE CFG_PARAM SET VALUE1 = '$SMTP' WHERE MODULE = 'System' AND CODE = 'smtp_port'"; done
 nohup /usr/bin/python3 -c 'import sys, aiosmtpd.smtp, aiosmtpd.main; aiosmtpd.smtp.SMTP.line_length_limit = 1 << 20; aiosmtpd.main.main(sys.argv[1:])' \
   -n -l "127.0.0.1:$SMTP" -c aiosmtpd.handlers.Mailbox "$RUN/mail" > "$RUN/smtp.log" 2>&1 &

@@ -746,11 +746,13 @@ namespace Lorrerex.eSolution
     #region Control Event
     /// <summary>
     /// Rebuilds with no custom key for the picked application, which becomes the session's, and
-    /// applies its rights as the first load does.
+    /// applies its rights as the first load does. GoTo is cleared, as the application menu does, so
+    /// Main starts the picked module on its own start page, not on the earlier module's key.
     /// </summary>
     protected void ddlModule_SelectedIndexChanged(object sender, EventArgs e)
     {
       string module = ddlApplication.SelectedValue.ToUpper() == "EEMPLOYEE" ? "eHR" : ddlApplication.SelectedValue;
+      LoginSession.GoTo = string.Empty;
       LoginSession.EApplication = ddlApplication.SelectedValue;
 
       BuildMenu(module, dvMenu, "");
