@@ -46,7 +46,7 @@ namespace Lorrerex.eSolution.eClaim
 
         protected void btnImport_Click(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(hidFilePath.Value))
+            if (string.IsNullOrEmpty(hidFilePath.Value) || hidFilePath.Value != ViewState["UploadedFilePath"] as string)
             {
                 Reset();
                 return;
@@ -62,7 +62,7 @@ namespace Lorrerex.eSolution.eClaim
             CloseDB();
             MsgBox.MsgPrompt(Page, "Record Imported Successfully.");
             Reset();
-            var strJsUrl = "window.location.href='AdjustEntitlement.aspx?role=" + Request.Params["role"] + "';";
+            var strJsUrl = "window.location.href='AdjustEntitlement.aspx?role=" + System.Web.HttpUtility.JavaScriptStringEncode(System.Web.HttpUtility.UrlEncode(Request.Params["role"])) + "';";
             System.Web.UI.ScriptManager.RegisterStartupScript(Page, typeof(Page), "AdjustEntitlementRedirectScript", strJsUrl, true);
         }
 
@@ -163,6 +163,7 @@ namespace Lorrerex.eSolution.eClaim
             var sFilreName = sDocPath + "\\Entitlement_" + DateTime.Now.ToString("yyMMddhhmmss") + sFileExtension;
             txtUpload.PostedFile.SaveAs(sFilreName);
             hidFilePath.Value = sFilreName;
+            ViewState["UploadedFilePath"] = sFilreName;
             if (File.Exists(sFilreName))
             {
                 tbUpload.Visible = false;
