@@ -287,10 +287,9 @@ namespace Lorrerex.eSolution.eClaim
             {
                 DataRow drClaimLimit = dtClaimLimit.NewRow();
 
-                // NO is the row count plus 1. After a deletion this can repeat an existing number,
-                // for example deleting 2 of 1..3 and adding again gives 3 twice, and deleting by
-                // NO removes every row with that number.
-                drClaimLimit["NO"] = dtClaimLimit.Rows.Count + 1;
+                // NO is one more than the highest existing number, so it stays unique after
+                // deletions.
+                drClaimLimit["NO"] = NextId(dtClaimLimit, "NO");
                 drClaimLimit["LIMIT_FROM"] = (wneClaimLimitFrom.Value.ToDouble());
                 drClaimLimit["LIMIT_TO"] = (wneClaimLimitTo.Value.ToDouble());
                 dtClaimLimit.Rows.Add(drClaimLimit);
@@ -569,8 +568,8 @@ namespace Lorrerex.eSolution.eClaim
                 // index into DataKeys.
                 int index = Convert.ToInt32(e.CommandArgument);
 
-                // The ddlAppPath items are not rebuilt here, so a deleted path can still be chosen
-                // until another path is added.
+                // The ddlAppPath items are rebuilt after the delete, so a deleted path can no
+                // longer be chosen.
                 string sAppPathCode = gvAppPath.DataKeys[index].Values[0].ToString().Trim().ToUpper();
                 if (!string.IsNullOrEmpty(sAppPathCode))
                 {
@@ -591,6 +590,13 @@ namespace Lorrerex.eSolution.eClaim
                     // and rebind the grids
                     DataBind(vsAppPath, dtAppPaths, gvAppPath);
                     DataBind(vsAppPath, dtAppPaths, gvStandIn);
+
+                    this.ddlAppPath.Items.Clear();
+                    this.ddlAppPath.Items.Insert(0, new ListItem("", ""));
+                    foreach (DataRow dr in dtAppPaths.Rows)
+                    {
+                        this.ddlAppPath.Items.Add(new ListItem(dr["APP_PATH_CODE"].ToString(), dr["APP_PATH_CODE"].ToString()));
+                    }
                 }
             }
         }
@@ -664,9 +670,9 @@ namespace Lorrerex.eSolution.eClaim
                 
 
                 DataRow drFinalApproval = dtFinalApproval.NewRow();
-                // The ID is the row count plus 1, so after a deletion an ID can repeat, and a
-                // later delete removes every row sharing that ID.
-                drFinalApproval["ID"] = dtFinalApproval.Rows.Count + 1;
+                // The ID is one more than the highest existing ID, so it stays unique after
+                // deletions.
+                drFinalApproval["ID"] = NextId(dtFinalApproval, "ID");
                 drFinalApproval["CLAIM_TYPE"] = this.ddlClaimType.SelectedValue.Trim();
                 drFinalApproval["CATEGORY"] = this.ddlCategory.SelectedValue.Trim();
                 drFinalApproval["LIMIT_FROM"] = this.ddlLimit.SelectedValue.Trim().Split('-')[0];
@@ -797,13 +803,9 @@ namespace Lorrerex.eSolution.eClaim
                 dv.RowFilter = sRowFilter;
                 dtCriteria1 = dv.ToTable();
 
-                // Only the first loaded category table is cached. Choosing another criterion later
-                // leaves vsCriteria1 holding the earlier list, which Finish and the grid labels
-                // then use.
-                if (this.ViewState[vsCriteria1] == null)
-                {
-                    this.ViewState.Add(vsCriteria1, dtCriteria1);
-                }
+                // The loaded category table replaces the cached one, so Finish and the grid
+                // labels use the list for the current criterion.
+                this.ViewState[vsCriteria1] = dtCriteria1;
             }
 
             if (dtCriteria1 != null && dtCriteria1.Rows.Count > 0)
@@ -834,6 +836,20 @@ namespace Lorrerex.eSolution.eClaim
             this.ViewState[sViewStateName] = dt;
             gv.DataSource = dt;
             gv.DataBind();
+        }
+
+        private static int NextId(DataTable dt, string column)
+        {
+            int max = 0;
+            foreach (DataRow dr in dt.Rows)
+            {
+                int val = dr[column].ToInt32();
+                if (val > max)
+                {
+                    max = val;
+                }
+            }
+            return max + 1;
         }
 
         public void ClearSelectionDdl(string sControlName)
