@@ -509,7 +509,7 @@ namespace Lorrerex.eSolution.eClaim
             if (dtLimit != null && dtLimit.Rows.Count > 0)
             {
                 DataView dv = new DataView(dtLimit);
-                dv.RowFilter = "LIMIT_TO = " + dLimitTo + " and LIMIT_TO=" + dLimitFrom;
+                dv.RowFilter = "LIMIT_TO = " + dLimitTo + " and LIMIT_FROM=" + dLimitFrom;
                 if (dv.Count > 0)
                 {
                     return dv[0].Row["LIMIT_FROM"].ToDouble();
