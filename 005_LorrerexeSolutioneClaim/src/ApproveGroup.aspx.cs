@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.eClaim
                                 }
                             };
                             DataTable dt = oClaimAdapter.GetClaimData(ref DbConn, oParam);
-                            if (string.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) &&
+                            if (dt.Rows.Count > 0 && string.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) &&
                                 dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo)
                                )
                             {
@@ -187,7 +187,7 @@ namespace Lorrerex.eSolution.eClaim
                             };
 
                             DataTable dt = oClaimAdapter.GetClaimData(ref DbConn, oParam);
-                            if (string.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) &&
+                            if (dt.Rows.Count > 0 && string.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) &&
                                 dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
                             {
                                 oParam.Query.EmpNo = dt.Rows[0]["EMPCODE"].ToStringTrim();
@@ -219,6 +219,7 @@ namespace Lorrerex.eSolution.eClaim
                                 }
                                 bIsSuccessfullyApproved = true;
                             }
+                            CloseDB();
                             _tokenLogin.Params.Remove("trans");
                             _tokenLogin.Params.Remove("transno");
                         }
@@ -687,7 +688,7 @@ namespace Lorrerex.eSolution.eClaim
             if (!string.IsNullOrEmpty(ddlSearch.SelectedValue) && !string.IsNullOrEmpty(txtSearch.Text.Trim()) && dtOutput != null)
             {
                 DataView dv = new DataView(dtOutput);
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
                 dtOutput = dv.ToTable();
             }
             custPager.SetPager(dtOutput, null, gvClaim);
