@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.eClaim
                             var adapter = new ClaimCardAdapter();
                             ClaimCardAdapter.Parameter param = new ClaimCardAdapter.Parameter { Query = { IsTravelRequest = true, IsEnableStandIn = EClaimSession.EnabledStandIn, TransNo = transNo, SupervisorCode = LoginSession.EmpNo } };
                             DataTable dt = adapter.GetClaimData(ref DbConn, param);
-                            if (String.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
+                            if (dt.Rows.Count > 0 && String.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
                             {
                                 param.Query.EmpNo = dt.Rows[0]["EMPCODE"].ToStringTrim();
                                 int approverLevel = adapter.GetCurrentApproverLevel(ref DbConn, param);
@@ -133,7 +133,7 @@ namespace Lorrerex.eSolution.eClaim
                             var adapter = new ClaimCardAdapter();
                             ClaimCardAdapter.Parameter param = new ClaimCardAdapter.Parameter { Query = { IsTravelRequest = true, IsEnableStandIn = EClaimSession.EnabledStandIn, TransNo = transNo, SupervisorCode = LoginSession.EmpNo } };
                             DataTable dt = adapter.GetClaimData(ref DbConn, param);
-                            if (String.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
+                            if (dt.Rows.Count > 0 && String.IsNullOrEmpty(dt.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dt.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
                             {
                                 param.Query.EmpNo = dt.Rows[0]["EMPCODE"].ToStringTrim();
                                 int approverLevel = adapter.GetCurrentApproverLevel(ref DbConn, param);
@@ -161,6 +161,7 @@ namespace Lorrerex.eSolution.eClaim
                             TokenLogin.Params.Remove("transno");
                         }
 
+                        CloseDB();
                         if (bModified)
                         {
                             Response.Redirect("/" + PathUtil.GetSolutionName() + "/eClaim.New/Supervisor/Travel/ApproveTravel.aspx?autoclose=99&status=" + approve);
