@@ -92,7 +92,7 @@ namespace Lorrerex.eSolution.eClaim
 
                                         DataTable dtTravelClaim = adapter.GetClaimData(ref DbConn, param);
 
-                                        if (String.IsNullOrEmpty(dtTravelClaim.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dtTravelClaim.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
+                                        if (dtTravelClaim.Rows.Count > 0 && String.IsNullOrEmpty(dtTravelClaim.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dtTravelClaim.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
                                         {
                                             param.Query.EmpNo = dtTravelClaim.Rows[0]["EMPCODE"].ToStringTrim();
                                             int currLevel = adapter.GetCurrentApproverLevel(ref DbConn, param);
@@ -170,7 +170,7 @@ namespace Lorrerex.eSolution.eClaim
 
                                         DataTable dtTravelClaim = adapter.GetClaimData(ref DbConn, param);
 
-                                        if (String.IsNullOrEmpty(dtTravelClaim.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dtTravelClaim.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
+                                        if (dtTravelClaim.Rows.Count > 0 && String.IsNullOrEmpty(dtTravelClaim.Rows[0]["CLAIM_APPROVED"].ToStringTrim()) && dtTravelClaim.Rows[0]["CURR_SUPERVISOR_CODE"].ToStringTrim().Equals(LoginSession.EmpNo))
                                         {
                                             param.Query.EmpNo = dtTravelClaim.Rows[0]["EMPCODE"].ToStringTrim();
                                             int currLevel = adapter.GetCurrentApproverLevel(ref DbConn, param);
@@ -202,6 +202,7 @@ namespace Lorrerex.eSolution.eClaim
                                         TokenLogin.Params.Remove("transno");
                                     }
 
+                        CloseDB();
                         Helper.LogPageEvent("TravelExpenseApprove Load Done");
 
                         if (bSuccess)
