@@ -37,7 +37,7 @@ namespace Lorrerex.eSolution.eClaim
                 {
                     foreach (var ex1 in ex2.LoaderExceptions)
                     {
-                        using (System.IO.TextWriter teXT = new System.IO.StreamWriter(filename))
+                        using (System.IO.TextWriter teXT = new System.IO.StreamWriter(filename, true))
                         {
                             teXT.WriteLine(ex1.Message);
                             teXT.WriteLine(ex1.StackTrace);
@@ -49,6 +49,7 @@ namespace Lorrerex.eSolution.eClaim
                     using (System.IO.TextWriter teXT = new System.IO.StreamWriter(filename))
                     {
                         teXT.WriteLine("Not a ReflectionTypeLoadException ex.");
+                        teXT.WriteLine(ex.ToString());
                     }
                 }
             }
