@@ -82,8 +82,7 @@ namespace Lorrerex.eSolution.eClaim
         {
             string sContentType = "application/excel", sFileName = "GLReport_" + DateTime.Now.ToString("ddMMMyyyy");
 
-            // If the format is not Excel, or CreateGl returns null, this empty stream is sent with
-            // a zero Content-Length.
+            // If the format is not Excel, this empty stream is sent with a zero Content-Length.
             MemoryStream stream = new MemoryStream();
             if(FileFormat==FileFormat.Excel)
             {
@@ -96,6 +95,8 @@ namespace Lorrerex.eSolution.eClaim
                     xlsOut.AutofitCol(1, 27, false, float.Parse("1.3"));
                     xlsOut.Save(stream);
                 }
+                else
+                    return false;
             }
 
             HttpContext.Current.Response.Clear();
@@ -229,9 +230,8 @@ namespace Lorrerex.eSolution.eClaim
         }
 
         /// <summary>
-        /// An empty key part is left out of the filter, so that part is not matched at all. A group
-        /// with an empty cost centre can therefore also sum rows from other groups that share its
-        /// element and tax code.
+        /// An empty cost centre matches only rows whose cost centre is null or blank. Any other
+        /// empty key part is left out of the filter, so that part is not matched at all.
         /// </summary>
         protected void PopulateData(ref DataTable dtAllGl, DataTable dtGlData, DataTable dtTemplate, string sCostCentre, string sCostElement, string sTaxCode)
         {
@@ -241,6 +241,10 @@ namespace Lorrerex.eSolution.eClaim
                 // Values are concatenated straight into the filter, so a quote inside a value
                 // breaks the expression.
                 sRowFilter.Add("COST_CENTRE = '" + sCostCentre + "'");
+            }
+            else
+            {
+                sRowFilter.Add("TRIM(ISNULL(COST_CENTRE, '')) = ''");
             }
 
             if (!string.IsNullOrEmpty(sCostElement))
