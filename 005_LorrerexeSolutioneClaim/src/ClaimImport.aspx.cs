@@ -84,6 +84,7 @@ namespace Lorrerex.eSolution.eClaim
             bool success = Import();
             if (!success)
             {
+                CloseDB();
                 MsgBox.MsgPrompt(Page, "Error Caught : Import Record");
                 Reset();
                 return;
@@ -148,6 +149,12 @@ namespace Lorrerex.eSolution.eClaim
 
         private bool Import()
         {
+            if (!string.Equals(hidFilePath.Value, ViewState["VsFilePath"] as string, StringComparison.Ordinal))
+            {
+                Reset();
+                return false;
+            }
+
             string sFileExtension = Path.GetExtension(hidFilePath.Value);
             string sErrorMsg = string.Empty;
             string sClaimCode = string.Empty;
@@ -182,6 +189,14 @@ namespace Lorrerex.eSolution.eClaim
 
             ClaimProvider provider = new ClaimProvider();
             List<string> transNos = new List<string>();
+
+            foreach (DataTable dtCheck in dsTemplate.Tables)
+            {
+                if (!Validate(LoginSession.EmpNo, dtCheck.TableName))
+                {
+                    return false;
+                }
+            }
 
             foreach (DataTable dtData in dsTemplate.Tables)
             {
@@ -272,6 +287,7 @@ namespace Lorrerex.eSolution.eClaim
             txtUpload.PostedFile.SaveAs(sFilePath);
 
             hidFilePath.Value = sFilePath;
+            ViewState["VsFilePath"] = sFilePath;
             
             if (File.Exists(sFilePath))
             {
