@@ -536,6 +536,8 @@ namespace Lorrerex.eSolution.eClaim
                     return;
 
                 }
+
+                base.CloseDB();
             }
 
             Response.Redirect(redirect); 
