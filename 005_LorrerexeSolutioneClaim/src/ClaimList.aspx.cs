@@ -571,17 +571,38 @@ namespace Lorrerex.eSolution.eClaim
             param.Query.IsEntryOfficer = Request.Params["entryofficer"] != null || (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("EntryOfficer"));
             OpenDB();
             DataTable dt = claimCard.GetClaimCardGroup(ref DbConn, param);
+            CloseDB();
             if (!string.IsNullOrEmpty(ddlSearch.SelectedValue) && !string.IsNullOrEmpty(txtSearch.Text.Trim()) && dt != null)
             {
                 DataView dv = new DataView(dt);
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + EscapeLikeValue(txtSearch.Text.Trim()) + "%'";
                 dt = dv.ToTable();
             }
-            CloseDB();
             custPager.SetPager(dt, null, gvClaim);
             gvClaim.DataSource = dt;
             gvClaim.DataBind();
             ChangeRowStatus(gvClaim);
+        }
+
+        private static string EscapeLikeValue(string value)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in value)
+            {
+                if (c == '*' || c == '%' || c == '[' || c == ']')
+                {
+                    sb.Append('[').Append(c).Append(']');
+                }
+                else if (c == '\'')
+                {
+                    sb.Append("''");
+                }
+                else
+                {
+                    sb.Append(c);
+                }
+            }
+            return sb.ToString();
         }
         #endregion
 
