@@ -233,7 +233,7 @@ namespace Lorrerex.eSolution.eClaim
                     return;
                 }
                 
-                string strCode = !string.IsNullOrEmpty(lblCode.Text) ? "'" + lblCode.Text + "'" : string.Empty;
+                string strCode = !string.IsNullOrEmpty(lblCode.Text) ? "'" + lblCode.Text.Replace("'", "''") + "'" : string.Empty;
                 // Check Code is used in Trx
                 if (!EClaimSession.EnabledEditDeleteCode && adapter.CheckCode(ref DbConn, "MEDICAL", strCode, lblMapClaim.Text))
                 {
@@ -329,7 +329,7 @@ namespace Lorrerex.eSolution.eClaim
 
             CodeSetupAdapter adapter = new CodeSetupAdapter();
             base.OpenDB();
-            string strCode = !string.IsNullOrEmpty(lblCode.Text) ? "'" + lblCode.Text + "'" : string.Empty;
+            string strCode = !string.IsNullOrEmpty(lblCode.Text) ? "'" + lblCode.Text.Replace("'", "''") + "'" : string.Empty;
             if (!EClaimSession.EnabledEditDeleteCode && adapter.CheckCode(ref DbConn, "MEDICAL", strCode, lblMapClaim.Text))
             {
                 MsgBox.MsgPrompt(this.Page, "Code is used in claim record.");
