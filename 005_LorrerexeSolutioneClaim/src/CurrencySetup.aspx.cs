@@ -256,7 +256,7 @@ namespace Lorrerex.eSolution.eClaim
 
         protected void btnAddRow_Click(object sender, EventArgs e)
         {
-            if (ddlCurrencyCode.SelectedIndex < 0)
+            if (ddlCurrencyCode.SelectedIndex <= 0)
             {
                 MsgBox.MsgPrompt(this.Page, "Please select Currency Code.");
                 return;
