@@ -475,6 +475,10 @@ namespace Lorrerex.eSolution.eClaim
             }
             var sExt = System.IO.Path.GetExtension(sPath);
             var ds = ImportHelper.GetDataSet(sExt, sPath, ref sMessage);
+            if (ds == null)
+            {
+                return;
+            }
 
             var ada = new EmpApprovalFlowAdapter();
 
@@ -488,6 +492,7 @@ namespace Lorrerex.eSolution.eClaim
             if (dt != null && dt.Rows.Count > 0 && iLevel > 0)
             {
                 var dr = dt.Rows;
+                var blnResult = true;
                 foreach (DataRow row in dr)
                 {
                     for (int i = 1; i <= iLevel; i++)
@@ -511,18 +516,27 @@ namespace Lorrerex.eSolution.eClaim
                         {
                             item.dLevel = i;
                             item.sSupervisorCode = row["L" + i].ToString().Trim();
-                            // Each level is inserted on its own and the result is not checked. A
-                            // failure partway still ends with the success alert, and rows already
-                            // inserted stay.
-                            ada.Insert(ref DbConn, item);
+                            // Each level is inserted on its own. A failure partway ends with the
+                            // error alert, and rows already inserted stay.
+                            if (!ada.Insert(ref DbConn, item))
+                            {
+                                blnResult = false;
+                            }
                         }
                     }
                 }
 
                 // The alert reloads the page through location.replace, so the upload panels reset
                 // and the grid shows the new rows.
-                Page.ClientScript.RegisterStartupScript(GetType(), "alertBox",
+                if (blnResult)
+                {
+                    Page.ClientScript.RegisterStartupScript(GetType(), "alertBox",
                               "alert('Approval Uploaded Successfully');location.replace('CurrentApprovalFlow.aspx');", true);
+                }
+                else
+                {
+                    MsgBox.MsgPrompt(Page, "Error Caught : Upload Record.");
+                }
             }
             CloseDB();
 
