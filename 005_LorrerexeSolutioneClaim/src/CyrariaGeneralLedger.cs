@@ -48,7 +48,7 @@ namespace Lorrerex.eSolution.eClaim
             DataTable dtAcc = glAccAdapter.GetGlAccCode(ref dbConn, glAccParam);
             dtAcc.TableName = "dtAccountCode";
             // Each load failure shows a message, closes the connection and returns null.
-            // GenerateTextFileFormat then writes nothing, so an empty file is still sent.
+            // GenerateTextFileFormat then writes nothing, and ExportGl returns without sending a file.
             if (dtAcc.Rows.Count < 1)
             {
                 MsgBox.MsgPrompt(CurrentPage, "Account code table not found.");
@@ -131,6 +131,10 @@ namespace Lorrerex.eSolution.eClaim
 
             StringBuilder sb = new StringBuilder();
             GenerateTextFileFormat(ref dbConn, ref sb);
+            if (sb.Length == 0)
+            {
+                return false;
+            }
 
             //-- Output file to Sub-Ledger format       
             MemoryStream ms = new MemoryStream(Encoding.Default.GetBytes(sb.ToString()));
