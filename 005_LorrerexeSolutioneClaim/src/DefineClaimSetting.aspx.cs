@@ -720,8 +720,8 @@ namespace Lorrerex.eSolution.eClaim
         }
 
         /// <summary>
-        /// Email header section. Column items are fetched only for the first header's ID, and
-        /// nothing is written if that header has no columns.
+        /// Email header section. Column items are fetched for every header's ID, and nothing is
+        /// written if no header has columns.
         /// </summary>
         public string GetEmailHeaderSqlScript(ref DbConnect dbConn, int dbType)
         {
@@ -732,7 +732,16 @@ namespace Lorrerex.eSolution.eClaim
             IEnumerable<EmailHeaderItem> emailHeaderItem = emailHeaderSetupAdapter.GetEmailHeaderItem(ref dbConn, 0);
             if (emailHeaderItem != null && emailHeaderItem.Any())
             {
-                IEnumerable<EmailHeaderColumnItem> emailHeaderColItem = emailHeaderColumnAdapter.GetEmailHeaderColItem(ref dbConn, emailHeaderItem.First().iHeaderID);
+                List<EmailHeaderColumnItem> emailHeaderColList = new List<EmailHeaderColumnItem>();
+                foreach (EmailHeaderItem header in emailHeaderItem)
+                {
+                    IEnumerable<EmailHeaderColumnItem> headerCols = emailHeaderColumnAdapter.GetEmailHeaderColItem(ref dbConn, header.iHeaderID);
+                    if (headerCols != null)
+                    {
+                        emailHeaderColList.AddRange(headerCols);
+                    }
+                }
+                IEnumerable<EmailHeaderColumnItem> emailHeaderColItem = emailHeaderColList;
 
                 if (emailHeaderColItem != null && emailHeaderColItem.Any())
                 {
