@@ -256,7 +256,7 @@ namespace Lorrerex.eSolution.eClaim
         protected void dgQueryGrid_Delete(object sender, DataGridCommandEventArgs e)
         {
             // remove data from DB
-            string sId = ((Label)e.Item.Cells[6].Controls[0]).Text.Trim();
+            string sId = ((Label)e.Item.Cells[8].Controls[0]).Text.Trim();
 
             if (!String.IsNullOrEmpty(sId))
             {
@@ -838,8 +838,8 @@ namespace Lorrerex.eSolution.eClaim
             if ((ddlQuery.SelectedIndex > 0) && (ddlFlowGroup.SelectedIndex > 0))
             {
                 // The button stays disabled on the error paths that return after the inserts
-                // start; it is only re-enabled on the empty-query, failed-delete and success
-                // paths.
+                // start; it is only re-enabled on the empty-query, empty-flow, failed-delete and
+                // success paths.
                 btnConfirm.Enabled = false;
 
                 var objDefaultFlow = new DefaultFlowAdapter();
@@ -867,6 +867,15 @@ namespace Lorrerex.eSolution.eClaim
 
                 var objApf = new EmpApprovalFlowItem { sFlowGroup = sFlowGroup, sQuery = sQuery };
 
+                IEnumerable<DefaultFlowItem> objDefaultFlowData = objDefaultFlow.Open(ref DbConn, sFlowGroup, sQuery);
+                if (objDefaultFlowData == null)
+                {
+                    btnConfirm.Enabled = true;
+                    MsgBox.MsgPrompt(Page, "Default Flow is empty.");
+                    CloseDB();
+                    return;
+                }
+
                 // Existing employee flows for this flow group and query are removed before the new
                 // ones are inserted, so running the confirm twice does not duplicate rows.
                 if (!objEmpFlow.Delete(ref DbConn, objApf))
@@ -877,7 +886,6 @@ namespace Lorrerex.eSolution.eClaim
                     return;
                 }
 
-                IEnumerable<DefaultFlowItem> objDefaultFlowData = objDefaultFlow.Open(ref DbConn, sFlowGroup, sQuery);
                 if (objDefaultFlowData.IEnumToDt() != null) 
                 {
                     // Every matched employee gets one row per default flow level, so N employees
