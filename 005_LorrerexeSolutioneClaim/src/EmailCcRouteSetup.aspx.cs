@@ -33,6 +33,7 @@ namespace Lorrerex.eSolution.eClaim
         private DataTable dtFlowGroup;
         private DataTable dtQuery;
         private DataTable dtClaimCode;
+        private string claimCodeFlowGroup;
         private DataTable dtCCGroup;
 
         protected HtmlForm form1;
@@ -100,13 +101,13 @@ namespace Lorrerex.eSolution.eClaim
                     this.dtQuery = Helper.TrimDt(listManager.GetDropDownListCat(ref this.DbConn, "QUERY", string.Empty).Table);
                 }
 
-                // The claim type table is loaded once per request from the first row that has a
-                // flow group, and every later row reuses it, even when that row's flow group
-                // differs.
-                if (this.dtClaimCode == null && !string.IsNullOrEmpty(row["FLOW_GROUP"].ToString().Trim()))
+                // The claim type table is loaded for a row's flow group and reused by later rows
+                // only while their flow group is the same; a different flow group reloads it.
+                if ((this.dtClaimCode == null || this.claimCodeFlowGroup != row["FLOW_GROUP"].ToString().Trim()) && !string.IsNullOrEmpty(row["FLOW_GROUP"].ToString().Trim()))
                 {
                     ClaimSettingsAdapter adapter = new ClaimSettingsAdapter();
                     this.dtClaimCode = Helper.TrimDt(adapter.GetClaimType(ref this.DbConn, row["FLOW_GROUP"].ToString().Trim()));
+                    this.claimCodeFlowGroup = row["FLOW_GROUP"].ToString().Trim();
                 }
 
                 if (this.dtCCGroup == null)
