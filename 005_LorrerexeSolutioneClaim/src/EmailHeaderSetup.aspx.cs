@@ -213,6 +213,7 @@ namespace Lorrerex.eSolution.eClaim
                 return;
             }
             MsgBox.MsgPrompt(this.Page, "Record Deleted Successfully.");
+            this.gvEmailHeader.EditIndex = -1;
             this.BindData();
             this.CloseDB();
         }
@@ -270,9 +271,9 @@ namespace Lorrerex.eSolution.eClaim
 
         protected void btnAddRow_Click(object sender, EventArgs e)
         {
-            // The blank first item keeps SelectedIndex at 0 or above, so this guard does not catch
-            // the blank selection; Insert then gets an empty header value.
-            if (this.ddlHeaderName.SelectedIndex < 0)
+            // The blank first item sits at SelectedIndex 0, so this guard requires an index above 0
+            // before Insert is given a header value.
+            if (this.ddlHeaderName.SelectedIndex < 1)
             {
                 MsgBox.MsgPrompt(this.Page, "Please select Header.");
                 return;
