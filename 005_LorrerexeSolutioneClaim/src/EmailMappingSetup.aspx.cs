@@ -234,9 +234,10 @@ namespace Lorrerex.eSolution.eClaim
                 dtEmailMapping = Extensionz.IEnumToDt(einfoItems);
             }
 
+            // Closed before binding, since the row handler may load the lookup tables with their own connection.
+            this.CloseDB();
             this.gvEmailMapping.DataSource = dtEmailMapping;
             this.gvEmailMapping.DataBind();
-            this.CloseDB();
         }
 
         /// <summary>
@@ -269,7 +270,10 @@ namespace Lorrerex.eSolution.eClaim
             var emailAdapter = new EmailMappingAdapter();
             this.OpenDB();
             // Inserts a blank mapping row, which is then filled in through the grid's edit mode.
-            if (emailAdapter.Insert(ref this.DbConn))
+            bool inserted = emailAdapter.Insert(ref this.DbConn);
+            // BindData opens its own connection, so this one is closed first.
+            this.CloseDB();
+            if (inserted)
             {
                 this.gvEmailMapping.EditIndex = -1;
                 this.BindData();
@@ -279,7 +283,6 @@ namespace Lorrerex.eSolution.eClaim
             {
                 MsgBox.MsgPrompt(this.Page, "Error Caught : Insert Record.");
             }
-            this.CloseDB();
         }
     }
 }
