@@ -284,6 +284,7 @@ namespace Lorrerex.eSolution.eClaim
                 if (string.IsNullOrEmpty(txtTemplateName.Text))
                 {
                     MsgBox.MsgPrompt(Page, "Template Name Cannot be empty.");
+                    CloseDB();
                     return;
                 }
             }
@@ -301,6 +302,7 @@ namespace Lorrerex.eSolution.eClaim
                                       ddlStyle.SelectedValue.Trim(), ddlHeader.SelectedValue.Trim(), dsTemplate))
                     {
                         MsgBox.MsgPrompt(Page, "Error Caught : Insert Email Header.");
+                        CloseDB();
                         return;
                     }
 
@@ -323,6 +325,7 @@ namespace Lorrerex.eSolution.eClaim
                     if (!adapter.Update(ref DbConn, item))
                     {
                         MsgBox.MsgPrompt(Page, "Error Caught : Update Record.");
+                        CloseDB();
                         return;
                     }
 
