@@ -364,13 +364,13 @@ namespace Lorrerex.eSolution.eClaim
 
             StringBuilder sb = new StringBuilder();
             sb.Append("<script language='javascript'>");
-            sb.Append("window.alert('" + sMsg + "');");
+            sb.Append("window.alert('" + HttpUtility.JavaScriptStringEncode(sMsg) + "');");
 
             if (bUnBlockUi)
                 sb.Append("$.unblockUI();");
 
             if (!string.IsNullOrEmpty(sRedirectPage))
-                sb.Append("window.location = '" + sRedirectPage + "';");
+                sb.Append("window.location = '" + HttpUtility.JavaScriptStringEncode(sRedirectPage) + "';");
 
             sb.Append("</script>");
 
