@@ -156,7 +156,7 @@ namespace Lorrerex.eSolution.eClaim
                 }
                 else
                 {
-                    lnkEditBtn.Attributes.Add(
+                    lnkDeleteBtn.Attributes.Add(
                         "OnClick", "return confirm('Are you sure you want to delete?');");
                 }
 
