@@ -501,7 +501,9 @@ namespace Lorrerex.eSolution.eClaim
         #endregion
         protected void ddlCompany_SelectedIndexChanged(object sender, EventArgs e)
         {
+            OpenDB();
             FillEmployee();
+            CloseDB();
         }
     }
 }
