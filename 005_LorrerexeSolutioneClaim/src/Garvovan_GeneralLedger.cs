@@ -147,6 +147,10 @@ namespace Lorrerex.eSolution.eClaim
 
             StringBuilder sb = new StringBuilder();
             GenerateTextFileFormat(ref dbConn, ref sb);
+            if (sb.Length == 0)
+            {
+                return false;
+            }
 
             // Encoding.Default is the system ANSI code page, so characters outside it change in
             // the bytes that are written.
@@ -168,7 +172,7 @@ namespace Lorrerex.eSolution.eClaim
 
         /// <summary>
         /// When LoadData returns null because a table is empty or a query failed, the builder is
-        /// left untouched and an empty file is sent.
+        /// left untouched and no file is sent.
         /// </summary>
         public void GenerateTextFileFormat(ref DbConnect dbConn, ref StringBuilder sb)
         {
