@@ -108,21 +108,21 @@ namespace Lorrerex.eSolution.eClaim
                 {
                     var newAttachmentFileName = Path.GetFileNameWithoutExtension(attachmentFullPath1);
                     var newAttachmentFullPath = filePath + newAttachmentFileName;
-                    ZipFile(id, attachmentFileName1, attachmentFullPath1, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 1);
+                    strMessage += ZipFile(id, attachmentFileName1, attachmentFullPath1, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 1);
                 }
 
                 if (!string.IsNullOrEmpty(attachmentFileName2) && !attachmentFileName2.ToUpper().Contains(".ZIP"))
                 {
                     var newAttachmentFileName = Path.GetFileNameWithoutExtension(attachmentFullPath2);
                     var newAttachmentFullPath = filePath + newAttachmentFileName;
-                    ZipFile(id, attachmentFileName2, attachmentFullPath2, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 2);
+                    strMessage += ZipFile(id, attachmentFileName2, attachmentFullPath2, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 2);
                 }
 
                 if (!string.IsNullOrEmpty(attachmentFileName3) && !attachmentFileName3.ToUpper().Contains(".ZIP"))
                 {   
                     var newAttachmentFileName = Path.GetFileNameWithoutExtension(attachmentFullPath3);
                     var newAttachmentFullPath = filePath + newAttachmentFileName;
-                    ZipFile(id, attachmentFileName3, attachmentFullPath3, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 3);
+                    strMessage += ZipFile(id, attachmentFileName3, attachmentFullPath3, newAttachmentFileName, newAttachmentFullPath, FileAttachUtil.Password, 3);
                 }
             }
 
@@ -143,7 +143,7 @@ namespace Lorrerex.eSolution.eClaim
             if (!bFileZipped)
             {
                 strErr += (oldFileName + " could not be zipped. <br /> ");
-                return "";
+                return strErr;
             }
              
             try
@@ -152,6 +152,7 @@ namespace Lorrerex.eSolution.eClaim
                 if (!adapter.UpdateZipAttachFile(ref DbConn, newFileName, id, fileIndex))
                 {
                     bFileZipped = false;
+                    strErr += (oldFileName + " file info could not be updated. <br /> ");
                 }
             }
             catch
@@ -163,7 +164,7 @@ namespace Lorrerex.eSolution.eClaim
 
             if (!bFileZipped)
             {
-                return "";
+                return strErr;
             }
 
             try
