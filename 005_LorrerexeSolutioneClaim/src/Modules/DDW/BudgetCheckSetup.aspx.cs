@@ -155,6 +155,7 @@ namespace Lorrerex.eSolution.eClaim.Modules.DDW
             if (adapter.CheckCompanyCurrencyCode(ref DbConn, item))
             {
                 ErrMsg = "Company ID with the Currency exists.";
+                CloseDB();
                 return;
             }
 
