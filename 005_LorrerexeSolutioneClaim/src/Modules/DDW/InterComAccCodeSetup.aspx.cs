@@ -156,6 +156,7 @@ namespace Lorrerex.eSolution.eClaim.Modules.DDW
             if (mgr.CheckAccCode(ref this.DbConn, item))
             {
                 ErrMsg = "GL Account Code for Inter Company exists.";
+                this.CloseDB();
                 return;
             }
 
