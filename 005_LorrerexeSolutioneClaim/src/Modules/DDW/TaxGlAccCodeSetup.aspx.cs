@@ -121,6 +121,7 @@ namespace Lorrerex.eSolution.eClaim.Modules.DDW
             if (adapter.CheckAccCode(ref DbConn, item))
             {
                 ErrMsg = "GL Account Code for Inter Company exists.";
+                CloseDB();
                 return;
             }
 
