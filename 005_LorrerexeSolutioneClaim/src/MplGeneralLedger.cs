@@ -104,6 +104,8 @@ namespace Lorrerex.eSolution.eClaim
                 xls.AutofitCol(1, 7, false, float.Parse("1.3"));
                 xls.Save(m);
             }
+            else
+                return false;
 
             HttpContext.Current.Response.Clear();
             // The token cookie is sent with the file so that the waiting browser page can tell the
