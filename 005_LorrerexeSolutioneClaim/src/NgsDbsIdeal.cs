@@ -369,14 +369,14 @@ namespace Lorrerex.eSolution.eClaim
         }
 
         /// <summary>
-        /// Removes the decimal point and appends "00", then left-pads with zeros to the width. For
-        /// example, 12.5 becomes "12500", and at width 8 gives "00012500". The output is not
-        /// truncated if it exceeds the width.
+        /// Writes the value with two decimal places and removes the decimal point, then left-pads
+        /// with zeros to the width. For example, 12.5 becomes "1250", and at width 8 gives
+        /// "00001250". The output is not truncated if it exceeds the width.
         /// </summary>
         private string FormatCurrency(int iNo, double iValue)
         {
             string sVal = string.Empty;
-            string sModValue = iValue.ToString(CultureInfo.InvariantCulture).Replace(".", "") + "00";
+            string sModValue = iValue.ToString("0.00", CultureInfo.InvariantCulture).Replace(".", "");
             int iLength = sModValue.Length;
             int iNoOfSpace = iNo - iLength;
             for (int i = 0; i < iNoOfSpace; i++)
