@@ -335,7 +335,9 @@ namespace Lorrerex.eSolution.eClaim
                             }
                         }
                         else
-                            if (xls.GetCellValue(i, j) != null)
+                            if (xls.GetCellValue(i, j) == null)
+                                lineStr += ",";
+                            else
                                 if (j == 28)
                                 {
                                     // Column 28 is quoted unless it holds "-", which becomes an
@@ -345,13 +347,12 @@ namespace Lorrerex.eSolution.eClaim
                                         lineStr += ",";
                                     }
                                     else
-                                        lineStr += "\"" + xls.GetCellValue(i, j) + "\"" + ",";
+                                        lineStr += "\"" + xls.GetCellValue(i, j).ToString().Replace("\"", "\"\"") + "\"" + ",";
                                 }
                                 else if (j < 28)
                                 {
                                     // Columns 1, 13 and 22 are written without quotes. Every other
-                                    // value is quoted, with no escaping of quotes inside the
-                                    // value.
+                                    // value is quoted, with quotes inside the value doubled.
                                     if (j == 13 || j == 22 || j == 1)
                                     {
                                         if (xls.GetCellValue(i, j).ToString().Trim() == "-")
@@ -368,7 +369,7 @@ namespace Lorrerex.eSolution.eClaim
                                         else if (xls.GetCellValue(i, j).ToString().Trim() == ",")
                                             lineStr += ",";
                                         else
-                                            lineStr += "\"" + xls.GetCellValue(i, j) + "\"" + ",";
+                                            lineStr += "\"" + xls.GetCellValue(i, j).ToString().Replace("\"", "\"\"") + "\"" + ",";
                                     }
                                 }
                     }
