@@ -221,7 +221,7 @@ namespace Lorrerex.eSolution.eClaim
         {
             DataSet ds = LoadData(ref dbConn);
 
-            if (ds != null && ds.Tables.Count > 0)
+            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Columns.Contains("REC"))
             {
                 for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
