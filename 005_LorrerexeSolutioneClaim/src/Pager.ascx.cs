@@ -244,7 +244,7 @@ namespace Lorrerex.eSolution.eClaim
             }
             
             // Keeps the dropdown on the new page so the next Previous or Next click steps from it.
-            ControlUtil.SelectByValue(ddlPageNumber, args.CurrentPageNumber.ToString());
+            ControlUtil.SelectByValue(ddlPageNumber, Math.Max(args.CurrentPageNumber, 1).ToString());
                     
             CurrentPageNumber = args.CurrentPageNumber;
             args.CurrentPageSize =System.Convert.ToInt32(ddlPageSize.SelectedItem.Value);
@@ -300,15 +300,23 @@ namespace Lorrerex.eSolution.eClaim
                     ViewState.Add(sDefaultPageSize, iPageSize);
                 }
 
+                // SetPages reads the record count saved at the last bind, so it runs before the new
+                // count is saved.
+                SetPages(gv,dg, iPageSize);
+
+                // The pages set the grid's DataSource only after SetPager, so SetPages finds none to count;
+                // a row count other than the one saved starts again from the first page.
+                if (ViewState[sTotalRecordCount] != null && ConvertUtil.ConvertObjToInt(ViewState[sTotalRecordCount]) != recordCount)
+                {
+                    if (gv != null) gv.PageIndex = 0; else dg.CurrentPageIndex = 0;
+                }
+
                 if (ViewState[sTotalRecordCount] == null)
                 {
                     ViewState.Add(sTotalRecordCount, recordCount);
                 }
                 else
                     ViewState[sTotalRecordCount] = recordCount;
-
-                // SetPages reads the record count saved just above.
-                SetPages(gv,dg, iPageSize);
             }
             else
             {
