@@ -37,6 +37,7 @@ namespace Lorrerex.eSolution.eClaim
                   public static void StartProcessing(object data)
                   {
                       ProcessStatus process = (ProcessStatus)((object[])data)[0];
+                      LongRunningConnection Conn = null;
                       try
                       {
                           // A status of 100 or more means the job is already finished, so it only
@@ -76,7 +77,7 @@ namespace Lorrerex.eSolution.eClaim
 
                                   Random rnd = new Random(DateTime.Now.GetHashCode());
                                   ClmAppFlowMasterAdapter masterAdp = new ClmAppFlowMasterAdapter();
-                                  LongRunningConnection Conn = new LongRunningConnection();
+                                  Conn = new LongRunningConnection();
                                   Conn.OpenDb(); //Open Database Connection.
 
                                   //Step 1: Clear Database
@@ -384,11 +385,9 @@ namespace Lorrerex.eSolution.eClaim
                                               string sDistinctProfile = dtOverviewDist.Rows[i]["PROFILE"].ToString().Trim();
                                               string sDistinctClaimType = dtOverviewDist.Rows[i]["CLAIM_TYPE"].ToString().Trim();
 
-                                              // Unlike step 5, this match is exact and
-                                              // case-sensitive, so profile and claim-type text
-                                              // must match the sheet's case.
+                                              // As in step 5, this match ignores case.
                                               var searchCondition = from dtOverview in dtProfile.AsEnumerable()
-                                                                    where dtOverview.Field<string>("PROFILE") == sDistinctProfile && dtOverview.Field<string>("CLAIM_TYPE") == sDistinctClaimType
+                                                                    where dtOverview.Field<string>("PROFILE").ToUpper() == sDistinctProfile.ToUpper() && dtOverview.Field<string>("CLAIM_TYPE").ToUpper() == sDistinctClaimType.ToUpper()
                                                                     select dtOverview;
 
                                               if (searchCondition.Any())
@@ -426,6 +425,7 @@ namespace Lorrerex.eSolution.eClaim
                                   // The connection is closed here with no commit call shown in
                                   // this method.
                                   Conn.CloseDb(); //Close Database
+                                  Conn = null;
                               }
                               else
                               {
@@ -454,9 +454,19 @@ namespace Lorrerex.eSolution.eClaim
                       catch (Exception ex)
                       {
                           // An exception leaves the status in the list marked as Completed with
-                          // the message set. The connection is not closed on this path.
+                          // the message set. An open connection is rolled back on this path.
                           process.ErrorMsg = ex.Message;
                           process.Status = (int)ProcessStatus.ApprovalFlowProcessStep.Completed;                          
+                          if (Conn != null)
+                          {
+                              try
+                              {
+                                  Conn.RollBack(ref Conn.DbConn);
+                              }
+                              catch (Exception)
+                              {
+                              }
+                          }
                       }
                   }
 
