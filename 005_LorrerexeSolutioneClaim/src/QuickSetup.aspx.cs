@@ -160,6 +160,8 @@ public partial class QuickSetup : FrontEndBasePage
     protected void gvQuickSetup_RowCommand(object sender, GridViewCommandEventArgs e)
     {
         base.OpenDB();
+        try
+        {
 
         TextBox txtClaimCode =
             (TextBox)(gvQuickSetup.Rows[e.CommandArgument.ToInt32()].Cells[1].FindControl("txtClaimCode"));
@@ -191,6 +193,13 @@ public partial class QuickSetup : FrontEndBasePage
             if (string.IsNullOrEmpty(txtClaimCode.Text.Trim()))
             {
                 MsgBox.MsgPrompt(Page, "Please input claim code.");
+                return;
+            }
+
+            //---Check for characters not allowed in a file name; a backslash is a separator too (Windows, MONO_IOMAP)---
+            if (txtClaimCode.Text.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || txtClaimCode.Text.Contains("\\"))
+            {
+                MsgBox.MsgPrompt(Page, "Claim code contains invalid characters.");
                 return;
             }
 
@@ -313,7 +322,11 @@ public partial class QuickSetup : FrontEndBasePage
             MsgBox.PromptAndRedirect(Page, "Record Deleted Successfully.", Request.RawUrl);
             #endregion
         }
-        base.CloseDB();
+        }
+        finally
+        {
+            base.CloseDB();
+        }
     }
 
     public void InsertAddSettings(string sClaimCode,bool bWithGst,bool bWithSubClaim,bool bIsTransportClaim)
