@@ -160,12 +160,18 @@ namespace Lorrerex.eSolution.eClaim
                     excelFile.AutofitCol(1, 27, false, float.Parse("1.3"));
                     excelFile.Save(result);
                 }
+                else
+                    return false;
             }
             else
             {
                 // generate text file
                 StringBuilder textFile = new StringBuilder();
                 GenerateTextFileFormat(ref dbConn,ref textFile);
+                if (textFile.Length == 0)
+                {
+                    return false;
+                }
                 result = new MemoryStream(Encoding.Default.GetBytes(textFile.ToString()));
             }
 
@@ -187,7 +193,7 @@ namespace Lorrerex.eSolution.eClaim
         
         /// <summary>
         /// Writes each "dtGl" row as one line of the text file. Each template column gives
-        /// "start,length,constant"; a non-empty constant replaces the row's value. Lines are joined
+        /// "start,length,constant"; a non-empty constant fills an empty row value. Lines are joined
         /// by newlines, with none after the last.
         /// </summary>
         public void GenerateTextFileFormat(ref DbConnect dbConn, ref StringBuilder sb)
@@ -227,7 +233,7 @@ namespace Lorrerex.eSolution.eClaim
                                 {
                                     iLength = sValue[1].ToInt();
                                 }
-                                if (!string.IsNullOrEmpty(sValue[2]))
+                                if (string.IsNullOrEmpty(sTextToWrite) && !string.IsNullOrEmpty(sValue[2]))
                                 {
                                     sTextToWrite = sValue[2];
                                 }
