@@ -230,13 +230,13 @@ namespace Lorrerex.eSolution.eClaim.Report
                 {
                     if (Rpt.LoginCompanyCode.StartsWith("COH"))
                     {
-                        strSQL += @" AND (med.PERIOD_TO_TRANSFER in(SELECT PERIOD FROM PGRP_TRX
+                        strSQL += @" AND ((med.PERIOD_TO_TRANSFER in(SELECT PERIOD FROM PGRP_TRX
                                      WHERE PAY_GROUP = 'ECLAIM'
                                      AND '" + Rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' BETWEEN START_DATE AND END_DATE))
                                      OR (('" + Rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' <= med.APPROVED_DATE) 
                                      AND ('" + Rpt.DateTo.ToString("yyyy-MM-dd").Trim() + @"' >= med.APPROVED_DATE) 
                                      AND CLAIM_APPROVED = 1 and med.PERIOD_TO_TRANSFER in(SELECT PERIOD FROM PGRP_TRX
-                                     WHERE PAY_GROUP = 'ECLAIM' AND '" + Rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' BETWEEN START_DATE AND END_DATE))";
+                                     WHERE PAY_GROUP = 'ECLAIM' AND '" + Rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' BETWEEN START_DATE AND END_DATE)))";
                     }
                     else
                     {
@@ -483,7 +483,7 @@ case when MED.CLAIM_APPROVED = 1 then 'Approved' when MED.CLAIM_APPROVED = 0 the
 ";
             }
 
-            sql += @",MEDCST.MAPCODE,GLE.VENDOR_CODE
+            sql += (!rpt.IsQueryTravelRequestReport ? ",MEDCST.MAPCODE" : "") + @",GLE.VENDOR_CODE
 ";
             sql += @",coalesce(GL1.ACCOUNT_CODE, GL2.ACCOUNT_CODE) as ACCOUNT_CODE,coalesce(GL1.ACCOUNT_DESC, GL2.ACCOUNT_DESC) as ACCOUNT_DESC
 ";
@@ -628,7 +628,7 @@ left outer join GL_MAPPING GL2 on GL2.MEDICAL_CODE=MED.MEDICAL_CODE and MED.SUBC
                 {
                     if (rpt.LoginCompanyCode.StartsWith("COH"))
                     {
-                        sql += @"and (MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)) or (('" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' <= MED.APPROVED_DATE) and ('" + rpt.DateTo.ToString("yyyy-MM-dd").Trim() + @"' >= MED.APPROVED_DATE) and CLAIM_APPROVED=1 and MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE))
+                        sql += @"and ((MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)) or (('" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' <= MED.APPROVED_DATE) and ('" + rpt.DateTo.ToString("yyyy-MM-dd").Trim() + @"' >= MED.APPROVED_DATE) and CLAIM_APPROVED=1 and MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)))
 ";
                     }
                     else
@@ -975,7 +975,7 @@ case when MED.CLAIM_APPROVED = 1 then 'Approved' when MED.CLAIM_APPROVED = 0 the
                 {
                     if (rpt.LoginCompanyCode.StartsWith("COH"))
                     {
-                        sql += @"and (MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)) or (('" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' <= MED.APPROVED_DATE) and ('" + rpt.DateTo.ToString("yyyy-MM-dd").Trim() + @"' >= MED.APPROVED_DATE) and CLAIM_APPROVED=1 and MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE))
+                        sql += @"and ((MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)) or (('" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' <= MED.APPROVED_DATE) and ('" + rpt.DateTo.ToString("yyyy-MM-dd").Trim() + @"' >= MED.APPROVED_DATE) and CLAIM_APPROVED=1 and MED.PERIOD_TO_TRANSFER in (select PERIOD from PGRP_TRX where PAY_GROUP='ECLAIM' and '" + rpt.DateFrom.ToString("yyyy-MM-dd").Trim() + @"' between START_DATE and END_DATE)))
 ";
                     }
                     else
