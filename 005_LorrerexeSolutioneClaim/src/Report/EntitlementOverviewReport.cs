@@ -146,8 +146,14 @@ namespace Lorrerex.eSolution.eClaim.Report
                         var ds = LoadData(ref dbConn, rpt);
                         if (ds != null)
                         {
-                            // Tables[0] would throw when LoadData found no employees, because ds
-                            // would have no tables; that exception ends in the catch below.
+                            // When LoadData found no employees, ds has no tables, so an empty
+                            // REPORTCLAIM table is added and the report comes out empty.
+                            if (ds.Tables.Count == 0)
+                            {
+                                var dtEmpty = new YtdEntitlementAdapter().GetEntitlementTemplate(true, true);
+                                dtEmpty.TableName = "REPORTCLAIM";
+                                ds.Tables.Add(dtEmpty);
+                            }
                             Helper.TrimDt(ds.Tables[0]);
                             fr.AddTable(ds);
                         }
