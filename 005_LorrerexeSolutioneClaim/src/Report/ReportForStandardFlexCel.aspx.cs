@@ -467,6 +467,7 @@ namespace Lorrerex.eSolution.eClaim.Report
             }
             catch (Exception Ex)
             {
+                CloseDB();
                 MsgBox.MsgPrompt(Page, Ex.Message);
             }
         }
