@@ -228,10 +228,10 @@ namespace Lorrerex.eSolution.eClaim
 
                 if (dropDownList != null)
                 {
-                    // FIELD is the default text and value for the OTHER table. MEDICAL and
+                    // FIELD and DATABASE1 are the default text and value for the OTHER table. MEDICAL and
                     // EMPLOYEE switch to NAME/ID below.
                     dropDownList.DataTextField = "FIELD";
-                    dropDownList.DataValueField = "FIELD";
+                    dropDownList.DataValueField = "DATABASE1";
 
                     DataTable dt = null;
                     switch (tableName)
