@@ -19,6 +19,8 @@ namespace Lorrerex.eSolution.eClaim
     {
         public DataTable dtTemplate { get; set; }
 
+        private bool textDataLoaded;
+
         protected override DataSet LoadData(ref DbConnect dbConn)
         {
             DataSet dsFinalDT = new DataSet();
@@ -441,7 +443,10 @@ namespace Lorrerex.eSolution.eClaim
             {
                 StringBuilder sb = new StringBuilder();
                 GenerateTextFileFormat(ref dbConn, ref sb);
-                ms = new MemoryStream(Encoding.Default.GetBytes(sb.ToString()));
+                if (textDataLoaded)
+                {
+                    ms = new MemoryStream(Encoding.Default.GetBytes(sb.ToString()));
+                }
             }
 
             if (ms == null)
@@ -467,6 +472,7 @@ namespace Lorrerex.eSolution.eClaim
         public void GenerateTextFileFormat(ref DbConnect dbConn, ref StringBuilder sb)
         {
             DataSet ds = LoadData(ref dbConn);
+            textDataLoaded = ds != null;
             if (ds != null && ds.Tables.Count > 0)
             {
                 DataTable dt = ds.Tables["dtFinalData"];
