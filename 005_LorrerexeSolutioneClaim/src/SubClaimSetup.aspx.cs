@@ -309,12 +309,18 @@ namespace Lorrerex.eSolution.eClaim
                     return;
                 }
 
-                // If the delete returns false, the grid is not rebound, but the travel expense
-                // delete and the success message below still run.
+                // If the delete returns false, the error is shown and the handler ends before the
+                // travel expense delete.
                 if (adapter.Delete(ref DbConn, sId))
                 {
                     gvSubClaim.EditIndex = -1;
                     BindData();
+                }
+                else
+                {
+                    MsgBox.MsgPrompt(this, DbConn.ErrMsg);
+                    CloseDB();
+                    return;
                 }
 
                 // Travel expense settings are linked by code, so a blank code skips this step.
