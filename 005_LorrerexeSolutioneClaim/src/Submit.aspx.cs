@@ -239,6 +239,7 @@ namespace Lorrerex.eSolution.eClaim
                 if (string.IsNullOrEmpty(hidValue.Value))
                 {
                     MsgBox.MsgPrompt(Page, "Please select your approval flow to submit your claim.");
+                    CloseDB();
                     return;
                 }
 
@@ -304,7 +305,12 @@ namespace Lorrerex.eSolution.eClaim
                         var arrRecId = adapter.GetResubmitClaimRecId(ref DbConn, parm);
                         sbAdditional.Append("&recid=" + sm.FormatRecordId(arrRecId));
 
-                        _provider.SubmitClaim(ref DbConn, arrRecId.ToArray(), ref strTransNo);
+                        if (!_provider.SubmitClaim(ref DbConn, arrRecId.ToArray(), ref strTransNo))
+                        {
+                            MsgBox.MsgPrompt(Page, eClaimContext.Current["ErrorMsg"].ToString());
+                            CloseDB();
+                            return;
+                        }
                         em.BuildEmail(ref DbConn, strTransNo, string.Join(",", arrRecId.ToArray()), "", true, ClaimApproved, "");
                     }
                     else if (Request.Params["status"] != null)
@@ -317,6 +323,7 @@ namespace Lorrerex.eSolution.eClaim
                         if (!_provider.SubmitClaim(ref DbConn, arrRecId.ToArray(), ref strTransNo))
                         {
                             MsgBox.MsgPrompt(Page, eClaimContext.Current["ErrorMsg"].ToString());
+                            CloseDB();
                             return;
                         }
                         em.BuildEmail(ref DbConn, strTransNo, string.Join(",", arrRecId.ToArray()), "", false, ClaimApproved, "");
@@ -330,6 +337,7 @@ namespace Lorrerex.eSolution.eClaim
                     if (!_provider.SubmitClaim(ref DbConn, strTransNo))
                     {
                         MsgBox.MsgPrompt(Page, eClaimContext.Current["ErrorMsg"].ToString());
+                        CloseDB();
                         return;
                     }
 
@@ -439,7 +447,7 @@ namespace Lorrerex.eSolution.eClaim
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             var ddl = pnlHeaderUserControl.Controls[0].FindControl("ddlCountry") as DropDownList;
-                            if (ddl != null) ddl.SelectedValue = dt.Rows[0]["COUNTRY_CODE"].ToString().Trim();
+                            if (ddl != null && ddl.Items.FindByValue(dt.Rows[0]["COUNTRY_CODE"].ToString().Trim()) != null) ddl.SelectedValue = dt.Rows[0]["COUNTRY_CODE"].ToString().Trim();
 
                             var txt = pnlHeaderUserControl.Controls[0].FindControl("txtCostCentre") as TextBox;
                             if (txt != null) txt.Text = dt.Rows[0]["COST_CENTRE"].ToString().Trim();
@@ -515,13 +523,13 @@ namespace Lorrerex.eSolution.eClaim
             // resubmit and reopened claim
             if (eClaimContext.Current["RgsOffsetTransNo"] != null)
             {
-                _provider = new ClaimProvider();
-                _provider.CancelSubmitEventNotification = true;
-                _provider.RgsMainTransNo = Request.Params["trans_no"] ?? "";
-                SetProvider(ref _provider);
+                var offsetProvider = new ClaimProvider();
+                offsetProvider.CancelSubmitEventNotification = true;
+                offsetProvider.RgsMainTransNo = Request.Params["trans_no"] ?? "";
+                SetProvider(ref offsetProvider);
                 foreach (string offsetTransNo in (List<string>)eClaimContext.Current["RgsOffsetTransNo"])
                 {
-                    _provider.SubmitClaim(ref DbConn, offsetTransNo);
+                    offsetProvider.SubmitClaim(ref DbConn, offsetTransNo);
                 }
             }
 
