@@ -144,6 +144,12 @@ namespace Lorrerex.eSolution.eClaim
                     return;
                 }
 
+                if (!Path.GetFileNameWithoutExtension(txtTemplateName.Text.Trim()).StartsWith(LoginSession.Company, StringComparison.OrdinalIgnoreCase))
+                {
+                    MsgBox.MsgPrompt(Page, "Template Name must start with " + LoginSession.Company);
+                    return;
+                }
+
                 if (File.Exists(GetMenuFilePath(Path.GetFileNameWithoutExtension(txtTemplateName.Text.Trim()) + ".xml")))
                 {
                     MsgBox.MsgPrompt(Page, "Duplicate File Name found.");
@@ -225,6 +231,12 @@ namespace Lorrerex.eSolution.eClaim
             string sOriFile = GetMenuFilePath(ddlCopyTemplate.SelectedValue.Trim());
             string sFileName = Path.GetFileNameWithoutExtension(txtCopyFileName.Text.Trim());
             string sDestFileName = GetMenuFilePath(sFileName + ".xml");
+
+            if (!sFileName.StartsWith(LoginSession.Company, StringComparison.OrdinalIgnoreCase))
+            {
+                MsgBox.MsgPrompt(Page, "Template file name must start with " + LoginSession.Company);
+                return;
+            }
 
             if (File.Exists(sDestFileName))
             {
