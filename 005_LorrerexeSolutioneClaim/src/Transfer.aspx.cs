@@ -29,10 +29,13 @@ namespace Lorrerex.eSolution.eClaim
         protected void InitializeControl()
         {
             WebHelper.SetNoCache(this);
-            // Runs on every load, including postbacks, so the date range resets to the current
-            // month before click handlers read it.
-            wdcStartDate.Value = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
-            wdcEndDate.Value = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month));
+            // Defaults the date range to the current month on the first load only, so postbacks
+            // keep the range the user chose.
+            if (!IsPostBack)
+            {
+                wdcStartDate.Value = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1);
+                wdcEndDate.Value = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month));
+            }
         }
 
         #endregion
