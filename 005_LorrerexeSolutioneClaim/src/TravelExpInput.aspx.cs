@@ -266,7 +266,7 @@ namespace Lorrerex.eSolution.eClaim
                 {
                     if (sCountryTo.EqualsIgnoreCase("MULTIPLE"))
                     {
-                        string sRemarks = " [" + drv["REMARK"].ToString().Trim() + "]";
+                        string sRemarks = " [" + HttpUtility.HtmlEncode(drv["REMARK"].ToString().Trim()) + "]";
                         e.Row.Cells[DestinationCol].Text = "MULTIPLE" + sRemarks;
                     }
                     else
@@ -318,7 +318,7 @@ namespace Lorrerex.eSolution.eClaim
             WebHelper.ClearSession("SessionToAdd");
             if (btnSaveExpenses.CommandName != "SAVE")
             {
-                string rawUrl = Request.RawUrl.IndexOf("reqtransno") != -1 ? Request.RawUrl : (Request.RawUrl + "&reqtransno=" + TravelReqTransNo);
+                string rawUrl = Request.RawUrl.IndexOf("reqtransno") != -1 ? Request.RawUrl : (Request.RawUrl + (Request.RawUrl.IndexOf('?') != -1 ? "&" : "?") + "reqtransno=" + TravelReqTransNo);
                 ScriptMgrMsgPrompt("Record Saved successfully.", true,
                                                    rawUrl);
             }
@@ -381,7 +381,7 @@ namespace Lorrerex.eSolution.eClaim
 
                 string sRedirectPage = Request.RawUrl.IndexOf("reqtransno") != -1
                                   ? Request.RawUrl + "&disable_copy=1&serchtype=" + SearchType
-                                  : Request.RawUrl + "&disable_copy=1&reqtransno=" + TravelReqTransNo + "&serchtype=" + SearchType;
+                                  : Request.RawUrl + (Request.RawUrl.IndexOf('?') != -1 ? "&" : "?") + "disable_copy=1&reqtransno=" + TravelReqTransNo + "&serchtype=" + SearchType;
                 ScriptMgrMsgPrompt("Record copied successfully.", true,
                                    sRedirectPage);
             }
@@ -403,7 +403,7 @@ namespace Lorrerex.eSolution.eClaim
             }
             OpenDB();
 
-            string sTransNo = Request.Params["trans_no"].Trim();
+            string sTransNo = (Request.Params["trans_no"] ?? ViewState[VsTransNo].ToString()).Trim();
 
             var clmProvider = new ClaimProvider
                                         {
@@ -497,7 +497,7 @@ namespace Lorrerex.eSolution.eClaim
 
             var sbScript = new StringBuilder();
             sbScript.Append("window.alert('Record Submitted successfully.');");
-            sbScript.Append("window.open('" + sbClaimReceipt +
+            sbScript.Append("window.open('" + HttpUtility.JavaScriptStringEncode(sbClaimReceipt.ToString()) +
                             "','ClaimReceipt','height=450,width=680,top=1,left=1,status=yes,resizable=yes,toolbar=no,menubar=yes,location=no,scrollbars=yes');");
             sbScript.Append(string.Format("window.location.href='{0}';", sbMedicalExp));
 
