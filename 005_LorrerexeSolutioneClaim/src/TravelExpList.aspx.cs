@@ -269,6 +269,7 @@ namespace Lorrerex.eSolution.eClaim
                 if (travelReqTransTable.Rows.Cast<DataRow>().Any(row => row["CLAIM_APPROVED"] == null || !row["CLAIM_APPROVED"].ToBoolean()))
                 {
                     MsgBox.MsgPrompt(Page, "Claim cannot be edited. The travel request has not been approved yet.");
+                    CloseDB();
                     return;
                 }
             }
