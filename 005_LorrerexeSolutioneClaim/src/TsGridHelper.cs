@@ -108,6 +108,7 @@ namespace Lorrerex.eSolution.eClaim
                             }
                     }
 
+                    dt = dvDt.ToTable();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         string sUseField = dt.Rows[i]["UseField"].ToString().Trim().ToUpper();
