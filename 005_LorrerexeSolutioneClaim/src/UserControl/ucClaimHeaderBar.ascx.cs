@@ -148,7 +148,9 @@ namespace Lorrerex.eSolution.eClaim.UserControl
 
         private bool IsAdminEntry()
         {
-            return Request.Params["entryofficer"] != null
+            LoginToken loginToken = Session["LoginToken"] as LoginToken;
+            return loginToken != null && new SecurityRole().IsAdministrator(loginToken.IsProfileAdminOfeClaim)
+               && Request.Params["entryofficer"] != null
                && Request.Params["entryofficer"].EqualsIgnoreCase("admin");
         }
     }
