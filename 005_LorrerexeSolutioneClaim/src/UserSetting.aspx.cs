@@ -153,9 +153,10 @@ namespace Lorrerex.eSolution.eClaim
                 if (!adapter.UpdateEmpBenefitScheme(ref DbConn, item))
                 {
                     MsgBox.MsgPrompt(Page, "Error Caught : Update Record.");
-                    // After a failed update, the code below still runs. It resets edit mode,
-                    // rebinds and calls CloseDB a second time.
+                    // After a failed update, the row stays in edit mode and the handler returns
+                    // without rebinding.
                     CloseDB();
+                    return;
                 }
             }
 
