@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.eClaim
     using Lorrerex.eSolution.eClaim.Core;
     public partial class UserSettingChild : FrontEndBasePage
     {
-        private static int iControlCount = 5; // return minimum 5 level
+        private int iControlCount = 5; // return minimum 5 level
         private DataTable dtApprovalFlow;
         private DataTable dtEmpAppFlow;
 
@@ -27,9 +27,10 @@ namespace Lorrerex.eSolution.eClaim
 
             InitializeControl();
 
+            CheckOverwrite();
+
             if (!IsPostBack)
             {
-                CheckOverwrite();
 
                 lblEmp.Text = System.Web.HttpUtility.HtmlEncode(Request.Params["empname"].Trim() + " [" + Request.Params["empno"].Trim() + "] ");
                 
@@ -170,7 +171,11 @@ namespace Lorrerex.eSolution.eClaim
                     dvApprovalFlow.RowFilter = "dLevel = " + iLevel;
                     if (dvApprovalFlow.Count > 0)
                     {
-                        ddl.SelectedValue = dvApprovalFlow[0].Row[colName].ToString().Trim();
+                        string selValue = dvApprovalFlow[0].Row[colName].ToString().Trim();
+                        if (ddl.Items.FindByValue(selValue) != null)
+                        {
+                            ddl.SelectedValue = selValue;
+                        }
                     }
                 }
                 else
