@@ -26,6 +26,7 @@ namespace Lorrerex.eSolution.eClaim
             string sScript = !String.IsNullOrEmpty(sScriptPath) ? page.ResolveClientUrl(HttpContext.Current.Request.CurrentExecutionFilePath + "/../" + sScriptPath) : page.ResolveClientUrl("~/js/" + sScriptName);
 
             string sScriptNoExt = Path.GetFileNameWithoutExtension(sScript);
+            string sScriptUrl = sScript;
             sScript = string.Format("<script type=\"text/javascript\" src=\"{0}\" ></script>", sScript);
 
             // before binding, check the loaded scripts
@@ -44,7 +45,7 @@ namespace Lorrerex.eSolution.eClaim
             }
             else
             {
-                page.ClientScript.RegisterClientScriptInclude(sScript, sScript);
+                page.ClientScript.RegisterClientScriptInclude(sScriptUrl, sScriptUrl);
             }
         }
 
@@ -59,12 +60,19 @@ namespace Lorrerex.eSolution.eClaim
                         LiteralControl ltrScript = item as LiteralControl;
                         XmlDocument xmlDoc = new XmlDocument();
                         xmlDoc.XmlResolver = null;
-                        xmlDoc.LoadXml(ltrScript.Text);
+                        try
+                        {
+                            xmlDoc.LoadXml(ltrScript.Text);
+                        }
+                        catch (XmlException)
+                        {
+                            continue;
+                        }
 
                         XmlElement docElement = xmlDoc.DocumentElement;
                         if (docElement != null)
                         {
-                            string sSrc = docElement.Attributes["src"].Value;
+                            string sSrc = docElement.GetAttribute("src");
                             if (!String.IsNullOrEmpty(sSrc))
                             {
                                 string sFileName = Path.GetFileNameWithoutExtension(sSrc);
@@ -305,7 +313,7 @@ namespace Lorrerex.eSolution.eClaim
         {
             StringBuilder sbJava = new StringBuilder();
             sbJava.Append("<script language='javascript'>");
-            sbJava.Append("window.alert('" + sMsg + "');");
+            sbJava.Append("window.alert('" + HttpUtility.JavaScriptStringEncode(sMsg) + "');");
 
             if (bUnBlockUi)
             {
@@ -314,7 +322,7 @@ namespace Lorrerex.eSolution.eClaim
 
             if (!String.IsNullOrEmpty(sRedirectPage))
             {
-                sbJava.Append("window.location = '" + sRedirectPage + "';");
+                sbJava.Append("window.location = '" + HttpUtility.JavaScriptStringEncode(sRedirectPage) + "';");
             }
             sbJava.Append("</script>");
             ScriptManager.RegisterStartupScript(currentPage, typeof(Page), "MsgBox", sbJava.ToString(), false);
