@@ -62,6 +62,7 @@ namespace Lorrerex.eSolution.eClaim
                 if (login != null && role.IsAdministrator(login.IsProfileAdminOfeClaim))
                 {
                     FillDdlEmployee();
+                    EmpNo = ddlEmployee.SelectedValue;
                 }
                 else
                 {
