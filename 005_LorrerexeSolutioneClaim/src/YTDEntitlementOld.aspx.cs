@@ -74,6 +74,9 @@ namespace Lorrerex.eSolution.eClaim {
             if (dtEntitlement != null && dtEntitlement.Rows.Count > 0) {
                 dgEntitlement.DataSource = new DataView(dtEntitlement);
                 dgEntitlement.DataBind();
+            } else {
+                dgEntitlement.DataSource = null;
+                dgEntitlement.DataBind();
             }
 
             CloseDB();
