@@ -28,13 +28,13 @@ namespace Lorrerex.eSolution.eClaim
             {
                 for (int k = 0; k < dtLegend.Rows.Count; k++)
                 {
-                    // The DESC text is placed into the markup as it stands, without encoding.
+                    // The DESC text is HTML-encoded before it is placed into the markup.
                     String sDesc = @"
                         <div class='div_guide_data'>
                             <div>
                                "+
 
-                                          dtLegend.Rows[k]["DESC"].ToString().Trim()
+                                          HttpUtility.HtmlEncode(dtLegend.Rows[k]["DESC"].ToString().Trim())
 
                     +@"
                             </div>
