@@ -60,8 +60,12 @@ namespace Lorrerex.eSolution.eClaim
                 CloseDB();
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    // Throws if the stored country code is not in the list.
-                    ddlCountry.SelectedValue = dt.Rows[0]["COUNTRY_CODE"].ToString().Trim();
+                    // Shows the blank item if the stored country code is not in the list.
+                    string countryCode = dt.Rows[0]["COUNTRY_CODE"].ToString().Trim();
+                    if (ddlCountry.Items.FindByValue(countryCode) != null)
+                        ddlCountry.SelectedValue = countryCode;
+                    else
+                        ddlCountry.ClearSelection();
                     txtCostCentre.Text = dt.Rows[0]["COST_CENTRE"].ToString().Trim();
                 }
             }
