@@ -104,7 +104,8 @@ namespace Lorrerex.eSolution.eClaim.Business
                     // The look-back window is counted from this receipt's date. For example, a
                     // repeat setting of 2 with a receipt date of 2020-06-15 searches from
                     // 2018-06-15.
-                    DateTime dtEarliestDate = dtMedicalDate.AddYears(-(EClaimSession.ReceiptNoRepeatYear.ToInt()));
+                    int iRepeatYear = EClaimSession.ReceiptNoRepeatYear.ToInt();
+                    DateTime dtEarliestDate = dtMedicalDate.Year > iRepeatYear ? dtMedicalDate.AddYears(-iRepeatYear) : DateTime.MinValue;
 
                     // The row's own transaction and rec id are passed in, so the row can be left
                     // out of its own duplicate check.
