@@ -202,11 +202,9 @@ namespace Lorrerex.eSolution.eClaim.Business
                                             }
                                             else
                                             {
-                                                // This records how far the earlier total already
-                                                // sits above the cap, not this row's amount. For
-                                                // example, with a cap of 500 and 520 already taken,
-                                                // the result is 20.
-                                                dv["EXCEEDED_AMOUNT"] = Math.Abs(cMonthlyTaken - iCermCapping);
+                                                // The cap is already used up, so this row's full
+                                                // amount is recorded as the overage.
+                                                dv["EXCEEDED_AMOUNT"] = dv["EMPLOYER_AMOUNT"].ToDouble();
                                             }
                                         }
                                         else
@@ -227,7 +225,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                             }
                                             else
                                             {
-                                                dv["EXCEEDED_AMOUNT"] = Math.Abs(cMonthlyTaken - iCermCapping);
+                                                dv["EXCEEDED_AMOUNT"] = dv["EMPLOYER_AMOUNT"].ToDouble();
                                             }
                                         }
                                     }
