@@ -734,9 +734,9 @@ namespace Lorrerex.eSolution.eClaim.Business
 
                     // Trim the row to the remaining balance. With a cap of 300 and rows of 200 and
                     // 150, the second row becomes 100.
-                    if (sumAmount + dv[i].Row["EMPLOYER_AMOUNT"].ToDouble() >= eliigibilityAmount)
+                    if (amountClaimed + sumAmount + dv[i].Row["EMPLOYER_AMOUNT"].ToDouble() >= eliigibilityAmount)
                     {
-                        dv[i].Row["EMPLOYER_AMOUNT"] = (eliigibilityAmount - sumAmount);
+                        dv[i].Row["EMPLOYER_AMOUNT"] = (eliigibilityAmount - amountClaimed - sumAmount);
                     }
 
                     sumAmount += dv[i].Row["EMPLOYER_AMOUNT"].ToDouble();
@@ -794,9 +794,9 @@ namespace Lorrerex.eSolution.eClaim.Business
                             }
                         }
 
-                        if (sumAmount + dv[i].Row["EMPLOYER_AMOUNT"].ToDouble() >= eliigibilityAmount)
+                        if (amountClaimedCurrentYear + sumAmount + dv[i].Row["EMPLOYER_AMOUNT"].ToDouble() >= eliigibilityAmount)
                         {
-                            dv[i].Row["EMPLOYER_AMOUNT"] = (eliigibilityAmount - sumAmount);
+                            dv[i].Row["EMPLOYER_AMOUNT"] = (eliigibilityAmount - amountClaimedCurrentYear - sumAmount);
                         }
 
                         sumAmount += dv[i].Row["EMPLOYER_AMOUNT"].ToDouble();
