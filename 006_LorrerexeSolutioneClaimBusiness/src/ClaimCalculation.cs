@@ -141,21 +141,31 @@ namespace Lorrerex.eSolution.eClaim.Business
 
                     break;
 
-                // Y and E rows outside a resubmit filter on :MED_YR, but MED_YR is never added to
-                // the parameter collection in this method, so the query is sent with an unbound
-                // name.
+                // Y and E rows outside a resubmit filter on :MED_YR, which that branch adds to the
+                // parameter collection.
                 case "Y":
                 case "E":
-                    // On a resubmit this branch refers to :START_DATE and :END_DATE, yet only the
-                    // BY case adds those parameters, so the date range is unbound here.
+                    // On a resubmit this branch binds :START_DATE and :END_DATE to the financial
+                    // period of the record.
                     if (ClmCardProcessor.IsReSubmitEvent)
+                    {
+                        DateTime dtStartDate = DateTime.MinValue;
+                        DateTime dtEndDate = DateTime.MinValue;
+                        YtdEntitlementAdapter ytdAdptr = new YtdEntitlementAdapter();
+                        ytdAdptr.GetFinancialPeriod(ref dbConn, ref dtStartDate, ref dtEndDate,
+                            itmRecord.sEmpNo.Trim(), itmRecord.sClaimCode.Trim(), itmRecord.sMethod,
+                            itmRecord.dtMed, ClmCardProcessor.FinancialYearStartMonth);
+                        paramCollection.Add("START_DATE", dtStartDate);
+                        paramCollection.Add("END_DATE", dtEndDate);
                         sqlQry += " AND (MEDICAL_DATE BETWEEN " + dbConn.ParamSyntax + @"START_DATE AND " + dbConn.ParamSyntax + @"END_DATE)
                                    AND ((CLAIM_APPROVED = 1 OR CLAIM_APPROVED IS NULL)
                                    AND (COALESCE(CAST(STATUS as " + Helper.SqlCast("SQL_INTEGER", dbConn.DbSource) + @") , 0 ) > 0)) ";
+                    }
                     else
                     {
                         paramCollection.Add("STATUS", itmRecord.sStatus.Trim());
                         paramCollection.Add("TRANS_NO", itmRecord.sTransNo.Trim());
+                        paramCollection.Add("MED_YR", itmRecord.iYear.ToString());
                         sqlQry += " AND YEAR(MEDICAL_DATE) = " + dbConn.ParamSyntax + @"MED_YR
                                    AND ((CLAIM_APPROVED = 1 OR CLAIM_APPROVED IS NULL AND COALESCE(CAST(STATUS as " + Helper.SqlCast("SQL_INTEGER", dbConn.DbSource) + @") , 0 ) >" + dbConn.ParamSyntax + @"STATUS)
                                    AND (COALESCE(CAST(STATUS as " + Helper.SqlCast("SQL_INTEGER", dbConn.DbSource) + @") , 0 ) > 0
