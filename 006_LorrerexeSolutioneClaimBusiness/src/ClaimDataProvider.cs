@@ -294,7 +294,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                 for (var i = 0; i < sRecId.Length; i++)
                 {
                     var cardInfo = GetClaimCard(ref dbConn, sRecId[i].Trim(), null);
-                    ret = ApproveClaimCard(ref dbConn, cardInfo, sSupCode);
+                    ret = ApproveClaimCard(ref dbConn, cardInfo, sSupCode) && ret;
                 }
             }
             return ret;
@@ -387,14 +387,14 @@ namespace Lorrerex.eSolution.eClaim.Business
                 {
                     cardInfo = GetClaimCard(ref dbConn, sRecId[i].Trim(), null);
                     cardInfo.Reason = sReason;
-                    ret = RejectClaimCard(ref dbConn, cardInfo, sSupCode);
+                    ret = RejectClaimCard(ref dbConn, cardInfo, sSupCode) && ret;
                 }
                 // Builds the quoted IN list of rejected Rec_IDs that the rejection email uses. The
                 // email settings come from the last card loaded in the loop.
                 recId = sRecId.Aggregate(recId, (current, sId) => current + ("'" + EscapeSqlValue(sId) + "',"));
                 recId = recId.Substring(0, recId.Length - 1);
                 var processor = GetProcessor(cardInfo);//get the first of last card
-                if (!processor.IsApproverEdit)
+                if (ret && !processor.IsApproverEdit)
                 {
                     if (!processor.CancelSubmitEventNotification)
                     {
