@@ -61,6 +61,7 @@ namespace Lorrerex.eSolution.eClaim.Business
 
         public void SetClaimCard(ClaimCardItem card)
         {
+            ClaimCard = card;
             InitializeClaimCardProcessor(card);
         }
 
