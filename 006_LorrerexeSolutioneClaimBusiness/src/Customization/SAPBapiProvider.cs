@@ -38,6 +38,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
         /// </summary>
         public DataTable GetProjectId(string sCompanyCode)
         {
+            var bInContext = false;
             try
             {
                 var func = _sapRfcRepository.CreateFunction("Z_AL_DPA_PROJECT_ECLAIM");
@@ -54,8 +55,9 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 func.SetValue("PROJECT_ID", "");
                 
                 // Begin and end context keep the call on one stateful connection; if an exception
-                // is thrown, EndContext is skipped.
+                // is thrown, the context is ended in the finally block.
                 RfcSessionManager.BeginContext(_sapRfcDestination);
+                bInContext = true;
 
                 func.Invoke(_sapRfcDestination);
 
@@ -100,6 +102,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 }
 
                 RfcSessionManager.EndContext(_sapRfcDestination);
+                bInContext = false;
 
                 // RETURN wins over data: a single message row hides every project row.
                 return dtRtn.Rows.Count > 0 ? dtRtn : dtPrj;
@@ -116,6 +119,10 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
             catch (RfcAbapBaseException) //all other unusual events
             {
             }
+            finally
+            {
+                if (bInContext) RfcSessionManager.EndContext(_sapRfcDestination);
+            }
             return null;
         }
 
@@ -125,6 +132,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
         /// </summary>
         public DataTable GetWbsId(string sCompanyCode, string sProjectCode)
         {
+            var bInContext = false;
             try
             {
                 var func = _sapRfcRepository.CreateFunction("Z_AL_DPA_WBS_ECLAIM");
@@ -142,6 +150,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 func.SetValue("WBS", "");
 
                 RfcSessionManager.BeginContext(_sapRfcDestination);
+                bInContext = true;
 
                 func.Invoke(_sapRfcDestination);
                 
@@ -184,6 +193,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 }
 
                 RfcSessionManager.EndContext(_sapRfcDestination);
+                bInContext = false;
 
                 return dtRtn.Rows.Count > 0 ? dtRtn : dtWbs;
             }
@@ -199,6 +209,10 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
             catch (RfcAbapBaseException) //all other unusual events
             {
             }
+            finally
+            {
+                if (bInContext) RfcSessionManager.EndContext(_sapRfcDestination);
+            }
             return null;
         }
 
@@ -209,6 +223,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
         /// </summary>
         public bool CheckBudget(string sWbs, double dAmount, ref string sReturn)
         {
+            var bInContext = false;
             try
             {
                 var func = _sapRfcRepository.CreateFunction("Z_PS_WBS_BUDGET_CHECK");
@@ -226,6 +241,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 tblPrj.Append(rfcLinePrj);
 
                 RfcSessionManager.BeginContext(_sapRfcDestination);
+                bInContext = true;
 
                 func.Invoke(_sapRfcDestination);
 
@@ -268,6 +284,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 }
 
                 RfcSessionManager.EndContext(_sapRfcDestination);
+                bInContext = false;
 
                 // Errors are checked before the budget flag, so an E message is reported even if
                 // the budget row is also flagged.
@@ -305,6 +322,10 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
             catch (RfcAbapBaseException) //all other unusual events
             {
             }
+            finally
+            {
+                if (bInContext) RfcSessionManager.EndContext(_sapRfcDestination);
+            }
             return false;
         }
 
@@ -315,6 +336,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
         /// </summary>
         public bool GlPosting(DocumentHeader itmDocHeader, List<AccountGl> lstAccGl, List<CurrencyAmount> lstCurAmt, List<AccountTax> lstAccTax, ref string sReturn)
         {
+            var bInContext = false;
             try
             {
                 var func = _sapRfcRepository.CreateFunction("Z_GL_PAYROLL_POST");
@@ -378,6 +400,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 }
 
                 RfcSessionManager.BeginContext(_sapRfcDestination);
+                bInContext = true;
 
                 func.Invoke(_sapRfcDestination);
                 // The posting key values and header fields read back here are not used further in
@@ -473,6 +496,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                 }
 
                 RfcSessionManager.EndContext(_sapRfcDestination);
+                bInContext = false;
 
                 // Any E row fails the whole posting; only error messages are appended in that
                 // case.
@@ -497,6 +521,10 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
             }
             catch (RfcAbapBaseException) //all other unusual events
             {
+            }
+            finally
+            {
+                if (bInContext) RfcSessionManager.EndContext(_sapRfcDestination);
             }
             return false;
         }
