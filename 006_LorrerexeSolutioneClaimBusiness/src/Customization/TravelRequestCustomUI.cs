@@ -44,7 +44,7 @@ namespace Lorrerex.eSolution.eClaim.Business.Customization
                     
                     //Set Initial Value of DropDownList
                     var sDestination = dr[MplDestinationFieldName].ToString();
-                    if (!string.IsNullOrEmpty(sDestination))
+                    if (!string.IsNullOrEmpty(sDestination) && ddl.Items.FindByValue(sDestination.Trim()) != null)
                     {
                         ddl.SelectedValue = sDestination.Trim();
                     }
