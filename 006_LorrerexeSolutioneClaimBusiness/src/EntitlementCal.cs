@@ -85,9 +85,10 @@ namespace Lorrerex.eSolution.eClaim.Business
             else
             {
                 DateTime dtFY_End = Helper.ReturnFinancialYearTo(dtClaimYear);
-                // Cuts only when hired strictly inside the financial year. Both ends count: hired
+                // Cuts only when hired after the first day of the financial year, up to its last
+                // day. Both ends count: hired
                 // 31 days before year end keeps 32/365. The divisor stays 365 even in a leap year.
-                if (dtDateHired.Date < dtFY_End.Date && dtClaimYear.Date < dtDateHired.Date)
+                if (dtDateHired.Date <= dtFY_End.Date && dtClaimYear.Date < dtDateHired.Date)
                 {
                     System.TimeSpan diff = dtFY_End.Date.Subtract(dtDateHired.Date);
                     dMaxClaim = (dMaxClaim / 365) * (diff.TotalDays.ToInt() + 1);
