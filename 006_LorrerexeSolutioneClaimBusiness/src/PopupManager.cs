@@ -522,6 +522,10 @@ namespace Lorrerex.eSolution.eClaim.Business
         {
             var eDataProvider = new ClaimDataProvider();
             var cci = eDataProvider.GetClaimCardBatch(ref  dbConn, sTransNo, string.Empty, IsTravelRequest, IsTravelRequestDetail).ClaimCards.ToArray();
+            if (!cci.Any())
+            {
+                return null;
+            }
             var templateFileName = cci[0].ClaimCodeInfo.Template_FileName;
 
             var th = new TemplateHelper();
@@ -1119,7 +1123,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                         }
                     }
 
-                    sIconString += " title='" + sApproverName.Trim();
+                    sIconString += " title='" + HttpUtility.HtmlAttributeEncode(sApproverName.Trim());
 
                     if (!EClaimSession.HideStatusFlowEmpNo)
                     {
@@ -1272,7 +1276,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                         }
                     }
 
-                    sIconString += " title='" + sApproverName.Trim();
+                    sIconString += " title='" + HttpUtility.HtmlAttributeEncode(sApproverName.Trim());
 
                     if (!EClaimSession.HideStatusFlowEmpNo)
                     {
