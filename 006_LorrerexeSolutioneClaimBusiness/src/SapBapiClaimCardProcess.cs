@@ -43,7 +43,15 @@ namespace Lorrerex.eSolution.eClaim.Business
             {
                 // For non-travel claims, rows with an empty MEDICAL_DATE are marked deleted before
                 // any defaults are filled in. Travel claims keep every row.
+                DataRow drCurrent = dv[index].Row;
                 this.ProcessDv(ref dv);
+                for (int iRow = 0; iRow < dv.Count; iRow++)
+                {
+                    if (dv[iRow].Row == drCurrent)
+                    {
+                        index = iRow;
+                    }
+                }
             }
 
             #endregion
@@ -866,16 +874,17 @@ namespace Lorrerex.eSolution.eClaim.Business
         {
             if (dv != null)
             {
-                for (int iRow = 0; iRow < dv.Count; iRow++)
+                for (int iRow = dv.Count - 1; iRow >= 0; iRow--)
                 {
                     foreach (DataColumn datacolumn in dv.Table.Columns)
                     {
                         var field = datacolumn.ColumnName.Trim().ToUpper();
                         if (field.Contains("MEDICAL_DATE") && String.IsNullOrEmpty(dv[iRow][field].ToString().Trim()))
                         {
-                            // Rows are only marked deleted here. This view still lists them until
-                            // the changes are accepted.
+                            // Rows are only marked deleted here. A deleted row leaves this view at
+                            // once, so the rows are walked from the end.
                             dv[iRow].Delete();
+                            break;
                         }
                     }
                 }
