@@ -36,7 +36,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             if (String.IsNullOrEmpty(dv[index]["APPLY_DATE"].ToString()))
             {
 // ReSharper disable SuggestUseVarKeywordEvident
-                if (dv.Count > 1)
+                if (dv.Count > 1 && dv.Table.Select("APPLY_DATE is not null").Length > 0)
                     dv[index]["APPLY_DATE"] = dv.Table.Select("APPLY_DATE is not null")[0]["APPLY_DATE"].ToDateTime().ToString("dd/MM/yyyy");
 
                 else
@@ -57,7 +57,17 @@ namespace Lorrerex.eSolution.eClaim.Business
             // Rows with a blank medical date are deleted before processing, except for travel
             // claims, which instead get the claim code and employee forced onto every row.
             if (!claimCard.ClaimCodeInfo.Is_Travel_Exp)
+            {
+                DataRow drCurrent = dv[index].Row;
                 ProcessDv(ref dv);
+                for (int i = 0; i < dv.Count; i++)
+                {
+                    if (dv[i].Row == drCurrent)
+                    {
+                        index = i;
+                    }
+                }
+            }
 
             var bSubCode = false;
             var validation = new Validation() { ClaimCardProcessor = this, DtSettingKey = dtSettingKeys};
@@ -761,16 +771,17 @@ namespace Lorrerex.eSolution.eClaim.Business
         {
             if (dv != null)
             {
-                for (int i = 0; i < dv.Count; i++)
+                for (int i = dv.Count - 1; i >= 0; i--)
                 {
                     foreach (DataColumn dc in dv.Table.Columns)
                     {
                         string sColumn = dc.ColumnName.Trim().ToUpper();
                         if (sColumn.Contains("MEDICAL_DATE") && string.IsNullOrEmpty(dv[i][sColumn].ToString().Trim()))
                         {
-                            // Deleting a row removes it from the view, so the next row shifts into
-                            // index i and is not checked in this pass.
+                            // Deleting a row removes it from the view at once, so the rows are
+                            // walked from the end.
                             dv[i].Delete();
+                            break;
                         }
                     }
                 }
