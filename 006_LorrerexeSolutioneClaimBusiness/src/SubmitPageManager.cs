@@ -77,6 +77,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                         HtmlTableRow tableRow = new HtmlTableRow();
                         tableRow.Attributes.Add("class", ((i % 2 == 1) ? "GridDefaultRow" : "GridDefaultAlternatingRow"));
 
+                        string sRowExpCode = dvApplyData[i]["EXPENSES_CODE"].ToString().Trim();
+                        int iOccurrence = Enumerable.Range(0, i).Count(k => dvApplyData[k]["EXPENSES_CODE"].ToString().Trim().EqualsIgnoreCase(sRowExpCode));
+                        DataView dvMatchExpData = new DataView(dtTravelExpData) { RowFilter = "SUBCODE ='" + sRowExpCode + "'" };
+                        DataRowView drvTravelExp = dvMatchExpData[iOccurrence];
+
                         var ctrlPty = dtTemplateControl.ToCollection<ControlProperties>().ToArray();
                         for (int j = 0; j < dtTemplateControl.Rows.Count; j++)
                         {
@@ -104,7 +109,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                     if (lstDropDownCols != null && lstDropDownCols.Contains(sColName))
                                     {
                                         var dvDdlContent = ddlManager.GetDropDownListCat(ref dbConn, sCodeCat, string.Empty);
-                                        dvDdlContent.RowFilter = "ID = '" + dvTravelExpData[i].Row[sColName].ToString().TrimEnd() + "'";
+                                        dvDdlContent.RowFilter = "ID = '" + drvTravelExp.Row[sColName].ToString().TrimEnd() + "'";
                                         if (dvDdlContent.Count > 0)
                                         {
                                             lbl.Text = HttpUtility.HtmlEncode(dvDdlContent[0].Row["NAME"].ToString().Trim());
@@ -112,7 +117,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                     }
                                     else if (lstFileDoc != null && lstFileDoc.Contains(sColName))
                                     {
-                                        string sUploadedFile = dvTravelExpData[i].Row[sColName].ToString().Trim();
+                                        string sUploadedFile = drvTravelExp.Row[sColName].ToString().Trim();
                                         if (sUploadedFile.ToUpper().Contains(".ZIP"))
                                         {
                                             string sfolder = "eClaim.New";
@@ -128,7 +133,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                     }
                                     else
                                     {
-                                        lbl.Text = HttpUtility.HtmlEncode(FormatControlText(sColName, dvTravelExpData[i].Row[sColName].ToString(), ctrlPty[j]));
+                                        lbl.Text = HttpUtility.HtmlEncode(FormatControlText(sColName, drvTravelExp.Row[sColName].ToString(), ctrlPty[j]));
                                     }
                                     tableCell.Controls.Add(lbl);
                                     tableRow.Cells.Add(tableCell);
