@@ -125,9 +125,8 @@ namespace Lorrerex.eSolution.eClaim.Business
 
                     //** Determine No of date
                     var ts = dtTo.Subtract(dtFrom);
-                    // A request starting and ending on the same day has Days = 0 and adds no row
-                    // at all.
-                    if (ts.Days > 0)
+                    // A request starting and ending on the same day has Days = 0 and adds one row.
+                    if (ts.Days >= 0)
                     {
                         for (int i = 0; i <= ts.Days; i++)
                         {
@@ -160,8 +159,8 @@ namespace Lorrerex.eSolution.eClaim.Business
 
                 //*** Filter only within show date.
 
-                string sFilter = string.Format(CultureInfo.InvariantCulture, " (EventDay >= #{0:MM/dd/yyyy}# AND EventDay < #{1:MM/dd/yyyy}#)", dtStartDate, dtEndDate);
-                // The end date is excluded here, unlike the master table, which includes it.
+                string sFilter = string.Format(CultureInfo.InvariantCulture, " (EventDay >= #{0:MM/dd/yyyy}# AND EventDay < #{1:MM/dd/yyyy}#)", dtStartDate, dtEndDate.AddDays(1));
+                // The end date is included here, as in the master table.
                 var dvData = new DataView(dtData) { RowFilter = sFilter };
 
                 dtData = dvData.ToTable();
