@@ -80,6 +80,7 @@ namespace Lorrerex.eSolution.eClaim.Business
         /// <param name="card"></param>
         public void SetClaimCard(ClaimCardItem card)
         {
+            ClaimCard = card;
             InitializeClaimCardProcessor(card);
         }
         /// <summary>
@@ -244,18 +245,24 @@ namespace Lorrerex.eSolution.eClaim.Business
                 // A 200-space literal selected AS STATUS gives each row a text column wide enough
                 // to be overwritten below with the icon HTML.
                 templateInfo.Columns.Add("'" + " ".PadRight(200, ' ') + "' as STATUS "); //Status
-                // REC_ID and CLAIM_APPROVED go into the query with no header; they are removed
+                // CLAIM_APPROVED goes into the query with no header; it is removed
                 // again before rendering.
-                templateInfo.Columns.Insert(0, "REC_ID");
 
                 //Claim Approved
                 templateInfo.Columns.Add("CLAIM_APPROVED");
             }
 
-            // This must run after all column inserts, because it swaps the running-number label
-            // into position 0 of the final column list.
+            // This must run after all column inserts that have a header, because it swaps the
+            // running-number label into position 0 of the column list.
             DataView dvTemplate = tplHelper.GetTemplateXml(PathHelper.AssembleTemplatePath(sTemplateName));
             ProcessTemplateWithRunningNo(ref templateInfo, dvTemplate);
+
+            if (!itmPopup.IsTravelRequestDetail)
+            {
+                // REC_ID goes into the query with no header, so it is inserted after the swap;
+                // it is removed again before rendering.
+                templateInfo.Columns.Insert(0, "REC_ID");
+            }
 
             ClaimCardAdapter ccAdp = new ClaimCardAdapter();
             ClaimCardAdapter.Parameter ccPara = new ClaimCardAdapter.Parameter();
@@ -295,11 +302,20 @@ namespace Lorrerex.eSolution.eClaim.Business
 
             if (!itmPopup.IsTravelRequestDetail)
             {
+                Dictionary<string, string> iconCache = new Dictionary<string, string>();
                 foreach (DataRow _tmpRow in dt.Rows)
                 {
-                    // Every row gets the same icon map, built from the first claim card rather
-                    // than from each row.
-                    _tmpRow["STATUS"] = Helper.ConvertToHtmlFile(GetClaimFlowIconMap(ref dbConn, cardItem.Rec_ID, cardItem.IsApproved), false, false);
+                    // Each row gets the icon map of its own claim card, built once per rec id.
+                    string sRowRecId = _tmpRow["REC_ID"].ToString().Trim();
+                    ClaimCardItem rowCard = claimItems.FirstOrDefault(c => c.Rec_ID != null && c.Rec_ID.Trim() == sRowRecId);
+                    bool? bRowApproved = (rowCard != null) ? rowCard.IsApproved : null;
+                    string sIconHtml;
+                    if (!iconCache.TryGetValue(sRowRecId, out sIconHtml))
+                    {
+                        sIconHtml = Helper.ConvertToHtmlFile(GetClaimFlowIconMap(ref dbConn, sRowRecId, bRowApproved), false, false);
+                        iconCache[sRowRecId] = sIconHtml;
+                    }
+                    _tmpRow["STATUS"] = sIconHtml;
                 }
             }
 
