@@ -90,12 +90,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                 DateTime dtMedDate = Extensionz.ToDateTime(dvValid[i].Row["MEDICAL_DATE"]);
                 int iNumBlockYear = 0;
 
-                if (dtAllSubClaim.Rows.Count > 0)
+                // Fetched once per row from the full sub-claim table loaded above the loop.
+                // The result is null when nothing matches, and the block below is then skipped.
+                SubClaimItem itmSubClaim = this.GetSubClaim(ref dbConn, dtAllSubClaim, sClaimCode, sSubCode, sEmpNo, dtMedDate);
+                if (itmSubClaim != null)
                 {
-                    // Fetched once per row from the full sub-claim table loaded above the loop.
-                    // The result can be null when nothing matches, and the members below are read
-                    // without a check.
-                    SubClaimItem itmSubClaim = this.GetSubClaim(ref dbConn, dtAllSubClaim, sClaimCode, sSubCode, sEmpNo, dtMedDate);
                     bool bLimit = itmSubClaim.dMaxClaim > 0;
                     string sCalFormula = string.Empty;
                     string sClaimSubCodeFormula = itmSubClaim.sFormula;
@@ -234,6 +233,7 @@ namespace Lorrerex.eSolution.eClaim.Business
 
             for (int i = 0; i < dv.Count; i++)
             {
+                dAmount = 0;
                 string sEmpNo = dv[i].Row["EMPCODE"].ToString().Trim();
                 string sClaimCode = dv[i].Row["MEDICAL_CODE"].ToString().Trim();
                 string sSubCode = dv[i].Row["SUBCODE"].ToString().Trim();
@@ -1244,6 +1244,8 @@ namespace Lorrerex.eSolution.eClaim.Business
             // The total distance is the prior distance plus this row's. The bands below price only
             // the part above the prior distance.
             double dTotalVoucherAmount = dtAccumClmSubCodeAmount + ConvertUtil.ConvertObjToDouble(dr["CURRENCY3"]);
+            double dPrevRowsAmount = dAccumPrevAmount;
+            double dBandCovered = 0;
 
             for (int i = 0; i <= mileageRange.Length - 1; i++)
             {
@@ -1330,12 +1332,12 @@ namespace Lorrerex.eSolution.eClaim.Business
                             break;
                         default:
                             // For methods without a period, only this row's distance counts. Bands
-                            // are priced from dAccumPrevAmount as a starting point.
+                            // are priced from the units this row has covered so far.
                             dTotalVoucherAmount = ConvertUtil.ConvertObjToDouble(dr["CURRENCY3"]);
                             if (dTotalVoucherAmount > dRecLowerLimit && dTotalVoucherAmount >= dRecUpperLimit)
                             {
-                                dReturnAmount += (dRecUpperLimit - dAccumPrevAmount) * dCost;
-                                dAccumPrevAmount += dRecUpperLimit;
+                                dReturnAmount += (dRecUpperLimit - dBandCovered) * dCost;
+                                dBandCovered += dRecUpperLimit;
                             }
                             if (dTotalVoucherAmount >= dRecLowerLimit && dTotalVoucherAmount < dRecUpperLimit)
                             {
@@ -1361,7 +1363,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                 var dtSubClaim = new SubClaimAdapter().GetSubClaim(ref dbConn, null, null);
                 SubClaimItem oSubClaim = this.GetSubClaim(ref dbConn, dtSubClaim, sClaimCode, sSubCode, sEmpNo, dr["MEDICAL_DATE"].ToDateTime());
 
-                if (!CheckSubClaimLimit(ref dbConn, itemClaimCode, dr, dAccumPrevAmount, dReturnAmount, itmRecord.sSubClaimMethod, itmRecord.dMaxClaim, itmRecord.iNumBlockYear, oSubClaim.sDesc))
+                if (!CheckSubClaimLimit(ref dbConn, itemClaimCode, dr, dPrevRowsAmount, dReturnAmount, itmRecord.sSubClaimMethod, itmRecord.dMaxClaim, itmRecord.iNumBlockYear, oSubClaim.sDesc))
                 {
                     return false;
                 }
@@ -1873,11 +1875,11 @@ namespace Lorrerex.eSolution.eClaim.Business
 
                         #endregion
 
-                        foreach (KeyValuePair<string, object> entry in dicMatchingData)
+                        foreach (KeyValuePair<string, object> entry in dicMatchingData.OrderByDescending(e => e.Key.Length))
                         {
-                            // The replacement is plain text over the upper-cased expression, so a
-                            // column name that is a prefix of another is replaced inside it as
-                            // well.
+                            // The replacement is plain text over the upper-cased expression. Longer
+                            // names go first, so a column name that is a prefix of another is not
+                            // replaced inside it.
                             key = key.Replace(entry.Key, this.GetValue(entry.Key, entry.Value.ToString()));
                         }
                         if (!key.Contains(":"))
