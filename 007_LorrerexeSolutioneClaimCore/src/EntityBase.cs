@@ -75,8 +75,10 @@ namespace Lorrerex.eSolution.eClaim.Core
                     PropertyInfo pty = FindProperty(type, dc.ColumnName);
                     if (pty != null)
                     {
-                        if (pty.PropertyType.Name == "Boolean" || pty.PropertyType.Name == "Nullable`1")   //布林值
+                        if (pty.PropertyType.Name == "Boolean" || pty.PropertyType == typeof(bool?))   //布林值
                             pty.SetValue(materialized, ConvertUtil.ConvertObjToBool(obj[dc]), null);
+                        else if (Nullable.GetUnderlyingType(pty.PropertyType) != null)
+                            pty.SetPtyValue(obj[dc], materialized);
                         else if (pty.PropertyType.Name == "Int32" || pty.PropertyType.Name == "Int")        //Int32
                             pty.SetValue(materialized, ToInt32(obj[dc]), null);
                         else if (pty.PropertyType.Name == "Double")                                                 //大數值
@@ -121,8 +123,10 @@ namespace Lorrerex.eSolution.eClaim.Core
                         PropertyInfo pty = FindProperty(type, dc.ColumnName);
                         if (pty != null)
                         {
-                            if (pty.PropertyType.Name == "Boolean" || pty.PropertyType.Name == "Nullable`1")   //布林值
+                            if (pty.PropertyType.Name == "Boolean" || pty.PropertyType == typeof(bool?))   //布林值
                                 pty.SetValue(materialized, row[dc].ToDbBoolean(), null);
+                            else if (Nullable.GetUnderlyingType(pty.PropertyType) != null)
+                                pty.SetPtyValue(row[dc], materialized);
                             else if (pty.PropertyType.Name == "Int32" || pty.PropertyType.Name == "Int")        //Int32
                                 pty.SetValue(materialized, row[dc].ToInt32(), null);
                             else if (pty.PropertyType.Name == "Double")                                                 //大數值
@@ -274,7 +278,7 @@ namespace Lorrerex.eSolution.eClaim.Core
             {
                 T[] newArray = new T[iNewSize];
                 Array.Copy(oldArray, 0, newArray, 0,
-                    (oldArray.Length > iNewSize) ? iNewSize : newArray.Length);
+                    (oldArray.Length > iNewSize) ? iNewSize : oldArray.Length);
                 array = newArray;
             }
         }
@@ -352,8 +356,11 @@ namespace Lorrerex.eSolution.eClaim.Core
                     break;
 
                 case TypeCode.Int16:
+                    propertyInfo.SetValue(t, isNullableType ? (object)(short?)objValue.ToIntNull() : (short)ToInt(objValue), null);
+                    break;
+
                 case TypeCode.Int32:
-                    propertyInfo.SetValue(t, isNullableType ? objValue.ToIntNull() : ToInt(objValue), null);
+                    propertyInfo.SetValue(t, isNullableType ? objValue.ToIntNull() : ToInt32(objValue), null);
                     break;
 
                 case TypeCode.Double:
