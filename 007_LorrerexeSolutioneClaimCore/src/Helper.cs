@@ -710,8 +710,8 @@ namespace Lorrerex.eSolution.eClaim.Core {
             //calculate base on current date
             DateTime adtToday = DateTime.Now;
 
-            noOfDays = 31 - adtDateOfBirth.Day;
-            noOfMonths = 12 - adtDateOfBirth.Month;
+            noOfDays = adtToday.Day - adtDateOfBirth.Day;
+            noOfMonths = adtToday.Month - adtDateOfBirth.Month;
             noOfYears = adtToday.Year - adtDateOfBirth.Year;
 
             if (noOfDays < 0) {
@@ -731,8 +731,8 @@ namespace Lorrerex.eSolution.eClaim.Core {
             //calculate base on current date
             DateTime adtToday = DateTime.Now;
 
-            int noOfDays = 31 - adtDateOfBirth.Day;
-            int noOfMonths = 12 - adtDateOfBirth.Month;
+            int noOfDays = adtToday.Day - adtDateOfBirth.Day;
+            int noOfMonths = adtToday.Month - adtDateOfBirth.Month;
             noOfYears = adtToday.Year - adtDateOfBirth.Year;
 
             if (noOfDays < 0) {
@@ -744,7 +744,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
                 noOfMonths = noOfMonths + 12; noOfYears = noOfYears - 1;
             }
 
-            noOfYears = noOfMonths > 0 || noOfDays > 0 ? noOfYears : noOfYears - 1;
+            noOfYears = noOfMonths >= 0 && noOfDays >= 0 ? noOfYears : noOfYears - 1;
 
         }
 
@@ -884,7 +884,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             return GetSqlQuery(ref dbConn, dtHrUser, ref dnParameter);
         }
         public static string ConvertDataTableToHTML(this System.Data.DataTable dt,string tableclass="") {
-            string html = "<table class='popup_table {0}' border=1 cellspacing=0>";
+            string html = "<table class='popup_table " + tableclass + "' border=1 cellspacing=0>";
             
             //add header row
             html += "<tr class='popup_table_header'>";
@@ -911,7 +911,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             //close table
             html += "</table>";
 
-            return string.Format(html,tableclass);
+            return html;
         }
     }
 }
