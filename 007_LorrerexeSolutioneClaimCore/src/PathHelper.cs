@@ -30,8 +30,8 @@ namespace Lorrerex.eSolution.eClaim.Core
         {
             get
             {
-                // Adds a slash; an app at site root gives "//", e.g. "/" + "/" .
-                return HttpContext.Current.Request.ApplicationPath + "/";
+                // Ends with a single slash; an app at site root gives "/".
+                return HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
             }
         }
 
