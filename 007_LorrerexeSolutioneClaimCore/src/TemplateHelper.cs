@@ -130,7 +130,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                 ds = new DataSet();
                 ds.ReadXml(xmlPath);
             }
-            return new DataView(ds.Tables[0]);
+            return new DataView(ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable());
         }
 
         /// <summary>
