@@ -26,9 +26,9 @@ namespace Lorrerex.eSolution.eClaim.Core
         /// </summary>        
         public static implicit operator DataTable(TsList<T> list)
         {
-            // The conversion reads the static EnforceKeys, which is shared by every TsList<T> of
-            // the same T, and each new list resets it to false.
-            return ((IDataTableConverter<T>)new DataTableConverter<T>(EnforceKeys)).ToDataTable(list);
+            // The conversion reads the EnforceKeysInDataTableConversion setting of the list
+            // being converted.
+            return ((IDataTableConverter<T>)new DataTableConverter<T>(list.EnforceKeysInDataTableConversion)).ToDataTable(list);
         }
     }
 }
