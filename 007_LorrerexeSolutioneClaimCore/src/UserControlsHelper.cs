@@ -545,7 +545,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     {
                         if (objInputValue != null)
                         {
-                            WebCurrencyEdit txt = td.FindControl("wne" + sCtrlId) as WebCurrencyEdit;
+                            WebCurrencyEdit txt = FindRowControl(td, "wne" + sCtrlId) as WebCurrencyEdit;
 
                             if (txt != null)
                             {
@@ -565,7 +565,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        TextBox txt = td.FindControl("txt" + sCtrlId) as TextBox;
+                        TextBox txt = FindRowControl(td, "txt" + sCtrlId) as TextBox;
 
                         if (txt != null)
                         {
@@ -582,7 +582,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        DropDownList ddl = td.FindControl("ddl" + sCtrlId) as DropDownList;
+                        DropDownList ddl = FindRowControl(td, "ddl" + sCtrlId) as DropDownList;
 
                         if (ddl != null)
                         {
@@ -601,7 +601,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        WebDateChooser wdc = td.FindControl("wdc" + sCtrlId) as WebDateChooser;
+                        WebDateChooser wdc = FindRowControl(td, "wdc" + sCtrlId) as WebDateChooser;
 
                         if (wdc != null)
                         {
@@ -618,7 +618,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        WebMaskEdit wmc = td.FindControl("wme" + sCtrlId) as WebMaskEdit;
+                        WebMaskEdit wmc = FindRowControl(td, "wme" + sCtrlId) as WebMaskEdit;
 
                         if (wmc != null)
                         {
@@ -635,7 +635,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        WebNumericEdit wne = td.FindControl("wne" + sCtrlId) as WebNumericEdit;
+                        WebNumericEdit wne = FindRowControl(td, "wne" + sCtrlId) as WebNumericEdit;
 
                         if (wne != null)
                         {
@@ -703,7 +703,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                                         }
                                     }
 
-                                    objValue = System.IO.Path.GetFileName(sFileName); //#TW0058682 - removing path prefix here (same as below which is not given the full path)
+                                    objValue = System.IO.Path.GetFileName(isErrorOccured ? sTargetZipFile : sFileName); //#TW0058682 - removing path prefix here (same as below which is not given the full path)
                                     if (objValue != null)
                                     {
                                         string sPath = objValue.ToString().Trim();
@@ -740,7 +740,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        Label lbl = td.FindControl("lbl" + sCtrlId) as Label;
+                        Label lbl = FindRowControl(td, "lbl" + sCtrlId) as Label;
 
                         if (lbl != null)
                         {
@@ -756,7 +756,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     }
                     else
                     {
-                        CheckBox cb = td.FindControl("chk" + sCtrlId) as CheckBox;
+                        CheckBox cb = FindRowControl(td, "chk" + sCtrlId) as CheckBox;
 
                         if (cb != null)
                         {
@@ -788,6 +788,18 @@ namespace Lorrerex.eSolution.eClaim.Core
                     break;
             }
         }
+        private static Control FindRowControl(HtmlTableCell td, string sIdPrefix)
+        {
+            foreach (Control c in td.Controls)
+            {
+                if (c.ID != null && c.ID.StartsWith(sIdPrefix + "_"))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
         public static int? GetRecordOrderingId(string sSubCode, DataTable dtTravelExp)
         {
             if (!String.IsNullOrEmpty(sSubCode))
@@ -825,12 +837,12 @@ namespace Lorrerex.eSolution.eClaim.Core
 
             for (int i = 0; i < modifiedRows.Length; i++)
             {
-                if ((i == iIndex) && originalRows[i]["STATUS"].ToInt() > 0)
+                if ((i == iIndex) && modifiedRows[i]["STATUS", DataRowVersion.Original].ToInt() > 0)
                 {
                     GenericList<AuditDTLItem> audit_Detail = new GenericList<AuditDTLItem>();
 
-                    string sEmpNo = originalRows[i]["EMPCODE"].ToString().Trim();
-                    string sRecordId = originalRows[i]["REC_ID"].ToString().Trim();
+                    string sEmpNo = modifiedRows[i]["EMPCODE", DataRowVersion.Original].ToString().Trim();
+                    string sRecordId = modifiedRows[i]["REC_ID", DataRowVersion.Original].ToString().Trim();
 
                     if (!string.IsNullOrEmpty(sRecordId))
                     {
@@ -881,7 +893,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         {
             DataRow[] originalRows = dataAdapter.Select(null, null, DataViewRowState.OriginalRows);
             int iRow = iIndex;
-            DataRow dr = (dataAdapter.Rows[iRow].RowState == DataRowState.Added) ? dataAdapter.Rows[iRow] : originalRows[iRow];
+            DataRow dr = (dataAdapter.Rows[iRow].RowState == DataRowState.Added) ? dataAdapter.Rows[iRow] : originalRows[Array.IndexOf(originalRows, dataAdapter.Rows[iRow])];
 
             if (dr != null)
             {
