@@ -444,6 +444,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                 if (DvTemp.Count > 0)
                 {
                     ControlProperties[] ctlTemplate = DvTemp.ToTable().ToCollection<ControlProperties>().ToArray();
+                    ProcessTemplateWithRunningNo(ref ctlTemplate);
 
                     // Row 0 of the table is the header row, so table row N lines up with adapter
                     // row N-1 and expense setting row N-1. This only holds while both views keep
@@ -518,6 +519,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                 if (DvTemp.Count > 0)
                 {
                     ControlProperties[] ctlTemplate = DvTemp.ToTable().ToCollection<ControlProperties>().ToArray();
+                    ProcessTemplateWithRunningNo(ref ctlTemplate);
 
                     HtmlTable htmTbl = (HtmlTable)this.Controls[0];
                     if (htmTbl.HasControls())
@@ -713,6 +715,7 @@ namespace Lorrerex.eSolution.eClaim.Core
                     if (htmTbl.HasControls())
                     {
                         ControlProperties[] ctlTemplate = DvTemp.ToTable().ToCollection<ControlProperties>().ToArray();
+                        ProcessTemplateWithRunningNo(ref ctlTemplate);
 
                         for (int iCounter = 1; iCounter < dtTravelSetting.Rows.Count + 1; iCounter++)
                         {
