@@ -412,7 +412,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             // An unset DateTime (DateTime.MinValue) formats as "01/Jan/0001", so this test means
             // "no start date given". Only when both dates are unset does the payment date filter
             // apply; a set start date always wins over the payment date.
-            if (prmStartDate.ToString("dd/MMM/yyyy").Trim() != "01/Jan/0001")
+            if (prmStartDate.ToString("dd/MMM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Trim() != "01/Jan/0001")
             {
                 // Throws ArgumentException before any SQL is run when dateType is null, empty or
                 // holds anything but letters, digits or underscores. The return value is not
@@ -420,7 +420,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 SqlColumnName(dateType);
                 stm += " AND ('" + prmStartDate.ToString("yyyy-MM-dd").Trim() + "'<=MED.{$DATE}) AND ('" + prmEndDate.ToString("yyyy-MM-dd").Trim() + "'>=MED.{$DATE}) ";
             }
-            else if (prmPaymentDate.ToString("dd/MMM/yyyy").Trim() != "01/Jan/0001")
+            else if (prmPaymentDate.ToString("dd/MMM/yyyy", System.Globalization.CultureInfo.InvariantCulture).Trim() != "01/Jan/0001")
                 stm += " AND ('" + prmPaymentDate.ToString("yyyy-MM-dd").Trim() + "'=MED.TO_DATE) ";
 
             if (!string.IsNullOrEmpty(sCompanyCode))
