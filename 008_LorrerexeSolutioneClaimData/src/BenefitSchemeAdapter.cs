@@ -334,7 +334,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         public bool UpdateMedSchTbl(ref DbConnect dbConn, MedSchItem itmMedSch, MedTblItem itmMedTbl)
         {
-            return !UpdateMedSch(ref dbConn, itmMedSch, itmMedTbl) || UpdateMedTbl(ref dbConn, itmMedSch, itmMedTbl); 
+            return UpdateMedSch(ref dbConn, itmMedSch, itmMedTbl) && UpdateMedTbl(ref dbConn, itmMedSch, itmMedTbl); 
         }
 
         public bool UpdateMedSch(ref DbConnect dbConn, MedSchItem itmMedSch, MedTblItem itmMedTbl)
@@ -453,7 +453,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         public bool DeleteMedSchTbl(ref DbConnect dbConn, string sTrnNo)
         {
-            return !DeleteMedTbl(ref dbConn, sTrnNo) || DeleteMedSch(ref dbConn, sTrnNo);
+            return DeleteMedTbl(ref dbConn, sTrnNo) && DeleteMedSch(ref dbConn, sTrnNo);
         }
 
         public bool DeleteMedTblItem(ref DbConnect dbConn, string sId)
