@@ -166,7 +166,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (prmClaimCard.Query.ClaimType != "All")
                 {
                     dicParam.Add("MEDICAL_CODE", prmClaimCard.Query.ClaimType);
-                    sSql += " AND MEDICAL.MEDICAL_CODE = " + dbConn.ParamSyntax + "MEDICAL_CODE";
+                    sSql += " AND MEDICAL.MEDICAL_CODE = " + dbConn.ParamSyntax + "MEDICAL_CODE ";
                 }
             }
             
@@ -193,6 +193,8 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if (EClaimSession.IsValrobex)
             {
+                if (!dicParam.ContainsKey("CURR_SUPERVISOR_CODE"))
+                    dicParam.Add("CURR_SUPERVISOR_CODE", prmClaimCard.Query.SupervisorCode);
                 var strCurrSup = ",CURR_SUPERVISOR_CODE = " + dbConn.ParamSyntax + "CURR_SUPERVISOR_CODE " +
                                  " as issup, (select count(*) from leav_trx where leav_trx.empcode = medical.CURR_SUPERVISOR_CODE AND approved = 'Y' AND [DATE] =CURDATE( )) cnt";
                 sSql = string.Format(sSql, sRptText, strCurrSup, ",cnt,issup");
@@ -887,9 +889,16 @@ namespace Lorrerex.eSolution.eClaim.Data
 		/// <returns>Employee code of the renamed claim</returns>
 		public string RenameClaimTransNo(ref DbConnect dbConn, List<string> lstRecId, string sNewTransNo)
 		{
-		    var recId = string.Join("' or rec_id = '", lstRecId);
-		    var strSql = @"update medical set trans_no = '" + sNewTransNo + "' where rec_id = '" + recId + "'";
-		    dbConn.ExecuteNonQuery(strSql, false);
+		    var dicRecParam = new Dictionary<string, object>() { { "NEW_TRANS_NO", sNewTransNo } };
+		    var lstRecParams = new List<string>();
+		    for (var i = 0; i < lstRecId.Count; i++)
+		    {
+		        dicRecParam.Add("REC_ID" + i, lstRecId[i]);
+		        lstRecParams.Add("rec_id = " + dbConn.ParamSyntax + "REC_ID" + i);
+		    }
+		    var recId = lstRecParams.Count > 0 ? string.Join(" or ", lstRecParams) : "rec_id = ''";
+		    var strSql = @"update medical set trans_no = " + dbConn.ParamSyntax + "NEW_TRANS_NO where " + recId;
+		    dbConn.ExecuteNonQuery(strSql, false, dicRecParam);
 		    var empNo = "";
 		    var dicParam = new Dictionary<string, object>() { { "TRANS_NO", sNewTransNo } };
 	        dbConn.ExecuteScalar("select top 1 empcode from medical where trans_no = " + dbConn.ParamSyntax + "TRANS_NO", false, ref empNo, dicParam);
@@ -1003,12 +1012,12 @@ namespace Lorrerex.eSolution.eClaim.Data
         /// <returns>bool</returns>
         public bool UpdateResubmitRecord(ref DbConnect dbConn, Parameter prmClaimCard)
         {
-            var sSql = @"UPDATE {0} SET STATUS = '" + prmClaimCard.Query.Status + @"',CLAIM_APPROVED = 0 ";
-            sSql += "WHERE TRANS_NO = '{1}' ";
-            sSql = string.Format(sSql, prmClaimCard.Query.IsTravelRequest ? "CLM_TRAVEL_TRX" : "MEDICAL",
-                prmClaimCard.Query.TransNo);
+            var dicParam = new Dictionary<string, object>() { { "STATUS", prmClaimCard.Query.Status }, { "TRANS_NO", prmClaimCard.Query.TransNo } };
+            var sSql = @"UPDATE {0} SET STATUS = " + dbConn.ParamSyntax + @"STATUS,CLAIM_APPROVED = 0 ";
+            sSql += "WHERE TRANS_NO = " + dbConn.ParamSyntax + "TRANS_NO ";
+            sSql = string.Format(sSql, prmClaimCard.Query.IsTravelRequest ? "CLM_TRAVEL_TRX" : "MEDICAL");
 
-            return dbConn.ExecuteNonQuery(sSql, false);
+            return dbConn.ExecuteNonQuery(sSql, false, dicParam);
 
         }
 
