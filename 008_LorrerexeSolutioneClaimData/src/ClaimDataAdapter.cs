@@ -340,7 +340,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 // up with the level-3 supervisor and STATUS "3".
                 sSQL = "UPDATE " + sTableNm + " SET CURR_SUPERVISOR_CODE = \r\n" +
                         "(SELECT TOP 1 SUPERVISOR_CODE FROM EMP_TRANS_FLOW WHERE REC_ID IN(SELECT REC_ID FROM " + sTableNm + " WHERE TRANS_NO=" + dbConn.ParamSyntax + "TRANS_NO) ORDER BY LEVEL DESC)\r\n" +
-                        ",STATUS = (SELECT TOP 1 CAST(LEVEL AS " + Helper.SqlCast("SQL_VARCHAR", dbConn.DbSource) + ") FROM EMP_TRANS_FLOW WHERE REC_ID IN(SELECT REC_ID FROM MEDICAL WHERE TRANS_NO=" + dbConn.ParamSyntax + "TRANS_NO) ORDER BY LEVEL DESC)\r\n" +
+                        ",STATUS = (SELECT TOP 1 CAST(LEVEL AS " + Helper.SqlCast("SQL_VARCHAR", dbConn.DbSource) + ") FROM EMP_TRANS_FLOW WHERE REC_ID IN(SELECT REC_ID FROM " + sTableNm + " WHERE TRANS_NO=" + dbConn.ParamSyntax + "TRANS_NO) ORDER BY LEVEL DESC)\r\n" +
                         ",CLAIM_APPROVED = " + dbConn.ParamSyntax + "CLAIM_APPROVED,APPROVED_DATE = " + dbConn.ParamSyntax + 
                         "APPROVED_DATE\r\n" +
                         ",REASON = " + dbConn.ParamSyntax + @"REASON " + prmSetColumn + @"
