@@ -314,7 +314,10 @@ namespace Lorrerex.eSolution.eClaim.Data
 
           DataTable dtlIsTransClaim = dbConn.dbDataSet.Tables["dtIsTransClaim"];
           if (dtlIsTransClaim != null && dtlIsTransClaim.Rows.Count > 0)
-            return Convert.ToBoolean(dtlIsTransClaim.Rows[0]["IS_TRANSPORT_CLAIM"].ToString().Trim());
+          {
+            string sIsTransClaim = dtlIsTransClaim.Rows[0]["IS_TRANSPORT_CLAIM"].ToString().Trim();
+            return Convert.ToBoolean((!string.IsNullOrEmpty(sIsTransClaim)) ? sIsTransClaim : "false");
+          }
           return false;
         }
 
