@@ -313,7 +313,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                                     };
 
             string sSql = ("UPDATE CLM_APP_APPROVER" + " SET" +
-                            " APPROVER_CODE = " + dbConn.ParamSyntax + "EMP_NO" + @"
+                            " APPROVER_CODE = " + dbConn.ParamSyntax + "APPROVER_CODE" + @"
                             ,EMAIL_ALERT = " + dbConn.ParamSyntax + "EMAIL_ALERT" + @"
                             ,EMP_NO =" + dbConn.ParamSyntax + "EMP_NO" + @"
                             WHERE APPROVER_CODE = " + dbConn.ParamSyntax + "APPROVER_CODE");
@@ -466,7 +466,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             {
                 Dictionary<string, object> dicQueryData = new Dictionary<string, object>() { { "APPROVER_CODE", sApproverCode.Trim() } };
 
-                string sSql = "SELECT CASE WHEN COUNT(*) > 1 THEN 1 ELSE 0 END \r\n" +
+                string sSql = "SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END \r\n" +
                                 "FROM CLM_APP_APPROVER\r\n" +
                                 "WHERE APPROVER_CODE = " + dbConn.ParamSyntax + "APPROVER_CODE";
 
@@ -642,7 +642,9 @@ namespace Lorrerex.eSolution.eClaim.Data
             string sSql = "SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END\r\n" +
                             "FROM CLM_APP_PATH\r\n" +
                             " WHERE LEVEL1 = " + dbConn.ParamSyntax + "APPROVER\r\n" +
-                            "OR LEVEL2=" + dbConn.ParamSyntax + "APPROVER \r\nOR LEVEL3=" + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL4 =" + dbConn.ParamSyntax + "APPROVER \r\nOR LEVEL5 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL1 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL2 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL3 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL4 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL5 = " + dbConn.ParamSyntax + "APPROVER";
+                            "OR LEVEL2=" + dbConn.ParamSyntax + "APPROVER \r\nOR LEVEL3=" + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL4 =" + dbConn.ParamSyntax + "APPROVER \r\nOR LEVEL5 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL1 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL2 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL3 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL4 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL5 = " + dbConn.ParamSyntax + "APPROVER" +
+                            "\r\nOR LEVEL6 = " + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL7 = " + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL8 = " + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL9 = " + dbConn.ParamSyntax + "APPROVER\r\nOR LEVEL10 = " + dbConn.ParamSyntax + "APPROVER" +
+                            "\r\nOR STANDIN_LEVEL6 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL7 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL8 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL9 = " + dbConn.ParamSyntax + "APPROVER\r\nOR STANDIN_LEVEL10 = " + dbConn.ParamSyntax + "APPROVER";
 
             int iResult = 0;
 
