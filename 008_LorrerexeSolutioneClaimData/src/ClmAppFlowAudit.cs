@@ -61,8 +61,8 @@ namespace Lorrerex.eSolution.eClaim.Data
             if (!string.IsNullOrEmpty(prmAppPath.Query.Type))
             {
                 sWhereClause += sWhereClause.Length > 0 ? " and " : " where ";
-                // TYPE and USER are bracketed in the SQL because they can clash with reserved
-                // words; the parameter names stay unbracketed.
+                // TYPE is bracketed in the SQL because it can clash with a reserved
+                // word; the parameter names stay unbracketed.
                 sWhereClause += "[TYPE]=" + dbConn.ParamSyntax + "TYPE";
                 dctParam.Add("TYPE", prmAppPath.Query.Type);
             }
@@ -70,10 +70,9 @@ namespace Lorrerex.eSolution.eClaim.Data
             if (!string.IsNullOrEmpty(prmAppPath.Query.User))
             {
                 sWhereClause += sWhereClause.Length > 0 ? " and " : " where ";
-                // The search filters on a USER column, but Insert writes the user to LOG_USER, so
-                // a user search reads a different column from the one written.
-                sWhereClause += "[USER]=" + dbConn.ParamSyntax + "USER";
-                dctParam.Add("USER", prmAppPath.Query.User);
+                // The search filters on LOG_USER, the column Insert writes the user to.
+                sWhereClause += "LOG_USER=" + dbConn.ParamSyntax + "LOG_USER";
+                dctParam.Add("LOG_USER", prmAppPath.Query.User);
             }
 
             if (prmAppPath.Query.LogDate != DateTime.MinValue)
