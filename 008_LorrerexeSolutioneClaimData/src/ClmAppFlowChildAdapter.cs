@@ -71,6 +71,13 @@ namespace Lorrerex.eSolution.eClaim.Data
                 dicParam.Add("ID", prmAppFlowChild.Query.Id);
             }
 
+            if (prmAppFlowChild.Query.MasterId > 0)
+            {
+                strWhere += (strWhere.Length > 0 ? " and " : " where ");
+                strWhere += "MASTER_ID=" + dbConn.ParamSyntax + "MASTER_ID";
+                dicParam.Add("MASTER_ID", prmAppFlowChild.Query.MasterId);
+            }
+
             if (prmAppFlowChild.Query.LimitFrom > 0)
             {
                 strWhere += (strWhere.Length > 0 ? " and " : " where ");
