@@ -66,7 +66,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             if (!string.IsNullOrEmpty(prmGlVendor.Query.EmpNo))
             {
                 sQuery += sQuery.Length > 0 ? " and " : " where ";
-                sQuery = sQuery + "EMP_NO = " + dbConn.ParamSyntax + "EMP_NO";
+                sQuery = sQuery + "GL.EMP_NO = " + dbConn.ParamSyntax + "EMP_NO";
                 dictParams.Add("EMP_NO", prmGlVendor.Query.EmpNo);
             }
             if (!string.IsNullOrEmpty(prmGlVendor.Query.Vendor))
