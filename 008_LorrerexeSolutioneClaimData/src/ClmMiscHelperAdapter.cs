@@ -110,8 +110,8 @@ namespace Lorrerex.eSolution.eClaim.Data
             {
                 iBatchNo = iStart + iCountApproved;
 
-                if (iBatchNo == iEnd)
-                    iBatchNo = iStart;
+                if (iBatchNo >= iEnd)
+                    iBatchNo = iEnd > iStart ? iStart + (iCountApproved % (iEnd - iStart)) : iStart;
             }
             else
             {
@@ -629,6 +629,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 switch (dbConn.DbSource)
                 {
                     case 1:
+                    case 4:
                         sCommand += "TRUNCATE TABLE " + item + ";" + Environment.NewLine;
                         break;
 
