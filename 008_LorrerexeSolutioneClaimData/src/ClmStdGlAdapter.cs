@@ -158,11 +158,16 @@ namespace Lorrerex.eSolution.eClaim.Data
             string sSql = "UPDATE MEDICAL SET BATCH=" +
                             dbConn.ParamSyntax + "BATCH," +
                             "DATE10 = " + dbConn.ParamSyntax + "DATE10 " +
-                            "WHERE CLAIM_APPROVED=TRUE AND " +
+                            "WHERE CLAIM_APPROVED=1 AND " +
                             "(BATCH IS NULL OR BATCH = '') AND " +
                             "APPROVED_DATE>=" + dbConn.ParamSyntax + "START_DATE AND " +
                             "APPROVED_DATE<=" + dbConn.ParamSyntax + "END_DATE ";
-            return dbConn.ExecuteNonQuery(sSql, false, dicParam);
+            if (!dbConn.ExecuteNonQuery(sSql, false, dicParam))
+            {
+                base.ErrMsg = dbConn.ErrMsg;
+                return false;
+            }
+            return true;
         }
 
         #endregion Function
