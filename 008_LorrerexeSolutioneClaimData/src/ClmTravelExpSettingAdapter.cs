@@ -100,6 +100,14 @@ namespace Lorrerex.eSolution.eClaim.Data
                 htbParam.Add("PREDEFINED", prmTravel.Query.PreDefined);
             }
 
+            //Field Name
+            if (!string.IsNullOrEmpty(prmTravel.Query.FieldName))
+            {
+                sWhere += sWhere.Length > 0 ? " and " : " where ";
+                sWhere += "trv.FIELDNAME=" + dbConn.ParamSyntax + "FIELDNAME ";
+                htbParam.Add("FIELDNAME", prmTravel.Query.FieldName);
+            }
+
             var sqlSelect = "select trv.*,sCode.[DESC] AS Name \r\n                           from {0} trv inner join code sCode on (sCode.code = trv.EXPENSES_CODE and sCode.category='SUB') \r\n                           {1} {2}";
             // Rows always come back sorted by ORDERING, whatever the OrderBy field on the
             // parameter holds.
@@ -165,6 +173,14 @@ namespace Lorrerex.eSolution.eClaim.Data
                 sWhere += sWhere.Length > 0 ? " and " : " where ";
                 sWhere += "PREDEFINED=" + dbConn.ParamSyntax + "PREDEFINED ";
                 htbParam.Add("PREDEFINED", prmTravel.Query.PreDefined);
+            }
+
+            //Field Name
+            if (!string.IsNullOrEmpty(prmTravel.Query.FieldName))
+            {
+                sWhere += sWhere.Length > 0 ? " and " : " where ";
+                sWhere += "FIELDNAME=" + dbConn.ParamSyntax + "FIELDNAME ";
+                htbParam.Add("FIELDNAME", prmTravel.Query.FieldName);
             }
 
             var sqlSelect = "select *\r\n                           from {0} {1} {2}";
