@@ -110,11 +110,12 @@ namespace Lorrerex.eSolution.eClaim.Data
                 param.Add("CLAIM_APPROVED", prmTravel.Query.Approved);
             }
 
-            // GetQueryStatus supplies its own connector. Every branch below starts with " AND ",
-            // so each one relies on an earlier condition having already added the " where ".
+            // GetQueryStatus supplies its own " AND ", so a " where " is opened for it when it
+            // comes first. The EMPCODE branches below choose " where " or " and " in the same
+            // way as the blocks above.
             if (!string.IsNullOrEmpty(prmTravel.Query.Status))
             {
-                strSQLAdd += Helper.GetQueryStatus(prmTravel.Query.Status);
+                strSQLAdd += ((strSQLAdd.Length > 0) ? "" : " where 1=1 ") + Helper.GetQueryStatus(prmTravel.Query.Status);
             }
 
             //Entry Officer / Admin
@@ -139,10 +140,10 @@ namespace Lorrerex.eSolution.eClaim.Data
                     // When every row was the officer's own number, the join is empty and no
                     // EMPCODE filter is added at all.
                     if (!string.IsNullOrEmpty(sQuoted_EmpNos))
-                        strSQLAdd += " AND EMPCODE IN ('" + sQuoted_EmpNos + "') ";
+                        strSQLAdd += ((strSQLAdd.Length > 0) ? " and " : " where ") + "EMPCODE IN ('" + sQuoted_EmpNos + "') ";
                 }
                 else
-                    strSQLAdd += " AND EMPCODE IN ('" + EscapeQuotes(prmTravel.Query.EmpNo) + "') ";
+                    strSQLAdd += ((strSQLAdd.Length > 0) ? " and " : " where ") + "EMPCODE IN ('" + EscapeQuotes(prmTravel.Query.EmpNo) + "') ";
             }
             else if (prmTravel.Query.IsAdmin)
             {
@@ -156,10 +157,10 @@ namespace Lorrerex.eSolution.eClaim.Data
                     string sQuoted_EmpNos = string.Join("','", array);
 
                     if (!string.IsNullOrEmpty(sQuoted_EmpNos))
-                        strSQLAdd += " AND EMPCODE IN ('" + sQuoted_EmpNos + "') ";
+                        strSQLAdd += ((strSQLAdd.Length > 0) ? " and " : " where ") + "EMPCODE IN ('" + sQuoted_EmpNos + "') ";
                 }
                 else
-                    strSQLAdd += " AND EMPCODE IN ('" + EscapeQuotes(prmTravel.Query.EmpNo) + "') ";
+                    strSQLAdd += ((strSQLAdd.Length > 0) ? " and " : " where ") + "EMPCODE IN ('" + EscapeQuotes(prmTravel.Query.EmpNo) + "') ";
             }
             else
             {
@@ -518,6 +519,7 @@ namespace Lorrerex.eSolution.eClaim.Data
         {
             // When the assembly or type cannot be loaded, myType is null.
             Type myType = GetInstanceType("Lorrerex.eSolution.eLeave", "Lorrerex.eSolution.eLeave.Adapter.LeaveAdapter");
+            if (myType == null) return "Leave module could not be loaded.";
 
             //obtain instance from 'Type'
             object myObject = Activator.CreateInstance(myType, null);
