@@ -153,7 +153,17 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if (!string.IsNullOrEmpty(code))
             {
-                string sIn = GetQuery(ref dbConn, tableName, code);
+                string sParams = string.Empty;
+                string[] arrCode = code.Split(',');
+                for (int i = 0; i < arrCode.Length; i++)
+                {
+                    string sItem = arrCode[i].Trim();
+                    if (sItem.Length >= 2 && sItem.StartsWith("'") && sItem.EndsWith("'"))
+                        sItem = sItem.Substring(1, sItem.Length - 2).Replace("''", "'");
+                    dict.Add("CODE" + i, sItem);
+                    sParams += (i == 0 ? string.Empty : ",") + dbConn.ParamSyntax + "CODE" + i;
+                }
+                string sIn = GetQuery(ref dbConn, tableName, sParams);
                 if (!string.IsNullOrEmpty(sIn))
                 {
                     sQuery += string.IsNullOrEmpty(sQuery) ? " (" + sIn + ")" : " and (" + sIn + ")";
