@@ -91,7 +91,11 @@ namespace Lorrerex.eSolution.eClaim.Data
                      + dbConn.ParamSyntax + "DESC,"
                      + dbConn.ParamSyntax + "CATEGORY);";
 
-                 dbConn.ExecuteNonQuery(sSQLStatement, false, dnParam);
+                 if (!dbConn.ExecuteNonQuery(sSQLStatement, false, dnParam))
+                 {
+                     ErrMsg = dbConn.ErrMsg;
+                     return false;
+                 }
              }
              return true;
         }
