@@ -50,7 +50,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             String sSql = @"SELECT * FROM {0} ";
 
-            sWhere = String.Empty;
+            string sWhere = String.Empty;
             if (!string.IsNullOrEmpty(sId.Trim()))
             {
                 dctParams.Add("ID", sId.Trim());
@@ -73,8 +73,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             }
 
             // With no filters it falls back to CC_GROUP_ID '0' instead of returning the whole
-            // table. Since the assignment also changes the shared sWhere field, sWhere is reset at
-            // the start of each call.
+            // table. The assignment also changes sWhere, which is local to each call.
             sSql += (sWhere.Length > 0) ? sWhere : sWhere += " WHERE CC_GROUP_ID = '0'";
 
             sSql = string.Format(sSql, sTableName);
