@@ -415,8 +415,8 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         /// <summary>
         /// The password is read from the employee's home company database when that differs from
-        /// the login company, otherwise from the current connection. On success the cross
-        /// connection stays open, and the returned table belongs to its data set.
+        /// the login company, otherwise from the current connection. The cross connection is
+        /// closed before returning, and on success a copy of its table is returned.
         /// </summary>
         public DataTable GetUserPassword(ref DbConnect dbConn, string sEmpNo, string sLoginCompany)
         {
@@ -435,7 +435,10 @@ namespace Lorrerex.eSolution.eClaim.Data
 
                 if (cDbconn.OpenTable(sSQL, "dtCross", param))
                 {
-                    return cDbconn.dbDataSet.Tables["dtCross"];
+                    DataTable dtCross = cDbconn.dbDataSet.Tables["dtCross"];
+                    DataTable dtResult = dtCross != null ? dtCross.Copy() : null;
+                    cDbconn.CloseCrossDB();
+                    return dtResult;
                 }
                 else
                 {
