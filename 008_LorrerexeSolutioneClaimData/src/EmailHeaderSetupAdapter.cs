@@ -147,12 +147,12 @@ namespace Lorrerex.eSolution.eClaim.Data {
 
         /// <summary>
         /// Deletes the header first, and then its columns. If the header delete fails, the columns
-        /// are left in place and true is still returned.
+        /// are left in place and false is returned.
         /// </summary>
         public bool Delete(ref DbConnect dbConn, string sId) {
             if (this.DeleteEmailHeader(ref dbConn, sId)) {
                 return this.DeleteEmailHeaderCol(ref dbConn, sId);
-            } else return true;
+            } else return false;
 
         }
 
