@@ -281,7 +281,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         /// <summary>
         /// Deletes the template first, then its display columns. If the template delete fails, the
-        /// columns are left in place and true is still returned, with ErrMsg holding the error.
+        /// columns are left in place and false is returned, with ErrMsg holding the error.
         /// </summary>
         public Boolean Delete(ref DbConnect dbConn, Int32 id)
         {
@@ -290,7 +290,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                  return DeleteEmailDisplayCol(ref dbConn, id);
              }
 
-             return true;
+             return false;
         }
 
         public Boolean DeleteEmailTemplate(ref DbConnect dbConn, Int32 id)
