@@ -60,7 +60,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 // entitlement and TOTAL is CURRENT + carry-forward + the largest bonus whose
                 // SERVICE_LENGTH fits the years since hire. Example: CURRENT 500, carry-forward
                 // 120, bonus 100 gives TOTAL 720. Other codes keep BF + CURRENT.
-                sSQLUnion = "SELECT T.*,TOTAL-CONSUMED AS BALANCE FROM (" +
+                sSQLUnion = "SELECT T.*,TOTAL-ISNULL(CONSUMED,0) AS BALANCE FROM (" +
                             "SELECT M.ID,M.EMP_NO,E.EMP_NAME,M.CLAIM_CODE,M.YEAR, " +
                             "M.[CURRENT],M.SUBCLAIM, " +
                             "CASE CLAIM_CODE WHEN " + dbConn.ParamSyntax + "FLEXI_CODE THEN M.[CURRENT]+ISNULL(C.ENTITLEMENT,0)+ISNULL((SELECT MAX(BONUS) FROM BONUS_ENTITLEMENT WHERE SERVICE_LENGTH<=" + dbConn.ParamSyntax + "YEAR-YEAR(E.HIRED_DATE)),0) " +
