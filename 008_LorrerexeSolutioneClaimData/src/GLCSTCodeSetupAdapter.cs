@@ -49,9 +49,8 @@ namespace Lorrerex.eSolution.eClaim.Data
             sWhere = string.Empty;  // Inititalised where
             Dictionary<String, Object> parameters = new Dictionary<String, Object>(); 
 
-            // The statement holds no {0} placeholder, so the ID filter built in sWhere is dropped
-            // by the String.Format call below even though its parameter is still added.
-            string StrSql = @"SELECT ID,CODE,MAPCODE FROM CODE WHERE CATEGORY ='CST' AND (CODE IS NOT NULL AND CODE <>'') ";
+            // The {0} placeholder receives the ID filter built in sWhere through the String.Format call below.
+            string StrSql = @"SELECT ID,CODE,MAPCODE FROM CODE WHERE CATEGORY ='CST' AND (CODE IS NOT NULL AND CODE <>'') {0} ";
 
             if (!string.IsNullOrEmpty(prmCstCodeSetup.Query.Id)) {
                 parameters.Add("ID", prmCstCodeSetup.Query.Id);
