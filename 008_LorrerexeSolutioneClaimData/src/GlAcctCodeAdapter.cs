@@ -44,11 +44,11 @@ namespace Lorrerex.eSolution.eClaim.Data
             sWhere = string.Empty;  // Inititalised where
             Dictionary<String, Object> parameters = new Dictionary<String, Object>(); 
 
-            // The statement holds no {0} placeholder, so the string.Format call below returns it
-            // unchanged and the WHERE and ORDER BY text in sWhere never reaches the SQL.
+            // The {0} placeholder receives the WHERE and ORDER BY text built in sWhere through the
+            // string.Format call below.
             const string sStmt = @"SELECT ID,MEDICAL_CODE,SUBCODE,CODE,MAPCODE,TAXABLE,FIELD,ACCOUNT_CODE,ACCOUNT_DESC,DR_CR,GROUP_NAME,
                             ACCOUNT_DESC AS ACCOUNT_CODE_DESC,ORDER_NUMBER,ADDITIONAL_ACCT_CODE,COST_CENTRE_CODE,PRODUCT_CODE
-                            FROM GL_MAPPING ";
+                            FROM GL_MAPPING {0}";
 
             // An ID filter is added only when Id is non-empty; otherwise every mapping row comes
             // back.
@@ -57,9 +57,8 @@ namespace Lorrerex.eSolution.eClaim.Data
                 sWhere = sWhere + " where ID = " + dbConn.ParamSyntax + "ID";
             }
 
-            // No space is placed before ORDER BY, so this text relies on the preceding clause
-            // ending in whitespace if it is ever joined to the statement.
-            sWhere += "ORDER BY MEDICAL_CODE,SUBCODE,ACCOUNT_CODE,FORMAT";
+            // A space is placed before ORDER BY so it stays apart from the preceding clause.
+            sWhere += " ORDER BY MEDICAL_CODE,SUBCODE,ACCOUNT_CODE";
             string sqlstr = string.Format(sStmt, sWhere);
 
             if (!dbConn.OpenTable(sqlstr, false, "dtGLAccCode", parameters)) {
@@ -136,7 +135,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                             SELECT CODE,'' AS SUBCLAIM
                             FROM CODE 
                             WHERE CATEGORY = 'MED' 
-                            AND CODE NOT IN (SELECT MAPCLAIM FROM CODE WHERE CATEGORY = 'SUB')";
+                            AND CODE NOT IN (SELECT MAPCLAIM FROM CODE WHERE CATEGORY = 'SUB' AND MAPCLAIM IS NOT NULL)";
 
             return dbConn.OpenTable(SqlStmt, sTableName);
         }
