@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
                 string sQuery = GetQuery(ref dbConn, ref dnParam, prmGlobalUpdate.Query.FlowQuery);
                 if (!string.IsNullOrEmpty(sQuery))
-                    medRecIDs += " AND EMP_NO IN (SELECT EMP_NO FROM EMPLOYEE WHERE " + sQuery + " AND ((TERMINATION_DATE IS NULL) OR (TERMINATION_DATE>='" + dtLogin.ToString("yyyy-MM-dd") + "'))) ";
+                    medRecIDs += " AND EMPCODE IN (SELECT EMP_NO FROM EMPLOYEE WHERE " + sQuery + " AND ((TERMINATION_DATE IS NULL) OR (TERMINATION_DATE>='" + dtLogin.ToString("yyyy-MM-dd") + "'))) ";
             }
 
             string supCol = "SUPERVISOR_CODE";
