@@ -365,17 +365,17 @@ namespace Lorrerex.eSolution.eClaim.Data
             if (this.InsertGroupField(ref dbConn, itmGroupField))
             {
                 string sGroupFieldFid = this.GetInsertedRecord(ref dbConn, sClaimCode, sSubCode).Trim();
-                // If the id cannot be read, the column insert is skipped and the method still
-                // returns true.
+                // If the id cannot be read, the column insert is skipped and the method returns
+                // false.
                 if (!string.IsNullOrEmpty(sGroupFieldFid))
                 {
                     GroupFieldColItem itmGroupFieldCol = new GroupFieldColItem() { GroupFieldFid = sGroupFieldFid.ToInt() };
                     return this.InsertGroupColumn(ref dbConn, itmGroupFieldCol);
                 }
             }
-            // Reached after a failed group insert or an empty id. It also returns true in those
+            // Reached after a failed group insert or an empty id. It returns false in those
             // cases.
-            return true;
+            return false;
         }
 
         /// <summary>
