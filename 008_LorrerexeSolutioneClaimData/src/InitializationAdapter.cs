@@ -174,9 +174,9 @@ namespace Lorrerex.eSolution.eClaim.Data
                 dtStartDate = (EClaimSession.BlockYearByYear) ? new DateTime(dtVal.Year,1,1) : dtVal;
                 dtEndDate = dtStartDate.AddYears(iNumBlockYear).AddDays(-1);
 
-                while (dtMed.Date < dtStartDate.Date || dtMed.Date > dtEndDate.Date)
+                while (iNumBlockYear > 0 && (dtMed.Date < dtStartDate.Date || dtMed.Date > dtEndDate.Date))
                 {
-                    dtStartDate = dtStartDate.AddYears(iNumBlockYear);
+                    dtStartDate = dtStartDate.AddYears(dtMed.Date < dtStartDate.Date ? -iNumBlockYear : iNumBlockYear);
                     dtEndDate = dtStartDate.AddYears(iNumBlockYear).AddDays(-1);
                 }
             }
