@@ -364,8 +364,8 @@ namespace Lorrerex.eSolution.eClaim.Data
                 }
                 
             }
-            // A failed group insert also returns true; only a failed column insert returns false.
-            return true;
+            // A failed group insert or a failed column insert returns false.
+            return isSuccess;
         }
 
         #region "XML"
