@@ -77,7 +77,8 @@ namespace Lorrerex.eSolution.eClaim.Data
                 }
 
                 // Makes sure LVAPPR and LVAPPR2 are present even without setup rows for them. If
-                // the query matched nothing, iSetupTableItems is still null here and Count throws.
+                // the query matched nothing, the list starts empty here.
+                if (iSetupTableItems == null) iSetupTableItems = Enumerable.Empty<SetupTableItem>();
                 string[] sLvAppr = new string[] { "LVAPPR", "LVAPPR2" };
                 for (int c = 0; c < 2; c++)
                 {
