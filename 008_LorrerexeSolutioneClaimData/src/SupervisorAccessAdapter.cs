@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.eClaim.Data
         public bool UpdateSupEditType(ref DbConnect dbConn)
         {
             // Sets EDITABLE on every DEFAULT_FLOW row, with no filter.
-            return dbConn.ExecuteNonQuery("UPDATE DEFAULT_FLOW SET EDITABLE = TRUE ", false);
+            return dbConn.ExecuteNonQuery("UPDATE DEFAULT_FLOW SET EDITABLE = 1 ", false);
         }
 
         public bool IsEditable(ref DbConnect dbConn, Parameter prmSupAccess)
