@@ -231,7 +231,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                         drRow["Entitlement"] = sMaxClaim;
                         // YTD uses the financial or range period found by GetFinancialPeriod.
                         // Current month uses the calendar month of the login date.
-                        drRow["YTD Used"] = GetEmployeeClaim(ref dbConn, sEmpNo, item.Claim_Code, prmEnt.Query.LoginDate, item.Method, false,
+                        drRow["YTD Used"] = GetEmployeeClaim(ref dbConn, sEmpNo, item.Claim_Code, dtQueryEnt, item.Method, false,
                             blnIncludePendingClaimAmount, prmEnt.Query.FinancialYearStartMonth, sRangeType);
                         drRow["Current Month Used"] = GetEmployeeClaim(ref dbConn, sEmpNo, item.Claim_Code, prmEnt.Query.LoginDate, item.Method, true,
                             blnIncludePendingClaimAmount, prmEnt.Query.FinancialYearStartMonth, sRangeType);
@@ -266,16 +266,16 @@ namespace Lorrerex.eSolution.eClaim.Data
                         {
                             // Bonus, carry forward and current come only from the limit row. The
                             // yearly MEDENT query without a flexi code returns no CURRENT column,
-                            // so reading "CURRENT" from that table would fail.
-                            drRow["Bonus"] = dv.Count > 0 ? dv[0]["BONUSAMT"].ToDouble() : 0;
+                            // so a column the limit table lacks gives 0.
+                            drRow["Bonus"] = dv.Count > 0 && dtMaxClaim.Columns.Contains("BONUSAMT") ? dv[0]["BONUSAMT"].ToDouble() : 0;
                         }
                         if (prmEnt.Query.ShowCarryForward)
                         {
-                            drRow["Carry Forward"] = dv.Count > 0 ? dv[0]["BF"].ToDouble() : 0;
+                            drRow["Carry Forward"] = dv.Count > 0 && dtMaxClaim.Columns.Contains("BF") ? dv[0]["BF"].ToDouble() : 0;
                         }
                         if (prmEnt.Query.ShowCurrent)
                         {
-                            drRow["Current"] = dv.Count > 0 ? dv[0]["CURRENT"].ToDouble() : 0;
+                            drRow["Current"] = dv.Count > 0 && dtMaxClaim.Columns.Contains("CURRENT") ? dv[0]["CURRENT"].ToDouble() : 0;
                         }
 
                         dtEnt.Rows.Add(drRow);
@@ -307,8 +307,8 @@ namespace Lorrerex.eSolution.eClaim.Data
         }
 
         /// <summary>
-        /// GetEntitlement removes the columns that are not shown. For ReGenerateTable to copy rows
-        /// by position, the report template must still line up with them.
+        /// GetEntitlement removes the columns that are not shown. ReGenerateTable copies rows by
+        /// column name, so removed columns stay empty in the report.
         /// </summary>
         public DataTable GetEntitlementReport(ref DbConnect dbConn, YtdEntitlementAdapter.Parameter prmEnt)
         {
@@ -339,9 +339,10 @@ namespace Lorrerex.eSolution.eClaim.Data
                     if (EClaimSession.RangeEntitlement && dtRangeClaim != null)
                     {
                         var dtRange = new DataView(dtRangeClaim) { RowFilter = "CLAIM_CODE = '" + prmEnt.Query.ClaimCode + "'" };
-                        // Takes the first range row without checking the count, so range
-                        // entitlement with no scheme row for this claim code throws here.
-                        sRangeType = dtRange[0]["RANGE_TYPE"].ToString().Trim();
+                        // Takes the first range row when one exists; otherwise the range type
+                        // stays empty.
+                        if (dtRange.Count > 0)
+                            sRangeType = dtRange[0]["RANGE_TYPE"].ToString().Trim();
                     }
 
                     string sSubClaim = row["CODE"].ToString().Trim();
@@ -387,7 +388,7 @@ namespace Lorrerex.eSolution.eClaim.Data
         }
 
         /// <summary>
-        /// Column order matters: ReGenerateTable copies rows by position between the screen and
+        /// ReGenerateTable copies rows by column name between the screen and
         /// report versions of this table. For a report, the amount columns are doubles instead of
         /// text.
         /// </summary>
@@ -1192,9 +1193,8 @@ namespace Lorrerex.eSolution.eClaim.Data
 
         /// <summary>
         /// Converts an entitlement table built with string columns into the report schema, where
-        /// used, balance and the amount columns are doubles. Both tables must have the same column
-        /// order, because each ItemArray is copied by position. This holds only when dtFinal was
-        /// built with AppendEmployeeCol false and no columns were removed. Nothing changes when
+        /// used, balance and the amount columns are doubles. Values are copied by column name, and
+        /// columns missing from either table are skipped. Nothing changes when
         /// either table is null.
         /// </summary>
         public void ReGenerateTable(ref DataTable dtFinal, DataTable dtNew)
@@ -1205,10 +1205,15 @@ namespace Lorrerex.eSolution.eClaim.Data
                 foreach (DataRow dr in dtFinal.Rows)
                 {
                     DataRow drNew = dtNew.NewRow();
-                    drNew.ItemArray = dr.ItemArray;
+                    foreach (DataColumn dc in dtFinal.Columns)
+                    {
+                        if (dtNew.Columns.Contains(dc.ColumnName))
+                            drNew[dc.ColumnName] = dr[dc];
+                    }
                     drNew["Balance"] = dr["Balance"].ToDouble();
                     drNew["YTD Used"] = dr["YTD Used"].ToDouble();
-                    drNew["Current Month Used"] = dr["Current Month Used"].ToDouble();
+                    if (dtFinal.Columns.Contains("Current Month Used"))
+                        drNew["Current Month Used"] = dr["Current Month Used"].ToDouble();
                     dtNew.Rows.Add(drNew);
                 }
                 // A copy replaces the caller's reference, so the returned table is named
