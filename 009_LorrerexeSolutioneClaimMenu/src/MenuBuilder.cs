@@ -132,8 +132,8 @@ namespace Lorrerex.eSolution.eClaim.Menu
         {
             MenuBarItem itm = new MenuBarItem();
             itm.nodeId = Convert.ToInt32(dr["NODE_ID"]);
-            // Convert.ToInt32 turns DBNull into 0, so root rows with a null PARENT_ID still load.
-            itm.parentId = Convert.ToInt32(dr["PARENT_ID"]);
+            // A DBNull PARENT_ID is read as 0, so root rows with a null PARENT_ID still load.
+            itm.parentId = dr["PARENT_ID"] == DBNull.Value ? 0 : Convert.ToInt32(dr["PARENT_ID"]);
             itm.item = dr["WORD"].ToString().Trim();
             itm.imgPath = dr["IMG_PATH"].ToString().Trim();
 
