@@ -289,12 +289,12 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
             if (param.Child.TableName == "CL_EVENT_DTL")
             {
-                // The test reads the shift's Id, but the value bound is the event's own Query.Id.
-                // The "ID" key clashes if GetQuery has already added it.
+                // This filters on the shift's Id, bound under its own key so it cannot clash with
+                // the "ID" key from GetQuery.
                 if (param.Shift.Query.Id.HasValue)
                 {
-                    conditions.Add("ID", param.Query.Id);
-                    queries.Add("ID={0}ID \n");
+                    conditions.Add("SHIFT_ID", param.Shift.Query.Id);
+                    queries.Add("C.ID={0}SHIFT_ID \n");
                 }
             }
         }
