@@ -87,9 +87,9 @@ namespace Lorrerex.Solution.CasualLabour.Core.Handlers
 
                     foreach (System.Data.DataRow subMenuRow in subMenuRows)
                     {
-                        // The filter also lets through items whose VISIBLE is null, but this check
-                        // then drops them. Only items explicitly marked "Y" are rendered.
-                        if (subMenuRow["VISIBLE"].ToString().Trim() != "Y") continue;
+                        // The filter also lets through items whose VISIBLE is null, and they are kept.
+                        // Items explicitly marked "Y" or with no VISIBLE value are rendered.
+                        if (subMenuRow["VISIBLE"] != System.DBNull.Value && subMenuRow["VISIBLE"].ToString().Trim() != "Y") continue;
 
                         string subMenu = subMenuRow["ItemName"].ToString().Trim();
                         string url = subMenuRow["ItemUrl"].ToString().Trim();
