@@ -134,7 +134,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 }
             }
             // Entry and HR users are limited to the cost centres their role query returns. If the
-            // caller already gave a cost centre filter, that filter wins.
+            // caller already gave a cost centre filter, it is narrowed to those cost centres.
             if (role == "entry" || role == "hr")
             {
                 string queryId = CasualLabourToken.Role.GetRoleQueryCode(role, "casualLabour");
@@ -145,6 +145,10 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                     List<string> costCentres = dtQuery.AsEnumerable().Select(e => e.Field<string>("COST_CENTRE_CODE").ToTrim()).Distinct().ToList();
                     if (par.Query.InCostCentre == null)
                         par.Query.InCostCentre = costCentres;
+                    else
+                        par.Query.InCostCentre = par.Query.InCostCentre.Intersect(costCentres).ToList();
+                    if (par.Query.InCostCentre.Count == 0 && !CredentialToken.IsAdmin && CredentialToken.LoginMethod != "PayrollLogin")
+                        par.Base.SubQuery = "1=0";
             }
                 else
                 {
@@ -181,11 +185,14 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 if (role == "sup")
                 {
                     // Outside the inbox, supervisors are limited to the comma-separated cost
-                    // centres in their role profile, unless a cost centre filter was already
-                    // given.
+                    // centres in their role profile; a cost centre filter already given is
+                    // narrowed to them.
                     string suppCostCentres = CasualLabourToken.Role.GetRoleProfileCode("sup", "casualLabour");
-                    if (!string.IsNullOrEmpty(suppCostCentres) && par.Query.InCostCentre == null)
-                        par.Query.InCostCentre = suppCostCentres.Split(',').ToList();
+                    if (!string.IsNullOrEmpty(suppCostCentres))
+                    {
+                        par.Query.InCostCentre = par.Query.InCostCentre == null ? suppCostCentres.Split(',').ToList() : par.Query.InCostCentre.Intersect(suppCostCentres.Split(',')).ToList();
+                        if (par.Query.InCostCentre.Count == 0) par.Base.SubQuery = "1=0";
+                    }
                 }
             }
 
