@@ -117,6 +117,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers
             // times, so a multi-day event spans all its days.
             DateTime dtEndTime = itm.Event.EndDate.ToDateTime() + itm.Shift.EndTime.ToTime();
             DateTime dtStartTime = itm.Event.StartDate.ToDateTime() + itm.Shift.StartTime.ToTime();
+            // A shift ending before it starts crossed midnight, so its end falls on the next day.
+            if (dtEndTime < dtStartTime)
+                dtEndTime = dtEndTime.AddDays(1);
 
             flexObj.SetValue("RECEIPT_NO", itm.CasualLabour.ReceiptNo);
             flexObj.SetValue("PRINT_DATE", DateTime.Now.ToString("dd/MM/yyyy HH:mm"));
