@@ -327,9 +327,8 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                     var requisition2 = itm.Requisition;
                     itm.Requisition = requisition;
 
-                    // Attendance rows are looked up under the scan date here, not under the
-                    // requisition's date.
-                    var casualLabours3 = GetCasualLabours(userId, date);
+                    // Attendance rows are looked up under the requisition's date, for this shift.
+                    var casualLabours3 = GetCasualLabours(userId, requisition.Date.Value).Where(o => o.EventId == requisition.EventId && o.ShiftId == requisition.LinkId).ToList();
                     if (casualLabours3.Any())
                     {
                         var casualLabour = casualLabours3.Last();
@@ -378,7 +377,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 {
                     if (!string.IsNullOrEmpty(itm.Emp.JobLevel) && itm.Emp.JobLevel.ToUpper().Equals("SKILLED"))
                     {
-                        var rateDetail = rateDetails.Find(o => o.SkillType.Equals("SKILLED"));
+                        var rateDetail = rateDetails.Find(o => o.SkillType == "SKILLED");
                         if (rateDetail == null)
                         {
                             return new ResultItem { Message = "Event rate is not found for skilled employee.", Status = (int)ResultItem.Statuses.Error };
@@ -633,7 +632,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers
 
                     // The attendance row has to be inserted before any time out scan, because
                     // every later branch only updates it.
-                    InsertCasualLabour(itm, audit);
+                    var insertResult = InsertCasualLabour(itm, audit);
+                    if (!insertResult.Ok)
+                        return insertResult;
 
                     if (base.ScannerItem.CardNo == "Scan" || !string.IsNullOrEmpty(cardNo))
                     {
@@ -719,7 +720,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                                 result.Remark = $"{result.Remark}[{itm.CasualLabour.ReceiptNo}]";
                             }
 
-                            UpdateCasualLabour(itm, audit);
+                            var updateResult = UpdateCasualLabour(itm, audit);
+                            if (!updateResult.Ok)
+                                return updateResult;
                         }
                         else
                         {
