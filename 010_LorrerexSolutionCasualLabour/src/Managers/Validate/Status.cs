@@ -60,9 +60,9 @@ namespace Lorrerex.Solution.CasualLabour.Managers.Validate
             switch (itm.CasualLabour.Status)
             {
                 case "P":
-                    // A pending record may be resubmitted only at stage 1; this reads the event's
-                    // stage, not the labour record's.
-                    if (itm.Event.Stage == 1) ok = true; //pending hr
+                    // A pending record may be resubmitted only at stage 1; this reads the labour
+                    // record's own stage.
+                    if (itm.CasualLabour.Stage == 1) ok = true; //pending hr
                     break;
                 case "R": ok = true; break;   //reject
             }
