@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.CasualLabour.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
@@ -174,7 +175,7 @@ namespace Lorrerex.Solution.CasualLabour.Migrate
             }
             else if(obj is double || obj is float || obj is int)
             {
-                return obj.ToString();
+                return Convert.ToString(obj, CultureInfo.InvariantCulture);
             }
             else if(obj is DateTime)
             {
