@@ -381,9 +381,9 @@ using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
               var approvalGroup2 = PrepareApprovalGroupEntity(sup2, code, "casualLabour", 2, null);
               var approvalGroup3 = PrepareApprovalGroupEntity(sup3, code, "casualLabour", 3, null);
 
-              var standInApprovalGroup1 = PrepareApprovalGroupEntity(standInSup1, code, "casualLabour", 1, null);
-              var standInApprovalGroup2 = PrepareApprovalGroupEntity(standInSup2, code, "casualLabour", 2, null);
-              var standInApprovalGroup3 = PrepareApprovalGroupEntity(standInSup3, code, "casualLabour", 3, null);
+              var standInApprovalGroup1 = PrepareApprovalGroupEntity(standInSup1, code, "casualLabour", 1, 1);
+              var standInApprovalGroup2 = PrepareApprovalGroupEntity(standInSup2, code, "casualLabour", 2, 1);
+              var standInApprovalGroup3 = PrepareApprovalGroupEntity(standInSup3, code, "casualLabour", 3, 1);
 
               if (approvalGroup1 != null)
               {
@@ -419,9 +419,9 @@ using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
               var approvalGroup2 = PrepareApprovalGroupEntity(sup2, code, "event", 2, null);
               var approvalGroup3 = PrepareApprovalGroupEntity(sup3, code, "event", 3, null);
 
-              var standInApprovalGroup1 = PrepareApprovalGroupEntity(standInSup1, code, "event", 1, null);
-              var standInApprovalGroup2 = PrepareApprovalGroupEntity(standInSup2, code, "event", 2, null);
-              var standInApprovalGroup3 = PrepareApprovalGroupEntity(standInSup3, code, "event", 3, null);
+              var standInApprovalGroup1 = PrepareApprovalGroupEntity(standInSup1, code, "event", 1, 1);
+              var standInApprovalGroup2 = PrepareApprovalGroupEntity(standInSup2, code, "event", 2, 1);
+              var standInApprovalGroup3 = PrepareApprovalGroupEntity(standInSup3, code, "event", 3, 1);
 
               if (approvalGroup1 != null)
               {
@@ -783,7 +783,8 @@ using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
 
                 shiftEntity.Add("OLD_ID", shiftiId);
 
-                var rateRows = datasetRate.Select("ID = " + shiftData["RATE_MASTER_ID"].ToTrim());
+                var rateMasterId = shiftData["RATE_MASTER_ID"].ToTrim();
+                var rateRows = string.IsNullOrEmpty(rateMasterId) ? new DataRow[0] : datasetRate.Select("ID = " + rateMasterId);
 
                 string rateCode = "";
                 if (rateRows.Any())
@@ -1497,7 +1498,8 @@ using EmpParam = Lorrerex.Solution.CasualLabour.Params.EmpParam;
 
                   shiftEntity.Add("OLD_ID", shiftId);
 
-                  var rateRows = datasetRate.Select("ID=" + shiftData["RATE_ID"].ToTrim());
+                  var rateIdValue = shiftData["RATE_ID"].ToTrim();
+                  var rateRows = string.IsNullOrEmpty(rateIdValue) ? new DataRow[0] : datasetRate.Select("ID=" + rateIdValue);
 
                   string rateCode = "";
                   if (rateRows.Any())
