@@ -81,6 +81,8 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                     var cCenterHr = viewDtHr.AsEnumerable().Select(e => e["COST_CENTRE_CODE"].ToTrim()).Distinct().ToList();
                     if (cCenterHr.Any())
                         evtParams.Query.InCostCentre = cCenterHr;
+                    else if (!(base.CredentialToken.IsAdmin || base.CredentialToken.LoginMethod == "PayrollLogin"))
+                        evtParams.Base.SubQuery = "1=0";
                     break;
                 case "sup":
                     // A supervisor's profile code is a comma-separated list of cost centres; an
@@ -140,6 +142,8 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                     var cCenterHr = viewDtHr.AsEnumerable().Select(e => e["COST_CENTRE_CODE"].ToTrim()).Distinct().ToList();
                     if (cCenterHr.Any())
                         reqParams.Query.InCostCentre = cCenterHr;
+                    else if (!(base.CredentialToken.IsAdmin || base.CredentialToken.LoginMethod == "PayrollLogin"))
+                        reqParams.Base.SubQuery = "1=0";
                     break;
                 case "sup":
                     var roleCode = base.Token.Role.GetRoleProfileCode("sup", "event");
@@ -193,6 +197,8 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                     var cCenterHr = viewDtHr.AsEnumerable().Select(e => e["COST_CENTRE_CODE"].ToTrim()).Distinct().ToList();
                     if (cCenterHr.Any())
                         casParams.Query.InCostCentre = cCenterHr;
+                    else if (!(base.CredentialToken.IsAdmin || base.CredentialToken.LoginMethod == "PayrollLogin"))
+                        casParams.Base.SubQuery = "1=0";
                     break;
                 case "sup":
                     var roleCode = base.Token.Role.GetRoleProfileCode("sup", "casualLabour");
