@@ -99,6 +99,8 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                         // by cost centre.
                         if (_costCentre.Any())
                             _param.Query.InCostCentre = _costCentre;
+                        else if (!(base.CredentialToken.IsAdmin || base.CredentialToken.LoginMethod == "PayrollLogin"))
+                            _param.Base.SubQuery = "1=0";
                     }
                     else
                     {
@@ -189,6 +191,8 @@ namespace Lorrerex.Solution.CasualLabour.Reports
 
                         if (_costCentre.Any())
                             _param.Query.InCostCentre = _costCentre;
+                        else if (!(base.CredentialToken.IsAdmin || base.CredentialToken.LoginMethod == "PayrollLogin"))
+                            _param.Base.SubQuery = "1=0";
                     }
                     else
                     {
@@ -275,14 +279,14 @@ namespace Lorrerex.Solution.CasualLabour.Reports
                             Approver _real = _app;
 
                             // An ad hoc list overrides the step's approver and takes its first "A"
-                            // or "R" entry; First() throws if the list has none.
+                            // or "R" entry; if the list has none, the slot stays blank.
                             if (_approvers[index].Adhoc != null)
-                                _real = _approvers[index].Adhoc.Where(o => o.Status == "A" || o.Status == "R").First();
+                                _real = _approvers[index].Adhoc.Where(o => o.Status == "A" || o.Status == "R").FirstOrDefault();
 
                             // Only steps that were acted on fill a slot; pending steps leave the
                             // slot blank but still use up their index, so slot N always matches
                             // route step N.
-                            if (_real.Status == "A" || _real.Status == "R")
+                            if (_real != null && (_real.Status == "A" || _real.Status == "R"))
                             {
                                 _row["APPROVED_BY_NAME" + _searchIndex] = String.IsNullOrEmpty(_real.EmpName) ? _real.EmpNo : _real.EmpName;
                                 // The date and the time of day are held apart and joined here; a
