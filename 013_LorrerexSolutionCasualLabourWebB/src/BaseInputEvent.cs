@@ -852,7 +852,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
         /// </summary>
         private int GenerateId(DataTable dt)
         {
-            var rows = dt.Select("ID<0", "ID desc");
+            var rows = dt.Select("ID<0", "ID asc");
             return rows.Length == 0 ? (-1) : rows[0]["ID"].ToInt() - 1;
         }
 
