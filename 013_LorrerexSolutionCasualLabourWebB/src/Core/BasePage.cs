@@ -144,11 +144,12 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Core
                         foreach (DataRow dr in dt.Rows)
                         {
                             // Only groups whose LEVEL is listed in the token's
-                            // SupSubmitCasualLabour setting count. If the setting is empty, Split
-                            // gives a single empty entry, so only rows with a blank LEVEL match. A
+                            // SupSubmitCasualLabour setting count. If the setting is empty, every
+                            // group counts. A
                             // row outside the list is skipped, yet hasSuper is already true, so a
                             // "sup" role can still be added with empty GroupCode and Level.
-                            if (CasualLabourToken.SupSubmitCasualLabour.Split(',').Contains(dr["LEVEL"].ToTrim()))
+                            if (string.IsNullOrEmpty(CasualLabourToken.SupSubmitCasualLabour) ||
+                                CasualLabourToken.SupSubmitCasualLabour.Split(',').Contains(dr["LEVEL"].ToTrim()))
                             {
                                 groupCode.Add(dr["CODE"].ToTrim());
 
@@ -182,9 +183,9 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Core
                         foreach (DataRow dr in dt.Rows)
                         {
                             // Same filter for event creation, using SupCreateEvent. If that
-                            // setting is empty while SupSubmitCasualLabour is set, only
-                            // blank-LEVEL rows are kept.
-                            if (CasualLabourToken.SupCreateEvent.Split(',').Contains(dr["LEVEL"].ToTrim()))
+                            // setting is empty, every group counts.
+                            if (string.IsNullOrEmpty(CasualLabourToken.SupCreateEvent) ||
+                                CasualLabourToken.SupCreateEvent.Split(',').Contains(dr["LEVEL"].ToTrim()))
                             {
                                 groupCode.Add(dr["CODE"].ToTrim());
 
