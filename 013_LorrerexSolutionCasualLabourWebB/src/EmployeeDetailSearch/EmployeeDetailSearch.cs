@@ -208,9 +208,9 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.EmployeeDetailSearch
                 listTemplate.Add(item9);
             }
 
-            // The requisit key must be present: a missing key would make Trim throw. The match is
+            // A missing requisit key counts as not requested. The match is
             // exact and case-sensitive, so "True" does not count.
-            if (requestKeys["requisit"].Trim().Equals("true"))
+            if ((requestKeys["requisit"] ?? string.Empty).Trim().Equals("true"))
             {
                 var item10 = new TemplateControlItem
                 {
@@ -317,7 +317,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.EmployeeDetailSearch
                     dr["REQ_MAX_HRS"] = (maxHrs - hasCatchedHrs) - reqHours;
                 }
 
-                if (requestKeys["requisit"].Trim().Equals("true"))
+                if ((requestKeys["requisit"] ?? string.Empty).Trim().Equals("true"))
                 {
                     // Lists only bookings on the exact requested date, shown as "start - end" and
                     // joined with commas. With no bookings the value is empty.
