@@ -503,9 +503,9 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                             if (txt != null) dic.Add(field, ((TextBox)((BaseCustomTextBox)txt)).Text);
 
                             var ddl = plh.FindControl("ddl_" + field);
-                            // An empty dropdown adds nothing, so that field keeps the value
+                            // A blank selection adds nothing, so that field keeps the value
                             // already stored on the record.
-                            if (ddl != null) if (((DropDownList)ddl).Items.Count > 0) dic.Add(field, ((DropDownList)ddl).SelectedValue);
+                            if (ddl != null) if (((DropDownList)ddl).SelectedIndex > 0) dic.Add(field, ((DropDownList)ddl).SelectedValue);
                         }
                     }
 
