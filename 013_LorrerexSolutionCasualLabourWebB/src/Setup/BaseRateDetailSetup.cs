@@ -82,7 +82,9 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Setup
                     ddlEmpType.Items.Add(new ListItem("INT", "INT"));
                     ddlEmpType.Items.Add(new ListItem("EXT", "EXT"));
                     ddlEmpType.Items.Add(new ListItem("AGY", "AGY"));
-                    ddlEmpType.SelectedValue = drv["EMP_TYPE"].ToTrim();
+                    string empType = drv["EMP_TYPE"].ToTrim();
+                    if (ddlEmpType.Items.FindByValue(empType) != null)
+                        ddlEmpType.SelectedValue = empType;
                 }
 
                 //RateType - Special
