@@ -317,8 +317,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
         }
 
         /// <summary>
-        /// Withdraws each selected record. Only the result of the last call is checked, so a
-        /// failure on an earlier record gives no message.
+        /// Withdraws each selected record. The first failure stops the loop and shows its
+        /// message.
         /// </summary>
         protected void btnDelete_Click(object sender, EventArgs e)
         {
@@ -330,6 +330,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
             {
                 var manager = new global::Lorrerex.Solution.CasualLabour.Managers.CasualLabourManager(this.Credential);
                 result = manager.Delete(id.ToInt(), true);
+                if (result.Value.Ok == false) break;
             }
             if (result == null) return;
             if (result.Value.Ok == false)
@@ -1028,7 +1029,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
 
                         foreach (DataRow dr2 in layoutTable.Rows)
                         {
-                            var field = dr2["FIELD_NAME"].ToTrim();
+                            var field = dr2["FIELD_NAME"].ToTrim().Replace("$", "");
+                            if (field.Contains(".")) field = field.Split('.')[1].ToTrim();
                             var ph = (PlaceHolder)row.FindControl(field);
                             if (ph != null)
                             {
@@ -1041,9 +1043,9 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
                                 var o2 = ph.FindControl("ddl_" + field);
                                 if (o2 != null)
                                 {
-                                    // An empty dropdown is skipped, so the stored value for that
+                                    // A blank selection is skipped, so the stored value for that
                                     // field is left as it was.
-                                    if (((DropDownList)o2).Items.Count > 0)
+                                    if (((DropDownList)o2).SelectedIndex > 0)
                                         fields.Add(field, ((DropDownList)o2).SelectedValue);
                                 }
                             }
@@ -1139,7 +1141,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
             var width = 100;
             var textType = CustomTextBox.TextBoxType.None;
 
-            var dv = new DataView(this.Layout) { Sort = "SORT_NO", RowFilter = "FIELD_NAME='" + field + "'" };
+            var dv = new DataView(this.Layout) { Sort = "SORT_NO", RowFilter = "FIELD_NAME='" + field + "' OR FIELD_NAME='$" + field + "' OR FIELD_NAME LIKE '%." + field + "'" };
             if (dv.Count > 0)
             {
                 category = dv[0]["CATEGORY"].ToTrim();
@@ -1276,14 +1278,14 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base
 
             if (!string.IsNullOrEmpty(reportId))
             {
-                // The report date range is fixed here, not taken from the date pickers.
+                // The report date range is taken from the date pickers.
                 var id = reportId.ToInt(); // Get ReportId
                 var reportParam = new Solution.CasualLabour.Reports.ReportParam()
                 {
                     ReportId = id,
                     UserId = SignInToken.LoginId,
-                    StartDate = new DateTime(2023, 5, 22),
-                    EndDate = new DateTime(2023, 5, 22),
+                    StartDate = this.dpStartDate.Text.ToDate(),
+                    EndDate = this.dpEndDate.Text.ToDate(),
                     ReportFormat = Lorrerex.Shared.Resource.ReportFormat.Pdf,
                 };
 
