@@ -52,6 +52,8 @@ namespace Lorrerex.Solution.Claim.Business
 
         public ClaimCardProcess(CredentialToken credentialToken, ClaimToken claimToken)
         {
+            Credential = credentialToken;
+            ClaimToken = claimToken;
             ClaimDataProvider = new ClaimDataProvider(credentialToken, claimToken);
             PerDiemCache = new Dictionary<string, List<PerDiemEntity>>();
         }
