@@ -313,7 +313,7 @@ namespace Lorrerex.Solution.Claim.Business
                 {
                     var card = GetClaimCard(recordId, role, null);
 
-                    success = ApproveClaimCard(card, supNo);
+                    success &= ApproveClaimCard(card, supNo);
                 }
             }
 
@@ -397,14 +397,14 @@ namespace Lorrerex.Solution.Claim.Business
                 {
                     card = GetClaimCard(recordId, role, null);
                     card.ReasonRejection = reason;
-                    success = RejectClaimCard(card, supNo);
+                    success &= RejectClaimCard(card, supNo);
                 }
 
                 var processor = GetProcessor(card);
 
                 new TransManager(CredentialToken, ClaimToken).LogAction("Reject", transNo, recordIds.ToList(), ClaimCardProcessor.IsTravelRequest, ClaimCardProcessor.IsTravelExpense);
 
-                if ((!processor.Actor.IsAdminReject || ClaimToken.EnableAdminMail) && !processor.Actor.IsSupEdit && !processor.CancelSubmitEventNotification)
+                if (success && (!processor.Actor.IsAdminReject || ClaimToken.EnableAdminMail) && !processor.Actor.IsSupEdit && !processor.CancelSubmitEventNotification)
                 {
                     var item = new ClaimItem()
                     {
