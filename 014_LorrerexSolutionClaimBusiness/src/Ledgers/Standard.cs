@@ -89,9 +89,9 @@ namespace Lorrerex.Solution.Claim.Business.Ledgers
             }
             else if (TemplateUtil.IsExchangeRateField(field))
             {
-              // The value is rounded to 2 places before formatting, so the default seven-decimal
-              // pattern shows e.g. 1.2345 as 1.2300000.
-              __res = !string.IsNullOrEmpty(lsDr[0][field].ToTrim()) ? string.Format((!string.IsNullOrEmpty(format) ? format : "{0:0.0000000}"), Math.Round(lsDr[0][field].ToDouble(), 2)) : string.Empty;
+              // The value is formatted at full precision, so the default seven-decimal pattern
+              // shows e.g. 1.2345 as 1.2345000.
+              __res = !string.IsNullOrEmpty(lsDr[0][field].ToTrim()) ? string.Format((!string.IsNullOrEmpty(format) ? format : "{0:0.0000000}"), lsDr[0][field].ToDouble()) : string.Empty;
             }
             else if (TemplateUtil.IsCurrencyField(field))
             {
