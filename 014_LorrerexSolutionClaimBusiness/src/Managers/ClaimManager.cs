@@ -197,13 +197,13 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                     break;
             }
 
-            // This runs after the role switch. A single employee number replaces the EmpNo set for
-            // the Emp role. A comma list fills InEmpNo and leaves that EmpNo in place.
+            // This runs after the role switch. A single employee number replaces EmpNo except for
+            // the Emp role, which keeps its own number. A comma list fills InEmpNo and leaves that EmpNo in place.
             if (!string.IsNullOrEmpty(itm.Employees))
             {
                 if (itm.Employees.Contains(','))
                     param.Query.InEmpNo = itm.Employees.Split(',').ToList();
-                else
+                else if (role != CredentialToken.Emp)
                     param.Query.EmpNo = itm.Employees;
             }
 
@@ -386,7 +386,11 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 var recordIds = transManager.GetResubmitClaimRecordId(unsubmittedParam);
                 // transNo is passed by reference and may come back changed. The notification below
                 // uses that value.
-                claimProvider.SubmitClaim(ref transNo, recordIds.ToArray(), selectedApprovers);
+                if (!claimProvider.SubmitClaim(ref transNo, recordIds.ToArray(), selectedApprovers))
+                {
+                    ErrMsg = claimProvider.ErrMsg;
+                    return false;
+                }
 
                 // update final state
                 var transResult = transManager.GetClaimData(new TransQueryItem {TransNo = transNo, IsTravelRequest = false});
