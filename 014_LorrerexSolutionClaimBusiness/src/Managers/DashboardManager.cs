@@ -383,7 +383,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
             {
                 // The HR counts on mobile depend on this permission check, as they do on the
                 // desktop dashboard.
-                bool permit = base.GetPage(base.CredentialToken.EmpNo, "hr", "Claim", "ApproveClaim");
+                bool permit = base.GetPage(base.CredentialToken.EmpNo, "hr", "Claim", "ClaimApprove");
                 if (permit)
                 {
                     claimItem.IsTravelExpense = false;
@@ -495,7 +495,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 
                 if (base.ClaimToken.Role.IsGivenRole("hr"))
                 {
-                    bool permit = base.GetPage(base.CredentialToken.EmpNo, "hr", "Claim", "ApproveClaim");
+                    bool permit = base.GetPage(base.CredentialToken.EmpNo, "hr", "Claim", "ClaimApprove");
                     if (permit)
                     {
                         // Sets the flags again after the supervisor block, which may have changed
