@@ -253,7 +253,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                         var dtCategory = GetCategory(category, null, null, false);
                         var view = new DataView(dtCategory);
                         if (!string.IsNullOrEmpty(claimCode))
-                            view.RowFilter = "MAPCLAIM ='" + claimCode + "' OR MAPCLAIM = '' OR MAPCLAIM IS NULL";
+                            view.RowFilter = "MAPCLAIM IN ('" + string.Join("','", claimCode.Split(',').Select(code => EscapeSql(code))) + "') OR MAPCLAIM = '' OR MAPCLAIM IS NULL";
                         if (view.Count > 0) return view;
                         return dtCategory.DefaultView;
                     }
