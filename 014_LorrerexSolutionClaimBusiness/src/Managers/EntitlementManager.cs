@@ -312,7 +312,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers {
             // on. Otherwise the employee's stored yearly limit is used as it is.
             if (!prm.IsEnableYearlyEntitlement || prm.IsEnableYearlyEntitlementProrate)
                 maxClaim = GetProrate(claimCode.ProrateMethod, prm.EmpNo, claimCode.ClaimCode, prm.BenefitScheme, prm.CompanyName, maxClaim, prm.Date, prm.FinancialYearStartMonth.ToInt());
-            else maxClaim = GetYearlyMaxClaim(prm.EmpNo, prm.ClaimCode, prm.Date.Year);
+            else maxClaim = GetYearlyMaxClaim(prm.EmpNo, claimCode.ClaimCode, prm.Date.Year);
             // Rounding is done after proration and before any adjustment, so an adjusted amount
             // replaces the rounded figure unchanged.
             if (ClaimToken.EnableProrateRoundUp) maxClaim = Math.Round(maxClaim, 0, MidpointRounding.AwayFromZero);
