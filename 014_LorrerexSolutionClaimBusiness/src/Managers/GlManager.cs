@@ -234,7 +234,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 "PERIOD_TO_TRANSFER='" + EscapeSql(period) + "', " + 
                 "CYCLE='" + EscapeSql(cycle) + "' " +
                           "where " +
-                          "CLAIM_APPROVED=TRUE " +
+                          "CLAIM_APPROVED=1 " +
                           "and (PERIOD_TO_TRANSFER is null or PERIOD_TO_TRANSFER='') " +
                           "and APPROVED_DATE>='" + startDate.ToString("yyyy-MM-dd") + 
                           "' and APPROVED_DATE<='" + endDate.ToString("yyyy-MM-dd") + "' ";
