@@ -62,13 +62,12 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 string dataDumpReportXml = ClaimToken.DataDumpReportXml + "_DD";
                 DataTable tbl = TemplateUtil.GetReportTemplateSet(dataDumpReportXml).Tables[0];
                 // Each template row adds one column holding its FIELD value only on rows whose
-                // MEDICAL_CODE equals its CODE, and null on others. Every added column ends in a
-                // comma, which the fixed columns appended next rely on.
-                fields = tbl.Rows.Cast<DataRow>().Aggregate(fields, (current, row) => current + "case M.MEDICAL_CODE when '" + row["CODE"] + "' then M." + row["FIELD"] + " end as " + row["NEWFIELD"] + ",");
+                // MEDICAL_CODE equals its CODE, and null on others. Every added column starts with
+                // a comma, since the fields before it end without one.
+                fields = tbl.Rows.Cast<DataRow>().Aggregate(fields, (current, row) => current + ",case M.MEDICAL_CODE when '" + row["CODE"] + "' then M." + row["FIELD"] + " end as " + row["NEWFIELD"]);
             }
-            // GetFields ends without a trailing comma, so with no template rows this text supplies
-            // the comma itself. When template columns were added, their trailing comma and this
-            // leading one sit next to each other.
+            // GetFields and any template columns end without a trailing comma, so this text
+            // supplies the comma itself.
             fields += ",MCST.MAPCODE AS TRANS_MAPCODE,ECST.MAPCODE AS EMP_MAPCODE,GLE.VENDOR_CODE";
             fields += ",isnull(GL1.ACCOUNT_CODE, GL2.ACCOUNT_CODE) as GL_ACCOUNT_CODE,isnull(GL1.ACCOUNT_DESC, GL2.ACCOUNT_DESC) as GL_ACCOUNT_DESC";
             string table = GetTables(prm);
