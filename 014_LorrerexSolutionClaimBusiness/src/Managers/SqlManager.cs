@@ -519,9 +519,9 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 foreach (DataRow dr in dtHeader.Rows)
                 {
                     string id = dr["ID"].ToTrim();
-                    // Mail header columns are matched on their own ID column, not on LINK_ID as in
-                    // the other header and detail pairs.
-                    List<DataRow> detailRows = dtHeaderColumn.AsEnumerable().Where(r => r["ID"].ToTrim() == id).ToList();
+                    // Mail header columns link to their header through LINK_ID, as in the other
+                    // header and detail pairs.
+                    List<DataRow> detailRows = dtHeaderColumn.AsEnumerable().Where(r => r["LINK_ID"].ToTrim() == id).ToList();
                     DataTable dtDetail = detailRows.Count > 0 ? detailRows.CopyToDataTable() : null;
 
                     // Headers with no columns are skipped, so they are not recreated.
