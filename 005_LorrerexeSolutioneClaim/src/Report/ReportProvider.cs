@@ -49,15 +49,15 @@ namespace Lorrerex.eSolution.eClaim.Report
                     using (TextWriter w = new StreamWriter(sPath))
                     {
                         w.WriteLine("Not a ReflectionTypeLoadException ex.");
+                        w.WriteLine(exp.ToString());
                     }
                     return IRpt;
                 }
 
                 foreach (Exception ex in typeLoadException.LoaderExceptions)
                 {
-                    // A new StreamWriter overwrites the file on each pass, so only the last loader
-                    // exception remains in the log.
-                    using (TextWriter w = new StreamWriter(sPath))
+                    // Each loader exception is appended to the log.
+                    using (TextWriter w = new StreamWriter(sPath, true))
                     {
                         w.WriteLine(ex.Message);
                         w.WriteLine(ex.StackTrace);
