@@ -101,7 +101,7 @@ namespace Lorrerex.Solution.Claim.Web.m
 
                             if (varValue.indexOf('|') > 0) {
                                 var results = response.split('|')[0];
-                                var FilterDisable = response.split('@');
+                                var FilterDisable = results.split('@');
 
                                 if (results != null) {
                                     for (i = 0; i < FilterDisable.length; i++) {
