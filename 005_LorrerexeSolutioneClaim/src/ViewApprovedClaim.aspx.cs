@@ -71,7 +71,7 @@ namespace Lorrerex.eSolution.eClaim
 
             if (!string.IsNullOrEmpty(ddlSearch.SelectedValue) && !string.IsNullOrEmpty(txtSearch.Text.Trim()) && dv != null)
             {
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             }
 
             custPager.SetPager(dv != null ? dv.ToTable() : null, null, gvClaim);
