@@ -17,7 +17,7 @@ namespace Lorrerex.Solution.Claim.Web.Setup
 
             var dw = new DataView(dt) { Sort = ddlSortBy.SelectedValue };
             if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
-                dw.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dw.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             dt = dw.ToTable();
 
             if (isInserting)
