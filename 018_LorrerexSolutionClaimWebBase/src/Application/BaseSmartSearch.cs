@@ -99,7 +99,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             var dt = Handler.Open(Sql, null, null);
             DataView dv = new DataView(dt) { Sort = rbtnSortBy.SelectedValue };
             if (!String.IsNullOrEmpty(txtSearch.Text.Trim()))
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
 
             dt = dv.ToTable();
             ((BaseCustomPager)(object)pager).SetPager(dt, null, gvQuery);
