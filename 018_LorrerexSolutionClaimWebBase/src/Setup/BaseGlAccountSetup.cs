@@ -488,7 +488,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 // The search column comes from ddlSearch's value. Each single quote in the text is
                 // doubled so it stays inside the LIKE string literal; for example O'Neil becomes
                 // O''Neil.
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             }
             tbl = dv.ToTable();
 
