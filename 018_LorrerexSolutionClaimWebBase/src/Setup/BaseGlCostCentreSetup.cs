@@ -224,7 +224,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             // column names must match DataTable columns.
             dv.Sort = ddlSortBy.SelectedValue;
             if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             tbl = dv.ToTable();
 
             // The pager is set from the filtered table, so page counts reflect the search result
