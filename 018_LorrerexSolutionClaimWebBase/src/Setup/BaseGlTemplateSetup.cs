@@ -299,7 +299,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
 
             var dw = new DataView(dt) { Sort = ddlSortBy.SelectedValue };
             if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
-                dw.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dw.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             // The sort and filter are made permanent in a new table so the blank row inserted
             // below stays at position 0 instead of being sorted in.
             dt = dw.ToTable();
