@@ -291,7 +291,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             DataView dv = new DataView(tbl);
             dv.Sort = ddlSortBy.SelectedValue;
             if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
-                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + txtSearch.Text.Trim().Replace("'", "''") + "%'";
+                dv.RowFilter = ddlSearch.SelectedValue + " like '%" + System.Text.RegularExpressions.Regex.Replace(txtSearch.Text.Trim().Replace("'", "''"), @"[*%\[\]]", "[$0]") + "%'";
             tbl = dv.ToTable();
 
             if (isInserting)
