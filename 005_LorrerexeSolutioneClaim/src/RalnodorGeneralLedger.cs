@@ -110,8 +110,12 @@ namespace Lorrerex.eSolution.eClaim
             string sContentType = "text/csv", sFileName = "GLReport_" + DateTime.Now.ToString("ddMMMyyyy");
 
             StringBuilder sb = new StringBuilder();
-            // Null data from LoadData yields an empty file, which is still sent.
+            // Null data from LoadData yields no text, and then no file is sent.
             GenerateTextFileFormat(ref dbConn, ref sb);
+            if (sb.Length == 0)
+            {
+                return false;
+            }
 
             // The text is encoded with the server's default ANSI code page, not UTF-8.
             MemoryStream stream = new MemoryStream(Encoding.Default.GetBytes(sb.ToString()));
