@@ -122,6 +122,8 @@ namespace Lorrerex.eSolution.eClaim
 					
 					excelFile.Save(memoryStream);
 				}
+				else
+					return false;
 			}
 
 			HttpContext.Current.Response.Clear();
