@@ -112,6 +112,8 @@ namespace Lorrerex.eSolution.eClaim
                     xls.AutofitCol(1, 27, false, Single.Parse("1.3"));
                     xls.Save(memStream);
                 }
+                else
+                    return false;
             }
 
             HttpContext.Current.Response.Clear();
