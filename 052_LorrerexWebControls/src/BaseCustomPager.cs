@@ -208,6 +208,13 @@ namespace Lorrerex.Web.Controls
             ddlPageSize.Items.FindByValue(pagesize.ToString(CultureInfo.InvariantCulture)));
           this.ViewState.Add(DefaultPageSize, pagesize);
         }
+        // The grids get their rows only after SetPager, so SetPages finds none to count; a row count
+        // other than the one saved starts again from the first page.
+        if (this.ViewState[TotalRecordCount] != null && Convert.ToInt32(this.ViewState[TotalRecordCount]) != recordcount)
+        {
+          if (gv != null) gv.PageIndex = 0;
+          if (dg != null) dg.CurrentPageIndex = 0;
+        }
         if (this.ViewState[TotalRecordCount] == null)
         {
           this.ViewState.Add(TotalRecordCount, recordcount);
