@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.eClaim
                         string sHtml = @"
                         <div class='div_guide_data'>
                             <div>
-                               " + dt.Rows[i]["DESC"].ToString().Trim() + @"
+                               " + System.Web.HttpUtility.HtmlEncode(dt.Rows[i]["DESC"].ToString().Trim()) + @"
                             </div>
                         </div>
                     ";
