@@ -247,7 +247,8 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                 {
                     // This is the start of the look-back window. A receipt dated 10/05/2024 with a
                     // repeat year of 2 searches from 10/05/2022.
-                    DateTime repeatDate = receiptDate.AddYears(-(ClaimToken.ReceiptNoRepeatYear.ToInt()));
+                    int repeatYear = ClaimToken.ReceiptNoRepeatYear.ToInt();
+                    DateTime repeatDate = receiptDate.Year > repeatYear ? receiptDate.AddYears(-repeatYear) : DateTime.MinValue;
                     TransManager tm = new TransManager(CredentialToken, ClaimToken);
                     // The window start is part of the cache key. The same receipt number on rows
                     // with different dates is therefore queried separately, while identical rows
