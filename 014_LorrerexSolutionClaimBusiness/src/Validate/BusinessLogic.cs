@@ -216,7 +216,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                                 if (DoSubmitDraft)
                                 {
                                     if (!itemClaimCode.ProceedExceeded) drvCurrent["EMPLOYER_AMOUNT"] = 0;
-                                    else drvCurrent["EXCEEDED_AMOUNT"] = Math.Abs(total - monthlyCapping);
+                                    else drvCurrent["EXCEEDED_AMOUNT"] = drvCurrent["EMPLOYER_AMOUNT"].ToDouble();
                                 }
                                 else
                                 {
@@ -229,7 +229,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                                             return false;
                                         }
                                     }
-                                    else drvCurrent["EXCEEDED_AMOUNT"] = Math.Abs(total - monthlyCapping);
+                                    else drvCurrent["EXCEEDED_AMOUNT"] = drvCurrent["EMPLOYER_AMOUNT"].ToDouble();
                                 }
                             }
                             else
