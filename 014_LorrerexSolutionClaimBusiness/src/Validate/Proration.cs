@@ -101,9 +101,9 @@ namespace Lorrerex.Solution.Claim.Business.Validate
             {
                 DateTime to = AppUtil.ReturnFinancialYearTo(financialYearFrom);
 
-                // Someone hired on or before the first day, or on or after the last day, keeps the
-                // full amount.
-                if (hireDate.Date < to.Date && financialYearFrom.Date < hireDate.Date)
+                // Someone hired on or before the first day, or after the last day, keeps the full
+                // amount.
+                if (hireDate.Date <= to.Date && financialYearFrom.Date < hireDate.Date)
                 {
                     TimeSpan b = to.Date.Subtract(hireDate.Date);
 
