@@ -53,7 +53,10 @@ namespace Lorrerex.Solution.Claim.Business
 
             // Rows with a blank MEDICAL_DATE are deleted before validation. The current row was
             // given a date above, so it is kept. Travel expense cards skip this step.
+            DataRow drCurrent = dv[index].Row;
             if(!card.ClaimCodeDetail.IsTravelExpense) ProcessDv(ref dv);
+            for (int i = 0; i < dv.Count; i++)
+                if (dv[i].Row == drCurrent) index = i;
             bool isVs = false;
             var validator = (IValidate)new Validation(Credential)
                 .LoadDll(ClaimToken, null, "Lorrerex.Solution.Claim.Business");
@@ -754,7 +757,7 @@ namespace Lorrerex.Solution.Claim.Business
         {
             if (dv != null)
             {
-                for (int i = 0; i < dv.Count; i++)
+                for (int i = dv.Count - 1; i >= 0; i--)
                 {
                     foreach (DataColumn cols in dv.Table.Columns)
                     {
@@ -764,6 +767,7 @@ namespace Lorrerex.Solution.Claim.Business
                             if (string.IsNullOrEmpty(dv[i][fieldName].ToTrim()))
                             {
                                 dv[i].Delete();                                
+                                break;
                             }
                         }
                     }
