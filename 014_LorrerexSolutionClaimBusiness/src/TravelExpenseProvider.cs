@@ -54,6 +54,7 @@ namespace Lorrerex.Solution.Claim.Business
         #region public methods
         public void SetClaimCard(ClaimCardItem card)
         {
+            ClaimCard = card;
             InitializeClaimCardProcessor(card);
         }
 
