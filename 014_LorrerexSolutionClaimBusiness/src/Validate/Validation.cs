@@ -146,9 +146,9 @@ namespace Lorrerex.Solution.Claim.Business.Validate
 
                 record.BenefitScheme = BenefitSchemeCache[record.EmpNo + "_" + record.ReceiptDate.ToString()];
 
-                if (subClaim.Rows.Count > 0)
+                var result = codeManager.FilterSubClaim(subClaim, record.BenefitScheme, record.ClaimCode, record.SubClaim);
+                if (result != null)
                 {
-                    var result = codeManager.FilterSubClaim(subClaim, record.BenefitScheme, record.ClaimCode, record.SubClaim);
                     var formula = result.Formula;
 
                     // A MaxLimit of zero or less means no sub-claim limit, and the row takes the
@@ -1804,7 +1804,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                 {
                     // Column names are replaced by their formatted values, and thousands
                     // separators are removed so the expression engine can parse them.
-                    from = mappings.Aggregate(from, (e, kvp) =>
+                    from = mappings.OrderByDescending(kvp => kvp.Key.Length).Aggregate(from, (e, kvp) =>
                     e.Replace(kvp.Key, kvp.Value.ToTrim().GetDoubleFormat(kvp.Key)));
 
                     from = from.Replace(",", "");
