@@ -17,7 +17,7 @@ namespace Lorrerex.eSolution.Class
     {
         public static string ApplicationPath
         {
-            get { return HttpContext.Current.Request.ApplicationPath + "/"; }
+            get { return HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/"; }
         }
         public static string sCssFolderPath
         {
