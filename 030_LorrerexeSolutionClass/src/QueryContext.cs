@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.Class
     {
         private static string ApplicationPath
         {
-            get { return HttpContext.Current.Request.ApplicationPath + "/"; }
+            get { return HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/"; }
         }
 
         public const string ESOLUTION = "eSolution";
