@@ -14,9 +14,9 @@ namespace Lorrerex.Solution.Web.Misc.Utils
     {
         #region Parameters
         /// <summary>
-        /// Request.ApplicationPath is "/" at the site root, so these paths start with "//" there.
+        /// Request.ApplicationPath is "/" at the site root; the trailing slash is trimmed first, so these paths start with a single "/" there.
         /// </summary>
-        public static string ApplicationPath { get { return HttpContext.Current.Request.ApplicationPath + "/"; } }
+        public static string ApplicationPath { get { return HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/"; } }
         public static string CssFolderPath
         {
             get { return ApplicationPath + "css/"; }
