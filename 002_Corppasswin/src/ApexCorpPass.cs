@@ -86,10 +86,20 @@ namespace Corppass_win
             }
             var request = new RestRequest(Method.GET);
             IRestResponse response = client.Execute(request);
+            if (!response.IsSuccessful || string.IsNullOrEmpty(response.Content))
+            {
+                MessageBox.Show("Please Sign in the CorpPass to continue the submission!");
+                return string.Empty;
+            }
             // The body must be JSON shaped as {"data":{"token":...}}. Parsing throws if it is not
             // JSON.
             dynamic data1 = JObject.Parse(response.Content);
             var data = data1.data;
+            if (data == null)
+            {
+                MessageBox.Show("Please Sign in the CorpPass to continue the submission!");
+                return string.Empty;
+            }
             return data.token;
         }
     }
