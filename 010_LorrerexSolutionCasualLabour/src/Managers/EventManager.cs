@@ -134,10 +134,14 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                         // filter null.
                         List<string> ccs = mdt.AsEnumerable().Select(e => e.Field<string>("COST_CENTRE_CODE").ToTrim()).Distinct().ToList();
 
-                        // An explicit "CST" filter from the field groups wins over the cost
+                        // An explicit "CST" filter from the field groups is narrowed to the cost
                         // centres taken from the role query.
                         if (param.Query.InCostCentre == null)
                             param.Query.InCostCentre = ccs;
+                        else
+                            param.Query.InCostCentre = param.Query.InCostCentre.Intersect(ccs).ToList();
+                        if (param.Query.InCostCentre.Count == 0 && !CredentialToken.IsAdmin && CredentialToken.LoginMethod != "PayrollLogin")
+                            param.Base.SubQuery = "1=0";
                     }
                     else
                     {
@@ -177,9 +181,10 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                         if (!string.IsNullOrEmpty(queryCode))
                         {
                             // The profile code is read as a comma-separated list of cost centres,
-                            // for example "A01,B02" gives ["A01", "B02"]. It is used only when no
-                            // cost centre filter was set earlier.
-                            if (param.Query.InCostCentre == null) param.Query.InCostCentre = queryCode.Split(',').ToList();
+                            // for example "A01,B02" gives ["A01", "B02"]. A cost centre filter set
+                            // earlier is narrowed to it.
+                            param.Query.InCostCentre = param.Query.InCostCentre == null ? queryCode.Split(',').ToList() : param.Query.InCostCentre.Intersect(queryCode.Split(',')).ToList();
+                            if (param.Query.InCostCentre.Count == 0) param.Base.SubQuery = "1=0";
                         }
                     }
                 }
