@@ -71,6 +71,24 @@ namespace Lorrerex.Tests.CasualLabourWeb
             }
         }
 
+        /// <summary>A supervisor's cost centre grouping is narrowed to the cost centres of the supervisor's profile.</summary>
+        [Fact]
+        public void ASupervisorsGroupingOutsideTheProfileCostCentresListsNothing()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CL_TRANS (EMP_NO, COMPANY_CODE, COST_CENTRE_CODE, EMP_TYPE, [DATE], TIMEIN) VALUES ('E001', 'DEMO', 'CC1', 'EXT', '2024-05-06', '09:00:00')");
+                var token = new Lorrerex.Solution.CasualLabour.Tokens.CasualLabourToken();
+                token.Role.UserRoles = new List<Lorrerex.Solution.Shared.Items.RoleItem> { new Lorrerex.Solution.Shared.Items.RoleItem { RoleCode = "sup", FlowType = "casualLabour", GroupCode = "CC2" } };
+                var grouping = new List<Lorrerex.Solution.Shared.Items.MapFieldItem> { new Lorrerex.Solution.Shared.Items.MapFieldItem { Key = "CST", Values = new List<string> { "CC1" } } };
+
+                var item = new Lorrerex.Solution.CasualLabour.Items.QueryItem { Emp = new Lorrerex.Solution.Shared.Items.EmpItem(), StartDate = new DateTime(2024, 5, 6), EndDate = new DateTime(2024, 5, 6), MapFieldGrouping = grouping };
+                var table = new CasualLabourManager(User("E002", "sup"), token).Get("sup", null, item);
+
+                Assert.Equal(0, table.Rows.Count);
+            }
+        }
+
         /// <summary>A role named in the check_time setting must give the paid times before a record is sent on.</summary>
         [Fact]
         public void ARecordWithoutPaidTimeOutIsRefusedForARoleHeldToTheTimes()

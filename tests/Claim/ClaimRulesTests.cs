@@ -146,5 +146,22 @@ namespace Lorrerex.Tests.Claim
             Assert.Equal("PD", token.PerDiemCode);
             Assert.False(token.EnableMailCc);
         }
+
+        [Fact]
+        public void AMailHeaderIsRebuiltWithTheColumnsThatLinkToIt()
+        {
+            var header = new DataTable();
+            header.Columns.Add("ID");
+            header.Columns.Add("NAME");
+            header.Rows.Add("1", "Claim header");
+            var columns = new DataTable();
+            foreach (var name in new[] { "ID", "LINK_ID", "FIELD", "TABLE", "DESC" }) columns.Columns.Add(name);
+            columns.Rows.Add("7", "1", "EMPLOYER_AMOUNT", "MEDICAL", "Amount");
+
+            var sql = new SqlManager(As("ADMIN", "admin")).GetMailHeaderSql(header, columns);
+
+            Assert.Contains("Claim header", sql);
+            Assert.Contains("EMPLOYER_AMOUNT", sql);
+        }
     }
 }

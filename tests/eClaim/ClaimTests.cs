@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
+using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
+using Lorrerex.eSolution.eClaim;
 using Lorrerex.eSolution.eClaim.Business;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.eClaim.Data;
@@ -89,6 +92,33 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ApproveClaimListsTheClaimsOfTheChosenClaimType()
+        {
+            // Approve Claim with a claim type picked: only that type's claims waiting for E002.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CLAIM_AMOUNT, EMPLOYER_AMOUNT, STATUS, CURR_SUPERVISOR_CODE) values " +
+                "('R1', '261201001', 'E001', 'GEN', 50, 50, '1', 'E002'), ('R2', '261201002', 'E001', 'TRX', 80, 80, '1', 'E002')"), conn.ErrMsg);
+            var prm = new ClaimCardAdapter.Parameter();
+            prm.Query.SupervisorCode = "E002";
+            prm.Query.ClaimType = "GEN";
+            var adapter = new ClaimCardAdapter();
+            DataTable dt = adapter.GetClaimCardToApprove(ref conn, prm);
+            Assert.True(dt != null, adapter.ErrMsg);
+            Assert.Equal(new[] { "261201001 GEN" }, dt.Rows.Cast<DataRow>().Select(r => r["TRANS_NO"].ToString().Trim() + " " + r["CLAIM_CODE"].ToString().Trim()));
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void AgeCountsOnlyTheBirthdaysPassed()
+        {
+            // An age-banded entitlement (New Claim's list, the SLF_HLSC limit): born 30 years ago tomorrow is 29 today.
+            Helper.CalculateAge(DateTime.Now.Date.AddYears(-30).AddDays(1), out int age);
+            Assert.Equal(29, age);
+            Helper.CalculateAge(DateTime.Now.Date.AddYears(-30), out age);
+            Assert.Equal(30, age);
+        }
+
+        [Fact]
         public void ClaimWithoutTransNoIsRefused()
         {
             DbConnect conn = Seed();
@@ -111,6 +141,35 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void EmployeeAskingForAdminEntryGetsOnlyHisEntryOfficerList()
+        {
+            // E001, no eClaim administrator, opens Apply Claim with ?entryofficer=admin (entry officers are on in the
+            // shipped data): the header bar offers the employees he enters claims for (none), not every employee.
+            DbConnect conn = db.Open();
+            HttpContext.Current.Session["EClaimToken"] = new EClaimToken(ref conn, "E001");
+            conn.CloseConnection();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/eSolution/eClaim.New/Employee/ApplyStandard_02.aspx", "entryofficer=admin"), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            var page = db.Page<System.Web.UI.Page>();
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = context;
+            var bar = new HeaderBar { Page = page };
+            Assert.Empty(bar.Employees());
+        }
+
+        class HeaderBar : Lorrerex.eSolution.eClaim.UserControl.ucClaimHeaderBar
+        {
+            public System.Web.UI.WebControls.ListItemCollection Employees()
+            {
+                divTop = new System.Web.UI.HtmlControls.HtmlGenericControl(); divEntryOfficer = new System.Web.UI.HtmlControls.HtmlGenericControl();
+                ddlEmpNo = new System.Web.UI.WebControls.DropDownList(); btnEmployeeSelector = new System.Web.UI.WebControls.ImageButton();
+                InitializeControl();
+                return ddlEmpNo.Items;
+            }
+        }
+
+        [Fact]
         public void ClaimTableKeepsTheFlowIconsAndEncodesTheData()
         {
             // The approval-flow icon map (columns L1..Ln) as the claim table's Status cell shows it.
@@ -120,6 +179,68 @@ namespace Lorrerex.Tests.eClaim
             string html = dt.ConvertToHtmlFile(false, false);
             Assert.Contains("<td ><div class='img_flowtick'></div></td>", html);
             Assert.Contains("Taxi &lt;b&gt;", html);
+        }
+
+        [Fact]
+        public void ClaimListSearchTakesAWildcardAsText()
+        {
+            // Claim List's Search by Trans No with a '*' inside the text, over E001's claim T1.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CURRENCY1, APPLY_DATE, MEDICAL_DATE, CYEAR) values ('R1', 'T1', 'E001', 'GEN', 50, '2026-12-01', '2026-12-01', 2026)"), conn.ErrMsg);
+            conn.CloseConnection();
+            var page = db.Page<ClaimList>();
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            Func<string, object> part = name => typeof(ClaimList).GetField(name, flags).GetValue(page);
+            foreach (FieldInfo f in typeof(Pager).GetFields(flags).Where(f => typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType)))
+                f.SetValue(part("custPager"), Activator.CreateInstance(f.FieldType));
+            ((DropDownList)part("ddlPeriod")).Items.Add("2026");
+            ((DropDownList)part("ddlSearch")).Items.Add(new ListItem("Trans No", "TRANS_NO"));
+            ((TextBox)part("txtSearch")).Text = "T*1";
+            typeof(ClaimList).GetMethod("BindData", flags).Invoke(page, null);
+            Assert.Equal(0, ((GridView)part("gvClaim")).Rows.Count);
+        }
+
+        [Fact]
+        public void YearlyLimitCountsWhatWasClaimedEarlierThatYear()
+        {
+            // The sub code's yearly (Y) limit: E001's approved CAR claim of March, on another transaction.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, SUBCODE, MEDICAL_DATE, CLAIM_APPROVED, STATUS, EMPLOYER_AMOUNT) values ('R2', 'T2', 'E001', 'MED1', 'CAR', '2026-03-01', 1, '2', 80)"), conn.ErrMsg);
+            var processor = new StandardClaimCardProcess();
+            var record = new ClaimRecordItem { sClaimCode = "MED1", sSubCode = "CAR", sEmpNo = "E001", sMode = "", sMethod = "Y", iYear = 2026, dtMed = new DateTime(2026, 12, 1), sTransNo = "T1", sStatus = "1" };
+            Assert.Equal(80.0, new ClaimCalculation { ClmCardProcessor = processor }.GetMilegeAmountClaimed(ref conn, record));
+            processor.IsReSubmitEvent = true;
+            Assert.Equal(80.0, new ClaimCalculation { ClmCardProcessor = processor }.GetMilegeAmountClaimed(ref conn, record));
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void AClaimPastAReachedMonthlyCapRecordsAllOfItAsExceeded()
+        {
+            // 520 of December's 500 cap is already taken; exceeding is allowed, so the 80 claimed now is all over the cap.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, MEDICAL_DATE, STATUS, EMPLOYER_AMOUNT) values ('R2', 'T2', 'E001', 'MED1', '2026-12-01', '1', 520)"), conn.ErrMsg);
+            var cap = new DataTable();
+            cap.Columns.Add("SETTINGKEY", typeof(int)); cap.Columns.Add("SETTINGVALUE");
+            cap.Rows.Add(11, "500");
+            var claim = new DataTable();
+            foreach (var c in new[] { "EMPCODE", "MEDICAL_CODE", "TRANS_NO", "REC_ID" }) claim.Columns.Add(c);
+            claim.Columns.Add("MEDICAL_DATE", typeof(DateTime)); claim.Columns.Add("EMPLOYER_AMOUNT", typeof(double)); claim.Columns.Add("EXCEEDED_AMOUNT", typeof(double));
+            claim.Rows.Add("E001", "MED1", "T9", "R9", new DateTime(2026, 12, 5), 80.0, 0.0);
+            Assert.True(new BusinessLogics().CheckMonthlyCapping(ref conn, new ClaimCodeItem { Proceed_Exceeded = true }, claim.DefaultView, cap, claim.Rows[0]));
+            Assert.Equal(80.0, claim.Rows[0]["EXCEEDED_AMOUNT"]);
+            conn.CloseConnection();
+        }
+
+        [Fact]
+        public void AFormulaReadsTheTenthCurrencyFieldWhole()
+        {
+            var claim = new DataTable();
+            claim.Columns.Add("CURRENCY1", typeof(double)); claim.Columns.Add("CURRENCY10", typeof(double)); claim.Columns.Add("CLAIM_AMOUNT", typeof(double));
+            claim.Rows.Add(3.0, 25.0, 0.0);
+            DbConnect conn = null;
+            new Validation().EvalFormula(ref conn, claim.Rows[0], "CURRENCY10*2=CLAIM_AMOUNT");
+            Assert.Equal(50.0, claim.Rows[0]["CLAIM_AMOUNT"]);
         }
 
         // ClaimProvider is a Page, which mono's Page makes only outside a request (see ESolutionDb.Page).
@@ -133,6 +254,31 @@ namespace Lorrerex.Tests.eClaim
         }
 
         // The host's request: virtual paths map under the application's folder.
+        [Fact]
+        public void PagerStartsAgainFromTheFirstPageWhenTheListShrinks()
+        {
+            // The claim lists call SetPager before they give the grid its rows, as ApproveGroup's search does.
+            var pager = new Lorrerex.eSolution.eClaim.Pager();
+            foreach (var f in typeof(Lorrerex.eSolution.eClaim.Pager).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                if (typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType))
+                    f.SetValue(pager, Activator.CreateInstance(f.FieldType));
+            var sizes = (System.Web.UI.WebControls.DropDownList)typeof(Lorrerex.eSolution.eClaim.Pager).GetField("ddlPageSize", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pager);
+            foreach (string size in new[] { "10", "20", "50", "100" }) sizes.Items.Add(size);
+            var grid = new System.Web.UI.WebControls.GridView();
+            pager.SetPager(Rows(50), null, grid);
+            grid.PageIndex = 2;
+            pager.SetPager(Rows(25), null, grid);
+            Assert.Equal(0, grid.PageIndex);
+        }
+
+        static DataTable Rows(int count)
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("TRANS_NO");
+            for (int i = 0; i < count; i++) dt.Rows.Add("T" + i);
+            return dt;
+        }
+
         internal class HostRequest : System.Web.Hosting.SimpleWorkerRequest
         {
             readonly string root;

@@ -52,6 +52,28 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void GlAccountCodeSetupReadsTheChosenMappingAndEveryClaimCode()
+        {
+            // GL Account Code Setup: all mappings, or the one whose ID is asked for; its claim list keeps the claim codes
+            // no sub-code maps to, also beside a sub-code that maps to no claim yet.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into GL_MAPPING (MEDICAL_CODE, ACCOUNT_CODE, ACCOUNT_DESC, DR_CR) values ('TRX', '6200', 'Travel', 'DR')"), conn.ErrMsg);
+            Assert.True(conn.ExecuteNonQuery("insert into CODE (CATEGORY, CODE, [DESC]) values ('SUB', 'TAXI', 'Taxi')"), conn.ErrMsg);
+            var adapter = new GLAcctCodeAdapter();
+            DataTable all = adapter.GetGlAccCode(ref conn, new GLAcctCodeAdapter.Parameter());
+            Assert.True(all != null, conn.ErrMsg);
+            Assert.Equal(new[] { "GEN", "TRX" }, all.Rows.Cast<DataRow>().Select(r => r["MEDICAL_CODE"].ToString().Trim()));
+            var prm = new GLAcctCodeAdapter.Parameter();
+            prm.Query.Id = all.Rows[1]["ID"].ToString();
+            DataTable one = adapter.GetGlAccCode(ref conn, prm);
+            Assert.Equal(new[] { "6200" }, one.Rows.Cast<DataRow>().Select(r => r["ACCOUNT_CODE"].ToString().Trim()));
+
+            Assert.True(adapter.GetAllClaimCodeAndSubCode(ref conn, "dtCodes"), conn.ErrMsg);
+            Assert.Contains("GEN ", conn.dbDataSet.Tables["dtCodes"].Rows.Cast<DataRow>().Select(r => r["CODE"].ToString().Trim() + " " + r["SUBCLAIM"].ToString().Trim()));
+            conn.CloseConnection();
+        }
+
+        [Fact]
         public void MigrateWritesTheZippedNameToTheClaimItRead()
         {
             DbConnect conn = db.Open();
@@ -67,6 +89,26 @@ namespace Lorrerex.Tests.eClaim
             Assert.True(conn.OpenTable("select FILE1 from MEDICAL where REC_ID = 'R9'", ref dt), conn.ErrMsg);
             Assert.Equal("receipt", dt.Rows[0][0].ToString().Trim());
             conn.CloseConnection();
+        }
+
+        [Fact]
+        public void MigrateReportsTheAttachmentItCouldNotZip()
+        {
+            DbConnect conn = db.Open();
+            // The claim names an attachment that is not in the attachment folder, so it cannot be zipped.
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, EMPCODE, MEDICAL_CODE, FILE1) values ('R9', 'E001', 'GEN', 'receipt.jpg')"), conn.ErrMsg);
+            conn.CloseConnection();
+            Migrate page = db.Page<Migrate>();
+            typeof(Lorrerex.eSolution.Class.BasePage).GetField("DbConn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, db.Open());
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "/");
+            try
+            {
+                Assert.Equal("receipt.jpg could not be zipped. <br /> ", page.MigrateOldAttachment("1", folder, "pw"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
@@ -135,6 +177,56 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal(1, lines.Rows.Count);
             Assert.Equal("-6100-00", lines.Rows[0]["New_Account"]);
             Assert.Equal(40.0, lines.Rows[0]["Debit"]);
+        }
+
+        [Fact]
+        public void GlInterfaceListsTheEmployeesAgainWhenTheCompanyChanges()
+        {
+            GLInterface page = db.Page<GLInterface>();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var ddlEmp = (System.Web.UI.WebControls.DropDownList)typeof(GLInterface).GetField("ddlEmp", flags).GetValue(page);
+            ddlEmp.DataTextField = "NAME";
+            ddlEmp.DataValueField = "ID";
+            typeof(GLInterface).GetMethod("ddlCompany_SelectedIndexChanged", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+            Assert.NotNull(ddlEmp.Items.FindByValue("E001"));
+        }
+
+        [Fact]
+        public void ClaimReportByApprovedDateKeepsItsClaimFilterForACohCompany()
+        {
+            DbConnect conn = db.Open();
+            // Two claims approved in January 2025, transferred in the eClaim pay group's period 202501: GEN and TRX.
+            Assert.True(conn.ExecuteNonQuery("insert into PGRP_TRX (PERIOD, PAY_GROUP, START_DATE, END_DATE) values ('202501', 'ECLAIM', '2025-01-01', '2025-01-31')"), conn.ErrMsg);
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CLAIM_APPROVED, APPROVED_DATE, PERIOD_TO_TRANSFER, CYCLE) values ('R1', 'T1', 'E001', 'GEN', 1, '2025-01-10', '202501', '1'), ('R2', 'T2', 'E001', 'TRX', 1, '2025-01-10', '202501', '1')"), conn.ErrMsg);
+            var rpt = new Lorrerex.eSolution.eClaim.Report.ReportBase
+            {
+                LoginCompanyCode = "COH1", IsAdmin = true, LoginUser = "E002", EmpNo = "All", ClaimCode = "GEN", SubCode = "All", DepartmentCode = "All",
+                SectionCode = "All", CostCentre = "All", CompanyCode = "", Status = "All", PeriodToTransfer = "All", DateType = "APPROVED_DATE",
+                DateFrom = new DateTime(2025, 1, 1), DateTo = new DateTime(2025, 1, 31), SortBy = "EMP_NO", CutOffDateField = "NONE"
+            };
+            DataSet ds = new Lorrerex.eSolution.eClaim.Report.ClaimReportAdapter().GetClaimReport(ref conn, rpt);
+            Assert.True(ds != null, conn.ErrMsg);
+            Assert.Equal(new[] { "GEN" }, ds.Tables["REPORTCLAIM"].Rows.Cast<DataRow>().Select(r => r["MEDICAL_CODE"].ToString().Trim()));
+            conn.CloseConnection();
+        }
+
+        class TransferPage : Transfer
+        {
+            public DateTime PostBack(DateTime from)
+            {
+                // The approved-date range as the browser posts it back with Process.
+                typeof(System.Web.UI.Page).GetField("isPostBack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(this, true);
+                wdcStartDate.Value = from;
+                Page_Load(this, EventArgs.Empty);
+                return (DateTime)wdcStartDate.Value;
+            }
+        }
+
+        [Fact]
+        public void TransferKeepsTheApprovedDateRangePickedOnPostBack()
+        {
+            // Process reads the range after Page_Load; a range outside this month must reach it as picked.
+            Assert.Equal(new DateTime(2025, 1, 1), db.Page<TransferPage>().PostBack(new DateTime(2025, 1, 1)));
         }
 
         [Theory]

@@ -40,6 +40,20 @@ namespace Lorrerex.Tests.eClaim
             conn.CloseConnection();
         }
 
+        [Fact]
+        public void TravelCalendarShowsADayTripOnTheLastDayOfTheMonth()
+        {
+            // TravelCalendar's month: 1 December to 31 December 23:59:59; E001 travels on the 31st only.
+            var calendar = new TravelCalendarManager();
+            var trips = new DataTable();
+            foreach (var c in new[] { "ID", "EMP_NAME", "EMPCODE", "MEDICAL_CODE", "DESTINATION_DESC", "TRAVEL_TYPE" }) trips.Columns.Add(c);
+            trips.Columns.Add("START_DATE", typeof(DateTime)); trips.Columns.Add("END_DATE", typeof(DateTime));
+            trips.Rows.Add("1", "Tan", "E001", "TRQ", "Penang", "", new DateTime(2026, 12, 31), new DateTime(2026, 12, 31));
+            DataTable days = calendar.PopulateChildTable();
+            calendar.ProcessTravelRecord(trips, ref days, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31, 23, 59, 59));
+            Assert.Equal(new[] { new DateTime(2026, 12, 31) }, days.Rows.Cast<DataRow>().Select(r => (DateTime)r["EventDay"]));
+        }
+
         // The request's or claim's expense lines (laid out on the shipped expense form) in the page they sit in.
         VStyleHolder Lines(ref DbConnect conn, string claim, out TravelExpensesProvider provider)
         {
