@@ -5,8 +5,10 @@ set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Lorrerex.slnx -nologo -v:q -clp:NoSummary || exit 1
 export MONO_IOMAP=all DOTNET_USE_POLLING_FILE_WATCHER=true
+# HttpContext.Current is kept on the thread (mono's CallContext): the test classes run one at a time, so a
+# test's request never moves to another thread between the class's constructor and the test.
 mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-  tests/bin/Debug/Lorrerex.Tests.dll -noshadow -noappdomain -xml tests/bin/results.xml
+  tests/bin/Debug/Lorrerex.Tests.dll -noshadow -noappdomain -parallel none -xml tests/bin/results.xml
 dotnet test tests/Iras.Tests --no-build -nologo -v:q --logger "trx;LogFileName=iras.trx" --results-directory tests/bin
 python3 - <<'PY'
 import sys, xml.etree.ElementTree as E
