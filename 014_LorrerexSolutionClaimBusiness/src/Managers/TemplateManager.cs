@@ -137,7 +137,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 if (dvValue != null)
                 {
                     // When no description matches the code, the formatted value is kept.
-                    dvValue.RowFilter = "CODE='" + Extensions.ToTrim(dr[columnName]) + "'";
+                    dvValue.RowFilter = "CODE='" + Extensions.ToTrim(dr[columnName]).Replace("'", "''") + "'";
                     if (dvValue.Count > 0) columnText = Extensions.ToTrim(dvValue[0].Row["DESC"]);
                 }
             }
