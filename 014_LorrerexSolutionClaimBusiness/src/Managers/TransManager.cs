@@ -887,10 +887,10 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 
 		public ResultItem ValidateApprovers(List<Approver> approvers, string empNo)
 		{
-			// With self-select, or with range approval and a non-empty list, the first chosen
+			// With self-select or range approval and a non-empty list, the first chosen
 			// approver must not already appear in the employee's predefined supervisor route for
 			// that category. Status -1 with a message rejects the list, and 1 accepts it.
-			if (ClaimToken.SelfSelectApprover || (ClaimToken.RangeApproval && approvers.Count > 0))
+			if ((ClaimToken.SelfSelectApprover || ClaimToken.RangeApproval) && approvers != null && approvers.Count > 0)
 			{
 				if (ClaimToken.SelfOrMainApprover && !(approvers.Count > 0))
 					return new ResultItem { Status = 1 };
@@ -1319,19 +1319,20 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 			for (var i = 0; i < trans.Rows.Count; i++)
 			{
 				// Medical keys are prefixed with the 1-based row number, for example "2 Receipt
-				// No", which keeps every row's values. Travel keys carry no prefix, so
-				// Dictionary.Add throws if two travel rows both carry the same field.
+				// No", which keeps every row's values. Travel keys carry no prefix on the first
+				// row and the 1-based row number on later rows.
+				var tp = i == 0 ? "" : (i + 1) + " ";
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["REC_ID"].ToTrim())) values.Add((i + 1) + " Record Id", trans.Rows[i]["REC_ID"].ToTrim());
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["SUBCODE"].ToTrim())) values.Add((i + 1) + " Sub Claim", trans.Rows[i]["SUBCODE"].ToTrim());
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["MEDICAL_DATE"].ToTrim())) values.Add((i + 1) + " Receipt Date", FormatUtil.GetDateTimeFormat(trans.Rows[i]["MEDICAL_DATE"].ToDateTime(), "dd/MM/yyyy"));
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["BILL_NO"].ToTrim())) values.Add((i + 1) + " Receipt No", trans.Rows[i]["BILL_NO"].ToTrim());
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["RECEIPT_AMOUNT"].ToTrim())) values.Add((i + 1) + " Receipt Amount", FormatUtil.GetDoubleFormat(trans.Rows[i]["RECEIPT_AMOUNT"].ToTrim()));
 				if (!isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["EMPLOYER_AMOUNT"].ToTrim())) values.Add((i + 1) + " Claimable Amount", FormatUtil.GetDoubleFormat(trans.Rows[i]["EMPLOYER_AMOUNT"].ToTrim()));
-				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["REC_ID"].ToTrim())) values.Add("Record Id", trans.Rows[i]["REC_ID"].ToTrim());
-				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["START_DATE"].ToTrim())) values.Add("Start Date", FormatUtil.GetDateTimeFormat(trans.Rows[i]["START_DATE"].ToDateTime(), "dd/MM/yyyy"));
-				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["END_DATE"].ToTrim())) values.Add("End Date", FormatUtil.GetDateTimeFormat(trans.Rows[i]["END_DATE"].ToDateTime(), "dd/MM/yyyy"));
-				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["DEPARTURE"].ToTrim())) values.Add("Departure", trans.Rows[i]["DEPARTURE"].ToTrim());
-				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["DESTINATION"].ToTrim())) values.Add("Destination", trans.Rows[i]["DESTINATION"].ToTrim());
+				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["REC_ID"].ToTrim())) values.Add(tp + "Record Id", trans.Rows[i]["REC_ID"].ToTrim());
+				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["START_DATE"].ToTrim())) values.Add(tp + "Start Date", FormatUtil.GetDateTimeFormat(trans.Rows[i]["START_DATE"].ToDateTime(), "dd/MM/yyyy"));
+				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["END_DATE"].ToTrim())) values.Add(tp + "End Date", FormatUtil.GetDateTimeFormat(trans.Rows[i]["END_DATE"].ToDateTime(), "dd/MM/yyyy"));
+				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["DEPARTURE"].ToTrim())) values.Add(tp + "Departure", trans.Rows[i]["DEPARTURE"].ToTrim());
+				if (isTravelRequest && !string.IsNullOrEmpty(trans.Rows[i]["DESTINATION"].ToTrim())) values.Add(tp + "Destination", trans.Rows[i]["DESTINATION"].ToTrim());
 			}
 			return new ActionManager(CredentialToken).Insert(action, values);
 		}
