@@ -103,6 +103,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 {
                     DataView dvSubcategory = new DataView(adp.DS.Tables[0]);
                     dvSubcategory.RowFilter = "SUBCODE='" + dtcheck.Rows[check]["SUBCODE"].ToTrim().Replace("'", "''") + "'";
+                    dvSubcategory.RowStateFilter = DataViewRowState.Added;
                     // Sorting by SORT_NO then REC_ID puts the earliest line of the category first,
                     // so only that first line can be dropped.
                     dvSubcategory.Sort = "SORT_NO,SUBCODE,REC_ID";
