@@ -389,7 +389,7 @@ namespace Lorrerex.Solution.Claim.Business.Reports
                             else
                             {
                                 // Sorted by LEVEL so the chain reads from the first level upward.
-                                DataRow[] drDepApprows = _ds.Tables["APPROVAL"].Select("LINK_ID=" + dr["DATE_SERIALNUM"].ToTrim(), "LEVEL");
+                                DataRow[] drDepApprows = string.IsNullOrEmpty(dr["DATE_SERIALNUM"].ToTrim()) ? new DataRow[0] : _ds.Tables["APPROVAL"].Select("LINK_ID=" + dr["DATE_SERIALNUM"].ToTrim(), "LEVEL");
                                 if (drDepApprows.Length == 0) output = "";
                                 else
                                 {
@@ -509,6 +509,7 @@ namespace Lorrerex.Solution.Claim.Business.Reports
                 for (var i = minLevel; i <= maxLevel; i++)
                 {
                     var view = new DataView(tView, "LEVEL=" + i, "EMP_NO", DataViewRowState.CurrentRows);
+                    if (view.Count == 0) continue;
 
                     List<Approver> groups = null;
                     // A group list is only built when several main approvers share a level.
