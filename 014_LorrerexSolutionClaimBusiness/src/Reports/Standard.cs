@@ -53,8 +53,9 @@ namespace Lorrerex.Solution.Claim.Business.Reports
                 param.TableName = "TRV_TRANS";
                 param.IsQueryTravelRequestReport = true;
 
-                var trvTrans = new DataTable();
-                // Only copies from dt; no travel-request query is run here.
+                var trvTrans = rManager.GetClaimReport(param);
+                trvTrans.TableName = param.TableName;
+                // Runs the travel-request query and copies its rows into the claim table.
                 CopyData(trvTrans, dt);
 
                 result.Tables.Add(trvTrans.Copy());
