@@ -165,7 +165,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                 ep.Query.EmpNo = dv[0].Row["EMPCODE"].ToTrim();
                 if (!EmpCache.ContainsKey(dv[0].Row["EMPCODE"].ToTrim()))
                     EmpCache.Add(dv[0].Row["EMPCODE"].ToTrim(), eh.GetEntity(ep));
-                EmpEntity ee = EmpCache[dv[0].Row["EMPCODE"].ToTrim()];
+                EmployeeEntity ee = EmpCache[dv[0].Row["EMPCODE"].ToTrim()];
                 if (ee != null)
                 {
                     System.DateTime hiredDate = ee.HiredDate.ToDateTime();
@@ -209,7 +209,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                 ep.Query.EmpNo = dv[0].Row["EMPCODE"].ToTrim();
                 if (!EmpCache.ContainsKey(dv[0].Row["EMPCODE"].ToTrim()))
                     EmpCache.Add(dv[0].Row["EMPCODE"].ToTrim(), eh.GetEntity(ep));
-                EmpEntity ee = EmpCache[dv[0].Row["EMPCODE"].ToTrim()];
+                EmployeeEntity ee = EmpCache[dv[0].Row["EMPCODE"].ToTrim()];
                 if (ee != null)
                 {
                     System.DateTime? terminationDate = ee.TerminationDate;
