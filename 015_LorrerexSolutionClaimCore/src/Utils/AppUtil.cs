@@ -19,9 +19,11 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         /// <returns></returns>
         public static int ReturnAge(DateTime dateOfBirth, DateTime today)
         {
-            // Counts calendar years only, so the birthday need not have passed yet: born
-            // 2000-12-31 gives 24 on 2024-01-01.
-            return today.Year - dateOfBirth.Year;
+            // Counts whole years, so the birthday must have passed: born 2000-12-31 gives 23 on
+            // 2024-01-01.
+            var age = today.Year - dateOfBirth.Year;
+            if (dateOfBirth.Date > today.Date.AddYears(-age)) age--;
+            return age;
         }
 
 
@@ -62,11 +64,12 @@ namespace Lorrerex.Solution.Claim.Core.Utils
             // Counts whole months between date and today, for example 15 Jan to 14 Apr gives 2 and
             // 15 Jan to 15 Apr gives 3.
             var count = 0;
+            var start = date;
             while (date <= today)
             {
                 // A 31st start is cut to the month's last day (31 Jan becomes 28 or 29 Feb), and
-                // later steps keep that smaller day.
-                date = date.AddMonths(1);
+                // later steps go back to the start day where the month allows it.
+                date = start.AddMonths(count + 1);
                 if (date <= today)
                 {
                     count++;
