@@ -178,7 +178,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
                 // Doubling the single quotes keeps a supervisor number that contains an apostrophe
                 // inside the string literal. A null supNo throws here.
                 var safeSupNo = supNo.Trim().Replace("'", "''");
-                sql += " and (CURR_SUP_NO='" + safeSupNo + "' or CURR_STANDIN='" + safeSupNo + "') ";
+                sql += (string.IsNullOrEmpty(condition) ? " where" : " and") + " (CURR_SUP_NO='" + safeSupNo + "' or CURR_STANDIN='" + safeSupNo + "') ";
                 sql += " and CLAIM_APPROVED IS NULL ";
             }
 
