@@ -203,8 +203,10 @@ namespace Lorrerex.Solution.Claim.Core.Utils
                             // Writes to the first child node of TemplateInfo, so UniqueKey is
                             // expected to be that first child.
                             if (xn != null) xn.InnerText = companyCode + "_" + claimCode;
+                            doc.Save(filePath);
                             break;
                         default:
+                            if (node.NodeType == XmlNodeType.Comment) break;
                             var field = node["UseField"].InnerText.Trim();
                             if (!withGst && field == "GST_AMOUNT")
                             {
