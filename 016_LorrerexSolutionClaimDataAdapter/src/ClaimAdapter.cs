@@ -211,8 +211,8 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
             if (param.Query.GreaterEqualApprovedDate.HasValue)
             {
-                conditions.Add("START_DATE", param.Query.GreaterEqualApprovedDate.Value);
-                queries.Add("APPROVED_DATE>={0}START_DATE \n");
+                conditions.Add("APPROVED_START_DATE", param.Query.GreaterEqualApprovedDate.Value);
+                queries.Add("APPROVED_DATE>={0}APPROVED_START_DATE \n");
             }
 
             if (param.Query.LesserEqualApprovedDate.HasValue)
