@@ -73,7 +73,10 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             DbHelperFactory.Instance(this.DbConnToken).ExecuteNonQuery(sql, null);
             
             if (!string.IsNullOrEmpty(prm.Query.EmpNo))
-                sql = @"select * from clm_mileage where emp_no = '" + prm.Query.EmpNo.Replace("'", "''") + @"'";
+            {
+                sql = @"select * from clm_mileage where emp_no = " + this.DbConnToken.ParamSyntax + "EmpNo";
+                paramSearch.Add("EmpNo", prm.Query.EmpNo);
+            }
             else
                 sql = @"SELECT m.emp_no,emp_name,mileage " +
                  " FROM employee e, CLM_MILEAGE m " +
