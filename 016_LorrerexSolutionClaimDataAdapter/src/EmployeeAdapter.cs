@@ -196,7 +196,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
         {
             // Unlike the other methods, this one builds the parameter prefix directly from
             // ParamSyntax instead of a {0} placeholder.
-            string sql = "select distinct E.DEPARTMENT_CODE as CODE,C.[DESC] AS [DESC] from EMPLOYEE E left join CODE C on (E.DEPARTMENT_CODE=C.CODE and C.CATEGORY='DEP') where EMP_NO in (select distinct EMP_NO from CLM_APPROVAL where EMP_NO = " + DbConnToken.ParamSyntax + "SUP_NO) order by [DESC]";
+            string sql = "select distinct E.DEPARTMENT_CODE as CODE,C.[DESC] AS [DESC] from EMPLOYEE E left join CODE C on (E.DEPARTMENT_CODE=C.CODE and C.CATEGORY='DEP') where EMP_NO in (select distinct EMP_NO from CFG_APPROVAL where SUP_NO = " + DbConnToken.ParamSyntax + "SUP_NO) order by [DESC]";
 
             var conditions = new Dictionary<string, object>{{ "SUP_NO", supNo }};
 
