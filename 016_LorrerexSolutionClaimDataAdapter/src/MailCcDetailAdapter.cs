@@ -27,8 +27,8 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             var strField = "*";
             switch (param.Field)
             {
-                // This field choice gives only a newline as the select list.
-                case MailCcDetailParam.Fields.IdLinkIdEmpNo: strField = "\n"; break;
+                // This field choice selects the ID, LINK_ID and EMP_NO columns.
+                case MailCcDetailParam.Fields.IdLinkIdEmpNo: strField = "ID, LINK_ID, EMP_NO \n"; break;
             }
             return strField;
         }
