@@ -109,6 +109,11 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 queries.Add("TRNNO in (select TRNNO from MEDSCH where CLAIM_CODE={" + "0" + "}CLAIM_CODE) " + Environment.NewLine);
             }
 
+            if (queries.Count == 0)
+            {
+                return 0;
+            }
+
             // The audit header is inserted first, so its returned id can be written into each
             // detail's LinkId before that detail is inserted.
             if (audit)
