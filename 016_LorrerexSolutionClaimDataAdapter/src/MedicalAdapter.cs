@@ -1126,6 +1126,12 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             return string.Join("','", values.Select(v => (v ?? string.Empty).Replace("'", "''")));
         }
 
+        private static string ToBitText(object value)
+        {
+            string text = Convert.ToString(value, CultureInfo.InvariantCulture);
+            return text == "True" ? "1" : text == "False" ? "0" : text;
+        }
+
         private string GenerateValues(DataRow dr, DataColumnCollection dcs)
         {
             string valueParams = string.Empty;
@@ -1141,7 +1147,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 }
                 else if (TemplateUtil.IsNumberField(dc.ColumnName))
                 {
-                    valueParams = valueParams + dr[dc.ColumnName] + ",";
+                    valueParams = valueParams + ToBitText(dr[dc.ColumnName]) + ",";
                 }
                 else if (TemplateUtil.IsTimeField(dc.ColumnName))
                 {
@@ -1153,7 +1159,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 }
                 else
                 {
-                    valueParams = valueParams + "'" + dr[dc.ColumnName].ToReplace() + "',";
+                    valueParams = valueParams + "'" + ToBitText(dr[dc.ColumnName].ToReplace()) + "',";
                 }
             }
             return valueParams;
@@ -1174,7 +1180,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 }
                 else if (TemplateUtil.IsNumberField(dc.ColumnName))
                 {
-                    fieldParams = fieldParams + dc.ColumnName + "=" + dr[dc.ColumnName] + ",";
+                    fieldParams = fieldParams + dc.ColumnName + "=" + ToBitText(dr[dc.ColumnName]) + ",";
                 }
                 else if (TemplateUtil.IsTimeField(dc.ColumnName))
                 {
@@ -1186,7 +1192,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 }
                 else
                 {
-                    fieldParams = fieldParams + dc.ColumnName + "='" + dr[dc.ColumnName].ToReplace() + "',";
+                    fieldParams = fieldParams + dc.ColumnName + "='" + ToBitText(dr[dc.ColumnName].ToReplace()) + "',";
                 }
             }
             return fieldParams;
@@ -1202,7 +1208,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
                 string valueParams = GenerateValues(dt.Rows[i], dt.Columns);
                 valueParams = valueParams.Remove(valueParams.Length - 1);
-                valueParams = valueParams.Replace("True", "1").Replace("False", "0");
+
                 string subQuery = "insert into {0} ({1}) values ({2}); \n";
                 subQuery = string.Format(subQuery, TableName, fieldParams, valueParams);
                 query = query + subQuery;
@@ -1217,7 +1223,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             {
                 string fieldParams = GenerateFields(dt.Rows[i], dt.Columns);
                 fieldParams = fieldParams.Remove(fieldParams.Length - 1);
-                fieldParams = fieldParams.Replace("True", "1").Replace("False", "0");
+
                 string conditionQuery = "DATE_SERIALNUM=" + dt.Rows[i]["DATE_SERIALNUM"];
                 string subQuery = "update {0} set {1} where {2}; \n";
                 subQuery = string.Format(subQuery, TableName, fieldParams, conditionQuery);
