@@ -63,8 +63,8 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             if (param.Query.Date.HasValue)
             {
                 conditions.Add("DATE", param.Query.Date);
-                // The DATE clause here is not bracketed, unlike the field list.
-                queries.Add("DATE={0}DATE \n");
+                // The DATE column is bracketed here, as in the field list.
+                queries.Add("[DATE]={0}DATE \n");
             }
 
         }
