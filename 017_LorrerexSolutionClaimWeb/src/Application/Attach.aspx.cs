@@ -133,6 +133,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
                     // Paths are joined by plain concatenation here, so destination must end with a
                     // separator for this to resolve inside the folder.
+                    if (ZipFile.IsZipFile(destination + dstFileName))
                     using (ZipFile zip2 = ZipFile.Read(destination + dstFileName))
                     {
                         zip2.Password = EncryptUtil.AesDecrypt(AttachPassword);
