@@ -24,7 +24,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                 MedicalParam param = new MedicalParam {Query = { Id = RequestKeys["id"].ToIntNull() }};
 
                 var dt = Handler.Get<MedicalEntity>(param);
-                if (dt != null & dt.Rows.Count > 0)
+                if (dt != null && dt.Rows.Count > 0)
                 {
                     var sPeriodToTransfer = dt.Rows[0]["PERIOD_TO_TRANSFER"].ToTrim();
 
@@ -35,9 +35,14 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
                     // The fallback to the sign-in year and month applies per part, only when the
                     // stored period is empty.
-                    ddlYear.SelectedValue = string.IsNullOrEmpty(sDefaultYear) 
+                    var sSelectedYear = string.IsNullOrEmpty(sDefaultYear) 
                                                 ? SignInToken.LogDateTime.ToDateTime().ToString("yyyy") 
                                                 : sDefaultYear;
+                    if (ddlYear.Items.FindByValue(sSelectedYear) == null)
+                    {
+                        ddlYear.Items.Insert(1, sSelectedYear);
+                    }
+                    ddlYear.SelectedValue = sSelectedYear;
                     ddlMonth.SelectedValue = string.IsNullOrEmpty(sDefaultMonth) 
                                                 ? SignInToken.LogDateTime.ToDateTime().ToString("MM") 
                                                 : sDefaultMonth;
