@@ -272,7 +272,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                         approved = key.Values[0].ToInt().ToString(System.Globalization.CultureInfo.InvariantCulture);
 
                     //Check if is allowed to resubmit claim
-                    if (approved != null && approved.EqualsIngoreCase("FALSE")
+                    if (approved != null && key.Values[0].ToTrim().EqualsIngoreCase("FALSE")
                         && ClaimToken.DisableResubmitRejectedRecord
                         && !IsAdmin)
                     {
@@ -349,10 +349,10 @@ namespace Lorrerex.Solution.Claim.Web.Application
             List<ClaimItem> reSubmitClaims = Handler.HasUnsubmitted(selectedTrans, false);
             if (reSubmitClaims != null && reSubmitClaims.Count > 0)
             {
-                var claimCard = new ClaimCardItem() { Id = reSubmitClaims.First().Id, EmpNo = reSubmitClaims.First().EmpNo, ClaimCode = reSubmitClaims.First().ClaimCode };
-                var selectedApprovers = transManager.GetApprovers(claimActor.Role, claimCard, false);
                 // Claims with no record ids are skipped. Any() stops at the first failed resubmit,
                 // so later claims are left unprocessed and nothing is approved.
+                var claimCard = new ClaimCardItem() { Id = reSubmitClaims.First().Id, EmpNo = reSubmitClaims.First().EmpNo, ClaimCode = reSubmitClaims.First().ClaimCode };
+                var selectedApprovers = transManager.GetApprovers(claimActor.Role, claimCard, false);
                 if (reSubmitClaims.Where(claim => claim.RecordIds.Any()).Any(claim => !claimProvider.SubmitClaimEdit(claim.TransNo, claim.RecordIds.ToArray(), selectedApprovers)))
                 {
                     MsgBox.Prompt(Page, "An unexpected error was caught when resubmit claim record.");
