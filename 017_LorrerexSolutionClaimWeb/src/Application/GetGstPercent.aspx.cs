@@ -69,13 +69,13 @@ namespace Lorrerex.Solution.Claim.Web.Application
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    // Start and end are cut to midnight, so a non-midnight query time falls
-                    // outside the range on its end date: with an end date of the 31st, 31st 14:00
-                    // is past 31st 00:00 and that row fails to match.
+                    // Start and end are cut to midnight and compared with the query date, so any
+                    // time on the end date still matches: with an end date of the 31st, 31st 14:00
+                    // falls inside the range.
                     DateTime startDate = dr["START_DATE"].ToDateTime().Date;
                     DateTime endDate = dr["END_DATE"].ToDateTime().Date;
                     double value = dr["VALUE"].ToDouble();
-                    if (startDate <= datetoUse && endDate >= datetoUse)
+                    if (startDate <= datetoUse.Date && endDate >= datetoUse.Date)
                     {
                         gstvalue = value;
                         // The first matching row wins when ranges overlap; with no match the value
