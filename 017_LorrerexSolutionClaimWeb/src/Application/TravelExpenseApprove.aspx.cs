@@ -204,7 +204,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                 {
                     var strApproved = dkey.Values[0].ToTrim();
                     if (!string.IsNullOrEmpty(strApproved)) strApproved = dkey.Values[0].ToInt().ToString(CultureInfo.InvariantCulture);
-                    if (strApproved != null && strApproved.EqualsIngoreCase("FALSE") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
+                    if (strApproved != null && (strApproved.EqualsIngoreCase("FALSE") || strApproved == "0") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
                     {
                         MsgBox.Prompt(Page, "This claim has been processed and not allowed to edit.");
                         return;
