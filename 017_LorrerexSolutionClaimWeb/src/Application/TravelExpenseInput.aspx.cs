@@ -100,7 +100,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
             get
             {
                 ClaimManager cm = new ClaimManager(Credential, ClaimToken);
-                var value = RequestKeys["transno"] ?? cm.CreateTransNo();
+                var value = RequestKeys["transno"] ?? (string)ViewState["VsTransNo"] ?? cm.CreateTransNo();
 
                 if (ViewState["VsTransNo"] == null)
                     ViewState.Add("VsTransNo", value);
@@ -270,7 +270,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
         {
             if (btnSearch.CommandName == "CLEAR")
             {
-                ddlRequestId.SelectedIndex = 0;
+                ddlRequestId.ClearSelection();
                 txtRequestId.Text = string.Empty;
                 ddlRequestId.Enabled = true;
                 txtRequestId.Enabled = true;
