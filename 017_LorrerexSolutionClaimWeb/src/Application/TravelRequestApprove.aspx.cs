@@ -202,13 +202,13 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
                 if (key != null)
                 {
-                    // Data key 0 holds the approved flag. A non-empty value is normalised through
-                    // ToInt into an invariant number string before it is compared with "FALSE".
+                    // Data key 0 holds the approved flag. The raw value is compared with "FALSE",
+                    // and a non-empty value is normalised through ToInt into an invariant number string.
                     var value = key.Values[0].ToTrim();
                     if (!string.IsNullOrEmpty(value))
                         value = key.Values[0].ToInt().ToString(CultureInfo.InvariantCulture);
 
-                    if (value != null && value.EqualsIngoreCase("FALSE") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
+                    if (value != null && key.Values[0].ToTrim().EqualsIngoreCase("FALSE") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
                     {
                         MsgBox.Prompt(this, "This claim has been processed and not allowed to edit.");
                         return;
