@@ -156,6 +156,10 @@ namespace Lorrerex.Solution.Claim.Web.Controls
         /// </summary>
         private bool ApproveCheckBox { get; set; }
         /// <summary>
+        /// Gets or sets a value indicating whether the last save stopped on a failed upload.
+        /// </summary>
+        private bool SaveFailed { get; set; }
+        /// <summary>
         /// Gets or sets a value indicating whether the grid is a new record.
         /// </summary>
         private bool IsNew
@@ -569,6 +573,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
             DataTable dt = Template_Load(Container.Page, grid.TemplateName);
             DataView dv = grid.TableSource.DefaultView;
             int gapBetweenRows = 0;
+            SaveFailed = false;
             // The offset counts the columns added before the template columns in Initialize: edit
             // and delete, plus the check box column when ApproveCheckBox is set.
             int gap = ApproveCheckBox ? 3 : 2;
@@ -589,10 +594,9 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                 }
                 #endregion
                 TemplateColumn column = new TemplateColumn();
-                // This skips rows that are neither EditForm nor ViewFolder, while DataGrid_Load
-                // builds columns only for ViewFolder rows. The cell index stays aligned only while
-                // templates keep that pair of flags consistent.
-                if (!dr["EditForm"].ToBoolean() && !dr["ViewFolder"].ToBoolean()) continue;
+                // This skips rows that are not ViewFolder, as DataGrid_Load builds columns only
+                // for ViewFolder rows, so the cell index stays aligned.
+                if (!dr["ViewFolder"].ToBoolean()) continue;
 
                 object value = new object();
                 // Template rows and grid cells are matched by position: every template row that is
@@ -616,9 +620,10 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         value = value.ToDateTime() != DateTime.MinValue ? value : null;
                         break;
                     case "Auto_Post_Date":
-                        // No value is read for this type. value stays as a bare object, and that
-                        // is written to the row.
+                        // The date is read from the picker as for Date.
                         column.EditItemTemplate = new ClmEditDateTemplate(useField, "0", false, ClaimToken.EnableShowToday, false);
+                        value = ((UiDatePicker)control).Text;
+                        value = value.ToDateTime() != DateTime.MinValue ? value : null;
                         break;
                     case "DropDown":
                         value = ((DropDownList)control).SelectedItem.Value;
@@ -658,6 +663,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                             if (result.Status == -1)
                             {
                                 MsgBox.Prompt(Page, result.Message);
+                                SaveFailed = true;
                                 // A failed upload stops the whole save here. Fields after this one
                                 // are not written, and no audit runs.
                                 return;
@@ -745,9 +751,8 @@ namespace Lorrerex.Solution.Claim.Web.Controls
             {
                 #region AUDIT TRAIL
                 DataTable dtBeforeEdit = Template_Load(Container.Page, TemplateName);
-                // The audit is told a fixed "MEDICAL" table name, unlike the delete audit, which
-                // passes TableName.
-                new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, dtBeforeEdit, Actor.Role, "MEDICAL", item.DataSetIndex);
+                // The audit is told TableName, as the delete audit is.
+                new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, dtBeforeEdit, Actor.Role, TableName, item.DataSetIndex);
                 #endregion
             }
             if (Container != null)
@@ -779,6 +784,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
         private void DataGrid_Update(object sender, DataGridCommandEventArgs e)
         {
             DataGrid_Save(this, e.Item);
+            if (SaveFailed) return;
 
             string info = string.Empty;
             string errorMsg = string.Empty;
@@ -977,13 +983,19 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                 switch (dr["FieldType"].ToString())
                 {
                     case "SelectAttachFileForm":
-                        // Attachment session keys use the row index. Only the deleted row's key is
-                        // removed; later rows move up an index but keep their old keys.
+                        // Attachment session keys use the row index. The deleted row's key is
+                        // removed, and the keys of later rows move down one index with their rows.
                         if (HttpContext.Current.Session[dr["UseField"].ToTrim() + e.Item.DataSetIndex + TransNo] !=
                             null)
                         {
                             HttpContext.Current.Session.Remove(dr["UseField"].ToTrim() + e.Item.DataSetIndex +
                                                                 TransNo);
+                        }
+                        for (int k = e.Item.DataSetIndex + 1; k <= dv.Count; k++)
+                        {
+                            string attachKey = dr["UseField"].ToTrim() + k + TransNo;
+                            HttpContext.Current.Session[dr["UseField"].ToTrim() + (k - 1) + TransNo] = HttpContext.Current.Session[attachKey];
+                            HttpContext.Current.Session.Remove(attachKey);
                         }
 
                         break;
@@ -1293,10 +1305,9 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         {
                             if (SubClaimIndexChanged != null)
                             {
-                                // This adds "SubClaim" again. If hidSubClaim already added it
-                                // above, Dictionary.Add throws and the catch ends the row's
-                                // wiring.
-                                objParam.Add("SubClaim", ddlSubCode.SelectedValue);
+                                // This sets "SubClaim" to the selected sub code, replacing any
+                                // value added from hidSubClaim above.
+                                objParam["SubClaim"] = ddlSubCode.SelectedValue;
                                 SubClaimIndexChanged(null, null, objParam, ClaimCode, subCategoryCode, SelectedSubClaim, ref ddlSubCategory);
                                 // The list that was just loaded is cached in session, so the
                                 // handler branch below can rebind the same items.
@@ -1330,7 +1341,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                     if (!string.IsNullOrEmpty(ClaimToken.ParentChildCode) && !string.IsNullOrEmpty(ClaimToken.ParentChildField) && IsEdit)
                     {
                         string[] fields = ClaimToken.ParentChildField.Split(',');
-                        SelectedCodes = fields.Where(field => !string.IsNullOrEmpty((((DataRowView)e.Item.DataItem)[field].ToString() == DBNull.Value.ToString() ? string.Empty : ((DataRowView)e.Item.DataItem)[field].ToTrim()))).Select(field => (((DataRowView)e.Item.DataItem)[field].ToString() == DBNull.Value.ToString() ? string.Empty : ((DataRowView)e.Item.DataItem)[field].ToTrim())).ToList();
+                        SelectedCodes = fields.Select(field => (((DataRowView)e.Item.DataItem)[field].ToString() == DBNull.Value.ToString() ? string.Empty : ((DataRowView)e.Item.DataItem)[field].ToTrim())).ToList();
                         IsEdit = false;
                     }
                     else
@@ -1427,7 +1438,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                             ddlParentChild[child].DataSource = HttpContext.Current.Session["ddlt" + child];
                             ddlParentChild[child].DataBind();
                             ddlParentChild[child].SelectedValue = SelectedCodes[child];
-                            IsAmend = i != ddlParentChild.Count - 1;
+                            IsAmend = i != ddlParentChild.Count - 2;
                         }
                     }
 
