@@ -180,6 +180,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                         }
                     }
                     string requiredHeader = string.Empty;
+                    dtXmlTemplate = dvXmlTemplate.ToTable();
                         //Check Required field at Main Claim Template
                         for (int i = 0; i < dtXmlTemplate.Rows.Count; i++)
                         {
