@@ -121,6 +121,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate
             }
             catch
             {
+                throw;
             }
         }
     }
