@@ -211,11 +211,12 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                             ? claimToken.ExgRateDecimalPoint
                             : 7;
 
-                    // The display is fixed to two decimals with grouping. For example, 1234.5
-                    // shows as "1,234.50".
+                    // Amounts display with two decimals and grouping. For example, 1234.5
+                    // shows as "1,234.50". Exchange rates use the decimal places chosen above.
                     if (!string.IsNullOrEmpty(dr[item.FieldName].ToTrim()))
-                        txt.Text
-                            = dr[item.FieldName].ToDouble().ToString("#,##0.00");
+                        txt.Text = item.FieldName.Equals("EXCHANGE_RATE", StringComparison.CurrentCultureIgnoreCase)
+                            ? AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint > 0 ? claimToken.ExgRateDecimalPoint : 7)
+                            : dr[item.FieldName].ToDouble().ToString("#,##0.00");
 
                     if (string.IsNullOrEmpty(txt.Text)) txt.Text = item.DefaultValue;
 
