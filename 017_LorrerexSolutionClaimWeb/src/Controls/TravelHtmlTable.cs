@@ -141,7 +141,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                                         var required = columns.ElementAt(dynamicIndex + i).Required;
                                         object valData = new object();
                                         var tc = row.Controls[colIndex] as HtmlTableCell;                                        
-                                        ControlHelper.SetGetControlValue(0,EmpNo, data[0]["MEDICAL_CODE"].ToTrim (), SignInToken, ClaimToken, columns.ElementAt(dynamicIndex + i), tc, ref valData);
+                                        ControlHelper.SetGetControlValue(0,EmpNo, ClaimToken.TravelRequestCode, SignInToken, ClaimToken, columns.ElementAt(dynamicIndex + i), tc, ref valData);
 
                                         if ((valData == null || string.IsNullOrEmpty(valData.ToString())) && required)
                                         {
