@@ -154,6 +154,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                 if (dv.Count > 0)
                 {
                     List<ControlPropertiesItem> items = dv.ToTable().ToCollection<ControlPropertiesItem>(false, true).ToList();
+                    ProcessTemplateWithRunningNo(ref items);
                     HtmlTable htmlTable = (HtmlTable)Controls[0];
 
                     if (htmlTable.HasControls())
@@ -226,6 +227,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                 if (dv.Count > 0)
                 {
                     List<ControlPropertiesItem> items = dv.ToTable().ToCollection<ControlPropertiesItem>(false, true).ToList();
+                    ProcessTemplateWithRunningNo(ref items);
                     HtmlTable htmlTable = (HtmlTable)Controls[0];
                     if (htmlTable.HasControls())
                     {
@@ -447,6 +449,8 @@ namespace Lorrerex.Solution.Claim.Web.Controls
             // Pending edits are saved with the DELETE action before the row is removed, so values
             // typed in the other rows are kept.
             SaveData("DELETE");
+            if (!IsValid)
+                return;
             if (e.CommandName == "DELETE")
             {
                 // CommandArgument has the form "id;rowIndex", as built in LoadLayoutTemplate. For
@@ -801,6 +805,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                     if (htmlTable.HasControls())
                     {
                         List<ControlPropertiesItem> items = dv.ToTable().ToCollection<ControlPropertiesItem>(false, true).ToList();
+                        ProcessTemplateWithRunningNo(ref items);
 
                         for (int j = 1; j < dtSetting.Rows.Count + 1; j++)
                         {
