@@ -341,8 +341,8 @@ namespace Lorrerex.Solution.Claim.Web.Core
                     {
                         jsCode += @"
                             var bfrAmount = RECEIPT_AMOUNT - gst;
-                            var option = GetId(sender, '" + fieldString.Split(',')[0] + @"').val();
-                            var varControl2 = GetId(sender, '" + fieldString.Split(',')[1] + @"');
+                            var option = $('#' + GetId(sender, '" + fieldString.Split(',')[0] + @"')).val();
+                            var varControl2 = $('#' + GetId(sender, '" + fieldString.Split(',')[1] + @"'));
 
                             if (option == 'Y')
                             {
