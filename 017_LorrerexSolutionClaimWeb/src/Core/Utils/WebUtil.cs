@@ -208,7 +208,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
         public static List<String> GetGridViewDataKeysValue(ListView lv, String checkBoxId, Int32 columnIndex) {
             return
                 (from ListViewItem item in lv.Items
-                 select new { item, cb = (CheckBox)item.FindControl(checkBoxId) } into a where a.cb.Checked select lv.DataKeys[a.item.DataItemIndex].Values[columnIndex].ToTrim()).ToList<String>()
+                 select new { item, cb = (CheckBox)item.FindControl(checkBoxId) } into a where a.cb.Checked select lv.DataKeys[a.item.DisplayIndex].Values[columnIndex].ToTrim()).ToList<String>()
                     ;
         }
 
