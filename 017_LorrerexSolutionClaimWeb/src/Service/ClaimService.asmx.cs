@@ -93,7 +93,7 @@ namespace Lorrerex.Solution.Claim.Web.Service {
                 LoginUser = empNo,
                 IsAdmin = isAdmin,
                 IsEntryOfficer = isEntry,
-                IsEnableTravelRequest = ClaimToken.EnableTravelRequest,
+                IsEnableTravelRequest = (ClaimToken ?? new Business.Managers.EntitlementManager(GetCredential(authToken)).ClaimToken).EnableTravelRequest,
                 TerminationDate = GetCredential(authToken).TerminatedDate,
                 RoleQuery = new QueryManager(GetCredential(authToken)).GetExpression(roleQueryCode),
                 Status = status,
@@ -189,7 +189,7 @@ namespace Lorrerex.Solution.Claim.Web.Service {
                     });
                 }
                 var transId = dr["DATE_SERIALNUM"].ToInt();
-                var groupCode = ClaimToken != null && !string.IsNullOrEmpty(((BaseToken)ClaimToken).ApprovalGroup)? new Business.Handlers.EmployeeHandler(credential).GetField(empNo, Shared.Resource.EmpCodes[((BaseToken) ClaimToken).ApprovalGroup]) : "";
+                var groupCode = ClaimToken != null && !string.IsNullOrEmpty(((BaseToken)ClaimToken).ApprovalGroup)? new Business.Handlers.EmployeeHandler(credential).GetField(item.Employee.EmpNo, Shared.Resource.EmpCodes[((BaseToken) ClaimToken).ApprovalGroup]) : "";
                 Business.Managers.Approval.ClaimRouteManager claimRoute = new Business.Managers.Approval.ClaimRouteManager(credential, ClaimToken, new RouteItem {
                     TransId = transId,
                     EmpNo = item.Employee.EmpNo,
