@@ -244,8 +244,8 @@ namespace Lorrerex.Solution.Claim.Web.Setup
             var code = new CodeEntity
             {
                 Id = id,
-                Code = gvCode.EditIndex == -1 ? ((Label)row.FindControl("lblCode")).Text.Trim() : ((TextBox)row.FindControl("txtCode")).Text.Trim(),
-                MapClaimCode = gvCode.EditIndex == -1 ? ((Label)row.FindControl("lblClaimCode")).Text.Trim() : ((DropDownList)row.FindControl("ddlClaimCode")).SelectedValue
+                Code = gvCode.EditIndex != e.RowIndex ? ((Label)row.FindControl("lblCode")).Text.Trim() : ((TextBox)row.FindControl("txtCode")).Text.Trim(),
+                MapClaimCode = gvCode.EditIndex != e.RowIndex ? ((Label)row.FindControl("lblClaimCode")).Text.Trim() : ((DropDownList)row.FindControl("ddlClaimCode")).SelectedValue
             };
             if (code.Id > 0)
             {
@@ -458,7 +458,7 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                 CategoryCode = "Claim",
                 CategoryDesc = txtCategoryDescNew.Text.Trim()
             };
-            code.Conditions = new[] { new ConditionItem { Name = "Category", Value = code.Category } };
+            code.Conditions = new[] { new ConditionItem { Name = "Category", Value = code.Category }, new ConditionItem { Name = "CategoryCode", Value = "Claim" } };
             Handler.Update<CodeEntity>(code);
             BackToMain();
             FillDdlCategory();
