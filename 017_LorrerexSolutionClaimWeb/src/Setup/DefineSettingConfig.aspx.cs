@@ -283,6 +283,11 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                 foreach (GridViewRow row in gvSetting.Rows)
                 {
                     var key = ((Label) row.Cells[ColKey].FindControl("lblKey")).Text;
+                    if (string.IsNullOrEmpty(key))
+                    {
+                        i++;
+                        continue;
+                    }
 
                     var entity = new SettingEntity
                     {
