@@ -395,9 +395,10 @@ namespace Lorrerex.Solution.Claim.Web.Setup
 
             gvMail.DataSource = Handler.Get<MailRouteEntity>(mailRouteParam);
             gvMail.DataBind();
-            // HeaderRow is null when no rows match, so this line throws when no route exists yet
-            // for the selection.
-            gvMail.HeaderRow.TableSection = TableRowSection.TableHeader;
+            // HeaderRow is null when no rows match, so the header section is only set when a
+            // route exists for the selection.
+            if (gvMail.HeaderRow != null)
+                gvMail.HeaderRow.TableSection = TableRowSection.TableHeader;
           // The button's command comes from whether routes exist, so the click handler works on
           // the state of the last bind.
           if (gvMail.Rows.Count > 0)
