@@ -361,17 +361,16 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                 if (!Directory.Exists(folder))
                     Directory.CreateDirectory(folder);
 
-                // Timestamp down to milliseconds keeps names distinct for one employee and claim,
-                // e.g. CLM_E01_C9_240131093015123.zip.
-                string guid = "CLM_" + empNo + "_" + claimCode + "_" + DateTime.Now.ToString("yyMMddHHmmssfff");
+                // Column name plus a timestamp down to milliseconds keeps names distinct for one
+                // employee and claim, e.g. CLM_E01_C9_FILE1_240131093015123.zip.
+                string guid = "CLM_" + empNo + "_" + claimCode + "_" + column + "_" + DateTime.Now.ToString("yyMMddHHmmssfff");
                 guid = StrUtil.RemoveIllegalChars(guid);
                 var fileName = guid + ".zip";
                 var destFile = Path.Combine(folder, fileName);
                 try
                 {
-                    // Set before the upload, so the source file is deleted even when the upload
-                    // throws or returns false.
-                    deleteOnComplete = true;
+                    // Set only after the upload and the update succeed, so the source file is kept
+                    // when either fails.
                     var upload = AttachUtil.Upload(tempFile, destFile, "YOUR_ATTACHMENT_KEY", true);
                     if(upload)
                     {
@@ -379,6 +378,7 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                         // by the caller; the id is reduced to a number.
                         var sql = "update MEDICAL set " + column + "='" + fileName.Replace("'", "''") + "' where DATE_SERIALNUM=" + id.ToInt();
                         Handler.ExecuteNonQuery(sql);
+                        deleteOnComplete = true;
                     }
                     // Status 1 is reported even when Upload returns false and the row is not
                     // changed.
