@@ -302,13 +302,12 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                 System.Web.UI.WebControls.DropDownList ddlMethod = (System.Web.UI.WebControls.DropDownList)e.Row.FindControl("ddlMethod");
                 if (ddlMethod != null)
                 {
-                    // The method list is bound only when ProrateMethod is not null. A new row,
-                    // built with only Category set, gets an empty method dropdown.
-                    if (entity.ProrateMethod != null)
+                    // The method list is always bound. A new row, built with only Category set,
+                    // starts on the blank first item.
                     {
                         BindDdl(ddlMethod, Resource.GetSubClaimMethod, false);
                         ddlMethod.Items.Insert(0, new System.Web.UI.WebControls.ListItem("", ""));
-                        WebUtil.SelectByValue(ddlMethod, entity.ProrateMethod);
+                        WebUtil.SelectByValue(ddlMethod, entity.ProrateMethod ?? "");
                     }
                 }
 
