@@ -298,9 +298,9 @@ namespace Lorrerex.Solution.Claim.Web.Setup
 
             gvAccess.DataSource = _dataAdapter.DS.Tables[0].DefaultView;
             gvAccess.DataBind();
-            // HeaderRow is null when the data source has no rows, so this line throws on an empty
-            // table.
-            gvAccess.HeaderRow.TableSection = TableRowSection.TableHeader;
+            // HeaderRow is null when the data source has no rows, so the header section is set
+            // only when it exists.
+            if (gvAccess.HeaderRow != null) gvAccess.HeaderRow.TableSection = TableRowSection.TableHeader;
           
             btnCreate.Visible = true;
             
