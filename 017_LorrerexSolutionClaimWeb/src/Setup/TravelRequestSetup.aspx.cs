@@ -604,15 +604,16 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                     if (id == null)
                     {
                         Handler.Insert<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(code2, null, true);
+                        // Reloading stores the new form's id in view state, so a later save updates it.
+                        BindData();
                         // Mail templates are set up only when the form is first created, not on
                         // later updates.
                         this.PopulateMailTemplate(this.Page, code, desc);
                     }
                     else
                     {
-                        // The id is stored only after an update; after an insert the view state
-                        // still holds no id, so saving again before a reload inserts a second
-                        // form.
+                        // The id is stored by BindData when the form is loaded or first inserted,
+                        // so saving again updates the same form.
                         code2.Id = id.ToInt();
                         Handler.Update<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(code2, null, true);
                     }
