@@ -335,7 +335,7 @@ namespace Lorrerex.Solution.Claim.Web.m
                 var result = transMgr.GetResubmitClaimRecordId(query);
 
                 temp.Append("&recordid=" + helper.FormatRecordId(result));
-                provider.SubmitClaim(ref claimNo, result.ToArray(), null);
+                if (!provider.SubmitClaim(ref claimNo, result.ToArray(), null)) return;
                 
                 if (!Actor.IsAdmin || ClaimToken.EnableAdminMail)
                 {
