@@ -398,6 +398,10 @@ namespace Lorrerex.Solution.Claim.Web.m
                         "<script>PromptRejectReason();</script>");
                     break;
                 case "confirm":
+                    if (!IsAdmin || !ClaimToken.EnableRejectApprovedClaim)
+                    {
+                        return;
+                    }
                     // An empty reason opens the prompt again and rejects nothing.
                     if (!string.IsNullOrEmpty(hidRejectReason.Value))
                     {
@@ -408,6 +412,21 @@ namespace Lorrerex.Solution.Claim.Web.m
                         // Read from the same checked rows as selValues, so index i pairs each
                         // transaction number with its employee.
                         var empNo = lvClaim.GetSelectedValue("chkRow", "lblEmpNo");
+                        var rejManager = new ClaimManager(Credential, ClaimToken);
+                        var rejCnt = 0;
+                        foreach (var rejKey in lvClaim.GetSelectedIndex("chkRow").Select(id => lvClaim.DataKeys[id]))
+                        {
+                            if (rejKey != null)
+                            {
+                                var rejStatus = rejManager.GetStatus(rejKey.Values[1].ToTrimUp().ToIntNull(), rejKey.Values[0].ToTrim().ToBooleanNull());
+                                if (!rejManager.AllowReject(rejStatus))
+                                {
+                                    Prompt("Claim(s) cannot be rejected. There was a transaction which has not been approved yet. (" + selValues[rejCnt].Trim() + ")", null);
+                                    return;
+                                }
+                            }
+                            rejCnt++;
+                        }
                         for (var i = 0; i < selValues.Count; i++)
                         {
                             var queryItem = new TransQueryItem
