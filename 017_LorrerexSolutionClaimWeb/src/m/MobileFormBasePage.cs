@@ -219,7 +219,7 @@ namespace Lorrerex.Solution.Claim.Web.m
                                 var varControl = $('#' + results[0].toString().trim());
                         
                                 if(varControl != null) { 
-                                    varControl.setValue(results[1].toString().trim()); " +
+                                    varControl.val(results[1].toString().trim()); " +
                                             (!string.IsNullOrEmpty(ClaimToken.GstFormula) ? "OnFocusChanged(varControl[0]);" : "") +
                                     @"
                                 }
@@ -274,8 +274,8 @@ namespace Lorrerex.Solution.Claim.Web.m
                     {
                         script += @"
                             var bfrAmount = RECEIPT_AMOUNT - gst;
-                            var option = $('#' + id + '_" + section.Split(',')[0] + @"' + row).val();
-                            var varControl2 = $('#' + id + '_" + section.Split(',')[1] + @"' + row);
+                            var option = $('#' + GetId(sender, '" + section.Split(',')[0] + @"')).val();
+                            var varControl2 = $('#' + GetId(sender, '" + section.Split(',')[1] + @"'));
 
                             if (option == 'Y'){
                                varControl2.val(bfrAmount);
@@ -308,6 +308,7 @@ namespace Lorrerex.Solution.Claim.Web.m
 
                            var option = sender.value;
                            var currency1 = $('#igtxt' + sId + '_RECEIPT_AMOUNT').val();
+                           var RECEIPT_AMOUNT = Number(String(currency1).replace(/[^0-9\.]+/g,''));
                            var gst = $('#igtxt' + sId + '_GST_AMOUNT').val();
                         ";
 
