@@ -37,7 +37,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                     var oldDateY = string.IsNullOrEmpty(oldDateMonthText) ? "" : oldDateMonthText.Substring(0, 4);
                     var oldDateM = string.IsNullOrEmpty(oldDateMonthText) ? "" : oldDateMonthText.Substring(4, 2);
 
-                    ddlYear.SelectedValue = string.IsNullOrEmpty(oldDateY) ? SignInToken.LogDateTime.ToDateTime().ToString("yyyy") : oldDateY;
+                    var selectedYear = string.IsNullOrEmpty(oldDateY) ? SignInToken.LogDateTime.ToDateTime().ToString("yyyy") : oldDateY;
+                    if (ddlYear.Items.FindByValue(selectedYear) == null)
+                        ddlYear.Items.Insert(1, selectedYear);
+                    ddlYear.SelectedValue = selectedYear;
                     ddlMonth.SelectedValue = string.IsNullOrEmpty(oldDateM) ? SignInToken.LogDateTime.ToDateTime().ToString("MM") : oldDateM;
                 }
             }
