@@ -323,7 +323,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                     string approved = dk.Values[0].ToTrim();
 
                     if (!string.IsNullOrEmpty(approved)) approved = dk.Values[0].ToInt().ToString(CultureInfo.InvariantCulture);
-                    if (approved != null && approved.EqualsIngoreCase("FALSE") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
+                    if (approved != null && dk.Values[0].ToTrim().EqualsIngoreCase("FALSE") && ClaimToken.DisableResubmitRejectedRecord && !IsAdmin)
                     {
                         MsgBox.Prompt(this.Page, "This claim has been processed and not allowed to edit.");
                         return;
@@ -677,7 +677,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 ClaimCodes = !string.IsNullOrEmpty(ddlClaimCode.Values) ? ddlClaimCode.Values.Split(',').ToList() : null,
                 ApproverRole = ((BaseDataFilter)dfMapping).StandInCheckBox.Checked ? "stin" : "sup",
                 Level = ddlLevel.SelectedValue,
-                MapFieldGrouping = ((BaseDataFilter)dfMapping).MapFieldGrouping
+                MapFieldGrouping = ((BaseDataFilter)dfMapping).MapFieldGrouping,
+                LikeTransNo = txtTransNo.Text.Trim()
             };
 
             var dt = new MedicalHandler(this.Credential).GetClaimCardToApprove(transQueryItem);
