@@ -73,10 +73,13 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 case "admin":
                 case "hr":
                 case "entry":
-                    trEmp.Visible = true;
-                    trEmpNo.Visible = false;
+                    if (string.IsNullOrEmpty(EmpNo))
+                    {
+                        trEmp.Visible = true;
+                        trEmpNo.Visible = false;
+                        ddlClaimCode.Enabled = false;
+                    }
                     btnSearch.Visible = true;
-                    ddlClaimCode.Enabled = false;
 
                     if (!IsPostBack)
                         FillDdlEmployee();
