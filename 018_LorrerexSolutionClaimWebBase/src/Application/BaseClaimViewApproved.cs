@@ -254,7 +254,11 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             item.IsEnableTravelRequest = ClaimToken.EnableTravelRequest;
             item.TerminationDate = Credential.TerminatedDate;
             item.RoleQuery = new QueryManager(Credential).GetExpression(mapCode, null);
-            item.LikeTransNo = txtTransNo.Text.Trim();
+            if (sender != pager)
+            {
+                ViewState["QueryTransNo"] = txtTransNo.Text.Trim();
+            }
+            item.LikeTransNo = (string)ViewState["QueryTransNo"];
 
             item.Approved = "";
 
@@ -284,7 +288,14 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             gvClaim.PageSize = e.CurrentPageSize;
             pager.PageSize = e.CurrentPageSize;
             gvClaim.PageIndex = (e.CurrentPageNumber < 1) ? 0 : e.CurrentPageNumber - 1;
-            this.BindData();
+            if (ViewState["QueryTransNo"] != null)
+            {
+                this.btnQuery_Click(sender, EventArgs.Empty);
+            }
+            else
+            {
+                this.BindData();
+            }
         }
 
         #endregion
@@ -295,6 +306,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
         {
             string mapCode = ClaimToken.Role.GetRoleQueryCode(Credential.Role, "claim");
          
+            ViewState.Remove("QueryTransNo");
             List<string> empNos = DataFilter.FilterItem.EmpSelectedValues ?? DataFilter.FilterItem.EmpUnSelectedValues;
             TransQueryItem item = new TransQueryItem();
             item.LoginUser = SignInToken.UserId;
