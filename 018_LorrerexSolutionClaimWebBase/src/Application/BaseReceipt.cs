@@ -185,7 +185,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                         }
                         lblStatus.Text = status;
                         lblCreationDate.Text = FormatUtil.GetDateTimeFormat(item.CreationDate.ToDateTime(), "dd/MM/yyyy");
-                        lblClaimCode.Text = ClaimDesc + " [" + ClaimCode + "]";
+                        lblClaimCode.Text = HttpUtility.HtmlEncode(ClaimDesc + " [" + ClaimCode + "]");
 
                         if (ClaimToken.ShowClaimPeriod)
                         {
