@@ -94,7 +94,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
 
         private void BindData()
         {
-            if (String.IsNullOrEmpty(Sql)) return;
+            if (String.IsNullOrEmpty(Sql) || String.IsNullOrEmpty(Credential.Role)) return;
 
             var dt = Handler.Open(Sql, null, null);
             DataView dv = new DataView(dt) { Sort = rbtnSortBy.SelectedValue };
