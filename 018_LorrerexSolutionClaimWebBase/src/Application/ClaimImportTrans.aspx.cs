@@ -540,7 +540,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
 
                             for (int col = 0; col < dtExcel.Columns.Count; col++)
                             {
-                                dvTemplate.RowFilter = "IDENTIFIER='" + col.ToString() + "'";
+                                dvTemplate.RowFilter = "VISIBLE=1 and TABLE_NAME='" + sheetName + "' and IDENTIFIER='" + col.ToString() + "'";
                                 if (dvTemplate.Count == 0)
                                 {
                                     continue;
@@ -553,11 +553,11 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                                 {
                                     if (!string.IsNullOrEmpty(value) && value.ToDateTime() == DateTime.MinValue)
                                     {
-                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} contains invalid date {3} <br/>", sheetName, row + 2, col + 1, value);
+                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} contains invalid date {3} <br/>", System.Web.HttpUtility.HtmlEncode(sheetName), row + 2, col + 1, System.Web.HttpUtility.HtmlEncode(value));
                                         drNew[caption] = value;
                                     }
                                     else
-                                        drNew[caption] = value.ToDateTime().ToString("dd/MM/yyyy");
+                                        drNew[caption] = string.IsNullOrEmpty(value) ? value : value.ToDateTime().ToString("dd/MM/yyyy");
                                     continue;
                                 }
 
@@ -567,7 +567,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
 
                                     if (!string.IsNullOrEmpty(value) && (!Double.TryParse(value, out d)))
                                     {
-                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} contains invalid number {3} <br/>", sheetName, row + 2, col + 1, value);
+                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} contains invalid number {3} <br/>", System.Web.HttpUtility.HtmlEncode(sheetName), row + 2, col + 1, System.Web.HttpUtility.HtmlEncode(value));
                                         drNew[caption] = value;
                                         continue;
                                     }
@@ -602,7 +602,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                                     DataView dv = new DataView(SubClaimTemplate) { RowFilter = "CODE='" + value + "'" };
                                     if (dv.Count == 0)
                                     {
-                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} Sub Claim {3} is invalid <br/>", sheetName, row + 2, col + 1, value);
+                                        invalidMsg += string.Format("Sheet {0} row {1} column {2} Sub Claim {3} is invalid <br/>", System.Web.HttpUtility.HtmlEncode(sheetName), row + 2, col + 1, System.Web.HttpUtility.HtmlEncode(value));
                                     }
                                 }
 
