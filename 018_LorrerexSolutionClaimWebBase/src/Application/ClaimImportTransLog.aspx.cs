@@ -52,6 +52,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
         }
         protected void gvLog_RowCommand(object sender, GridViewCommandEventArgs e)
         {
+            if (!this.Page.Visible) return;
             object argument = e.CommandArgument;
             string action;
             switch (e.CommandName)
@@ -219,6 +220,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
         }
         protected void btnQuery_Click(object sender, EventArgs e)
         {
+            if (!this.Page.Visible) return;
             this.BindData();
         }
         private void BindData()
