@@ -50,7 +50,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.CodeSelection
             BaseHandler _handler = new BaseHandler(Credential);
 
             if (rtn < 1)
+            {
                 MsgBox.Prompt(this.Page, string.Format("Failed to save data.{0}", _handler.ErrMsg));
+                return false;
+            }
             MsgBox.Prompt(this.Page, "Data has been saved.");
             return true;
         }
