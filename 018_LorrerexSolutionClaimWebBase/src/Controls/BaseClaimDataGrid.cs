@@ -210,7 +210,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                 string useField = (row["UseField"]).ToTrim();
                 TemplateColumn tc = new TemplateColumn();
 
-                if (!(row["EditForm"].ToBoolean() || row["ViewFolder"].ToBoolean())) continue;
+                if (!row["ViewFolder"].ToBoolean()) continue;
 
                 object value = new object();        // Control value [create new from every loop]
 
@@ -233,7 +233,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                         value = value.ToDateTime() != DateTime.MinValue ? value : null;
                         break;
                     case "Auto_Post_Date":
-                        tc.EditItemTemplate = new ClmEditDateTemplate(useField, (row["Width"]).ToInt(), "0", false, ClaimToken.EnableShowToday);
+                        value = ((UiDatePicker)control).Text;
+                        value = value.ToDateTime() != DateTime.MinValue ? value : null;
                         break;
                     case "DropDown":
                         value = ((DropDownList)control).SelectedItem.Value;
@@ -828,8 +829,15 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                         if (HttpContext.Current.Session[row["UseField"].ToTrim() + e.Item.DataSetIndex + TransNo] != null)
                         {
                             // The Session attachment key of the deleted row is dropped. Rows that
-                            // follow keep their old key even though their index changes.
+                            // follow have their keys moved down to their new index.
                             HttpContext.Current.Session.Remove(row["UseField"].ToTrim() + e.Item.DataSetIndex + TransNo);
+                        }
+                        for (int k = e.Item.DataSetIndex + 1; k <= dv.Count; k++)
+                        {
+                            var moved = HttpContext.Current.Session[row["UseField"].ToTrim() + k + TransNo];
+                            HttpContext.Current.Session.Remove(row["UseField"].ToTrim() + (k - 1) + TransNo);
+                            if (moved != null) HttpContext.Current.Session[row["UseField"].ToTrim() + (k - 1) + TransNo] = moved;
+                            HttpContext.Current.Session.Remove(row["UseField"].ToTrim() + k + TransNo);
                         }
                         break;
                 }
@@ -849,7 +857,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
             ClaimCode = ClaimCode.Trim();   // Remove space ClaimCode E.g. 150A, 170A, DAA
 
             // Edit
-            if (e.Item.ItemType == ListItemType.EditItem || e.Item.ItemType == ListItemType.AlternatingItem)
+            if (e.Item.ItemType == ListItemType.EditItem)
             {
                 if (e.Item == null) return;
                 PromptDeleteButton(e);
@@ -1061,8 +1069,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                             // SingleOrDefault throws if more than one sub-category field has a
                             // value. That exception is swallowed by the catch below.
                             SelectedSubClaim = fields
-                                .Where(field => !string.IsNullOrEmpty((string) ((DataRowView) e.Item.DataItem)[field]))
-                                .Select(field => (string) ((DataRowView) e.Item.DataItem)[field])
+                                .Where(field => !string.IsNullOrEmpty(((DataRowView) e.Item.DataItem)[field] as string))
+                                .Select(field => ((DataRowView) e.Item.DataItem)[field] as string)
                                 .SingleOrDefault();
 
                             if (!string.IsNullOrEmpty(ddlSubCode.SelectedValue))
@@ -1115,9 +1123,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                             if (SubClaimIndexChanged != null)
                             {
                                 // objParams may already hold "SubClaim" from the hidden-field
-                                // branch above. In that case Add throws, and the catch below
-                                // swallows it.
-                                objParams.Add("SubClaim", ddlSubCode.SelectedValue);
+                                // branch above. In that case the entry is overwritten.
+                                objParams["SubClaim"] = ddlSubCode.SelectedValue;
                                 SubClaimIndexChanged?.Invoke(null, null, objParams, ClaimCode, subCategoryCode, SelectedSubClaim, ref ddlSubCategory);
                                 // The sub-category list is cached in Session so that a later bind
                                 // without a handler can restore it.
@@ -1153,8 +1160,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                     {
                         string[] childFields = ClaimToken.ParentChildField.Split(',');
                         SelectedCodes = childFields
-                            .Where(field => !string.IsNullOrEmpty(((DataRowView) e.Item.DataItem)[field] == DBNull.Value ? string.Empty : ((DataRowView) e.Item.DataItem)[field].ToTrim()))
-                            .Select(field => ((DataRowView) e.Item.DataItem)[field] == null ? string.Empty : ((DataRowView) e.Item.DataItem)[field].ToTrim())
+                            .Select(field => ((DataRowView) e.Item.DataItem)[field] == DBNull.Value ? string.Empty : ((DataRowView) e.Item.DataItem)[field].ToTrim())
                             .ToList();
 
                         IsEdit = false;
@@ -1259,10 +1265,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                             ddlParentChild[child].DataBind();
                             ddlParentChild[child].SelectedValue = SelectedCodes[child];
 
-                            // IsAmend is cleared only on the last iteration. Because the last
-                            // index is skipped at the top of the loop, this expression is always
-                            // true inside it.
-                            IsAmend = (i != ddlParentChild.Count - 1);
+                            // IsAmend is cleared only on the last parent/child pair, the final
+                            // index processed by the loop.
+                            IsAmend = (i != ddlParentChild.Count - 2);
                         }
                     }
 
@@ -1314,7 +1319,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
             }
 
             // Item
-            else if (e.Item.ItemType == ListItemType.Item)
+            else if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
                 PromptDeleteButton(e);
             }
