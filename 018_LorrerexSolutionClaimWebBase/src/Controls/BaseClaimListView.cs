@@ -231,6 +231,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
             ListView_AddRow();
             // The new row is always appended last, so editing starts at the last index.
             EditIndex = TableSource.Rows.Count - 1;
+            ClearAttachmentSession(EditIndex);
             IsNew = true;
             IsEdit = false;
             IsFirst = true;
@@ -485,6 +486,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
             IsAmend = false;
 
             EditIndex = e.NewEditIndex;
+            ClearAttachmentSession(EditIndex);
             BindData();
         }
 
@@ -758,6 +760,19 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                 DbConnect.CloseConnection();
                 DbConnect.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Drops any attachment name kept in Session for the given item index, so a new edit
+        /// starts from the stored row value.
+        /// </summary>
+        private void ClearAttachmentSession(int itemIndex)
+        {
+            DataTable tb = Template_Load(Container.Page, TemplateName);
+            if (tb == null) return;
+            foreach (DataRow row in tb.Rows)
+                if (row["FieldType"].ToString() == "SelectAttachFileForm")
+                    HttpContext.Current.Session.Remove(row["UseField"].ToTrim() + itemIndex);
         }
 
         public void SetDispose()
