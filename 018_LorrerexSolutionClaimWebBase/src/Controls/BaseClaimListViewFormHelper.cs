@@ -357,10 +357,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         // Exchange rate precision comes from the claim setup, with 7 places when
                         // that setting is 0 or less.
                         if (item.FieldName.Equals("EXCHANGE_RATE", StringComparison.CurrentCultureIgnoreCase)) txtDollar.DecimalPoint = claimToken.ExgRateDecimalPoint > 0 ? claimToken.ExgRateDecimalPoint : 7;
-                        // Stored amounts are shown with thousand separators and 2 places, e.g.
-                        // 1234.5 as "1,234.50". This also shortens an exchange rate to 2 places
-                        // here.
-                        if (!string.IsNullOrEmpty(dr != null ? dr[item.FieldName].ToTrim() : null)) txtDollar.Text = dr[item.FieldName].ToDouble().ToString("#,##0.00");
+                        // Stored amounts are shown with 2 places and no thousand separators, e.g.
+                        // 1234.5 as "1234.50". An exchange rate is shown with its configured
+                        // places.
+                        if (!string.IsNullOrEmpty(dr != null ? dr[item.FieldName].ToTrim() : null)) txtDollar.Text = dr[item.FieldName].ToDouble().ToString(item.FieldName.Equals("EXCHANGE_RATE", StringComparison.CurrentCultureIgnoreCase) ? "0." + new string('0', txtDollar.DecimalPoint) : "0.00", CultureInfo.InvariantCulture);
                         if (string.IsNullOrEmpty(txtDollar.Text)) txtDollar.Text = item.DefaultValue;
                         txtDollar.Enabled = item.Editable;
                         arrWebControl[0] = txtDollar;
@@ -392,7 +392,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                             ID = item.FieldName,
                             CssClass = "zkpicker form-control"
                         };
-                        uiDate.Attributes.Add("type", "date");
+                        uiDate.Attributes.Add("type", "text");
                         // An empty stored date leaves the picker blank. Anything else is shown as
                         // dd/MM/yyyy, so an unreadable value shows as year 1.
                         if (dr != null && string.IsNullOrEmpty(dr[item.FieldName].ToTrim())) uiDate.Text = null;
@@ -485,6 +485,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         #region ReadOnly
                         Label lblReadonly = new Label
                         {
+                            ID = item.FieldName,
                             Text = "Auto Calc",
                             CssClass="text-muted"
                         };
