@@ -316,6 +316,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         }
                     }
 
+                    dtTemplate = dvTemplate.ToTable();
                     for (int _r = 0; _r < dtTemplate.Rows.Count; _r++)
                     {
                         string fieldName = dtTemplate.Rows[_r]["UseField"].ToTrimUp();
