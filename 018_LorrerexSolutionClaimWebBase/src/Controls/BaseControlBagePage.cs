@@ -276,17 +276,18 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                     // Only the lowercase escapes are undone, which restores the "/" and "="
                     // characters of a Base64 payload before the Base64 test.
                     queryString = queryString.Replace("%2f", "/");
-                    queryString = queryString.Replace("%3d", "=");
+                    string unescaped = queryString.Replace("%3d", "=");
                     // A Base64 query string is treated as encrypted and decrypted before it is
                     // split into pairs.
-                    if (StrUtil.IsBase64String(queryString)) queryString = EncryptUtil.AesDecrypt(queryString);
+                    bool encrypted = StrUtil.IsBase64String(unescaped);
+                    if (encrypted) queryString = EncryptUtil.AesDecrypt(unescaped);
                     string[] keys = queryString.Split('&');
                     for (int i = 0; i < keys.Length; i++)
                     {
                         string[] pair = keys[i].Split('=');
                         // A key without "=" gets an empty value. Anything after a second "=" is
                         // dropped, and a repeated key keeps the last value.
-                        request[pair[0]] = pair.Length > 1 ? pair[1] : string.Empty;
+                        request[pair[0]] = pair.Length > 1 ? (encrypted ? pair[1] : pair[1].Replace("%3d", "=")) : string.Empty;
                     }
                 }
 
