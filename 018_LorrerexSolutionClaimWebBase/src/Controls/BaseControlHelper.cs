@@ -246,8 +246,11 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         // when it is positive, otherwise 7.
                         if (item.FieldName.Equals("EXCHANGE_RATE", StringComparison.CurrentCultureIgnoreCase)) dollar.DecimalPoint = claimToken.ExgRateDecimalPoint > 0 ? claimToken.ExgRateDecimalPoint : 7;
                         // The stored value is redisplayed with thousands separators and two
-                        // decimals, so 1234.5 shows as "1,234.50".
-                        if (!String.IsNullOrEmpty(dr[item.FieldName].ToTrim())) dollar.Text = dr[item.FieldName].ToDouble().ToString("#,##0.00");
+                        // decimals, so 1234.5 shows as "1,234.50". The exchange rate keeps its
+                        // own precision.
+                        if (!String.IsNullOrEmpty(dr[item.FieldName].ToTrim())) dollar.Text = item.FieldName.Equals("EXCHANGE_RATE", StringComparison.CurrentCultureIgnoreCase)
+                            ? AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint > 0 ? claimToken.ExgRateDecimalPoint : 7)
+                            : dr[item.FieldName].ToDouble().ToString("#,##0.00");
                         if (String.IsNullOrEmpty(dollar.Text)) dollar.Text = item.DefaultValue;
                         wcs[0] = dollar;
                         break;
@@ -390,7 +393,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         };
 
                         if (!String.IsNullOrEmpty(dr[item.FieldName].ToTrim())) numericText.Text =
-                            item.FieldName == "EXCHANGE_RATE" ? AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint) : AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), 0);
+                            item.FieldName == "EXCHANGE_RATE" ? AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint) : AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint);
                         if (String.IsNullOrEmpty(numericText.Text)) numericText.Text = item.DefaultValue;
                         wcs[0] = numericText;
                         break;
