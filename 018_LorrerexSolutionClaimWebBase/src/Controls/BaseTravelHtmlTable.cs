@@ -173,10 +173,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                                         var required = ctrlPropertiesList.ElementAt(indexOffset + i).Required;
                                         object value = new object();
                                         var cell = row.Controls[cellIndex] as HtmlTableCell;
-                                        // The third argument is taken from MEDICAL_CODE of the
-                                        // first data row, so that row must exist.
+                                        // The third argument is the travel request code from
+                                        // ClaimToken. The first data row must exist;
                                         // LoadAndCreateControl adds one when the data is empty.
-                                        BaseControlHelper.SetGetControlValue(0, EmpNo, dv[0]["MEDICAL_CODE"].ToTrim(),
+                                        BaseControlHelper.SetGetControlValue(0, EmpNo, ClaimToken.TravelRequestCode,
                                                                              SignInToken,
                                                                              ClaimToken, ctrlPropertiesList.ElementAt(indexOffset + i),
                                                                              cell, ref value, null, string.Empty, 0, 0, true);
@@ -269,7 +269,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                                         var required = ctrlPropertiesList.ElementAt(indexOffset + i).Required;
                                         object value = new object();
                                         var cell = row.Controls[cellIndex] as HtmlTableCell;
-                                        // Unlike UpdateData, this passes the travel request code
+                                        // As in UpdateData, this passes the travel request code
                                         // from ClaimToken, so ClaimToken must be set before
                                         // saving.
                                         BaseControlHelper.SetGetControlValue(0, EmpNo, ClaimToken.TravelRequestCode, SignInToken,
