@@ -185,6 +185,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                     if (dvOnlineSetting.Count > 0)
                     {
                         var controlItems = dvOnlineSetting.ToTable().ToCollection<ControlPropertiesItem>(false).ToList();
+                        // Match the rendered cell order: running number moved first, invisible items skipped.
+                        ProcessTemplateWithRunningNo(ref controlItems);
+                        controlItems = controlItems.Where(item => item.Visible).ToList();
                         var htmlTable = (HtmlTable)Controls[0];
 
                         if (htmlTable.HasControls())
@@ -264,6 +267,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                     if (dvOnlineSetting.Count > 0)
                     {
                         var controlItems = dvOnlineSetting.ToTable().ToCollection<ControlPropertiesItem>(false).ToList();
+                        ProcessTemplateWithRunningNo(ref controlItems);
+                        controlItems = controlItems.Where(item => item.Visible).ToList();
                         var htmlTable = (HtmlTable)Controls[0];
 
                         if (htmlTable.HasControls())
@@ -455,6 +460,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
         private void ImageButton_Command(object sender, CommandEventArgs e) //use common event to delete
         {
             SaveData("DELETE");
+            if (!IsValid) return; // validation from SaveData
             if (e.CommandName == "DELETE")
             {
                 var idxStr = e.CommandArgument.ToTrim().Split(';');
@@ -798,6 +804,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                     if (htmlTable.HasControls())
                     {
                         var subClaimColls = dvOnlineSetting.ToTable().ToCollection<ControlPropertiesItem>(false).ToList();
+                        ProcessTemplateWithRunningNo(ref subClaimColls);
+                        subClaimColls = subClaimColls.Where(item => item.Visible).ToList();
                         for (int i = 1; i < dtTravelSetting.Rows.Count + 1; i++)
                         {
                             if (string.IsNullOrEmpty(dvTemplate[i - 1]["EMPCODE"].ToTrim())) continue;
