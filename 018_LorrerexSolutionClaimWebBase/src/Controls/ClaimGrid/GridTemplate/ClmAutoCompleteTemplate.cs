@@ -99,11 +99,11 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 string bindText = string.Empty;
                 if (_dvData != null && _dvData.Count > 0)
                 {
-                    // The lookup uses fixed CODE and DESC columns, not the data fields; quotes are
+                    // The lookup uses the value and text data fields; quotes are
                     // doubled so a code like O'B stays a valid filter.
-                    _dvData.RowFilter = "CODE='" + bindCode.Replace("'", "''") + "'";
+                    _dvData.RowFilter = "[" + _dataValueField + "]='" + bindCode.Replace("'", "''") + "'";
                     if (_dvData.Count > 0)
-                        bindText = Extensions.ToTrim(_dvData[0]["DESC"]);
+                        bindText = Extensions.ToTrim(_dvData[0][_dataTextField]);
                     // The filter must be cleared, since GenerateItems and later rows read the same
                     // shared view.
                     _dvData.RowFilter = null; //[IMPORTANT]
@@ -111,16 +111,15 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
             
                 string items = GenerateItems();
                 string script = @"$(document).ready(function () {
-                                        var cId = GetGridServerElement('" + txtAC.ID + @"','input');
+                                        var cId = GetGridServerElement('" + txtAC.ClientID + @"','input');
 
                                         if(cId != null){
                                             $('#'+ cId.id).tokenInput([" + items + @"], { tokenLimit: " + _selectionLimit + @",propertyToSearch: 'name' });
                                             $('#'+ cId.id).tokenInput('add', {'id': '" + HttpUtility.JavaScriptStringEncode(bindCode) + @"', 'name': '" + HttpUtility.JavaScriptStringEncode(bindText) + @"'}); //BIND VALUE
                                         }
                                     });";
-                // The fixed key means only the first bound row on the page gets its value added;
-                // later rows are skipped.
-                _currentPage.ClientScript.RegisterClientScriptBlock(GetType(), "BindData", script, true);//[IMPORTANT]
+                // Keyed by the box's client id, so every bound row on the page gets its value added.
+                _currentPage.ClientScript.RegisterClientScriptBlock(GetType(), "BindData_" + txtAC.ClientID, script, true);//[IMPORTANT]
             }
         }
         /// <summary>
