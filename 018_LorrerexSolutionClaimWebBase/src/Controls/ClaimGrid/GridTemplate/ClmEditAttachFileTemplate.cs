@@ -65,7 +65,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 // appears plainly in the link.
                 fHpl.NavigateUrl = "Attach.aspx?" + EncryptUtil.AesEncrypt("attach=" + hplText);
                 fHpl.Target = "_blank";
-                fHpl.Text = hplText;
+                fHpl.Text = HttpUtility.HtmlEncode(hplText);
             }
 
             // The remove box is hidden when there is no file, because there is nothing to remove.
