@@ -64,6 +64,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
             if (_isReadOnly)
             {
                 ddlist.Attributes["readonly"] = "readonly"; //[LOCK]
+                ddlist.Enabled = false; //[LOCK]
                 ddlist.BackColor = Color.LightGray;  //[LOCK]
             }
 
