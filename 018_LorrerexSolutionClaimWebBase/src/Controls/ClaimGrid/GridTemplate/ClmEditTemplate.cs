@@ -95,9 +95,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 if (dataType == "System.Int" || dataType == "System.Int32" || dataType == "System.Double" || _colName.ToTrimUp() == "EXCHANGE_RATE")
                 {
                     var value = ((DataRowView)dgi.DataItem)[_colName].ToDouble();
-                    // Only EXCHANGE_RATE keeps the configured decimals; other numeric columns show
-                    // whole numbers, e.g. 12.6 is shown with 0 decimals.
-                    tb.Text = _colName.ToTrimUp() == "EXCHANGE_RATE" ? AppUtil.ReturnDecimal(value, _noOfDecimal) : AppUtil.ReturnDecimal(value, 0);
+                    // EXCHANGE_RATE and double columns with decimal input keep the configured decimals;
+                    // other numeric columns show whole numbers, e.g. 12.6 is shown with 0 decimals.
+                    tb.Text = (_colName.ToTrimUp() == "EXCHANGE_RATE" || (_isNumeric && dataType == "System.Double")) ? AppUtil.ReturnDecimal(value, _noOfDecimal) : AppUtil.ReturnDecimal(value, 0);
                     // For numbers, a zero or negative value counts as empty and takes the default.
                     if (_withDefaultValue && value <= 0) tb.Text = _defaultValue;
                 }
