@@ -360,8 +360,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
                     {
                         builder += @"
                             var bfrAmount = RECEIPT_AMOUNT - gst;
-                            var option = GetId(sender, '" + gstField.Split(',')[0] + @"').val();
-                            var varControl2 = GetId(sender, '" + gstField.Split(',')[1] + @"');
+                            var option = $('#' + GetId(sender, '" + gstField.Split(',')[0] + @"')).val();
+                            var varControl2 = $('#' + GetId(sender, '" + gstField.Split(',')[1] + @"'));
 
                             if (option == 'Y')
                             {
@@ -555,7 +555,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
 
                 case "ADSOLEDB":
                     tempDbToken.Server = ConfigurationManager.AppSettings["AdvServerMode"].Trim();
-                    tempDbToken.Database = ConfigurationManager.AppSettings["AdvDBRoot"].Trim() + "\\Company\\" + company + "\\" + company + ".add";
+                    tempDbToken.Database = dbRoot + "\\Company\\" + company + "\\" + company + ".add";
                     tempDbToken.User = dbUser[0];
                     tempDbToken.Id = dbUser[1];
                     tempDbToken.DbSource = 2;
