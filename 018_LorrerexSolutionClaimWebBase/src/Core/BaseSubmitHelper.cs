@@ -85,6 +85,19 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
                 // empty; this DataView call then fails, so dtTravelSetupData must have rows.
                 var drvExpense = new DataView(GetTravelExpenseData(dtTravelSetupData, dtData));
 
+                // Pairs each expense row with the detail row it was expanded from.
+                var mDetailRows = new List<DataRow>();
+                var mSubIndex = new Dictionary<string, int>();
+                for (var k = 0; k < drvExpense.Count; k++)
+                {
+                    var code = drvExpense[k]["SUB_CLAIM"].ToTrim();
+                    var matches = new DataView(dtData) { RowFilter = "SUBCODE ='" + code.Replace("'", "''") + "'" };
+                    int n;
+                    mSubIndex.TryGetValue(code, out n);
+                    mDetailRows.Add(matches[n % matches.Count].Row);
+                    mSubIndex[code] = n + 1;
+                }
+
                 #endregion
                 #endregion
 
@@ -132,21 +145,20 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
                                 if (mDropGroup != null && mDropGroup.Contains(fieldName))
                                 {
                                     var dv = mManager.Get(category, null, null);
-                                    // The value is read from drvData by the same index i as
-                                    // drvExpense, so the expense row order must match the detail
-                                    // row order. Single quotes are doubled so the value can sit
+                                    // The value is read from the detail row paired with expense
+                                    // row i. Single quotes are doubled so the value can sit
                                     // inside the RowFilter string literal.
-                                    dv.RowFilter = "CODE = '" + drvData[i].Row[fieldName].ToTrim().Replace("'", "''") + "'";
+                                    dv.RowFilter = "CODE = '" + mDetailRows[i][fieldName].ToTrim().Replace("'", "''") + "'";
                                     if (dv.Count > 0) lbl.Text = HttpUtility.HtmlEncode(dv[0].Row["DESC"].ToTrim());
                                 }
                                 else if (mFileUpload != null && mFileUpload.Contains(fieldName))
                                 {
-                                    string text = drvData[i].Row[fieldName].ToTrim().Replace("'", "%27");
+                                    string text = mDetailRows[i][fieldName].ToTrim().Replace("'", "%27");
                                     lbl.Text = "<a href='Attach.aspx?" + HttpUtility.HtmlAttributeEncode(EncryptUtil.AesEncrypt("attach=" + text)) + "' target=_blank>" + HttpUtility.HtmlEncode(text) + "</a>";
                                 }
                                 else
                                 {
-                                    lbl.Text = HttpUtility.HtmlEncode(FormatControlText(fieldName, drvData[i].Row[fieldName].ToString(), mControlProperties[j], this.ClaimToken.ExgRateDecimalPoint));
+                                    lbl.Text = HttpUtility.HtmlEncode(FormatControlText(fieldName, mDetailRows[i][fieldName].ToString(), mControlProperties[j], this.ClaimToken.ExgRateDecimalPoint));
                                 }
 
                                 tCell.Controls.Add(lbl);
