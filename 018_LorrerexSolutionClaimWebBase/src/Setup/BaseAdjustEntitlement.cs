@@ -388,7 +388,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             gvEntitlement.DataBind();
             // Rendering the header inside thead is needed by client-side table scripts. HeaderRow
             // is null when the grid renders no header.
-            gvEntitlement.HeaderRow.TableSection = TableRowSection.TableHeader;
+            if (gvEntitlement.HeaderRow != null) gvEntitlement.HeaderRow.TableSection = TableRowSection.TableHeader;
         }
 
         private void FillDdlClaimCode()
