@@ -303,9 +303,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             var entity = new CodeEntity
             {
                 Id = id,
-                Code = gvCode.EditIndex == -1 ?
+                Code = gvCode.EditIndex != e.RowIndex ?
                     ((Label)row.FindControl("lblCode")).Text.Trim() : ((TextBox)row.FindControl("txtCode")).Text.Trim(),
-                MapClaimCode = gvCode.EditIndex == -1 ? ((Label)row.FindControl("lblClaimCode")).Text.Trim() :
+                MapClaimCode = gvCode.EditIndex != e.RowIndex ? ((Label)row.FindControl("lblClaimCode")).Text.Trim() :
                     ((DropDownList)row.FindControl("ddlClaimCode")).SelectedValue
             };
 
@@ -630,7 +630,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             mainHeader.Visible = false;
             mainContent.Visible = false;
             subHeader.Visible = true;
-            btnConfirm.Visible = false;
+            btnConfirm.Visible = true;
+            btnConfirm.Style["display"] = "none";
         }
 
         #endregion Initial func
