@@ -112,9 +112,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 {
                     BindDdl(ddlProcessMethod, Resource.GetProcessMethod, false);
                     ddlProcessMethod.Items.Insert(0, new ListItem("", ""));
-                    // The process dropdown is preselected with "default" on every row, whatever
-                    // PROCESS_METHOD the row holds. Only the label above shows the stored value.
-                    WebUtil.SelectByValue(ddlProcessMethod, "default");
+                    // The process dropdown is preselected with the PROCESS_METHOD the row holds,
+                    // the same stored value the label above shows.
+                    WebUtil.SelectByValue(ddlProcessMethod, rowView["PROCESS_METHOD"].ToTrim());
                 }
 
                 HiddenField hidIsTravelRequest = (HiddenField)e.Row.FindControl("hidIsTravelRequest");
