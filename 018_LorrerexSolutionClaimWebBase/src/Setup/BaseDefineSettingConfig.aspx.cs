@@ -334,6 +334,14 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                     // ColDescription cell. FindControl searches only the naming container, so both
                     // cells give the same row-level result.
                     var key = ((Label)row.Cells[ColKey].FindControl("lblKey")).Text;
+                    var settingValue = GetSettingValue(key, row);
+
+                    // Rows without a value control keep their stored value.
+                    if (settingValue == null)
+                    {
+                        index++;
+                        continue;
+                    }
 
                     var entity = new SettingEntity
                     {
@@ -342,7 +350,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                         Category = "MED",
                         BenefitScheme = ddlBenefitScheme.SelectedItem.Text,
                         SettingKey = key,
-                        SettingValue = GetSettingValue(key, row).ToString()
+                        SettingValue = settingValue.ToString()
                     };
 
                     Handler.Update<SettingEntity>(entity);
@@ -438,7 +446,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                     }
                 }
             }
-            return "";
+            return null;
         }
 
 
