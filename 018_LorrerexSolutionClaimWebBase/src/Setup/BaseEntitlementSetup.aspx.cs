@@ -987,9 +987,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             BindDdl(ddlClaimCode, dtMapClaim, false, "CODE", "DESC");
             ddlClaimCode.Items.Insert(0, new ListItem("", ""));
 
-            // The claim code is assigned straight from the query string. An empty value selects
-            // the blank first item.
-            ddlClaimCode.SelectedValue = ClaimCode;
+            // The claim code from the query string is selected only if an item with that value
+            // exists. An empty value selects the blank first item.
+            if (ddlClaimCode.Items.FindByValue(ClaimCode) != null)
+                ddlClaimCode.SelectedValue = ClaimCode;
         }
 
         private void InitControls()
