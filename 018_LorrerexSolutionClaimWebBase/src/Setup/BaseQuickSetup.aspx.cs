@@ -256,7 +256,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                     // A row counts as installed only when both key and code match. The code comes
                     // from the first match above, so an installed row always matches here.
                     DataView dvCode = new DataView(ClaimCodeTable);
-                    dvCode.RowFilter = "INSTALL_KEY='" + txtKey + "' and CODE='" + txtClaimCode.Text + "'";
+                    dvCode.RowFilter = "INSTALL_KEY='" + txtKey.Replace("'", "''") + "' and CODE='" + txtClaimCode.Text.Replace("'", "''") + "'";
 
                     if (dvCode.Count > 0)
                     {
