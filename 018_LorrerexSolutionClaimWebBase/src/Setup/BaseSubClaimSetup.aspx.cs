@@ -243,8 +243,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 }
 
                 var ddlMethod = (DropDownList)e.Row.FindControl("ddlMethod");
-                // The method dropdown is filled only when ProrateMethod is not null.
-                if (ddlMethod != null && data.ProrateMethod!=null)
+                // The method dropdown is filled whenever it is present, including for new rows.
+                if (ddlMethod != null)
                 {
                     this.BindDdl(ddlMethod, Resource.GetSubClaimMethod, false);
                     ddlMethod.Items.Insert(0, new ListItem("", ""));
