@@ -407,9 +407,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Utility
             if (!string.IsNullOrEmpty(ddlClaimCode.SelectedValue))
             {
                 gvSubEntitlement.Visible = true;
-                // Single throws unless exactly one returned item has no Dependancy; with a null
-                // list the grid is bound to null and shows nothing.
-                var claimTypeItem = ents?.Single(o => o.Dependancy == null);
+                // SingleOrDefault throws if more than one returned item has no Dependancy; with
+                // none, or a null list, the grid is bound to null and shows nothing.
+                var claimTypeItem = ents?.SingleOrDefault(o => o.Dependancy == null);
                 gvSubEntitlement.DataSource = claimTypeItem?.SubClaims;
                 gvSubEntitlement.DataBind();
             }
