@@ -63,6 +63,11 @@ namespace Lorrerex.Solution.Claim.Web.Base.Utility
                 Query = { Category = "CLM" }
             };
             var entity = Handler.GetEntity<Lorrerex.Solution.Claim.Core.Entities.NewsEntity>(p);
+            if (entity == null || entity.News == null)
+            {
+                litNews.Text = String.Empty;
+                return;
+            }
             // Each "?" is replaced with a non-breaking space first. That is why the second Replace
             // has to match "&nbsp;" inside the xml:namespace tag. Reversing the two calls would
             // leave the tag in place.
