@@ -104,10 +104,10 @@ namespace Lorrerex.Solution.JobSheet.AlviVio.Adapters
 
         public override void JoinTableWithEmp(IParam iparam)
         {
-            // Aliases the approval table as T and joins on T.EMPCODE; calling this twice appends
+            // Aliases the approval table as T and joins on T.EMP_NO; calling this twice appends
             // the join text twice.
             this.TableName = this.TableName +
-            string.Format(" T left join EMPLOYEE E ON T.EMPCODE = E.EMP_NO");
+            string.Format(" T left join EMPLOYEE E ON T.EMP_NO = E.EMP_NO");
         }
     }
 }
