@@ -198,7 +198,7 @@ namespace Lorrerex.Solution.JobSheet.AlviVio.Handlers
             var att = (HandlerAttribute)Attribute.GetCustomAttribute(GetType(), typeof(HandlerAttribute));
             if (att != null)
             {
-                var handler = GetHandler("Lorrerex.Solution.TimeSheet", JobSheetToken.CustomKey, att.Value, objs);
+                var handler = GetHandler("Lorrerex.Solution.JobSheet", JobSheetToken.CustomKey, att.Value, objs);
                 if (handler != null) return handler;
             }
             return this;
