@@ -253,7 +253,7 @@ namespace Lorrerex.Solution.JobSheet.AlviVio.Managers
             // route under "jobsheet2" and project sheets under "jobsheet"; Route is only set when
             // role is "sup" and the user is not "hr", so an hr user passing role "sup" leaves
             // Route null here.
-            if (trans == "Approve" && role == "sup")
+            if (trans == "Approve" && role == "sup" && param.Route != null)
             {
                 param.Route.FlowType = "jobsheet2";
 
