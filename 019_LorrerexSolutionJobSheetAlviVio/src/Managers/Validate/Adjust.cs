@@ -74,13 +74,18 @@ namespace Lorrerex.Solution.JobSheet.AlviVio.Managers.Validate {
                 string id = dr2["ID"].ToTrim();
                 LogUtil.WriteLog("id = " + id);
 
+                bool exist = false;
                 foreach (dynamic itm in itms) {
                     LogUtil.WriteLog(string.Format("itm.JobSheet.Id = {0}", itm.JobSheet.Id.ToTrim()));
                     if (itm.JobSheet.Id.ToTrim() == id) {
+                        exist = true;
                         break;
                     }
                 }
-                LogUtil.WriteLog("Exist");
+                if (exist) {
+                    LogUtil.WriteLog("Exist");
+                    continue;
+                }
 
 
                 LogUtil.WriteLog(string.Format("NM_HRS={0}", dr2["NM_HRS"].ToDouble()));
@@ -91,8 +96,8 @@ namespace Lorrerex.Solution.JobSheet.AlviVio.Managers.Validate {
                 LogUtil.WriteLog(string.Format("_OT5={0}", dr2["_OT5"].ToDouble()));
 
 
-                // Every stored job row for the employee and day is added on top of the incoming
-                // items, whether or not its ID matched one of them.
+                // Every stored job row for the employee and day whose ID did not match one of the
+                // incoming items is added on top of them.
                 totalNormalHrs += dr2["NM_HRS"].ToDouble();
                 totalOt1 += dr2["_OT1"].ToDouble();
                 totalOt2 += dr2["_OT2"].ToDouble();
