@@ -175,7 +175,7 @@ namespace Lorrerex.Data.Api {
 		public static extern uint AdsDDGetPermissions(IntPtr hDBConn, string pucGrantee, ushort usObjectType, string pucObjectName, string pucParentName, ushort usGetInherited, out uint pulPermissions);
 		[DllImport("ace32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false)]
 		public static extern uint AdsDDGrantPermission(IntPtr hAdminConn, ushort usObjectType, string pucObjectName, string pucParentName, string pucGrantee, uint ulPermissions);
-		[DllImport("ace32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false)]
+		[DllImport("ace32.dll", EntryPoint = "AdsDDFreeTable", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false)]
 		public static extern uint AdsDDFreeTableTable(string pucTableName, string pucPwd);
 		[DllImport("ace32.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi, ExactSpelling = false)]
 		public static extern uint AdsExecuteSQL(IntPtr hStatement, out IntPtr phCursor);
