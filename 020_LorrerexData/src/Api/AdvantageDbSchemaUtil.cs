@@ -502,9 +502,9 @@ namespace Lorrerex.Data.Api {
 				toReturn.Append(",");
 				toReturn.Append("'" + dr["NAME"].ToString().Trim().ToUpper() + "'");
 				toReturn.Append(",");
-				// The index name is passed twice, once as the tag name and once as the key
+				// The index name is passed as the tag name, and INDEX_EXPRESSION as the key
 				// expression.
-				toReturn.Append("'" + dr["NAME"].ToString().Trim().ToUpper() + "'");
+				toReturn.Append("'" + dr["INDEX_EXPRESSION"].ToString().Trim().ToUpper() + "'");
 				toReturn.Append(",");
 				toReturn.Append("'" + dr["INDEX_CONDITION"].ToString().Trim().ToUpper() + "'");
 				toReturn.Append(",");
@@ -542,9 +542,8 @@ namespace Lorrerex.Data.Api {
 			//-- Run below sql command to create each index
 			StringBuilder toReturn = new StringBuilder();
 
-			// The existence test matches on the index name only, in any table. If another table
-			// already has an index with the same name, creation of this one is skipped.
-			toReturn.Append("IF NOT EXISTS (SELECT name FROM sysindexes WHERE name = '" + drIndex["NAME"].ToString().Trim() + "') BEGIN ");
+			// The existence test matches on the index name within the parent table only.
+			toReturn.Append("IF NOT EXISTS (SELECT name FROM sysindexes WHERE name = '" + drIndex["NAME"].ToString().Trim() + "' AND id = OBJECT_ID(N'[dbo].[" + drIndex["PARENT"].ToString().Trim() + "]')) BEGIN ");
 			toReturn.Append(" CREATE NONCLUSTERED INDEX [" + drIndex["NAME"].ToString().Trim() + "] ON [dbo].[" + drIndex["PARENT"].ToString().Trim() + "] ( ");
 			toReturn.Append(indexExpression);
 			toReturn.Append(" )WITH (PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON) ON [PRIMARY]; ");
@@ -701,7 +700,7 @@ namespace Lorrerex.Data.Api {
 
 					toReturn.Append("CONSTRAINT error message");
 					toReturn.Append(" ");
-					toReturn.Append("'" + dr[fldPropFailedValidationMessage].ToString().Trim() + "'");
+					toReturn.Append("'" + dr[fldPropFailedValidationMessage].ToString().Trim().Replace("'", "''") + "'");
 					toReturn.Append(" ");
 				}
                 #endregion
@@ -729,7 +728,7 @@ namespace Lorrerex.Data.Api {
 				// becomes " DATETIME", and the next step then turns its " TIME" part into "
 				// DATETIME" again, giving " DATEDATETIME".
 				if (sReturn.ToUpper().IndexOf(" DATE") > 0) sReturn = sReturn.ToUpper().Replace(" DATE", " DATETIME");
-				if (sReturn.ToUpper().IndexOf(" TIME") > 0) sReturn = sReturn.ToUpper().Replace(" TIME", " DATETIME");
+				if (sReturn.ToUpper().IndexOf(" TIME") > 0) sReturn = sReturn.ToUpper().Replace(" TIMESTAMP", " DATETIME").Replace(" TIME", " DATETIME");
 				if (sReturn.ToUpper().IndexOf(" INTEGER") > 0) sReturn = sReturn.ToUpper().Replace(" INTEGER", " INT");
 				if (sReturn.ToUpper().IndexOf(" SHORT") > 0) sReturn = sReturn.ToUpper().Replace(" SHORT", " INT");
 				if (sReturn.ToUpper().IndexOf(" CURDOUBLE") > 0) sReturn = sReturn.ToUpper().Replace(" CURDOUBLE", " FLOAT");
@@ -741,10 +740,9 @@ namespace Lorrerex.Data.Api {
 				if (sReturn.ToUpper().IndexOf(" AUTOINC") > 0) sReturn = sReturn.ToUpper().Replace(" AUTOINC", " [int] IDENTITY(1,1) NOT NULL");
 				if (sReturn.ToUpper().IndexOf(" LOGICAL") > 0) sReturn = sReturn.ToUpper().Replace(" LOGICAL", " BIT");
 				if (sReturn.ToUpper().IndexOf(" MEMO") > 0) sReturn = sReturn.ToUpper().Replace(" MEMO", " [NVARCHAR](MAX)");
-				// Removes every occurrence of "COLUMN" anywhere in the upper-cased script,
-				// including inside table or column names. A column named "COLUMNTYPE" becomes
-				// "TYPE".
-				if (sReturn.ToUpper().IndexOf("COLUMN") > 0) sReturn = sReturn.ToUpper().Replace("COLUMN", "");
+				// Removes " COLUMN" preceded by a space from the upper-cased script. Bracketed
+				// table and column names are left intact.
+				if (sReturn.ToUpper().IndexOf(" COLUMN") > 0) sReturn = sReturn.ToUpper().Replace(" COLUMN", "");
 				// Runs after the " MEMO" replacement, so an NMEMO column arrives here already
 				// rewritten; this step only matches when "NMEMO" appears without a leading space.
 				if (sReturn.ToUpper().IndexOf("NMEMO") > 0) sReturn = sReturn.ToUpper().Replace("NMEMO", " [NVARCHAR](MAX)");	// this could be a problem as saving in database
@@ -1030,17 +1028,14 @@ namespace Lorrerex.Data.Api {
 			#endregion
 
 			#region PROC_OUTPUT
-			// No separator is written between the last input parameter and the outputs, or between
-			// output entries.
+			// A comma separates the outputs from any earlier parameter and from each other.
 			if (!string.IsNullOrEmpty(drSPInfo["PROC_OUTPUT"].ToString().Trim())) {
 				string[] sTmp = drSPInfo["PROC_OUTPUT"].ToString().Trim().Split(';');
 				for (int i = 0; i < sTmp.Length; i++) {
+					if (!string.IsNullOrEmpty(sTmp[i]) && toReturn[toReturn.Length - 1] != '(') toReturn.Append(", ");
 					string[] inParm = sTmp[i].Split(',');
 					for (int j = 0; j < inParm.Length; j++) {
-						// Every part is appended before the j checks run, so the name is written
-						// twice and the type is written twice.
-						toReturn.Append(inParm[j]);
-						toReturn.Append(" ");
+						// Each part is appended by position: name, type, then an optional length.
 						if (j == 0) {
 							toReturn.Append(inParm[j]);
 							toReturn.Append(" ");
@@ -1048,11 +1043,11 @@ namespace Lorrerex.Data.Api {
 							toReturn.Append(inParm[j].ToUpper().Replace("CHARACTER", "CHAR"));
 							// OUTPUT is added after the type only when there is no length part.
 							// When there is a length, it is added after the length.
-							if (inParm.Length == 2) toReturn.Append("OUTPUT ");
+							if (inParm.Length == 2) toReturn.Append(" OUTPUT ");
 						} else if (j == 2) {
 							toReturn.Append("(");
 							toReturn.Append(inParm[j]);
-							toReturn.Append(" ");
+							toReturn.Append(") ");
 							toReturn.Append("OUTPUT ");
 						}
 					}
