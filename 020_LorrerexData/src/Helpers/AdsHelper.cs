@@ -62,6 +62,7 @@ namespace Lorrerex.Data.Helpers
                 return;
             _dbConn.Close();
             _dbConn = null;
+            _dbTrans = null;
         }
 
         /// <summary>
@@ -80,6 +81,7 @@ namespace Lorrerex.Data.Helpers
             if (_dbTrans == null)
                 return;
             _dbTrans.Commit();
+            _dbTrans = null;
         }
 
         public void RollbackTransaction()
@@ -87,6 +89,7 @@ namespace Lorrerex.Data.Helpers
             if (_dbTrans == null)
                 return;
             _dbTrans.Rollback();
+            _dbTrans = null;
         }
 
 
@@ -109,6 +112,7 @@ namespace Lorrerex.Data.Helpers
                     using (var command = new AdsCommand(commandText, connection))
                     {
                         command.CommandTimeout = _dbConnToken.TimeOut;
+                        command.CommandType = commandType;
                         if (conditions != null)
                             AddCommandAndParameter(command, conditions);
                         using (var a = new AdsDataAdapter(command))
