@@ -113,7 +113,10 @@ namespace Lorrerex.Misc.Encryption
                     {
                         using (var cryptoStream = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read))
                         {
-                            byteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                            byteCount = 0;
+                            int read;
+                            while ((read = cryptoStream.Read(plainTextBytes, byteCount, plainTextBytes.Length - byteCount)) > 0)
+                                byteCount += read;
                         }
                     }
                 }
