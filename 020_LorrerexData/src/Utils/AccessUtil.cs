@@ -23,32 +23,32 @@ namespace Lorrerex.Data.Utils
         static string AccessPath5 { get; set; }
 
         /// <summary>
-        /// The cache is keyed by path alone, so a cached pair is returned whatever userName is
-        /// passed. A path beyond the fifth distinct one is decrypted again on every call.
+        /// The cache is keyed by path and userName, so a cached pair is returned only for the
+        /// same user. A pair beyond the fifth distinct one is decrypted again on every call.
         /// </summary>
         public string[] GetAccess(string accessPath, string userName)
         {
-            if (accessPath == AccessPath1)
+            if (accessPath == AccessPath1 && Access1 != null && Access1[0] == userName)
             {
                 if (Access1 != null)
                     return Access1;
             }
-            else if (accessPath == AccessPath2)
+            else if (accessPath == AccessPath2 && Access2 != null && Access2[0] == userName)
             {
                 if (Access2 != null)
                     return Access2;
             }
-            else if (accessPath == AccessPath3)
+            else if (accessPath == AccessPath3 && Access3 != null && Access3[0] == userName)
             {
                 if (Access3 != null)
                     return Access3;
             }
-            else if (accessPath == AccessPath4)
+            else if (accessPath == AccessPath4 && Access4 != null && Access4[0] == userName)
             {
                 if (Access4 != null)
                     return Access4;
             }
-            else if (accessPath == AccessPath5)
+            else if (accessPath == AccessPath5 && Access5 != null && Access5[0] == userName)
             {
                 if (Access5 != null)
                     return Access5;
