@@ -263,7 +263,7 @@ namespace Lorrerex.DataUtil
 
         public static String GetTimeStampID()
         {
-            return DateTime.Now.ToString("yyMMddhhmmss");
+            return DateTime.Now.ToString("yyMMddHHmmss");
         }
         
         /// <summary>
@@ -883,6 +883,8 @@ namespace Lorrerex.DataUtil
                 // Only uppercase "PM" adds 12, and only to hours below 12, so 12 PM stays 12.
                 if (SAMPM == "PM" && Convert.ToInt16(SHourPart) < 12)
                     SHourPart = Convert.ToString(Convert.ToInt16(SHourPart) + 12);
+                else if (SAMPM == "AM" && Convert.ToInt16(SHourPart) == 12)
+                    SHourPart = "00";
 
                 if (SMinPart.Length < 2)
                     SMinPart = "0" + SMinPart;
@@ -1217,12 +1219,15 @@ namespace Lorrerex.DataUtil
                     iYear = dt.Year - 1;
                     iMonth = dt.Month - 1;
                     iDay = dt.Day - 1;
-                    // Two days are taken off the day count unless StartDate is in January. Spans
-                    // under a month use the days-only form, which has no offset.
+                    // Up to two days are taken off the day count, never going below zero, unless
+                    // StartDate is in January. Spans under a month use the days-only form, which
+                    // has no offset.
                     iOffset = 2;
 
                     if (StartDate.Month == 1)
                         iOffset = 0;
+                    if (iOffset > iDay)
+                        iOffset = iDay;
 
                     if (iMonth <= 0 && iYear <= 0)
                         sDate = iDay.ToString() + " Days";
