@@ -97,8 +97,7 @@ namespace Lorrerex.DbUtil.DbHelpers
             else
             {
                 // Reuses one transaction per helper, so repeated calls return the same object.
-                // dbTrans is never cleared after commit or rollback, so a second unit of work gets
-                // the finished transaction.
+                // dbTrans is cleared after commit, rollback or close, so a new one is started then.
                 if (dbTrans == null)
                     dbTrans = dbConn.BeginTransaction();
                 ret = dbTrans;
@@ -114,10 +113,10 @@ namespace Lorrerex.DbUtil.DbHelpers
         {
             if (dbConn != null)
             {
-                // Closing without clearing dbTrans leaves a transaction bound to a dead
-                // connection.
+                // Closing also clears dbTrans, since the transaction ends with the connection.
                 dbConn.Close();
                 dbConn = null;
+                dbTrans = null;
             }
         }
 
@@ -127,7 +126,10 @@ namespace Lorrerex.DbUtil.DbHelpers
         public void CommitTransaction()
         {
             if (dbTrans != null)
+            {
                 dbTrans.Commit();
+                dbTrans = null;
+            }
         }
 
         /// <summary>
@@ -135,8 +137,10 @@ namespace Lorrerex.DbUtil.DbHelpers
         /// </summary>
         public void Dispose()
         {
-            // Only drops references. The connection is not closed and the transaction is not
-            // rolled back, so call CloseConnection first.
+            // Disposes a pending transaction and closes the connection before dropping references.
+            if (dbTrans != null)
+                dbTrans.Dispose();
+            CloseConnection();
             dbTrans = null;
             dbConnToken = null;
             dbConn = null;
@@ -440,6 +444,7 @@ namespace Lorrerex.DbUtil.DbHelpers
             if (dbTrans != null)
             {
                 dbTrans.Rollback();
+                dbTrans = null;
             }
         }
     }
