@@ -48,7 +48,7 @@ namespace Lorrerex.DbUtil.DbHelpers {
 			// null and no transaction is started.
 			if (dbConn != null && dbConn.State != ConnectionState.Closed) {
 				// Repeated calls return the same transaction rather than nesting a new one.
-				if (dbTrans == null) {
+				if (dbTrans == null || dbTrans.Connection != dbConn) {
 					dbTrans = dbConn.BeginTransaction ();
 				}
 				return dbTrans;
@@ -70,6 +70,10 @@ namespace Lorrerex.DbUtil.DbHelpers {
 		}
 
 		public void Dispose () {
+			if (dbTrans != null)
+				dbTrans.Dispose ();
+			if (dbConn != null)
+				dbConn.Dispose ();
 			dbTrans = null;
 			dbConnToken = null;
 			dbConn = null;
