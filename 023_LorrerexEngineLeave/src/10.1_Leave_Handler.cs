@@ -256,6 +256,7 @@ namespace Lorrerex.Engine.Leave
                     double dTaken = 0;
                     string sRefer = "";
                     DateTime dtYr = new DateTime(sYear.ToInt(), 12, 31);
+                    bool bRefCounted = false;
 
                     // Consumes this transaction's amount against OIL rows until it reaches zero or
                     // no row with a positive balance remains. Each pass either subtracts what is
@@ -296,8 +297,9 @@ namespace Lorrerex.Engine.Leave
                         // as consumed and only the rest is drawn. This shortcut applies only to
                         // day-based codes with OILAdvCheck not "1". Hour-based codes always draw
                         // row by row.
-                        if (dTaken > 0 && itmCode.Method != "H" && itmToken.OILAdvCheck != "1")
+                        if (!bRefCounted && dTaken > 0 && itmCode.Method != "H" && itmToken.OILAdvCheck != "1")
                         {
+                            bRefCounted = true;
                             // Example: a 1.0 day transaction with 0.5 already referenced leaves
                             // 0.5 to draw. If the referenced sum is 1.0 or more, the loop ends at
                             // once.
@@ -305,6 +307,7 @@ namespace Lorrerex.Engine.Leave
                         }
                         else
                         {
+                            bRefCounted = true;
                             // Take oil taken refs beyond leave date
 
                             paramELieu = new EmpLieuAdapter.Parameter();
@@ -383,7 +386,7 @@ namespace Lorrerex.Engine.Leave
                                 {
                                     if (dLvDay > dBalance)
                                     {
-                                        paramELieu.Query.Taken = dLvDay;
+                                        paramELieu.Query.Taken = dBalance;
                                         paramELieu.Query.Balance = 0;
                                         paramELieu.Query.Reference = sReference;
                                     }
