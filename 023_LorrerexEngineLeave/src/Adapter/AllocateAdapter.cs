@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using Lorrerex.Engine.Leave;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.DbUtil;
@@ -333,10 +334,10 @@ namespace Lorrerex.Engine.Leave.Adapter
                 if (prmAllocate.Query.inFromTo != -999.999)
                 {
                     // These numbers are put straight into the SQL text instead of being passed as
-                    // parameters. The text form depends on the current culture, so a culture that
-                    // writes 2.5 as "2,5" would produce broken SQL.
+                    // parameters. They are written with the invariant culture, so the decimal
+                    // separator is always a point.
                     if (sProcess == "OPEN")
-                        sQuery += (sQuery.Length > 0 ? " AND [FROM] <= " + prmAllocate.Query.inFromTo.ToString() + " AND [TO] > " + prmAllocate.Query.inFromTo.ToString() + " " : " [FROM] <= " + prmAllocate.Query.inFromTo.ToString() + " AND [TO] > " + prmAllocate.Query.inFromTo.ToString() + " ");
+                        sQuery += (sQuery.Length > 0 ? " AND [FROM] <= " + prmAllocate.Query.inFromTo.ToString(CultureInfo.InvariantCulture) + " AND [TO] > " + prmAllocate.Query.inFromTo.ToString(CultureInfo.InvariantCulture) + " " : " [FROM] <= " + prmAllocate.Query.inFromTo.ToString(CultureInfo.InvariantCulture) + " AND [TO] > " + prmAllocate.Query.inFromTo.ToString(CultureInfo.InvariantCulture) + " ");
                 }
 
                 if (prmAllocate.Query.geEntitlement != -999.999)
@@ -345,7 +346,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                     // "greater or equal". A value of 0 therefore excludes rows whose entitlement
                     // is zero.
                     if (sProcess == "OPEN")
-                        sQuery += (sQuery.Length > 0 ? " AND [ENTILEMENT] > " + prmAllocate.Query.geEntitlement.ToString() + " " : " [ENTILEMENT] > " + prmAllocate.Query.geEntitlement.ToString() + " ");
+                        sQuery += (sQuery.Length > 0 ? " AND [ENTILEMENT] > " + prmAllocate.Query.geEntitlement.ToString(CultureInfo.InvariantCulture) + " " : " [ENTILEMENT] > " + prmAllocate.Query.geEntitlement.ToString(CultureInfo.InvariantCulture) + " ");
                 }
             }
             catch
