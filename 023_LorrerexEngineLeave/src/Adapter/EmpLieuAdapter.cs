@@ -195,6 +195,12 @@ namespace Lorrerex.Engine.Leave.Adapter
 
         #region OTHER  FUNCTION =========================================
         string sTable = "EMPLIEU";
+        private static string EscapeInList(string sList)
+        {
+            string[] arrItems = sList.Split(new string[] { "','" }, StringSplitOptions.None);
+            for (int i = 0; i < arrItems.Length; i++) arrItems[i] = arrItems[i].Replace("'", "''");
+            return string.Join("','", arrItems);
+        }
         private bool GenerateQuery(DbConnect DbConn, EmpLieuAdapter.Parameter prmEmpLieu, string sProcess, ref string sViewTable, ref string sQuery, ref Dictionary<string, object> dnParam)
         {
             sQuery = "";
@@ -207,7 +213,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.EmpNo)) GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "EMP_NO", prmEmpLieu.Query.EmpNo, sProcess);
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.LeaveCode)) GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "LEAVE_CODE", prmEmpLieu.Query.LeaveCode, sProcess);
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.inLeaveCode))
-                    if (sProcess == "OPEN") sQuery += (sQuery.Length > 0 ? " AND LEAVE_CODE in ('" + prmEmpLieu.Query.inLeaveCode + "') " : " LEAVE_CODE in ('" + prmEmpLieu.Query.inLeaveCode + "') ");
+                    if (sProcess == "OPEN") sQuery += (sQuery.Length > 0 ? " AND LEAVE_CODE in ('" + EscapeInList(prmEmpLieu.Query.inLeaveCode) + "') " : " LEAVE_CODE in ('" + EscapeInList(prmEmpLieu.Query.inLeaveCode) + "') ");
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.LeaveDate)) GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "LEAVE_DATE", prmEmpLieu.Query.LeaveDate, sProcess);
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.geLeaveDate))
                     if (sProcess == "OPEN") sQuery += (sQuery.Length > 0 ? " AND LEAVE_DATE >= '" + prmEmpLieu.Query.geLeaveDate.Replace("'", "''") + "' " : " LEAVE_DATE >= '" + prmEmpLieu.Query.geLeaveDate.Replace("'", "''") + "' ");
