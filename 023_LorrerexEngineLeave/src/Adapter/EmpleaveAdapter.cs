@@ -395,35 +395,35 @@ namespace Lorrerex.Engine.Leave.Adapter
                 }
                 if (!String.IsNullOrEmpty(prmEmpleave.Query.Approver1))
                 {
-                    if (prmEmpleave.Query.SupervisorCode == "EMPTY")
+                    if (prmEmpleave.Query.Approver1 == "EMPTY")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER1", "", sProcess);
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER1", prmEmpleave.Query.Approver1, sProcess);
                 }
                 if (!String.IsNullOrEmpty(prmEmpleave.Query.Approver2))
                 {
-                    if (prmEmpleave.Query.SupervisorCode2 == "EMPTY")
+                    if (prmEmpleave.Query.Approver2 == "EMPTY")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER2", "", sProcess);
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER2", prmEmpleave.Query.Approver2, sProcess);
                 }
                 if (!String.IsNullOrEmpty(prmEmpleave.Query.Approver3))
                 {
-                    if (prmEmpleave.Query.SupervisorCode3 == "EMPTY")
+                    if (prmEmpleave.Query.Approver3 == "EMPTY")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER3", "", sProcess);
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER3", prmEmpleave.Query.Approver3, sProcess);
                 }
                 if (!String.IsNullOrEmpty(prmEmpleave.Query.Approver4))
                 {
-                    if (prmEmpleave.Query.SupervisorCode4 == "EMPTY")
+                    if (prmEmpleave.Query.Approver4 == "EMPTY")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER4", "", sProcess);
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER4", prmEmpleave.Query.Approver4, sProcess);
                 }
                 if (!String.IsNullOrEmpty(prmEmpleave.Query.Approver5))
                 {
-                    if (prmEmpleave.Query.SupervisorCode5 == "EMPTY")
+                    if (prmEmpleave.Query.Approver5 == "EMPTY")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER5", "", sProcess);
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER5", prmEmpleave.Query.Approver5, sProcess);
@@ -523,7 +523,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                     }
                     // The upper-casing makes this one match case-insensitive. "NULL", "Null" and
                     // "null" all select blank or NULL APRROVED.
-                    if (sProcess == "OPEN" && prmEmpleave.Query.Approved.ToUpper() == "NULL")
+                    else if (sProcess == "OPEN" && prmEmpleave.Query.Approved.ToUpper() == "NULL")
                     {
                         sQuery += (sQuery.Length > 0 ? " AND " : " ");
                         sQuery += " (APRROVED = '' or APRROVED is null) ";
