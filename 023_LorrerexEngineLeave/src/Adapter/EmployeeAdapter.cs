@@ -321,7 +321,7 @@ namespace Lorrerex.Engine.Leave.Adapter {
                     {
                         string sTeamFilter = prmEmployee.Query.TeamFilter.Replace("'", "''");
                         sQuery = sQuery + (sQuery.Length > 0 ? " AND " : " ");
-                        sQuery = sQuery + " (SUPERVISOR_CODE='" + sTeamFilter + "' or EMP_No in ( select EMP_NO from employee emp2 where EMP_NO= emp1.SUPERVISOR_CODE  ) or EMP_No='" + sTeamFilter + "' ) ";
+                        sQuery = sQuery + " (SUPERVISOR_CODE='" + sTeamFilter + "' or EMP_No in ( select EMP_NO from employee emp2 where EMP_NO= EMPLOYEE.SUPERVISOR_CODE  ) or EMP_No='" + sTeamFilter + "' ) ";
                     }
                     if (prmEmployee.Query.SetEmpCCDept != null && prmEmployee.Query.SetEmpCCDept != "")
                     {
