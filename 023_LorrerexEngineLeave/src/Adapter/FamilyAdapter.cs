@@ -338,8 +338,10 @@ namespace Lorrerex.Engine.Leave.Adapter
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "IC_PASSPORT_NUM", prmFamily.Query.IcPassportNum, sProcess);
                 }
 
-                // Adop, LeAdopDate and SharedPL add conditions whatever sProcess is. The same text
-                // is therefore added to the Insert and Update lists too.
+                // Adop, LeAdopDate and SharedPL add conditions only for "OPEN", so they stay out
+                // of the Insert and Update lists.
+                if (sProcess == "OPEN")
+                {
                 if (prmFamily.Query.Adop)
                         sQuery += (sQuery.Length > 0 ? " AND ADOPTED = 1 " : " ADOPTED = 1 ");
 
@@ -351,6 +353,7 @@ namespace Lorrerex.Engine.Leave.Adapter
 
                 if (prmFamily.Query.SharedPL)
                     sQuery += (sQuery.Length > 0 ? " AND SHARED_PL = 1 " : " SHARED_PL = 1 ");
+                }
             }
             catch { return false; }
             return true;
