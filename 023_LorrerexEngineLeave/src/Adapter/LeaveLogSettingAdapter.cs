@@ -201,8 +201,8 @@ namespace Lorrerex.Engine.Leave.Adapter
 
         #region PRIVATE FUNCTION
         /// <summary>
-        /// Maps each given Query value to its column. ApproverLevel maps to APPROVAL_LEVEL, while
-        /// the mApproverLevel filter compares APPROVER_LEVEL.
+        /// Maps each given Query value to its column. ApproverLevel maps to APPROVER_LEVEL, and
+        /// the mApproverLevel filter compares APPROVER_LEVEL too.
         /// </summary>
         private bool GenerateQuery(DbConnect DbConn, Parameter prmLeaveLogSetting, string sProcess, ref string sViewTable, ref string sQuery, ref Dictionary<string, object> dnParam)
         {
@@ -222,7 +222,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                     GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "ACTION", prmLeaveLogSetting.Query.Action, sProcess);
 
                 if (!string.IsNullOrEmpty(prmLeaveLogSetting.Query.ApproverLevel))
-                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVAL_LEVEL", prmLeaveLogSetting.Query.ApproverLevel, sProcess);
+                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "APPROVER_LEVEL", prmLeaveLogSetting.Query.ApproverLevel, sProcess);
 
                 if (!string.IsNullOrEmpty(prmLeaveLogSetting.Query.mApproverLevel))
                 {
