@@ -202,7 +202,7 @@ namespace Lorrerex.Engine.Leave.Adapter {
                 sSql = "DELETE FROM {0} {1}";
                 sSql = string.Format(sSql, sTable, sWhere);
 
-                bRes = DbConn.ExecuteNonQuery(sSql, false, dnParam);
+                if (sWhere.Trim() != "") bRes = DbConn.ExecuteNonQuery(sSql, false, dnParam);
 
                 if (!bRes) ErrMsg = "error : " + DbConn.ErrMsg + ".#AdpIntPass0232";
 
