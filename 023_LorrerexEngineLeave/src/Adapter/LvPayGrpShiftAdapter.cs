@@ -197,12 +197,14 @@ namespace Lorrerex.Engine.Leave.Adapter
 
                 bool bValue = true;
                 if (sQuery.Trim() != "")
+                {
                     sQuery = " WHERE " + sQuery + " ";
 
-                strQuery = "DELETE FROM {0} {1}";
-                strQuery = string.Format(strQuery, sTable, sQuery);
-                bValue = DbConn.ExecuteNonQuery(strQuery, false, dnParam);
-                if (!bValue) ErrMsg = "error : " + DbConn.ErrMsg + ".#AdpPayGrpShift0233";
+                    strQuery = "DELETE FROM {0} {1}";
+                    strQuery = string.Format(strQuery, sTable, sQuery);
+                    bValue = DbConn.ExecuteNonQuery(strQuery, false, dnParam);
+                    if (!bValue) ErrMsg = "error : " + DbConn.ErrMsg + ".#AdpPayGrpShift0233";
+                }
 
                 base.CloseDB();
                 return bValue;
@@ -250,6 +252,10 @@ namespace Lorrerex.Engine.Leave.Adapter
                     else
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "TIMEIN", prmCode.Query.TimeIn, sProcess);
                 }
+                if (sProcess != "OPEN" && !string.IsNullOrEmpty(prmCode.Query.TimeOut))
+                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "TIMEOUT", prmCode.Query.TimeOut, sProcess);
+                if (sProcess != "OPEN" && prmCode.Query.Hour != 0)
+                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "HOUR", prmCode.Query.Hour, sProcess);
 
             }
             catch { return false; }
