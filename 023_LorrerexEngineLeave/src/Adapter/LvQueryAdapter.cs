@@ -345,7 +345,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                             if (sField.ToUpper() == "OCCUPATION") sField = sField.Replace("OCCUPATION", "OCCUPATION_CODE");
 
                             SqlReturn += dr["STATUS"].ToString().Trim() + "EMPLOYEE." + sField
-                                                        + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim() + "' "
+                                                        + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim().Replace("'", "''") + "' "
                                                         + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                         }
 
@@ -353,11 +353,11 @@ namespace Lorrerex.Engine.Leave.Adapter
                     else if (dr["TYPE"].ToString().Trim() == "D" && dr["VALUE"].ToString().Trim() != "")
                         SqlReturn += dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim()
                                                     + dr["OP"].ToString().Trim() + "'" + Convert.ToDateTime(dr["VALUE"]).ToString("yyyy-MM-dd") + "' "
-                                                    + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                    + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                     else
                         SqlReturn += dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim()
                                                     + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " "
-                                                    + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                    + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                 }
                 prmQuery = null;
                 dtQuery.Clear();
