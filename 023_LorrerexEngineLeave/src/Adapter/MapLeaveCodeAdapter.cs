@@ -181,12 +181,14 @@ namespace Lorrerex.Engine.Leave.Adapter
 
                 bool bValue = true;
                 if (sQuery.Trim() != "")
+                {
                     sQuery = " WHERE " + sQuery + " ";
 
-                strQuery = "DELETE FROM {0} {1}";
-                strQuery = string.Format(strQuery, sTable, sQuery);
-                bValue = DbConn.ExecuteNonQuery(strQuery, false, dnParam);
-                if (!bValue) ErrMsg = "error : " + DbConn.ErrMsg + ".#AdpMapLeaveCode0212";
+                    strQuery = "DELETE FROM {0} {1}";
+                    strQuery = string.Format(strQuery, sTable, sQuery);
+                    bValue = DbConn.ExecuteNonQuery(strQuery, false, dnParam);
+                    if (!bValue) ErrMsg = "error : " + DbConn.ErrMsg + ".#AdpMapLeaveCode0212";
+                }
 
                 base.CloseDB();
                 return bValue;
@@ -210,7 +212,7 @@ namespace Lorrerex.Engine.Leave.Adapter
 
                 if (!string.IsNullOrEmpty(prmMapLeaveCode.Query.LeaveCode))
                 {
-                    if (sProcess == "OPEN")
+                    if (sProcess != "UPDATE")
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "LEAVE_CODE", prmMapLeaveCode.Query.LeaveCode, sProcess);
                 }
                 if (!string.IsNullOrEmpty(prmMapLeaveCode.Query.MapCode))
