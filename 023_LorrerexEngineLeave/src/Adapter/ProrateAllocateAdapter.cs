@@ -462,7 +462,7 @@ namespace Lorrerex.Engine.Leave.Adapter
             string grp1 = string.Empty;
             string grp2 = string.Empty;
 
-            if (itmToken.SetEntpLvl == "1" || itmToken.SetEntpLvl == "2")
+            if (itmToken.SetEntpLvl == "2")
             {
                 // Starting at 15 lets the search try every combination, beginning with company,
                 // scheme and both nationalities.
