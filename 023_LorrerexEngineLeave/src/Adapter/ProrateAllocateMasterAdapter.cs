@@ -299,14 +299,14 @@ namespace Lorrerex.Engine.Leave.Adapter
         }
 
         /// <summary>
-        /// SetEntpLvl picks the starting tier. "1" or "2" starts at 15 with both employee groups.
-        /// Any other value starts at 3 with general rules only.
+        /// SetEntpLvl picks the starting tier. "2" starts at 15 with both employee groups, and "1"
+        /// starts at 7 with the scheme group only. Any other value starts at 3 with general rules only.
         /// </summary>
         public bool GetEntpQuery(MiscItem itmMisc, TokenItem itmToken, EmployeeItem itmEmployee, ref DataTable dtProrateAllocate)
         {
             int iTry;
             string sEntpGrp1, sEntpGrp2;
-            if (itmToken.SetEntpLvl == "1" || itmToken.SetEntpLvl == "2") 
+            if (itmToken.SetEntpLvl == "2") 
             {
                 iTry = 15;
                 sEntpGrp1 = itmEmployee.EntpGrp1;
