@@ -52,7 +52,7 @@ namespace Lorrerex.Engine.Leave.Adapter
         /// PUBLIC, DATE and DESC are SQL keywords, so the column names are bracketed where they are
         /// built here.
         /// </summary>
-        private string sTable = "PUBLIC";
+        private string sTable = "[PUBLIC]";
 
         /// <summary>
         /// Returns false and sets ErrMsg on failure. The connection is closed on every path.
