@@ -207,8 +207,8 @@ namespace Lorrerex.Engine.Leave.Adapter
         }
 
         /// <summary>
-        /// Appends one piece per non-empty field, in a fixed order. Unlike PublicAdapter, DESC is
-        /// passed to GetQueryToGenerate without brackets.
+        /// Appends one piece per non-empty field, in a fixed order. As in PublicAdapter, DESC is
+        /// passed to GetQueryToGenerate in brackets.
         /// </summary>
         private bool GenerateQuery(DbConnect DbConn, Parameter prmCode, string sProcess, ref string sViewTable, ref string sQuery, ref Dictionary<string, object> dnParam)
         {
@@ -221,10 +221,10 @@ namespace Lorrerex.Engine.Leave.Adapter
                         GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "ID", prmCode.Query.Id, sProcess);
                 }
 
-                // This column name is a SQL keyword, and only the select list at Field.DESC
-                // brackets it.
+                // This column name is a SQL keyword, so it is bracketed here as in the select
+                // list at Field.DESC.
                 if (!(string.IsNullOrEmpty(prmCode.Query.Desc)))
-                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "DESC", prmCode.Query.Desc, sProcess);
+                    GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "[DESC]", "DESC", prmCode.Query.Desc, sProcess);
  
                 if (!(string.IsNullOrEmpty(prmCode.Query.Method)))
                     GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "METHOD", prmCode.Query.Method, sProcess);
