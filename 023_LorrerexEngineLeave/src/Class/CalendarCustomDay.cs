@@ -69,7 +69,7 @@ namespace Lorrerex.Engine.Leave.Class
 		
 		/// <summary>
 		/// Emits a script block declaring customDays as an array of [year, month, day, back, url,
-		/// text]; the string values are written inside double quotes as they are.
+		/// text]; the string values are written inside double quotes, escaped for a script string.
 		/// </summary>
 		public override string ToString(){
 			StringBuilder strBui  = new StringBuilder("<script language=\"javascript\">\n");
@@ -83,13 +83,41 @@ namespace Lorrerex.Engine.Leave.Class
 					strBui.Append(",\n");
 				
 				strBui.Append("[").Append(calendarCustomDay.year).Append(",").Append(calendarCustomDay.month).Append(",").Append(calendarCustomDay.day).Append(",\"");
-				strBui.Append(calendarCustomDay.back).Append("\",\"").Append(calendarCustomDay.url).Append("\",\"").Append(calendarCustomDay.text).Append("\"]");
+				strBui.Append(EscapeScriptString(calendarCustomDay.back)).Append("\",\"").Append(EscapeScriptString(calendarCustomDay.url)).Append("\",\"").Append(EscapeScriptString(calendarCustomDay.text)).Append("\"]");
 			}
 			
 			strBui.Append("];\n");
 			strBui.Append("</script>");
 			
 			return strBui.ToString();
+		}
+
+		private static string EscapeScriptString(string value){
+			if (value == null)
+				return string.Empty;
+			StringBuilder sb = new StringBuilder(value.Length);
+			foreach (char c in value){
+				switch (c){
+					case '\\': sb.Append("\\\\"); break;
+					case '"': sb.Append("\\\""); break;
+					case '\'': sb.Append("\\'"); break;
+					case '\n': sb.Append("\\n"); break;
+					case '\r': sb.Append("\\r"); break;
+					case '\t': sb.Append("\\t"); break;
+					case '<': sb.Append("\\u003c"); break;
+					case '>': sb.Append("\\u003e"); break;
+					case '&': sb.Append("\\u0026"); break;
+					case '\u2028': sb.Append("\\u2028"); break;
+					case '\u2029': sb.Append("\\u2029"); break;
+					default:
+						if (c < ' ')
+							sb.Append("\\u").Append(((int)c).ToString("x4"));
+						else
+							sb.Append(c);
+						break;
+				}
+			}
+			return sb.ToString();
 		}
 	}
 }
