@@ -87,8 +87,10 @@ namespace Lorrerex.Engine.Leave
             list.Sort();
             foreach (string s in list)
             {
-                string sValue = DDL.Items.FindByText(s.ToString()).Value;
+                ListItem liFound = DDL.Items.FindByText(s.ToString());
+                string sValue = liFound.Value;
                 listValue.Add(sValue);
+                DDL.Items.Remove(liFound);
             }
             DDL.Items.Clear();
             for (int i = 0; i < list.Count; i++)
