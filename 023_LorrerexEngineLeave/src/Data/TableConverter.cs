@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using System.Reflection;
+using System.ComponentModel;
 using Lorrerex.DataUtil;
 
 namespace Lorrerex.Engine.Leave.Data
@@ -64,19 +65,23 @@ namespace Lorrerex.Engine.Leave.Data
                     PropertyInfo prop = FindProperty(t, column.ColumnName);
                     if (prop != null)
                     {
-                        // Nullable properties of any type are filled as booleans, and a null value
+                        // Nullable booleans are filled as booleans, and a null value
                         // becomes null.
                         if (prop.PropertyType.Name == "Boolean"
-                            || prop.PropertyType.Name == "Nullable`1")
+                            || prop.PropertyType == typeof(bool?))
                             prop.SetValue(data, ToDBBoolean(row[column]), null);
+                        else if (prop.PropertyType.Name == "Nullable`1")
+                            prop.SetValue(data, ToDBValue(row[column], prop.PropertyType), null);
                         else if (prop.PropertyType.Name == "Int32")
                             prop.SetValue(data, ConvertUtil.ConvertObjToInt(row[column].ToString().Trim()), null);
                         else if (prop.PropertyType.Name == "Double")
                             prop.SetValue(data, ConvertUtil.ConvertObjToDouble(row[column].ToString().Trim()), null);
                         else if (prop.PropertyType.Name == "DateTime")
                             prop.SetValue(data, ConvertUtil.ConvertObjToDateTime(row[column].ToString().Trim()), null);
-						else 
+						else if (prop.PropertyType.IsAssignableFrom(typeof(string)))
 							prop.SetValue(data, ToDBString(row[column].ToString().Trim()), null);
+						else
+							prop.SetValue(data, ToDBValue(row[column], prop.PropertyType), null);
                     }
                 }
                 result.Add(data);
@@ -115,16 +120,20 @@ namespace Lorrerex.Engine.Leave.Data
                     // Here booleans go through ConvertObjToBool instead of ToDBBoolean as in
                     // ToList.
                     if (prop.PropertyType.Name == "Boolean"
-                        || prop.PropertyType.Name == "Nullable`1")
+                        || prop.PropertyType == typeof(bool?))
                         prop.SetValue(data, ConvertUtil.ConvertObjToBool(row[column]), null);
+                    else if (prop.PropertyType.Name == "Nullable`1")
+                        prop.SetValue(data, ToDBValue(row[column], prop.PropertyType), null);
                     else if (prop.PropertyType.Name == "Int32")
                         prop.SetValue(data, ConvertUtil.ConvertObjToInt(row[column].ToString().Trim()), null);
                     else if (prop.PropertyType.Name == "Double")
                         prop.SetValue(data, ConvertUtil.ConvertObjToDouble(row[column].ToString().Trim()), null);
                     else if (prop.PropertyType.Name == "DateTime")
                         prop.SetValue(data, ConvertUtil.ConvertObjToDateTime(row[column].ToString().Trim()), null);
-					else 
+					else if (prop.PropertyType.IsAssignableFrom(typeof(string)))
 						prop.SetValue(data, ToDBString(row[column].ToString().Trim()), null);
+					else
+						prop.SetValue(data, ToDBValue(row[column], prop.PropertyType), null);
                 }
             }
             return data;
@@ -146,6 +155,17 @@ namespace Lorrerex.Engine.Leave.Data
             if (value == DBNull.Value)
                 return null;
             return Convert.ToBoolean(value);
+        }
+        private static object ToDBValue(object value, Type type)
+        {
+            Type target = Nullable.GetUnderlyingType(type) ?? type;
+            if (value == null || value == DBNull.Value)
+                return (target != type || !type.IsValueType) ? null : Activator.CreateInstance(type);
+            if (target.IsInstanceOfType(value))
+                return value;
+            if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(target) && !target.IsEnum)
+                return Convert.ChangeType(value, target);
+            return TypeDescriptor.GetConverter(target).ConvertFrom(value.ToString().Trim());
         }
         #endregion
     }
