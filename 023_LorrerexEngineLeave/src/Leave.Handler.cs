@@ -332,8 +332,8 @@ namespace Lorrerex.Engine.Leave
 
                                 // This reads the day part even when the month or year part is
                                 // being processed. A day part that is not an integer, such as an
-                                // offset, will throw here.
-                                if (Convert.ToInt32(sArrChckCancelLv[0].Trim()) >= 31)
+                                // offset, is skipped here.
+                                if (Lorrerex.DataUtil.Misc.IsInteger(sArrChckCancelLv[0].Trim()) && Convert.ToInt32(sArrChckCancelLv[0].Trim()) >= 31)
                                     iDay = 31;
                                 // The day is clamped to the month's length before building the
                                 // date, so "31" works in any month. The leap test is only
@@ -627,11 +627,11 @@ namespace Lorrerex.Engine.Leave
                             dEntTemp = dAllocateEnt[i];
                         }
 
-                        // For months 0-10 a group closes when the next month's allocation differs.
-                        // Month 11 always closes the last open group.
+                        // For months 0-10 a group closes when the next month's allocation differs
+                        // or the next month has no portion. Month 11 always closes the last open group.
                         if (i <= 10)
                         {
-                            if (dEntTemp != dAllocateEnt[i + 1])
+                            if (dEntTemp != dAllocateEnt[i + 1] || dPortion[i + 1] == 0)
                             {
                                 if (!CalculateCurrentEnt(ref dEntDay, dPortion, dEntTemp, iEntStart, i))
                                 {
@@ -798,7 +798,7 @@ namespace Lorrerex.Engine.Leave
 
                         if (i <= 10)
                         {
-                            if (dEntTemp != dAllocateEnt[i + 1])
+                            if (dEntTemp != dAllocateEnt[i + 1] || dCalPortion[i + 1] == 0)
                             {
                                 if (!CalculateCurrentEntCalMethod(ref dEntDay, dCalPortion, dEntTemp, iMonth, iYear, iEntStart, i))
                                 {
@@ -849,7 +849,7 @@ namespace Lorrerex.Engine.Leave
                 double iTotalPortion = 0;
 
                 // The year counts as 366 days when any of the twelve months is a February in a
-                // year divisible by 4. iTotalPortion sums all twelve portions, not just this
+                // year divisible by 4. iTotalPortion sums only the portions in this
                 // range.
                 for (int i = 0; i < 12; i++)
                 {
@@ -857,7 +857,8 @@ namespace Lorrerex.Engine.Leave
                     {
                         iDayInYear = 366;
                     }
-                    iTotalPortion = iTotalPortion + dPortion[i];
+                    if (i >= iStartIndex && i <= iEndIndex)
+                        iTotalPortion = iTotalPortion + dPortion[i];
                 }
 
                 int m = iEndIndex - iStartIndex + 1;  //month
