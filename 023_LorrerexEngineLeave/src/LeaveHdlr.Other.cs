@@ -63,7 +63,7 @@ namespace Lorrerex.Engine.Leave
                         // Save log, if _action <> ""
                         if (itmLMisc.Action != "false")
                         {
-                            if (!SaveLeaveLog(itmToken, itmMisc))
+                            if (!SaveLeaveLog(itmToken, itmLMisc))
                             {
                                 ErrMsg += "-09470";
                                 return false;
@@ -573,7 +573,7 @@ namespace Lorrerex.Engine.Leave
                     // second year is also recalculated.
                     if (itmMisc.StartDate.Year != itmMisc.EndDate.Year)
                     {
-                        if (!GetYearMonth(ref yearMonSt, ref yearMonEn, ref monthMonSt, ref monthMonEn, itmMisc, itmToken, itmCode, itmEmployee))
+                        if (!GetYearMonth(ref yearMonSt, ref yearMonEn, ref monthMonSt, ref monthMonEn, new MiscItem { Date = itmMisc.EndDate.ToShortDateString() }, itmToken, itmCode, itmEmployee))
                         {
                             ErrMsg += "-09975";
                             return false;
