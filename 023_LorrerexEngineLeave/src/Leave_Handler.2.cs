@@ -1484,12 +1484,13 @@ namespace Lorrerex.Engine.Leave
                                     dt1.Clear();
                                     dt1.Dispose();
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
-                                    // Any failure while reading the scheme history marks the
-                                    // setting as bad rather than stopping the run. The later
-                                    // branch then zeroes all entitlements for this code.
-                                    badsetting = true;
+                                    // Any failure while reading the scheme history stops the
+                                    // run and is reported.
+                                    this.ErrMsg = "error : failed to get the leave scheme entitlement.\\n"
+                                                    + ex.Message;
+                                    return false;
                                 }
                             }
                         }
