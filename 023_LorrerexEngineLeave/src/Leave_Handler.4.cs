@@ -704,8 +704,7 @@ namespace Lorrerex.Engine.Leave
                     s.Query.LvSort = itmToken.LvSortEmpNo;
                     s.OrderBy = EmployeeAdapter.OrderBy.LvSort;
                     // View "4" always searches three levels deep and adds the user's own number.
-                    // Views "1" to "3" use the depth from itmToken.IndirectView, not the selected
-                    // itmMisc value.
+                    // Views "1" to "3" use the depth from the selected itmMisc.IndirectView value.
                     if (itmMisc.IndirectView == "4")
                     {
                         if (!adpEmployee.IndirectViewProcess(itmToken, s, 3, ref sEmpAppList))
@@ -715,7 +714,7 @@ namespace Lorrerex.Engine.Leave
                         }
                         sEmpAppList = sEmpAppList + "," + itmToken.EmpNo;
                     }
-                    else if (!adpEmployee.IndirectViewProcess(itmToken, s, itmToken.IndirectView.ToInt(), ref sEmpAppList))
+                    else if (!adpEmployee.IndirectViewProcess(itmToken, s, itmMisc.IndirectView.ToInt(), ref sEmpAppList))
                     {
                         ErrMsg = adpEmployee.ErrMsg + "-06655";
                         return false;
