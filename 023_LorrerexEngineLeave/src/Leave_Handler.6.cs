@@ -339,7 +339,7 @@ namespace Lorrerex.Engine.Leave
                 {
                     CCEmp2 = CCEmp2.Replace(";", ",");
                     CCEmp = CCEmp.Replace(";", ",");
-                    CCEmp = CCEmp + ";" + CCEmp2;
+                    CCEmp = CCEmp + "," + CCEmp2;
 
                     EmployeeAdapter.Parameter PRMEmp5 = new EmployeeAdapter.Parameter();
                     PRMEmp5.Field = EmployeeAdapter.Field.NO_NAME_EMAIL;
