@@ -86,10 +86,10 @@ namespace Lorrerex.Engine.Leave
                     // {"A","B","","",""}. A null entry here would throw on ToUpper.
                     if (saTemp[i] != "" && saTemp[i].ToUpper() != "NONE")
                     {
-                        // Appends stop when iLevel reaches 9, so index 9 is never filled from this
-                        // loop and keeps its "". With a CDO officer taking slot 5, at most three
-                        // supervisors are copied, into slots 6..8.
-                        if (iLevel == 2 * iSupLvl - 1) break;
+                        // Appends stop when iLevel reaches 10, so index 9 is the last slot filled
+                        // from this loop. With a CDO officer taking slot 5, at most four
+                        // supervisors are copied, into slots 6..9.
+                        if (iLevel == 2 * iSupLvl) break;
                         saTemp[iLevel] = saTemp[i];
                         iLevel++;
                     }
@@ -335,7 +335,7 @@ namespace Lorrerex.Engine.Leave
                                         new EmploymtAdapter.Parameter();
                                     paEmploymt.Field = EmploymtAdapter.Field.LastApprField;
                                     paEmploymt.Query.LastApprField = itmToken.LastApprField;
-                                    paEmploymt.Query.EmpNo = itmMisc.EmpNo;
+                                    paEmploymt.Query.EmpNo = strSupCode;
                                     DataTable tblEmpLvl = new DataTable();
                                     if (!adpEmploymt.Open(ref tblEmpLvl, paEmploymt))
                                     {
@@ -351,11 +351,9 @@ namespace Lorrerex.Engine.Leave
 
                                     if (strSecGrp != "")
                                     {
-                                        // The climb stops after the level where the applicant's
+                                        // The climb stops after the level where the supervisor's
                                         // LastApprField value is in LastApprValue. That level then
-                                        // becomes the last approver. The check uses the
-                                        // applicant's value, so it gives the same answer at every
-                                        // level.
+                                        // becomes the last approver.
                                         if (Str.Contains(itmToken.LastApprValue, strSecGrp, ','))
                                             bIn = true;
                                     }
@@ -644,19 +642,21 @@ namespace Lorrerex.Engine.Leave
             {
                 for (int j = iSupLvl - 1; j > i; j--)
                 {
-                    if (saReturn[0, i] == saReturn[0, j])
+                    if (saReturn[0, i] != null && saReturn[0, i] == saReturn[0, j])
                     {
-                        // Compaction step: slots k-1 take the values of slot k from the top down,
-                        // so each slot k-1 ends up holding what was originally in the last slot.
-                        // With 5 slots and a duplicate at j=1, slots 1..3 all become copies of
-                        // slot 4. Slot 4 itself is never cleared.
-                        for (int k = iSupLvl - 1; k > j; k--)
+                        // Compaction step: slot j is removed and each slot above it moves down one
+                        // level, from the bottom up. The last slot is then cleared.
+                        for (int k = j; k < iSupLvl - 1; k++)
                         {
-                            saReturn[0, k - 1] = saReturn[0, k];
-                            saReturn[1, k - 1] = saReturn[1, k];
-                            saReturn[2, k - 1] = saReturn[2, k];
-                            saReturn[3, k - 1] = saReturn[3, k];
+                            saReturn[0, k] = saReturn[0, k + 1];
+                            saReturn[1, k] = saReturn[1, k + 1];
+                            saReturn[2, k] = saReturn[2, k + 1];
+                            saReturn[3, k] = saReturn[3, k + 1];
                         }
+                        saReturn[0, iSupLvl - 1] = "";
+                        saReturn[1, iSupLvl - 1] = "";
+                        saReturn[2, iSupLvl - 1] = "";
+                        saReturn[3, iSupLvl - 1] = "";
                     }
                 }
             }
@@ -891,7 +891,7 @@ namespace Lorrerex.Engine.Leave
                             }
                             foreach (DataRow rowLeaveTrx in tblLeaveTrx.Rows)
                             {
-                                double iDuration = iLog * Convert.ToDouble(rowLeaveTrx["DAY"].ToString().Trim());
+                                double iDuration = iLog * (rowLeaveTrx["DAY"].ToString().Trim() == "" ? 0 : Convert.ToDouble(rowLeaveTrx["DAY"].ToString().Trim()));
                                 string strLeaveUnit = "D";
 
                                 string strLeaveCode = rowLeaveTrx["LEAVE_CODE"].ToString().Trim();
@@ -1028,7 +1028,7 @@ namespace Lorrerex.Engine.Leave
                         string strDateStr = DateUtil.GetDateStr(rowLeaveTrx["DATE"].ToString().Trim());
 
                         // #1
-                        if (iOtherDay == 1) bOverlap = true;
+                        if (iOtherDay == 1 || iDay == 1) bOverlap = true;
 
                         // #2
                         else if (iDay == .5 && iOtherDay == .5)
