@@ -124,22 +124,22 @@ namespace Lorrerex.Engine.Leave
                     }
 
                     if (sMonth.Length < 2) sMonth = "0" + sMonth;
-                    // This takes the month-within-year value as the start month, so it matches the
-                    // hire month only when that value is 01. The end date below is built from the
-                    // hire month instead.
-                    sFirstDateOfYear = sYear + "-" + sMonth + "-01";
+                    // The year starts on the first day of the hire month. The end date below is
+                    // also built from the hire month.
+                    sFirstDateOfYear = sYear + "-" + Str.PendZero(ihiredmonth.ToString()) + "-01";
 
 
                     // Hire month January means the year closes in December of the same year.
-                    // Otherwise it closes at the end of the month before the hire month, in sYear.
+                    // Otherwise it closes at the end of the month before the hire month, in the
+                    // year after sYear.
                     if (ihiredmonth - 1 == 0)
                         sLastDateOfYear = sYear + "-12-31";
                     else
                     {
-                        sLastDateOfYear = sYear + "-" + Convert.ToString(ihiredmonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear), ihiredmonth - 1);
+                        sLastDateOfYear = Convert.ToString(Convert.ToInt32(sYear) + 1) + "-" + Convert.ToString(ihiredmonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear) + 1, ihiredmonth - 1);
                         // Rebuilds the date with a zero-padded month so it stays yyyy-MM-dd. Line
                         // 119 leaves single-digit months unpadded.
-                        if (Convert.ToString(ihiredmonth - 1).Length < 2) sLastDateOfYear = sYear + "-0" + Convert.ToString(ihiredmonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear), ihiredmonth - 1);
+                        if (Convert.ToString(ihiredmonth - 1).Length < 2) sLastDateOfYear = Convert.ToString(Convert.ToInt32(sYear) + 1) + "-0" + Convert.ToString(ihiredmonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear) + 1, ihiredmonth - 1);
                     }
                 }
                 else
@@ -282,7 +282,7 @@ namespace Lorrerex.Engine.Leave
                         // and padded below.
                         if (Convert.ToDouble(itmCode.MonthApplicable) > 0) sMonth = Convert.ToString(Convert.ToDouble(itmCode.MonthApplicable) + Convert.ToDouble(itmToken.Month));
                         if (Convert.ToDouble(sMonth) > 12) sMonth = "12";
-                        if (Convert.ToDouble(sMonth) < 10) sMonth = "0" + sMonth;
+                        if (Convert.ToDouble(sMonth) < 10 && sMonth.Length < 2) sMonth = "0" + sMonth;
                     }
                 }
             }
@@ -301,9 +301,9 @@ namespace Lorrerex.Engine.Leave
                         DateTime FromDate = new DateTime(Convert.ToInt32(itmToken.Year), Convert.ToInt32(DetArray1[0].ToString().Substring(2, 2)), Convert.ToInt32(DetArray1[0].ToString().Substring(0, 2)));
                         DateTime ToDate = new DateTime(Convert.ToInt32(itmToken.Year), Convert.ToInt32(DetArray1[1].ToString().Substring(2, 2)), Convert.ToInt32(DetArray1[1].ToString().Substring(0, 2)));
 
-                        // The comparison is against the server clock, not the application date.
-                        // ToDate has a time of midnight, so the last day counts only at 00:00.
-                        if (DateTime.Now >= FromDate && DateTime.Now <= ToDate)
+                        // The comparison is against the application date, and the whole of the
+                        // last day of each range counts.
+                        if (DateUtil.GetDate(itmMisc.Date) >= FromDate && DateUtil.GetDate(itmMisc.Date) < ToDate.AddDays(1))
                         {
                             sMonth = DetArray1[2];
                         }
