@@ -619,11 +619,11 @@ namespace Lorrerex.Engine.Leave
                     #region "Query GL_Trx"
                     string sResult = "";
 
-                    // Adds codes linked to NC2, leaving out the code NC1 claims. That code is NC2
-                    // itself and is already counted above.
+                    // Adds codes linked to NC2, leaving out NC1 itself. NC1's own take is already
+                    // counted above.
                     itmQuery = new MiscItem();
                     itmQuery.N1Claim = itmNC2.Code;
-                    itmQuery.notLeaveCode = itmNC1.N1Claim;
+                    itmQuery.notLeaveCode = itmNC1.Code;
 
                     dtbTemp = new DataTable();
 
