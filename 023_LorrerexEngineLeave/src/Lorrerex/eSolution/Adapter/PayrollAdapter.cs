@@ -291,7 +291,7 @@ namespace Lorrerex.eSolution.Adapter
             }
             dDailyRate = this.GetEmployeeDailyRate(this.DBaseSalary, this.dHrsWorkPerDay, this.DWorkDay, this.DNWKMonth,
                 this.dWorkDayFirstMonth, this.dWorkDaySecondMonth, this.DLastMonthDays, this.DDaysWorkPerWeek, this.DHoursWorkPerYear,
-                "2", this.SPayType, this.SPeriod, this.SDayRateFMLRCode, this.SNPLRateFmlCode, this.IDayInPeriod);
+                this.GetDailyRateFormulaType("DAILY", this.SDayRateFMLRCode, this.SNPLRateFmlCode), this.SPayType, this.SPeriod, this.SDayRateFMLRCode, this.SNPLRateFmlCode, this.IDayInPeriod);
 
             return this.bResult;
         }
@@ -427,7 +427,7 @@ namespace Lorrerex.eSolution.Adapter
                     iYear = Convert.ToDateTime(tempView[i]["PAY_EFFECTIVE_DATE"]).Year;
                     iSearchYearMonth = Convert.ToInt32(iYear + iMonth.ToString().PadLeft(2, '0'));
 
-                    if (Convert.ToInt32(this.sYear) >= iYear)
+                    if (Convert.ToInt32(this.sYear + this.sMonth) >= iSearchYearMonth)
                     {
                         try
                         {
@@ -754,6 +754,7 @@ namespace Lorrerex.eSolution.Adapter
                 if (sFieldType == "DATETIME" && sFieldValue != "NULL")
                     sFieldValue = (dr["FieldValue"] != null && !string.IsNullOrEmpty(dr["FieldValue"].ToString())) ? Convert.ToDateTime(dr["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
 
+                sFieldValue = sFieldValue.Replace("'", "''");
                 string sRightFlag = (dr["RightFlag"] != null && !string.IsNullOrEmpty(dr["RightFlag"].ToString())) ? dr["RightFlag"].ToString().Trim() : "";
                 string sRelType = (dr["RelType"] != null && !string.IsNullOrEmpty(dr["RelType"].ToString())) ? dr["RelType"].ToString().Trim() : "";
                 string sTableName = (dr["TableName"] != null && !string.IsNullOrEmpty(dr["TableName"].ToString())) ? dr["TableName"].ToString().Trim().ToUpper() : "";
