@@ -352,7 +352,7 @@ namespace Lorrerex.Engine.Shared.Adapter
                 sGroupByClause = " group by C.MAPFIELD ";
             }
 
-            // Records are ordered by code unless another order is chosen, and Open always adds an
+            // Records are ordered by code unless another order is chosen. A count query gets no
             // order by clause.
             string sOrderByClause = " order by C.CODE ";
             if (prmCode.OrderBy == OrderBy.Desc)
@@ -366,6 +366,10 @@ namespace Lorrerex.Engine.Shared.Adapter
             else if (prmCode.OrderBy == OrderBy.MapField)
             {
                 sOrderByClause = " order by C.MAPFIELD ";
+            }
+            if (prmCode.Field == Field.Count)
+            {
+                sOrderByClause = "";
             }
 
             // The placeholders are filled out of order: {3} is the column list, {4} the table or
