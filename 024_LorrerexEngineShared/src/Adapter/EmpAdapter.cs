@@ -121,7 +121,7 @@ namespace Lorrerex.Engine.Shared.Adapter
             if (!string.IsNullOrEmpty(prmEmp.Query.SupNo) && (!prmEmp.Query.SupNo.Equals("ADMIN", StringComparison.CurrentCultureIgnoreCase) && !prmEmp.Query.SupNo.Equals("ADMINISTRATOR", StringComparison.CurrentCultureIgnoreCase)))
             {
                 string supNo = EscapeSql(prmEmp.Query.SupNo);
-                if (prmEmp.Query.SupSetup == "1")
+                if (prmEmp.Query.SupSetup == "1" && !string.IsNullOrEmpty(prmEmp.Query.Module))
                 {
                     //系统设置功能，主管只能看属于自己管下面的导入文件所对应的模块EmpOTApp，无法看整个部门。
                     //例如：主管A属于1， 主管B属于2，都属于HR部门，主管A只能看到模块1的EmpOTApp的数据，无法看到部门里所有人的。只有老板或主管管理员可以看HR部门的OTAPP
@@ -283,9 +283,15 @@ namespace Lorrerex.Engine.Shared.Adapter
             }
             if (!string.IsNullOrEmpty(prmEmp.Query.OccuCodes))
             {
-                Params.Add("OCCUPATION_CODES", prmEmp.Query.OccuCodes);
+                string[] occuCodes = prmEmp.Query.OccuCodes.Split(',');
+                string occuParams = string.Empty;
+                for (int i = 0; i < occuCodes.Length; i++)
+                {
+                    Params.Add("OCCUPATION_CODES" + i, occuCodes[i]);
+                    occuParams += (i > 0 ? "," : "") + DbConnToken.ParamSyntax + "OCCUPATION_CODES" + i;
+                }
                 SQLWhere += (SQLWhere.Length > 0) ? " and " : " where ";
-                SQLWhere += " OCCUPATION_CODE in (" + DbConnToken.ParamSyntax + "OCCUPATION_CODES) ";
+                SQLWhere += " OCCUPATION_CODE in (" + occuParams + ") ";
             }
 
             // 其他查询条件(使用 Or 需注意)
@@ -338,9 +344,9 @@ namespace Lorrerex.Engine.Shared.Adapter
             {
                 if (prmEmp.Field == Field.ApprFlow)
                 {
-                    SQLField = "EMP_NO,EMAIL_AC_NO,EMP_ALIAS,NEW_IC,DEPARTMENT_CODE,SUPERVISOR_CODE as SUP1,(select TOP 1 EMP_NAME from EMPLOYEE E1 where E.SUPERVISOR_CODE=E1.EMP_NO ) as SUP1_NAME,";
-                    SQLField += "SUPERVISOR_CODE2 as SUP2,(select TOP 1 EMP_NAME from EMPLOYEE E2 where E.SUPERVISOR_CODE2=E2.EMP_NO ) as SUP2_NAME,";
-                    SQLField += "SUPERVISOR_CODE3 as SUP3,(select TOP 1 EMP_NAME from EMPLOYEE E3 where E.SUPERVISOR_CODE3=E3.EMP_NO ) as SUP3_NAME,'' as SUP4,'' as SUP4_NAME,'' as SUP5,'' as SUP5_NAME,'' as SUP6,'' as SUP6_NAME";
+                    SQLField = "EMP_NO,EMAIL_AC_NO,EMP_ALIAS,NEW_IC,DEPARTMENT_CODE,SUPERVISOR_CODE as SUP1,(select TOP 1 EMP_NAME from EMPLOYEE E1 where EMPLOYEE.SUPERVISOR_CODE=E1.EMP_NO ) as SUP1_NAME,";
+                    SQLField += "SUPERVISOR_CODE2 as SUP2,(select TOP 1 EMP_NAME from EMPLOYEE E2 where EMPLOYEE.SUPERVISOR_CODE2=E2.EMP_NO ) as SUP2_NAME,";
+                    SQLField += "SUPERVISOR_CODE3 as SUP3,(select TOP 1 EMP_NAME from EMPLOYEE E3 where EMPLOYEE.SUPERVISOR_CODE3=E3.EMP_NO ) as SUP3_NAME,'' as SUP4,'' as SUP4_NAME,'' as SUP5,'' as SUP5_NAME,'' as SUP6,'' as SUP6_NAME";
                 }
                 else if (prmEmp.Field == Field.Count)
                 {
@@ -365,6 +371,9 @@ namespace Lorrerex.Engine.Shared.Adapter
                 }
             }
             #endregion
+
+            if (string.IsNullOrEmpty(SQLGroupBy) && (prmEmp.Field == Field.Count || prmEmp.Field == Field.DistinctField || prmEmp.Field == Field.DistinctSection))
+                SQLOrderBy = string.Empty;
 
             string SQLCmd = "select {3} from {4} {0} {1} {2}";
             SQLCmd = string.Format(SQLCmd, SQLWhere, SQLGroupBy, SQLOrderBy, SQLField, this.TableName);
