@@ -485,8 +485,12 @@ namespace Lorrerex.Engine.Shared
                                                 {
                                                     if (param is string)
                                                         return string.Format("{0}{1}{0}", quotationMark, quotationMark.Length > 0 ? ((string)param).Replace("'", "''") : param);
-                                                    else if (param is int || param is double || param is decimal)
+                                                    else if (param is int || param is double || param is decimal || param is long || param is short)
                                                         return param.ToString();
+                                                    else if (param is bool)
+                                                        return (bool)param ? "1" : "0";
+                                                    else if (param is Guid)
+                                                        return string.Format("{0}{1}{0}", quotationMark, param);
                                                     else if (param is DateTime)
                                                         return string.Format("{0}{1:yyyy-MM-dd}{0}", quotationMark, param);
                                                     else if (param is TimeSpan)
@@ -510,7 +514,7 @@ namespace Lorrerex.Engine.Shared
                                                     else if (param is decimal[])
                                                         return string.Format("{0}{1}{2}", "(", string.Join(",", param as decimal[]), ")");
                                                     else if (param is DateTime[])
-                                                        return string.Format("{0}{1}{2:yyyy-MM-dd}{1}{3}", "(", quotationMark, string.Join("','", param as DateTime[]), ")");
+                                                        return string.Format("{0}{1}{2}{1}{3}", "(", quotationMark, string.Join("','", (param as DateTime[]).Select(d => d.ToString("yyyy-MM-dd")).ToArray()), ")");
                                                     return string.Empty;
                                                 };
 
@@ -520,9 +524,9 @@ namespace Lorrerex.Engine.Shared
 
                                                     if (val == "null")
                                                     {
-                                                        sb.Replace(" = " + paramName, " is " + paramName);
-                                                        sb.Replace(" != " + paramName, " is not " + paramName);
-                                                        sb.Replace(paramName, "null");
+                                                        ReplaceParamName(sb, " = " + paramName, " is " + paramName);
+                                                        ReplaceParamName(sb, " != " + paramName, " is not " + paramName);
+                                                        ReplaceParamName(sb, paramName, "null");
                                                     }
                                                     else
                                                     {
@@ -533,11 +537,11 @@ namespace Lorrerex.Engine.Shared
                                                             sb.Replace("EndsWith( " + paramName + " )", "like %" + paramName + " ");
                                                             sb.Replace("%" + paramName + "%", "\'%" + getValue(param).Trim('\'') + "%\'");
                                                             sb.Replace(paramName + "%", getValue(param).TrimEnd('\'') + "%'");
-                                                            sb.Replace("%" + paramName, "\'%" + getValue(param).TrimStart('\''));
+                                                            ReplaceParamName(sb, "%" + paramName, "\'%" + getValue(param).TrimStart('\''));
                                                         }
                                                         else
                                                         {
-                                                            sb.Replace(paramName, getValue(param));
+                                                            ReplaceParamName(sb, paramName, getValue(param));
                                                         }
                                                     }
                                                  };
@@ -547,6 +551,13 @@ namespace Lorrerex.Engine.Shared
                     replace("@P" + index.ToString(CultureInfo.InvariantCulture), Param[index]);
 
             return getValue(Param[index]);
+        }
+
+        private static void ReplaceParamName(StringBuilder sb, string oldValue, string newValue)
+        {
+            var text = Regex.Replace(sb.ToString(), Regex.Escape(oldValue) + @"(?!\d)", newValue.Replace("$", "$$"));
+            sb.Clear();
+            sb.Append(text);
         }
 
         /// <summary>
@@ -1047,6 +1058,8 @@ namespace Lorrerex.Engine.Shared
                 var paramNameChar = new char[0];
                 for (var i = start; i > 0; i--)
                 {
+                    if (i < start && sb[i] != '@' && !char.IsLetterOrDigit(sb[i]) && !char.IsWhiteSpace(sb[i]))
+                        break;
                     if (sb[i] == '@')
                     {
                         pos = i;
