@@ -138,7 +138,7 @@ public class HeaderTenantProvider : ITenantProvider
                 user = password[2];
                 pass = password[3];
             }
-            _cachedConnectionString = $"Server={server};Database={dbName};MultipleActiveResultSets=true;Encrypt=false;Trust Server Certificate=True;";
+            _cachedConnectionString = $"Server={server};Database={dbName};MultipleActiveResultSets=true;Encrypt=true;Trust Server Certificate=False;";
 
             _cachedConnectionString = _cachedConnectionString + " User Id =" + user;
             _cachedConnectionString = _cachedConnectionString + "; Password=" + pass;
