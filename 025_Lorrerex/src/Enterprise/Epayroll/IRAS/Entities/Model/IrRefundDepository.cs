@@ -92,6 +92,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model
 
         public async Task<Irrefund> GetAsync<TModel>(TModel Param) where TModel : class
         {
+            _IrRefund = null;
             if (Param is Ir8aParameter)
             {
                 Ir8aParameter model = Param as Ir8aParameter;
@@ -126,8 +127,8 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Entities.Model
                         }
                         var item = await _context.Irrefunds.AsNoTracking().Where(expression).FirstOrDefaultAsync();
 
-                        // The field keeps its value between calls on this instance. A call that
-                        // skips the query returns the earlier result.
+                        // The field is cleared at the start of each call. A call that skips the
+                        // query returns an empty result.
                         _IrRefund = item;
                     }
                 }
