@@ -14,7 +14,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
             return new Dictionary<string, string>
 	        {
 		        { "DEPARTMENT_CODE", "F.DEPARTMENT" },
-	            { "COST_CENTRE_CODE", "F.COSTCENTRE" },
+	            { "COST_CENTRE_CODE", "F.COST_CENTRE" },
 	            { "SECTION_CODE", "F.SECTION" },
 	            { "CATEGORY_CODE", "F.CATEGORY" },
 	            { "OCCUPATION_CODE", "F.OCCUPATION" },
@@ -115,7 +115,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
             int i = 0;
             foreach (QueryParameterDto item in filterOptions.Where(x => x.FIELDVALUE != "NULL").ToList())
             {
-                if (item.FIELDTYPE == "DATETIME" && item.FIELDVALUE.Alltrim() != "NULL")
+                if (item.FIELDTYPE == "DATETIME" && !string.IsNullOrWhiteSpace(item.FIELDVALUE) && item.FIELDVALUE.Alltrim() != "NULL")
                 {
                     int year = Convert.ToInt16(item.FIELDVALUE.Alltrim().Substring(0, 4));
 
@@ -195,7 +195,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                 switch (item.OPERATEFLAG)
                 {
                     case "Like":
-                        item.FIELDVALUE = "''%" + item.FIELDVALUE + "%''";
+                        item.FIELDVALUE = "%" + item.FIELDVALUE + "%";
                         operatorChar = "Like";
                         argIndex++;
                         whereCondition = $"{{{argIndex}}}";
@@ -209,6 +209,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                         }
                         else
                         {
+                            if (item.FIELDVALUE != "NULL") { argIndex++; }
                             if (item.FIELDTYPE?.ToUpper() == "NVARCHAR")
                             {
                                 operatorChar = "";
@@ -221,11 +222,16 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                                 whereCondition = "";
                                 colName += " is null";
                             }
-                            else
+                            else if (item.FIELDVALUE != "NULL")
                             {
                                 operatorChar = item.OPERATEFLAG;
-                                argIndex++;
                                 whereCondition = $"{{{argIndex}}}";
+                            }
+                            else
+                            {
+                                operatorChar = "";
+                                whereCondition = "";
+                                colName += " is null";
                             }
                         }
                         break;
@@ -236,7 +242,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                             {
                                 operatorChar = "";
                                 whereCondition = "";
-                                colName = $"( COALESCE({colName}, '') != '' or {colName} is not null )";
+                                colName = $"( COALESCE({colName}, '') != '' and {colName} is not null )";
                             }
                             else if (item.FIELDTYPE?.ToUpper() == "DATETIME")
                             {
@@ -353,8 +359,6 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
         public static FormattableString fnGetEmployeeViewByPeriod(List<QueryParameterDto> queryParameters)
         {
 
-            object[] Params = GetParams(queryParameters);
-
             StringBuilder Query = new StringBuilder();
             Query.AppendLine("SELECT E.EMP_NO,E.EMP_NAME,E.PAY_GROUP,E.HIRED_DATE,SURNAME,MIDDLENAME,DOB,SEX,MARITAL_STATUS,RACE_CODE,NATIONAL_CODE,NEW_IC,");
             Query.AppendLine("E.ADDR1,E.ADDR2,E.ADDR3,E.POSTAL_CODE,E.BANK_AC_NO,E.BATCH_NO,E.BLOOD_TYPE,E.BONUS_FACTOR,E.CITIZEN_CODE,E.CLASSIFICATION_CODE,E.DAY_WORK_PERWEEK,");
@@ -372,6 +376,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
             Query.AppendLine("WHERE P.EMP_NO=E.EMP_NO AND P.PAY_EFFECTIVE_DATE<=PGRP_TRX.END_DATE ");
             Query.AppendLine("ORDER BY P.PAY_EFFECTIVE_DATE DESC) AS F");
             string whereClause = WhereClause("WHERE", queryParameters);
+            object[] Params = GetParams(queryParameters);
             Query.AppendLine("WHERE " + whereClause);
             return FormattableStringFactory.Create(Query.ToString(), Params.Cast<object>().ToArray());
         }
