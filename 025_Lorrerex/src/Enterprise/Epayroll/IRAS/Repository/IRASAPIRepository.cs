@@ -65,12 +65,11 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Repository
                             }
                             else
                             {
-                                // The final term tests the parameter, not the row, and is always
-                                // true in this branch. As a result, a record for any company code
-                                // can match here, and the first one found is returned.
+                                // The final term matches only rows whose CompanyCode is null or
+                                // blank, and the first one found is returned.
                                 Whereclause = (IRASApi x) => x.Batch == model.IR8AType && x.Year == model.IrasYear.ToString()
                                 && x.EmployerTaxRefNumber == model.RegistrationNumber && x.UserId == model.UID
-                                && x.DocumentId == model.Revision.ToString() && string.IsNullOrEmpty(model.CompanyCode);
+                                && x.DocumentId == model.Revision.ToString() && (x.CompanyCode == null || (x.CompanyCode != null && x.CompanyCode.Trim() == ""));
 
                                 var dat = await _context.iRASApis.AsNoTracking().Where(Whereclause).FirstOrDefaultAsync();
 
