@@ -56,10 +56,12 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Repository
         /// <param name="data">The entity to update.</param>
         public async Task Update(T data)
         {
-            // FindAsync receives the whole entity as the key value, so this matches only where the
-            // entity itself serves as the key; when nothing is found the update is silently
-            // skipped.
-            var result = await Model.FindAsync(data);
+            // FindAsync receives the primary key values read from the entity; when nothing is
+            // found the update is silently skipped.
+            var keyValues = Model.EntityType.FindPrimaryKey()!.Properties
+                .Select(p => _DBContext.Entry(data).Property(p.Name).CurrentValue)
+                .ToArray();
+            var result = await Model.FindAsync(keyValues);
             if (result != null)
             {
                 // Values are copied onto the tracked instance so the tracked row, not the detached
