@@ -22,11 +22,11 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
         public async Task<bool> IsAdjustmentRecord(EmployeePersonalPayLoad PayLoad)
         {
             var Ir8aaAdjustment = await _dbcontext.IR8AADJs.Where(X => X.EmpCode == PayLoad.EmpNo && X.BatchInd == "O" && X.Type == "C").ToListAsync();
-            // Exactly one matching row counts as an adjustment regardless of company filter; with
-            // several rows, the company filter decides.
-            if (Ir8aaAdjustment.Count == 1)
+            // No matching row is never an adjustment; otherwise the company filter, when given,
+            // decides.
+            if (Ir8aaAdjustment.Count == 0)
             {
-                return true;
+                return false;
             }
 
             // Company codes are trimmed before comparison because stored codes may carry padding;
@@ -34,8 +34,8 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             if (PayLoad.CompanyCodes?.Count > 0)
                 return Ir8aaAdjustment.Where(x => PayLoad.CompanyCodes.Contains(x.CompanyCode?.Trim() ?? string.Empty)).Any();
 
-            // No rows, or several rows with no company filter, is not treated as an adjustment.
-            return false;
+            // Any matching row with no company filter is treated as an adjustment.
+            return true;
         }
 
         //Ir8aAdjustment
