@@ -310,7 +310,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                                 _Appendix8A.actualCostOfHotelOrServicedApartment = HotelAccommodation;
                                 _Appendix8A.amountPaidByEmployee = HotelAmt;
                                 //benefit in kind
-                                benefitInKind = HotelAccommodation - HotelAmt;
+                                benefitInKind = Math.Max(HotelAccommodation - HotelAmt, 0);
                                 // The taxable hotel value is floored at zero. For example, a cost
                                 // of 5000 with 1200 paid by the employee gives 3800, while a cost
                                 // of 1000 with 1500 paid gives 0.
