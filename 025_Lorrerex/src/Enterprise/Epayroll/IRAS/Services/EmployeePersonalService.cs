@@ -71,8 +71,8 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                     // GetHiredDate throws when the payload has no RegistrationNumber, and .Value
                     // throws if both the merge record and HIRED_DATE are null.
                     _HiredDate = (await GetHiredDate(_Employee.EMP_NO, _Employee.HIRED_DATE)).Value;
-                    // Taken as stored, without limiting it to the return year.
-                    _ResignationDt = _Employee.TERMINATION_DATE;
+                    // Kept only when it falls in the return year.
+                    _ResignationDt = GetTerminationDt(_Employee.TERMINATION_DATE);
                     _DOB = _Employee.DOB.HasValue ? _Employee.DOB.Value : DateTime.MinValue;
                     _BankCode = IrasUtils.ReturnBankID(_Employee.BANK_ID.Alltrim());
 
