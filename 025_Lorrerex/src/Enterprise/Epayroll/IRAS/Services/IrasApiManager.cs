@@ -261,8 +261,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             foreach (var item in _IrasApiDtos)
             {
                 // An empty batch stops the whole run, and the rows already inserted in this loop
-                // stay in place. GetBatches yields one empty batch when every employee was already
-                // submitted.
+                // stay in place. GetBatches leaves out a last batch that has no employees.
                 if(item.EmpDatas == null || item.EmpDatas.Count == 0)
                 {
                     throw new ArgumentException("No employee data found for the IRAS API submission.");
@@ -725,6 +724,12 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             }
             AppLogger.LogMethodExit(objClass: null);
 
+            var ErrorList = this.ErrorMessageService.GetErrorMessages();
+            if (ErrorList != null && ErrorList.ToList().Count > 0)
+            {
+                throw new ValidationException(ErrorList.ToList());
+            }
+
             // Return the created list of IrasDataBatch objects
             return _IrasDataBatches;
         }
@@ -752,8 +757,11 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
             var allDtos = new List<IRASApiDto>();
             // Create datasets for the standard IR8A flow
             var irasIR8ADatas = await CreateDatas();
-            var IrasIR8ADtos= await CreateApiSubmissionData(irasIR8ADatas);
-            allDtos.AddRange(IrasIR8ADtos);
+            if (irasIR8ADatas.Count > 0)
+            {
+                var IrasIR8ADtos= await CreateApiSubmissionData(irasIR8ADatas);
+                allDtos.AddRange(IrasIR8ADtos);
+            }
 
             // Create datasets for the Share Option flow
             var irasShareOptionDatas = await CreateAdditionalShareOption();
@@ -909,9 +917,10 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                         CompanyCode= ""
                     });
                 }
-                // The last batch is always added, even when empty, because every employee was
-                // skipped or none were returned.
-                Batches.Add(irasBatch);
+                // The last batch is added only when it holds employees; it is empty when every
+                // employee was skipped or none were returned.
+                if (irasBatch.EmpNos.Count > 0)
+                    Batches.Add(irasBatch);
             }
             else
             {
