@@ -127,14 +127,17 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                         // IntParam1 on the shared payload is overwritten before each detail
                         // lookup. That is why each block sets it just before querying.
                         var reportMain = await _ReportMainRepository.GetAsync<ApiPayload>(payload);
-                        payload.IntParam1 = reportMain.ReportId;
-                        var details = await _ReportDetailRepository.GetsAsync<ApiPayload>(payload);
-                        argsUser = GetQueryParameters("WHERE", details);
-                        if (argsUser.Count > 0)
+                        if (reportMain != null)
                         {
-                            // Each later group is joined to the filters before it with AND.
-                            QueryStringFormatter.WithAND(result);
-                            result.AddRange(argsUser);
+                            payload.IntParam1 = reportMain.ReportId;
+                            var details = await _ReportDetailRepository.GetsAsync<ApiPayload>(payload);
+                            argsUser = GetQueryParameters("WHERE", details);
+                            if (argsUser.Count > 0)
+                            {
+                                // Each later group is joined to the filters before it with AND.
+                                QueryStringFormatter.WithAND(result);
+                                result.AddRange(argsUser);
+                            }
                         }
                     }
 
