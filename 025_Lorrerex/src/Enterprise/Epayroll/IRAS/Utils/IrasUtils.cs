@@ -480,14 +480,14 @@ public static class IrasUtils
         iDigit = (i1 * 2) + (i2 * 7) + (i3 * 6) + (i4 * 5) +
                         (i5 * 4) + (i6 * 3) + (i7 * 2);
 
-        // The offsets compare the uppercase letter only, so lowercase 'g' or 'm' gets no offset
-        // and an uppercase-only code in CheckFINCode.
-        if (icno[0] == 'G')
+        // The offsets compare the uppercased letter, so lowercase 'g' or 'm' is treated the same
+        // as uppercase, here and in CheckFINCode.
+        if (char.ToUpper(icno[0]) == 'G')
         {
             iDigit += 4;
         }
 
-        if (icno[0] == 'M')
+        if (char.ToUpper(icno[0]) == 'M')
         {
             iDigit += 3;
         }
@@ -496,7 +496,7 @@ public static class IrasUtils
         chkCode = 11 - (iDigit % 11);
 
         //CHECK DIGIT FOR FIN NO.
-        code = CheckFINCode(chkCode, icno[0]);
+        code = CheckFINCode(chkCode, char.ToUpper(icno[0]));
 
         // return FIN NO WITH CHECK DIGIT
         fin = icToCheck != "" ? icToCheck + icDigit + chkCode.ToString() : icDigit + code;
