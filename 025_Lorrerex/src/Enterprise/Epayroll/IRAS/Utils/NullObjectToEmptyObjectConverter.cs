@@ -15,7 +15,13 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Utils
         public override object? Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
         {
             // Keep default behavior when reading
-            return JsonSerializer.Deserialize<object>(ref reader, options);
+            if (reader.TokenType == JsonTokenType.Null)
+            {
+                return null;
+            }
+
+            using var doc = JsonDocument.ParseValue(ref reader);
+            return doc.RootElement.Clone();
         }
 
         /// <summary>
