@@ -451,7 +451,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
         protected void btnProceed_Click(object sender, EventArgs e)
         {
-            string empNo = hidEmpNo.Value;
+            string empNo = (IsAdmin || IsEntry) ? hidEmpNo.Value : SignInToken.UserId;
             string empName = DataUtil.GetEmpName(EmployeeTable, empNo);
 
             //Check user has already INPUT / SIGNINED and EMPSETUP the Entitlement  before SUBMIT
