@@ -178,6 +178,30 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void TheGstRateIsFoundForATimeOnTheLastDayOfItsRange()
+        {
+            using (Db())
+            {
+                // Claim Input's GST box asks 017's GetGstPercent.aspx for the rate of its date (datetime=…).
+                new GstHandler(User("E001", "admin")).Insert(new GstEntity { StartDate = new DateTime(2024, 1, 1), EndDate = new DateTime(2024, 12, 31), Value = 0.09 });
+                var output = new StringWriter();
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/Claim/Application/GetGstPercent.aspx", "datetime=31/12/2024 14:30"), new System.Web.HttpResponse(output));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s",
+                    new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001" };
+                var page = new Lorrerex.Solution.Claim.Web.Application.GetGstPercent();
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", flags).SetValue(page, User("E001", "emp"));
+                typeof(System.Web.UI.Page).GetField("_request", flags).SetValue(page, ctx.Request);
+                typeof(System.Web.UI.Page).GetField("_response", flags).SetValue(page, ctx.Response);
+                System.Web.HttpContext.Current = ctx;
+                try { page.GetType().GetMethod("Page_Load", flags).Invoke(page, new object[] { page, EventArgs.Empty }); }
+                finally { System.Web.HttpContext.Current = null; }
+                Assert.Equal("[{\"Text\":\"0.09\",\"Value\":\"0.09\"}]", output.ToString());
+            }
+        }
+
+        [Fact]
         public void TheMailHeaderAndTemplateSetUpMakeTheSubmittedClaimsMail()
         {
             using (var db = Db())

@@ -113,6 +113,35 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void ChangePeriodShowsAStoredPeriodOlderThanTheYearsItLists()
+        {
+            using (var db = Db())
+            {
+                // 017's Application/ChangePeriod.aspx on an approved claim whose period (March 2019) is older than the
+                // PeriodYearCount years its year list starts from (2023, 2024).
+                db.Run("INSERT INTO MEDICAL (DATE_SERIALNUM, EMPCODE, MEDICAL_CODE, TRANS_NO, REC_ID, STATUS, CLAIM_APPROVED, PERIOD_TO_TRANSFER) VALUES (7, 'E001', 'MEAL', 'T1', 'R1', '1', 1, '201903')");
+                var hr = User("E001", "hr");
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/Claim/Application/ChangePeriod.aspx", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s",
+                    new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001", LogDateTime = "15/05/2024" };
+                ctx.Session["ClaimToken"] = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(hr).ClaimToken;
+                var page = new Lorrerex.Solution.Claim.Web.Application.ChangePeriod();
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", flags).SetValue(page, hr);
+                ((Lorrerex.Web.Misc.Utils.RequestUtil)typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("RequestKeys", flags).GetValue(page))["id"] = "7";
+                var year = new System.Web.UI.WebControls.DropDownList();
+                var month = new System.Web.UI.WebControls.DropDownList();
+                page.GetType().GetField("ddlYear", flags).SetValue(page, year);
+                page.GetType().GetField("ddlMonth", flags).SetValue(page, month);
+                System.Web.HttpContext.Current = ctx;
+                try { page.GetType().GetMethod("Page_Load", flags).Invoke(page, new object[] { page, EventArgs.Empty }); }
+                finally { System.Web.HttpContext.Current = null; }
+                Assert.Equal("201903", year.SelectedValue + month.SelectedValue); // what Change Period saves unless changed
+            }
+        }
+
+        [Fact]
         public void ACodeSavedOnCodeSetupIsFoundAndItsDuplicateRefused()
         {
             using (var db = Db())
