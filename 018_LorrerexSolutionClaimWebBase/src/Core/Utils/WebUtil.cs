@@ -226,8 +226,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core.Utils
 
         public static List<string> GetGridViewDataKeysValue(ListView lv, string checkBoxId, int columnIndex)
         {
-            // Indexes DataKeys by DataItemIndex, which matches the position in DataKeys only while
-            // the whole data set is on one page.
+            // DataKeys holds the keys of the items shown, so it is indexed by DisplayIndex.
             return lv.Items.Cast<ListViewItem>()
                     .Select(item => new
                     {
@@ -235,7 +234,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core.Utils
                         cb = (CheckBox)item.FindControl(checkBoxId)
                     })
                     .Where(e => e.cb.Checked)
-                    .Select(e => lv.DataKeys[e.item.DataItemIndex].Values[columnIndex].ToTrim())
+                    .Select(e => lv.DataKeys[e.item.DisplayIndex].Values[columnIndex].ToTrim())
                     .ToList();
         }
 
