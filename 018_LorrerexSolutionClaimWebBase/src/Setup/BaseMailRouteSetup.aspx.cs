@@ -399,8 +399,9 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             gvMail.DataBind();
 
             // Marking the header row as a thead section runs after DataBind, because the header
-            // row does not exist before binding.
-            gvMail.HeaderRow.TableSection = TableRowSection.TableHeader;
+            // row does not exist before binding; with no routes there is none.
+            if (gvMail.HeaderRow != null)
+                gvMail.HeaderRow.TableSection = TableRowSection.TableHeader;
 
             // The button's role follows the grid: a combination with any routes offers only Delete
             // Route, an empty one only Create Route, so a combination never holds two sets of
