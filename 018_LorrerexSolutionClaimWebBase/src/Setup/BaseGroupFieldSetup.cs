@@ -199,8 +199,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             var detail = new GroupFieldDetailEntity
             {
                 LinkId = master.Id,
-                Field = gvGroupField.EditIndex == -1 ? ((Label)gridViewRow.FindControl("lblColumnName")).Text.Trim() : ((DropDownList)gridViewRow.FindControl("ddlColumnName")).SelectedValue,
-                IsRequired = gvGroupField.EditIndex == -1 ? ((Label)gridViewRow.FindControl("lblRequiredField")).Text.Equals("Yes") : ((CheckBox)gridViewRow.FindControl("chkRequiredField")).Checked,
+                Field = gvGroupField.EditIndex != e.RowIndex ? ((Label)gridViewRow.FindControl("lblColumnName")).Text.Trim() : ((DropDownList)gridViewRow.FindControl("ddlColumnName")).SelectedValue,
+                IsRequired = gvGroupField.EditIndex != e.RowIndex ? ((Label)gridViewRow.FindControl("lblRequiredField")).Text.Equals("Yes") : ((CheckBox)gridViewRow.FindControl("chkRequiredField")).Checked,
                 Conditions = new[] { new ConditionItem { Name = "Id", Value = detailId } }
             };
             // A blank new row has no ids, so deleting it writes nothing and shows no message.
