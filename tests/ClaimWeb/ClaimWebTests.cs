@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using Lorrerex.Solution.Claim.Business;
 using Lorrerex.Solution.Claim.Core;
 using Lorrerex.Solution.Claim.Core.Items;
@@ -156,6 +162,99 @@ namespace Lorrerex.Tests.ClaimWeb
                 handler.Insert<Lorrerex.Solution.Claim.Core.Entities.CodeEntity>(new Lorrerex.Solution.Claim.Core.Entities.CodeEntity { Code = "C01", Description = "One", Category = "TCAT", CategoryCode = "Claim" });
                 Assert.Equal("One", db.Scalar("SELECT [DESC] FROM CODE WHERE CODE = 'C01' AND CATEGORY = 'TCAT'").ToString().Trim());
                 Assert.True(codes.IsCodeExist("C01", null, 0, "TCAT", "Claim"));
+            }
+        }
+
+        [Fact]
+        public void ACodeIsDeletedOnCodeSetupWhileAnotherCodeIsEdited()
+        {
+            using (var db = Db())
+            {
+                // Code Setup's gvCode_RowDeleting on C01's row while C02's row is open for editing.
+                db.Run("INSERT INTO CODE (ID, CODE, [DESC], CATEGORY, CATEGORY_CODE) VALUES (901, 'C01', 'One', 'TCAT', 'Claim'), (902, 'C02', 'Two', 'TCAT', 'Claim')");
+                var page = Page<Lorrerex.Solution.Claim.Web.Setup.CodeSetup>(User("ADMIN", "admin"));
+                var grid = CodeGrid(page);
+                var rows = new DataTable();
+                rows.Columns.Add("ID", typeof(int));
+                rows.Rows.Add(901);
+                rows.Rows.Add(902);
+                grid.DataSource = rows;
+                grid.EditIndex = 1; // C02 is open for editing
+                grid.DataBind();
+                ((Label)grid.Rows[0].FindControl("lblCode")).Text = "C01";
+                typeof(Lorrerex.Solution.Claim.Web.Setup.CodeSetup).GetMethod("gvCode_RowDeleting", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { grid, new GridViewDeleteEventArgs(0) });
+                HttpContext.Current = null;
+                Assert.Equal("C02", db.Scalar("SELECT CODE FROM CODE WHERE CATEGORY = 'TCAT'").ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void MergingIntoAnExistingCategoryOnCodeSetupLeavesAnotherModulesRowsOfThatCategory()
+        {
+            using (var db = Db())
+            {
+                // Code Setup's btnConfirm_Click (New category CST, merged on the prompt): CST is also CasualLabour's
+                // cost centre category (shipped row CC1, no CATEGORY_CODE).
+                db.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, CATEGORY_CODE, LONG_DESC) VALUES ('TAXI', 'Taxi', 'CST', 'Claim', 'Cost')");
+                var page = Page<Lorrerex.Solution.Claim.Web.Setup.CodeSetup>(User("ADMIN", "admin"));
+                CodeGrid(page);
+                Field<TextBox>(page, "txtCategoryCodeNew").Text = "CST";
+                Field<TextBox>(page, "txtCategoryDescNew").Text = "Claim cost";
+                typeof(Lorrerex.Solution.Claim.Web.Setup.CodeSetup).GetMethod("btnConfirm_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { null, EventArgs.Empty });
+                HttpContext.Current = null;
+                Assert.Equal("Claim cost", db.Scalar("SELECT LONG_DESC FROM CODE WHERE CODE = 'TAXI'").ToString().Trim());
+                Assert.Equal("", db.Scalar("SELECT CATEGORY_CODE FROM CODE WHERE CODE = 'CC1'").ToString().Trim());
+            }
+        }
+
+        /// <summary>A 017 Claim page on a request of the user, its controls as its markup declares them.</summary>
+        static T Page<T>(CredentialToken user) where T : Page, new()
+        {
+            var page = new T(); // made before the request, as mono's Page reads its configuration without one
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Claim/Setup/Page.aspx", ""), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = ctx;
+            ctx.Session["ClaimToken"] = new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(user).ClaimToken;
+            ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = user.LoginId };
+            typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, user);
+            foreach (var field in typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly).Where(f => typeof(Control).IsAssignableFrom(f.FieldType)))
+                field.SetValue(page, Activator.CreateInstance(field.FieldType));
+            return page;
+        }
+
+        static T Field<T>(object page, string name)
+        {
+            return (T)page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+        }
+
+        /// <summary>Code Setup's gvCode with CodeSetup.aspx's Code and Claim cells (labels, or on the edited row a box and a list).</summary>
+        static GridView CodeGrid(Page page)
+        {
+            var grid = Field<GridView>(page, "gvCode");
+            grid.AutoGenerateColumns = false;
+            grid.DataKeyNames = new[] { "ID" };
+            grid.ShowHeaderWhenEmpty = true;
+            grid.Columns.Add(new TemplateField { ItemTemplate = new CodeCell(false), EditItemTemplate = new CodeCell(true) });
+            return grid;
+        }
+
+        class CodeCell : ITemplate
+        {
+            readonly bool edit;
+            public CodeCell(bool edit) { this.edit = edit; }
+            public void InstantiateIn(Control cell)
+            {
+                if (edit)
+                {
+                    cell.Controls.Add(new TextBox { ID = "txtCode" });
+                    cell.Controls.Add(new DropDownList { ID = "ddlClaimCode" });
+                }
+                else
+                {
+                    cell.Controls.Add(new Label { ID = "lblCode" });
+                    cell.Controls.Add(new Label { ID = "lblClaimCode" });
+                }
             }
         }
 
