@@ -54,10 +54,13 @@ namespace Lorrerex.Solution.Claim.Web.Application
                 case "admin":
                 case "hr":
                     {
-                        trEmp.Visible = true;
-                        trEmpNo.Visible = false;
+                        if (string.IsNullOrEmpty(EmpNo))
+                        {
+                            trEmp.Visible = true;
+                            trEmpNo.Visible = false;
+                            ddlClaimCode.Enabled = false;
+                        }
                         btnSearch.Visible = true;
-                        ddlClaimCode.Enabled = false;
 
                         if (!IsPostBack) 
                             FillDdlEmployee();
@@ -65,10 +68,13 @@ namespace Lorrerex.Solution.Claim.Web.Application
                     }
                 case "entry":
                     {
-                        trEmp.Visible = true;
-                        trEmpNo.Visible = false;
+                        if (string.IsNullOrEmpty(EmpNo))
+                        {
+                            trEmp.Visible = true;
+                            trEmpNo.Visible = false;
+                            ddlClaimCode.Enabled = false;
+                        }
                         btnSearch.Visible = true;
-                        ddlClaimCode.Enabled = false;
 
                         if (!IsPostBack) 
                             FillDdlEmployee();
