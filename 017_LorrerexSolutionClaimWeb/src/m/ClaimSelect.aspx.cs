@@ -37,18 +37,24 @@ namespace Lorrerex.Solution.Claim.Web.m
             switch (Credential.Role)
             {
                 case "hr":
-                    divEmp.Visible = true;
-                    divEmpNo.Visible = false;
+                    if (string.IsNullOrEmpty(hidEmpNo.Value))
+                    {
+                        divEmp.Visible = true;
+                        divEmpNo.Visible = false;
+                        ddlClaimCode.Enabled = false;
+                    }
                     grpSearch.Visible = true;
-                    ddlClaimCode.Enabled = false;
                     if (!IsPostBack) FillDdlEmployee();
                     break;
 
                 case "entry":
-                    divEmp.Visible = true;
-                    divEmpNo.Visible = false;
+                    if (string.IsNullOrEmpty(hidEmpNo.Value))
+                    {
+                        divEmp.Visible = true;
+                        divEmpNo.Visible = false;
+                        ddlClaimCode.Enabled = false;
+                    }
                     grpSearch.Visible = true;
-                    ddlClaimCode.Enabled = false;
                     if (!IsPostBack) FillDdlEmployee();
                     break;
                 case "emp":
