@@ -325,7 +325,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
                         lblStatus.Text = status;
 
                         lblCreationDate.Text = FormatUtil.GetDateTimeFormat(claimRecordItem.CreationDate.ToDateTime(), "dd/MM/yyyy");
-                        lblClaimCode.Text = ClaimDesc + " [" + ClaimCode + "]";
+                        lblClaimCode.Text = HttpUtility.HtmlEncode(ClaimDesc + " [" + ClaimCode + "]");
 
                         if (ClaimToken.ShowClaimPeriod)
                         {
