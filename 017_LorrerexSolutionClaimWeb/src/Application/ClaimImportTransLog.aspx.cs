@@ -44,6 +44,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
         protected void gvLog_RowCommand(object sender, GridViewCommandEventArgs e)
         {
+            if (!Page.Visible) return;
             // The command argument holds the row's ACTION text, set in gvLog_RowDataBound.
             Object id = e.CommandArgument;
             String action;
@@ -183,6 +184,7 @@ namespace Lorrerex.Solution.Claim.Web.Application
 
         protected void btnQuery_Click(object sender, EventArgs e)
         {
+            if (!Page.Visible) return;
             BindData();
         }
 
