@@ -98,7 +98,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                 DataView dvTemplate = dtTemplate.DefaultView;
                 dtTemplate.CaseSensitive = false;
                 // Only columns visible in the view and editable in the form are kept in this view;
-                // the loop below still walks every row of dtTemplate, not this filtered view.
+                // the loop below walks this filtered view.
                 dvTemplate.RowFilter = " ViewFolder='true' and EditForm='true' ";
 
                 string claimCode = string.Empty;
@@ -163,6 +163,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                         }
                     }
 
+                    dtTemplate = dvTemplate.ToTable();
                     for (int i = 0; i < dtTemplate.Rows.Count; i++)
                     {
                         // UseField is trimmed and upper-cased here, so field lookups against the
