@@ -274,9 +274,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                                 IsEnableTravelRequest = ClaimToken.EnableTravelRequest,
                                 TerminationDate = Credential.TerminatedDate,
                                 RoleQuery = new QueryManager(Credential).GetExpression(roleQueryCode),
-                                LikeTransNo = txtTransNo.Text.Trim(),
+                                LikeTransNo = sender != pager ? txtTransNo.Text.Trim() : (string)ViewState["QueryTransNo"],
                                 Status=string.Empty
                             };
+            ViewState["QueryTransNo"] = query.LikeTransNo;
 
             var transManager = new TransManager(Credential, ClaimToken);
             var dt = transManager.GetClaimCardGroup(query);
@@ -565,7 +566,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
             gvClaim.PageSize = e.CurrentPageSize;
             pager.PageSize = e.CurrentPageSize;
             gvClaim.PageIndex = e.CurrentPageNumber < 1 ? 0 : e.CurrentPageNumber - 1;
-            BindData();
+            if (ViewState["QueryTransNo"] != null) btnQuery_Click(sender, EventArgs.Empty);
+            else BindData();
         }
         #endregion
 
@@ -575,6 +577,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
         private void BindData()
         {
             var roleQueryCode = ClaimToken.Role.GetRoleQueryCode(Credential.Role, "claim");
+            ViewState.Remove("QueryTransNo");
 
             var query = new TransQueryItem
                             {
