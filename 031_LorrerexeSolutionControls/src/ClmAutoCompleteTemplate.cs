@@ -86,22 +86,20 @@ namespace Lorrerex.eSolution.Controls
                 {
                     if (dvData.Count > 0)
                     {
-                        // The filter looks up the display name by the "ID" column with quotes
+                        // The filter looks up the display name by the value field with quotes
                         // doubled. It is removed afterwards so that later calls see the whole
                         // list.
-                        dvData.RowFilter = "ID='" + sColValue.Replace("'", "''") + "'";
+                        dvData.RowFilter = "[" + DataValueField + "]='" + sColValue.Replace("'", "''") + "'";
                         if (dvData.Count > 0)
-                            sNameOfDataTextField = dvData[0]["NAME"].ToString().Trim();
+                            sNameOfDataTextField = dvData[0][DataTextField].ToString().Trim();
 
-                        // The lookup uses the fixed "ID" and "NAME" columns, not DataValueField
-                        // and DataTextField, so the view must have both.
                         dvData.RowFilter = null;
                     }
                 }
 
                 string sItems = GenerateItems();
                 string sScript = "$(document).ready(function () { " +
-                                 "var cId = GetGridServerElement('"+ lc.ID +"','input');" +"\r\n"+
+                                 "var cId = GetGridServerElement('"+ lc.ClientID +"','input');" +"\r\n"+
                                  "" +"\r\n"+
                                  "if(cId != null){"+"\r\n"+
                                  "   $('#'+ cId.id).tokenInput(["+ sItems +"], { tokenLimit: " + iSelectionLimit + ",propertyToSearch: 'name' });"+ "\r\n" +
@@ -110,9 +108,8 @@ namespace Lorrerex.eSolution.Controls
                                  "});";
 
                 string lcValue = HttpContext.Current.Request[lc.ClientID] ?? string.Empty;
-                // Every row uses the same key "BindData", so only the first bound row's script is
-                // registered. Later rows are ignored.
-                currentPage.ClientScript.RegisterClientScriptBlock(this.GetType(), "BindData", sScript, true);
+                // Keyed by the box's client id, so every bound row gets its value added.
+                currentPage.ClientScript.RegisterClientScriptBlock(this.GetType(), "BindData_" + lc.ClientID, sScript, true);
                 
             }            
         }
