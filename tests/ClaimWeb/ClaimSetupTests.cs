@@ -122,6 +122,36 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void AnImportedTransactionWithoutAReceiptDateKeepsItBlankBesideAHiddenLayoutColumn()
+        {
+            using (var db = Db())
+            {
+                // BaseClaimImportTrans' preview and import read Sheet1 through GetTemplateDataSet: the shipped importTrans layout
+                // and a hidden layout row on the same column (column 3, the receipt date), which the sheet's visible fields skip.
+                db.Run("INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], [ROLE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE, IDENTIFIER) VALUES (0, 'Claim', 'importTrans', 'hr', 'REMARK', 'Remark', 'Sheet1', '0', '2')");
+                var hr = User("E001", "hr");
+                var sheet = new DataTable("Sheet1");
+                foreach (var c in new[] { "EMPCODE", "MEDICAL_CODE", "MEDICAL_DATE", "BILL_NO", "RECEIPT_AMOUNT" }) sheet.Columns.Add(c, typeof(string));
+                sheet.Rows.Add("E001", "MEAL", "", "B1", "12.50");
+                var excel = new DataSet();
+                excel.Tables.Add(sheet);
+                var page = new Lorrerex.Solution.Claim.Web.Base.Application.BaseClaimImportTrans();
+                System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(System.Web.HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("s",
+                    new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                System.Web.HttpContext.Current.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001" };
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", flags).SetValue(page, hr);
+                typeof(Lorrerex.Solution.Claim.Web.Base.Core.BasePage).GetField("_handler", flags).SetValue(page, new BaseHandler(hr));
+                var args = new object[] { excel, "", "" };
+                var import = (DataSet)page.GetType().GetMethod("GetTemplateDataSet", flags).Invoke(page, args);
+                System.Web.HttpContext.Current = null;
+                Assert.True(import != null, (string)args[1]);
+                Assert.Equal("E001 MEAL  B1 12.50", string.Join(" ", import.Tables["Sheet1"].Rows[0].ItemArray));
+            }
+        }
+
+        [Fact]
         public void ViewClaimAfterAnEntryImportListsTheClaimsOfTheEntryRolesCompany()
         {
             using (var db = Db())
