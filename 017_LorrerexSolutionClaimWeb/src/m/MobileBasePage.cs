@@ -153,7 +153,7 @@ namespace Lorrerex.Solution.Claim.Web.m
                     // Advantage ADS for DB Admin
                 case "ADSOLEDB":
                     token.Server = ConfigurationManager.AppSettings["AdvServerMode"].Trim();
-                    token.Database = ConfigurationManager.AppSettings["AdvDBRoot"].Trim() + "\\Company\\" + dbPath + "\\" + dbPath + ".add";
+                    token.Database = advPath + "\\Company\\" + dbPath + "\\" + dbPath + ".add";
                     token.User = dbAccess[0];
                     token.Id = dbAccess[1];
                     token.DbSource = DbSource.ADSOLEDB;
