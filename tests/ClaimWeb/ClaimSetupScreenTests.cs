@@ -130,6 +130,47 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void DefineSettingKeepsATravelCodesProcessMethodWhenItsRowIsUpdated()
+        {
+            using (var db = ClaimWebTests.Db())
+            {
+                // BaseDefineSetting: Edit, then Update, a travel request code's row on gvClaimSetting without changing it.
+                db.Run("INSERT INTO CODE (CODE, [DESC], [CATEGORY], PROCESS_METHOD, METHOD, IS_REQUEST_FORM) VALUES ('TRIP', 'Trip', 'MED', 'default_travel', 'C', 1)");
+                var admin = ClaimWebTests.User("ADMIN", "admin");
+                var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Claim/Setup/DefineSetting.aspx", ""), new HttpResponse(TextWriter.Null));
+                SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                    new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+                ctx.Session["ClaimToken"] = new BaseHandler(admin).ClaimToken;
+                ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN" };
+                var page = new BaseDefineSetting();
+                HttpContext.Current = ctx;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, admin);
+                var grid = new GridView { AutoGenerateColumns = false, DataKeyNames = new[] { "ID", "CODE" } };
+                grid.Columns.Add(new TemplateField { EditItemTemplate = new SettingEditRow() });
+                grid.RowDataBound += (GridViewRowEventHandler)Delegate.CreateDelegate(typeof(GridViewRowEventHandler), page, "gvClaimSetting_RowDataBound");
+                typeof(BaseDefineSetting).GetField("gvClaimSetting", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, grid);
+                var bindData = typeof(BaseDefineSetting).GetMethod("BindData", BindingFlags.NonPublic | BindingFlags.Instance);
+                bindData.Invoke(page, null);
+                grid.EditIndex = Enumerable.Range(0, grid.Rows.Count).Single(i => grid.DataKeys[i].Values[1].ToString().Trim() == "TRIP");
+                bindData.Invoke(page, null);
+                typeof(BaseDefineSetting).GetMethod("gvClaimSetting_RowUpdating", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { grid, new GridViewUpdateEventArgs(grid.EditIndex) });
+                HttpContext.Current = null;
+                Assert.Equal("default_travel", db.Scalar("SELECT PROCESS_METHOD FROM CODE WHERE CODE = 'TRIP'").ToString().Trim());
+            }
+        }
+
+        /// <summary>The controls gvClaimSetting_RowUpdating reads from the edited row (DefineSetting.aspx's edit templates).</summary>
+        class SettingEditRow : ITemplate
+        {
+            public void InstantiateIn(Control row)
+            {
+                row.Controls.Add(new DropDownList { ID = "ddlProrateMethod" });
+                row.Controls.Add(new DropDownList { ID = "ddlProcessMethod" });
+                row.Controls.Add(new HiddenField { ID = "hidIsTravelRequest" });
+            }
+        }
+
+        [Fact]
         public void MealsPurposeFieldSearchesThePurposeCodes()
         {
             using (ClaimWebTests.Db())
