@@ -667,7 +667,7 @@ namespace Lorrerex.Data.Api {
 				if (!string.IsNullOrEmpty(dr[fldPropDefaultValue].ToString().Trim())) {
 					toReturn.Append(" DEFAULT");
 					toReturn.Append(" ");
-					toReturn.Append("'" + dr[fldPropDefaultValue].ToString().Trim() + "'");
+					toReturn.Append("'" + dr[fldPropDefaultValue].ToString().Trim().Replace("'", "''") + "'");
 					toReturn.Append(" ");
 				}
 
@@ -822,7 +822,7 @@ namespace Lorrerex.Data.Api {
 			if (!string.IsNullOrEmpty(drColInfo[fldPropDefaultValue].ToString().Trim())) {
 				toReturn.Append(" DEFAULT");
 				toReturn.Append(" ");
-				toReturn.Append("'" + drColInfo[fldPropDefaultValue].ToString().Trim() + "'");
+				toReturn.Append("'" + drColInfo[fldPropDefaultValue].ToString().Trim().Replace("'", "''") + "'");
 				toReturn.Append(" ");
 			}
 
@@ -853,7 +853,7 @@ namespace Lorrerex.Data.Api {
 
 				toReturn.Append("CONSTRAINT error message");
 				toReturn.Append(" ");
-				toReturn.Append("'" + drColInfo[fldPropFailedValidationMessage].ToString().Trim() + "'");
+				toReturn.Append("'" + drColInfo[fldPropFailedValidationMessage].ToString().Trim().Replace("'", "''") + "'");
 				toReturn.Append(" ");
 			}
             #endregion
@@ -930,7 +930,7 @@ namespace Lorrerex.Data.Api {
 			if (!string.IsNullOrEmpty(drColInfo[fldPropDefaultValue].ToString().Trim())) {
 				toReturn.Append(" DEFAULT");
 				toReturn.Append(" ");
-				toReturn.Append("'" + drColInfo[fldPropDefaultValue].ToString().Trim() + "'");
+				toReturn.Append("'" + drColInfo[fldPropDefaultValue].ToString().Trim().Replace("'", "''") + "'");
 				toReturn.Append(" ");
 			}
 
@@ -961,7 +961,7 @@ namespace Lorrerex.Data.Api {
 
 				toReturn.Append("CONSTRAINT error message");
 				toReturn.Append(" ");
-				toReturn.Append("'" + drColInfo[fldPropFailedValidationMessage].ToString().Trim() + "'");
+				toReturn.Append("'" + drColInfo[fldPropFailedValidationMessage].ToString().Trim().Replace("'", "''") + "'");
 				toReturn.Append(" ");
 			}
             #endregion
@@ -1202,7 +1202,7 @@ namespace Lorrerex.Data.Api {
 			toReturn.Append(", ");
 			toReturn.Append("'" + sTblProperties + "'");
 			toReturn.Append(", ");
-			toReturn.Append("'" + sActuralValue + "'");
+			toReturn.Append("'" + sActuralValue.Replace("'", "''") + "'");
 			toReturn.Append(", ");
 			// APPEND_FAIL and the "<name>fail" table are passed as the last two arguments of the
 			// procedure. Both are built from the table NAME column.
@@ -1263,7 +1263,7 @@ namespace Lorrerex.Data.Api {
 			toReturn.Append(", ");
 			toReturn.Append("'" + sFldProperties + "'");
 			toReturn.Append(", ");
-			toReturn.Append("'" + sActuralValue + "'");
+			toReturn.Append("'" + sActuralValue.Replace("'", "''") + "'");
 			toReturn.Append(", ");
 			toReturn.Append("'APPEND_FAIL'");
 			toReturn.Append(", ");
