@@ -71,6 +71,7 @@ namespace Lorrerex.Data.Helpers
 
             _dbConn.Close();
             _dbConn = null;
+            _dbTrans = null;
         }
 
         // begin transaction
@@ -85,6 +86,7 @@ namespace Lorrerex.Data.Helpers
         {
             if (_dbTrans == null) return;
             _dbTrans.Commit();
+            _dbTrans = null;
         }
 
         // undo transaction
@@ -92,6 +94,7 @@ namespace Lorrerex.Data.Helpers
         {
             if (_dbTrans == null) return;
             _dbTrans.Rollback();
+            _dbTrans = null;
         }
 
         public DataTable OpenTable(string commandText, string tableName = null, Dictionary<string, object> dnParam = null)
@@ -109,6 +112,7 @@ namespace Lorrerex.Data.Helpers
                     using (var cmd = new SqlCommand(commandText, conn))
                     {
                         cmd.CommandTimeout = _dbConnToken.TimeOut;
+                        cmd.CommandType = commandType;
                         if (dnParam != null) AddCommandAndParameter(cmd, dnParam);
                         using (var adap = new SqlDataAdapter(cmd))
                         {
