@@ -57,6 +57,7 @@ namespace Lorrerex.Data.Helpers
 
             _dbConn.Close();
             _dbConn = null;
+            _dbTrans = null;
         }
 
         // begin transaction
@@ -71,6 +72,7 @@ namespace Lorrerex.Data.Helpers
         {
             if (_dbTrans == null) return;
             _dbTrans.Commit();
+            _dbTrans = null;
         }
 
         // undo transaction
@@ -78,6 +80,7 @@ namespace Lorrerex.Data.Helpers
         {
             if (_dbTrans == null) return;
             _dbTrans.Rollback();
+            _dbTrans = null;
         }
 
         public System.Data.DataTable OpenTable(string commandText, string tableName = null, Dictionary<string, object> dnParam = null)
@@ -97,6 +100,7 @@ namespace Lorrerex.Data.Helpers
                     using (var cmd = new SqlCommand(commandText, conn))
                     {
                         cmd.CommandTimeout = _dbConnToken.TimeOut;
+                        cmd.CommandType = commandType;
                         if (dnParam != null) AddCommandAndParameter(cmd, dnParam);
                         using (var adap = new SqlDataAdapter(cmd))
                         {
