@@ -117,7 +117,9 @@ namespace Lorrerex.WebUtil
                     {
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                         {
-                            byteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                            int read;
+                            while ((read = cryptoStream.Read(plainTextBytes, byteCount, plainTextBytes.Length - byteCount)) > 0)
+                                byteCount += read;
                             memoryStream.Close();
                             cryptoStream.Close();
                         }
