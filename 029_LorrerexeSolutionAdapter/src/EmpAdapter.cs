@@ -318,9 +318,15 @@ namespace Lorrerex.eSolution.Adapter
 
             if (!string.IsNullOrEmpty(prmEmp.Query.OccuCodes))
             {
-                arrParam.Add("OCCUPATION_CODES", prmEmp.Query.OccuCodes);
+                string[] occuCodes = prmEmp.Query.OccuCodes.Split(',');
+                string occuParams = string.Empty;
+                for (int i = 0; i < occuCodes.Length; i++)
+                {
+                    arrParam.Add("OCCUPATION_CODES" + i, occuCodes[i]);
+                    occuParams += (i > 0 ? "," : "") + DbConn.ParamSyntax + "OCCUPATION_CODES" + i;
+                }
                 sqlCond += sqlCond.Length > 0 ? " and " : " where ";
-                sqlCond += " OCCUPATION_CODE in (" + DbConn.ParamSyntax + "OCCUPATION_CODES) ";
+                sqlCond += " OCCUPATION_CODE in (" + occuParams + ") ";
             }
 
             if (!string.IsNullOrEmpty(prmEmp.Query.CustomQuery))
@@ -369,9 +375,9 @@ namespace Lorrerex.eSolution.Adapter
             {
                 if (prmEmp.Field == EmpAdapter.Field.ApprFlow)
                 {
-                    emp_fields = "EMP_NO,EMAIL_AC_NO,EMP_ALIAS,NEW_IC,DEPARTMENT_CODE,SUPERVISOR_CODE as SUP1,(select TOP 1 EMP_NAME from EMPLOYEE E1 where E.SUPERVISOR_CODE=E1.EMP_NO ) as SUP1_NAME,";
-                    emp_fields += "SUPERVISOR_CODE2 as SUP2,(select TOP 1 EMP_NAME from EMPLOYEE E2 where E.SUPERVISOR_CODE2=E2.EMP_NO ) as SUP2_NAME,";
-                    emp_fields += "SUPERVISOR_CODE3 as SUP3,(select TOP 1 EMP_NAME from EMPLOYEE E3 where E.SUPERVISOR_CODE3=E3.EMP_NO ) as SUP3_NAME,'' as SUP4,'' as SUP4_NAME,'' as SUP5,'' as SUP5_NAME,'' as SUP6,'' as SUP6_NAME";
+                    emp_fields = "EMP_NO,EMAIL_AC_NO,EMP_ALIAS,NEW_IC,DEPARTMENT_CODE,SUPERVISOR_CODE as SUP1,(select TOP 1 EMP_NAME from EMPLOYEE E1 where EMPLOYEE.SUPERVISOR_CODE=E1.EMP_NO ) as SUP1_NAME,";
+                    emp_fields += "SUPERVISOR_CODE2 as SUP2,(select TOP 1 EMP_NAME from EMPLOYEE E2 where EMPLOYEE.SUPERVISOR_CODE2=E2.EMP_NO ) as SUP2_NAME,";
+                    emp_fields += "SUPERVISOR_CODE3 as SUP3,(select TOP 1 EMP_NAME from EMPLOYEE E3 where EMPLOYEE.SUPERVISOR_CODE3=E3.EMP_NO ) as SUP3_NAME,'' as SUP4,'' as SUP4_NAME,'' as SUP5,'' as SUP5_NAME,'' as SUP6,'' as SUP6_NAME";
                 }
                 else if (prmEmp.Field == EmpAdapter.Field.Count)
                 {
@@ -402,6 +408,7 @@ namespace Lorrerex.eSolution.Adapter
                 else if (prmEmp.Field == EmpAdapter.Field.DistinctSection)
                 {
                     emp_fields = " Distinct SECTION_CODE as CODE, (select [DESC] from CODE where CATEGORY='SEC' and CODE=EMPLOYEE.SECTION_CODE) AS [DESC] ";
+                    orderClause = string.Empty;
                 }
             }
 
