@@ -289,6 +289,10 @@ namespace Lorrerex.eSolution.Adapter
             {
                 sOrderBy = " order by C.MAPFIELD ";
             }
+            if (prmCode.Field == Field.Count)
+            {
+                sOrderBy = "";
+            }
 
             string sSQL = "select {0} from {1} {2} {3} {4}";
             sSQL = string.Format(sSQL, sColumns, sJoin, sWhere, sGroupBy, sOrderBy);
