@@ -94,6 +94,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Repository
 
         public async Task<IRDX8A> GetAsync<TModel>(TModel Param) where TModel : class
         {
+            _IRDX8A = null;
             if (Param is Ir8aParameter)
             {
                 var model = Param as Ir8aParameter;
