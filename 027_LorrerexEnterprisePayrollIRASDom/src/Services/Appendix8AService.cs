@@ -188,9 +188,8 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
                             _Appendix8A.amountPaidByEmployee = amountPaidByEmployee;
 
                             // Hotel taxable value is cost minus what the employee paid, floored at
-                            // zero when stored; the unfloored difference is what goes into the
-                            // running total.
-                            taxableAccommodationValue = actualCostOfHotelOrServicedApartment - amountPaidByEmployee;
+                            // zero, both where stored and in the running total.
+                            taxableAccommodationValue = Math.Max(actualCostOfHotelOrServicedApartment - amountPaidByEmployee, 0);
 
                             _Appendix8A.taxableValueOfHotelAccommodation = taxableAccommodationValue > decimal.Zero
                                 ? taxableAccommodationValue
