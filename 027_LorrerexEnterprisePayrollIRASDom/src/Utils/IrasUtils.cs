@@ -495,12 +495,12 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Utils
                 return false;
             num8 = num1 * 2 + num2 * 7 + num3 * 6 + num4 * 5 + num5 * 4 + num6 * 3 + num7 * 2;
             // G adds 4 and M adds 3 before the modulus; F adds nothing.
-            if (icno[0] == 'G')
+            if (char.ToUpper(icno[0]) == 'G')
                 num8 += 4;
-            if (icno[0] == 'M')
+            if (char.ToUpper(icno[0]) == 'M')
                 num8 += 3;
             num9 = 11 - num8 % 11;
-            string finCode = CheckFINCode(num9, icno[0]);
+            string finCode = CheckFINCode(num9, char.ToUpper(icno[0]));
             // For the "8/0 " form the check is appended as the number 1 to 11, not a letter.
             fin = stripIcNO != "" ? stripIcNO + text + num9.ToString() : text + finCode;
             return true;
