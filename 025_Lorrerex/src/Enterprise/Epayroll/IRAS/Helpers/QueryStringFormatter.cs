@@ -238,6 +238,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                     case "<>":
                         if (item.FIELDVALUE?.ToUpper() == "NULL" || string.IsNullOrEmpty(item.FIELDVALUE))
                         {
+                            if (item.FIELDVALUE != "NULL") { argIndex++; }
                             if (item.FIELDTYPE?.ToUpper() == "NVARCHAR")
                             {
                                 operatorChar = "";
@@ -250,11 +251,16 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Helpers
                                 whereCondition = "";
                                 colName += " is not null";
                             }
-                            else
+                            else if (item.FIELDVALUE != "NULL")
                             {
                                 operatorChar = item.OPERATEFLAG;
-                                argIndex++;
                                 whereCondition = $"{{{argIndex}}}";
+                            }
+                            else
+                            {
+                                operatorChar = "";
+                                whereCondition = "";
+                                colName += " is not null";
                             }
                         }
                         else
