@@ -86,5 +86,18 @@ namespace Lorrerex.Tests.Data
             Assert.Equal(new object[] { 3, 4 }, new object[] { Convert.ToInt32(page.Rows[0]["ID"]), Convert.ToInt32(page.Rows[1]["ID"]) });
             Assert.Equal(2, page.Rows.Count);
         }
+
+        [Fact]
+        public void AdsHelperBeginsANewTransactionAfterACommit()
+        {
+            IDbHelper helper = Helper();
+            helper.OpenConnection();
+            helper.ExecuteNonQuery(helper.BeginTransaction(), CommandType.Text, "INSERT INTO EMPLOYEE (ID) VALUES (1)");
+            helper.CommitTransaction();
+            helper.ExecuteNonQuery(helper.BeginTransaction(), CommandType.Text, "INSERT INTO EMPLOYEE (ID) VALUES (2)");
+            helper.RollbackTransaction();
+            helper.CloseConnection();
+            Assert.Equal(1, Convert.ToInt32(helper.ExecuteScalar("SELECT COUNT(*) FROM EMPLOYEE")));
+        }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using Lorrerex.Data.Helpers;
+using Lorrerex.Data.Utils;
 using Lorrerex.DataUtil;
 using Lorrerex.Misc.Encryption;
 using Lorrerex.Solution.Language.Utils;
@@ -40,6 +42,18 @@ namespace Lorrerex.Tests.Foundation
             Assert.Equal(cipher, param[":NEW_IC"]);
             Assert.Equal("Tan", param[":NAME"]);
         }
+
+        [Fact]
+        public void AccessFileGivesEachUserTheirOwnPassword()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(folder + @"\access", new AesEncryption().EncryptString("sa:pw1\r\napp:pw2"));
+            var util = new AccessUtil();
+            Assert.Equal(new[] { "sa", "pw1" }, util.GetAccess(folder, "sa"));
+            Assert.Equal(new[] { "app", "pw2" }, util.GetAccess(folder, "app"));
+            Directory.Delete(folder, true);
+        }
     }
 
     public class DateUtilTests
@@ -67,6 +81,19 @@ namespace Lorrerex.Tests.Foundation
             Assert.Equal(5.5, days);
             Assert.False(DateUtil.GetDaysWork(monday, monday.AddDays(6), 4, ref days));
             Assert.Equal(0, days);
+        }
+
+        [Fact]
+        public void MidnightInTwelveHourTimeIsHourZero()
+        {
+            Assert.Equal("00:30", DateUtil.GetAdsTime("12:30:00 AM"));
+            Assert.Equal("12:30", DateUtil.GetAdsTime("12:30:00 PM"));
+        }
+
+        [Fact]
+        public void AMonthFromMarchIsOneMonthAndNoDays()
+        {
+            Assert.Equal("1 Months 0 Days", DateUtil.ConvertDaysToMonths(new DateTime(2024, 3, 1), new DateTime(2024, 4, 1)));
         }
     }
 

@@ -78,6 +78,7 @@ namespace Lorrerex.Tests.Iras
         [Theory]
         [InlineData("INCOME_TAX_AC_NO", "F1234567N", null)]
         [InlineData("INCOME_TAX_AC_NO", "F1234567X", "Employee ID: E001 FIN#: F1234567X Invalid FIN#")]
+        [InlineData("INCOME_TAX_AC_NO", "g1234567X", null)]
         [InlineData("EMP_PASS_AC_NO", "G12345", "Employee ID: E001 WP#: G12345 Invalid WP#")]
         [InlineData("NEW_IC", "S12", "Employee ID: E001 NRIC#: S12 Invalid NRIC#")]
         public void Document_ids_failing_their_check_are_refused_with_a_message(string field, string value, string message)

@@ -121,8 +121,28 @@ namespace Lorrerex.Tests.Iras
             Assert.Equal(records[1].GetProperty("recordId").GetInt32().ToString(), Sql("SELECT RECORDID FROM APPD8B WHERE EMP_NO = 'E002'"));
             Assert.Equal("2", Sql("SELECT count(*) FROM IRASAPI_LOG"));
             var again = await Submit(initializeData: true);                      // nobody is left to file
-            Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
-            Assert.Contains("No employee data found", await again.Content.ReadAsStringAsync());
+            Assert.Empty(await Records(again));
+        }
+
+        [Fact]
+        public async Task Share_option_left_to_file_is_built_when_every_ir8a_was_accepted()
+        {
+            await Submit(initializeData: true);
+            await Submit(initializeData: false);
+            Sql("UPDATE APPD8B SET RECORDID = NULL");
+            var records = await Records(await Submit(initializeData: true));
+
+            Assert.Equal("S", Assert.Single(records).GetProperty("ir8aType").GetString());
+        }
+
+        [Fact]
+        public async Task Ir8a_with_validation_errors_is_refused_and_nothing_is_saved()
+        {
+            Sql("UPDATE P_HTRX SET AMT_EE = -1000 WHERE EMPCODE = 'E001'");
+            var response = await Submit(initializeData: true);
+
+            Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.Equal("0", Sql("SELECT count(*) FROM IRASAPI"));
         }
 
         [Fact]
