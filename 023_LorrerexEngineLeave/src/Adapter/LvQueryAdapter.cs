@@ -334,7 +334,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                         if (dr["VALUE"].ToString().Trim() == "")
                             SqlReturn += dr["STATUS"].ToString().Trim() + "(EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "''"
                                                             + " OR " + dr["FIELD"].ToString().Trim() + " IS NULL) "
-                                                            + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                            + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                         else
                         {
                             string sField = dr["FIELD"].ToString().Trim();
