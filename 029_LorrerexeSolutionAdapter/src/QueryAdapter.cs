@@ -376,7 +376,7 @@ namespace Lorrerex.eSolution.Adapter
                     if (dr["VALUE"].ToString().Trim() == "")
                         sSqlReturn = sSqlReturn + dr["STATUS"].ToString().Trim() + "(EMPLOYEE." + dr["FIELD"].ToString().Trim()
                             + dr["OP"].ToString().Trim() + "'' OR " + dr["FIELD"].ToString().Trim() + " IS NULL) " +
-                            dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                            dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                     else
                     {
                         string sField = dr["FIELD"].ToString().Trim();
@@ -387,17 +387,17 @@ namespace Lorrerex.eSolution.Adapter
                         if (sField.ToUpper() == "OCCUPATION") sField = sField.Replace("OCCUPATION", "OCCUPATION_CODE");
 
                         sSqlReturn = sSqlReturn + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + sField
-                            + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim() + "' " +
+                            + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim().Replace("'", "''") + "' " +
                             dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                     }
                 }
                 else if (dr["TYPE"].ToString().Trim() == "D" && dr["VALUE"].ToString().Trim() != "")
                     sSqlReturn = sSqlReturn + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim()
                         + dr["OP"].ToString().Trim() + "'" + Convert.ToDateTime(dr["VALUE"]).ToString("yyyy-MM-dd") + "' " +
-                        dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                        dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                 else
                     sSqlReturn = sSqlReturn + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim()
-                        + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                        + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
             }
             if (sQueryName == "ALL")
                 sSqlReturn = "1=1";
