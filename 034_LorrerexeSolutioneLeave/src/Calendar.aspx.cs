@@ -1206,7 +1206,7 @@ namespace Lorrerex.eSolution.eLeave
                                             query = query + dr["STATUS"].ToString().Trim() + "(EMPLOYEE." +
                                                                dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'' OR EMPLOYEE."
                                                                + dr["FIELD"].ToString().Trim() + " IS NULL) " +
-                                                               dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                               dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                                         else
                                         {
                                             string strField = dr["FIELD"].ToString().Trim();
@@ -1223,7 +1223,7 @@ namespace Lorrerex.eSolution.eLeave
 
                                             query = query + dr["STATUS"].ToString().Trim() + "EMPLOYEE." +
                                                         strField + dr["OP"].ToString().Trim()
-                                                        + "'" + dr["VALUE"].ToString().Trim() + "' " + dr["STATUS2"].ToString().Trim() + " " +
+                                                        + "'" + dr["VALUE"].ToString().Trim().Replace("'", "''") + "' " + dr["STATUS2"].ToString().Trim() + " " +
                                                         dr["RELATION"].ToString().Trim() + " ";
                                         }
                                     }
@@ -1231,13 +1231,13 @@ namespace Lorrerex.eSolution.eLeave
                                     {
                                         query = query + dr["STATUS"].ToString().Trim() + "EMPLOYEE." +
                                                       dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'" + Convert.ToDateTime(dr["VALUE"]).ToString("yyyy-MM-dd") + "' " +
-                                                      dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                      dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                                     }
                                     else
                                     {
                                         query = query + dr["STATUS"].ToString().Trim() + "EMPLOYEE." +
                                                        dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " " +
-                                                       dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+                                                       dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
                                     }
                                 }
                             }
