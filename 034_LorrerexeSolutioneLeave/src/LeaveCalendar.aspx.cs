@@ -1310,7 +1310,7 @@ namespace Lorrerex.eSolution.eLeave
                                     if (drQuery["TYPE"].ToString().Trim() == "A")
                                     {
                                         if (drQuery["VALUE"].ToString().Trim() == "")
-                                            strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "(" + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + "'' OR EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + " IS NULL) " + drQuery["RELATION"].ToString().Trim() + " " + drQuery["STATUS2"].ToString().Trim();
+                                            strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "(" + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + "'' OR EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + " IS NULL) " + drQuery["STATUS2"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " ";
                                         else
                                         {
                                             string tmpQueryField = drQuery["FIELD"].ToString().Trim();
@@ -1325,16 +1325,16 @@ namespace Lorrerex.eSolution.eLeave
                                             if (tmpQueryField.ToUpper() == "OCCUPATION")
                                                 tmpQueryField = tmpQueryField.Replace("OCCUPATION", "OCCUPATION_CODE");
 
-                                            strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + tmpQueryField + drQuery["OP"].ToString().Trim() + "'" + drQuery["VALUE"].ToString().Trim() + "' " + drQuery["STATUS2"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " ";
+                                            strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + tmpQueryField + drQuery["OP"].ToString().Trim() + "'" + drQuery["VALUE"].ToString().Trim().Replace("'", "''") + "' " + drQuery["STATUS2"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " ";
                                         }
                                     }
                                     else if (drQuery["TYPE"].ToString().Trim() == "D" && drQuery["VALUE"].ToString().Trim() != "")
                                     {
-                                        strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + "'" + Convert.ToDateTime(drQuery["VALUE"]).ToString("yyyy-MM-dd") + "' " + drQuery["RELATION"].ToString().Trim() + " " + drQuery["STATUS2"].ToString().Trim();
+                                        strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + "'" + Convert.ToDateTime(drQuery["VALUE"]).ToString("yyyy-MM-dd") + "' " + drQuery["STATUS2"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " ";
                                     }
                                     else
                                     {
-                                        strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + drQuery["VALUE"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " " + drQuery["STATUS2"].ToString().Trim();
+                                        strQueryFilter = strQueryFilter + drQuery["STATUS"].ToString().Trim() + "EMPLOYEE." + drQuery["FIELD"].ToString().Trim() + drQuery["OP"].ToString().Trim() + drQuery["VALUE"].ToString().Trim() + " " + drQuery["STATUS2"].ToString().Trim() + " " + drQuery["RELATION"].ToString().Trim() + " ";
                                     }
                                 }
 
