@@ -1931,7 +1931,7 @@ namespace Lorrerex.eSolution
             // An empty text value matches both an empty string and NULL, so a blank filter also
             // catches employees with no value stored.
             if (dr["VALUE"].ToString().Trim() == "")
-              sQuery = sQuery + dr["STATUS"].ToString().Trim() + "(EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'' OR EMPLOYEE." + dr["FIELD"].ToString().Trim() + " IS NULL) " + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+              sQuery = sQuery + dr["STATUS"].ToString().Trim() + "(EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'' OR EMPLOYEE." + dr["FIELD"].ToString().Trim() + " IS NULL) " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
             else
             {
               string sField = dr["FIELD"].ToString().Trim();
@@ -1943,17 +1943,17 @@ namespace Lorrerex.eSolution
               if (sField.ToUpper() == "SECTION") sField = sField.Replace("SECTION", "SECTION_CODE");
               if (sField.ToUpper() == "CATEGORY") sField = sField.Replace("CATEGORY", "CATEGORY_CODE");
               if (sField.ToUpper() == "OCCUPATION") sField = sField.Replace("OCCUPATION", "OCCUPATION_CODE");
-              sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + sField + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim() + "' " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
+              sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + sField + dr["OP"].ToString().Trim() + "'" + dr["VALUE"].ToString().Trim().Replace("'", "''") + "' " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
             }
           }
           else if (dr["TYPE"].ToString().Trim() == "D" && dr["VALUE"].ToString().Trim() != "")
           {
             // Convert.ToDateTime throws if VALUE cannot be read as a date under the current
             // culture.
-            sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'" + Convert.ToDateTime(dr["VALUE"]).ToString("yyyy-MM-dd") + "' " + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+            sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + "'" + Convert.ToDateTime(dr["VALUE"]).ToString("yyyy-MM-dd") + "' " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
           }
           else
-            sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim();
+            sQuery = sQuery + dr["STATUS"].ToString().Trim() + "EMPLOYEE." + dr["FIELD"].ToString().Trim() + dr["OP"].ToString().Trim() + dr["VALUE"].ToString().Trim() + " " + dr["STATUS2"].ToString().Trim() + " " + dr["RELATION"].ToString().Trim() + " ";
         }
 
         // The code "ALL" overrides whatever the rows built and always matches every employee.
