@@ -247,7 +247,7 @@ namespace Lorrerex.eSolution.Adapter
                 DLastMonthDays,
                 DDaysWorkPerWeek,
                 DHoursWorkPerYear,
-                "2",
+                GetDailyRateFormulaType("DAILY", SDayRateFMLRCode, SNPLRateFmlCode),
                 SPayType,
                 SPeriod,
                 SDayRateFMLRCode,
@@ -398,7 +398,7 @@ namespace Lorrerex.eSolution.Adapter
                     int iYear = Convert.ToDateTime(view[i]["PAY_EFFECTIVE_DATE"]).Year;
                     int iPeriod = Convert.ToInt32(iYear.ToString() + iMonth.ToString().PadLeft(2, '0'));
 
-                    if (Convert.ToInt32(SYear) >= iYear)
+                    if (Convert.ToInt32(SYear + SMonth) >= iPeriod)
                     {
                         try
                         {
@@ -773,6 +773,7 @@ namespace Lorrerex.eSolution.Adapter
                 String sValue = (rowReportDtl["FieldValue"] != null && !string.IsNullOrEmpty(rowReportDtl["FieldValue"].ToString())) ? rowReportDtl["FieldValue"].ToString().Trim().ToUpper() : "";
                 if (sType == "DATETIME" && sValue != "NULL")
                     sValue = (rowReportDtl["FieldValue"] != null && !string.IsNullOrEmpty(rowReportDtl["FieldValue"].ToString())) ? Convert.ToDateTime(rowReportDtl["FieldValue"].ToString().Trim()).ToString("MM-dd-yyyy") : "01/01/1900";
+                sValue = sValue.Replace("'", "''");
                 String sRightFlag = (rowReportDtl["RightFlag"] != null && !string.IsNullOrEmpty(rowReportDtl["RightFlag"].ToString())) ? rowReportDtl["RightFlag"].ToString().Trim() : "";
                 String sRelType = (rowReportDtl["RelType"] != null && !string.IsNullOrEmpty(rowReportDtl["RelType"].ToString())) ? rowReportDtl["RelType"].ToString().Trim() : "";
                 String sTableName = (rowReportDtl["TableName"] != null && !string.IsNullOrEmpty(rowReportDtl["TableName"].ToString())) ? rowReportDtl["TableName"].ToString().Trim().ToUpper() : "";
