@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.SessionState;
 using Lorrerex.DbUtil;
 using Lorrerex.Engine.Leave;
+using Lorrerex.Engine.Leave.Adapter;
 using Lorrerex.Engine.Leave.Class;
 using Lorrerex.WebUtil;
 using Xunit;
@@ -83,6 +86,81 @@ namespace Lorrerex.Tests.LeaveEngine
         public void TotalEntitlementIsRoundedByTheCodesMethod(string method, double total, double expected)
         {
             Assert.Equal(expected, handler.RoundingTotalEntitlement(method, total));
+        }
+
+        void Exec(params string[] statements)
+        {
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" }), db.ErrMsg);
+            foreach (var sql in statements) Assert.True(db.ExecuteNonQuery(sql), db.ErrMsg);
+            db.CloseConnection();
+        }
+
+        static T Adapter<T>() where T : new()   // pages are built outside a request, as the constructor builds its handler
+        {
+            var context = HttpContext.Current;
+            HttpContext.Current = null;
+            try { return new T(); } finally { HttpContext.Current = context; }
+        }
+
+        [Fact]
+        public void PasswordDeleteWithoutFilterRemovesNothing()
+        {
+            Exec("CREATE TABLE INTPASS (ID CHAR(20), COMPANY CHAR(50), PASSWORD CHAR(50))", "INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001','x'), ('E002','y')");
+            var adapter = Adapter<LvIntPassAdapter>();
+            Assert.True(adapter.Delete(new LvIntPassAdapter.Parameter()), adapter.ErrMsg);
+            var dt = new DataTable();
+            Assert.True(adapter.Open(ref dt, new LvIntPassAdapter.Parameter()), adapter.ErrMsg);
+            Assert.Equal(2, dt.Rows.Count);
+        }
+
+        [Fact]
+        public void LeaveCodeMappingIsSavedWithItsLeaveCode()
+        {
+            Exec("CREATE TABLE MAP_LEAVE_CODE (MAP_CODE CHAR(50), LEAVE_CODE CHAR(50))");
+            var adapter = Adapter<MapLeaveCodeAdapter>();
+            var prm = new MapLeaveCodeAdapter.Parameter();
+            prm.Query.LeaveCode = "ANNU";
+            prm.Query.MapCode = "AL";
+            Assert.True(adapter.Insert(prm), adapter.ErrMsg);
+            var find = new MapLeaveCodeAdapter.Parameter();
+            find.Query.LeaveCode = "ANNU";
+            var dt = new DataTable();
+            Assert.True(adapter.Open(ref dt, find), adapter.ErrMsg);
+            Assert.Equal("AL", ((DataRow)Assert.Single(dt.Rows))["MAP_CODE"].ToString().Trim());
+        }
+
+        [Fact]
+        public void ChildCareSumCountsApprovedAndPendingLeave()
+        {
+            Exec("CREATE TABLE EMPLEAVE (AUTOINC INTEGER PRIMARY KEY, EMPCODE CHAR(50), LEAVE_CODE CHAR(50), [YEAR] INTEGER, [DAY] DOUBLE, APRROVED CHAR(50))",
+                "INSERT INTO EMPLEAVE (EMPCODE, LEAVE_CODE, [YEAR], [DAY], APRROVED) VALUES ('E001','CHCL',2024,2,'Y'), ('E001','CHCL',2024,1,''), ('E001','CHCL',2024,3,'N')");
+            var adapter = Adapter<EmpleaveAdapter>();
+            var prm = new EmpleaveAdapter.Parameter { Field = EmpleaveAdapter.Field.SUMDAY };
+            prm.Query.LeaveCode = "CHCL";
+            prm.Query.Approved = "YNull";
+            prm.Query.EmpNo = "E001";
+            prm.Query.Year = "2024";
+            var dt = new DataTable();
+            Assert.True(adapter.Open(ref dt, prm), adapter.ErrMsg);
+            Assert.Equal(3.0, Convert.ToDouble(dt.Rows[0]["DAYS"]));
+        }
+
+        [Fact]
+        public void StoredQueryClosesGroupBeforeTheRelation()
+        {
+            Exec("CREATE TABLE QUERY (ID INTEGER PRIMARY KEY, FIELD CHAR(50), [OP] CHAR(50), [VALUE] CHAR(50), RELATION CHAR(50), [TYPE] CHAR(50), [STATUS] CHAR(50), STATUS2 CHAR(50), [CODE] CHAR(50))",
+                "INSERT INTO QUERY (ID, [CODE], [STATUS], [TYPE], FIELD, [OP], [VALUE], STATUS2, RELATION) VALUES (1,'Q1','(','N','ID','>=','1','','AND'), (2,'Q1','','N','ID','<=','2',')','OR'), (3,'Q1','','A','EMP_NO','=','E004','','')",
+                "CREATE TABLE EMPLOYEE (ID INTEGER PRIMARY KEY, EMP_NO CHAR(50))",
+                "INSERT INTO EMPLOYEE (ID, EMP_NO) VALUES (1,'E001'), (2,'E002'), (3,'E003'), (4,'E004')");
+            string where;
+            Assert.True(Adapter<LvQueryAdapter>().GetSqlQuery("Q1", out where));
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" }), db.ErrMsg);
+            var dt = new DataTable();
+            Assert.True(db.OpenTable("SELECT EMP_NO FROM EMPLOYEE WHERE " + where + " ORDER BY EMP_NO", ref dt), db.ErrMsg);
+            db.CloseConnection();
+            Assert.Equal("E001,E002,E004", string.Join(",", dt.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim())));
         }
 
         [Fact]
