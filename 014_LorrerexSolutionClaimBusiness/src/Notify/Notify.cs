@@ -389,7 +389,7 @@ namespace Lorrerex.Solution.Claim.Business.Notify
                             }
                             if (dvTemp != null && dvTemp.Count > 0)
                             {
-                                dvTemp.RowFilter = "CODE='" + dr[field].ToTrim() + "'";
+                                dvTemp.RowFilter = "CODE='" + dr[field].ToTrim().Replace("'", "''") + "'";
 
                                 // When no matching code is found, the raw value is shown, HTML
                                 // encoded.
