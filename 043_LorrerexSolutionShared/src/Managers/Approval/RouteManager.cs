@@ -282,6 +282,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                         "EMP_NO",
                         DataViewRowState.CurrentRows)
                     { Sort = "ID asc" };
+                    if (dv.Count == 0) continue;
 
                     List<Approver> groups = null;
                     // Several main rows at one level form a group. GroupLevel numbers the members
