@@ -38,12 +38,13 @@ namespace Lorrerex.Solution.Claim.Core.Utils
             // Counts whole years from date to today; the first step that lands past today ends the
             // loop without counting.
             var count = 0;
+            var start = date;
             // Returns 0 when date is already after today, and 0 for a start less than a year ago.
             while (date <= today)
             {
-                // A 29 February start moves to 28 February in non-leap years, and later steps stay
-                // on the 28th.
-                date = date.AddYears(1);
+                // A 29 February start moves to 28 February in non-leap years, and later steps go
+                // back to the 29th in leap years.
+                date = start.AddYears(count + 1);
                 if (date <= today)
                 {
                     count++;
