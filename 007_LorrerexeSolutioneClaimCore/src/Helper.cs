@@ -750,9 +750,10 @@ namespace Lorrerex.eSolution.eClaim.Core {
 
         public static void CalculateAnniversary(DateTime date, DateTime today, out int years) {
             years = 0;
+            var start = date;
 
             while (date <= today) {
-                date = date.AddYears(1);
+                date = start.AddYears(years + 1);
                 if (date <= today) {
                     years = years + 1;
                 }
@@ -762,9 +763,10 @@ namespace Lorrerex.eSolution.eClaim.Core {
         public static void CalculateContractMonth(DateTime date, DateTime today, ref int months) {
 
             months = 0;
+            var start = date;
 
             while (date <= today) {
-                date = date.AddMonths(1);
+                date = start.AddMonths(months + 1);
                 if (date <= today) {
                     months = months + 1;
                 }
