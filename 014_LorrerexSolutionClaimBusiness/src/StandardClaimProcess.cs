@@ -562,6 +562,7 @@ namespace Lorrerex.Solution.Claim.Business
                 if (!(Actor.DoSubmit && Actor.IsRejected))
                 {
                     double pendingStatusAmt = 0;
+                    bool accumulateIncluded = false;
                     string status = dr["STATUS"].ToTrim();
                     string recordId = dr["REC_ID"].ToTrim();
 
@@ -585,11 +586,12 @@ namespace Lorrerex.Solution.Claim.Business
                         else
                         {
                             pendingStatusAmt += validation.GetTransApprovedAmount(transNo) + accumulate;
+                            accumulateIncluded = true;
                         }
                     }
                     // For a rejected transaction whose records differ in status, accumulate is
-                    // added on top of the pending amounts.
-                    if (!validation.IsSameStatus(transNo) && Actor.IsRejected)
+                    // added on top of the pending amounts when they do not already include it.
+                    if (!validation.IsSameStatus(transNo) && Actor.IsRejected && !accumulateIncluded)
                     {
                         totalClaimedAmt += pendingStatusAmt + accumulate;
                     }
