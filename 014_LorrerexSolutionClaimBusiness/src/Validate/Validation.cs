@@ -450,6 +450,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
 
                             if (TemplateUtil.IsCurrencyField(columnName))
                             {
+                                amount = amount + dv[loop].Row[columnName].ToDouble();
                             }
                         }
                         
@@ -621,10 +622,10 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                                             transPendingAmount = DataUtil.AddFilterColumn(transPendingAmount);
                                             if (transPendingAmount.Rows.Count > 0)
                                             {
-                                                // Every '<' in the filter becomes '<>', so the
+                                                // The REC_ID '<' in the filter becomes '<>', so the
                                                 // current row's REC_ID is excluded from the pending
                                                 // rows.
-                                                DataRow[] drPending = transPendingAmount.Select(filter.Replace("<", "<>"));
+                                                DataRow[] drPending = transPendingAmount.Select(filter.Replace("REC_ID<", "REC_ID<>"));
 
                                                 if (drPending.Length > 0)
                                                 {
@@ -738,7 +739,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                                             transPendingAmount = DataUtil.AddFilterColumn(transPendingAmount);
                                             if (transPendingAmount.Rows.Count > 0)
                                             {
-                                                DataRow[] drPending = transPendingAmount.Select(filter.Replace("<", "<>"));
+                                                DataRow[] drPending = transPendingAmount.Select(filter.Replace("REC_ID <", "REC_ID <>"));
 
                                                 if (drPending.Length > 0)
                                                 {
@@ -987,7 +988,7 @@ namespace Lorrerex.Solution.Claim.Business.Validate
 
                     if (pendingTransAmount != null && pendingTransAmount.Rows.Count > 0)
                     {
-                        string filter = "REC_ID <> " + record.RecordId + " ";
+                        string filter = !string.IsNullOrEmpty(record.RecordId) ? "REC_ID <> " + record.RecordId + " " : string.Empty;
                         DataRow[] drPending = pendingTransAmount.Select(filter);
 
                         if (drPending.Length > 0)
