@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Lorrerex.Solution.Claim.Business;
 using Lorrerex.Solution.Claim.Business.Handlers;
 using Lorrerex.Solution.Claim.Business.Managers;
@@ -162,6 +164,47 @@ namespace Lorrerex.Tests.Claim
 
             Assert.Contains("Claim header", sql);
             Assert.Contains("EMPLOYER_AMOUNT", sql);
+        }
+
+        [Fact]
+        public void ASubmitWithNoChosenApproverPassesTheApproverCheck()
+        {
+            var trans = new TransManager(As("ADMIN", "admin"), new ClaimToken { SelfSelectApprover = true });
+            Assert.True(trans.ValidateApprovers(new List<Approver>(), "E001").Ok);
+            Assert.True(trans.ValidateApprovers(null, "E001").Ok);
+        }
+
+        [Fact]
+        public void AnApprovalChainWithAnEmptyLevelIsListedWithoutIt()
+        {
+            var approval = new DataTable();
+            foreach (var c in new[] { "EMP_NO", "EMP_NAME", "STATUS", "ROLE", "DATE", "TIME" }) approval.Columns.Add(c);
+            foreach (var c in new[] { "LEVEL", "STANDIN_LEVEL", "IS_ADHOC_APPROVER" }) approval.Columns.Add(c, typeof(int));
+            approval.Rows.Add("S001", "Lim", "A", "sup", null, null, 1, 0, 0);
+            approval.Rows.Add("S002", "Wong", "P", "sup", null, null, 3, 0, 0);
+
+            var chain = Lorrerex.Solution.Claim.Business.Reports.ReportItem.ToApprovers(approval);
+
+            Assert.Equal(new[] { "S001", "S002" }, chain.Select(a => a.EmpNo));
+        }
+
+        [Fact]
+        public void AgeAndContractMonthsCountOnlyWholeYearsAndMonths()
+        {
+            Assert.Equal(23, Lorrerex.Solution.Claim.Core.Utils.AppUtil.ReturnAge(new DateTime(2000, 12, 31), new DateTime(2024, 1, 1)));
+            Assert.Equal(1, Lorrerex.Solution.Claim.Core.Utils.AppUtil.ReturnContractMonth(new DateTime(2024, 1, 30), new DateTime(2024, 3, 29)));
+        }
+
+        [Fact]
+        public void AnImportedClaimKeepsTheWordsTrueAndFalseInItsText()
+        {
+            var claim = new DataTable();
+            foreach (var c in new[] { "EMPCODE", "TRANS_NO", "REC_ID", "REASON_REJECTION" }) claim.Columns.Add(c);
+            claim.Rows.Add("E001", "T1", "R1", "False receipt, True copy");
+
+            Assert.Equal(1, new MedicalHandler(As("ADMIN", "admin")).Import(claim, 0));
+
+            Assert.Equal("False receipt, True copy", db.Scalar("SELECT REASON_REJECTION FROM MEDICAL WHERE REC_ID = 'R1'"));
         }
     }
 }

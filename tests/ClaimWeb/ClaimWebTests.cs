@@ -313,5 +313,24 @@ namespace Lorrerex.Tests.ClaimWeb
                 Assert.Contains("values: [120.5]", script);
             }
         }
+
+        [Fact]
+        public void AClaimWhoseSubClaimSumsGroupFieldsKeepsItsAmountOnSubmit()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO CODE (CODE, [DESC], CATEGORY, MCODE, PROCESS_METHOD, TEMPLATE_FILE) VALUES ('TAXI', 'Taxi', 'MED', 'HR', 'default', 'TaxiDay')",
+                       "INSERT INTO CLM_GROUPFIELD (ID, CLAIM_CODE, SUB_CLAIM) VALUES (1, 'TAXI', 'DAY')",
+                       "INSERT INTO CLM_GROUPFIELD_DTL (LINK_ID, FIELD) VALUES (1, 'RECEIPT_AMOUNT')",
+                       "UPDATE EMPLOYEE SET BENEFIT_SCHEME = 'GEN' WHERE EMP_NO = 'E001'",
+                       "INSERT INTO MEDSCH (SCHEME_CODE, CLAIM_CODE, TRNNO) VALUES ('GEN', 'TAXI', '1')", "INSERT INTO MEDTBL (TRNNO, MAX_CLAIM) VALUES ('1', 500)",
+                       "INSERT INTO MEDICAL (EMPCODE, MEDICAL_CODE, SUBCODE, TRANS_NO, REC_ID, MEDICAL_DATE, RECEIPT_AMOUNT, EMPLOYER_AMOUNT) VALUES ('E001', 'TAXI', 'DAY', 'T1', '101', '2024-05-06', 25, 25)");
+                var emp = User("E001", "emp");
+                var submit = new ClaimProvider(emp, new Lorrerex.Solution.Claim.Business.Handlers.BaseHandler(emp).ClaimToken) { Actor = new Actor("emp", Resource.Execute.Submit, "0") };
+
+                Assert.True(submit.SubmitClaim("T1", new List<Approver>()), Resource.Variable.ErrorMessage);
+                Assert.Equal(25.0, Convert.ToDouble(db.Scalar("SELECT EMPLOYER_AMOUNT FROM MEDICAL WHERE REC_ID = '101'")));
+            }
+        }
     }
 }
