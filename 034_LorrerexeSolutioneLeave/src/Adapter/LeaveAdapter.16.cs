@@ -802,8 +802,10 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             foreach (object list in arrList)
             {
-                string V = DDL.Items.FindByText(list.ToString()).Value;
+                ListItem found = DDL.Items.FindByText(list.ToString());
+                string V = found.Value;
                 arrList2.Add((string)V);
+                DDL.Items.Remove(found);
             }
 
             DDL.Items.Clear();
