@@ -642,7 +642,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     // The date in the message comes from the outer transaction row, which is the
                     // same date that was used for the lookup.
                     string sLveDate = DateUtil.GetDateStr(dDR["DATE"].ToString().Trim());
-                    if (dLveDay == 1) bExist = true;
+                    if (dLveDay == 1 || dReturn1 == 1) bExist = true;
                     else if (dReturn1 == 0.5 && dLveDay == 0.5)
                     {
                         if (sAMPM == sLveAMPM) bExist = true;
