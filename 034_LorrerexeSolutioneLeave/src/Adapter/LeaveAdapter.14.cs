@@ -228,15 +228,15 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     }
                     if (sMonth.Length < 2) sMonth = "0" + sMonth;
 
-                    sFirstDateOfYear = sYear + "-" + sMonth + "-01";
+                    sFirstDateOfYear = sYear + "-" + Str.PendZero(iHiredDateMonth.ToString()) + "-01";
                     // A January hire month means the year ends on 31 December.
                     if (iHiredDateMonth - 1 == 0)
                         sLastDateOfYear = sYear + "-12-31";
                     else
                     {
-                        sLastDateOfYear = sYear + "-" + Convert.ToString(iHiredDateMonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear), iHiredDateMonth - 1);
+                        sLastDateOfYear = Convert.ToString(Convert.ToInt32(sYear) + 1) + "-" + Convert.ToString(iHiredDateMonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear) + 1, iHiredDateMonth - 1);
                         if (Convert.ToString(iHiredDateMonth - 1).Length < 2)
-                            sLastDateOfYear = sYear + "-0" + Convert.ToString(iHiredDateMonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear), iHiredDateMonth - 1);
+                            sLastDateOfYear = Convert.ToString(Convert.ToInt32(sYear) + 1) + "-0" + Convert.ToString(iHiredDateMonth - 1) + "-" + DateUtil.GetLastDatePeriod(Convert.ToInt32(sYear) + 1, iHiredDateMonth - 1);
 
                     }
                     #endregion
