@@ -511,7 +511,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                                 sMonth = Convert.ToString(Convert.ToDouble(objLeaveClass.lblAdvEntLv) +
                                     Convert.ToDouble(LoginSession.Month));
                             if (Convert.ToDouble(sMonth) > 12) sMonth = "12";
-                            if (Convert.ToDouble(sMonth) < 10) sMonth = "0" + sMonth;
+                            if (Convert.ToDouble(sMonth) < 10 && sMonth.Length < 2) sMonth = "0" + sMonth;
                             return false;
                         }
                     }
@@ -528,7 +528,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                             string[] sCols = sLines[i].Split(':');
                             DateTime Date1 = new DateTime(Convert.ToInt32(LoginSession.Year), Convert.ToInt32(sCols[0].ToString().Substring(2, 2)), Convert.ToInt32(sCols[0].ToString().Substring(0, 2)));
                             DateTime Date2 = new DateTime(Convert.ToInt32(LoginSession.Year), Convert.ToInt32(sCols[1].ToString().Substring(2, 2)), Convert.ToInt32(sCols[1].ToString().Substring(0, 2)));
-                            if (DateTime.Now >= Date1 && DateTime.Now <= Date2)
+                            if (objLeaveClass.wdcStartDate.GetDate() >= Date1 && objLeaveClass.wdcStartDate.GetDate() < Date2.AddDays(1))
                             {
                                 sMonth = sCols[2];
                                 return false;
