@@ -49,6 +49,15 @@ namespace Lorrerex.Tests.LeaveEngine
             File.Delete(file);
         }
 
+        /// <summary>The dates are read through the settings (DateFormat): put in while no request is set.</summary>
+        static void ReadSettings()
+        {
+            HttpContext context = HttpContext.Current;
+            HttpContext.Current = null;
+            Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set("ConnectionType", "ADS");
+            HttpContext.Current = context;
+        }
+
         static TokenItem Token(string probSickHosp = "") => new TokenItem { OILLvCode = "", CalYearLv = "", HospSick = "", ProbSickHosp = probSickHosp, Year = "2024", Month = "3" };
 
         [Fact]
@@ -61,6 +70,56 @@ namespace Lorrerex.Tests.LeaveEngine
             Assert.Equal(1.5, taken);
             Assert.Equal(12.5, balance);
             Assert.Equal(0.5, handler.GetWorkCodeValue("H"));
+        }
+
+        [Fact]
+        public void OilDayIsDrawnFromTwoHalfDayRows()
+        {
+            ReadSettings();
+            var db = new DbConnect();
+            Assert.True(db.OpenConnection(new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" }), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("CREATE TABLE EMPLIEU (ID INTEGER PRIMARY KEY, BALANCE DOUBLE, EMP_NO CHAR(50), LEAVE_CODE CHAR(50), LEAVE_DATE DATE, EXPIRED_DATE DATE, TAKEN DOUBLE, REFERENCE CHAR(50), ADJU_TYPE CHAR(50), APPROVAL CHAR(50), LVDAY DOUBLE, LVHOUR DOUBLE, REMARKS MEMO, ETC_LINK CHAR(50), AMPM CHAR(50))"), db.ErrMsg);
+            foreach (string date in new[] { "2024-01-06", "2024-01-13" })
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLIEU (EMP_NO, LEAVE_CODE, LEAVE_DATE, LVDAY, BALANCE, TAKEN, APPROVAL) VALUES ('E001','OIL','" + date + "',0.5,0.5,0,'Y')"), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO LEAV_TRX (EMPCODE, LEAVE_CODE, [DATE], DAY, AM_PM, APPROVED, [YEAR], HOUR) VALUES ('E001','OIL','2024-03-07',1,'','Y',2024,0)"), db.ErrMsg);
+            db.CloseConnection();
+
+            Assert.True(handler.CalculateOIL(new TokenItem { ROLvCode = "", OILLvCode = "", OILStartYear = "", OILAdvCheck = "" }, new LvCodeItem { Code = "OIL", Method = "W" },
+                new EmployeeItem { EmpNo = "E001" }, "2024"), handler.ErrMsg);
+
+            Assert.True(db.OpenConnection(new DbToken { DbSource = 3, Database = file, Server = "LOCAL", User = "u", Id = "p" }), db.ErrMsg);
+            var rows = new System.Data.DataTable();
+            Assert.True(db.OpenTable("SELECT TAKEN, BALANCE FROM EMPLIEU ORDER BY ID", ref rows), db.ErrMsg);
+            db.CloseConnection();
+            foreach (System.Data.DataRow row in rows.Rows)
+            {
+                Assert.Equal(0.5, Convert.ToDouble(row["TAKEN"]));
+                Assert.Equal(0.0, Convert.ToDouble(row["BALANCE"]));
+            }
+        }
+
+        [Fact]
+        public void LeaveYearByHiredDateRunsFromTheHireMonthToTheMonthBeforeIt()
+        {
+            ReadSettings();
+            string year = "", month = "", first = "", last = "";
+            var token = Token();
+            token.LeaveMethod = "ByHiredDate";
+            Assert.True(handler.GetYearMonth(ref year, ref month, ref first, ref last, new MiscItem { Date = "10/02/2021" }, token,
+                new LvCodeItem { Code = "ANNU", Var_Budget = "" }, new EmployeeItem { EmpNo = "E001", HiredDate = "20/04/2015", LeaveScheme = "" }), handler.ErrMsg);
+            Assert.Equal(new[] { "2020", "11", "2020-04-01", "2021-03-31" }, new[] { year, month, first, last });
+        }
+
+        [Fact]
+        public void SortingAListKeepsTheValueOfEachItemOfTheSameName()
+        {
+            var list = new System.Web.UI.WebControls.DropDownList();
+            list.Items.Add(new System.Web.UI.WebControls.ListItem("Tan", "E002"));
+            list.Items.Add(new System.Web.UI.WebControls.ListItem("Lee", "E003"));
+            list.Items.Add(new System.Web.UI.WebControls.ListItem("Tan", "E001"));
+            HttpContext.Current = null;   // the handler is a page, made while no request is set
+            new Control_Handler().SortDDL(ref list);
+            Assert.Equal(new[] { "Lee:E003", "Tan:E002", "Tan:E001" }, new[] { 0, 1, 2 }.Select(i => list.Items[i].Text + ":" + list.Items[i].Value));
         }
 
         [Theory]

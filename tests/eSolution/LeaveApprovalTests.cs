@@ -82,6 +82,29 @@ namespace Lorrerex.Tests.eSolution
         }
 
         [Fact]
+        public void ApprovingALeaveOverTheNewYearTakesItsDaysOffTheNextYearToo()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLEAVE (AUTOINC, ID, EMPCODE, LEAVE_CODE, START_DATE, END_DATE, [DAY], [HOUR], APRROVED, SUPERVISOR_CODE) VALUES (2, 2, 'E001', 'ANNU', '" + year + "-12-31', '" + (year + 1) + "-01-02', 3, 0, '', 'E002')"), db.ErrMsg);
+            foreach (var d in new[] { new DateTime(year, 12, 31), new DateTime(year + 1, 1, 1), new DateTime(year + 1, 1, 2) })
+                Assert.True(db.ExecuteNonQuery("INSERT INTO LEAV_TRX (ID, EMPCODE, LEAVE_CODE, [DATE], [DAY], [HOUR], APPROVED, [YEAR], [MONTH]) VALUES (2, 'E001', 'ANNU', '" + d.ToString("yyyy-MM-dd") + "', 1, 0, 'c', " + d.Year + ", " + d.Month + ")"), db.ErrMsg);
+            // the next leave year, as the shipped data has this one
+            Assert.True(db.ExecuteNonQuery("INSERT INTO LEAVESET (PERIOD, START_DATE, END_DATE, PRORATE_METHOD) VALUES ('" + (year + 1) + "', '" + (year + 1) + "-01-01', '" + (year + 1) + "-12-31', 'F')"), db.ErrMsg);
+            for (int m = 1; m <= 12; m++)
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_LVTX (EMPCODE, LEAVE_CODE, [YEAR], [MONTH], TXENTITLE, TXBF, TXADJU, TXFORFEIT, TXTAKE, TXTOTAL, TXBALANCE, FIN_PERIOD) VALUES ('E001', 'ANNU', " + (year + 1) + ", " + m + ", 14, 0, 0, 0, 0, 14, 14, '" + (year + 1) + "')"), db.ErrMsg);
+            db.CloseConnection();
+            MiscItem approval = Approval();
+            approval.ID = 2;
+            approval.StartDate = new DateTime(year, 12, 31);
+            approval.EndDate = new DateTime(year + 1, 1, 2);
+            approval.Date = approval.StartDate.ToShortDateString();
+            new Leave_Handler().ProcessOtherLeaveHeader(code, employee, token, config, approval);
+
+            Assert.Equal(1.0, Scalar("SELECT TXTAKE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [YEAR] = " + year + " AND [MONTH] = 12"));
+            Assert.Equal(2.0, Scalar("SELECT TXTAKE FROM EMP_LVTX WHERE EMPCODE = 'E001' AND [YEAR] = " + (year + 1) + " AND [MONTH] = 1"));
+        }
+
+        [Fact]
         public void ApprovingTheLeaveTakesItsDaysOffTheBalanceAndMailsTheApplicant()
         {
             // SendEmail reads the mail template under the application's folder (eLeave/Template/Email).
