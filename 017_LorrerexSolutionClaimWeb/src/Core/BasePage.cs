@@ -570,7 +570,7 @@ namespace Lorrerex.Solution.Claim.Web.Core
 
                 case "ADSOLEDB":
                     dbToken.Server = ConfigurationManager.AppSettings["AdvServerMode"].Trim();
-                    dbToken.Database = ConfigurationManager.AppSettings["AdvDBRoot"].Trim() + @"\Company\" + db + @"\" + db + ".add";
+                    dbToken.Database = (ConfigurationManager.AppSettings[db + "-AdvDBRoot"] ?? ConfigurationManager.AppSettings["AdvDBRoot"]).Trim() + @"\Company\" + db + @"\" + db + ".add";
                     dbToken.User = dbAccess[0];
                     dbToken.Id = dbAccess[1];
                     dbToken.DbSource = 2;
