@@ -553,9 +553,9 @@ namespace Lorrerex.Solution.Claim.Web.Utility
             {
                 gvSubEntitlement.Visible = true;
 
-                // Single requires exactly one entitlement with no dependancy; zero or several such
-                // items throw here.
-                gvSubEntitlement.DataSource = ents == null ? null : ents.Single(o => o.Dependancy == null).SubClaims;
+                // SingleOrDefault throws if several entitlements have no dependancy; with none the
+                // grid is bound to null and shows nothing.
+                gvSubEntitlement.DataSource = ents == null ? null : ents.SingleOrDefault(o => o.Dependancy == null)?.SubClaims;
                 gvSubEntitlement.DataBind();
             }
             else
