@@ -65,6 +65,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
         private bool IsFirst { get { return ViewState["ISFIRST"].ToBoolean(); } set { ViewState["ISFIRST"] = value; } }
         private bool IsFirstEdit { get { return ViewState["ISFIRSTEDIT"].ToBoolean(); } set { ViewState["ISFIRSTEDIT"] = value; } }
         private bool IsAmend { get { return ViewState["ISAMEND"].ToBoolean(); } set { ViewState["ISAMEND"] = value; } }
+        private bool SaveFailed { get; set; }
         private string SelectedSubClaim { get { if (ViewState["SelectedSubClaim"] != null) return (string)ViewState["SelectedSubClaim"]; else return string.Empty; } set { ViewState["SelectedSubClaim"] = value; } }
         private List<string> SelectedCodes { get { if (ViewState["SelectedCodes"] != null) return (List<string>)ViewState["SelectedCodes"]; else return new List<string>(); } set { ViewState["SelectedCodes"] = value; } }
         private List<string> SelectedIndexes { get { if (ViewState["SelectedIndexes"] != null) return (List<string>)ViewState["SelectedIndexes"]; else return new List<string>(); } set { ViewState["SelectedIndexes"] = value; } }
@@ -198,6 +199,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
             var source = grid.TableSource.DefaultView;
 
             int index = 0;                    // Index of cells
+            SaveFailed = false;
             // Cell offset for the template columns: Edit and Delete come first, and approve mode
             // adds the checkbox column in front, so 2 becomes 3. The third template field that is
             // shown and editable reads Cells[2 + 2], or Cells[2 + 3] in approve mode.
@@ -275,6 +277,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
                             if (resItem.Status == -1)
                             {
                                 MsgBox.Prompt(Page, resItem.Message);
+                                SaveFailed = true;
                                 // A rejected upload returns from the whole save. Fields handled
                                 // earlier in this row are already written to the source, and later
                                 // fields and the audit step are skipped.
@@ -613,6 +616,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls {
             // To edit data source [TableSource], temp store into table
             // a fail result will remove this temp data
             DataGrid_Save(this, e.Item);
+            if (SaveFailed) return;
 
             string errorMessage = string.Empty, info = string.Empty;
             // DataGrid_Save has already written the posted values into TableSource. Failing
