@@ -111,6 +111,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
             }
             catch
             {
+                throw;
             }
         }
     }
