@@ -458,13 +458,13 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
                 else
                 {
                     DataTable templateTable = Template_Load(Container.Page, TemplateName);
-                    new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, templateTable, Actor.Role, "MEDICAL", e.ItemIndex);
+                    new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, templateTable, Actor.Role, TableName, e.ItemIndex);
                 }
             }
             else
             {
                 DataTable templateTable = Template_Load(Container.Page, TemplateName);
-                new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, templateTable, Actor.Role, "MEDICAL", e.ItemIndex);
+                new BaseHandler(Credential).AuditForUpdate(SignInToken, TableSource, templateTable, Actor.Role, TableName, e.ItemIndex);
             }
 
             if (Container != null)
