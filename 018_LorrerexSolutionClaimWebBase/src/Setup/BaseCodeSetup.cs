@@ -555,9 +555,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
             };
 
             // The merge updates every row whose Category equals the new code, giving them the
-            // description entered here. The condition has no CategoryCode filter.
+            // description entered here. Only rows with CategoryCode "Claim" are updated.
             entity.Conditions = new[] {
-                new ConditionItem {Name = "Category", Value = entity.Category}};
+                new ConditionItem {Name = "Category", Value = entity.Category},
+                new ConditionItem {Name = "CategoryCode", Value = "Claim"}};
             Handler.Update<CodeEntity>(entity);
             
             BackToMain();
