@@ -291,12 +291,11 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                     break;
                 case "Numeric":
                     // The decimal places for numeric input come from the exchange rate setting for
-                    // every numeric field. The stored value is formatted below with 0 decimals
-                    // except for EXCHANGE_RATE.
+                    // every numeric field. The stored value is formatted below with those decimals.
                     var txtNum = new CustomTextBox { ID = ctlKeyId, BorderWidth = 1, Width = item.Width, AutoPostBack = false, InputType = CustomTextBox.TextBoxType.Numeric, DecimalPoint = claimToken.ExgRateDecimalPoint, EnableViewState = true };
 
                     if (!string.IsNullOrEmpty(dr[item.FieldName].ToTrim()))
-                        txtNum.Text = item.FieldName == "EXCHANGE_RATE" ? AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint) : AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), 0);
+                        txtNum.Text = AppUtil.ReturnDecimal(dr[item.FieldName].ToDouble(), claimToken.ExgRateDecimalPoint);
 
                     if (string.IsNullOrEmpty(txtNum.Text)) txtNum.Text = item.DefaultValue;
 
