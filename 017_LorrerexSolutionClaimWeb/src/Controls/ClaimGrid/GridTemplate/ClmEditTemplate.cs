@@ -101,9 +101,9 @@ namespace Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate
 
                     double value = ((DataRowView) container.DataItem)[_colName].ToDouble();
 
-                    // Only EXCHANGE_RATE keeps its decimal places; other numeric columns are
-                    // rounded to 0 places.
-                    tb.Text = _colName.ToTrimUp() == "EXCHANGE_RATE" ? AppUtil.ReturnDecimal(value, _noOfDecimal) : AppUtil.ReturnDecimal(value, 0);
+                    // EXCHANGE_RATE and double columns with numeric input keep their decimal places;
+                    // other numeric columns are rounded to 0 places.
+                    tb.Text = (_colName.ToTrimUp() == "EXCHANGE_RATE" || (_isNumeric && type == "System.Double")) ? AppUtil.ReturnDecimal(value, _noOfDecimal) : AppUtil.ReturnDecimal(value, 0);
 
                     // The default replaces zero and negative numbers, not only missing ones.
                     if ((_withDefaultValue) && (value <= 0)) tb.Text = _defaultValue;
