@@ -1019,9 +1019,9 @@ namespace Lorrerex.Solution.Claim.Web.Controls
         private void DataGrid_ItemDataBound(object sender, DataGridItemEventArgs e)
         {
             ClaimCode = ClaimCode.Trim();
-            // Only edit and alternating rows get the dynamic wiring below. Plain items only get
+            // Only the edit row gets the dynamic wiring below. Plain and alternating items only get
             // the delete and update button setup.
-            if (e.Item.ItemType == ListItemType.EditItem || e.Item.ItemType == ListItemType.AlternatingItem)
+            if (e.Item.ItemType == ListItemType.EditItem)
             {
                 if (e.Item == null) return;
                 PromptDeleteButton(e);
@@ -1509,7 +1509,7 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                 }
                 catch { }
             }
-            else if (e.Item.ItemType == ListItemType.Item)
+            else if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem)
             {
                 PromptDeleteButton(e);
             }
