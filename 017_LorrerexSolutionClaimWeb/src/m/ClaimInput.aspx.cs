@@ -169,10 +169,10 @@ namespace Lorrerex.Solution.Claim.Web.m
             }
             else
             {
-                lblClaimCode.Text = ClaimDesc + " [" + ClaimCode + "]";
+                lblClaimCode.Text = HttpUtility.HtmlEncode(ClaimDesc + " [" + ClaimCode + "]");
             }
 
-            lblEmp.Text = EmpName + " [" + AppNo + "]";
+            lblEmp.Text = HttpUtility.HtmlEncode(EmpName + " [" + AppNo + "]");
 
             provider.SetClaimCard(AppNo, ClaimCode, TransNo, SignInToken.UserId);
 
