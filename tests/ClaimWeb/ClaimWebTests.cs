@@ -259,6 +259,34 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void ANumericFieldOfTheClaimGridIsEditedWithItsDecimals()
+        {
+            // Claim Input's grid (017 ClaimDataGrid) edits a Numeric template field with ClmEditTemplate(.., true, ExgRateDecimalPoint).
+            var rows = new DataTable();
+            rows.Columns.Add("CURRENCY1", typeof(double));
+            rows.Rows.Add(12.35);
+            var item = new DataGridItem(0, 0, ListItemType.EditItem) { DataItem = rows.DefaultView[0] };
+            var cell = new TableCell();
+            item.Cells.Add(cell);
+            new Lorrerex.Solution.Claim.Web.Controls.ClaimGrid.GridTemplate.ClmEditTemplate("CURRENCY1", 80, 0, true, "", false, true, 2).InstantiateIn(cell);
+            item.DataBind();
+            Assert.Equal("12.35", ((TextBox)cell.Controls[0]).Text);
+        }
+
+        [Fact]
+        public void ANumericFieldOfATravelClaimIsShownWithItsDecimals()
+        {
+            // The travel claim forms (017 TravelPanel, TravelHtmlTable) build a Numeric field's box with ControlHelper.GetControl.
+            var rows = new DataTable();
+            rows.Columns.Add("CURRENCY1", typeof(double));
+            rows.Rows.Add(12.35);
+            var field = new ControlPropertiesItem { FieldName = "CURRENCY1", FieldType = "Numeric", Width = 80, Editable = true };
+            var box = Lorrerex.Solution.Claim.Web.Controls.ControlHelper.GetControl("grd", "E001", rows.Rows[0], field, 0, 0, null, null, null,
+                new Func<string, string, string, bool>((code, sub, type) => true), new ClaimToken { ExgRateDecimalPoint = 2 }, null, null)[0];
+            Assert.Equal("12.35", ((TextBox)box).Text);
+        }
+
+        [Fact]
         public void AnEntitlementOfANewSchemeIsSavedAndListed()
         {
             using (Db())
