@@ -180,10 +180,10 @@ namespace Lorrerex.Solution.Claim.Web.Application
             else
             {
                 hidClaimCode.Value = ClaimCode;
-                lblClaimCode.Text = WebUtil.GetDdlText(ClaimCode, ClaimDesc, SignInToken.DdlCodeLayout);
+                lblClaimCode.Text = HttpUtility.HtmlEncode(WebUtil.GetDdlText(ClaimCode, ClaimDesc, SignInToken.DdlCodeLayout));
             }
             CheckTransInfo();
-            lblEmp.Text = WebUtil.GetDdlText(EmpNo, EmpName, SignInToken.DdlCodeLayout);
+            lblEmp.Text = HttpUtility.HtmlEncode(WebUtil.GetDdlText(EmpNo, EmpName, SignInToken.DdlCodeLayout));
 
             // Set claim card to user credential
             claimProvider.SetClaimCard(EmpNo, ClaimCode, TransNo, SignInToken.UserId);
