@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using System.Collections.Concurrent;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -14,6 +15,8 @@ public sealed class SymmetricKeyInterceptor : SaveChangesInterceptor, IMateriali
     private readonly byte[] _iv;
 
     private static readonly ConcurrentDictionary<Type, PropertyInfo[]> _encryptedPropsCache = new();
+
+    private static readonly ConditionalWeakTable<DbContext, List<(EntityEntry Entry, PropertyInfo Prop, string Plain)>> _pendingPlain = new();
 
     public SymmetricKeyInterceptor(string base64Key, string base64Iv)
     {
@@ -30,6 +33,7 @@ public sealed class SymmetricKeyInterceptor : SaveChangesInterceptor, IMateriali
         if (context == null) return base.SavingChanges(eventData, result);
 
         var entries = context.ChangeTracker.Entries().Where(e => e.State == EntityState.Added || e.State == EntityState.Modified);
+        var pending = new List<(EntityEntry Entry, PropertyInfo Prop, string Plain)>();
 
         foreach (EntityEntry entry in entries)
         {
@@ -47,11 +51,54 @@ public sealed class SymmetricKeyInterceptor : SaveChangesInterceptor, IMateriali
                 {
                     string cipher = Encrypt(plain);
                     prop.SetValue(entity, cipher);
+                    pending.Add((entry, prop, plain));
                 }
             }
         }
 
+        _pendingPlain.AddOrUpdate(context, pending);
         return base.SavingChanges(eventData, result);
+    }
+
+    public override ValueTask<InterceptionResult<int>> SavingChangesAsync(DbContextEventData eventData, InterceptionResult<int> result, CancellationToken cancellationToken = default)
+    {
+        return new ValueTask<InterceptionResult<int>>(SavingChanges(eventData, result));
+    }
+
+    public override int SavedChanges(SaveChangesCompletedEventData eventData, int result)
+    {
+        RestorePlainText(eventData.Context, true);
+        return base.SavedChanges(eventData, result);
+    }
+
+    public override ValueTask<int> SavedChangesAsync(SaveChangesCompletedEventData eventData, int result, CancellationToken cancellationToken = default)
+    {
+        RestorePlainText(eventData.Context, true);
+        return base.SavedChangesAsync(eventData, result, cancellationToken);
+    }
+
+    public override void SaveChangesFailed(DbContextErrorEventData eventData)
+    {
+        RestorePlainText(eventData.Context, false);
+        base.SaveChangesFailed(eventData);
+    }
+
+    public override Task SaveChangesFailedAsync(DbContextErrorEventData eventData, CancellationToken cancellationToken = default)
+    {
+        RestorePlainText(eventData.Context, false);
+        return base.SaveChangesFailedAsync(eventData, cancellationToken);
+    }
+
+    private static void RestorePlainText(DbContext? context, bool saved)
+    {
+        if (context == null || !_pendingPlain.TryGetValue(context, out var pending)) return;
+        _pendingPlain.Remove(context);
+
+        foreach (var (entry, prop, plain) in pending)
+        {
+            prop.SetValue(entry.Entity, plain);
+            if (saved && entry.State == EntityState.Unchanged) entry.Property(prop.Name).OriginalValue = plain;
+        }
     }
 
     public object InitializedInstance(MaterializationInterceptionData materializationData, object entity)
