@@ -57,11 +57,10 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
                 if (Param is Ir8aParameter _Param)
                 {
                     string whereCondition = "";
-                    // With no CompanyCode, only EMP_NO1 is filtered; the YEAR value is added to
-                    // the dictionary but the SQL does not reference it.
+                    // With no CompanyCode, EMP_NO1 and YEAR are filtered.
                     if (string.IsNullOrEmpty(_Param.CompanyCode))
                     {
-                        whereCondition = $"SELECT * FROM EMPMERGE WHERE EMP_NO1=:EMP_NO";
+                        whereCondition = $"SELECT * FROM EMPMERGE WHERE EMP_NO1=:EMP_NO AND YEAR=@YEAR";
                         param = new Dictionary<string, object>{
     {_DbConnect.ParamSyntax + "EMP_NO", _Param.EmpNo},
     {_DbConnect.ParamSyntax + "YEAR", _Param.IrasYear}
