@@ -211,6 +211,8 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
             _OccupationDescription = GetOccupation(IrasUtils.Trim(empCareer.OCCUPATION));
             // A missing DOB becomes DateTime.MinValue, which ValidateEmpData treats as "not set".
             _DOB = _Employee.DOB.HasValue ? _Employee.DOB.Value : DateTime.MinValue;
+            _HiredDate = ((DateTime?)_Employee.HIRED_DATE) ?? DateTime.MinValue;
+            _ResignationDt = _Employee.TERMINATION_DATE;
             _BankCode = IrasUtils.ReturnBankID(IrasUtils.Trim(_Employee.BANK_ID));
             // This is reset on each call so that a code from an earlier employee cannot carry over
             // when IS_EA_OLD is not "F".
