@@ -150,7 +150,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
                     
                     // The bonus date is set only when a bonus exists; otherwise it is sent as an
                     // empty string.
-                    if (ir8aPara.BonusDeclared1997 != null && _ir8ar.Bonus != 0)
+                    if (ir8aPara.BonusDeclared1998 != null && _ir8ar.Bonus != 0)
                     {
                         ir8a.nonContractualBonusPaidDate = ir8aPara.BonusDeclared1998.Value.ToString("yyyy-MM-dd");
                     }
@@ -258,7 +258,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
                         // Runs after the check above; when director fees are non-zero it gives the
                         // IRDX8A approval date precedence over the date taken from the parameter
                         // profile.
-                        if (IRDX8A.DirectorApproval != null && ir8a.directorFees != 0)
+                        if (IRDX8A.DirectorApproval != null && IrasUtils.IncomeValue(_ir8ar.DirectorFee, true) != 0)
                         {
                             ir8a.directorsFeesApprovalDate = IRDX8A.DirectorApproval.Value.ToString("yyyy-MM-dd");
                         }
@@ -289,13 +289,13 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Services
 
                     _OthersIncome += ir8a.grossCommission;
 
-                    // Gratuity, notice pay, compensation and other payments are grouped in one
-                    // field, while the ex gratia amount is reported on its own as compensation for
+                    // Gratuity, notice pay, ex gratia and other payments are grouped in one
+                    // field, while the compensation amount is reported on its own as compensation for
                     // loss of office.
-                    ir8a.gratuityNoticePayExGratiaPayment = compensationAmt + enterAmt_g + noticePayAmt + othersAmt;
+                    ir8a.gratuityNoticePayExGratiaPayment = exGratiaAmt + enterAmt_g + noticePayAmt + othersAmt;
                     _OthersIncome += ir8a.gratuityNoticePayExGratiaPayment;
 
-                    ir8a.compensationForLossOfOffice = exGratiaAmt;
+                    ir8a.compensationForLossOfOffice = compensationAmt;
 
                     ir8a.excessOrVoluntaryCpfContributionByEmployer = IrasUtils.IncomeValue(_ir8ar.Variance, true);
                     _OthersIncome += ir8a.excessOrVoluntaryCpfContributionByEmployer;
