@@ -8,7 +8,7 @@ namespace Lorrerex.eSolution
     {
         private System.Data.DataTable GetApprCategoryTable()
         {
-            string sCmd = "select distinct DESCR, APPR_CODE from TRN_EMAIL_SETUP where SHOW_IN_SETUP='Y' order by CODE asc";
+            string sCmd = "select distinct DESCR, APPR_CODE from TRN_EMAIL_SETUP where SHOW_IN_SETUP='Y' order by APPR_CODE asc";
             string sTableName = "dtApprCategory";
 
             OpenDB();
