@@ -204,7 +204,8 @@ namespace Lorrerex.eSolution
                         {
                             if (sCategory == "eRecruit")
                             {
-                                sUpdt = "E_RECR ='" + ((TextBox)DataGrid1.Items[i].Cells[_iERecr].FindControl("txtERecruitAccess")).Text.Trim().Replace("'", "''") + "'";
+                                sUpdt += sUpdt.Length > 0 ? "," : "";
+                                sUpdt += "E_RECR ='" + ((TextBox)DataGrid1.Items[i].Cells[_iERecr].FindControl("txtERecruitAccess")).Text.Trim().Replace("'", "''") + "'";
                                 strQuery = "update EMPLOYEE set " + sUpdt + " where EMP_NO ='" + DataGrid1.Items[i].Cells[_iEmp_No].Text.Trim() + "'";
                                 bSucc = DbConn.ExecuteNonQuery(strQuery, false);
                                 if (!bSucc)
@@ -213,6 +214,7 @@ namespace Lorrerex.eSolution
                                     CloseDB();
                                     return;
                                 }
+                                sUpdt = string.Empty;
                             }
                         }
 
