@@ -327,11 +327,11 @@ namespace Lorrerex.eSolution
 			if (ddlDept.Items.FindByValue(sSelectVal) != null)
 				ddlDept.SelectedValue = sSelectVal;
 
-			// A DefDdlVal of "ALL" overrides any restored selection. This assumes "ALL" exists;
-			// for a department-restricted user it does not, and setting it throws.
+			// A DefDdlVal of "ALL" overrides any restored selection when "ALL" is in the list;
+			// for a department-restricted user it is not, and the selection is kept.
 			if (eLeaveUtil.GetTokenValue("DefDdlVal") != "")
 			{
-				if (eLeaveUtil.GetTokenValue("DefDdlVal") == "ALL")
+				if (eLeaveUtil.GetTokenValue("DefDdlVal") == "ALL" && ddlDept.Items.FindByValue("ALL") != null)
 					ddlDept.SelectedValue = "ALL";
 			}
 		}
