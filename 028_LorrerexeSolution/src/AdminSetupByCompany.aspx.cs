@@ -148,7 +148,7 @@ namespace Lorrerex.eSolution
         {
             OpenDB();
             IDataReader dr = null;
-            string sqlString = "select distinct CODE from PQUERY order by ID";
+            string sqlString = "select CODE from PQUERY group by CODE order by min(ID)";
             bool bRes = DbConn.FillReader(sqlString, false, ref dr);
             if (!bRes)
             {
@@ -161,8 +161,10 @@ namespace Lorrerex.eSolution
             {
                 ddlUserAccount.Items.Add(new ListItem(dr.GetValue(0).ToString().Trim(), dr.GetValue(0).ToString().Trim()));
             }
+            dr.Close();
             // A blank first entry lets an assignment have no user-account query.
             ddlUserAccount.Items.Insert(0, "");
+            CloseDB();
         }
 
         protected void FillDropDownQuery()
