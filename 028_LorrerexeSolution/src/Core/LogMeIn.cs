@@ -1053,6 +1053,28 @@ namespace Lorrerex.eSolution.Core
                                     string sPwd = dr.GetValue(0).ToString().Trim();
                                     LoginSession.LastChangePwd = dr.GetValue(1).ToString().Trim();
 
+                                    string tmpLockDateTime = dr.GetValue(2).ToString().Trim();
+
+                                    if (!string.IsNullOrEmpty(tmpLockDateTime))
+                                    {
+                                        DateTime lockTime;
+                                        bool succ = DateTime.TryParse(tmpLockDateTime, out lockTime);
+
+                                        if (lockTime >= DateTime.Now)
+                                        {
+                                            dr.Close();
+
+                                            lr.IsLogin = false;
+                                            lr.PwdEncrypt = pwd_encrypt;
+                                            lr.EncryptedPwd = nwPW;
+                                            lr.IsPwdLock = "1";
+                                            lr.ErrMsg = LoginErrMsg.PwdIsTempLock;
+                                            lr.ErrMsgDetail = LoginErrMsg.PwdIsTempLock;
+
+                                            return lr;
+                                        }
+                                    }
+
                                     // Enhanced the password encryption using Rijndael method
                                     if (pwd_encrypt == "1" || pwd_encrypt == "2")
                                     {
@@ -1118,28 +1140,6 @@ namespace Lorrerex.eSolution.Core
                                     }
                                     else
                                     {
-                                        string tmpLockDateTime = dr.GetValue(2).ToString().Trim();
-
-                                        if (!string.IsNullOrEmpty(tmpLockDateTime))
-                                        {
-                                            DateTime lockTime;
-                                            bool succ = DateTime.TryParse(tmpLockDateTime, out lockTime);
-
-                                            if (lockTime >= DateTime.Now)
-                                            {
-                                                dr.Close();
-
-                                                lr.IsLogin = false;
-                                                lr.PwdEncrypt = pwd_encrypt;
-                                                lr.EncryptedPwd = nwPW;
-                                                lr.IsPwdLock = "1";
-                                                lr.ErrMsg = LoginErrMsg.PwdIsTempLock;
-                                                lr.ErrMsgDetail = LoginErrMsg.PwdIsTempLock;
-
-                                                return lr;
-                                            }
-                                        }
-
                                         if (sPwd == p.Pwd)
                                         {
                                             dr.Close();
@@ -1469,6 +1469,10 @@ namespace Lorrerex.eSolution.Core
                                 optionItems.Add(new CompanyItem { Name = compName, Value = compNo });
                             }
                         }
+
+                        drAD.Close();
+                        db.CloseConnection();
+                        db = null;
 
                         return new CompanyListResult { IsSuccess = true, IsShowCountry = showCountry, CountryList = countryList, CompanyList = optionItems };
                     }
