@@ -123,8 +123,10 @@ namespace Lorrerex.eSolution
 
         protected void btnGo_Click(object sender, System.EventArgs e)
         {
-            divInput.Visible = txtPwd.Text.ToLower() == "admin_password_placeholder" ? true : false;
-            divDisplay.Visible = txtPwd.Text.ToLower() == "admin_password_placeholder" ? true : false;     
+            string sAdminPwd = ConfigurationManager.AppSettings["DBMaintainPassword"];
+            bool bAllowed = !string.IsNullOrEmpty(sAdminPwd) && txtPwd.Text.ToLower() == sAdminPwd.ToLower();
+            divInput.Visible = bAllowed;
+            divDisplay.Visible = bAllowed;     
         }
 
         protected void btnLoadScript_Click(object sender, System.EventArgs e)
@@ -549,7 +551,7 @@ namespace Lorrerex.eSolution
                     tokenDB.Database = sAdvDBRoot + (!string.IsNullOrEmpty(sCompany) ? "\\Company\\" + sCompany + "\\" + sCompany + ".add" : "");
                     
                     tokenDB.User = "AdsSys";
-                    tokenDB.Id = "DB_PASSWORD_PLACEHOLDER";
+                    tokenDB.Id = ConfigurationManager.AppSettings["AdsSysPassword"];
                     tokenDB.DbSource = 3; // Advantage
                     tokenDB.ParamSyntax = ":";
                     break;
@@ -557,7 +559,7 @@ namespace Lorrerex.eSolution
                     tokenDB.Server = ConfigurationManager.AppSettings["AdvServerMode"].ToString().Trim(); ;
                     tokenDB.Database = sAdvDBRoot + "\\Company\\" + sCompany + "\\" + sCompany + ".add";
                     tokenDB.User = "AdsSys";
-                    tokenDB.Id = "DB_PASSWORD_PLACEHOLDER";
+                    tokenDB.Id = ConfigurationManager.AppSettings["AdsSysPassword"];
                     tokenDB.DbSource = 2; // ADS OLEDB
                     tokenDB.ParamSyntax = ":";
                     break;
@@ -887,7 +889,7 @@ namespace Lorrerex.eSolution
                 mailInfo.EnableAuthentication = true;
                 mailInfo.LoginId = "mailer@vendor.example";
                 mailInfo.LoginName = "mailer@vendor.example";
-                mailInfo.LoginPwd = "MAIL_PASSWORD_PLACEHOLDER";
+                mailInfo.LoginPwd = ConfigurationManager.AppSettings["FallbackMailPassword"];
 
                 bResult = mail.Send();
                 if (!bResult)
