@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution
             string sModulePath = ServerMapPath(Path);
             string sTempCompanyPath = ServerMapPath(CompanyUploadPath());
             string sTempPathFile = System.IO.Path.Combine(sTempCompanyPath, File);
-            if (!IsUnderFolder(sTempCompanyPath, sModulePath) || !IsUnderFolder(sTempPathFile, sTempCompanyPath)) return;
+            if (!IsDirectChild(sModulePath, ServerMapPath("/")) || !IsDirectChild(sTempCompanyPath, sModulePath) || !IsUnderFolder(sTempPathFile, sTempCompanyPath)) return;
             byte[] bData = Lorrerex.WebUtil.FileAttachUtil.Download(sTempPathFile, sTempCompanyPath, Password, ref sFileName, ref sMessage);
             if (!string.IsNullOrEmpty(sMessage))
             {
@@ -145,6 +145,14 @@ namespace Lorrerex.eSolution
         private string ServerMapPath(string path)
         {
             return HttpContext.Current.Server.MapPath("~" + path);
+        }
+
+        private static bool IsDirectChild(string sPath, string sFolder)
+        {
+            char[] seps = new char[] { System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar };
+            string sParent = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(sPath).TrimEnd(seps));
+            string sBase = System.IO.Path.GetFullPath(sFolder).TrimEnd(seps);
+            return sParent != null && string.Equals(sParent.TrimEnd(seps), sBase, StringComparison.OrdinalIgnoreCase);
         }
 
         private static bool IsUnderFolder(string sPath, string sFolder)
