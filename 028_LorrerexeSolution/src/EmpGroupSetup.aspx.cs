@@ -46,6 +46,8 @@ namespace Lorrerex.eSolution
 				if (LoginSession.IsHROfeAppraisal != "1")
 					isAdmin = true;
             }
+            else
+                isAdmin = true;
 
             if (isAdmin)
             {
