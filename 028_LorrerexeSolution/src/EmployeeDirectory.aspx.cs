@@ -160,7 +160,7 @@ namespace Lorrerex.eSolution
                 {
                     if (!string.IsNullOrEmpty(LoginSession.PhotoPath))
                     {
-                        return LoginSession.AppWebRoot + LoginSession.PhotoPath + rgFiles[0];
+                        return LoginSession.AppWebRoot + LoginSession.PhotoPath + rgFiles[0].Name;
                     }
                     return "~/Image/Employee/" + rgFiles[0].Name;
                 }
@@ -171,7 +171,7 @@ namespace Lorrerex.eSolution
                 {
                     if (!string.IsNullOrEmpty(LoginSession.PhotoPath))
                     {
-                        return LoginSession.AppWebRoot + LoginSession.PhotoPath + rgFiles[0];
+                        return LoginSession.AppWebRoot + LoginSession.PhotoPath + rgFiles[0].Name;
                     }
                     return "~/Image/Employee/" + rgFiles[0].Name;
                 }
