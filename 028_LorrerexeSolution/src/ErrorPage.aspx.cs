@@ -44,7 +44,7 @@ namespace Lorrerex.eSolution
         {
             if (!string.IsNullOrEmpty(sUrl))
             {
-                lblUrl.Text = sUrl;
+                lblUrl.Text = HttpUtility.HtmlEncode(sUrl);
             }
 
             Exception er = Server.GetLastError();
