@@ -548,7 +548,7 @@ namespace Lorrerex.eSolution
                         else if (Request["goto"] == "CGIeTraining-Training") sCGIMenu = "training";
                         else if (Request["goto"] == "CGIeTraining-Feedback") sCGIMenu = "feedback";
                         else if (Request["goto"] == "CGIeTraining-Misc") sCGIMenu = "misc";
-                        sGoTO = "/etraining/cgi-bin/etrainingCGI.exe/link?frame=1&res=orange&emp_no=" + LoginSession.EmpNo + "&logperiod=" + LoginSession.Period + "&company=" + LoginSession.Company + "&system=ERECRUIT&goto=" + sCGIMenu;
+                        sGoTO = "/etraining/cgi-bin/etrainingCGI.exe/link?frame=1&res=orange&emp_no=" + LoginSession.EmpNo + "&logperiod=" + LoginSession.Period + "&company=" + LoginSession.Company + "&system=ETRAINING&goto=" + sCGIMenu;
                     }
                 }
 
