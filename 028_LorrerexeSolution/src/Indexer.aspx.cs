@@ -301,7 +301,7 @@ namespace Lorrerex.eSolution
                                 foreach (DataRow drMenu in drMenuArr)
                                 {
                                     //skip menu which property visible is N
-                                    if (drMenu["VISIBLE"].ToString().Trim() != "Y")
+                                    if (drMenu["VISIBLE"].ToString().Trim() == "N")
                                     {
                                         continue;
                                     }
