@@ -78,12 +78,10 @@ namespace Lorrerex.eSolution {
                 aItem.TheAction = "Logout Page";
                 aItem.Trans = "Logout";
                 aItem.IP = Request.ServerVariables["REMOTE_ADDR"];
-                // The online entry is removed, the session ended and the user redirected only when
-                // the audit insert succeeds; otherwise the page just closes the connection.
-                if (!adpAudit.Insert(ref DbConn, false, aItem)) {
-                    CloseDB();
-                }
-                else {
+                // The online entry is removed, the session ended and the user redirected whether
+                // or not the audit insert succeeds.
+                adpAudit.Insert(ref DbConn, false, aItem);
+                {
                     CloseDB();
                     // Remove user already online
                     WebUtil.OnlineUtil Online = new WebUtil.OnlineUtil();
