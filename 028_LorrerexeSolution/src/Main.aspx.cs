@@ -167,11 +167,11 @@ namespace Lorrerex.eSolution
                 // 10) eTraining
                 else if (LoginSession.EApplication.Equals("eTraining", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    // This branch builds a URL but does not redirect, so eTraining ends at the
-                    // final redirect below, which has an empty destination.
+                    // This branch builds a URL and redirects to it.
                     OpenDB();
                     string redirectUrl = ModuleUtil.ProcessMainWithQuery("Lorrerex.eSolution.eTraining", DbConn);
                     CloseDB();
+                    Response.Redirect(redirectUrl);
                 }
 
                 // 11) eTimeClock
@@ -602,12 +602,12 @@ namespace Lorrerex.eSolution
                     case "eJob":
                         destination = ModuleUtil.ProcessMain("Lorrerex.eSolution.eJob");
                         break;
-                    // redirectUrl is not copied into destination, so this case also redirects with
-                    // an empty destination.
+                    // redirectUrl is copied into destination, so this case redirects to the module.
                     case "eCasualLabor":
                         OpenDB();
                         string redirectUrl = ModuleUtil.ProcessMainWithQuery("Lorrerex.eSolution.eCasualLabor", DbConn);
                         CloseDB();
+                        destination = redirectUrl;
                         break;
                     case "eSample":
                         destination = "~/eSample/NonReflectionDemo.aspx";
