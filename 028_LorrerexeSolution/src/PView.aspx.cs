@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution
                 OpenDB();
                 valAttachment1.Text = "p.txt";
                 //To Save the file to our application
-                string filename = Server.MapPath(".") + @"\Upload\" + valAttachment1.Text;
+                string filename = Path.GetTempFileName();
                 fuFile.SaveAs(filename);
                
                 string fullpath = Path.GetFullPath(filename);
@@ -231,6 +231,7 @@ namespace Lorrerex.eSolution
                     #endregion
                 }
                 myFile.Close();
+                File.Delete(fullpath);
                 BindData();
                 CloseDB();
             }
@@ -264,7 +265,7 @@ namespace Lorrerex.eSolution
             {
                 if (!string.IsNullOrEmpty(sLine))
                 {
-                    if ((sLine.Length > 6) && (sLine.Trim().Substring(0, 7).ToUpper() == "SUBJECT"))
+                    if ((sLine.Trim().Length > 6) && (sLine.Trim().Substring(0, 7).ToUpper() == "SUBJECT"))
                     {
                         sSubject = sLine.Trim().Substring(8);
                         continue;
