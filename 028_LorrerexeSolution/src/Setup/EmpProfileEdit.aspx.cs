@@ -343,7 +343,7 @@ namespace Lorrerex.eSolution.Setup
                 base.CloseDB();
             }
 
-            if (eRecruitUtil.GetTokenValue("EmailSignature") == "1")
+            if (opened && eRecruitUtil.GetTokenValue("EmailSignature") == "1")
             {
                 string strSql1 = string.Empty;
                 strSql1 += "delete from E_SETUP0 where PARAM = '" + e1.EmpNo + "' and VALUE = 'EmailSignature' and Category = 'eRecruit'; ";
