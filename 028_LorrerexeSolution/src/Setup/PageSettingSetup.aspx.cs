@@ -331,7 +331,7 @@ namespace Lorrerex.eSolution.Setup
                 _s = _s.Replace("\"<", "\"&lt;");
                 _s = _s.Replace(">\"", "&gt;\"");
                 _s = _s.Replace("<br/>", "");
-                byte[] data = System.Text.Encoding.ASCII.GetBytes(_s);
+                byte[] data = System.Text.Encoding.UTF8.GetBytes(_s);
                 if (!string.IsNullOrEmpty(_s))
                 {
                     System.IO.MemoryStream stream = new System.IO.MemoryStream(data);
