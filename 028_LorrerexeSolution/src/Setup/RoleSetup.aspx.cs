@@ -277,6 +277,13 @@ namespace Lorrerex.eSolution.Setup
                 settingInfo.Param = sEmpNo + "@dm";
             else if (ddlType.SelectedValue.Equals("entry", StringComparison.CurrentCultureIgnoreCase))
                 settingInfo.Param = sEmpNo + "@ntry";
+            else if (sParam.IndexOf('@') >= 0)
+                settingInfo.Param = sEmpNo + sParam.Substring(sParam.IndexOf('@'));
+            else
+            {
+                MsgBox.MsgPrompt(this.Page, "Please select a type.");
+                return;
+            }
 
             settingInfo.Category = ddlModule.SelectedValue;
             settingInfo.Memo = sQueryCode;
