@@ -90,6 +90,12 @@ namespace Lorrerex.eSolution
             Response.Cookies.Add(new HttpCookie("__LOGINCOOKIE__", ""));
         }
 
+        private void MarkOnline(string sEmpNo)
+        {
+            if (ConfigurationManager.AppSettings["UserAliveTime"] != null && ConfigurationManager.AppSettings["UserAliveTime"] != "")
+                new OnlineUtil().UpdateUser(sEmpNo, HttpContext.Current.Session.SessionID);
+        }
+
         protected void Page_Load(object sender, EventArgs e)
         {
             Session.Clear();
@@ -186,6 +192,7 @@ namespace Lorrerex.eSolution
                             LoginSession.Cycle = ddlCycle.SelectedValue.Trim();
                             LoginSession.P = strEncPwd;
                             LoginSession.Company = sCompany;
+                            sOCompany = sCompany;
                             LoginSession.OCompany = OCompany;
                             LoginSession.ERecruitAccess = "Applicant";
                             LoginSession.CrossDatabase = "No";
@@ -987,7 +994,6 @@ namespace Lorrerex.eSolution
                     MsgBox.MsgPrompt(this, "The user already log into the system!");
                     return;
                 }
-                _Online.UpdateUser(sEmpNo, sSessionId);
             }
 
             string sCompany = txtCompany.Visible ? txtCompany.Text.Trim().ToUpper() : ddlCompany.SelectedValue;
@@ -1093,6 +1099,7 @@ namespace Lorrerex.eSolution
                             }
                         }
                     }
+                    HttpRuntime.Cache.Remove("LoginRetry_" + sEmpNo.ToUpper());
 
                     if (!string.IsNullOrEmpty(result.ProfileEmpNo)) sEmpNo = result.ProfileEmpNo;
 
@@ -1132,6 +1139,8 @@ namespace Lorrerex.eSolution
                     }
 
                     tk.ProfileID = sProfileId;
+
+                    MarkOnline(txtEmpNo.Text.Trim());
 
                     //Token
                     Session["LoginToken"] = tk;
@@ -1192,7 +1201,7 @@ namespace Lorrerex.eSolution
                     String _LogID = sEmpNo;
                     String _LogCompany = sCompany.Replace("&", "-n-");
                     String sMID = Request["m"];
-                    String _LogPeriod = String.Format(ddlYear.SelectedValue, ddlMonth.SelectedValue);
+                    String _LogPeriod = String.Format("{0}{1}", ddlYear.SelectedValue, ddlMonth.SelectedValue);
                     String _LogCycle = ddlCycle.SelectedValue;
                     String _LogBackAPS = "0";
                     String _LogNoteID = string.Empty;
@@ -1251,7 +1260,8 @@ namespace Lorrerex.eSolution
 
                     int iRetry = 1;
 
-                    if (!string.IsNullOrEmpty(hidRetry.Value)) iRetry = int.Parse(hidRetry.Value) + 1;
+                    string sRetryKey = "LoginRetry_" + sEmpNo.ToUpper();
+                    if (HttpRuntime.Cache[sRetryKey] is int) iRetry = (int)HttpRuntime.Cache[sRetryKey] + 1;
                     hidRetry.Value = iRetry.ToString();
                     string sTotalRetry = "3";
                     if ((ConfigurationManager.AppSettings["PwdFailRetry"] != null && ConfigurationManager.AppSettings["PwdFailRetry"].ToString() != ""))
@@ -1260,6 +1270,7 @@ namespace Lorrerex.eSolution
                     int iMinuteRetry = 20;
                     if ((ConfigurationManager.AppSettings["PwdFailRetryInterval"] != null && ConfigurationManager.AppSettings["PwdFailRetryInterval"].ToString() != ""))
                         iMinuteRetry = Convert.ToInt16(ConfigurationManager.AppSettings["PwdFailRetryInterval"].ToString());
+                    HttpRuntime.Cache.Insert(sRetryKey, iRetry, null, DateTime.Now.AddMinutes(iMinuteRetry), System.Web.Caching.Cache.NoSlidingExpiration);
 
                     if (hidRetry.Value == sTotalRetry)
                     {
@@ -1347,6 +1358,7 @@ namespace Lorrerex.eSolution
                     LoginSession.P = strEncPwd;
                     LoginSession.Company = sCompany;
                     LoginSession.ERecruitAccess = "Applicant";
+                    MarkOnline(txtEmpNo.Text.Trim());
                     LoginSession.CrossDatabase = "No";
 
                     LoginSession.LogDateTime = DateTime.Now.ToShortDateString().ToString() + " " + DateTime.Now.ToShortTimeString();
@@ -1729,7 +1741,7 @@ namespace Lorrerex.eSolution
             }
             else
             {
-                if (txtPassword.Text == strNewIC)
+                if (strNewIC != "" && txtPassword.Text == strNewIC)
                 {
                     aReader1.Close();
                     CloseCrossDB();
@@ -1775,7 +1787,7 @@ namespace Lorrerex.eSolution
         protected void btnJobListing_Click(object sender, EventArgs e)
         {
             var strUrl = "/" + PathUtil.GetSolutionName() + "/eRecruit/joblisting.aspx?Company=" + hidCompany.Value.ToString().ToUpper() + "";
-            ClientScript.RegisterStartupScript(typeof(Page), "JobListng", "<script language=JavaScript>window.open('" + strUrl + "','_self');</script>");
+            ClientScript.RegisterStartupScript(typeof(Page), "JobListng", "<script language=JavaScript>window.open('" + HttpUtility.JavaScriptStringEncode(strUrl) + "','_self');</script>");
         }
 
         private bool IsLoginApplicant()
