@@ -155,7 +155,7 @@ namespace Lorrerex.eSolution.Tool
             {
                 sAccess = LoginSession.EHRAccess;
 
-                string sGroupID = eHRUtil.GetTokenValue("GroupID");
+                sGroupID = eHRUtil.GetTokenValue("GroupID");
             }
             else if (eApplication == "eAppraisal")
                 sAccess = LoginSession.EAppraisalAccess;
@@ -286,7 +286,7 @@ namespace Lorrerex.eSolution.Tool
                 Label lblEmpNo = (Label)e.Item.FindControl("lblEmpNo");
                 Label lblEmpName = (Label)e.Item.FindControl("lblEmpName");
 
-                string strScript = "javascript:setEmpInfo('" + lblEmpNo.Text + "','" + lblEmpName.Text.Replace("'", "\\'") + "','" + sCallControlName + "');";
+                string strScript = "javascript:setEmpInfo('" + lblEmpNo.Text + "','" + lblEmpName.Text.Replace("'", "\\'") + "','" + HttpUtility.JavaScriptStringEncode(sCallControlName) + "');";
 
                 e.Item.Attributes.Add("onclick", strScript);
                 e.Item.Attributes.Add("onmouseover", "this.style.cursor='pointer'; this.className='Grid-SelectedRow'");
@@ -790,7 +790,7 @@ namespace Lorrerex.eSolution.Tool
             eSearch.TableName = "dtEmployee";
             eSearch.LoginEmpNo = LoginSession.EmpNo;
             eSearch.EmpNo = strEmpNo;
-            eSearch.ICNo = "";
+            eSearch.ICNo = strIC;
             eSearch.EmpName = strEmpName;
             eSearch.Mode = sShowMode;
             eSearch.GroupID = sGroupID;
