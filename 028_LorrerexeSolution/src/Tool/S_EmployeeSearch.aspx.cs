@@ -90,6 +90,9 @@ namespace Lorrerex.eSolution.Tool
             }
             else
             {
+                if (Request["mode"] != null)
+                    sMode = Request["mode"].ToString();
+
                 if ((Request["mode"] ?? string.Empty).ToUpper() != "ALL")
                 {
                     if (LoginSession.EApplication.ToUpper() == "EHR")
