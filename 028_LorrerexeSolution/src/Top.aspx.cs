@@ -230,8 +230,8 @@ namespace Lorrerex.eSolution
             }
             else if (!string.IsNullOrEmpty(LoginSession.TopLinkExe))
             {
-                ProcessStartInfo ButtonMethod = new ProcessStartInfo(LoginSession.TopLinkExe);
-                Process.Start(ButtonMethod);
+                Page.RegisterStartupScript("", "<script language=JavaScript>  window.open ('" + LoginSession.TopLinkExe.Replace("\\", "\\\\").Replace("'", "\\'")
+                        + "','form1','menubar=1,resizable=1,toolbar=1')</script> ");
             }
         }
 
@@ -268,6 +268,7 @@ namespace Lorrerex.eSolution
         {
             try
             {
+                if (LoginSession.ThemeEnable != "1") return;
                 UpdatePageTheme();
 
                 MsgBox.PromptAndRedirectToParent(Page, "The Setting has been saved.", "Login.aspx");
