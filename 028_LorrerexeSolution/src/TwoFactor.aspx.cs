@@ -165,6 +165,11 @@ namespace Lorrerex.eSolution
             }
             string last4Digit = rs.Data.Length >= 4 ? rs.Data.Substring(rs.Data.Length - 4) : string.Empty;
             rs = _2fa.Send(EmpNo, false);
+            if (!rs.Ok)
+            {
+                lblMsg.Text = rs.Message;
+                return;
+            }
             if (LoginSession.TwoFactorAuthenticated == "Email")
                 lblMsg.Text = string.Format("OTP has been sent to your email.");
             else
