@@ -395,9 +395,9 @@ namespace eSolution.Tool
                         if (!bRet)
                         {
                             ErrMsg = adpCode.ErrMsg;
-                            // bRet is false here, so the method returns false, which the caller
-                            // reads as "not in use".
-                            return bRet;
+                            // The lookup failed, so the method returns true and the delete is
+                            // refused.
+                            return true;
                         }
 
                         if (bIsInUsed)
@@ -415,7 +415,7 @@ namespace eSolution.Tool
                         if (!bRet)
                         {
                             ErrMsg = adpCode.ErrMsg;
-                            return bRet;
+                            return true;
                         }
                         if (bIsInUsed)
                         {
@@ -429,7 +429,7 @@ namespace eSolution.Tool
                         if (!bRet)
                         {
                             ErrMsg = adpCode.ErrMsg;
-                            return bRet;
+                            return true;
                         }
                         if (bIsInUsed)
                         {
@@ -446,7 +446,7 @@ namespace eSolution.Tool
                         if (!bRet)
                         {
                             ErrMsg = adpCode.ErrMsg;
-                            return bRet;
+                            return true;
                         }
 
                         if (bIsInUsed)
@@ -487,11 +487,11 @@ namespace eSolution.Tool
         {
             OpenDB();
 
-            // The code is looked up for every row command before the command name is checked, and
-            // the input view opens with the code locked whatever the command is.
-            CodeItem item = GetCodeItem(ref DbConn, e.CommandArgument.ToString());
+            // The code is looked up and locked only for the edit command; the input view opens
+            // whatever the command is.
             if (e.CommandName.ToUpper() == "EDIT")
             {
+                CodeItem item = GetCodeItem(ref DbConn, e.CommandArgument.ToString());
                 txtInputCode.Text = item.Code;
                 txtInputDesc.Text = item.Description;
                 hidInputMCode.Value = item.MCode.Trim();
@@ -500,10 +500,10 @@ namespace eSolution.Tool
                 rblStatus.SelectedValue = item.IsActive.Trim().Equals("1") ? "1" : "0";
                 sCode = item.Code;
                 sDescr = item.Description;
+                txtInputCode.Enabled = false;
             }
 
             CloseDB();
-            txtInputCode.Enabled = false;
             mvCodeList.ActiveViewIndex = 1;
         }
 
@@ -541,13 +541,15 @@ namespace eSolution.Tool
                         if (!bRet)
                         {
                             MsgBox.ErrPrompt(this.Page, adpCode.ErrMsg);
-                            // Returning here skips CloseDB and the rebind, and the grid still
+                            // Returning here skips the rebind, and the grid still
                             // shows the rows that were already removed.
+                            CloseDB();
                             return;
                         }
                     }
 					else
 					{
+						CloseDB();
 						return;
 					}
                 }
@@ -599,6 +601,8 @@ namespace eSolution.Tool
                 txtInputCode.Enabled = true;
                 mvCodeList.ActiveViewIndex = 0;
             }
+            else
+                CloseDB();
         }
 
         protected void btnSaveContinue_Click(object sender, EventArgs e)
