@@ -366,8 +366,8 @@ namespace Lorrerex.eSolution.Adapter
                 if (nKeyId < 1)
                 {
                     string sIdentity = GetIdentityField(itmObj);
-                    if(!String.IsNullOrEmpty(sIdentity))
-                        nKeyId = int.Parse(drSource[sIdentity].ToString().Trim());
+                    if(!String.IsNullOrEmpty(sIdentity) && drSource.Table.Columns.Contains(sIdentity))
+                        int.TryParse(drSource[sIdentity].ToString().Trim(), out nKeyId);
                 }//if
 
                 itmAuditDET.KeyId = nKeyId;
