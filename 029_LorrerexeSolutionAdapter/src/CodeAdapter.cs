@@ -180,13 +180,13 @@ namespace Lorrerex.eSolution.Adapter
                 if (prmCode.Query.CompanyCode.Equals("NULL", StringComparison.CurrentCultureIgnoreCase))
                 {
                     sWhere += sWhere.Length > 0 ? " and " : " where ";
-                    sWhere += " (COMPANY_CODE='' or COMPANY_CODE IS NULL) ";
+                    sWhere += " (C.COMPANY_CODE='' or C.COMPANY_CODE IS NULL) ";
                 }
                 else
                 {
                     dParams.Add("COMPANY_CODE", prmCode.Query.CompanyCode);
                     sWhere += sWhere.Length > 0 ? " and " : " where ";
-                    sWhere += " COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY_CODE ";
+                    sWhere += " C.COMPANY_CODE=" + DbConn.ParamSyntax + "COMPANY_CODE ";
                 }
             }
             if (!string.IsNullOrEmpty(prmCode.Query.LeaveScheme))
@@ -655,25 +655,25 @@ namespace Lorrerex.eSolution.Adapter
             if (!string.IsNullOrEmpty(code))
             {
                 dParams.Add(DbConn.ParamSyntax + "CODE", code);
-                sWhere += " and c.CODE=" + DbConn.ParamSyntax + "CODE ";
+                sWhere += (sWhere.Length > 0 ? " and " : " where ") + "c.CODE=" + DbConn.ParamSyntax + "CODE ";
             }
 
             if (!string.IsNullOrEmpty(mapCode))
             {
                 dParams.Add(DbConn.ParamSyntax + "MAPCODE", mapCode);
-                sWhere += " and c.MAPCODE=" + DbConn.ParamSyntax + "MAPCODE";
+                sWhere += (sWhere.Length > 0 ? " and " : " where ") + "c.MAPCODE=" + DbConn.ParamSyntax + "MAPCODE";
             }
 
             if (!string.IsNullOrEmpty(desc))
             {
                 dParams.Add(DbConn.ParamSyntax + "DESCR", desc);
-                sWhere += " and [DESC]=" + DbConn.ParamSyntax + "DESCR";
+                sWhere += (sWhere.Length > 0 ? " and " : " where ") + "[DESC]=" + DbConn.ParamSyntax + "DESCR";
             }
 
             if (!string.IsNullOrEmpty(categoryCode))
             {
                 dParams.Add(DbConn.ParamSyntax + "CATEGORY_CODE", categoryCode);
-                sWhere += " and c.CATEGORY_CODE=" + DbConn.ParamSyntax + "CATEGORY_CODE";
+                sWhere += (sWhere.Length > 0 ? " and " : " where ") + "c.CATEGORY_CODE=" + DbConn.ParamSyntax + "CATEGORY_CODE";
             }
 
             if (!string.IsNullOrEmpty(sSubQuery))
@@ -681,6 +681,10 @@ namespace Lorrerex.eSolution.Adapter
                 if (!string.IsNullOrEmpty(sWhere))
                 {
                     sWhere += " and ";
+                }
+                else
+                {
+                    sWhere += " where ";
                 }
 
                 if (bJoinEmpTbl)
