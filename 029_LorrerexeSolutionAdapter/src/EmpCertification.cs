@@ -133,8 +133,13 @@ namespace Lorrerex.eSolution.Adapter
 
                 bool isSuccess = true;
 
-                if (sEmpCertification.Trim() != "")
-                    sEmpCertification = " WHERE " + sEmpCertification + " ";
+                if (sEmpCertification.Trim() == "")
+                {
+                    sErrMsg = "#error : GenerateQueryDeleteEmpCertification.";
+                    return false;
+                }
+
+                sEmpCertification = " WHERE " + sEmpCertification + " ";
 
                 sQuery = "DELETE FROM EmpCertification " + sEmpCertification;
                 isSuccess = dbConn.ExecuteNonQuery(sQuery, false);
