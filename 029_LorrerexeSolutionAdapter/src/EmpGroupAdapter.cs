@@ -246,10 +246,12 @@ namespace Lorrerex.eSolution.Adapter
         {
             // Removes every member of the group named by the first item for that item's system,
             // then inserts all items, so the array is taken as the full new membership of one
-            // group. An empty array throws on the first index. The results of both calls are
-            // ignored and true is always returned.
-            RemoveTableEmpGroupProfile(ref DbConn, true, itmEmpGroupProfile[0].GroupName, itmEmpGroupProfile[0].System);
-            InsertTableEmpGroupProfile(ref DbConn, true, itmEmpGroupProfile);
+            // group. An empty array throws on the first index. Returns false as soon as either
+            // call fails.
+            if (!RemoveTableEmpGroupProfile(ref DbConn, true, itmEmpGroupProfile[0].GroupName, itmEmpGroupProfile[0].System))
+                return false;
+            if (!InsertTableEmpGroupProfile(ref DbConn, true, itmEmpGroupProfile))
+                return false;
 
             return true;
         }
