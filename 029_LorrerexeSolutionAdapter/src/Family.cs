@@ -101,7 +101,7 @@ namespace Lorrerex.eSolution.Adapter
                 bool blResult = true;
                 if ((liFamilyItem.ID != "") && (sQuery != ""))
                 {
-                    sWhere = " WHERE AUTOINC=" + SqlNumber(liFamilyItem.ID);
+                    sWhere = " WHERE ID=" + SqlNumber(liFamilyItem.ID);
                     sQuery = " " + sQuery + " ";
 
                     sSqlQuery = "UPDATE FAMILY SET " + sQuery + " " + sWhere;
@@ -137,6 +137,8 @@ namespace Lorrerex.eSolution.Adapter
 
                 if (sQuery.Trim() != "")
                     sQuery = " WHERE " + sQuery + " ";
+                else
+                    return blResult;
 
                 sSqlQuery = "DELETE FROM FAMILY " + sQuery;
 
