@@ -128,7 +128,7 @@ namespace Lorrerex.eSolution.Adapter
                 prmUpdate.Add("COMPANY", itmPass.Company);
                 prmUpdate.Add("PASSWORD", sNRIC);
                 prmUpdate.Add("REPASSWORD", "1");
-                ret = adpWriter.DoInsert(ref DbConn, false, TableName, prmUpdate);
+                ret = adpWriter.DoInsert(ref DbConn, bWithTrans, TableName, prmUpdate);
                 if (!ret)
                 {
                     ErrMsg = DbConn.ErrMsg;
