@@ -60,7 +60,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                     "  OR  LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01')\n" +
                     "                            AND HIRED_DATE <= '" + item.dToDate.ToString("MM/dd/yyyy") + "'\n" +
                     "                            AND EMP_PAYITEM_MY.EXCLUDE_FORM_E = '2' AND EMPLOYEE.COMPANY_CODE = '" + SqlText(item.sCompanyCode) + "'\n" +
-                    "                            GROUP BY EMPLOYEE.NEW_IC HAVING COUNT(REPLACE(EMPLOYEE.NEW_IC,'-','')) > 1)\n" +
+                    "                            GROUP BY REPLACE(EMPLOYEE.NEW_IC,'-','') HAVING COUNT(REPLACE(EMPLOYEE.NEW_IC,'-','')) > 1)\n" +
                     " AND COMPANY_CODE = '" + SqlText(item.sCompanyCode) + "'\n" +
                     " AND ((LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM/dd/yyyy") + "')" +
                     "  OR  LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01')\n" +
@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                      "OR  LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01')\n" +
                      "                            AND HIRED_DATE <= '" + item.dToDate.ToString("MM/dd/yyyy") + "'\n" +
                      "                            AND EMP_PAYITEM_MY.EXCLUDE_FORM_E = '2' AND EMPLOYEE.COMPANY_CODE = '" + SqlText(item.sCompanyCode) + "'\n" +
-                     "                            GROUP BY EMPLOYEE.PASSPORT_NO HAVING COUNT(REPLACE(EMPLOYEE.PASSPORT_NO,'-','')) > 1)\n" +
+                     "                            GROUP BY REPLACE(EMPLOYEE.PASSPORT_NO,'-','') HAVING COUNT(REPLACE(EMPLOYEE.PASSPORT_NO,'-','')) > 1)\n" +
                      " AND COMPANY_CODE = '" + SqlText(item.sCompanyCode) + "'\n" +
                      " AND ((LAST_PAYMENT_DATE >= '" + item.dFromDate.ToString("MM/dd/yyyy") + "') " +
                      " OR  LAST_PAYMENT_DATE IS NULL OR LAST_PAYMENT_DATE = '1900-01-01')\n" +
@@ -246,7 +246,7 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                         }
                         // HIRED_DATE, COMPANYCODE and YEAR are filled only when the old employee
                         // number resolves.
-                        sSQL = "SELECT EMP_NO,EMP_NAME,CONVERT(VARCHAR, HIRED_DATE,103)HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + SqlText(row["EMP_NO_OLD"].ToString()) + "'";
+                        sSQL = "SELECT EMP_NO,EMP_NAME,HIRED_DATE FROM EMPLOYEE WHERE EMP_NO='" + SqlText(row["EMP_NO_OLD"].ToString()) + "'";
                         bResult = DbConn.OpenTable(sSQL, ref dtEmp2);
                         if (!bResult)
                         {
@@ -264,8 +264,8 @@ namespace Lorrerex.eSolution.ePayroll.Adapter
                             }
                             else
                             {
-                                // The hire date comes back as a dd/mm/yyyy string (style 103) and
-                                // is stored into a DateTime column.
+                                // The hire date comes back as a date value and is stored into a
+                                // DateTime column.
                                 drResultTemp["HIRED_DATE"] = dtEmp2.Rows[0]["HIRED_DATE"];
                             }
                             drResultTemp["COMPANYCODE"] = item.sCompanyCode;
