@@ -69,6 +69,11 @@ namespace Lorrerex.eSolution.Adapter
                             {
                                 dtBreakEnd = dtBreakEnd.AddHours(24);
                             }
+                            if (dtBreakEnd <= dtTimeIn && dtTimeOut.Date > dtTimeIn.Date)
+                            {
+                                dtBreakStart = dtBreakStart.AddHours(24);
+                                dtBreakEnd = dtBreakEnd.AddHours(24);
+                            }
 
                             // 计算中休
                             if (dtBreakStart >= dtTimeIn && dtBreakEnd <= dtTimeOut)
@@ -81,14 +86,14 @@ namespace Lorrerex.eSolution.Adapter
                             }
                             else if (dtBreakStart < dtTimeIn && dtBreakEnd > dtTimeIn)
                             {
-                                TimeSpan breakSpan = dtTimeIn - dtBreakStart;
+                                TimeSpan breakSpan = (dtBreakEnd < dtTimeOut ? dtBreakEnd : dtTimeOut) - dtTimeIn;
                                 dTotalBreakHours = dTotalBreakHours + breakSpan.TotalHours;
 
                                 dInputTotalHours = dInputTotalHours - breakSpan.TotalHours;
                             }
                             else if (dtBreakStart < dtTimeOut && dtBreakEnd > dtTimeOut)
                             {
-                                TimeSpan breakSpan = dtBreakEnd - dtTimeOut;
+                                TimeSpan breakSpan = dtTimeOut - dtBreakStart;
                                 dTotalBreakHours = dTotalBreakHours + breakSpan.TotalHours;
 
                                 dInputTotalHours = dInputTotalHours - breakSpan.TotalHours;
@@ -204,6 +209,11 @@ namespace Lorrerex.eSolution.Adapter
                             {
                                 dtBreakEnd = dtBreakEnd.AddHours(24);
                             }
+                            if (dtBreakEnd <= dtTimeIn && dtTimeOut.Date > dtTimeIn.Date)
+                            {
+                                dtBreakStart = dtBreakStart.AddHours(24);
+                                dtBreakEnd = dtBreakEnd.AddHours(24);
+                            }
 
                             // 计算中休
                             if (dtBreakStart >= dtTimeIn && dtBreakEnd <= dtTimeOut)
@@ -216,14 +226,14 @@ namespace Lorrerex.eSolution.Adapter
                             }
                             else if (dtBreakStart < dtTimeIn && dtBreakEnd > dtTimeIn)
                             {
-                                TimeSpan breakSpan = dtTimeIn - dtBreakStart;
+                                TimeSpan breakSpan = (dtBreakEnd < dtTimeOut ? dtBreakEnd : dtTimeOut) - dtTimeIn;
                                 dTotalBreakHours = dTotalBreakHours + breakSpan.TotalHours;
 
                                 dInputTotalHours = dInputTotalHours - breakSpan.TotalHours;
                             }
                             else if (dtBreakStart < dtTimeOut && dtBreakEnd > dtTimeOut)
                             {
-                                TimeSpan breakSpan = dtBreakEnd - dtTimeOut;
+                                TimeSpan breakSpan = dtTimeOut - dtBreakStart;
                                 dTotalBreakHours = dTotalBreakHours + breakSpan.TotalHours;
 
                                 dInputTotalHours = dInputTotalHours - breakSpan.TotalHours;
