@@ -77,13 +77,15 @@ namespace Lorrerex.eSolution.Class
             // "ChangePwd.aspx?company=..." and the checks below match against that full text.
             string[] s = Request.RawUrl.Split(new char[] { '/' });
             string lastUrl = s[s.Length - 1];
+            bool isChangePwdPage = System.IO.Path.GetFileName(Request.FilePath).Equals("CHANGEPWD.ASPX", StringComparison.OrdinalIgnoreCase)
+                && Request.Url.Query.StartsWith("?COMPANY=", StringComparison.OrdinalIgnoreCase);
 
             if (Context != null && Context.Session != null)
             {
                 bool loginTimeout = false;
                 // The change-password page opened with a company query is exempt from every login
                 // check, because it must work before a session is established.
-                if (lastUrl.ToUpper().Contains("CHANGEPWD.ASPX?COMPANY="))
+                if (isChangePwdPage)
                 {
                 }
                 else if (Session["LoginToken"] == null)
@@ -111,7 +113,7 @@ namespace Lorrerex.eSolution.Class
 
                 // Same exemption as above: the change-password page gets no idle-logout script and
                 // no page-setting link.
-                bool exist = !lastUrl.ToUpper().Contains("CHANGEPWD.ASPX?COMPANY=");
+                bool exist = !isChangePwdPage;
                 if (exist)
                 {
                     ArrayList arrIgnoreURL = new ArrayList(sIgnoreURL);
@@ -173,7 +175,8 @@ namespace Lorrerex.eSolution.Class
                                                                                                "fileref.setAttribute(\"href\", \"/" + PathUtil.GetSolutionName() + "/js/fancybox/jquery.fancybox.css\");" +
                                                                                                "document.getElementsByTagName(\"head\")[0].appendChild(fileref);}\r\n" +
                                                     "}\r\n" +
-                                                    "window.onload = function(){LoadFancybox();}\r\n";
+                                                    "var prevFancyboxOnload = window.onload;\r\n" +
+                                                    "window.onload = function(){if(prevFancyboxOnload) prevFancyboxOnload(); LoadFancybox();}\r\n";
                             ClientScript.RegisterClientScriptBlock(GetType(), "FancyboxScript", "<script>" + fancyboxScript + "</script>");
 
                             // The page object is the compiled ASPX class, so BaseType gives the
@@ -399,8 +402,9 @@ namespace Lorrerex.eSolution.Class
                             {
                                 if (m.Name == key)
                                 {
-                                    FieldInfo field = (FieldInfo)m;
-                                    field.SetValue(Page, text);
+                                    FieldInfo field = m as FieldInfo;
+                                    if (field != null)
+                                        field.SetValue(Page, int.Parse(text));
                                 }
                             }
                         }
