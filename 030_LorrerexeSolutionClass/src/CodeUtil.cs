@@ -334,7 +334,7 @@ namespace Lorrerex.eSolution.Class {
             case CodeCategory.JobGrade:
                 return JobGrade;
             case CodeCategory.JobRating:
-                return JobGrade;
+                return JobRating;
             case CodeCategory.LeaveScheme:
                 return LeaveScheme;
             case CodeCategory.Major:
@@ -394,6 +394,8 @@ namespace Lorrerex.eSolution.Class {
                 return Type;
             case CodeCategory.TypeCode:
                 return TypeCode;
+            case CodeCategory.Title:
+                return Title;
             case CodeCategory.Unit:
                 return Unit;
             case CodeCategory.Vocation:
