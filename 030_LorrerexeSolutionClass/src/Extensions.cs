@@ -166,14 +166,23 @@ namespace Lorrerex.eSolution.Class
                     if (p != null)
                     {
                         #region 转换类型
-                        // For nullable properties only DateTime cells are set; DBNull and other
-                        // types leave the default value in place.
+                        // For nullable properties only DateTime, Int32, Double and Boolean are set;
+                        // DBNull and other types leave the default value in place.
                         if (p.PropertyType.Name == "Nullable`1")
                         {
-                            switch (row[col].GetType().Name)
+                            switch (row[col] == DBNull.Value ? "" : Nullable.GetUnderlyingType(p.PropertyType).Name)
                             {
                                 case "DateTime":
                                     p.SetValue(t, row[col].ToDateTime(), null);
+                                    break;
+                                case "Int32":
+                                    p.SetValue(t, row[col].ToInt(), null);
+                                    break;
+                                case "Double":
+                                    p.SetValue(t, row[col].ToDouble(), null);
+                                    break;
+                                case "Boolean":
+                                    p.SetValue(t, row[col].ToBoolean(), null);
                                     break;
                             }
                         }
@@ -195,7 +204,8 @@ namespace Lorrerex.eSolution.Class
                         {
                             p.SetValue(t, row[col].ToDateTime(), null);
                         }
-                        else p.SetValue(t, row[col].ToTrimString(), null);
+                        else if (p.PropertyType == typeof(string)) p.SetValue(t, row[col].ToTrimString(), null);
+                        else if (row[col] != DBNull.Value) p.SetValue(t, p.PropertyType.IsEnum ? Enum.ToObject(p.PropertyType, row[col]) : Convert.ChangeType(row[col], p.PropertyType), null);
                         #endregion
                     } 
                 }
@@ -223,10 +233,19 @@ namespace Lorrerex.eSolution.Class
                     #region 转换类型
                     if (p.PropertyType.Name == "Nullable`1")
                     {
-                        switch (row[col].GetType().Name)
+                        switch (row[col] == DBNull.Value ? "" : Nullable.GetUnderlyingType(p.PropertyType).Name)
                         {
                             case "DateTime":
                                 p.SetValue(t, row[col].ToDateTime(), null);
+                                break;
+                            case "Int32":
+                                p.SetValue(t, row[col].ToInt(), null);
+                                break;
+                            case "Double":
+                                p.SetValue(t, row[col].ToDouble(), null);
+                                break;
+                            case "Boolean":
+                                p.SetValue(t, row[col].ToBoolean(), null);
                                 break;
                         }
                     }
@@ -270,11 +289,15 @@ namespace Lorrerex.eSolution.Class
                     PropertyInfo p = type.FindProperty(col.ColumnName);
                     if (p != null)
                     {
-                        // Every nullable property is filled through ToBoolean, whatever its
-                        // underlying type.
-                        if (p.PropertyType.Name == "Boolean" || p.PropertyType.Name == "Nullable`1")
+                        // Nullable bool is filled through ToBoolean; other nullable properties go
+                        // through SetPtyValue.
+                        if (p.PropertyType.Name == "Boolean" || p.PropertyType == typeof(bool?))
                         {
                             p.SetValue(t, row[col].ToBoolean(), null);
+                        }
+                        else if (p.PropertyType.Name == "Nullable`1")
+                        {
+                            p.SetPtyValue(row[col], t);
                         }
                         else if (p.PropertyType.Name == "Int32")
                         {
@@ -313,14 +336,14 @@ namespace Lorrerex.eSolution.Class
                 {
                     foreach (PropertyInfo pi in pis)
                     {
-                        ret.Columns.Add(pi.Name, pi.PropertyType);
+                        ret.Columns.Add(pi.Name, Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType);
                     }
                 }
                 DataRow dr = ret.NewRow();
                 foreach (PropertyInfo pi in pis)
                 {
                     object value = pi.GetValue(model, null);
-                    dr[pi.Name] = value;
+                    dr[pi.Name] = value ?? DBNull.Value;
                 }
                 ret.Rows.Add(dr);
             }
