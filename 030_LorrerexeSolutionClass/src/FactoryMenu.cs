@@ -23,9 +23,14 @@ namespace Lorrerex.eSolution.Class
                 // namespace counts.
                 if (objMenu.GetInterface("IMenu") != null)
                 {
-                    // An IMenu type without AttributeMenu yields null here, and reading Attri on
-                    // it throws before the rest of the types are checked.
+                    // An IMenu type without AttributeMenu yields null here and is skipped, so the
+                    // rest of the types are still checked.
                     attributeMenu = (AttributeMenu)Attribute.GetCustomAttribute(objMenu, typeof(AttributeMenu));
+
+                    if (attributeMenu == null)
+                    {
+                        continue;
+                    }
 
                     string sAttri = attributeMenu.Attri;
 
