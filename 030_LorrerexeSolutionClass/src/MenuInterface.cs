@@ -534,13 +534,29 @@ namespace Lorrerex.eSolution.Class
                     if (Reader2.Read())
                     {
                         sHasESuperVw = "1";
+                    }
+                    Reader2.Close();
 
-                        if (Reader2.GetValue(4).ToString().Trim().ToUpper() == "ADMIN")
+                    sSPName = "select EMP_NO,E_APPR from EMPLOYEE where EMP_NO = " + DbConn.ParamSyntax + "EMP_NO";
+
+                    IDataReader Reader3 = null;
+                    bStatus = DbConn.FillReader(sSPName, false, ref Reader3, new System.Collections.Generic.Dictionary<string, object> { { DbConn.ParamSyntax + "EMP_NO", sEmpNo } });
+                    if (!bStatus)
+                    {
+                        ErrMsg = DbConn.ErrMsg;
+                        CloseDB();
+                        return false;
+                    }
+
+                    if (Reader3.Read())
+                    {
+                        if (Reader3.GetValue(1).ToString().Trim().ToUpper() == "ADMIN")
                         {
                             sHasEAView = "1";
                         }
 
                     }
+                    Reader3.Close();
 
                     #endregion
 
@@ -564,6 +580,7 @@ namespace Lorrerex.eSolution.Class
                         else if (Reader7.GetValue(0).ToString().Trim() == "view_report")
                             sHasEAViewReport = Reader7.GetValue(1).ToString().Trim();
                     }
+                    Reader7.Close();
 
                     #endregion
 
@@ -803,6 +820,7 @@ namespace Lorrerex.eSolution.Class
                         else if (Reader5.GetValue(0).ToString().Trim() == "view_org_chart")
                             sHasEHROrgChart = Reader5.GetValue(1).ToString().Trim();
                     }
+                    Reader5.Close();
 
                     #endregion
 
@@ -826,6 +844,7 @@ namespace Lorrerex.eSolution.Class
                     {
                         sHasEHSuperVw = "1";
                     }
+                    Reader4.Close();
 
                     #endregion
 
@@ -860,6 +879,7 @@ namespace Lorrerex.eSolution.Class
                         }
 
                     }
+                    Reader6.Close();
                     #endregion
 
                     #region eHumanResource Link
