@@ -271,14 +271,14 @@ namespace Lorrerex.eSolution.Class
         {
             queryItem = FormatColumns(new string[] { queryItem })[0];
             for (int i = 0; i < queryValues.Length; i++)
-                queryItem = queryItem.Replace("{" + i.ToString() + "}", queryValues[i].ToString());
+                queryItem = queryItem.Replace("{" + i.ToString() + "}", queryValues[i].ToString().Replace("'", "''"));
 
             if (this.Query == null)
             {
                 if (!string.IsNullOrEmpty(queryItem))
                     this.Query = new string[] { queryItem };
             }
-            else
+            else if (!string.IsNullOrEmpty(queryItem))
                 this.Query = this.Query.Concat(new string[] { queryItem }).ToArray();
             return this;
         }
@@ -297,7 +297,7 @@ namespace Lorrerex.eSolution.Class
                 if (queryItem.Value != null)
                 {
                     for (int i = 0; i < queryItem.Value.Length; i++)
-                        query = query.Replace("{" + i.ToString() + "}", queryItem.Value[i].ToString());
+                        query = query.Replace("{" + i.ToString() + "}", queryItem.Value[i].ToString().Replace("'", "''"));
                 }
                 if (!string.IsNullOrEmpty(query))
                     queries.Add(query);
@@ -332,7 +332,7 @@ namespace Lorrerex.eSolution.Class
                 string orders = "";
                 if (this.PassInColumns != null && this.PassInColumns.Length != 0)
                     cols = String.Join(",", this.PassInColumns);
-                else if (this.SysColumns != null || this.PassInColumns.Length == 0)
+                else if (this.SysColumns != null)
                     cols = String.Join(",", this.SysColumns);
 
                 if (this.Query != null) query = String.Join(" AND ", this.Query);
