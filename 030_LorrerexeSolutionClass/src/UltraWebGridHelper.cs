@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.Class
                     record = Data.Tables[0].NewRow();
                     foreach (UltraGridCell cell in e.Row.Cells)
                     {
-                        record[cell.Column.Key] = cell.Value;
+                        record[cell.Column.Key] = cell.Value ?? DBNull.Value;
                     }
                     record[Data.Tables[0].PrimaryKey[0]] = Guid.NewGuid().ToString();
                     Data.Tables[0].Rows.Add(record);
