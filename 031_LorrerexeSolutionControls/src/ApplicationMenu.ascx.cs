@@ -46,8 +46,8 @@ namespace Lorrerex.eSolution.Controls
 
         #region .Event.
         /// <summary>
-        /// The menu is loaded and then hidden on the first request only. On postbacks it is neither
-        /// rebuilt nor shown again, but the selection is reapplied on every request.
+        /// The menu is loaded on the first request only. On postbacks it is not rebuilt, but the
+        /// selection is reapplied on every request.
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -56,7 +56,7 @@ namespace Lorrerex.eSolution.Controls
                 if (mnuApplication.Visible )
                 {
                     LoadMenuItem();
-                    mnuApplication.Visible = false;
+                    mnuApplication.Visible = true;
                 }
             }
             SetSelectedMenu();
@@ -153,8 +153,8 @@ namespace Lorrerex.eSolution.Controls
             if (sLoadDynamicItem == "1")
             {
                 mnuApplication.Items.Clear();
-                // This array is filled but never read. A twenty-first non-blank row would overflow
-                // its 20 slots.
+                // This array is filled but never read. Rows beyond its 20 slots are not stored in
+                // it.
                 string[] item = new string[20];
                 DbConnect dbconn = new DbConnect();
                 dbconn.OpenConnection((DbToken)Session["DbToken"]);
@@ -181,7 +181,8 @@ namespace Lorrerex.eSolution.Controls
                     // Rows with a blank PARAM are skipped and do not advance intNum.
                     if (!String.IsNullOrEmpty(rs.GetValue(0).ToString().Trim()))
                     {
-                        item[intNum] = rs.GetValue(1).ToString().Trim();
+                        if (intNum < item.Length)
+                            item[intNum] = rs.GetValue(1).ToString().Trim();
                         MenuItem newMenu = new MenuItem(rs.GetValue(1).ToString().Trim());
                         newMenu.Value = rs.GetValue(0).ToString().Trim();
 
