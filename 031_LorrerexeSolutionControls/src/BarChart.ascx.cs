@@ -252,6 +252,12 @@ namespace Lorrerex.eSolution.Controls
                 {
                     MsgBox.ErrPrompt(this.Page, ex.ToString());
                 }
+                finally
+                {
+                    foreach (Brush b in myBrushes) b.Dispose();
+                    g.Dispose();
+                    myImage.Dispose();
+                }
             }
             else
             {
