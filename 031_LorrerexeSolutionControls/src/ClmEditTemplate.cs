@@ -80,8 +80,7 @@ namespace Lorrerex.eSolution.Controls
 
         public void OnDataBinding(object sender, EventArgs e)
         {
-            // Both branches cast to WebControl; the cast in line 643 throws for a TextBox in a
-            // numeric column and is swallowed below.
+            // Both branches cast to WebControl.
             WebControl txt = (IsNumeric ? (WebControl)sender : (TextBox)sender);
             DataGridItem container = (DataGridItem)txt.NamingContainer;
             try
@@ -93,11 +92,14 @@ namespace Lorrerex.eSolution.Controls
                     && ((System.Data.DataRowView)(container.DataItem))[this.colName].ToString().Trim() != "")
                 {
 
-                    WebNumericEdit webnum = (WebNumericEdit)sender;
                     double value = Convert.ToDouble(((System.Data.DataRowView)(container.DataItem))[this.colName].ToString().Trim());
-                    webnum.Text = value.ToString("#0.00");
+                    string shown = value.ToString("#0.00");
                     if (value <= 0 && WithDefaultValue)
-                        webnum.Text = sDefaultValue;
+                        shown = sDefaultValue;
+                    if (sender is WebNumericEdit)
+                        ((WebNumericEdit)sender).Text = shown;
+                    else
+                        ((TextBox)sender).Text = shown;
                 }
                 else
                 {
