@@ -695,8 +695,8 @@ namespace Lorrerex.eSolution.Controls
                 else
                 {
                     // This cast relies on FirstDayOfWeek Sunday..Saturday having the same numbers
-                    // as DayOfWeek.
-                    DayOfWeek d = (DayOfWeek)FirstDayOfWeek;
+                    // as DayOfWeek. Default is taken as Sunday, as in LastDayOfWeek.
+                    DayOfWeek d = FirstDayOfWeek == FirstDayOfWeek.Default ? DayOfWeek.Sunday : (DayOfWeek)FirstDayOfWeek;
                     DayOfWeek d1 = value.DayOfWeek;
                     if (d != d1)
                     {
@@ -748,10 +748,8 @@ namespace Lorrerex.eSolution.Controls
 
             if (!OtherMonthShow)
             {
-                // Only the month number of TodaysDate is compared. The year and the displayed
-                // month play no part.
-                int i = this.TodaysDate.Month;
-                if ( day.Date.Month != i)
+                // Days outside the displayed month are treated as other-month days.
+                if (day.IsOtherMonth)
                     isOut = true;
             }
 
@@ -817,7 +815,7 @@ namespace Lorrerex.eSolution.Controls
                 if (isFind)
                 {
                     if (DayWithDataStyle != null) cell.ApplyStyle(DayWithDataStyle);
-                    // A day with data but outside TodaysDate's month gets NoDataTemplate with no
+                    // A day with data but outside the displayed month gets NoDataTemplate with no
                     // data instead of ItemTemplate.
                     if (ItemTemplate != null)
                     {
@@ -833,12 +831,12 @@ namespace Lorrerex.eSolution.Controls
                 }
                 else
                 {
-                    // For a day without data, nothing is added unless NoDataTemplate is set. Even
-                    // then, days in the month get ItemTemplate with a null DataSet.
+                    // For a day without data, nothing is added unless NoDataTemplate is set. Then
+                    // the day gets NoDataTemplate with a null DataSet.
                     if (NoDataTemplate != null)
                     {
                         if (!isOut)
-                            SetupCalendarItem(cell, null, ItemTemplate, day.Date);
+                            SetupCalendarItem(cell, null, NoDataTemplate, day.Date);
                         else
                             SetupCalendarItem(cell, null, NoDataTemplate, day.Date);
                     }
