@@ -110,9 +110,9 @@ namespace Lorrerex.eSolution.Controls
         {
             get
             {
-                // In drop-down mode this returns the selected employee number, not the name.
+                // In drop-down mode this returns the name part of the selected item's text.
                 if (ddlEmployee.Visible)
-                    return ddlEmployee.SelectedValue;
+                    return GetDropDownEmpName();
                 else
                     return this.txtValue.Value;
                 
@@ -120,7 +120,7 @@ namespace Lorrerex.eSolution.Controls
             set
             {
                 if (ddlEmployee.Visible)
-                    ddlEmployee.SelectedValue = value;
+                    SelectDropDownEmpName(value);
                 else
                     this.txtValue.Value = value;
             }
@@ -275,6 +275,29 @@ namespace Lorrerex.eSolution.Controls
 
         
         #endregion Methods
+
+        private string GetDropDownEmpName()
+        {
+            ListItem item = ddlEmployee.SelectedItem;
+            if (item == null)
+                return string.Empty;
+            string suffix = " [" + item.Value + "]";
+            if (item.Text.EndsWith(suffix))
+                return item.Text.Substring(0, item.Text.Length - suffix.Length);
+            return item.Text;
+        }
+
+        private void SelectDropDownEmpName(string name)
+        {
+            foreach (ListItem item in ddlEmployee.Items)
+            {
+                if (item.Text == name + " [" + item.Value + "]")
+                {
+                    ddlEmployee.SelectedValue = item.Value;
+                    break;
+                }
+            }
+        }
 
 	    private void OpenDB()
         {
