@@ -49,8 +49,9 @@ namespace Lorrerex.eSolution.Controls
         /// </summary>
         public List<string> GetPrimaryColumns(DbConnect dbConn, string table)
         {
-            // If no connection is passed, a new one is opened from the session and never closed
-            // here.
+            // If no connection is passed, a new one is opened from the session and closed
+            // before return.
+            bool bOwnConn = dbConn == null;
             if (dbConn == null)
             {
                 dbConn = new DbConnect();
@@ -63,17 +64,25 @@ namespace Lorrerex.eSolution.Controls
             string sCommand = "select Name from PRIMARYCOLUMNS where PARENT = '" + table.ToUpper().Replace("'", "''") + "'";
             dbConn.OpenTable(sCommand, "PRIMARY");
 
-            // When the lookup returns no table, this reads the fixed 'Medical' columns on a new
-            // connection. That connection does not reach the caller's variable, because dbConn is
-            // not passed by ref.
+            // When the lookup returns no table, this reads the fixed 'Medical' columns on a
+            // separate connection, which is released before return.
+            DbConnect dbPrimary = dbConn;
             if (dbConn.dbDataSet.Tables["PRIMARY"] == null)
-                GetPrimaryColumnsTable(ref dbConn);
-
-            if (dbConn.dbDataSet.Tables["PRIMARY"] != null)
             {
-                foreach (DataRow dr in dbConn.dbDataSet.Tables["PRIMARY"].Rows)
+                dbPrimary = new DbConnect();
+                GetPrimaryColumnsTable(ref dbPrimary);
+            }
+
+            if (dbPrimary.dbDataSet.Tables["PRIMARY"] != null)
+            {
+                foreach (DataRow dr in dbPrimary.dbDataSet.Tables["PRIMARY"].Rows)
                     PriColumns.Add(dr["NAME"].ToString().Trim());
             }
+
+            if (dbPrimary != dbConn)
+                dbPrimary.Dispose();
+            if (bOwnConn)
+                dbConn.Dispose();
 
             return PriColumns;
         }
@@ -109,11 +118,11 @@ namespace Lorrerex.eSolution.Controls
             if (!String.IsNullOrEmpty(condition))
                 SQL += " where " + condition;
 
-            // The approver filter starts with AND. It needs a non-empty condition, or the SQL has
-            // AND with no WHERE.
+            // The approver filter starts with AND after a condition, or with WHERE when there is
+            // no condition.
             if (bForApprover)
             {
-                SQL += " AND (CURR_SUPERVISOR_CODE ='" + sSupCode.Trim().Replace("'", "''") + "' OR CURR_STANDIN = '" + sSupCode.Trim().Replace("'", "''") + "') ";  //AS One of the criteria for approving claims and medicals
+                SQL += (String.IsNullOrEmpty(condition) ? " WHERE" : " AND") + " (CURR_SUPERVISOR_CODE ='" + sSupCode.Trim().Replace("'", "''") + "' OR CURR_STANDIN = '" + sSupCode.Trim().Replace("'", "''") + "') ";  //AS One of the criteria for approving claims and medicals
                 SQL += " AND CLAIM_APPROVED IS NULL ";
             }
 
