@@ -144,7 +144,7 @@ namespace Lorrerex.eSolution.Controls
         {
             get
             {
-                return Container.Style["height"].ToString().ToString();
+                return Convert.ToString(Container.Style["height"]);
             }
             set
             {
