@@ -345,9 +345,9 @@ namespace Lorrerex.eSolution.Controls
             if (ByListFilterCodeCategory)
             {
                 string sWhereClause = "";
-                if(string.IsNullOrEmpty(_ColValue))
+                if(string.IsNullOrEmpty(_ColValue) || _ColValue == "CODE")
                     _ColValue = "EMP_NO";
-                if(string.IsNullOrEmpty(_ColText))
+                if(string.IsNullOrEmpty(_ColText) || _ColText == "DESC")
                     _ColText = "EMP_NAME";
 
                 if (CategoryCode == "DEP")
