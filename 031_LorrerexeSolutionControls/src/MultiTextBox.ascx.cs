@@ -172,8 +172,8 @@ namespace Lorrerex.eSolution.Controls
 
         /// <summary>
         /// Adds a leading RowID column numbered from 1 when ShowRowID is set, then pads or trims to
-        /// RowNo rows when FixRowNo is set. With 2 rows and RowNo 5, three rows are added with
-        /// column 0 set to "3", "4" and "5".
+        /// RowNo rows when FixRowNo is set. With 2 rows and RowNo 5, three rows are added, with
+        /// RowID set to "3", "4" and "5" when ShowRowID is set.
         /// </summary>
         private DataTable ReformatDataTable(DataTable dt)
         {
@@ -225,10 +225,9 @@ namespace Lorrerex.eSolution.Controls
                     for (int i = 1; i <= RowNo - intRows; i++)
                     {
                         DataRow dr = dt.NewRow();
-                        // Column 0 is RowID only when ShowRowID is set; otherwise this number goes
-                        // into the first data column and CleanDataTable does not apply to these
-                        // rows.
-                        dr[0] = ((intRows) + i).ToString().Trim();
+                        // Column 0 is RowID only when ShowRowID is set, so the number is written
+                        // only then.
+                        if (ShowRowID) dr[0] = ((intRows) + i).ToString().Trim();
                         dt.Rows.Add(dr);
                     }
                 }
@@ -323,7 +322,7 @@ namespace Lorrerex.eSolution.Controls
             DataTable dt = (DataTable)DataSource;
             if (dt != null && dt.Rows.Count > 0)
             {
-                dt = ReformatDataTable(dt);
+                dt = ReformatDataTable(dt.Copy());
                 // Rebinding recreates the header from the column templates, which would lose
                 // captions set from HEADERTEXT, so the captions are stored first and put back
                 // afterwards.
