@@ -23,7 +23,6 @@ namespace Lorrerex.eSolution.Controls
 {
     public class TSDataGrid : DataGrid
     {
-        private static DbConnect _conn;
         public delegate bool BeforeUpdateHandler(object sender, EventArgs e);
         public delegate DataView GetListDelegate(string method);
 
@@ -45,8 +44,8 @@ namespace Lorrerex.eSolution.Controls
 
         public static DbConnect conn
         {
-            get { return _conn; }
-            set { _conn = value; }
+            get { return HttpContext.Current.Session["TSDataGridConn"] as DbConnect; }
+            set { HttpContext.Current.Session["TSDataGridConn"] = value; }
         }
 
         private string _template;
@@ -311,8 +310,8 @@ namespace Lorrerex.eSolution.Controls
             DataGrid_Load(this, GetList);               // Load the grid
             BindData();                                 // Bind the data to the grid
 
-            if (_approveCheckBox) Columns[3].Visible = false; // Hide the first template column
-            else Columns[2].Visible = false;
+            if (_approveCheckBox) Columns[FieldStartIndex + 1].Visible = false; // Hide the first template column
+            else Columns[FieldStartIndex].Visible = false;
         }
 
         private void DataAdapter_Initialize()
