@@ -60,6 +60,9 @@ namespace Lorrerex.eSolution.Controls
             CheckBox ctlCheckBox = (CheckBox)sender;
             GridViewRow DataGridContent = (GridViewRow)ctlCheckBox.NamingContainer;
 
+            if (DataGridContent.DataItem == null)
+                return;
+
             object oValue = System.Web.UI.DataBinder.Eval(DataGridContent.DataItem, this.ColName);
 
             string currentValue = ((oValue != null) ? oValue.ToString() : string.Empty);
