@@ -1014,8 +1014,8 @@ namespace Lorrerex.eSolution.eCrew.Adapter
         }
 
         /// <summary>
-        /// Distinct employee and assignment combinations in a range. The EmpNo_Date sort also names
-        /// CEC.[DATE], which is not in the DISTINCT list. Passing null for either date throws.
+        /// Distinct employee and assignment combinations in a range, sorted by employee number
+        /// only. Passing null for either date throws.
         /// </summary>
         public bool OpenDistinctEmpList(ref DbConnect DbConn, string sTblName, string sEmpNo, object dStartDate, object dEndDate, string sRig, string sShift, string sCrewGroup, string sMultiShift, string sMultiCrew)
         {
@@ -1024,7 +1024,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.EmpNo = sEmpNo;
             prm.Query.FromDate = dStartDate.ToString();
             prm.Query.ToDate = dEndDate.ToString();
-            prm.OrderBy = OrderBy.EmpNo_Date;
+            prm.OrderBy = OrderBy.EmpNo;
             prm.Query.RigCode = sRig;
             prm.Query.ShiftCode = sShift;
             prm.Query.CrewGroup = sCrewGroup;
@@ -1050,7 +1050,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.EmpNo = sEmpNo;
             prm.Query.FromDate = dStartDate.ToString();
             prm.Query.ToDate = dEndDate.ToString();
-            prm.OrderBy = OrderBy.EmpNo_Date;
+            prm.OrderBy = OrderBy.EmpNo;
             prm.Query.RigCode = sRig;
             prm.Query.ShiftCode = sShift;
             prm.Query.CrewGroup = sCrewGroup;
@@ -1518,7 +1518,6 @@ namespace Lorrerex.eSolution.eCrew.Adapter
         {
             bool isOk = true;
             string strSQL = null;
-            IDbTransaction dTran = DbConn.dbConn.BeginTransaction();
 
             Dictionary<string, object> dicPrm = new Dictionary<string, object>();
 
@@ -1626,6 +1625,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
 
             strSQL = DbConn.PrepareInsertStatement("CREW_EMP_CLD", dicPrm);
             dicPrm = DbConn.GetParamDictionary(dicPrm);
+            IDbTransaction dTran = DbConn.dbConn.BeginTransaction();
             isOk = DbConn.ExecuteNonQuery(strSQL, dTran, dicPrm);
 
 
