@@ -136,7 +136,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
 
             string tableName = "CREW_GRP_HDR";
             string filedSql = "*";
-            // Count and the DISTINCT variants still get the default ORDER BY YEAR, SHIFT_CODE.
+            // Count and the other DISTINCT variants still get the default ORDER BY YEAR, SHIFT_CODE.
             // With Count, or a DISTINCT list that omits those columns, the database can reject the
             // query.
             if (prmShift.Field != Field.Default)
@@ -177,6 +177,10 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             if (prmShift.OrderBy == OrderBy.Year_Shift_WeekNo)
             {
                 orderSql = " order by YEAR, SHIFT_CODE, WEEK_NO ";
+            }
+            if (prmShift.Field == Field.Distinct_Year_DayOfWeek)
+            {
+                orderSql = " order by YEAR, DAY_OF_WEEK ";
             }
 
             // The slots are filled in this order: WHERE text, GROUP BY text, ORDER BY text. Each
