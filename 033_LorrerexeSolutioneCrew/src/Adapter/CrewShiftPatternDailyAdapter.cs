@@ -93,9 +93,8 @@ namespace Lorrerex.eSolution.eCrew.Adapter
                     strSQL += @" CRD.* ";
                     break;
                 case Field.Distinct_Year_WStartDate_WEndDate:
-                    // Without CRD.* the Default order below still works, but its SHIFT_CODE and
-                    // DATE columns are not in the DISTINCT select list, which SQL Server rejects.
-                    // Pair this field with the Year_WeekStartDate order or add columns.
+                    // The listed orders name columns that are not in the DISTINCT select list,
+                    // which SQL Server rejects, so this field is ordered by its own columns below.
                     strSQL += @" DISTINCT YEAR,WEEK_START_DATE,WEEK_END_DATE";
                     break;
             }
@@ -152,6 +151,9 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             }
             #endregion
 
+            if (prm.Field == Field.Distinct_Year_WStartDate_WEndDate)
+                strSQL += " ORDER BY YEAR,WEEK_START_DATE,WEEK_END_DATE";
+            else
             switch (prm.OrderBy)
             {
                 case OrderBy.Default:
