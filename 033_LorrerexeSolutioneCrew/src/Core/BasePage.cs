@@ -602,9 +602,9 @@ namespace Lorrerex.eSolution.eCrew.Core
               drNew["DESC"] = ECrewSession.CompensateAtlText;
             drNew["CODE2"] = WorkCode.Compensate;
           }
-          // In this branch COLOR receives the one-letter code, not an HTML colour as in the
+          // COLOR receives the HTML colour of the one-letter code, as in the
           // default branch.
-          drNew["COLOR"] = drNew["CODE2"];
+          drNew["COLOR"] = GetHtmlColorCode(drNew["CODE2"].ToString());
           dtlStatus.Rows.Add(drNew);
         }
       }
