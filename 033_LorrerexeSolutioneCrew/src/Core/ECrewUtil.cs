@@ -947,8 +947,8 @@ namespace Lorrerex.eSolution.eCrew.Core
 
         /// <summary>
         /// Emits a JavaScript array declaration of {value, label} pairs from the list items. A
-        /// blank array name gives an empty string. Item text is inserted as-is between double
-        /// quotes.
+        /// blank array name gives an empty string. Item text is JavaScript-string-encoded between
+        /// double quotes.
         /// </summary>
         public static string GetListOfDescFromDDL(DropDownList ddl, string sArrayName)
         {
@@ -961,7 +961,7 @@ namespace Lorrerex.eSolution.eCrew.Core
             sReturn = " var " + sArrayName.Trim() + " = [ \n";
             for (int i = 0; i < ddl.Items.Count; i++)
             {
-                sReturn = sReturn + " { value : \"" + ddl.Items[i].Value.Trim() + "\" , label: \"" + ddl.Items[i].Text.Trim() + "\" } ";
+                sReturn = sReturn + " { value : \"" + HttpUtility.JavaScriptStringEncode(ddl.Items[i].Value.Trim()) + "\" , label: \"" + HttpUtility.JavaScriptStringEncode(ddl.Items[i].Text.Trim()) + "\" } ";
                 // Separators go between items only, so an empty list gives "[ ]".
                 if (i != (ddl.Items.Count - 1))
                 {
