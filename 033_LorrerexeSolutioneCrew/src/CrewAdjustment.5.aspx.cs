@@ -880,7 +880,7 @@ namespace Lorrerex.eSolution.eCrew
 
                     //複製到全部時，為了方便切換模式，切換回轉組模式時，自動要用目前RADIO TYPE
                     //有需要還原/補班前切換到原本的模式
-                    if (bAutoSetMode)
+                    if (bAutoSetMode && iRowIdx == 0)
                     {
                         rbtnlTransferOptions.SelectedValue = liNormalCrewAdj.Value.Trim();
                         // Both tables can be missing or empty. dtOriTranCrewInfo exists only when
@@ -889,15 +889,20 @@ namespace Lorrerex.eSolution.eCrew
                         if ((dtTransferredCrewCld != null && dtTransferredCrewCld.Rows.Count > 0)
                             || (dtOriTranCrewInfo != null && dtOriTranCrewInfo.Rows.Count > 0))
                         {
-                            DataView dvTran = new DataView(dtTransferredCrewCld);
-                            dvTran.RowFilter = "EMP_NO = '" + lblCrewNo.Text.Trim() + "'";
-
-                            DataView dvOri = new DataView(dtOriTranCrewInfo);
-                            dvOri.RowFilter = "EMP_NO = '" + lblCrewNo.Text.Trim() + "'";
-
-                            if (dvTran.Count > 0 || dvOri.Count > 0)
+                            foreach (GridViewRow gvModeRow in gvCrewAdj.Rows)
                             {
-                                rbtnlTransferOptions.SelectedValue = liRigShftCrwGroupAdj.Value.Trim();
+                                Label lblModeCrewNo = (Label) gvModeRow.Cells[_iEmpNo].FindControl("lblCrewNo");
+
+                                DataView dvTran = new DataView(dtTransferredCrewCld);
+                                dvTran.RowFilter = "EMP_NO = '" + lblModeCrewNo.Text.Trim() + "'";
+
+                                DataView dvOri = new DataView(dtOriTranCrewInfo);
+                                dvOri.RowFilter = "EMP_NO = '" + lblModeCrewNo.Text.Trim() + "'";
+
+                                if (dvTran.Count > 0 || dvOri.Count > 0)
+                                {
+                                    rbtnlTransferOptions.SelectedValue = liRigShftCrwGroupAdj.Value.Trim();
+                                }
                             }
                         }
                     }
