@@ -249,7 +249,7 @@ namespace Lorrerex.eSolution.eCrew
                 // Any reference row the new replacement already has for this date is deleted
                 // before a fresh one is inserted below. Without this, saving twice would leave
                 // duplicate reference rows.
-                if (!string.IsNullOrEmpty(sReplacedCrewNo.Trim()))
+                if (bRes && !string.IsNullOrEmpty(sReplacedCrewNo.Trim()))
                 {
                     bRes = adpCrewEmpCld.DeleteIsRefRecord(ref DbConn, false, sReplacedCrewNo, DateTime.Parse(sDate));
 
