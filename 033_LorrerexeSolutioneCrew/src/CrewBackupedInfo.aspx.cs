@@ -79,6 +79,8 @@ namespace Lorrerex.eSolution.eCrew
         #region ControlEvents
         protected void btnSearch_Click(object sender, EventArgs e)
         {
+            ViewState["PageIndex"] = 1;
+
             base.OpenDB();
 
             BindData(true);
