@@ -221,10 +221,8 @@ namespace Lorrerex.eSolution.eCrew
                 foreach (DataRow drCC in ds.Tables["dtEmpCalendar"].Rows)
                 {
                     DateTime dCC = Convert.ToDateTime(drCC["DATE"].ToString());
-                    // Rows are matched by abbreviated month name only, so a range spanning more
-                    // than twelve months would write a later year's day into the earlier row with
-                    // the same month name, overwriting it.
-                    DataRow[] drArry = dtCalendar.Select("col0='" + dCC.ToString("MMM") + "'");
+                    // Rows are matched by abbreviated month name and year.
+                    DataRow[] drArry = dtCalendar.Select("col0='" + dCC.ToString("MMM") + "' and colYear='" + dCC.Year.ToString() + "'");
                     
                     if (drArry.Length > 0)
                     {
@@ -445,9 +443,9 @@ namespace Lorrerex.eSolution.eCrew
                 foreach (DataRow rData in dtDist.Rows)
                 {
                     sFilter = "EMP_NO='" + rData["EMP_NO"].ToString().Trim();
-                    sFilter = sFilter + "' and RIG_CODE='" + rData["RIG_CODE"].ToString().Trim();
-                    sFilter = sFilter + "' and SHIFT_CODE='" + rData["SHIFT_CODE"].ToString().Trim();
-                    sFilter = sFilter + "' and CREW_GROUP='" + rData["CREW_GROUP"].ToString().Trim() + "'";
+                    sFilter = sFilter + "' and ISNULL(RIG_CODE,'')='" + rData["RIG_CODE"].ToString().Trim();
+                    sFilter = sFilter + "' and ISNULL(SHIFT_CODE,'')='" + rData["SHIFT_CODE"].ToString().Trim();
+                    sFilter = sFilter + "' and ISNULL(CREW_GROUP,'')='" + rData["CREW_GROUP"].ToString().Trim() + "'";
 
                     // CopyToDataTable throws when Select returns no rows, so each distinct
                     // combination must also appear in the per-day table.
