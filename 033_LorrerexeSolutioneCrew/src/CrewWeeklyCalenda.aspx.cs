@@ -226,6 +226,7 @@ namespace Lorrerex.eSolution.eCrew
                 if (Convert.ToDateTime(wdcStartDate.Value).DayOfWeek.ToString().ToUpper() != ddlDayOfWeek.SelectedValue.ToString().ToUpper())
                 {
                     ErrMsg = "Selected start date is not match with chosen by start day of week.";
+                    CloseDB();
                     return; 
                 }
                 else
@@ -392,12 +393,12 @@ namespace Lorrerex.eSolution.eCrew
             {
                 mddlCrewGroup.Value = Request.QueryString["filter_crew"];
             }
-            if (!String.IsNullOrEmpty(Request.QueryString["filter_mode"]) && Request.QueryString["filter_mode"] == "multi")
+            if (LoginSession.ECrewAccess != "emp" && !String.IsNullOrEmpty(Request.QueryString["filter_mode"]) && Request.QueryString["filter_mode"] == "multi")
             {
                 rbtnMultiFilter.Checked = true;
                 rbtnEmpFilter.Checked = false;
             }
-            else if (!String.IsNullOrEmpty(Request.QueryString["filter_mode"]) && Request.QueryString["filter_mode"] == "emp"
+            else if (LoginSession.ECrewAccess != "emp" && !String.IsNullOrEmpty(Request.QueryString["filter_mode"]) && Request.QueryString["filter_mode"] == "emp"
                 && !String.IsNullOrEmpty(Request.QueryString["emp_no"])
                 )
             {
