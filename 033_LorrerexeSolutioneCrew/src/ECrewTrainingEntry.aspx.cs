@@ -340,12 +340,10 @@ namespace Lorrerex.eSolution.eCrew
 
                 DataView dv = new DataView(dttrainingInfo);
                 // The new course is rejected when any existing course for the same employee
-                // contains the new start date or the new end date. Both ends of each range count
+                // shares at least one day with the new range. Both ends of each range count
                 // as included.
                 dv.RowFilter = "EMP_NO = '" + empno.Replace("'", "''") + "'  AND ("+
-                              "         ([DETAIL_START_DATE]  <= '" + dtmStartDate.ToString("yyyy-MM-dd") + "' AND [DETAIL_END_DATE] >= '" + dtmStartDate.ToString("yyyy-MM-dd") + "' )"+
-                              "          OR"+
-                              "         ([DETAIL_START_DATE]  <= '" + dtmEndDate.ToString("yyyy-MM-dd") + "' AND [DETAIL_END_DATE] >= '" + dtmEndDate.ToString("yyyy-MM-dd") + "' )" +
+                              "         ([DETAIL_START_DATE]  <= '" + dtmEndDate.ToString("yyyy-MM-dd") + "' AND [DETAIL_END_DATE] >= '" + dtmStartDate.ToString("yyyy-MM-dd") + "' )"+
                               "      ) ";
 
                 if (dv.Count > 0)
@@ -468,11 +466,10 @@ namespace Lorrerex.eSolution.eCrew
         {
             string originalparameters = ExtraRedirectQuery();
 
-            // These three keys are read without a null check. The page must therefore be opened
-            // with start_date, end_date and emp_no in its URL before Back can work.
-            string start_date = Request.QueryString["start_date"].ToString().Trim();
-            string end_date = Request.QueryString["end_date"].ToString().Trim();
-            string emp_no = Request.QueryString["emp_no"].ToString().Trim();
+            // A missing query string key becomes an empty string.
+            string start_date = Request.QueryString["start_date"] != null ? Request.QueryString["start_date"].ToString().Trim() : "";
+            string end_date = Request.QueryString["end_date"] != null ? Request.QueryString["end_date"].ToString().Trim() : "";
+            string emp_no = Request.QueryString["emp_no"] != null ? Request.QueryString["emp_no"].ToString().Trim() : "";
 
             // The session values are set before redirecting so the adjustment page opens with its
             // own menu context.
