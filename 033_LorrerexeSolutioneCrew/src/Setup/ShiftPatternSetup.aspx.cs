@@ -163,7 +163,7 @@ namespace Lorrerex.eSolution.eCrew.Setup
         {
             try
             {
-                Convert.ToInt32(txtNoOfWeek.Text.Trim());
+                if (Convert.ToInt32(txtNoOfWeek.Text.Trim()) < 1) throw new FormatException();
             }
             catch
             {
@@ -205,7 +205,13 @@ namespace Lorrerex.eSolution.eCrew.Setup
         {
             string sYear = GetSelectedYear();
 
-            if (!ValidatePage()) return; try
+            if (!ValidatePage()) return;
+            if (ugPattern.Rows.Count != Convert.ToInt32(txtNoOfWeek.Text.Trim()))
+            {
+                this.ErrMsg = "No Of Week does not match the template pattern. Please generate the pattern again.";
+                return;
+            }
+            try
             {
                 OpenDB();
                 // Must match the first row of ugCalendar, which CreateCalendarTbl always builds
@@ -386,7 +392,7 @@ namespace Lorrerex.eSolution.eCrew.Setup
             catch (Exception ex)
             {
                 MsgBox.MsgPrompt(this.Page, ex.ToString());
-                bResult = false; 
+                bResult = false; CloseDB();
             }
 
             SetValueList();
@@ -705,15 +711,20 @@ namespace Lorrerex.eSolution.eCrew.Setup
                 else
                 { //validate full hitch
                     int iDaysToAdd = (Convert.ToInt32(txtNoOfWeek.Text.Trim()) * 7);
+                    if (iDaysToAdd < 7)
+                    {
+                        this.ErrMsg = "Invalid value on No Of Week.";
+                        return false;
+                    }
                     int iDaysDiff = Convert.ToDateTime(wdcEndDate.Value).Subtract(Convert.ToDateTime(wdcStartDate.Value)).Days;
                     // Checks for a "full hitch": the range must cover a whole number of cycles.
                     // With a 2-week cycle (14 days), 1 Jan to 28 Jan gives iDaysDiff 27, and 28 %
                     // 14 = 0, so it passes. 1 Jan to 30 Jan gives 29, and 30 % 14 ≠ 0, so it
-                    // fails. For ranges shorter than one cycle, the second condition rejects them.
-                    if ((iDaysToAdd < iDaysDiff && (iDaysDiff + 1) % iDaysToAdd != 0) || (iDaysDiff < iDaysToAdd && iDaysToAdd != iDaysDiff))
+                    // fails. Ranges shorter than one cycle fail the same test.
+                    if ((iDaysDiff + 1) % iDaysToAdd != 0)
                     {
                         string sWkMonEnd = "";
-                        if (iDaysToAdd < iDaysDiff)
+                        if (iDaysToAdd <= iDaysDiff)
                         {
                             // Suggests the end of the next full cycle after the chosen end date.
                             // With 14-day cycles and iDaysDiff 29: (30 / 14 + 1) × 14 − 1 = 41
