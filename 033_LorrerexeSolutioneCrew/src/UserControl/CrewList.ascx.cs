@@ -426,7 +426,7 @@ namespace Lorrerex.eSolution.eCrew.UserControl
             // Only "sup1", "sup3" and "hr" reach this branch and "sup2" reaches the next; any
             // other access value runs no query and returns true with no crew table, so BindEmpInfo
             // leaves the boxes as they were.
-            if (LoginSession.ECrewAccess.Trim() == "sup1" || LoginSession.ECrewAccess.Trim() == "sup3" || LoginSession.ECrewAccess == "hr")
+            if (LoginSession.ECrewAccess.Trim() == "sup1" || LoginSession.ECrewAccess.Trim() == "sup3" || LoginSession.ECrewAccess.Trim() == "hr")
             {
                 CrewEmpCalendarAdapter.Parameter arg = new CrewEmpCalendarAdapter.Parameter();
 
