@@ -111,6 +111,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 if (!GenerateQueryOpen(prmCert, ref sQuery)) { sErrMsg = "#error : Generate Query Delete Certification."; return false; }
 
                 bool bStatus = true;
+                if (sQuery.Trim() == "") { sErrMsg = "#error : Generate Query Delete Certification."; return false; }
                 if (sQuery.Trim() != "") sQuery = " WHERE " + sQuery + " ";
                 sSQLString =
                     "DELETE FROM EMPCERTIFICATION " + sQuery;
