@@ -1049,7 +1049,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                                 // These methods run the leave year from the hire anniversary.
                                 // Example: LeaveStart 2024-01-01 and hire 2019-07-15 give
                                 // 2024-07-15 to 2025-07-14. Terminate resets to the new end.
-                                LeaveStart = new DateTime(LeaveStart.Year, HireDate.Month, HireDate.Day);
+                                LeaveStart = new DateTime(LeaveStart.Year, HireDate.Month, Math.Min(HireDate.Day, DateTime.DaysInMonth(LeaveStart.Year, HireDate.Month)));
                                 LeaveEnd = LeaveStart.AddYears(1);
                                 LeaveEnd = LeaveEnd.AddDays(-1);
                                 Terminate = LeaveEnd;
@@ -1410,8 +1410,9 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
                                 for (int i = 1; i <= 12; i++)
                                 {
-                                    string minMonth = new DateTime(LeaveStart.Year, i, 1).ToString("yyyy-MM-dd");
-                                    string maxMonth = new DateTime(LeaveStart.Year, i, DateTime.DaysInMonth(LeaveStart.Year, i)).ToString("yyyy-MM-dd");
+                                    DateTime dtWMonth = LeaveStart.AddMonths(i - 1);
+                                    string minMonth = new DateTime(dtWMonth.Year, dtWMonth.Month, 1).ToString("yyyy-MM-dd");
+                                    string maxMonth = new DateTime(dtWMonth.Year, dtWMonth.Month, DateTime.DaysInMonth(dtWMonth.Year, dtWMonth.Month)).ToString("yyyy-MM-dd");
                                     Double F = dtEmpCld.Select("DATE>=#" + minMonth + "# and DATE<=#" + maxMonth + "# and WORKCODE='F'").Length;
                                     F = F + (dtEmpCld.Select("DATE>=#" + minMonth + "# and DATE<=#" + maxMonth + "# and WORKCODE='H'").Length * 0.5);
                                     dblMonth[i - 1] = F;
@@ -2978,15 +2979,15 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         // second to 4. The updated BALANCE values feed the expiry sums below.
                         if (Extensions.ToDouble(dr["BALANCE"]) > 0 && (currentEnt - iperpBalance[i - 1]) > 0)
                         {
-                            if (Extensions.ToDouble(dr["BALANCE"]) < currentEnt)
+                            if (Extensions.ToDouble(dr["BALANCE"]) < currentEnt - iperpBalance[i - 1])
                             {
                                 iperpBalance[i - 1] += Extensions.ToDouble(dr["BALANCE"]);
                                 dr["BALANCE"] = 0;
                             }
                             else
                             {
-                                iperpBalance[i - 1] += currentEnt;
-                                dr["BALANCE"] = Extensions.ToDouble(dr["BALANCE"]) - currentEnt;
+                                dr["BALANCE"] = Extensions.ToDouble(dr["BALANCE"]) - (currentEnt - iperpBalance[i - 1]);
+                                iperpBalance[i - 1] = currentEnt;
                                 break;
                             }
                         }
