@@ -202,7 +202,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     }
                     if (dDayValue == 0.5)
                         iNoOfDay = iNoOfDay + 0.5;
-                    else
+                    else if (dDayValue > 0)
                         iNoOfDay += 1;
                 }
                 if (iNoOfDay > dBalance)
@@ -407,6 +407,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 "'" + (sRemarks ?? "").Replace("'", "''") + "','" + EscapeSqlLiteral(sApproval) + "','" + EscapeSqlLiteral(sBalance) + "')";          
 
             bool bResult = DbConn.FillReader(sSql, bWithTrans, ref iDr);
+            if (iDr != null) iDr.Close();
             if (!bResult) ErrMsg = DbConn.ErrMsg;
             return bResult;
         }
@@ -431,10 +432,12 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             IDataReader iDr = null;
             bool bresult= DbConn.FillReader(sSql, bWithTrans, ref iDr);
             if (!bresult) ErrMsg = DbConn.ErrMsg;
+            if (iDr == null) return sEmpNo;
             while (iDr.Read())
             {
                 sEmpNo = iDr[0].ToString().Trim();
             }
+            iDr.Close();
             return sEmpNo;
         }
         #endregion
