@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             {
                 sYear = string.IsNullOrEmpty(sYear) ? "" : " AND [LEAVE_DATE]<='" + sYear + "' ";
                 sSQL = "select sum(TAKEN) as TAKEN from EMPLIEU where LEAVE_CODE = '" + sOILCode + "'" +
-                    " and EMP_NO = '" + sEmpNo + "' and LEAVE_DATE >= '" + sOILStartYear + "-01-01' and LEAVE_DATE <= '" + sOILStartYear + "-01-01' " +
+                    " and EMP_NO = '" + sEmpNo + "' and LEAVE_DATE >= '" + sOILStartYear + "-01-01' " +
                     sYear + "and REFERENCE = '" + sLeaveDate + "' and (ADJU_TYPE='1' or ADJU_TYPE='' OR ADJU_TYPE IS NULL) ";
             }
 
