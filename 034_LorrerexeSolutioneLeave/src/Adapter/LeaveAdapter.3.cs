@@ -524,7 +524,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         " and EMPLEAVE.EMPCODE = LEAV_TRX.EMPCODE and LEAV_TRX.EMPCODE = '" + sEmpNo.Trim() + "'" + sSubSQL2 + " order by DATE";
             else if (iQueryNo == 2)
                 strSQL = "select LEAV_TRX.* from LEAV_TRX,EMPLEAVE where EMPLEAVE.AUTOINC = LEAV_TRX.ID" +
-                    " and EMPLEAVE.EMPCODE = LEAV_TRX.EMPCODE and LEAV_TRX.EMPCODE = '" + sEmpNo.Trim() + "' and LEAV_TRX.LEAVE_CODE = '" + sCboLeaveCode.Trim() + "'" + sSubSQL2 + " order by [DATE]";
+                    " and EMPLEAVE.EMPCODE = LEAV_TRX.EMPCODE and LEAV_TRX.EMPCODE = '" + sEmpNo.Trim() + "' and LEAV_TRX.LEAVE_CODE = '" + sCboLeaveCode.Trim().Replace("'", "''") + "'" + sSubSQL2 + " order by [DATE]";
             else if (iQueryNo == 3)
                 strSQL = "select LEAV_TRX.* from LEAV_TRX,EMPLEAVE where EMPLEAVE.AUTOINC = LEAV_TRX.ID and (APRROVED is null or APRROVED = '') order by LEAV_TRX.ID";
             else if (iQueryNo == 4)
@@ -560,7 +560,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             var strSQL = "";
             if (iQueryNo == 1)
                 strSQL = "select [DATE] as Date,EMP_NAME as Name,LEAVE_CODE as Leave from LEAV_TRX,EMPLOYEE"
-                    + " where LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and [DATE] >= '" + sStartDate + "' and [DATE] <= '" + sEndDate + "' and"
+                    + " where LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and [DATE] >= '" + sStartDate.Replace("'", "''") + "' and [DATE] <= '" + sEndDate.Replace("'", "''") + "' and"
                     + " (SUPERVISOR_CODE = '" + LoginSession.EmpNo + "' or SUPERVISOR_CODE2 = '" + LoginSession.EmpNo + "' or SUPERVISOR_CODE3 = '" + LoginSession.EmpNo + "') and APPROVED in ('Y','A') order by [DATE],EMP_NAME";
 
             dt = new DataTable();
@@ -586,8 +586,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             var strSQL = "";
             if (iQueryNo == 1)
                 strSQL = "select [DATE] as Date,EMP_NAME as Name,LEAVE_CODE as Leave from LEAV_TRX,EMPLOYEE"
-                    + " where LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and [DATE] >= '" + sStartDate + "' and [DATE] <= '" + sEndDate + "'"
-                    + " and EMPLOYEE.DEPARTMENT_CODE = '" + sDepartmentCode + "' and APPROVED in ('Y','A') order by [DATE],EMP_NAME";
+                    + " where LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and [DATE] >= '" + sStartDate.Replace("'", "''") + "' and [DATE] <= '" + sEndDate.Replace("'", "''") + "'"
+                    + " and EMPLOYEE.DEPARTMENT_CODE = '" + sDepartmentCode.Replace("'", "''") + "' and APPROVED in ('Y','A') order by [DATE],EMP_NAME";
 
             dt = new DataTable();
             var bRefVal = DbConn.OpenTable(strSQL, ref dt);
