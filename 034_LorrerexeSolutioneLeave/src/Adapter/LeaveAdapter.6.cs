@@ -301,9 +301,9 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     // picked up by the next query, which excludes sLeaveCode.
                     dNTXBalance = dNTXBalance + dLvUnit;
 
-                    // sTRXLeaveCode is overwritten here on every month, but the first-level list
-                    // is rebuilt before use, so only this inner sum reads the new list.
-                    sTRXLeaveCode = "";
+                    // The second-level list is built in its own variable, so the first-level
+                    // list in sTRXLeaveCode stays intact for later months.
+                    string sNTRXLeaveCode = "";
                     bAdmin = false;
                     dt = new DataTable();
                     bResult = GetDTCode2(ref DbConn, ref dt, "", "", "", " AND N1CLAIM = '" + SqlText(sNLeaveCode) + "' and CODE <> '" + SqlText(sLeaveCode) + "' ", ref bAdmin);
@@ -315,15 +315,15 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     }
                     foreach (DataRow r1 in dt.Rows)
                     {
-                        if (sTRXLeaveCode == "") sTRXLeaveCode = "'" + SqlText(r1["CODE"].ToString().Trim()) + "'";
-                        else sTRXLeaveCode = sTRXLeaveCode + ",'" + SqlText(r1["CODE"].ToString().Trim()) + "'";
+                        if (sNTRXLeaveCode == "") sNTRXLeaveCode = "'" + SqlText(r1["CODE"].ToString().Trim()) + "'";
+                        else sNTRXLeaveCode = sNTRXLeaveCode + ",'" + SqlText(r1["CODE"].ToString().Trim()) + "'";
                     }
-                    if (sTRXLeaveCode != "")
+                    if (sNTRXLeaveCode != "")
                     {
                         double dl = 0;
                         sSql = "select " + sLvType + " as UNITS from LEAV_TRX where APPROVED = 'Y' and YEAR = '" +
                         SqlText(sYear) + "' and MONTH >= 1 and MONTH <=" + i + " and LEAVE_CODE in ("
-                        + sTRXLeaveCode + ") and EMPCODE = '" + SqlText(sEmpNo) + "' and [DATE] >='" + saveDateTime.ToString("yyyy-MM-dd") + "' ";
+                        + sNTRXLeaveCode + ") and EMPCODE = '" + SqlText(sEmpNo) + "' and [DATE] >='" + saveDateTime.ToString("yyyy-MM-dd") + "' ";
 
                         dtLeavTrx.Clear();
                         bResult = DbConn.OpenTable(sSql, "dtLeavTrx");
@@ -625,8 +625,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             if (!bResult) return bResult;
             foreach (DataRow dDR in dtLeavTrx.Rows)
             {
-                double dReturn1 = Convert.ToDouble(dDR["DAY"].ToString().Trim());
-                double dReturn2 = Convert.ToDouble(dDR["HOUR"].ToString().Trim());
+                double dReturn1 = dDR["DAY"].ToString().Trim() == "" ? 0 : Convert.ToDouble(dDR["DAY"].ToString().Trim());
+                double dReturn2 = dDR["HOUR"].ToString().Trim() == "" ? 0 : Convert.ToDouble(dDR["HOUR"].ToString().Trim());
                 string sAMPM = dDR["AM_PM"].ToString().Trim();
                 string sDate1 = dDR["DATE"].ToString().Trim();
                 DataTable dtLvTrx = new DataTable();
@@ -636,8 +636,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 foreach (DataRow dDR1 in dtLvTrx.Rows)
                 {
                     bool bExist = false;
-                    double dLveDay = Convert.ToDouble(dDR1["DAY"].ToString().Trim());
-                    double dLveHour = Convert.ToDouble(dDR1["HOUR"].ToString().Trim());
+                    double dLveDay = dDR1["DAY"].ToString().Trim() == "" ? 0 : Convert.ToDouble(dDR1["DAY"].ToString().Trim());
+                    double dLveHour = dDR1["HOUR"].ToString().Trim() == "" ? 0 : Convert.ToDouble(dDR1["HOUR"].ToString().Trim());
                     string sLveAMPM = dDR1["AM_PM"].ToString().Trim();
                     // The date in the message comes from the outer transaction row, which is the
                     // same date that was used for the lookup.
