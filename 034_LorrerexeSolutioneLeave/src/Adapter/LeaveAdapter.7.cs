@@ -168,6 +168,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             }
             if (sLblMethod == "H")
             {
+                dHour = 0.0;
                 foreach (DataRow dr in tableLvTrx.Rows)
                     if (dr["HOUR"].ToString().Trim() != "")
                         dHour += Convert.ToDouble(dr["HOUR"].ToString().Trim());
