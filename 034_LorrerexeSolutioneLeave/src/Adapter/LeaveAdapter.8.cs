@@ -191,14 +191,14 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 }
 
                 // The entries kept from the five dropdowns are packed after the CDO entry,
-                // skipping blanks and "NONE". The loop stops once n reaches nsup + 4, so it fills
-                // at most slots 5 to 8 and slot 9 stays "" at this point. Example: dropdowns A,
+                // skipping blanks and "NONE". The loop stops once n reaches nsup + 5, so it fills
+                // at most slots 5 to 9. Example: dropdowns A,
                 // NONE, "", B, C with CDO X give slots 5..9 = X, A, B, C, "".
                 for (int i = 0; i < nsup; i++)
                 {
                     if (strSuptmp[i] != "" && strSuptmp[i].ToUpper() != "NONE")
                     {
-                        if (n == (nsup + 4))
+                        if (n == (nsup + 5))
                         {
                             break;
                         }
