@@ -75,6 +75,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     sMessage = sMessage + sLine.Trim();
                 i++;
             }
+            sr.Close();
             sSubject = sSubject.Replace("<#EMP_NO>", sEmpNo);
             sSubject = sSubject.Replace("<#EMP_ALIAS>", sEmpAlias);
             sSubject = sSubject.Replace("<#EMP_DEPT>", sEmpDept);
