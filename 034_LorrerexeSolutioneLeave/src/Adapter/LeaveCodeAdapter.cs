@@ -180,6 +180,11 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             }
         }
 
+        private static String SqlText(String sValue)
+        {
+            return sValue == null ? null : sValue.Replace("'", "''");
+        }
+
         private bool GenerateQuery(Parameter prmCode, String sProcess, ref String sViewTable, ref string sQuery)
         {
             sQuery = "";
@@ -188,6 +193,16 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             /****** Code Start ******/
             try
             {
+                Query qInput = prmCode.Query;
+                prmCode = new Parameter();
+                prmCode.Query.Id = qInput.Id;
+                prmCode.Query.Code = SqlText(qInput.Code);
+                prmCode.Query.Category = SqlText(qInput.Category);
+                prmCode.Query.LeaveScheme = SqlText(qInput.LeaveScheme);
+                prmCode.Query.CompanyCode = SqlText(qInput.CompanyCode);
+                prmCode.Query.Method = SqlText(qInput.Method);
+                prmCode.Query.Sup1 = SqlText(qInput.Sup1);
+
                 if (prmCode.Query.Code != "")
                 {
                     if (sProcess == "OPEN")
