@@ -161,25 +161,25 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             try
             {
                 if (liLeaveInfoItem.EmpCode != "")
-                    sQuery = " EMPCODE = '" + liLeaveInfoItem.EmpCode + "'";
+                    sQuery = " EMPCODE = '" + EscapeSql(liLeaveInfoItem.EmpCode) + "'";
 
                 if (liLeaveInfoItem.inEmpCode != "")
                     sQuery = sQuery + (sQuery.Length > 0 ? " AND EMPCODE IN (" + liLeaveInfoItem.inEmpCode + ") " : " EMPCODE IN (" + liLeaveInfoItem.inEmpCode + ") ");
 
                 if (liLeaveInfoItem.LeaveCode != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' " : " LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND LEAVE_CODE='" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' " : " LEAVE_CODE='" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' ");
 
                 if (liLeaveInfoItem.inLeaveCode != "")
                     sQuery = sQuery + (sQuery.Length > 0 ? " AND LEAVE_CODE IN (" + liLeaveInfoItem.inLeaveCode + ") " : " LEAVE_CODE IN (" + liLeaveInfoItem.inLeaveCode + ") ");
 
                 if (liLeaveInfoItem.Date != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE='" + liLeaveInfoItem.Date + "' " : " DATE='" + liLeaveInfoItem.Date + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE='" + EscapeSql(liLeaveInfoItem.Date) + "' " : " DATE='" + EscapeSql(liLeaveInfoItem.Date) + "' ");
 
                 if (liLeaveInfoItem.meDate != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE >= '" + liLeaveInfoItem.meDate + "' " : " DATE >= '" + liLeaveInfoItem.meDate + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE >= '" + EscapeSql(liLeaveInfoItem.meDate) + "' " : " DATE >= '" + EscapeSql(liLeaveInfoItem.meDate) + "' ");
 
                 if (liLeaveInfoItem.leDate != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE <= '" + liLeaveInfoItem.leDate + "' " : " DATE <= '" + liLeaveInfoItem.leDate + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND DATE <= '" + EscapeSql(liLeaveInfoItem.leDate) + "' " : " DATE <= '" + EscapeSql(liLeaveInfoItem.leDate) + "' ");
 
                 if (liLeaveInfoItem.Approved != "")
                 {
@@ -190,11 +190,11 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     else if (liLeaveInfoItem.Approved == "NOTAPPROVED")
                         sQuery = sQuery + (sQuery.Length > 0 ? " AND APPROVED <> 'Y' AND APPROVED <> 'W' " : " APPROVED <> 'Y' AND APPROVED <> 'W' ");
                     else
-                        sQuery = sQuery + (sQuery.Length > 0 ? " AND APPROVED = '" + liLeaveInfoItem.Approved + "' " : " APPROVED = '" + liLeaveInfoItem.Approved + "' ");
+                        sQuery = sQuery + (sQuery.Length > 0 ? " AND APPROVED = '" + EscapeSql(liLeaveInfoItem.Approved) + "' " : " APPROVED = '" + EscapeSql(liLeaveInfoItem.Approved) + "' ");
                 }
 
                 if (liLeaveInfoItem.Period != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND PERIOD = '" + liLeaveInfoItem.Period + "' " : " PERIOD = '" + liLeaveInfoItem.Period + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND PERIOD = '" + EscapeSql(liLeaveInfoItem.Period) + "' " : " PERIOD = '" + EscapeSql(liLeaveInfoItem.Period) + "' ");
 
                 if (liLeaveInfoItem.Year != "")
                     sQuery = sQuery + (sQuery.Length > 0 ? " AND YEAR = " + liLeaveInfoItem.Year + " " : " YEAR = " + liLeaveInfoItem.Year + " ");
@@ -212,7 +212,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 /****** Code Start ******/
                 //2/1/2014(4.0.0.2)
                 if (liLeaveInfoItem.AMPM != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " AND AM_PM = '" + liLeaveInfoItem.AMPM + "' " : " AM_PM = '" + liLeaveInfoItem.AMPM + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " AND AM_PM = '" + EscapeSql(liLeaveInfoItem.AMPM) + "' " : " AM_PM = '" + EscapeSql(liLeaveInfoItem.AMPM) + "' ");
                 /****** Code End ******/
             }
             catch
@@ -230,25 +230,25 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             try
             {
                 if (liLeaveInfoItem.EmpCode != "")
-                    sQuery = "EMPCODE='" + liLeaveInfoItem.EmpCode + "'";
+                    sQuery = "EMPCODE='" + EscapeSql(liLeaveInfoItem.EmpCode) + "'";
 
                 if (liLeaveInfoItem.LeaveCode != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " ,LEAVE_CODE= '" + liLeaveInfoItem.LeaveCode + "' " : " LEAVE_CODE='" + liLeaveInfoItem.LeaveCode + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " ,LEAVE_CODE= '" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' " : " LEAVE_CODE='" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' ");
 
                 if (liLeaveInfoItem.Date != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE='" + liLeaveInfoItem.Date + "' " : " DATE='" + liLeaveInfoItem.Date + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE='" + EscapeSql(liLeaveInfoItem.Date) + "' " : " DATE='" + EscapeSql(liLeaveInfoItem.Date) + "' ");
 
                 if (liLeaveInfoItem.leDate != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE <= '" + liLeaveInfoItem.leDate + "' " : " DATE <= '" + liLeaveInfoItem.leDate + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE <= '" + EscapeSql(liLeaveInfoItem.leDate) + "' " : " DATE <= '" + EscapeSql(liLeaveInfoItem.leDate) + "' ");
 
                 if (liLeaveInfoItem.meDate != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE >= '" + liLeaveInfoItem.meDate + "' " : " DATE >= '" + liLeaveInfoItem.meDate + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , DATE >= '" + EscapeSql(liLeaveInfoItem.meDate) + "' " : " DATE >= '" + EscapeSql(liLeaveInfoItem.meDate) + "' ");
 
                 if (liLeaveInfoItem.Approved != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , APPROVED='" + liLeaveInfoItem.Approved + "' " : " APPROVED='" + liLeaveInfoItem.Approved + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , APPROVED='" + EscapeSql(liLeaveInfoItem.Approved) + "' " : " APPROVED='" + EscapeSql(liLeaveInfoItem.Approved) + "' ");
 
                 if (liLeaveInfoItem.Period != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , PERIOD='" + liLeaveInfoItem.Period + "' " : " PERIOD='" + liLeaveInfoItem.Period + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , PERIOD='" + EscapeSql(liLeaveInfoItem.Period) + "' " : " PERIOD='" + EscapeSql(liLeaveInfoItem.Period) + "' ");
 
                 if (liLeaveInfoItem.Year != "")
                     sQuery = sQuery + (sQuery.Length > 0 ? " , YEAR=" + liLeaveInfoItem.Year + " " : " YEAR=" + liLeaveInfoItem.Year + " ");
@@ -265,7 +265,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 //23/01/2014(OT/Shift for Half Day 1)
                 /****** Code Start ******/
                 if (liLeaveInfoItem.AMPM != "")
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , AM_PM='" + liLeaveInfoItem.AMPM + "' " : " AM_PM='" + liLeaveInfoItem.AMPM + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , AM_PM='" + EscapeSql(liLeaveInfoItem.AMPM) + "' " : " AM_PM='" + EscapeSql(liLeaveInfoItem.AMPM) + "' ");
                 /****** Code End ******/
             }
             catch
@@ -285,35 +285,35 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 if (liLeaveInfoItem.EmpCode != "")
                 {
                     sViewTable = "EMPCODE";
-                    sQuery = "'" + liLeaveInfoItem.EmpCode + "'";
+                    sQuery = "'" + EscapeSql(liLeaveInfoItem.EmpCode) + "'";
                 }
 
                 if (liLeaveInfoItem.LeaveCode != "")
                 {
                     sViewTable = sViewTable +
                                  (sViewTable.Length > 0 ? " , LEAVE_CODE " : " LEAVE_CODE ");
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.LeaveCode + "' " : " '" + liLeaveInfoItem.LeaveCode + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' " : " '" + EscapeSql(liLeaveInfoItem.LeaveCode) + "' ");
                 }
 
                 if (liLeaveInfoItem.Date != "")
                 {
                     sViewTable = sViewTable +
                                  (sViewTable.Length > 0 ? " , DATE " : " DATE ");
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Date + "' " : " '" + liLeaveInfoItem.Date + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + EscapeSql(liLeaveInfoItem.Date) + "' " : " '" + EscapeSql(liLeaveInfoItem.Date) + "' ");
                 }
 
                 if (liLeaveInfoItem.Approved != "")
                 {
                     sViewTable = sViewTable +
                                  (sViewTable.Length > 0 ? " , APPROVED " : " APPROVED ");
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Approved + "' " : " '" + liLeaveInfoItem.Approved + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + EscapeSql(liLeaveInfoItem.Approved) + "' " : " '" + EscapeSql(liLeaveInfoItem.Approved) + "' ");
                 }
 
                 if (liLeaveInfoItem.Period != "")
                 {
                     sViewTable = sViewTable +
                                  (sViewTable.Length > 0 ? " , PERIOD " : " PERIOD ");
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.Period + "' " : " '" + liLeaveInfoItem.Period + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + EscapeSql(liLeaveInfoItem.Period) + "' " : " '" + EscapeSql(liLeaveInfoItem.Period) + "' ");
                 }
 
                 if (liLeaveInfoItem.Year != "")
@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 {
                     sViewTable = sViewTable +
                                  (sViewTable.Length > 0 ? " , AM_PM " : " AM_PM ");
-                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + liLeaveInfoItem.AMPM + "' " : " '" + liLeaveInfoItem.AMPM + "' ");
+                    sQuery = sQuery + (sQuery.Length > 0 ? " , '" + EscapeSql(liLeaveInfoItem.AMPM) + "' " : " '" + EscapeSql(liLeaveInfoItem.AMPM) + "' ");
                 }
                 /****** Code End ******/
             }
@@ -360,6 +360,11 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             }
 
             return true;
+        }
+
+        private static string EscapeSql(string sValue)
+        {
+            return sValue == null ? null : sValue.Replace("'", "''");
         }
 
         #endregion
