@@ -134,11 +134,14 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 }
 
                 bool isSuccess = true;
-                if (sQuery.Trim() != "") sQuery = " WHERE " + sQuery + " ";
-                sDbView = "DELETE FROM LV_EMP_PROMOTE " + sQuery;
-                isSuccess = dbConn.ExecuteNonQuery(sDbView, false);
-                if (!isSuccess)
-                    ErrMsg = dbConn.ErrMsg;
+                if (sQuery.Trim() != "")
+                {
+                    sQuery = " WHERE " + sQuery + " ";
+                    sDbView = "DELETE FROM LV_EMP_PROMOTE " + sQuery;
+                    isSuccess = dbConn.ExecuteNonQuery(sDbView, false);
+                    if (!isSuccess)
+                        ErrMsg = dbConn.ErrMsg;
+                }
 
                 return isSuccess;
             }
