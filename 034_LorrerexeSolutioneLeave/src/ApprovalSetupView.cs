@@ -427,7 +427,6 @@ namespace Lorrerex.eSolution.eLeave
                     }
                 }
 
-                isnew = false;
                 if (dtSetupAppr.Rows.Count == 0)
                     isnew = true;
                 dtSetupAppr.Dispose();
