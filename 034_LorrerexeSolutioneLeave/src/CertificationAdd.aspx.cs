@@ -94,6 +94,12 @@ namespace Lorrerex.eSolution.eLeave
                 string strEx = string.Empty;
                 if (attach.LastIndexOf('.') > 0)
                     strEx = attach.Substring(attach.LastIndexOf('.'), attach.Length - attach.LastIndexOf('.'));
+                if (IsServerExecutable(strEx))
+                {
+                    ErrMsg = "The file extension " + strEx + " is not allowed.";
+                    CloseDB();
+                    return false;
+                }
 
                 attach = "CERT_" + ((LoginToken)Session["LoginToken"]).EmpNo + "_" + ddlLeaveCode.SelectedValue.Trim() + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + strEx;
                 string path = Server.MapPath(".") + "\\Upload\\" + attach;
@@ -157,6 +163,13 @@ namespace Lorrerex.eSolution.eLeave
             }
 
             return true;
+        }
+
+        private static bool IsServerExecutable(string ext)
+        {
+            string[] blocked = { ".ASPX", ".ASP", ".ASHX", ".ASMX", ".ASAX", ".ASCX", ".AXD", ".CONFIG", ".CSHTML", ".VBHTML", ".SVC", ".SOAP", ".REM", ".MASTER", ".CS", ".VB", ".SHTML", ".SHTM", ".STM", ".CER", ".PHP", ".EXE", ".DLL", ".BAT", ".CMD", ".COM" };
+            string e = ext.Split(':')[0].TrimEnd(' ', '.').ToUpperInvariant();
+            return blocked.Contains(e);
         }
 
         private bool ValidatePage()
