@@ -236,10 +236,11 @@ namespace Lorrerex.eSolution.eLeave
                 // With no transaction row for the chosen year and month, balance and taken stay 0.
                 if (dr.Read())
                 {
-                    // This row is converted without an empty check, so a null TXBALANCE or TXTAKE
-                    // throws a FormatException.
-                    dBalance = System.Convert.ToDouble(dr[0].ToString().Trim());
-                    dTaken = System.Convert.ToDouble(dr[1].ToString().Trim());
+                    // A null TXBALANCE or TXTAKE leaves that value at 0.
+                    if (!string.IsNullOrEmpty(dr[0].ToString().Trim()))
+                        dBalance = System.Convert.ToDouble(dr[0].ToString().Trim());
+                    if (!string.IsNullOrEmpty(dr[1].ToString().Trim()))
+                        dTaken = System.Convert.ToDouble(dr[1].ToString().Trim());
                 }
                 dr.Close();
 
@@ -253,7 +254,7 @@ namespace Lorrerex.eSolution.eLeave
                 sName = e.Item.Cells[this._iEmp_Name].Text.ToString().Trim();
 
                 // The alias, when present, replaces the name in the <#EMP_ALIAS> placeholder.
-                if (e.Item.Cells[this._iEmp_Alias].Text.ToString().Trim() != "")
+                if (e.Item.Cells[this._iEmp_Alias].Text.ToString().Trim() != "" && e.Item.Cells[this._iEmp_Alias].Text.ToString().Trim() != "&nbsp;")
                     sName = e.Item.Cells[this._iEmp_Alias].Text.ToString().Trim();
 
                 bool ok1 = true;
