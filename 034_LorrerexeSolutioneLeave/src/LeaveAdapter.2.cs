@@ -354,7 +354,7 @@ namespace Lorrerex.eSolution.eLeave
                             }
                             if (iLoopMonth <= 10)
                             {
-                                if (dCurrEnt != dAllocateEnt[iLoopMonth + 1])
+                                if (dCurrEnt != dAllocateEnt[iLoopMonth + 1] || dCalPortion[iLoopMonth + 1] == 0)
                                 {
                                     if (!CalculateCurrentEntCalMethod(ref dEntDay, dCalPortion, dCurrEnt, iMonth, iYear, iFrom, iLoopMonth))
                                         return false;
@@ -371,7 +371,8 @@ namespace Lorrerex.eSolution.eLeave
                         else
                         {
                             dEntDay[iLoopMonth] = 0;
-                            iFrom = iLoopMonth + 1;
+                            if (iFrom == iLoopMonth)
+                                iFrom++;
                         }
                     }
                     CalculateTotalEnt(ref dTotal, dEntDay);
@@ -406,7 +407,8 @@ namespace Lorrerex.eSolution.eLeave
                         {
                             dmthDays = 366;
                         }
-                        dPortionBal += dPortion[iLoopMonth];
+                        if (iLoopMonth >= iStartIndex && iLoopMonth <= iEndIndex)
+                            dPortionBal += dPortion[iLoopMonth];
                     }
 
                     double dDailyEnt = Misc.RoundUp(dEnt / dmthDays, 2);
