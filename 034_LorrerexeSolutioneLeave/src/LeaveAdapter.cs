@@ -122,7 +122,7 @@ namespace Lorrerex.eSolution .eLeave .Adapter
         {
             string SackSQL = "";
             if (iQueryNo == 1)
-                SackSQL = "insert into EMAIL (MAIL_ID,MAIL_FROM,MAIL_TO,MAIL_CC,MAIL_SUBJECT,MAIL_BODY) values ('" + DateTime.Now.ToString("yyMMddhhmmss") + iId.ToString() + "','" + sFrom + "','" + sTo + "','" + sCc + "','" + sSubject + "','" + sBody + "')";
+                SackSQL = "insert into EMAIL (MAIL_ID,MAIL_FROM,MAIL_TO,MAIL_CC,MAIL_SUBJECT,MAIL_BODY) values ('" + DateTime.Now.ToString("yyMMddhhmmss") + iId.ToString() + "','" + sFrom + "','" + sTo + "','" + sCc + "','" + SqlText(sSubject) + "','" + SqlText(sBody) + "')";
 	
             bool ret = DbConn.ExecuteNonQuery(SackSQL, false);
             if (!ret) ErrMsg = DbConn.ErrMsg;
@@ -338,9 +338,9 @@ namespace Lorrerex.eSolution .eLeave .Adapter
         {
             string SackSQL = "";
             if (iQueryNo == 1)
-                SackSQL  = "update EMPLEAVE set REMARKS = '" + sRemarks + "',REFERENCE = '" + sReference + "',FAMILYACCOMPANIED = '" + sFamily + "',SHIFT = '" + sShift + "',TIMEIN = " + sTimeIn + ",TIMEOUT = " + sTimeOut + ",MODIFIED_DATE = '" + DateTime.Now.ToString("yyyy-MM-dd") + "' where AUTOINC = " + sLblId;
+                SackSQL  = "update EMPLEAVE set REMARKS = '" + SqlText(sRemarks) + "',REFERENCE = '" + SqlText(sReference) + "',FAMILYACCOMPANIED = '" + sFamily + "',SHIFT = '" + sShift + "',TIMEIN = " + sTimeIn + ",TIMEOUT = " + sTimeOut + ",MODIFIED_DATE = '" + DateTime.Now.ToString("yyyy-MM-dd") + "' where AUTOINC = " + sLblId;
             else if (iQueryNo == 2)
-                SackSQL = "update EMPLEAVE set ID = AUTOINC where EMPCODE = '" + sLblId + "' and START_DATE = '" + sFamily + "' and END_DATE = '" + sReference + "',SHIFT='" + sShift + "',TIMEIN=" + sTimeIn + ",TIMEOUT=" + sTimeOut;
+                SackSQL = "update EMPLEAVE set ID = AUTOINC,SHIFT='" + sShift + "',TIMEIN=" + sTimeIn + ",TIMEOUT=" + sTimeOut + " where EMPCODE = '" + sLblId + "' and START_DATE = '" + sFamily + "' and END_DATE = '" + sReference + "'";
             else if (iQueryNo == 3) 
                 SackSQL  = "update EMPLEAVE set OVERSEAS = '" + sTimeIn + "',HOSPITAL = '" + sTimeOut + "',COUNTRY = '" + sShift + "',CTY_REMARKS = '" + sFamily + "',PATIENTS = '" + sReference + "' where ID = " + sLblId;
             else if (iQueryNo == 4)
@@ -378,7 +378,7 @@ namespace Lorrerex.eSolution .eLeave .Adapter
         {
             string SackSQL = "";
             if (iQueryNo == 1)
-                SackSQL = "update EMPLEAVE set START_DATE = '" + sStartDate + "',END_DATE = '" + sEndDate + "',DAY = " + dTotalDays + ",HOUR = " + dTotalHours + ",AMPM = '" + sAMPM + "',REMARKS = '" + sRemarks + "', REFERENCE = '" + sReference + "',FAMILYACCOMPANIED = '" + sFamily + "',SHIFT = '" + sShift + "',TIMEIN = " + sTimeIn + ",TIMEOUT = " + sTimeOut + ",MODIFIED_DATE = '" + DateTime.Now.ToString("yyyy-MM-dd") + "' where AUTOINC = " + sLblId;
+                SackSQL = "update EMPLEAVE set START_DATE = '" + sStartDate + "',END_DATE = '" + sEndDate + "',DAY = " + dTotalDays + ",HOUR = " + dTotalHours + ",AMPM = '" + sAMPM + "',REMARKS = '" + SqlText(sRemarks) + "', REFERENCE = '" + SqlText(sReference) + "',FAMILYACCOMPANIED = '" + sFamily + "',SHIFT = '" + sShift + "',TIMEIN = " + sTimeIn + ",TIMEOUT = " + sTimeOut + ",MODIFIED_DATE = '" + DateTime.Now.ToString("yyyy-MM-dd") + "' where AUTOINC = " + sLblId;
 
             bool ret = DbConn.ExecuteNonQuery(SackSQL, false);
             if (!ret) ErrMsg = DbConn.ErrMsg;
@@ -389,7 +389,7 @@ namespace Lorrerex.eSolution .eLeave .Adapter
         {
             string SackSQL = "";
             if (iQueryNo == 1)
-                SackSQL = "update EMPLIEU set TAKEN = TAKEN + " + dDay.ToString() + ", BALANCE = " + sField + " - (BALANCE + " + dDay.ToString() + "), REFERENCE = '" + sReference + "," + sLeaveDate + "' where ID = " + sId;
+                SackSQL = "update EMPLIEU set TAKEN = TAKEN + " + dDay.ToString() + ", BALANCE = " + sField + " - (TAKEN + " + dDay.ToString() + "), REFERENCE = '" + sReference + "," + sLeaveDate + "' where ID = " + sId;
             else if (iQueryNo == 2)
                 SackSQL = "update EMPLIEU set TAKEN = " + dDay.ToString() + ", BALANCE = 0, REFERENCE = '" + sLeaveDate + "' where ID = " + sId;
             else if (iQueryNo == 3)
