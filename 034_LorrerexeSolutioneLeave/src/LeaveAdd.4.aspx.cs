@@ -352,6 +352,7 @@ namespace Lorrerex.eSolution.eLeave
                 btnSubmit.Text = "Go to Details";
             else
                 btnSubmit.Text = "Submit";
+            CloseDB();
         }
         #endregion //CheckBox
 
