@@ -291,8 +291,8 @@ namespace Lorrerex.eSolution.eLeave
                                         double takenLeaves = dtLeaveHistL.AsEnumerable().Select(a => a["DAY"].ToDouble()).Sum();
                                         // The combined total of both codes is tested before the
                                         // per-code limits. The test is strictly greater than, so
-                                        // exactly 54 passes. The new request is not added here.
-                                        if (takenLeaves > 54)
+                                        // reaching exactly 54 with the new request passes.
+                                        if ((takenLeaves + newRequest) > 54)
                                         {
                                             MsgBox.MsgPrompt(this, "Child care & enhanced child care leave taken has exceeded the limit. (54 days)");
                                             return false;
@@ -303,7 +303,7 @@ namespace Lorrerex.eSolution.eLeave
                                             // the per-code limits below.
                                             takenLeaves = dtLeaveHistL.AsEnumerable().Where(c => c["LEAVE_CODE"].ToTrim() == ddlLeaveCode.SelectedValue).Select(a => a["DAY"].ToDouble()).Sum();
 
-                                            if (ddlLeaveCode.SelectedValue == "CHILDLVE" && takenLeaves > 14)
+                                            if (ddlLeaveCode.SelectedValue == "CHILDLVE" && (takenLeaves + newRequest) > 14)
                                             {
                                                 MsgBox.MsgPrompt(this, ddlLeaveCode.SelectedItem.Text + " taken has exceeded the limit. (14 days)");
                                                 return false;
@@ -315,7 +315,7 @@ namespace Lorrerex.eSolution.eLeave
                                             {
                                                 // The 28-day limit applies only when the current
                                                 // entitlement is exactly 4.
-                                                if (ddlLeaveCode.SelectedValue == "ECHILD" && this.txtCurrentEntitle.Text.ToDouble() == 4 && takenLeaves > 28)
+                                                if (ddlLeaveCode.SelectedValue == "ECHILD" && this.txtCurrentEntitle.Text.ToDouble() == 4 && (takenLeaves + newRequest) > 28)
                                                 {
                                                     MsgBox.MsgPrompt(this, ddlLeaveCode.SelectedItem.Text + " taken has exceeded the limit. (28 days)");
                                                     return false;
@@ -349,7 +349,7 @@ namespace Lorrerex.eSolution.eLeave
                 double leaveTaken = 0;
                 // Counts units already booked for the selected child in this period. This includes
                 // rows that are approved, empty or null.
-                string strSQL = "select " + sField + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + SqlText(ddlLeaveCode.SelectedValue.Trim()) + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + SqlText(Selected_Emp) + "' and PERIOD = '" + SqlText(sPeriod) + "' and MATE = '" + SqlText(this.ddlChild.SelectedValue.Trim()) + "'";
+                string strSQL = "select sum(DAY) as UNITS from EMPLEAVE where LEAVE_CODE = '" + SqlText(ddlLeaveCode.SelectedValue.Trim()) + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + SqlText(Selected_Emp) + "' and PERIOD = '" + SqlText(sPeriod) + "' and MATE = '" + SqlText(this.ddlChild.SelectedValue.Trim()) + "'";
 
                 bool bOk = DbConn.OpenTable(strSQL, "dtEmpLeave");
                 DataTable dt = DbConn.dbDataSet.Tables["dtEmpLeave"];
