@@ -1668,6 +1668,9 @@ namespace Lorrerex.eSolution.eLeave
                                 {
                                     mailMsg1.Body = bodyhr;
                                     mailMsg1.CC.Clear();
+                                    mailMsg1.To.Clear();
+                                    if (ELeaveSession.MailAttachment == "1")
+                                        mailMsg1.Attachments.Clear();
                                     mailMsg1.To.Add(authoriserEmail);
                                     smtpClient.Send(mailMsg1);
                                 }
