@@ -400,7 +400,7 @@ namespace Lorrerex.eSolution.eLeave
                     DataRow dr = dsLTXBalance.Rows[0];
                     double leavetot = 0;
                     if (Convert.ToInt32(dr["TXMONTH"].ToString()) <= 6)
-                        leavetot = Convert.ToDouble(dr["TXBF"].ToString());
+                        leavetot = Convert.IsDBNull(dr["TXBF"]) ? 0 : Convert.ToDouble(dr["TXBF"].ToString());
                     else
                         leavetot = Convert.ToDouble(dr["TXENTITLE"].ToString());
 
