@@ -500,9 +500,9 @@ namespace Lorrerex.eSolution.eLeave
 					if (dr["CUT_OFF_DATE"].IsInteger())
 						param.Query.CutOffDate = dr["CUT_OFF_DATE"].ToInt();
 
-					// CUT_OFF_QUERY is copied only when it reads as an integer, even though the
-					// form handles it as the text of a drop-down item.
-					if (dr["CUT_OFF_QUERY"].IsInteger())
+					// CUT_OFF_QUERY is copied as text, since the form handles it as the text of a
+					// drop-down item.
+					if (!string.IsNullOrEmpty(dr["CUT_OFF_QUERY"].ToString()))
 						param.Query.CutOffQuery = dr["CUT_OFF_QUERY"].ToString().Trim();
 
 					if (dr["INIT_CF"].IsInteger())
