@@ -184,6 +184,16 @@ namespace Lorrerex.eSolution.eLeave
         }
 
         /// <summary>
+        /// Condition on [CODE] for the selected scheme; the "&lt;default&gt;" scheme matches NULL or
+        /// empty, as in BindData.
+        /// </summary>
+        private string SqlSchemeWhere()
+        {
+            string lvSch = ddlLvSchm.SelectedValue.Trim();
+            return lvSch == "" ? "([CODE] IS NULL OR [CODE] = '')" : "[CODE] = '" + SqlText(lvSch) + "'";
+        }
+
+        /// <summary>
         /// Reloads the grid for the current company, scheme and leave code selection. An empty or
         /// hidden selection matches rows where that column is NULL or empty, not all rows.
         /// </summary>
@@ -377,7 +387,7 @@ namespace Lorrerex.eSolution.eLeave
 				base.OpenDB();
 
 				// Limiting by [CODE] as well keeps the delete inside the selected scheme.
-				string delQuery = "delete from ALLOCATE where [CODE] = '" + SqlText(ddlLvSchm.SelectedValue.Trim()) + "' AND [ID] = " + SqlNumber(((HiddenField)(DataGrid1.Items[DataGrid1.Items.Count-1].Cells[0].FindControl("txtId"))).Value.Trim()) + " ";
+				string delQuery = "delete from ALLOCATE where " + SqlSchemeWhere() + " AND [ID] = " + SqlNumber(((HiddenField)(DataGrid1.Items[DataGrid1.Items.Count-1].Cells[0].FindControl("txtId"))).Value.Trim()) + " ";
 				bool result = DbConn.ExecuteNonQuery(delQuery, false);
 				if (!result)
 				{
@@ -456,7 +466,7 @@ namespace Lorrerex.eSolution.eLeave
 					}
 					// txtMaxBF goes to [BF] and txtCurrCF to [CURYR_BF]; the match on [CODE] and
 					// [ID] limits the update to one row of the selected scheme.
-					string query= "update ALLOCATE set [FROM] = " + strFrm + ", [TO] = " + strTo + ", [ENTILEMENT] = " + strEnt + ", [BF] = " + strMaxBF + ", [CURYR_BF] = " + strBF + " where [CODE]= '" + SqlText(ddlLvSchm.SelectedValue.Trim()) + "' AND [ID] = " + SqlNumber(((HiddenField)DataGrid1.Items[i].Cells[0].FindControl("txtId")).Value.Trim()) + "";
+					string query= "update ALLOCATE set [FROM] = " + strFrm + ", [TO] = " + strTo + ", [ENTILEMENT] = " + strEnt + ", [BF] = " + strMaxBF + ", [CURYR_BF] = " + strBF + " where " + SqlSchemeWhere() + " AND [ID] = " + SqlNumber(((HiddenField)DataGrid1.Items[i].Cells[0].FindControl("txtId")).Value.Trim()) + "";
 					bool result = DbConn.ExecuteNonQuery(query, false);
 					if (!result)
 					{
