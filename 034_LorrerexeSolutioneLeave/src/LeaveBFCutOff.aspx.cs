@@ -126,6 +126,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 BindData();
                 ErrMsg = "Please select Employee.";
+                CloseDB();
             }
             else
             {
@@ -134,6 +135,7 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     BindData();
                     ErrMsg = "Please set 'Max Day B/Fafter leave cut-off. (Zero if not applicable)' - numeric";
+                    CloseDB();
                 }
                 else
                 {
@@ -205,10 +207,18 @@ namespace Lorrerex.eSolution.eLeave
                         bool dtExist = true;
                         if (!adpLeave.GetDRLeaveSet(ref DbConn, ref dtbLvSetup, sScheme, sCompany
                             , "ANNU", LoginSession.Year
-                            , ref dtExist)) return;
+                            , ref dtExist))
+                        {
+                            BindData();
+                            ErrMsg = adpLeave.ErrMsg;
+                            CloseDB();
+                            return;
+                        }
                         else if (!dtExist)
                         {
+                            BindData();
                             ErrMsg = "Please set leave administration settings for default.";
+                            CloseDB();
                             return;
                         }
                         // Now is the fallback when no employee row was found. Otherwise the period
