@@ -66,9 +66,9 @@ namespace Lorrerex.eSolution.eLeave
 
                 AddItemDdlDept();
 
-                // This throws if "ALL" was not added, which happens when AdmDeptView restricts the
-                // list to the user's own department.
-                ddlDept.SelectedValue = "ALL";
+                // "ALL" is selected only when it was added; it is absent when AdmDeptView restricts
+                // the list to the user's own department.
+                if (ddlDept.Items.FindByValue("ALL") != null) ddlDept.SelectedValue = "ALL";
 
                 BindData();
                 CloseDB();
@@ -156,10 +156,10 @@ namespace Lorrerex.eSolution.eLeave
                 }
                 file.Close();
 
-                // The placeholders are filled with raw values and the result is shown as label
-                // HTML, so the employee list text is inserted without encoding.
-                Doc = Doc.Replace("<#EMP_NO>", linedata["Emp_No"].ToString().Trim());
-                Doc = Doc.Replace("<#EMP_ALIAS>", linedata["Emp_Alias"].ToString().Trim());
+                // The number and alias are HTML-encoded; the list is the adapter's own HTML. The result
+                // is shown as label HTML.
+                Doc = Doc.Replace("<#EMP_NO>", HttpUtility.HtmlEncode(linedata["Emp_No"].ToString().Trim()));
+                Doc = Doc.Replace("<#EMP_ALIAS>", HttpUtility.HtmlEncode(linedata["Emp_Alias"].ToString().Trim()));
                 Doc = Doc.Replace("<#LIST>", strlist);
 
                 ((Label)e.Item.FindControl("lblList")).Text = Doc;  
