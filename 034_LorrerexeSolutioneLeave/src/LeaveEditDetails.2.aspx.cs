@@ -409,8 +409,8 @@ namespace Lorrerex.eSolution.eLeave
             sql = "select TXBALANCE from EMP_LVTX " +
                     "where EMPCODE = '" + SqlText(txtEmpNo.Text.Trim()) + "' and LEAVE_CODE =  '" + SqlText(txtLeaveCode.Text.Trim()) + "' and YEAR = '" + cYear + "' " +
                     "and MONTH = '" + DateUtil.GetDayMonthYear(txtStartDate.Text.Trim(), "mm") + "'";
-            b = DbConn.OpenTable(sql, "dtEmpLvtx");
             dtEmpLvtx.Clear();
+            b = DbConn.OpenTable(sql, "dtEmpLvtx");
             dtEmpLvtx = DbConn.dbDataSet.Tables["dtEmpLvtx"];
             if (!b)
             {
@@ -498,7 +498,7 @@ namespace Lorrerex.eSolution.eLeave
                         // The "yy" part less ChildYear gives the earliest qualifying birth year.
                         // For example, a start year of 2024 with ChildYear 7 gives births on or
                         // after the same day and month in 2017.
-                        int iChiYear = Convert.ToInt16(DateUtil.GetDayMonthYear(txtStartDate.Text, "yy")) - Convert.ToInt16(ELeaveSession.ChildYear);
+                        int iChiYear = Convert.ToInt16(DateUtil.GetDayMonthYear(txtStartDate.Text, "yy")) - Convert.ToInt16(ELeaveSession.ChildYear != "" ? ELeaveSession.ChildYear : lblChildYear.Text);
                         sql = "select " + ELeaveSession.ChildKeyField + ",NAME,BIRTH_DATE from FAMILY " +
                             "where (RELATIONSHIP = 'SON' or RELATIONSHIP = 'DAUGHTER') and EMP_CODE = '" + SqlText(txtEmpNo.Text.Trim()) + "' and BIRTH_DATE >= '" + iChiYear.ToString() + "-" + DateUtil.GetDayMonthYear(txtStartDate.Text, "mm") + "-" + DateUtil.GetDayMonthYear(txtStartDate.Text, "dd") + "' " +
                             "order by BIRTH_DATE desc";
@@ -878,6 +878,8 @@ namespace Lorrerex.eSolution.eLeave
             {
                 sql = "select sum(DAY) as DAYS from LEAV_TRX " +
                         "where APPROVED = 'Y' and EMPCODE = '" + SqlText(txtEmpNo.Text.Trim()) + "' and LEAVE_CODE = '" + SqlText(txtLeaveCode.Text.Trim()) + "' and [DATE] >= '" + LoginSession.Year + "-01-01' and [DATE] <= '" + LoginSession.Year + "-12-31'";
+                if (DbConn.dbDataSet.Tables["dtLeavTrx"] != null)
+                    DbConn.dbDataSet.Tables["dtLeavTrx"].Clear();
                 b = DbConn.OpenTable(sql, "dtLeavTrx");
                 DataTable dtLeavTrx = DbConn.dbDataSet.Tables["dtLeavTrx"];
                 if (!b)
