@@ -48,6 +48,7 @@ namespace Lorrerex.eSolution.eLeave
                         if (dDay < 1 && string.IsNullOrEmpty(sAmPM))
                         {
                             MsgBox.MsgPrompt(this, "Please select AM/PM for leave taken less than one day.");
+                            this.CloseDB();
                             return;
                         }
                     }
@@ -67,14 +68,14 @@ namespace Lorrerex.eSolution.eLeave
                 dSumDay += dDay;
                 dSumHour += dHour;
                 if (this.CheckDupOnDiffLeave(DataGrid1.Items[i].Cells[2].Text.Trim(), DataGrid1.Items[0].Cells[0].Text.Trim(), dDay, dHour, sAmPM))
-                    return;
+                { this.CloseDB(); return; }
             }
             if (lblChildLeave.Text == "1")
             {
                 objLeaveClass.lblDay = dSumDay.ToString();
                 objLeaveClass.lblHour = dSumHour.ToString();
                 if (!this.CheckChild(objLeaveClass))
-                    return;
+                { this.CloseDB(); return; }
             }
             if (ELeaveSession.ShowHrAmPm == "2" && lblMethod.Text == "H")
             {
@@ -83,6 +84,7 @@ namespace Lorrerex.eSolution.eLeave
                     if (((DropDownList)(DataGrid1.Items[i].Cells[4].FindControl("ddlAMPM"))).SelectedValue.Trim() == "")
                     {
                         MsgBox.MsgPrompt(this, "Please select AM/PM.");
+                        this.CloseDB();
                         return;
                     }
                 }
@@ -132,24 +134,27 @@ namespace Lorrerex.eSolution.eLeave
                         if (lblEntMethod.Text != "") { objLeaveClass.DecYtd = lblEntMethod.Text; }
                         adpLeave.GetEntMonth(ref sPeriod2, objLeaveClass);
                         if (ELeaveSession.PeriodEnt != "") { FilterData = dtEmpLvtx.Select("MONTH='" + sPeriod2 + "'").FirstOrDefault(); }
-                        var Adjust = FilterData["TXADJU"].ToDouble() + FilterData["TXBF2"].ToDouble() + FilterData["TXFORFEIT"].ToDouble();
-                        var Rows = dtEmpLvtx.Select("MONTH > " + FilterData["MONTH"].ToInt() + "");
-                        double Balance = FilterData["TXBALANCE"].ToDouble();
-                        double Balance2 = FilterData["TXBALANCE"].ToDouble();
-                        foreach (var Data in Rows)
+                        if (FilterData != null)
                         {
-                            var Adjust2 = Data["TXADJU"].ToDouble() + Data["TXBF2"].ToDouble() + Data["TXFORFEIT"].ToDouble();
-                            double Balance3 = Data["TXBALANCE"].ToDouble();
-                            Balance2 = Balance3;
-                            if (Adjust2 < Adjust)
+                            var Adjust = FilterData["TXADJU"].ToDouble() + FilterData["TXBF2"].ToDouble() + FilterData["TXFORFEIT"].ToDouble();
+                            var Rows = dtEmpLvtx.Select("MONTH > " + FilterData["MONTH"].ToInt() + "");
+                            double Balance = FilterData["TXBALANCE"].ToDouble();
+                            double Balance2 = FilterData["TXBALANCE"].ToDouble();
+                            foreach (var Data in Rows)
                             {
-                                if ((Balance3 + Adjust - Adjust2) < Balance)
-                                    Balance = Balance3 + Adjust - Adjust2;
-                                Balance2 = Balance2 + Adjust - Adjust2;
+                                var Adjust2 = Data["TXADJU"].ToDouble() + Data["TXBF2"].ToDouble() + Data["TXFORFEIT"].ToDouble();
+                                double Balance3 = Data["TXBALANCE"].ToDouble();
+                                Balance2 = Balance3;
+                                if (Adjust2 < Adjust)
+                                {
+                                    if ((Balance3 + Adjust - Adjust2) < Balance)
+                                        Balance = Balance3 + Adjust - Adjust2;
+                                    Balance2 = Balance2 + Adjust - Adjust2;
+                                }
                             }
+                            sAdjust = ((NewMonth != "12") && String.IsNullOrEmpty(ELeaveSession.DecYtd)) ? Balance.ToTrim() : Balance2.ToTrim();
+                            sEntitlement = Balance2.ToTrim();
                         }
-                        sAdjust = ((NewMonth != "12") && String.IsNullOrEmpty(ELeaveSession.DecYtd)) ? Balance.ToTrim() : Balance2.ToTrim();
-                        sEntitlement = Balance2.ToTrim();
                     }
                 }
                 else if (ELeaveSession.ChkYtdBal == "1") { sAdjust = txtBalance.Text.Trim(); }
@@ -238,6 +243,7 @@ namespace Lorrerex.eSolution.eLeave
                                         }
                                     }
                                 }
+                                this.CloseDB();
                                 return;
                             }
                         }
@@ -282,6 +288,7 @@ namespace Lorrerex.eSolution.eLeave
                                             }
                                         }
                                     }
+                                    this.CloseDB();
                                     return;
                                 }
                             }
@@ -372,6 +379,7 @@ namespace Lorrerex.eSolution.eLeave
                                                 }
                                             }
                                         }
+                                        this.CloseDB();
                                         return;
                                     }
                                 }
@@ -408,7 +416,7 @@ namespace Lorrerex.eSolution.eLeave
                                     dLeaveSum += GetNoOfDayHourInPending(NewYear, txtEmpNo.Text, sLeaveCodeClaim, lblID.Text, lblMethod.Text);
                                 if (dSumDay > dBalance.ToDouble() - dLeaveSum)
                                 {
-                                    ExceedDay = Math.Round(dSumDay - (txtBalance.Text.ToDouble() - dLeaveSum), 2);
+                                    ExceedDay = Math.Round(dSumDay - (dBalance.ToDouble() - dLeaveSum), 2);
                                     if (trConvertNPL.Visible && rbConvertNPL1.Checked && ExceedDay > 0)
                                     { }
                                     else
@@ -429,6 +437,7 @@ namespace Lorrerex.eSolution.eLeave
                                                 }
                                             }
                                         }
+                                        this.CloseDB();
                                         return;
                                     }
                                 }
@@ -466,6 +475,7 @@ namespace Lorrerex.eSolution.eLeave
                                 sPHide += "Please apply No Pay Hour for exceeded leave.";
                             }
                             MsgBox.MsgPrompt(this, sPHide);
+                            this.CloseDB();
                             return;
                         }
                     }
@@ -508,6 +518,7 @@ namespace Lorrerex.eSolution.eLeave
                     if (rVal + chkHalfDay > ELeaveSession.LimitHalfDay.ToInt())
                     {
                         MsgBox.MsgPrompt(this, ELeaveSession.LimitHalfDayMsg);
+                        this.CloseDB();
                         return;
                     }
                 }
@@ -520,6 +531,7 @@ namespace Lorrerex.eSolution.eLeave
                     if (Convert.ToDouble(lblMaxDayPerApp.Text) < dSumDay)
                     {
                         MsgBox.MsgPrompt(this, "Please apply not more than " + lblMaxDayPerApp.Text + " days for " + txtLeaveCode.Text.Trim() + ".");
+                        this.CloseDB();
                         return;
                     }
                 }
@@ -533,6 +545,7 @@ namespace Lorrerex.eSolution.eLeave
                         if (Convert.ToDouble(lblMaxDayPerApp.Text) < dSumHour)
                         {
                             MsgBox.MsgPrompt(this, "Please apply not more than " + lblMaxDayPerApp.Text + " hours for " + txtLeaveCode.Text.Trim() + ".");
+                            this.CloseDB();
                             return;
                         }
                     }
@@ -541,6 +554,7 @@ namespace Lorrerex.eSolution.eLeave
                         if (Convert.ToDouble(ELeaveSession.MaxHrPerDay) < dSumHour)
                         {
                             MsgBox.MsgPrompt(this, "Please apply not more than " + ELeaveSession.MaxHrPerDay + " hours for " + txtLeaveCode.Text.Trim() + ".");
+                            this.CloseDB();
                             return;
                         }
                     }
@@ -817,7 +831,7 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     dMyDay = Convert.ToDouble(row["DAY"].ToString().Trim());
                     string dateLT = row["DATE"].ToString().Trim().GetAdsDate();
-                    if (dCutDay > dMyDay)
+                    if (dCutDay >= dMyDay && dCutDay > 0)
                     {
                         dCutDay = dCutDay - dMyDay;
                         sSQL = "update LEAV_TRX set LEAVE_CODE='NPL',ID = " + sAutoInc + ",LOG_MSG='UID=ELEAVE DT:" + DateTime.Now.ToString("yyyyMMddhhmmss") + "'" +
@@ -854,9 +868,9 @@ namespace Lorrerex.eSolution.eLeave
                         if (sCANNUID == "")
                             sCANNUID = "null";
                         sSQL = "INSERT INTO LEAV_TRX(LEAVE_CODE,EMPCODE,DATE,YEAR,MONTH,PERIOD,CYCLE,DAY,HOUR,APPROVED,C_L_TYPE,ID,IDLIEU,ETC_LINK,TRN_ID,CANNUID,SHIFT,HR_RECOMMEND,AM_PM,LOG_MSG) "
-                            + "VALUES( 'NPL','" + row["EMPCODE"].ToString().Trim() + "','" + dateLT + "', " + row["YEAR"].ToString().Trim() + "," + row["MONTH"].ToString().Trim() + ",'" + row["PERIOD"].ToString().Trim() + "','" + row["CYCLE"].ToString().Trim() + "',"
-                            + "" + Math.Round(dCutDay, 2) + ",0,'" + row["APPROVED"].ToString().Trim() + "','" + row["C_L_TYPE"].ToString().Trim() + "'," + sAutoInc + "," + sIDLIEU + ",'" + row["ETC_LINK"].ToString().Trim() + "'," + sTRN_ID + ","
-                            + sCANNUID + ",'" + row["SHIFT"].ToString().Trim() + "','" + row["HR_RECOMMEND"].ToString().Trim() + "','" + row["AM_PM"].ToString().Trim() + "','UID=ELEAVE DT:" + DateTime.Now.ToString("yyyyMMddhhmmss") + "')";
+                            + "VALUES( 'NPL','" + SqlQuote(row["EMPCODE"].ToString().Trim()) + "','" + dateLT + "', " + row["YEAR"].ToString().Trim() + "," + row["MONTH"].ToString().Trim() + ",'" + SqlQuote(row["PERIOD"].ToString().Trim()) + "','" + SqlQuote(row["CYCLE"].ToString().Trim()) + "',"
+                            + "" + Math.Round(dCutDay, 2) + ",0,'" + SqlQuote(row["APPROVED"].ToString().Trim()) + "','" + SqlQuote(row["C_L_TYPE"].ToString().Trim()) + "'," + sAutoInc + "," + sIDLIEU + ",'" + SqlQuote(row["ETC_LINK"].ToString().Trim()) + "'," + sTRN_ID + ","
+                            + sCANNUID + ",'" + SqlQuote(row["SHIFT"].ToString().Trim()) + "','" + SqlQuote(row["HR_RECOMMEND"].ToString().Trim()) + "','" + SqlQuote(row["AM_PM"].ToString().Trim()) + "','UID=ELEAVE DT:" + DateTime.Now.ToString("yyyyMMddhhmmss") + "')";
                         bAvail = DbConn.ExecuteNonQuery(sSQL, false);
                         if (!bAvail)
                         {
