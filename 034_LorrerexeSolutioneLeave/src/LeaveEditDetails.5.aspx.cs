@@ -308,7 +308,7 @@ namespace Lorrerex.eSolution.eLeave
             // whatever the amounts. This check returns before any amount checks run.
             if (ELeaveSession.HrDayConflict == "1"
                 && ((Method == "H" && (lblMethod.Text == "W" || lblMethod.Text == "C"))
-                || (Method == "W" && (lblMethod.Text == "H" || lblMethod.Text == "C"))))
+                || ((Method == "W" || Method == "C") && lblMethod.Text == "H")))
             {
                 MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate);
                 return true;
@@ -695,7 +695,7 @@ namespace Lorrerex.eSolution.eLeave
                 ErrMsg = adpLeave.ErrMsg;
                 this.CloseDB(); return string.Empty;
             }
-            else if (dtDR.Rows.Count > 1)
+            else if (dtDR.Rows.Count > 0)
             {
                 DataRow dtRow = dtDR.Rows[0];
                 return dtRow["VAR_BUDGET"].ToString().Trim();
