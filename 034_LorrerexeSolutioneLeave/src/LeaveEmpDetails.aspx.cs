@@ -58,7 +58,7 @@ namespace Lorrerex.eSolution.eLeave
 
             bool result;
 
-            if (LoginSession.ELeaveAccess == "emp")
+            if (LoginSession.ELeaveAccess == "emp" || LoginSession.ELeaveAccess == "sa" || LoginSession.ELeaveAccess == "admin")
             {
                 if (LoginSession.EmpNo.ToUpper() == "ADMIN" ||
                     LoginSession.EmpNo.ToUpper() == "ADMINISTRATOR" ||
