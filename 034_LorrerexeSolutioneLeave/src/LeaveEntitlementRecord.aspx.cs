@@ -385,6 +385,8 @@ namespace Lorrerex.eSolution.eLeave
                 DataRow dr = dtYrEntitlement.Rows[0];
                 txtAdju.Text = dr["AVAIL"].ToString().Trim();
                 txtCurYrEnt.Text = dr["FULL"].ToString().Trim();
+                if (ELeaveSession.PromoteMeth == "KFC")
+                    txtFULL.Text = txtCurYrEnt.Text;
                 txtBF.Text = dr["BF"].ToString().Trim();
                 txtForfeit.Text = dr["CURRENT"].ToString().Trim();
                 dr = null;
