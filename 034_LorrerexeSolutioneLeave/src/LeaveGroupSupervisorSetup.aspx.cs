@@ -35,6 +35,7 @@ namespace Lorrerex.eSolution.eLeave
     protected ImageButton ibtnEmpSearch;
     protected Button btnAddSup;
     protected GridView gvLeaveGroupSup;
+    private bool isDenied;
 
     #region "Event"
 
@@ -59,6 +60,7 @@ namespace Lorrerex.eSolution.eLeave
       else
       {
         MsgBox.MsgPrompt(this, "Access Denied!");
+        isDenied = true;
         return;
       }
 
@@ -153,6 +155,7 @@ namespace Lorrerex.eSolution.eLeave
 
     protected void btnDelGroup_Click(object sender, EventArgs e)
     {
+      if (isDenied) return;
       OpenDB();
 
       var adp = new LeaveCodeAdapter();
@@ -195,6 +198,7 @@ namespace Lorrerex.eSolution.eLeave
     }
     protected void btnAddGroup_Click(object sender, EventArgs e)
     {
+      if (isDenied) return;
       OpenDB();
 
       var adp = new LeaveCodeAdapter();
@@ -252,6 +256,7 @@ namespace Lorrerex.eSolution.eLeave
     }
     protected void btnAddSup_Click(object sender, EventArgs e)
     {
+      if (isDenied) return;
       OpenDB();
 
       var adp = new LeaveCodeAdapter();
@@ -316,6 +321,7 @@ namespace Lorrerex.eSolution.eLeave
 
     protected void clGridView_RowDeleting(object sender, GridViewDeleteEventArgs e)
     {
+      if (isDenied) return;
       var txtID = gvLeaveGroupSup.Rows[e.RowIndex].Cells[3].FindControl("lblID") as Label;
       
       if (txtID != null)
