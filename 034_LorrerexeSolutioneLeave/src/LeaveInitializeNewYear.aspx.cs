@@ -685,8 +685,8 @@ namespace Lorrerex.eSolution.eLeave
                     sCompanyValue = dr[ELeaveSession.EntpGrp1Field].ToString().Trim();
                     sLvSchemeValue = dr["LVSCHM"].ToString().Trim();
 
-                    startPeriod = new DateTime(Convert.ToInt32(ddlYear.SelectedValue), HiredDate.Month, HiredDate.Day);
-                    endPeriod = new DateTime(Convert.ToInt32(ddlYear.SelectedValue), HiredDate.Month, HiredDate.Day).AddYears(1).AddDays(-1);
+                    startPeriod = new DateTime(Convert.ToInt32(ddlYear.SelectedValue), HiredDate.Month, Math.Min(HiredDate.Day, DateTime.DaysInMonth(Convert.ToInt32(ddlYear.SelectedValue), HiredDate.Month)));
+                    endPeriod = startPeriod.AddYears(1).AddDays(-1);
                 }
                 else
                 {
@@ -769,7 +769,7 @@ namespace Lorrerex.eSolution.eLeave
 
                 DataTable dtDateBirth = new DataTable();
 
-                sqlstmt = "SELECT BIRTH_DATE FROM FAMILY WHERE EMP_CODE='' AND RELATIONSHIP IN ('SON','DAUGHTER') ORDER BY BIRTH_DATE DESC  ";
+                sqlstmt = "SELECT BIRTH_DATE FROM FAMILY WHERE EMP_CODE='" + dr["EMP_NO"].ToString().Trim().Replace("'", "''") + "' AND RELATIONSHIP IN ('SON','DAUGHTER') ORDER BY BIRTH_DATE DESC  ";
 
                 result = DbConn.OpenTable(sqlstmt, ref dtDateBirth);
 
@@ -838,13 +838,14 @@ namespace Lorrerex.eSolution.eLeave
 
                             #region Check Add_On
 
+                            DateTime codeEndPeriod = endPeriod;
                             if (Code["LEAVE_TYPE"].ToTrim() == "MATE")
                             {
                                 if (dtDateBirth.Rows.Count > 0)
                                 {
                                     DateTime ChildDate = (dtDateBirth.Rows[0]["BIRTH_DATE"]).ToDateTime().AddYears(1);
-                                    if (ChildDate < endPeriod && ChildDate > startPeriod)
-                                        endPeriod = ChildDate;
+                                    if (ChildDate < codeEndPeriod && ChildDate > startPeriod)
+                                        codeEndPeriod = ChildDate;
                                 }
                             }
 
@@ -867,7 +868,7 @@ namespace Lorrerex.eSolution.eLeave
                                 if (!_adpLeave.LeaveRecalculation(ref DbConn, dr["EMP_NO"].ToString().Trim(), Code["CODE"].ToTrim(), lastYear, null)) Err = true;
 
                                 double balCf;
-                                if (!InitializeNewYear(ref DbConn, dr["EMP_NO"].ToString().Trim(), Code, dMaxAllocBf, dCurYrBf, dEntitlement, startPeriod, endPeriod, HiredDate, out balCf)) Err = true;
+                                if (!InitializeNewYear(ref DbConn, dr["EMP_NO"].ToString().Trim(), Code, dMaxAllocBf, dCurYrBf, dEntitlement, startPeriod, codeEndPeriod, HiredDate, out balCf)) Err = true;
 
                                 if (!_adpLeave.LeaveRecalculation(ref DbConn, dr["EMP_NO"].ToString().Trim(), Code["CODE"].ToTrim(), ddlYear.SelectedValue, null)) Err = true;
 
@@ -897,7 +898,7 @@ namespace Lorrerex.eSolution.eLeave
             dtLeaveYear.Dispose();
             CloseDB();
 
-            string strScript = "<script type='text/javascript'>window.alert('Done');window.location.href='" + Request.RawUrl + "';</script>";
+            string strScript = "<script type='text/javascript'>window.alert('Done');window.location.href='" + HttpUtility.JavaScriptStringEncode(Request.RawUrl) + "';</script>";
             Response.Write(strScript);
         }
 
@@ -1036,8 +1037,8 @@ namespace Lorrerex.eSolution.eLeave
                                 }
                                 break;
                             case "5":
-                                dCf = 0;
                                 dForfeitInitial = -1.0 * dCf;
+                                dCf = 0;
                                 break;
                             case "6":
                                 double calc1 = Math.Round(dMaxAllocBf / 100 * dEntitlement, 2);
@@ -1103,6 +1104,7 @@ namespace Lorrerex.eSolution.eLeave
                                         }
                                     }
                                 }
+                                dForfeitInitial = -1.0 * dForfeitInitial;
                                 break;
                             case "9":
                                 double calc = Math.Round(dMaxAllocBf / 100 * dCf, 2);
