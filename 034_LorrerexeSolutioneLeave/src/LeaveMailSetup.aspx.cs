@@ -97,6 +97,8 @@ namespace Lorrerex.eSolution.eLeave
 				base.OpenDB();
 				string stdRpt = Request.ServerVariables["APPL_PHYSICAL_PATH"] + "eLeave\\Template\\Email\\";
 				string LvMailTemplate = adpLeave.GetFileMailTemplate("LeaveMail" , ddlEmail.SelectedValue);
+				base.CloseDB();
+				if (LvMailTemplate == "") LvMailTemplate = "LeaveMail.html";
 				
 
 				if (System.IO.File.Exists(stdRpt + LvMailTemplate ) ) 
