@@ -1667,6 +1667,9 @@ namespace Lorrerex.eSolution.eLeave
                                 {
                                     message.Body = sAuthmsg;
                                     message.CC.Clear();
+                                    message.To.Clear();
+                                    if (ELeaveSession.MailAttachment == "1")
+                                        message.Attachments.Clear();
                                     message.To.Add(sAuthEmail);
 
                                     client.Send(message);
