@@ -141,6 +141,8 @@ namespace Lorrerex.eSolution.eLeave
                 CloseDB();
                 return;
             }
+
+            CloseDB();
         }
     }
 }
