@@ -448,7 +448,7 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                         }
 
                         ir8a.compensationForLossOfOfficeIndicator = IRDX8A.RetrenchApproved.Alltrim();
-                        if (IRDX8A.DirectorApproval != null && ir8a.directorFees != 0)
+                        if (IRDX8A.DirectorApproval != null && IrasUtils.IncomeValue(_ir8ar.DirectorFee, true) != 0)
                         {
                             ir8a.directorsFeesApprovalDate = Convert.ToDateTime(IRDX8A.DirectorApproval).ToString("yyyy-MM-dd");
                         }
