@@ -95,5 +95,24 @@ namespace Lorrerex.Tests.Iras
             Assert.Equal("ValidationError: E1001", error.Code);
             Assert.Equal(message, error.Error_Message);
         }
+
+        [Fact]
+        public async Task Director_approval_date_is_not_filed_without_director_fees()
+        {
+            var db = Context(1200);
+            db.IRDX8As.Add(new IRDX8A { EmpCode = "E001", Year = "2024", SubmissionType = "O", Revision = 0, CompanyCode = "C1", DirectorApproval = new DateTime(2024, 4, 1) });
+            db.SaveChanges();
+            var repositories = new IrasRepositoryService(db);
+            var service = new Ir8AService(repositories, new IRRefundService(repositories), new ErrorMessageService<ErrorMessage>());
+            var payload = new EmployeePersonalPayLoad
+            {
+                EmpNo = "E001", UID = "ADMIN", IR8AType = "C", Document = "O", IRASYEAR = 2024,
+                RegistrationNumber = "200012345A", CompanyCodes = new List<string> { "C1" }
+            };
+
+            var ir8a = await service.GetIR8A(payload, new EmployeePersonalParticularDto { IdType = "1", CommencementDate = new DateTime(2020, 1, 6) }, 0, 0, 0);
+
+            Assert.Equal("", ir8a.directorsFeesApprovalDate);
+        }
     }
 }

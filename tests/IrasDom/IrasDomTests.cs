@@ -84,5 +84,33 @@ namespace Lorrerex.Tests.IrasDom
             Assert.Equal("Y|200", Scalar("SELECT SUB_STATUS || '|' || IRAS_STATUSCODE FROM IRASAPI WHERE BATCH = '1'"));
             Assert.Equal("U", Scalar("SELECT SUB_STATUS FROM IRASAPI WHERE BATCH = '2'"));
         }
+
+        [Fact]
+        public void Ex_gratia_and_compensation_are_filed_in_their_own_fields()
+        {
+            Assert.True(db.ExecuteNonQuery("UPDATE IR8AR SET GRATUITY2 = 300, GRATUITY4 = 400 WHERE EMPCODE = 'E001';"), db.ErrMsg);
+            new IrasApiManager(new IrasRepositoryService(db)).Build(Info(true), null);
+            string document = Scalar("SELECT DOCUMENTDATA FROM IRASAPI WHERE BATCH = '1'");
+
+            Assert.Contains("\"gratuityNoticePayExGratiaPayment\": 300", document);   // ex gratia
+            Assert.Contains("\"compensationForLossOfOffice\": 400", document);
+        }
+
+        [Fact]
+        public void Bonus_is_filed_with_the_profiles_declared_date()
+        {
+            new IrasApiManager(new IrasRepositoryService(db)).Build(Info(true), null);
+
+            Assert.Contains("\"nonContractualBonusPaidDate\": \"2024-03-15\"", Scalar("SELECT DOCUMENTDATA FROM IRASAPI WHERE BATCH = '1'"));
+        }
+
+        [Fact]
+        public void Director_approval_date_is_not_filed_without_director_fees()
+        {
+            Assert.True(db.ExecuteNonQuery("UPDATE IRDX8A SET DIRECTOR_APPROVAL = '2024-04-01' WHERE EMPCODE = 'E001';"), db.ErrMsg);
+            new IrasApiManager(new IrasRepositoryService(db)).Build(Info(true), null);
+
+            Assert.DoesNotContain("2024-04-01", Scalar("SELECT DOCUMENTDATA FROM IRASAPI WHERE BATCH = '1'"));
+        }
     }
 }
