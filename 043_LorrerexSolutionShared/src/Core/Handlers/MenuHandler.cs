@@ -139,9 +139,9 @@ namespace Lorrerex.Solution.Shared.Core.Handlers
                                 sbMenu.AppendLine("<ul class='nav nav-stacked in'>");
                                 foreach (DataRow er in drs)
                                 {
-                                    // Rows with a null VISIBLE passed the filter above but are
-                                    // still dropped here; only an explicit "Y" is rendered.
-                                    if (er["VISIBLE"].ToString().Trim() != "Y")
+                                    // Rows with a null VISIBLE passed the filter above and are
+                                    // rendered, as are those marked "Y".
+                                    if (er["VISIBLE"].ToString().Trim() == "N")
                                     {
                                         continue;
                                     }
@@ -298,7 +298,7 @@ namespace Lorrerex.Solution.Shared.Core.Handlers
 
                             foreach (DataRow r in rows)
                             {
-                                if (r["VISIBLE"].ToString().Trim() != "Y")
+                                if (r["VISIBLE"].ToString().Trim() == "N")
                                 {
                                     continue;
                                 }
