@@ -60,10 +60,8 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
                     if (roleVisible.Equals("H", StringComparison.CurrentCultureIgnoreCase))
                         continue;
 
-                    // The filter lets through items whose VISIBLE is null, but the check inside
-                    // the loop skips every item that is not exactly "Y". In practice only "Y"
-                    // items are rendered; the null case only keeps a role with nothing but null
-                    // items from being dropped by the empty check below.
+                    // The filter lets through items whose VISIBLE is "Y" or null, and the loop
+                    // renders both; a role with no such items is dropped by the empty check below.
                     DataRow[] menus = dtMenuItem.Select("Role_Id='" + rowRole["Role_Id"].ToString().Trim() + "' and (VISIBLE='Y' or VISIBLE is null)");
                     if (menus.Length == 0)
                         continue;
@@ -72,7 +70,7 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
 
                     foreach (DataRow rowMenu in menus)
                     {
-                        if (rowMenu["VISIBLE"].ToString().Trim() != "Y")
+                        if (rowMenu["VISIBLE"].ToString().Trim() == "N")
                             continue;
 
                         string itemName = rowMenu["ItemName"].ToTrim();
@@ -171,7 +169,7 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
 
                     foreach (DataRow rowMenu in menus)
                     {
-                        if (rowMenu["VISIBLE"].ToString().Trim() != "Y")
+                        if (rowMenu["VISIBLE"].ToString().Trim() == "N")
                             continue;
 
                         string itemName = rowMenu["ItemName"].ToTrim();
@@ -561,7 +559,7 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
 
                     foreach (DataRow rowMenu in menus)
                     {
-                        if (rowMenu["VISIBLE"].ToTrim() != "Y")
+                        if (rowMenu["VISIBLE"].ToTrim() == "N")
                             continue;
 
                         string itemName = rowMenu["ItemName"].ToTrim();
@@ -762,7 +760,7 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
 
                     foreach (DataRow rowMenu in menus)
                     {
-                        if (rowMenu["VISIBLE"].ToString().Trim() != "Y")
+                        if (rowMenu["VISIBLE"].ToString().Trim() == "N")
                             continue;
 
                         string itemName = rowMenu["ItemName"].ToTrim();
