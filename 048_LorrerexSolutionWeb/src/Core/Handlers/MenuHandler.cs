@@ -191,8 +191,8 @@ namespace Lorrerex.Solution.Web.Core.Handlers
 						// A role with VISIBLE=N drops its whole column, items included.
 						if (roleVisible.Equals("N", StringComparison.CurrentCultureIgnoreCase))
 							continue;
-						// Rows with no VISIBLE value pass this filter, but the check below skips
-						// anything not exactly Y. A role with no matching rows gets no column.
+						// Rows with no VISIBLE value pass this filter and are rendered, as are those
+						// marked Y. A role with no matching rows gets no column.
 						DataRow[] drMenus = dtMenu.Select("Role_Id='" + drRole["Role_Id"].ToString().Trim() + "' and (VISIBLE='Y' or VISIBLE is null)");
 						if (drMenus.Length == 0)
 						{
@@ -212,7 +212,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
 						}
 						foreach (DataRow dr in drMenus)
 						{
-							if (dr["VISIBLE"].ToString().Trim() != "Y")
+							if (dr["VISIBLE"].ToString().Trim() == "N")
 								continue;
 							string itemName = dr["ItemName"].ToString().Trim();
 							string itemUrl = dr["ItemUrl"].ToString().Trim();
