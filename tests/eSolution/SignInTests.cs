@@ -50,5 +50,21 @@ namespace Lorrerex.Tests.eSolution
             Assert.True(ok.IsLogin, ok.ErrMsg + " " + ok.ErrMsgDetail);
             Assert.False(SignIn("ADMIN", "").IsLogin);
         }
+
+        [Fact]
+        public void AUserWhosePasswordIsTemporarilyLockedIsRefused()
+        {
+            DbConnect db = data.Open(); // pwd_encrypt is 1: E001's password is kept encrypted
+            var args = new System.Collections.Generic.Dictionary<string, object>
+                { { "LOCK", DateTime.Now.AddMinutes(20).ToString("yyyy-MM-dd HH:mm:ss") }, { "ID", "E001" } };
+            Assert.True(db.ExecuteNonQuery("update INTPASS set LOCK_DATETIME = :LOCK where ID = :ID", false, args), db.ErrMsg);
+            db.CloseConnection();
+
+            var locked = SignIn("E001", "Pass1234");
+            Assert.False(locked.IsLogin);
+            Assert.Equal(LogMeIn.LoginErrMsg.PwdIsTempLock, locked.ErrMsg);
+            Assert.Equal("1", locked.IsPwdLock);
+            Assert.True(SignIn("E002", "Pass1234").IsLogin);
+        }
     }
 }

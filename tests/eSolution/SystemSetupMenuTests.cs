@@ -35,5 +35,27 @@ namespace Lorrerex.Tests.eSolution
                     Assert.Single(menu.Tables["MenuItem"].Select("Role_Id = '" + sys + "' AND Tag = '" + tag + "'"));
             }
         }
+
+        /// <summary>Emp Group Setup opened as System Setup's menu opens it, with the page's own query value read.</summary>
+        class GroupSetup : EmpGroupSetup
+        {
+            public bool OpenDenied()
+            {
+                Page_Load(null, null);
+                return (bool)typeof(EmpGroupSetup).GetField("bAccessDenied", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this);
+            }
+        }
+
+        [Fact]
+        public void AnEmployeeWhoIsNoAdministratorIsDeniedEmpGroupSetup()
+        {
+            using (var data = new Lorrerex.Tests.eCrew.ESolutionDb("E001"))
+            {
+                var page = data.Page<GroupSetup>();
+                typeof(System.Web.UI.Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == typeof(System.Web.HttpRequest))
+                    .SetValue(page, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/EmpGroupSetup.aspx", "system=SYSTEM"));
+                Assert.True(page.OpenDenied());
+            }
+        }
     }
 }
