@@ -57,13 +57,11 @@ namespace Lorrerex.Solution.Web
             var pwd = txtPassword.Text.Trim();
             #region To prevent multiple invalidate users when all are on SBA timeout
             // The duplicate-login check only runs when UserAliveTime is set. Inactive users are
-            // removed first so an expired entry does not block a returning user, and this employee
-            // is registered against the session before TryLogin, so the entry is written even when
-            // the password then fails.
+            // removed first so an expired entry does not block a returning user; this employee is
+            // registered against the session only once TryLogin succeeds.
             if (ConfigUtil.Key("UserAliveTime")!="")
             {
                 string aliveTime = ConfigUtil.Key("UserAliveTime");
-                string sessionId = System.Web.HttpContext.Current.Session.SessionID;
                 OnlineUtil vOnline = new OnlineUtil();
                 vOnline.RemoveInActiveUser(aliveTime);
                 bool bIsUserOnline = vOnline.IsOnline(empNo);
@@ -72,7 +70,6 @@ namespace Lorrerex.Solution.Web
                     Lorrerex.Web.Misc.MsgBoxs.MsgBox.Prompt(this, "The user already log into the system!");
                     return;
                 }
-                vOnline.UpdateUser(empNo, sessionId);
             }
             #endregion
 
@@ -81,6 +78,7 @@ namespace Lorrerex.Solution.Web
             SignInEntity.Result result = handler.TryLogin();
             if (result.IsLogin)
             {
+                if (ConfigUtil.Key("UserAliveTime") != "") new OnlineUtil().UpdateUser(empNo, System.Web.HttpContext.Current.Session.SessionID);
                 Session["SignInToken"] = handler.Token;
                 string urlParam = string.Empty;
                 // module and page are carried over URL-encoded and each is appended with a leading
