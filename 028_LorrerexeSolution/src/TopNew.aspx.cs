@@ -228,8 +228,7 @@ namespace Lorrerex.eSolution
             }
             else if (!string.IsNullOrEmpty(LoginSession.TopLinkExe))
             {
-                System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(LoginSession.TopLinkExe);
-                System.Diagnostics.Process.Start(psi);
+                Page.RegisterStartupScript("", "<script language=JavaScript>  window.open ('" + LoginSession.TopLinkExe.Replace("\\", "\\\\").Replace("'", "\\'") + "','form1','menubar=1,resizable=1,toolbar=1')</script> ");
             }
         }
     }
