@@ -186,14 +186,14 @@ namespace Lorrerex.Solution.Web.Tools.m
                 {
                     string strRowCss = DefaultRowCss;
                     string jsStr = "javascript:MultiSelect('" + divEmp.ClientID + "', '" + strRowCss + "'," +
-                                   "'" + CallControlName + "', '" + Server.UrlEncode((lblEmpNo.Text.Trim())) + "'," +
+                                   "'" + System.Web.HttpUtility.JavaScriptStringEncode(CallControlName) + "', '" + Server.UrlEncode((lblEmpNo.Text.Trim())) + "'," +
                                    "'" + Server.UrlEncode(lblEmpName.Text.Trim().Replace("'", "\\'")) + "', '" + chkChk.ClientID + "');";
 
                     hlEmp.Attributes.Add("onclick", jsStr);
                 }
                 else
                 {
-                    string jsStr = "javascript:setEmpInfo('" + lblEmpNo.Text + "','" + lblEmpName.Text.Replace("'", "\\'") + "','" + CallControlName + "');";
+                    string jsStr = "javascript:setEmpInfo('" + lblEmpNo.Text + "','" + lblEmpName.Text.Replace("'", "\\'") + "','" + System.Web.HttpUtility.JavaScriptStringEncode(CallControlName) + "');";
                     hlEmp.Attributes.Add("onclick", jsStr);
                     hlEmp.Attributes.Add("onmouseover", "SetDivClass('" + divEmp.ClientID + "', 'data-grid-default-selected-row');");
                     hlEmp.Attributes.Add("onmouseout", "SetDivClass('" + divEmp.ClientID + "', '" + DefaultRowCss + "');");
