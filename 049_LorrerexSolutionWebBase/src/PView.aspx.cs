@@ -93,13 +93,13 @@ namespace Lorrerex.Solution.Web.Base
         {
             if (fuFile.HasFile)
             {
-                // Every upload is saved under the same fixed name in Upload/Temp. Two uploads
-                // running at once write to the same file.
+                // Every upload is saved under its own temporary file, so two uploads running at
+                // once do not write to the same file.
                 var filename = "p.txt";
                 valAttachment1.Text = filename;
 
                 //path of import file            
-                string PathText = Server.MapPath(string.Format("Upload/Temp/{0}", valAttachment1.Text));
+                string PathText = System.IO.Path.GetTempFileName();
 
                 //save the uploaded file with given path
                 fuFile.SaveAs(PathText);
