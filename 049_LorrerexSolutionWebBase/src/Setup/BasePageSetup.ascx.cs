@@ -254,8 +254,8 @@ namespace Lorrerex.Solution.Web.Base.Setup
             hidColumnsValue = hidColumnsValue.Replace("\"<", "\"&lt;");
             hidColumnsValue = hidColumnsValue.Replace(">\"", "&gt;\"");
             hidColumnsValue = hidColumnsValue.Replace("<br/>", "");
-            // Encoded as ASCII, so any character outside that range becomes '?' before parsing.
-            byte[] byteArray = Encoding.ASCII.GetBytes(hidColumnsValue);
+            // Encoded as UTF-8, so characters outside ASCII reach the parser unchanged.
+            byte[] byteArray = Encoding.UTF8.GetBytes(hidColumnsValue);
             // An empty hidden field yields null, so callers must handle a missing column set.
             if (!string.IsNullOrEmpty(hidColumnsValue))
             {
