@@ -1,7 +1,9 @@
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
+using Lorrerex.eSolution.Tool;
 using Xunit;
 
 namespace Lorrerex.Tests.eSolution
@@ -25,6 +27,29 @@ namespace Lorrerex.Tests.eSolution
                 Assert.Equal(new[] { "ADMIN", "OLD" }, db.dbDataSet.Tables["all"].Rows.Cast<DataRow>().Select(r => r["CODE"].ToString().Trim()));
                 db.CloseConnection();
             }
+        }
+
+        class EmployeeSearch : EmployeeDetailSearch
+        {
+            public string CountByIc(string ic)
+            {
+                typeof(EmployeeDetailSearch).GetField("sShowMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, "ALL");
+                trDatabase.Visible = false;
+                ddlSearchBy.Items.Add("NEW_IC");
+                txtKeyWord.Text = ic;
+                ViewState["PageSize"] = "10";
+                OpenDB();
+                typeof(EmployeeDetailSearch).GetMethod("FillDDLPageIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, new object[] { DbConn });
+                CloseDB();
+                return valRecordMsg.Text;
+            }
+        }
+
+        [Fact]
+        public void TheEmployeeSearchCountsOnlyTheEmployeesOfTheSearchedIcNumber()
+        {
+            using (var data = new Lorrerex.Tests.eCrew.ESolutionDb("E001"))
+                Assert.Equal("1 records found.", data.Page<EmployeeSearch>().CountByIc("S0000002B"));
         }
     }
 }

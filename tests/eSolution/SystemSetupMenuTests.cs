@@ -57,5 +57,30 @@ namespace Lorrerex.Tests.eSolution
                 Assert.True(page.OpenDenied());
             }
         }
+
+        class PasswordMail : PView
+        {
+            public string Body() => CreateEmailBody("E001", "Pass1234", "Demo Employee");
+        }
+
+        [Fact]
+        public void ThePasswordMailTemplateMayHoldIndentedShortLines()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(Path.Combine(dir, "LoginPwd.html"), "Subject:Your password\n<html>\n      <p>\n        Dear <#EMP_ALIAS>, your password is <#PWD>.\n      </p>\n</html>\n");
+                SolutionShared.SolutionSharedDb.Settings.Set("EmailTemplate", dir);
+                System.Web.HttpContext.Current = null; // mono's Page reads the web configuration when made outside a request
+                string body = new PasswordMail().Body();
+                Assert.Contains("Dear Demo Employee#$# your password is Pass1234.", body);
+                Assert.EndsWith(",Your password", body);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
