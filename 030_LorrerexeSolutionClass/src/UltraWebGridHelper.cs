@@ -70,7 +70,7 @@ namespace Lorrerex.eSolution.Class
                         foreach (UltraGridCell cell in e.Row.Cells)
                         {
                             if (record[cell.Column.Key] != cell.Value) // 檢查是否被更新
-                                record[cell.Column.Key] = cell.Value;  // 更新資料行
+                                record[cell.Column.Key] = cell.Value ?? DBNull.Value;  // 更新資料行
                         }
                     }
                     break;
