@@ -244,14 +244,14 @@ namespace Lorrerex.Engine.Shared.Adapter
                 if (prmCode.Query.CompanyCode.Equals("NULL", StringComparison.CurrentCultureIgnoreCase) == true)
                 {
                     sCondition = sCondition + (sCondition.Length > 0 ? " and " : " where ");
-                    sCondition = sCondition + " (COMPANY_CODE='' or COMPANY_CODE IS NULL) ";
+                    sCondition = sCondition + " (C.COMPANY_CODE='' or C.COMPANY_CODE IS NULL) ";
 
                 }
                 else
                 {
                     objParameters.Add("COMPANY_CODE", prmCode.Query.CompanyCode);
                     sCondition = sCondition + (sCondition.Length > 0 ? " and " : " where ");
-                    sCondition = sCondition + " COMPANY_CODE=" + DbConnToken.ParamSyntax + "COMPANY_CODE ";
+                    sCondition = sCondition + " C.COMPANY_CODE=" + DbConnToken.ParamSyntax + "COMPANY_CODE ";
                 }
             }
 
