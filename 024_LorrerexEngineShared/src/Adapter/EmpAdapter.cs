@@ -256,9 +256,9 @@ namespace Lorrerex.Engine.Shared.Adapter
 
             if (!string.IsNullOrEmpty(prmEmp.Query.SectCode))
             {
-                Params.Add("SECTION_CODE", prmEmp.Query.SectCode);
+                Params.Add("SECT_CODE", prmEmp.Query.SectCode);
                 SQLWhere += (SQLWhere.Length > 0) ? " and " : " where ";
-                SQLWhere += " SECTION_CODE=" + DbConnToken.ParamSyntax + "SECTION_CODE ";
+                SQLWhere += " SECTION_CODE=" + DbConnToken.ParamSyntax + "SECT_CODE ";
             }
             else if (!string.IsNullOrEmpty(prmEmp.Query.InSecCode))
             {
