@@ -235,6 +235,7 @@ namespace Lorrerex.Engine.Leave.Adapter
                 bool bSuccess = true;
 
                 if (sQuery.Trim() != "") sQuery = " WHERE " + sQuery + " ";
+                else { CloseDB(); return bSuccess; }
                 sSql = "DELETE FROM {0} {1}";
                 sSql = string.Format(sSql, sTable, sQuery);
                 bSuccess = DbConn.ExecuteNonQuery(sSql, false, dnParam);
