@@ -228,7 +228,7 @@ namespace Lorrerex.eSolution.Adapter
             else if (!string.IsNullOrEmpty(prmEmp.Query.InEmpNo))
             {
                 sqlCond += sqlCond.Length > 0 ? " and " : " where ";
-                sqlCond += " EMP_NO in ('" + prmEmp.Query.InEmpNo.Replace(",", "','") + "') ";
+                sqlCond += " EMP_NO in ('" + EscapeSqlLiteral(prmEmp.Query.InEmpNo).Replace(",", "','") + "') ";
             }
 
             if (!string.IsNullOrEmpty(prmEmp.Query.liEmpName))
@@ -292,9 +292,9 @@ namespace Lorrerex.eSolution.Adapter
 
             if (!string.IsNullOrEmpty(prmEmp.Query.SectCode))
             {
-                arrParam.Add("SECTION_CODE", prmEmp.Query.SectCode);
+                arrParam.Add("SECT_CODE", prmEmp.Query.SectCode);
                 sqlCond += sqlCond.Length > 0 ? " and " : " where ";
-                sqlCond += " SECTION_CODE=" + DbConn.ParamSyntax + "SECTION_CODE ";
+                sqlCond += " SECTION_CODE=" + DbConn.ParamSyntax + "SECT_CODE ";
             }
             else if (!string.IsNullOrEmpty(prmEmp.Query.InSecCode))
             {
@@ -675,6 +675,11 @@ namespace Lorrerex.eSolution.Adapter
             return this.Open(ref DbConn, sTableName, prmEmp);
         }
 
+        private static string EscapeSqlLiteral(string sValue)
+        {
+            return sValue == null ? sValue : sValue.Replace("'", "''");
+        }
+
         public string GetEmpName(ref DbConnect DbConn, string empNo)
         {
             return (GetEmpField(ref DbConn, false, "", "EMP_NAME", empNo));
@@ -951,7 +956,7 @@ namespace Lorrerex.eSolution.Adapter
         {
             string sReturnValue = sOldValue;
             IDataReader re = null;
-            string sSQLSelect = "select " + sFieldName + " from EMPLOYEE where EMP_NO = '" + sEmpNo + "'";
+            string sSQLSelect = "select " + sFieldName + " from EMPLOYEE where EMP_NO = '" + EscapeSqlLiteral(sEmpNo) + "'";
             if (DbConn.FillReader(sSQLSelect, bWithTrans, ref re))
             {
                 if (re.Read()) sReturnValue = re.GetValue(0).ToString().Trim();
@@ -1706,7 +1711,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
             if (!string.IsNullOrEmpty(itmEmpSearch.EmpName))
             {
                 bWhereAdded = true;
-                if (sqlCondition.Contains("and"))
+                if (!string.IsNullOrEmpty(sqlCondition))
                 {
                     sqlCondition = " or";
                 }
@@ -1726,8 +1731,8 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                 arrParam.Add((DbConn.ParamSyntax + "EMP_NAME"), "%" + itmEmpSearch.EmpName.ToUpper() + "%");
             }
 
-            if (!string.IsNullOrEmpty(itmEmpSearch.SearchQuery)) sqlCmd = sqlCmd + " and " + itmEmpSearch.SearchQuery;
             if (bWhereAdded) sqlCmd += ")"; // ending bracket
+            if (!string.IsNullOrEmpty(itmEmpSearch.SearchQuery)) sqlCmd = sqlCmd + " and " + itmEmpSearch.SearchQuery;
 
             string sEmpDescSQL = "";
             if (itmEmpSearch.GetCount || (itmEmpSearch.EndCount == 0 && itmEmpSearch.StartCount == 0) || DbConn.DbSource == 3)
@@ -1912,7 +1917,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                 if (!string.IsNullOrEmpty(sFirstName))
                 {
                     bWhereAdded = true;
-                    if (sqlCondition.Contains("and"))
+                    if (!string.IsNullOrEmpty(sqlCondition))
                         sqlCondition = " or";
                     else
                         sqlCondition = " and (";
@@ -1988,7 +1993,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                 bWhereAdded = true;
             }
 
-            if (!string.IsNullOrEmpty(sEmpAlias) && sEmpName.ToUpper() != "NONE")
+            if (!string.IsNullOrEmpty(sEmpAlias) && sEmpAlias.ToUpper() != "NONE")
             {
                 if (bWhereAdded)
                 {
@@ -2021,13 +2026,13 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                     }
                     else
                     {
-                        strSelect = strSelect + "= " + DbConn.ParamSyntax + "EMP_NO";
+                        strSelect = strSelect + "like " + DbConn.ParamSyntax + "EMP_NO";
                         arrParam.Add(DbConn.ParamSyntax + "EMP_NO", sEmpNo + "%");
                     }
                 }
                 else
                 {
-                    strSelect = strSelect + " where upper(EMP_NO) = " + DbConn.ParamSyntax + "EMP_NO";
+                    strSelect = strSelect + " where upper(EMP_NO) like " + DbConn.ParamSyntax + "EMP_NO";
                     if (sMode == "ALL")
                         arrParam.Add(DbConn.ParamSyntax + "EMP_NO", "%" + sEmpNo + "%");
                     else
@@ -2184,7 +2189,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                 }
                 if (DbConn.dbDataSet.Tables["dtEmpInfo"].Rows.Count == 0)
                 {
-                    string[] orderby = strSQL.Split('o', 'r', 'd', 'e', 'r', ' ', 'b', 'y');
+                    string[] orderby = strSQL.Split(new string[] { "order by" }, StringSplitOptions.None);
                     if (orderby[0] != null)
                         strSQL = orderby[0].Replace("PAY_EFFECTIVE_DATE", "HIRED_DATE AS 'PAY_EFFECTIVE_DATE'");
                     if (orderby[1] != null)
@@ -2507,15 +2512,15 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
                 strSortBy = "EMP_ALIAS";
 
             string strNext = string.Empty;
-            if (string.IsNullOrEmpty(sNext)) strNext = "and (TERMINATION_DATE is null or TERMINATION_DATE >= '" + sYear + "-" + sMonth + "-01') ";
+            if (string.IsNullOrEmpty(sNext)) strNext = "and (TERMINATION_DATE is null or TERMINATION_DATE >= '" + EscapeSqlLiteral(sYear) + "-" + EscapeSqlLiteral(sMonth) + "-01') ";
 
             string sql = string.Empty;
             if (sAccess.ToUpper() == "ADMIN" || sAccess.ToUpper() == "COORDINATOR")
                 sql = "select EMP_NO,EMP_NAME,EMP_ALIAS from EMPLOYEE where 1 = 1 " + strNext + "order by " + strSortBy;
             else if (sAccess.ToUpper() == "SUP" || sAccess.ToUpper() == "PA")
-                sql = "select EMP_NO,EMP_NAME,EMP_ALIAS from EMPLOYEE where (SUPERVISOR_CODE = '" + sEmpNo + "' or EMP_NO = '" + sEmpNo + "') " + strNext + "order by " + strSortBy;
+                sql = "select EMP_NO,EMP_NAME,EMP_ALIAS from EMPLOYEE where (SUPERVISOR_CODE = '" + EscapeSqlLiteral(sEmpNo) + "' or EMP_NO = '" + EscapeSqlLiteral(sEmpNo) + "') " + strNext + "order by " + strSortBy;
             else
-                sql = "select EMP_NO,EMP_NAME,EMP_ALIAS from EMPLOYEE where EMP_NO = '" + sEmpNo + "'";
+                sql = "select EMP_NO,EMP_NAME,EMP_ALIAS from EMPLOYEE where EMP_NO = '" + EscapeSqlLiteral(sEmpNo) + "'";
 
             bool bResult = DbConn.FillReader(sql, bWithTrans, ref dr);
             if (!bResult) ErrMsg = DbConn.ErrMsg;
@@ -3009,7 +3014,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
         {
             string sReturnValue = sOldValue;
             IDataReader re = null;
-            string sSQLSelect = "select " + sFieldName + " from EMPLOYMT where EMP_NO = '" + sEmpNo + "'";
+            string sSQLSelect = "select " + sFieldName + " from EMPLOYMT where EMP_NO = '" + EscapeSqlLiteral(sEmpNo) + "'";
             if (DbConn.FillReader(sSQLSelect, bWithTrans, ref re))
             {
                 if (re.Read())
@@ -3023,7 +3028,7 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
         {
             string sReturnValue = sOldValue;
             IDataReader re = null;
-            string sSQLSelect = "select " + sFieldName + " from EMPMISC where EMP_NO = '" + sEmpNo + "'";
+            string sSQLSelect = "select " + sFieldName + " from EMPMISC where EMP_NO = '" + EscapeSqlLiteral(sEmpNo) + "'";
             if (DbConn.FillReader(sSQLSelect, bWithTrans, ref re))
             {
                 if (re.Read()) sReturnValue = re.GetValue(0).ToString().Trim();
