@@ -224,17 +224,17 @@ namespace Lorrerex.eSolution.Adapter
             SPeriod = sPeriod;
             dDailyRate = 0;
 
-            if (SNPLRateFmlCode == "12" || SDayRateFMLRCode == "12")
-            {
-                string country = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country;
-                USER_DAYS = GetUserDefinedDays(ref DbConn, sEmpNo, country);
-            }
-
             bResult = GetParameter(ref DbConn, sEmpNo);
             if (!bResult)
             {
                 ErrMsg = DbConn.ErrMsg;
                 return bResult;
+            }
+
+            if (SNPLRateFmlCode == "12" || SDayRateFMLRCode == "12")
+            {
+                string country = ((EPayrollToken)HttpContext.Current.Session["EPayrollToken"]).Country;
+                USER_DAYS = GetUserDefinedDays(ref DbConn, sEmpNo, country);
             }
 
             dDailyRate = GetEmployeeDailyRate(
