@@ -266,7 +266,9 @@ namespace Lorrerex.eSolution.Adapter
             IDataReader dataReader = null;
             var dictCtlParam = new Dictionary<string, object>();
 
-            string sSql = "select PARAM,MEMO,VALUE,DESCR from E_SETUP0 where PARAM=" + DbConn.GetParamSyntax() + "PARAM" + DbConn.GetParamSyntax() + " and CATEGORY=" + DbConn.GetParamSyntax() + "CATEGORY";
+            string sSql = "select PARAM,MEMO,VALUE,DESCR from E_SETUP0 where PARAM=" + DbConn.ParamSyntax + "PARAM and CATEGORY=" + DbConn.ParamSyntax + "CATEGORY";
+            dictCtlParam.Add(DbConn.ParamSyntax + "PARAM", sEmpNo);
+            dictCtlParam.Add(DbConn.ParamSyntax + "CATEGORY", sSystem);
             
             var isSuccess = DbConn.FillReader(sSql, false, ref dataReader, dictCtlParam);
             if (!isSuccess)
@@ -278,7 +280,7 @@ namespace Lorrerex.eSolution.Adapter
             {
                 while (dataReader.Read())
                 {
-                    if (sTblName.ToUpper() == "PQUERY")
+                    if ((sTblName ?? "").ToUpper() == "PQUERY")
                         queryCode = dataReader.GetValue(3).ToString().Trim();
                     else
                         queryCode = dataReader.GetValue(1).ToString().Trim();
