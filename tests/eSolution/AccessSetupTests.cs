@@ -51,5 +51,37 @@ namespace Lorrerex.Tests.eSolution
             using (var data = new Lorrerex.Tests.eCrew.ESolutionDb("E001"))
                 Assert.Equal("1 records found.", data.Page<EmployeeSearch>().CountByIc("S0000002B"));
         }
+
+        /// <summary>Employee Directory's first view (EmployeeDirectory.aspx) looks the signed-in employee up by number.</summary>
+        [Fact]
+        public void TheEmployeeDirectoryFindsTheSignedInEmployeeByNumber()
+        {
+            using (var data = new ESolutionDb())
+            {
+                DbConnect db = data.Open();
+                var adapter = new EmpAdapter();
+                var token = new Lorrerex.WebUtil.LoginToken { Year = "2024", Month = "01" };
+                Assert.True(adapter.OpenTableEmpSearh(ref db, false, "dtEmpInfo", "", "", "E002", "", null, null, null, token, "ALL"), adapter.ErrMsg);
+                Assert.Equal(new[] { "E002" }, db.dbDataSet.Tables["dtEmpInfo"].Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString().Trim()));
+                Assert.True(adapter.OpenTableEmpSearh(ref db, false, "dtEmpInfo", "Demo", "", "E001", "", null, null, null, token, null), adapter.ErrMsg);
+                Assert.Equal(new[] { "E001" }, db.dbDataSet.Tables["dtEmpInfo"].Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString().Trim()));
+                db.CloseConnection();
+            }
+        }
+
+        /// <summary>Employee Search (Tool/S_EmployeeSearch.aspx) with number, IC number and name all filled in.</summary>
+        [Fact]
+        public void TheEmployeeSearchTakesNumberIcAndNameTogether()
+        {
+            using (var data = new ESolutionDb())
+            {
+                DbConnect db = data.Open();
+                var adapter = new EmpAdapter();
+                var token = new Lorrerex.WebUtil.LoginToken { Year = "2024", Month = "01" };
+                Assert.True(adapter.OpenTableEmpBySearch(ref db, false, "found", true, "E002", "E001", "S0000001A", "Employee", "ALL", "", "admin", token, "", "", ""), adapter.ErrMsg);
+                Assert.Equal(new[] { "E001" }, db.dbDataSet.Tables["found"].Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString().Trim()));
+                db.CloseConnection();
+            }
+        }
     }
 }

@@ -27,5 +27,21 @@ namespace Lorrerex.Tests.eSolution
                 Assert.Equal("no stamp", dt.Rows[0]["REASON"].ToString().Trim());
             }
         }
+
+        [Fact]
+        public void ADeleteWithNoFilterRemovesNoCertificate()
+        {
+            using (var data = new ESolutionDb())
+            {
+                DbConnect db = data.Open();
+                var cert = new EmpCertification();
+                Assert.True(cert.Insert(ref db, new EmpCertificationItem { EmpNo = "E001", LeaveCode = "ANNU", Status = "0", Remark = "medical" }), cert.ErrMsg);
+                Assert.False(cert.Delete(ref db, new EmpCertificationItem()));
+                var dt = new DataTable();
+                Assert.True(cert.Open(ref db, new EmpCertificationItem { EmpNo = "E001" }, ref dt), cert.ErrMsg);
+                db.CloseConnection();
+                Assert.Equal(1, dt.Rows.Count);
+            }
+        }
     }
 }
