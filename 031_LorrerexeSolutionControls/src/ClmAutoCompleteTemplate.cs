@@ -32,8 +32,8 @@ namespace Lorrerex.eSolution.Controls
         {
             TextBox txtTxt = new TextBox();
             txtTxt.DataBinding += new System.EventHandler(this.OnDataBinding);
-            // The ID carries the column name so that GetGridServerElement can find the rendered
-            // input by a substring of its client ID.
+            // The ID carries the column name so that the column script can find the rendered
+            // inputs by the end of their client IDs.
             txtTxt.ID = "txtAc_" + sColName;            
             container.Controls.Add(txtTxt);
 
@@ -42,17 +42,16 @@ namespace Lorrerex.eSolution.Controls
             {
                 /* For Tokenizer */
                 string sKey = sColName + "_AutoComplete";
-                // The script is registered once for each column key, so only the first row's input
+                // The script is registered once for each column key, and every row's input
                 // that matches the ID is tokenized on ready.
                 if (!currentPage.ClientScript.IsClientScriptBlockRegistered(sKey))
                 {
                     string sItems = GenerateItems();
                     string sScript ="$(document).ready(function () { "+
-                                    "var cId = GetGridServerElement('"+txtTxt.ID+"','input');"+"\r\n"+
+                                    "$('input[id$=\""+txtTxt.ID+"\"]').each(function () {"+"\r\n"+
                                     "\r\n"+
-                                    "if(cId != null){"+"\r\n"+
-                                    "   $('#'+ cId.id).tokenInput(["+ sItems +"], { tokenLimit: " + iSelectionLimit +",propertyToSearch: 'name' });"+"\r\n"+
-                                    "} "+"\r\n"+
+                                    "   $(this).tokenInput(["+ sItems +"], { tokenLimit: " + iSelectionLimit +",propertyToSearch: 'name' });"+"\r\n"+
+                                    "}); "+"\r\n"+
                                     "});"+"\r\n"+
                                     "\r\n"+
                                     "function GetGridServerElement(serverID, tagName) {"+ "\r\n"+
@@ -99,10 +98,11 @@ namespace Lorrerex.eSolution.Controls
 
                 string sItems = GenerateItems();
                 string sScript = "$(document).ready(function () { " +
-                                 "var cId = GetGridServerElement('"+ lc.ClientID +"','input');" +"\r\n"+
+                                 "var cId = document.getElementById('"+ lc.ClientID +"');" +"\r\n"+
                                  "" +"\r\n"+
                                  "if(cId != null){"+"\r\n"+
-                                 "   $('#'+ cId.id).tokenInput(["+ sItems +"], { tokenLimit: " + iSelectionLimit + ",propertyToSearch: 'name' });"+ "\r\n" +
+                                 (currentPage.ClientScript.IsClientScriptBlockRegistered(this.GetType(), sColName + "_AutoComplete") ? "" :
+                                 "   $('#'+ cId.id).tokenInput(["+ sItems +"], { tokenLimit: " + iSelectionLimit + ",propertyToSearch: 'name' });"+ "\r\n") +
                                  "   $('#'+ cId.id).tokenInput('add', {'id': '" + HttpUtility.JavaScriptStringEncode(sColValue) + "', 'name': '" + HttpUtility.JavaScriptStringEncode(sNameOfDataTextField) + "'}); //BIND VALUE" + "\r\n" + 
                                  "} "+ "\r\n" +
                                  "});";
