@@ -81,8 +81,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
         }
 
         /// <summary>
-        /// Rows with a value register a second script that builds the picker again and adds the
-        /// bound value as a token.
+        /// Rows with a value register a second script that adds the bound value as a token, and
+        /// builds the picker first only when the column script has not.
         /// </summary>
         public void OnDataBinding(object sender, EventArgs e)
         {
@@ -113,8 +113,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 string script = @"$(document).ready(function () {
                                         var cId = GetGridServerElement('" + txtAC.ClientID + @"','input');
 
-                                        if(cId != null){
-                                            $('#'+ cId.id).tokenInput([" + items + @"], { tokenLimit: " + _selectionLimit + @",propertyToSearch: 'name' });
+                                        if(cId != null){" + (_currentPage.ClientScript.IsClientScriptBlockRegistered(GetType(), _colName + "_AutoComplete") ? "" : @"
+                                            $('#'+ cId.id).tokenInput([" + items + @"], { tokenLimit: " + _selectionLimit + @",propertyToSearch: 'name' });") + @"
                                             $('#'+ cId.id).tokenInput('add', {'id': '" + HttpUtility.JavaScriptStringEncode(bindCode) + @"', 'name': '" + HttpUtility.JavaScriptStringEncode(bindText) + @"'}); //BIND VALUE
                                         }
                                     });";
