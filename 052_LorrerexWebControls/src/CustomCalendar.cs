@@ -293,9 +293,8 @@ namespace Lorrerex.Web.Controls
             bool IsOutsideMonth = false;
             if (!OtherMonthShow)
             {
-                // The month is compared with TodaysDate, not VisibleDate. Only the month number is
-                // checked, so the year is ignored.
-                if (!day.Date.Month.Equals(TodaysDate.Month))
+                // Days outside the displayed month are treated as other-month days.
+                if (day.IsOtherMonth)
                     IsOutsideMonth = true;
             }
 
@@ -386,11 +385,10 @@ namespace Lorrerex.Web.Controls
                 {
                     if (NoDataTemplate != null)
                     {
-                        // For a day without rows, ItemTemplate is used with a null DataItem, but
-                        // only when NoDataTemplate is also set. Without NoDataTemplate the cell
-                        // keeps only its date label.
+                        // For a day without rows, NoDataTemplate is used with a null DataItem.
+                        // Without NoDataTemplate the cell keeps only its date label.
                         if (!IsOutsideMonth)
-                            SetupCalendarItem(cell, null, ItemTemplate, day.Date);
+                            SetupCalendarItem(cell, null, NoDataTemplate, day.Date);
                         else
                             SetupCalendarItem(cell, null, NoDataTemplate, day.Date);
                     }
