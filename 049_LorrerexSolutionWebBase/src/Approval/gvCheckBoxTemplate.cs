@@ -53,6 +53,9 @@ namespace Lorrerex.Solution.Web.Base.Approval
             var chkItem = (CheckBox)sender;
             var row = (GridViewRow)chkItem.NamingContainer;
 
+            if (row.DataItem == null)
+                return;
+
             var value = System.Web.UI.DataBinder.Eval(row.DataItem, _colName);
             var param = value != null ? value.ToString() : string.Empty;
             if (TemplateHelper.EqualsIgnoreCase(param, "Yes") || TemplateHelper.EqualsIgnoreCase(param, "No")
