@@ -287,5 +287,20 @@ namespace Lorrerex.Tests.eClaim
         }
 
         static string eClaimContextError() => " " + eClaimContext.Current["ErrorMsg"];
+
+        [Fact]
+        public void ACalculatedAmountOfTheClaimGridIsShownInItsBox()
+        {
+            // Claim Input's grid (031 TSDataGrid) edits a Calculate field with ClmEditTemplate(.., new bool[] { false }), a text box.
+            var rows = new DataTable();
+            rows.Columns.Add("CLAIM_AMOUNT", typeof(double));
+            rows.Rows.Add(12.5);
+            var item = new DataGridItem(0, 0, ListItemType.EditItem) { DataItem = rows.DefaultView[0] };
+            var cell = new TableCell();
+            item.Cells.Add(cell);
+            new Lorrerex.eSolution.Controls.ClmEditTemplate("CLAIM_AMOUNT", 80, 0, true, "", false, new bool[] { false }).InstantiateIn(cell);
+            item.DataBind();
+            Assert.Equal("12.50", ((TextBox)cell.Controls[0]).Text);
+        }
     }
 }
