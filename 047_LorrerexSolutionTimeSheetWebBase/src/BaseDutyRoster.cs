@@ -154,15 +154,14 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
     /// <returns></returns>
     public static string GenerateJsArray( ListItem[] lstArr, string arrayName )
     {
-      // The array text is built by plain concatenation, so values and labels go into the
-      // JavaScript unescaped.
+      // Values and labels are JavaScript-string-encoded between double quotes.
       if ( string.IsNullOrEmpty( arrayName.Trim() ) ) return "";
 
       var jsArr = " var " + arrayName.Trim() + " = [ \n";
       for ( var i = 0; i < lstArr.Length; i++ )
       {
-        jsArr = jsArr + " { value : \"" + lstArr[i].Value.Trim() + "\""
-          + " , label: \"" + lstArr[i].Text.Trim() + "\" } ";
+        jsArr = jsArr + " { value : \"" + System.Web.HttpUtility.JavaScriptStringEncode( lstArr[i].Value.Trim() ) + "\""
+          + " , label: \"" + System.Web.HttpUtility.JavaScriptStringEncode( lstArr[i].Text.Trim() ) + "\" } ";
         if ( i != lstArr.Length - 1 ) jsArr += " , ";
       }
       jsArr += " ] ;   \n ";
