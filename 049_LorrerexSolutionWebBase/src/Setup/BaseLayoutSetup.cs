@@ -283,7 +283,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
             var mArray = " var " + arrayName.Trim() + " = [ ";
             for (int j = 0; j < lstArr.Length; j++)
             {
-                mArray = mArray + " { value : \"" + lstArr[j].Value.Trim() + "\" , label: \"" + lstArr[j].Text.Trim() + "\" } ";
+                mArray = mArray + " { value : \"" + HttpUtility.JavaScriptStringEncode(lstArr[j].Value.Trim()) + "\" , label: \"" + HttpUtility.JavaScriptStringEncode(lstArr[j].Text.Trim()) + "\" } ";
                 if (j == lstArr.Length - 1) { } else { mArray += " , "; }
                 //Insert Line Between Item
                 mArray += "  \n ";
