@@ -433,7 +433,7 @@ namespace Lorrerex.eSolution.eCrew.Core
             // Users whose access is "hr" get every code in category RIG; everyone else gets only
             // the rigs their role allows, limited to the date range. The list is cleared first so
             // neither source adds to items left from an earlier fill.
-            if (LoginSession.ECrewAccess == "hr")
+            if (LoginSession.ECrewAccess.Trim() == "hr")
             {
                 // This fills ddlRig directly and leaves dttemp empty, so the loop below adds
                 // nothing more for "hr" users and blnResult stays true.
