@@ -113,7 +113,7 @@ namespace Lorrerex.eSolution.eCrew
                     Param_Crew.Query.CrewIn = ((MultiSelectDropDownList)mddlCrewGroup).Value.Trim();
 
                     // Non-HR users see only the calendars where they are approver 1.
-                    if (!LoginSession.ECrewAccess.Equals("hr"))
+                    if (!LoginSession.ECrewAccess.Trim().Equals("hr"))
                     {
                         Param_Crew.Query.Approver1 = LoginSession.EmpNo.Trim().Trim();
                     }
@@ -1310,7 +1310,7 @@ namespace Lorrerex.eSolution.eCrew
                     }
 
                     // Users without HR access may edit only the rows where they are supervisor 1.
-                    if (!LoginSession.ECrewAccess.Equals("hr"))
+                    if (!LoginSession.ECrewAccess.Trim().Equals("hr"))
                     {
                         if (!hidSup1.Value.Trim().Equals(LoginSession.EmpNo.Trim()))
                         {
