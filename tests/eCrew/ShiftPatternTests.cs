@@ -97,5 +97,59 @@ namespace Lorrerex.Tests.eCrew
             conn.CloseConnection();
             Assert.Equal(0, rows);
         }
+
+        [Fact]
+        public void PatternOfExactlyOneCycleIsSaved()
+        {
+            var setup = db.Page<PatternSetup>().Enter(new DateTime(2024, 3, 4), new DateTime(2024, 3, 10));
+            Assert.Equal("", setup.Save());
+
+            DbConnect conn = db.Open();
+            int rows = -1;
+            Assert.True(conn.ExecuteScalar("select count(*) from CREW_GRP_DAY where SHIFT_CODE = 'DAY' and [YEAR] = '2024'", false, ref rows), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal(7, rows);
+        }
+
+        /// <summary>The pattern screen's Generate Calendar with a cycle of no weeks entered.</summary>
+        class NoWeeks : PatternSetup
+        {
+            public string GenerateCalendar()
+            {
+                txtNoOfWeek.Text = "0";
+                btnGenerateCal_Click(null, null);
+                return ErrMsg;
+            }
+        }
+
+        [Fact]
+        public void CycleOfNoWeeksIsRefused()
+        {
+            var setup = db.Page<NoWeeks>();
+            setup.Enter(new DateTime(2024, 3, 4), new DateTime(2024, 3, 10));
+            Assert.Equal("Invalid value on No Of Week.", setup.GenerateCalendar());
+        }
+
+        [Fact]
+        public void CalendarDayRefusedForItsYearLeavesTheConnectionUsable()
+        {
+            DbConnect conn = db.Open();
+            var calendar = new CrewEmpCalendarAdapter();
+            var day = new CrewEmpCalendarItem
+            {
+                EmpNo = "E001", RigCode = "RIG1", ShiftCode = "DAY", CrewGroup = "A", Date = "2024-03-04", Year = "",
+                PlanStatus = "O", ActualStatus = "O", IsOriginalInfo = 1, StartDate = "2024-03-04", EndDate = "2024-03-08"
+            };
+            Assert.False(calendar.InsertEmpCalendar(ref conn, day));
+            day.Year = "2024";
+            Assert.True(calendar.InsertEmpCalendar(ref conn, day), calendar.ErrMsg);
+            conn.CloseConnection();
+
+            conn = db.Open();
+            int rows = -1;
+            Assert.True(conn.ExecuteScalar("select count(*) from CREW_EMP_CLD where EMP_NO = 'E001' and [DATE] = '2024-03-04'", false, ref rows), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal(1, rows);
+        }
     }
 }
