@@ -69,7 +69,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         // the hire month itself counts in the new year only from the hire day.
                         // Example: hired on the 15th, leave on the 10th of that month stays in the
                         // old year, reported as month 12.
-                        if (iLeaveMonth == iHiredDateMonth && iLeaveDay >= iHiredDateDay)
+                        if (iLeaveMonth > iHiredDateMonth || (iLeaveMonth == iHiredDateMonth && iLeaveDay >= iHiredDateDay))
                             sFirstDateOfYear = iLeaveYear.ToString() + "-" + Str.PendZero(iHiredDateMonth.ToString()) + "-01";
                         else
                             sFirstDateOfYear = Convert.ToString(iLeaveYear - 1) + "-" + Str.PendZero(iHiredDateMonth.ToString()) + "-01";
@@ -381,9 +381,11 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 do
                 {
                     apDate = apDate.AddDays(1);
-                    // CheckWorkDay also returns 0 when its query fails, so a failed lookup is
-                    // treated like an off day here and lets the run continue.
+                    // CheckWorkDay also returns 0 when its query fails and records ErrMsg, so a
+                    // failed lookup ends the search with empty results.
+                    ErrMsg = "";
                     bool hol = CheckWorkDay(ref DbConn, apDate.ToString("dd/MM/yyyy"), sEmpNo, "W", objLeaveClass) == 0;
+                    if (hol && !string.IsNullOrEmpty(ErrMsg)) return Tuple.Create("", "", "", "", "");
                     bool resultun = false;
                     // A full scan of all rows for every stepped day. Several full-day rows on one
                     // date each add to the per-code totals, but the day counts only once in
@@ -718,8 +720,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             IDataReader dr = null;
             bool OK = DbConn.FillReader(sSQL, false, ref dr);
-            // On query failure the error is recorded, but the reader is still read below.
-            if (!OK) { ErrMsg = DbConn.ErrMsg; }
+            // On query failure the error is recorded and 0 is returned.
+            if (!OK) { ErrMsg = DbConn.ErrMsg; return 0; }
             double Day = 0; double Hour = 0;
             if (dr.Read())
             {
@@ -753,7 +755,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             IDataReader dr = null;
             bool OK = DbConn.FillReader(sSQL, false, ref dr);
-            if (!OK) { ErrMsg = DbConn.ErrMsg; }
+            if (!OK) { ErrMsg = DbConn.ErrMsg; return 0; }
             double Day = 0; double Hour = 0;
             if (dr.Read())
             {
@@ -788,7 +790,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
             IDataReader dr = null;
             bool OK = DbConn.FillReader(sSQL, false, ref dr);
-            if (!OK) { ErrMsg = DbConn.ErrMsg; }
+            if (!OK) { ErrMsg = DbConn.ErrMsg; return 0; }
             double Day = 0; double Hour = 0;
 
             while (dr.Read())
