@@ -374,7 +374,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             {
                 DateTime begin = Convert.ToDateTime(objLeaveClass.wdcStartDate);
                 DateTime end = new DateTime(Convert.ToInt32(objLeaveClass.Year), 12, 31);
-                DateTime DOB = Convert.ToDateTime(objLeaveClass.DOB);
+                DateTime DOB = objLeaveClass.DOB != "" ? Convert.ToDateTime(objLeaveClass.DOB) : DateTime.MinValue;
 
                 if (objLeaveClass.DOB != "")
                 {
