@@ -1058,6 +1058,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
                 iLineCounter++;
             }
+            stmReader.Close();
             // Replace value
             sEmailSubject = sEmailSubject.Replace("<#EMP_NO>", sEmpNo);
             sEmailSubject = sEmailSubject.Replace("<#EMP_ALIAS>", sEmpAliasSender);
@@ -1143,6 +1144,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
                 iLineCounter++;
             }
+            stmReader.Close();
             // Replace value
             sEmailSubject = sEmailSubject.Replace("<#EMP_NO>", sEmpNo);
             sEmailSubject = sEmailSubject.Replace("<#EMP_ALIAS>", sEmpAliasEmp);
