@@ -156,6 +156,14 @@ namespace Lorrerex.eSolution.eLeave
             string sAttach = "";
             if (fuFile.HasFile)
             {
+                // A file the web server would run (.aspx, .config, ...) is not kept in the served Upload folder.
+                string sExt = System.IO.Path.GetExtension(fuFile.FileName).Split(':')[0].TrimEnd(' ', '.').ToUpperInvariant();
+                if (Array.IndexOf(new[] { ".ASPX", ".ASP", ".ASHX", ".ASMX", ".ASAX", ".ASCX", ".AXD", ".CONFIG", ".CSHTML", ".VBHTML", ".SVC", ".SOAP", ".REM", ".MASTER", ".CS", ".VB", ".SHTML", ".SHTM", ".STM", ".CER", ".PHP", ".EXE", ".DLL", ".BAT", ".CMD", ".COM" }, sExt) >= 0)
+                {
+                    MsgBox.MsgPrompt(this, "The file extension " + sExt.ToLowerInvariant() + " is not allowed.");
+                    CloseDB();
+                    return;
+                }
                 sAttach = sEmpNo + "_" + sLeaveCode + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + System.IO.Path.GetExtension(fuFile.FileName);
                 fuFile.SaveAs(Server.MapPath(".") + "\\Upload\\" + sAttach);
             }
