@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.eLeave
 
                             if (iMonth <= 10)
                             {
-                                if (dCurrEnt != dAllocateEnt[iMonth + 1])
+                                if (dCurrEnt != dAllocateEnt[iMonth + 1] || dPortion[iMonth + 1] == 0)
                                 {
                                     if (!CalculateCurrentEnt(ref dEntDay, dPortion, dCurrEnt, iFrom, iMonth))
                                         return false;
