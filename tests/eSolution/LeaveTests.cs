@@ -139,5 +139,33 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("14", Scalar(db, "SELECT [FULL] FROM EMPENT WHERE EMPCODE = 'E001'").ToString().Trim());
             db.CloseConnection();
         }
+
+        [Fact]
+        public void TheDaysOffInALeaveAreNotTakenFromTheBalance()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            // 2 to 17 March is sixteen days, two of them off in E001's calendar: fourteen to take of a 14-day balance.
+            foreach (int d in new[] { 7, 8 })
+                Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_CLD ([DATE], WORKCODE, EMP_NO) VALUES ('" + year + "-03-0" + d + "', 'O', 'E001')"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+
+            Assert.True(leave.AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 17), "", "E002"), leave.ErrMsg);
+            Assert.Equal(14L, Scalar(db, "SELECT COUNT(*) FROM LEAV_TRX WHERE EMPCODE = 'E001'"));
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void AYearEndingInMonthsWithoutDaysStillGivesTheEarlierMonthsTheirEntitlement()
+        {
+            // 14 days a year over 2025, the employee leaving at the end of September: January to September's days only.
+            int[] days = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 0, 0, 0 };
+            double[] portion = days.Select(d => (double)d).ToArray(), allocated = Enumerable.Repeat(14.0, 12).ToArray();
+            double[] entitled = new double[12], total = new double[12];
+            int[] month = Enumerable.Range(1, 12).ToArray(), yearOf = Enumerable.Repeat(2025, 12).ToArray();
+
+            Assert.True(new LeaveAdapter().GetYearlyEntCalMethod(ref entitled, ref total, allocated, portion, month, yearOf));
+            Assert.Equal(10.47, total[11], 2);
+        }
     }
 }
