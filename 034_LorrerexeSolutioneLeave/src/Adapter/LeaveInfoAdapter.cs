@@ -137,6 +137,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
                 bool blnReturn = true;
 
+                if (sQuery.Trim() == "") return true;
                 if (sQuery.Trim() != "")
                     sQuery = " WHERE " + sQuery + " ";
 
