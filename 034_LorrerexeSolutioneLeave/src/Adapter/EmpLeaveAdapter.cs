@@ -151,6 +151,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     return false;
                 }
                 bool bRet = true;
+                if (strQuery.Trim() == "") return true;
                 if (strQuery.Trim() != "")
                 {
                     strQuery = " WHERE " + strQuery + " ";
