@@ -135,6 +135,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 }
 
                 bool isSuccess = true;
+                if (sQuery.Trim() == "") return true;
                 if (sQuery.Trim() != "") sQuery = " WHERE " + sQuery + " ";
                 sDbView = "DELETE FROM MAILLOG " + sQuery;
                 isSuccess = dbConn.ExecuteNonQuery(sDbView, false);
