@@ -189,8 +189,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
 				bool bResult = true;
 
-				// With every Query field empty the criteria stay blank, and the statement becomes
-				// an unfiltered DELETE of the whole table.
+				// With every Query field empty the criteria stay blank, and nothing is deleted.
+				if (sCriteria.Trim() == "") return true;
 				if (sCriteria.Trim() != "")
 					sCriteria = " WHERE " + sCriteria + " ";
 
