@@ -149,6 +149,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
                 bool bResult = true;
 
+                if (sCriteria.Trim() == "") return true;
                 if (sCriteria.Trim() != "")
                     sCriteria = " WHERE " + sCriteria + " ";
 
