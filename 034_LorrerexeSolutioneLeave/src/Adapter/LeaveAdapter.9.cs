@@ -142,9 +142,9 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             foreach (DataRow dr in tblSource.Rows)
             {
                 if (Convert.ToDouble(dr["TxBalance"].ToString().Trim()) <= 7)
-                    sList1 += dr["Emp_Alias"].ToString().Trim() + " - " + dr["TxBalance"].ToString().Trim() + " days <br>";
+                    sList1 += System.Web.HttpUtility.HtmlEncode(dr["Emp_Alias"].ToString().Trim()) + " - " + dr["TxBalance"].ToString().Trim() + " days <br>";
                 else
-                    sList2 += dr["Emp_Alias"].ToString().Trim() + " - " + dr["TxBalance"].ToString().Trim() + " days <br>";
+                    sList2 += System.Web.HttpUtility.HtmlEncode(dr["Emp_Alias"].ToString().Trim()) + " - " + dr["TxBalance"].ToString().Trim() + " days <br>";
             }
 
             // Comparing each list with its bare heading shows whether any rows were added to that
