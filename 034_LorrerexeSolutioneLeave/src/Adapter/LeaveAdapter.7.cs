@@ -175,8 +175,8 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             }
             if (ELeaveSession.HrDayConflict == "1")
             {
-                if (sMethod == "H" && sLblMethod == "W" ||
-                    (sMethod == "W" && sLblMethod == "H"))
+                if (sMethod == "H" && (sLblMethod == "W" || sLblMethod == "C") ||
+                    ((sMethod == "W" || sMethod == "C") && sLblMethod == "H"))
                 {
                     ErrMsg = "You already have " + sDesc + " on date " + sDate;
                     bReturn = true;
@@ -655,7 +655,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         iMaxDay = Convert.ToInt16(sChildMaxByEmp);
                     double dbNoOfDayTakenEmp = 0;
                     DataTable tableEmpLeave = new DataTable();
-                    bool bReturn2 = OpenTableEmpLeave(ref DbConn, sEmpNo, sCboLeaveCode, sCurrentYear, sChild, sUnits, ref tableEmpLeave, 1);
+                    bool bReturn2 = OpenTableEmpLeave(ref DbConn, sEmpNo, sCboLeaveCode, sCurrentYear, sChild, "sum(DAY)", ref tableEmpLeave, 1);
                     if (!bReturn2)
                     {
                         bReturn = false;
