@@ -601,7 +601,7 @@ namespace Lorrerex.eSolution.eLeave
                     sMaxDay = Convert.ToInt16(lblChildMaxDay.Text);
 
                 Double sTotalDay = 0;
-                string sSql1 = "select " + sUnits + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + SqlText(txtLeaveCode.Text) + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + SqlText(txtEmpNo.Text) + "' and PERIOD = '" + SqlText(sPeriod) + "' and MATE = '" + SqlText(lblMate.Text) + "'";
+                string sSql1 = "select sum(DAY) as UNITS from EMPLEAVE where LEAVE_CODE = '" + SqlText(txtLeaveCode.Text) + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + SqlText(txtEmpNo.Text) + "' and PERIOD = '" + SqlText(sPeriod) + "' and MATE = '" + SqlText(lblMate.Text) + "'";
 
                 bool isOpen1 = DbConn.OpenTable(sSql1, "dtEmpLeave");
                 DataTable dt4 = DbConn.dbDataSet.Tables["dtEmpLeave"];
