@@ -56,5 +56,38 @@ namespace Lorrerex.Tests.eSolution
             db.CloseConnection();
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void ForfeitingTheWholeBalanceRecordsLastYearsBalanceAsForfeited()
+        {
+            // E001 ends this year with 14 days of ANNU left; carry forward method 5 forfeits all of it.
+            int year = DateTime.Now.Year, next = year + 1;
+            DbConnect db = data.Open();
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = new Lorrerex.eSolution.eLeave.ELeaveToken(ref db, "E002");
+            var context = System.Web.HttpContext.Current;
+            System.Web.HttpContext.Current = null;
+            var page = new Lorrerex.eSolution.eLeave.LeaveInitializeNewYear();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (var pick in new[] { new[] { "ddlYear", next.ToString() }, new[] { "ddlMethod", "5" } })
+            {
+                var list = new System.Web.UI.WebControls.DropDownList();
+                list.Items.Add(pick[1]);
+                typeof(Lorrerex.eSolution.eLeave.LeaveInitializeNewYear).GetField(pick[0], flags).SetValue(page, list);
+            }
+            var codes = new System.Data.DataTable();
+            codes.Columns.Add("CODE"); codes.Columns.Add("LEAVE_IND"); codes.Columns.Add("METHOD");
+            codes.Rows.Add("ANNU", "", "W");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            var args = new object[] { db, "E001", codes.Rows[0], 0.0, 0.0, 14.0, new DateTime(next, 1, 1), new DateTime(next, 12, 31), new DateTime(year - 3, 5, 1), null };
+            object done = typeof(Lorrerex.eSolution.eLeave.LeaveInitializeNewYear).GetMethod("InitializeNewYear", flags).Invoke(page, args);
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+
+            Assert.True((bool)done);
+            Assert.Equal(0.0, (double)args[9]);
+            Assert.Equal(-14.0, LeaveTests.Scalar(db, "SELECT LVDAY FROM EMPLIEU WHERE EMP_NO = 'E001' AND ADJU_TYPE = '4'"));
+            db.CloseConnection();
+        }
     }
 }

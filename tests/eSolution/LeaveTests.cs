@@ -167,5 +167,28 @@ namespace Lorrerex.Tests.eSolution
             Assert.True(new LeaveAdapter().GetYearlyEntCalMethod(ref entitled, ref total, allocated, portion, month, yearOf));
             Assert.Equal(10.47, total[11], 2);
         }
+
+        [Fact]
+        public void TheEmployeeDetailsListHoldsTheEmployeesForTheAdminAccess()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = new ELeaveToken(ref db, "ADMIN");
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", EmpNo = "ADMIN", Year = year.ToString(), Month = "03", Period = year + "03", ELeaveAccess = "admin" };
+            var context = System.Web.HttpContext.Current;
+            System.Web.HttpContext.Current = null;
+            var page = new LeaveEmpDetails();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var list = new System.Web.UI.WebControls.DropDownList();
+            typeof(LeaveEmpDetails).GetField("ddlEmployee", flags).SetValue(page, list);
+            typeof(Lorrerex.eSolution.Class.BasePage).GetField("DbConn", flags).SetValue(page, db);
+
+            typeof(LeaveEmpDetails).GetMethod("FillDDLEmployee", flags).Invoke(page, null);
+
+            Assert.NotNull(list.Items.FindByValue("E001"));
+            Assert.NotNull(list.Items.FindByValue("E002"));
+            db.CloseConnection();
+        }
     }
 }
