@@ -72,7 +72,7 @@ INSERT INTO INTPASS (ID, PASSWORD) VALUES ('E001', 'umqG7wiKQ1Z2L384i7TkWg=='), 
 -- master password, with which ADMIN signs in (MASTEREL, kept as sign-in compares it: RijndaelEncrypt of Admin1234).
 INSERT INTO PAYPARA1 (PROFILECODE, PROFILEDESC, COMPANY, DEFAULT_COMPANY, MASTEREL, [YEAR])
   VALUES ('DEFAULT', 'Demo Company', 'Demo Company', 'DEMO', 'RaBQB2HK9XYXjBRh0SS0pg==', CAST(strftime('%Y', 'now') AS INTEGER));
-INSERT INTO CODE (CATEGORY, CODE, [DESC], METHOD) VALUES ('LEA', 'ANNU', 'Annual Leave', 'W');
+INSERT INTO CODE (CATEGORY, CODE, [DESC], METHOD, ADV_ON) VALUES ('LEA', 'ANNU', 'Annual Leave', 'W', '0');
 INSERT INTO ALLOCATE ([CODE], COMPANY_CODE, LEAVE_CODE, [FROM], [TO], ENTILEMENT) VALUES ('', 'DEMO', 'ANNU', 0, 99, 14);
 -- This year's leave year and ANNU entitlement, month by month (leave year and 'Mon/yyyy' name as the engine writes them).
 -- The leave year's prorate method F (Full Entitlement: the year's allocation from its first month) is how the engine
