@@ -492,7 +492,12 @@ namespace Lorrerex.eSolution.eLeave
                 }
                 else if (ddlOperation.SelectedValue == "3")     //Adjustment add
                 {
-                    if (!ValidateForAddLeave()) return;
+                    if (!ValidateForAddLeave())
+                    {
+                        BindData();
+                        CloseDB();
+                        return;
+                    }
                     AdjustmentItem objItemx = new AdjustmentItem();
                     bool ret = true;
                     objItemx.EmpNo = MultiSelectListBox1.SelectedList[iCount].ToString().Trim();
@@ -579,6 +584,7 @@ namespace Lorrerex.eSolution.eLeave
             // selected.
             MultiSelectListBox1.SelectedList = null;
             BindData();
+            CloseDB();
 
         }
 
