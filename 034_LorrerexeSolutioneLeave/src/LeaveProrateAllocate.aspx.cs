@@ -272,8 +272,8 @@ namespace Lorrerex.eSolution.eLeave
                     foreach (DataRow dr in dtb.Rows)
                     {
                         // Each copied row is attached to the current master id. Months,
-                        // entitlement, nationality, formula, conditions and prorate come from the
-                        // old row.
+                        // entitlement, unit, nationality, formula, conditions and prorate come
+                        // from the old row.
                         param1 = new ProrateAllocateDetailAdapter.Parameter
                                      {
                                          Query =
@@ -281,6 +281,7 @@ namespace Lorrerex.eSolution.eLeave
                                                  LinkId = linkId,
                                                  NoOfMonths = dr["NO_OF_MONTHS"].ToDouble(),
                                                  Entitlement = dr["ENTITLEMENT"].ToDouble(),
+                                                 Unit = dr["UNIT"].ToInt(),
                                                  WhoseNat = dr["WHOSE_NAT"].ToInt(),
                                                  Nationality = dr["NATIONALITY"].ToTrim(),
                                                  Formula = dr["FORMULA"].ToInt(),
