@@ -396,7 +396,11 @@ namespace Lorrerex.eSolution.eLeave
 				ELeaveSession.QueryParameter.LeaveCode = msLeaveCode.Value;
 				ELeaveSession.QueryParameter.LeaveCodeText = "(filter : on)";
 			}
-			ELeaveSession.QueryParameter.Emp_Filter = msEmployee.Value == "" ? hidEmployee.Value : msEmployee.Value;
+			string sSelEmp = msEmployee.Value;
+			base.OpenDB();
+			if (!FillDDLEmployee()) { base.CloseDB(); return; }
+			base.CloseDB();
+			ELeaveSession.QueryParameter.Emp_Filter = sSelEmp == "" ? hidEmployee.Value : FilterAllowedEmp(sSelEmp, hidEmployee.Value);
 			ELeaveSession.QueryParameter.LeaveCode = "'" + ELeaveSession.QueryParameter.LeaveCode.Replace("'", "''").Replace(",","','") + "'";
 			ELeaveSession.QueryParameter.Emp_Filter = "'" + ELeaveSession.QueryParameter.Emp_Filter.Replace("'", "''").Replace(",","','") + "'";
 
@@ -461,6 +465,9 @@ namespace Lorrerex.eSolution.eLeave
 		protected void ddlReport_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			ReportChangeValidation();
+			base.OpenDB();
+			if (!FillDDLEmployee()) return;
+			base.CloseDB();
 		}
 		#endregion
 
@@ -662,6 +669,7 @@ namespace Lorrerex.eSolution.eLeave
                         catch { }
                         EpayrollAdapter epyAdp = new EpayrollAdapter();
                         epyAdp.GetSubQueryForELeave(ref DbConn, LoginSession.IsEntryQuery, false, ref subQuery);
+                        if (subQuery == "") subQuery = "EMP_NO = '" + LoginToken.EmpNo + "'";
                     }
                     else { if (!adpQuery.GetSqlQuery(ref DbConn, LoginSession.IsEntryQuery, out subQuery)) { MsgBox.MsgPrompt(this, adpQuery.ErrMsg); base.CloseDB(); return false; } }
                     if (subQuery != "") sWhere = sWhere + " AND " + subQuery + " ";
@@ -1486,6 +1494,18 @@ namespace Lorrerex.eSolution.eLeave
                 }
             }
             return rt;
+        }
+
+        private string FilterAllowedEmp(string sSelected, string sAllowed)
+        {
+            string sResult = "";
+            string[] aAllowed = sAllowed.Split(',');
+            foreach (string sEmp in sSelected.Split(','))
+            {
+                if (Array.IndexOf(aAllowed, sEmp.Trim()) >= 0)
+                    sResult = sResult == "" ? sEmp.Trim() : sResult + "," + sEmp.Trim();
+            }
+            return sResult;
         }
 		#endregion
     }
