@@ -52,20 +52,20 @@ namespace Lorrerex.eSolution.eLeave
                         {
                             litTravelInfo.Text = "<u>Travel Info</u><br>";
 
-                            litTravelInfo.Text += "Destination: " + dr.GetValue(1).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Reason of Traveling: " + dr.GetValue(2).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Date & Time of Departure: " + dr.GetValue(3).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Date & Time of Return: " + dr.GetValue(4).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Class of Travel: " + dr.GetValue(5).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Travel Route In Details: " + dr.GetValue(6).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Mode of Transport: " + dr.GetValue(7).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Ticket Required: " + dr.GetValue(8).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Flight Insurance: " + dr.GetValue(9).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Car Transfer: " + dr.GetValue(10).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Other Service: " + dr.GetValue(11).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Date & Place of Hotel Reservation: " + dr.GetValue(12).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Cash Advance Required (Sing $): " + dr.GetValue(13).ToString().Trim() + "<br>";
-                            litTravelInfo.Text += "Remark: " + dr.GetValue(14).ToString().Trim();
+                            litTravelInfo.Text += "Destination: " + HttpUtility.HtmlEncode(dr.GetValue(1).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Reason of Traveling: " + HttpUtility.HtmlEncode(dr.GetValue(2).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Date & Time of Departure: " + HttpUtility.HtmlEncode(dr.GetValue(3).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Date & Time of Return: " + HttpUtility.HtmlEncode(dr.GetValue(4).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Class of Travel: " + HttpUtility.HtmlEncode(dr.GetValue(5).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Travel Route In Details: " + HttpUtility.HtmlEncode(dr.GetValue(6).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Mode of Transport: " + HttpUtility.HtmlEncode(dr.GetValue(7).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Ticket Required: " + HttpUtility.HtmlEncode(dr.GetValue(8).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Flight Insurance: " + HttpUtility.HtmlEncode(dr.GetValue(9).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Car Transfer: " + HttpUtility.HtmlEncode(dr.GetValue(10).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Other Service: " + HttpUtility.HtmlEncode(dr.GetValue(11).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Date & Place of Hotel Reservation: " + HttpUtility.HtmlEncode(dr.GetValue(12).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Cash Advance Required (Sing $): " + HttpUtility.HtmlEncode(dr.GetValue(13).ToString().Trim()) + "<br>";
+                            litTravelInfo.Text += "Remark: " + HttpUtility.HtmlEncode(dr.GetValue(14).ToString().Trim());
                         }
                         dr.Close();
                     }
