@@ -396,7 +396,7 @@ namespace Lorrerex.eSolution.eLeave {
                         if (sAction == "Approved" || sAction == "Rejected")
                         {
                             standin = dtEmpLeave.Rows[0]["STIN"].ToString().Trim();
-                            standin2 = dtEmpLeave.Rows[0]["STIN2"].ToString().Trim();
+                            standin2 = dtEmpLeave.Rows[0]["STIN_2"].ToString().Trim();
                             b = GetOnLeaveSupervisor(standin, standin2, ref supervisor_code, ref sDelegate, ref bDelegate, ref bSup2);
                             if (!b)
                             {
@@ -1990,8 +1990,8 @@ namespace Lorrerex.eSolution.eLeave {
 
                             string process = string.Empty;
                             string trans = "Approve";
-                            sAction = "Approve Leave";
-                            sCondition = "insert into SMS_SEND (PHONE_NO, MSG, RECORD_ID, CATEGORY, CREATED_DATE, CREATED_TIME, PROCESS, TRANS, ACTION, STATUS) values ('" + phone + "','" + BODY3.Replace("'", "''") + "','" + sId + "','eLeave','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + DateTime.Now.ToShortTimeString().ToString() + "','" + process + "','" + trans + "','" + sAction + "','Pending')";
+                            string smsAction = "Approve Leave";
+                            sCondition = "insert into SMS_SEND (PHONE_NO, MSG, RECORD_ID, CATEGORY, CREATED_DATE, CREATED_TIME, PROCESS, TRANS, ACTION, STATUS) values ('" + phone + "','" + BODY3.Replace("'", "''") + "','" + sId + "','eLeave','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + DateTime.Now.ToShortTimeString().ToString() + "','" + process + "','" + trans + "','" + smsAction + "','Pending')";
                             b = DbConn.ExecuteNonQuery(sCondition, false);
                             if (!b)
                             {
@@ -2023,8 +2023,8 @@ namespace Lorrerex.eSolution.eLeave {
 
                             string process = string.Empty;
                             string trans = "Apply";
-                            sAction = "Apply Leave";
-                            sCondition = "insert into SMS_SEND (PHONE_NO, MSG, RECORD_ID, CATEGORY, CREATED_DATE, CREATED_TIME, PROCESS, TRANS, ACTION, STATUS) values ('" + fromPhone + "','" + txtFrom.Replace("'", "''") + "','" + sId + "','eLeave','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + DateTime.Now.ToShortTimeString() + "','" + process + "','" + trans + "','" + sAction + "','Pending')";
+                            string smsAction = "Apply Leave";
+                            sCondition = "insert into SMS_SEND (PHONE_NO, MSG, RECORD_ID, CATEGORY, CREATED_DATE, CREATED_TIME, PROCESS, TRANS, ACTION, STATUS) values ('" + fromPhone + "','" + txtFrom.Replace("'", "''") + "','" + sId + "','eLeave','" + DateTime.Now.ToString("yyyy-MM-dd") + "','" + DateTime.Now.ToShortTimeString() + "','" + process + "','" + trans + "','" + smsAction + "','Pending')";
                             b = DbConn.ExecuteNonQuery(sCondition, false);
                             if (!b)
                             {
