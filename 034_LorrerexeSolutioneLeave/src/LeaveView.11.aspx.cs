@@ -80,7 +80,7 @@ namespace Lorrerex.eSolution.eLeave
                                 if (i == 0) int_start = Convert.ToInt32(arrDate[i].Trim());
                                 else if (i == 1) int_end = Convert.ToInt32(arrDate[i].Trim());
                                 else if (i == 2) int_year = Convert.ToInt32(arrDate[i].Trim());
-                                if (Convert.ToInt32(arrDate[0].Trim()) >= 31) int_start = 31;
+                                if (int_start >= 31) int_start = 31;
                                 if (int_end == 4 || int_end == 6 || int_end == 9 || int_end == 11) { if (int_start > 30) int_start = 30; }
                                 else if (int_end == 2)
                                 {
