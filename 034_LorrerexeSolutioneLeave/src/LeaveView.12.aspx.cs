@@ -638,11 +638,11 @@ namespace Lorrerex.eSolution.eLeave
                 #region Mailing
                 if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "1" && sarrApprover[0, 0] == sarrApprover[1, 0] && sarrApprover[2, 0] == "")
                     sAction = "Approved";
-                if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "2" && sarrApprover[1, 0] == sarrApprover[2, 0] && sarrApprover[3, 0] == "")
+                else if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "2" && sarrApprover[1, 0] == sarrApprover[2, 0] && sarrApprover[3, 0] == "")
                     sAction = "Approved";
-                if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "3" && sarrApprover[2, 0] == sarrApprover[3, 0] && sarrApprover[4, 0] == "")
+                else if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "3" && sarrApprover[2, 0] == sarrApprover[3, 0] && sarrApprover[4, 0] == "")
                     sAction = "Approved";
-                if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "4" && sarrApprover[3, 0] == sarrApprover[4, 0])
+                else if (sStatus == "Y" && ELeaveSession.DirectAppr == "1" && sRejected == "4" && sarrApprover[3, 0] == sarrApprover[4, 0])
                     sAction = "Approved";
                 else if (sStatus == "Y" && ELeaveSession.SaAppBehalf.Contains(LoginSession.EmpNo) && LoginSession.ELeaveAccess == "sa")
                     sAction = "Approved";
