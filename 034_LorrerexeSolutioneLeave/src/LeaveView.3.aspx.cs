@@ -203,7 +203,7 @@ namespace Lorrerex.eSolution.eLeave
 
                 if (ddlDept.SelectedValue != "")
                 {
-                    sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
+                    if (!sStrEmp.Contains("EMPLOYEE")) sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
                     sDept = sDept + " and EMPLOYEE.DEPARTMENT_CODE = '" + ddlDept.SelectedValue + "'";
                 }
 
@@ -235,21 +235,21 @@ namespace Lorrerex.eSolution.eLeave
 
                         if (!string.IsNullOrEmpty(ELeaveSession.DefineQuery))
                         {
-                            sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
+                            if (!sStrEmp.Contains("EMPLOYEE")) sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
                             sStrTrxEmp = "LEAV_TRX,EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and EMPLEAVE.AUTOINC = LEAV_TRX.ID and";
                             sQuery = " AND " + new QueryAdapter().GetSubQuery(ref DbConn, ELeaveSession.DefineQuery);
                         }
 
                         if (!string.IsNullOrEmpty(ELeaveSession.UserACQuery))
                         {
-                            sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
+                            if (!sStrEmp.Contains("EMPLOYEE")) sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
                             sStrTrxEmp = "LEAV_TRX,EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and EMPLEAVE.AUTOINC = LEAV_TRX.ID and";
                             sQuery = " AND " + new QueryAdapter().GetSubQuery(ref DbConn, "PQUERY", ELeaveSession.UserACQuery);
                         }
 
                         if (!string.IsNullOrEmpty(ELeaveSession.AccessCompany))
                         {
-                            sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
+                            if (!sStrEmp.Contains("EMPLOYEE")) sStrEmp = "EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and";
                             sStrTrxEmp = "LEAV_TRX,EMPLEAVE,EMPLOYEE where EMPLEAVE.EMPCODE = EMPLOYEE.EMP_NO and LEAV_TRX.EMPCODE = EMPLOYEE.EMP_NO and EMPLEAVE.AUTOINC = LEAV_TRX.ID and";
                             sQuery = " AND COMPANY_CODE in ('" + ELeaveSession.AccessCompany.Replace(",", "','") + "')";
                         }
@@ -777,7 +777,7 @@ namespace Lorrerex.eSolution.eLeave
                             if (!string.IsNullOrEmpty(sTaken))
                             {
                                 double dTakenDay = Convert.ToDouble(sTaken);
-                                double dCurrEnt = Convert.ToDouble(txtCurrentEntitle.Text);
+                                double dCurrEnt = Extensions.ToDouble(txtCurrentEntitle.Text);
                                 double dBalan = dCurrEnt - dTakenDay;
 
                                 txtTaken.Text = sTaken;
