@@ -340,6 +340,7 @@ namespace Lorrerex.eSolution.eLeave
                                 blnIsApproved = true;
 
                             // get iChildCount and compare checkbox of loaded rows, compare sub rows selected & call delete
+                            blnIsChild = false;
                             int iChildSelected = 0;
 
                             for (int iLoadedCount = 0; iLoadedCount < i; iLoadedCount++)
