@@ -151,10 +151,10 @@ namespace Lorrerex.eSolution.eLeave
             if (ELeaveSession.ChkLvBySup == "1")
             {
                 sqlSELECT = sqlSELECT + " [DATE] >= '" + SqlEsc(DateUtil.GetAdsDate(StartDate)) + "' and [DATE] <= '" + SqlEsc(DateUtil.GetAdsDate(EndDate)) + "' and ";
-                sqlSELECT = sqlSELECT + " (EMPLEAVE.SUPERVISOR_CODE = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE2 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE3 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE4 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE5 = '" + SqlEsc(LoginSession.EmpNo) + "') ";
+                sqlSELECT = sqlSELECT + " ((EMPLEAVE.SUPERVISOR_CODE = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE2 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE3 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE4 = '" + SqlEsc(LoginSession.EmpNo) + "' or EMPLEAVE.SUPERVISOR_CODE5 = '" + SqlEsc(LoginSession.EmpNo) + "') ";
                 if ((LoginSession.EmpSupGrp != ""))
-                    sqlSELECT = sqlSELECT + " (EMPLEAVE.SUPERVISOR_CODE IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE2 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE3 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE4 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE5 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' )) ";
-                sqlSELECT = sqlSELECT + " and APPROVED = 'Y' ";
+                    sqlSELECT = sqlSELECT + " or (EMPLEAVE.SUPERVISOR_CODE IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE2 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE3 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE4 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' ) or EMPLEAVE.SUPERVISOR_CODE5 IN ( '" + SqlEsc(LoginSession.EmpSupGrp).Replace(",", "','") + "' )) ";
+                sqlSELECT = sqlSELECT + ") and APPROVED = 'Y' ";
             }
             else
             {
@@ -315,6 +315,7 @@ namespace Lorrerex.eSolution.eLeave
                 if (SelectedRecords == "true")
                 {
                     iCountSelected++;
+                    Editable = false;
 
                     if (ELeaveSession.AdvanceEdit == "2")
                     {
