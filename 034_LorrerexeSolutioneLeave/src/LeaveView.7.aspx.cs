@@ -886,7 +886,7 @@ namespace Lorrerex.eSolution.eLeave
 
                         // These steps run once per parent after all its ticked days have been
                         // moved. strAutoInc is the new record by now.
-                        if (flag)
+                        if (flag && !String.IsNullOrEmpty(strAutoInc))
                         {
 
                             // Same slot clearing as for a whole application, applied to the new
