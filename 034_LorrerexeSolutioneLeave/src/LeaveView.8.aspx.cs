@@ -116,7 +116,7 @@ namespace Lorrerex.eSolution.eLeave
             else if (ddlViewBy.SelectedValue.Trim() == "1")
                 sQuery = "select EMP_NO,EMP_NAME,EMP_ALIAS,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5,STIN,STIN2,STIN3,STIN4,STIN5 from EMPLOYEE where " + adpLeave.GetTerminationQuery("default") + " and DEPARTMENT_CODE='" + SqlText(LoginSession.EmpDepartment) + "' order by " + ELeaveSession.LvSortEmpNo;
             else if (ddlViewBy.SelectedValue.Trim() == "2")
-                sQuery = "select EMP_NO,EMP_NAME,EMP_ALIAS,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5,STIN,STIN2,STIN3,STIN4,STIN5 from EMPLOYEE emp1 where " + adpLeave.GetTerminationQuery("default") + " and (SUPERVISOR_CODE='" + SqlText(LoginSession.EmpNo) + "' or EMP_No in ( select EMP_NO from employee emp2 where EMP_NO= emp1.SUPERVISOR_CODE  ) or EMP_No='" + SqlText(LoginSession.EmpNo) + "' )  order by " + ELeaveSession.LvSortEmpNo;
+                sQuery = "select EMP_NO,EMP_NAME,EMP_ALIAS,SUPERVISOR_CODE,SUPERVISOR_CODE2,SUPERVISOR_CODE3,SUPERVISOR_CODE4,SUPERVISOR_CODE5,STIN,STIN2,STIN3,STIN4,STIN5 from EMPLOYEE emp1 where " + adpLeave.GetTerminationQuery("default") + " and (SUPERVISOR_CODE='" + SqlText(LoginSession.EmpNo) + "' or EMP_No in ( select SUPERVISOR_CODE from employee emp2 where emp2.EMP_NO='" + SqlText(LoginSession.EmpNo) + "' ) or EMP_No='" + SqlText(LoginSession.EmpNo) + "' )  order by " + ELeaveSession.LvSortEmpNo;
 
             // The employee list is rebuilt from scratch on each change, so earlier entries and the
             // previous selection are lost.
@@ -443,6 +443,8 @@ namespace Lorrerex.eSolution.eLeave
                 // Only transactions dated on or after the hire or change date chosen above count
                 // toward leave taken.
                 sSQL = "select " + sCalUnit + " as UNITS from LEAV_TRX where APPROVED = 'Y' and YEAR = '" + SqlText(sYear) + "' and MONTH >= 1 and MONTH <=" + i + " and LEAVE_CODE = '" + SqlText(sLeaveCode) + "' and EMPCODE = '" + SqlText(sEmpNo) + "' and [DATE] >='" + dtHiredDate.ToString("yyyy-MM-dd") + "' ";
+                if (DbConn.dbDataSet.Tables["dtLeavTrx"] != null)
+                    DbConn.dbDataSet.Tables["dtLeavTrx"].Clear();
                 blnFill = DbConn.OpenTable(sSQL, "dtLeavTrx");
                 DataTable tblTrx = DbConn.dbDataSet.Tables["dtLeavTrx"];
 
