@@ -244,6 +244,18 @@ namespace Lorrerex.eSolution.eLeave
                                     for (int h = 0; h < I; h++)
                                         SubTRow += UltraWebGrid1.Rows[h].Rows.Count;
 
+                                    // Reads every ticked day's DAY and HOUR before any write, so a
+                                    // bad cell stops this header before the split copy is inserted.
+                                    for (int sub = 0; sub < UltraWebGrid1.Rows[I].Rows.Count; sub++)
+                                    {
+                                        CheckBox prechkSelect = ((CellItem)((TemplatedColumn)UltraWebGrid1.Bands[1].Columns.FromKey("colSelect")).CellItems[sub + SubTRow]).FindControl("chkSelect") as CheckBox;
+                                        if (prechkSelect.Checked == true)
+                                        {
+                                            Convert.ToDouble(Convert.ToString(UltraWebGrid1.Rows[I].Rows[sub].Cells.FromKey("DAY").Text).ToTrim());
+                                            Convert.ToDouble(Convert.ToString(UltraWebGrid1.Rows[I].Rows[sub].Cells.FromKey("HOUR").Text).ToTrim());
+                                        }
+                                    }
+
                                     for (int sub = 0; sub < UltraWebGrid1.Rows[I].Rows.Count; sub++)
                                     {
                                         TemplatedColumn subcol = (TemplatedColumn)UltraWebGrid1.Bands[1].Columns.FromKey("colSelect");
@@ -609,7 +621,10 @@ namespace Lorrerex.eSolution.eLeave
                             #endregion
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        MsgBox.MsgPrompt(this, ex.Message);
+                    }
                     I--;
                 }
                 #endregion
