@@ -210,6 +210,17 @@ namespace Lorrerex.eSolution.eLeave
 				}
 				
 				((Label)e.Item.Cells[_sup4].FindControl("lblsup4")).Text = sValue;
+
+				//keep bound values on the server side for approval
+				ViewState["SwapRow" + e.Item.ItemIndex] = new string[] {
+					((HiddenField)e.Item.Cells[_swapwith].FindControl("txtId")).Value,
+					((HiddenField)e.Item.Cells[_emp_no].FindControl("txtEmpNo")).Value,
+					((HiddenField)e.Item.Cells[_swapwith].FindControl("txtSwapEmpNo")).Value,
+					((HiddenField)e.Item.Cells[_status].FindControl("txtStatus")).Value,
+					((HiddenField)e.Item.Cells[_sup1].FindControl("txtSup1")).Value,
+					((HiddenField)e.Item.Cells[_sup2].FindControl("txtSup2")).Value,
+					((HiddenField)e.Item.Cells[_sup3].FindControl("txtSup3")).Value,
+					((HiddenField)e.Item.Cells[_sup4].FindControl("txtSup4")).Value };
 			}
 		}
 
@@ -288,14 +299,15 @@ namespace Lorrerex.eSolution.eLeave
 						if(((CheckBox)DataGrid1.Items[i].Cells[_chkCheck].FindControl("chkCheck")).Checked)
 						{
 							string	sNewSwapStatus = "";
-							string	sId = ((HiddenField)DataGrid1.Items[i].Cells[_swapwith].FindControl("txtId")).Value;		//Id							
-							string	sEmpNo = ((HiddenField)DataGrid1.Items[i].Cells[_emp_no].FindControl("txtEmpNo")).Value;	//EmpNo
-							string	sSwapEmpNo = ((HiddenField)DataGrid1.Items[i].Cells[_swapwith].FindControl("txtSwapEmpNo")).Value;		//SwapWithEmpNo
-							string	sStatus = ((HiddenField)DataGrid1.Items[i].Cells[_status].FindControl("txtStatus")).Value;	//status
-							string	sSup1 = ((HiddenField)DataGrid1.Items[i].Cells[_sup1].FindControl("txtSup1")).Value;		//sup1
-							string	sSup2 = ((HiddenField)DataGrid1.Items[i].Cells[_sup2].FindControl("txtSup2")).Value;		//sup2
-							string	sSup3 = ((HiddenField)DataGrid1.Items[i].Cells[_sup3].FindControl("txtSup3")).Value;		//sup3
-							string	sSup4 = ((HiddenField)DataGrid1.Items[i].Cells[_sup4].FindControl("txtSup4")).Value;		//sup4
+							string[]	aRow = (string[])ViewState["SwapRow" + i];
+							string	sId = aRow[0];		//Id							
+							string	sEmpNo = aRow[1];	//EmpNo
+							string	sSwapEmpNo = aRow[2];		//SwapWithEmpNo
+							string	sStatus = aRow[3];	//status
+							string	sSup1 = aRow[4];		//sup1
+							string	sSup2 = aRow[5];		//sup2
+							string	sSup3 = aRow[6];		//sup3
+							string	sSup4 = aRow[7];		//sup4
 
 							if (sAction == "Y")
 							{
