@@ -13,13 +13,26 @@ namespace Lorrerex.eSolution.eLeave.Report
         {
         }
 
+        private static string ToIdList(string ids)
+        {
+            string[] parts = ids.Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                long value;
+                if (!long.TryParse(parts[i].Trim(), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out value))
+                    throw new ArgumentException("Invalid ID list.");
+                parts[i] = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
+            return string.Join(",", parts);
+        }
+
         public void Report(ref DataSet dataSet, ref DbConnect dbConnect, ELeaveToken eLeaveToken)
         {
             string strSQL = "";
             string strID = "";
 
             if (ELeaveSession.QueryParameter.inID != "")
-                strID = " AND LEVCODE.ID IN (" + ELeaveSession.QueryParameter.inID + ") ";
+                strID = " AND LEVCODE.ID IN (" + ToIdList(ELeaveSession.QueryParameter.inID) + ") ";
 
             strSQL = " SELECT EMPLOYEE.DEPARTMENT_CODE ,EMPLOYEE.EMP_NO ,EMPLOYEE.EMP_NAME ,EMPLOYEE.HIRED_DATE ,EMPLOYEE.TERMINATION_DATE ,EMPLOYEE.OCCUPATION_CODE AS POSITION ,EMPLOYEE.LEAVE_SCHEME " +
                      " ,EMPLOYEE.CONFIRM_ON_DATE " +
