@@ -5,6 +5,7 @@ namespace Lorrerex.eSolution.eLeave.Report
     using System;
     using System.Configuration;
     using System.Data;
+    using System.Text.RegularExpressions;
     using Lorrerex.DataUtil;
     using Lorrerex.DbUtil;
     using Lorrerex.eSolution.Class;
@@ -84,7 +85,7 @@ namespace Lorrerex.eSolution.eLeave.Report
                        " LEFT JOIN CODE C2 ON EMPLOYEE." + strDescription2 + "=C2.CODE AND C2.CATEGORY='" + strDescKey2 + "'" +
                        " WHERE EMPLOYEE.EMP_NO IN (" + eLeaveToken.QueryParameter.Emp_Filter + ") ";
 
-            if (eLeaveToken.QueryParameter.ReportSortBy != "")
+            if (eLeaveToken.QueryParameter.ReportSortBy != "" && Regex.IsMatch(eLeaveToken.QueryParameter.ReportSortBy, "^[A-Za-z_][A-Za-z0-9_]*$"))
                 _strSQL += " ORDER BY EMPLOYEE." + eLeaveToken.QueryParameter.ReportSortBy;
             else
                 _strSQL += " ORDER BY EMPLOYEE.EMP_NAME";
