@@ -145,8 +145,8 @@ namespace Lorrerex.eSolution.eLeave.Report
                                                            dr["DEPARTMENT_NAME"].ToStringTrim(),
                                                            dr["SECTION_CODE"].ToStringTrim(),
                                                            dr["SECTION_NAME"].ToStringTrim(),
-                                                           Convert.ToDateTime(dr["HIRED_DATE"]),
-                                                           Convert.ToDouble(dr["LEN_OF_SVS_YRS"])});
+                                                           dr["HIRED_DATE"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDateTime(dr["HIRED_DATE"]),
+                                                           dr["LEN_OF_SVS_YRS"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDouble(dr["LEN_OF_SVS_YRS"])});
                     }
                 }
                 if ((dataTable5.Rows.Count) > 0)
@@ -169,8 +169,8 @@ namespace Lorrerex.eSolution.eLeave.Report
                         dr2["DEPARTMENT_NAME"].ToStringTrim(),
                         dr2["SECTION_CODE"].ToStringTrim(),
                         dr2["SECTION_NAME"].ToStringTrim(),
-                        Convert.ToDateTime(dr2["HIRED_DATE"]),
-                        Convert.ToDouble(dr2["LEN_OF_SVS_YRS"])
+                        dr2["HIRED_DATE"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDateTime(dr2["HIRED_DATE"]),
+                        dr2["LEN_OF_SVS_YRS"] == DBNull.Value ? (object)DBNull.Value : Convert.ToDouble(dr2["LEN_OF_SVS_YRS"])
 				    });
                 }
 
