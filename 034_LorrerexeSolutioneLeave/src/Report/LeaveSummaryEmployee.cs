@@ -66,10 +66,14 @@ namespace Lorrerex.eSolution.eLeave.Report
                         DataTable ctable = dbConnect.dbDataSet.Tables["CODE"];
                         foreach (DataRow dr in ltable.Rows)
                         {
-                            DataTable etable2 = etable.AsEnumerable().Where(a => a["EMP_NO"].ToTrim() == dr["EMPCODE"].ToTrim()).CopyToDataTable();
-                            dr["Emp_Name"] = etable2.Rows[0]["Emp_Name"].ToTrim();
-                            dr["DEPARTMENT_CODE"] = etable2.Rows[0]["DEPARTMENT_CODE"].ToTrim();
-                            dr["DEPARTMENT_NAME"] = etable2.Rows[0]["DESC"].ToTrim();
+                            var erows = etable.AsEnumerable().Where(a => a["EMP_NO"].ToTrim() == dr["EMPCODE"].ToTrim()).ToList();
+                            DataTable etable2 = erows.Count > 0 ? erows.CopyToDataTable() : etable.Clone();
+                            if (etable2.Rows.Count > 0)
+                            {
+                                dr["Emp_Name"] = etable2.Rows[0]["Emp_Name"].ToTrim();
+                                dr["DEPARTMENT_CODE"] = etable2.Rows[0]["DEPARTMENT_CODE"].ToTrim();
+                                dr["DEPARTMENT_NAME"] = etable2.Rows[0]["DESC"].ToTrim();
+                            }
 
                             DataTable ctable2 = ctable.AsEnumerable().Where(a => a["CODE"].ToTrim() == dr["LEAVE_CODE"].ToTrim()).CopyToDataTable();
 
