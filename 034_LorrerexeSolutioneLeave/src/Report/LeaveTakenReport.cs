@@ -93,7 +93,7 @@ namespace Lorrerex.eSolution.eLeave.Report
                 month = (eLeaveToken.QueryParameter.LastDayOfYear.ToDateTime().Month).ToString("00");
             }
 
-            sFinYear = LeaveAdapter.GetMonthYearEmpLvtx(LoginSession.Month, LoginSession.Year);
+            sFinYear = LeaveAdapter.GetMonthYearEmpLvtx(month, year_prd);
             string sFinYearSql = (sFinYear ?? "").Replace("'", "''");
             strSql2 = $" SELECT distinct EMPLEAVE.EMPCODE, EMPLEAVE.LEAVE_CODE, CODE.[DESC] AS DESCRIPTION,EMP_LVTX.TXENTITLE,EMP_LVTX.TXBF2,EMP_LVTX.TXADJU,EMP_LVTX.TXFORFEIT," +
                                     $"EMPENT.BF AS TXBF," +
