@@ -129,7 +129,7 @@ namespace Lorrerex.eSolution.eLeave.Report
                 
                 
             string DateNowSql = Lorrerex.DataUtil.DateUtil.GetAdsDate(eLeaveToken.QueryParameter.Date_Start);
-            if (DateNowSql.Trim() != "")
+            if (DateNowSql.Trim() == "")
             {
                 DateTime dtDateNow = DateTime.Now;
                 dtDateNow = dtDateNow.Date;
