@@ -110,7 +110,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 if (UltraWebGrid1.Rows[i].Cells.FromKey("stin").Text != null)
                 {
-                    string sqlStr = "update EMPLOYEE set STIN = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("stin").Text.Trim()) + "' where EMP_NO = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("emp_no").Text.Trim()) + "'";
+                    string sqlStr = "update EMPLOYEE set STIN = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("stin").Text.Trim()) + "' where EMP_NO = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("emp_no").Text.Trim()) + "' and SUPERVISOR_CODE = '" + SqlText(LoginSession.EmpNo) + "'";
                     bool result = DbConn.ExecuteNonQuery(sqlStr, false);
                     if (result == false)
                     {
