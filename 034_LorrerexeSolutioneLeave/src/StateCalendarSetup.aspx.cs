@@ -237,6 +237,11 @@ namespace Lorrerex.eSolution.eLeave
             {
                 item.Date = Convert.ToDateTime(wdcDate.Text.Trim());
             }
+            else
+            {
+                MsgBox.MsgPrompt(this.Page, "Failed to save data. Please enter a valid date.");
+                return;
+            }
 
             //WorkCode
             DropDownList ddlWorkCode = clGridView.Rows[e.RowIndex].Cells[iWorkCodeIndex].FindControl("ddlWorkCode") as DropDownList;
