@@ -454,7 +454,7 @@ namespace Lorrerex.eSolution.eLeave
                 }
                 else if (HttpContext.Current.Request["access"] == "hr")
                 {
-                    if (LoginSession.IsEntry == "")
+                    if (LoginSession.IsSA == "")
                     {
                         return "Access Denied! You are not the super account user.";
                     }
