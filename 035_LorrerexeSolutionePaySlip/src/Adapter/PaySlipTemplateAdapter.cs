@@ -160,7 +160,12 @@ namespace Lorrerex.eSolution.ePaySlip.Adapter
             }
             bHasRow = DbConn.FillReader(sQueryText, false, ref oDataReader);
 
-            if (oDataReader.Read())
+            bool bFound = oDataReader.Read();
+            oDataReader.Close();
+            oDataReader.Dispose();
+            oDataReader = null;
+
+            if (bFound)
                 return true;
             else
                 return false;
@@ -185,7 +190,12 @@ namespace Lorrerex.eSolution.ePaySlip.Adapter
             string sQueryText = "select NEW_IC from EMPLOYEE where EMP_NO='" + EscapeQuote(sEmpNo) + "' and NEW_IC in " + Password;                                
             bHasRow = DbConn.FillReader(sQueryText, false, ref oDataReader);
 
-            if (oDataReader.Read())
+            bool bFound = oDataReader.Read();
+            oDataReader.Close();
+            oDataReader.Dispose();
+            oDataReader = null;
+
+            if (bFound)
                 return true;
             else
                 return false;
