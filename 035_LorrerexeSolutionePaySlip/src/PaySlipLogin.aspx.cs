@@ -381,7 +381,10 @@ namespace Lorrerex.eSolution.ePaySlip
                 if (((EPaySlipToken)this.Session["EPaySlipToken"]).ForceChangePwd == "1")
                 {
                     if (adpPSTemplate.IsSameICAndEPass(ref DbConn, false, ((EPaySlipToken)this.Session["EPaySlipToken"]).EmpNo))
+                    {
+                        CloseDB();
                         Response.Redirect("~/ChangePwd.aspx");
+                    }
                 }
 
                 if (DbConn != null && DbConn.DbSource == 1)
@@ -414,7 +417,10 @@ namespace Lorrerex.eSolution.ePaySlip
                         bool isChanged = adpPSTemplate.isPwdHasBeenReset(ref DbConn, ((EPaySlipToken)this.Session["EPaySlipToken"]).EmpNo);
 
                         if (isChanged)
+                        {
+                            CloseDB();
                             Response.Redirect("~/ChangePwd.aspx");
+                        }
                     }
 
                     if (getLock == "0")
@@ -450,9 +456,9 @@ namespace Lorrerex.eSolution.ePaySlip
                                 trComp.Style.Add("display", "none");
                             }
                         }
-
-                        CloseDB();
                     }
+
+                    CloseDB();
                 }
             }
         }
@@ -702,7 +708,10 @@ namespace Lorrerex.eSolution.ePaySlip
             {
             }
             else
+            {
+                CloseDB();
                 Response.Redirect("PaySlipViewer.aspx", true);
+            }
         }
 
         protected void btnPaySlip_Click(object sender, EventArgs e)
@@ -772,7 +781,9 @@ namespace Lorrerex.eSolution.ePaySlip
                                 else
                                 {
                                     ChangeEmpNo(Session["sesPS" + iD.ToString().Trim()].ToString().Trim());
+                                    OpenDB();
                                     LoadDdlYearMonthCycle(((EPaySlipToken) this.Session["EPaySlipToken"]).EmpNo);
+                                    CloseDB();
 
                                     this.Session.Add("sesChangeEmpNo", ((EPaySlipToken)this.Session["EPaySlipToken"]).EmpNo);
                                 }
