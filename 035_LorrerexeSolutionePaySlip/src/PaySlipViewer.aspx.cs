@@ -327,8 +327,10 @@ namespace Lorrerex.eSolution.ePaySlip
                                         // PDF, and Response.End stops the request here, so the
                                         // lines after it in this branch do not run.
                                         Response.BinaryWrite((Byte[])ReadSlip[0]);
-                                        Response.End();
                                         ((EPaySlipToken)Session["EPaySlipToken"]).Authenticated = string.Empty;
+                                        ReadSlip.Close();
+                                        CloseDB();
+                                        Response.End();
                                     }
                                     EnablePrint("2");
                                 }
@@ -391,8 +393,10 @@ namespace Lorrerex.eSolution.ePaySlip
                                         Response.ContentType = "application/pdf";
                                         Response.AddHeader("content-disposition", "inline;filename=Payslip.pdf");
                                         Response.BinaryWrite((Byte[])ReadSlip[0]);
-                                        Response.End();
                                         ((EPaySlipToken)Session["EPaySlipToken"]).Authenticated = string.Empty;
+                                        ReadSlip.Close();
+                                        CloseDB();
+                                        Response.End();
                                     }
                                     EnablePrint("1");
                                 }
