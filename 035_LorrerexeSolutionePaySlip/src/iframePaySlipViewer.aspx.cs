@@ -28,6 +28,7 @@ namespace Lorrerex.eSolution.ePaySlip
             Response.AddHeader("content-disposition", "inline;filename=payslip.pdf");
             Response.BinaryWrite((byte[])HttpContext.Current.Session["ipdf"]);
             Response.Flush();
+            Response.End();
         }
     }
 }
