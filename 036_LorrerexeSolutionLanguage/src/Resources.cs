@@ -13,14 +13,14 @@ namespace Lorrerex.eSolution.Language
         static string _serverPath;
 
         /// <summary>
-        /// Resolved once from the first request's path and then reused for the whole application.
+        /// Resolved once to the application root and then reused for the whole application.
         /// </summary>
         public static string ServerPath
         {
             get 
             {
                 if (_serverPath == null)
-                    _serverPath = HttpContext.Current.Server.MapPath(".");
+                    _serverPath = HttpContext.Current.Server.MapPath("~");
 
                 return _serverPath;
             }
