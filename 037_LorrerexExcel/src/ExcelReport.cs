@@ -129,7 +129,8 @@ namespace Lorrerex.Excel
 		}
 
 		/// <summary>
-		/// Writes a SUM formula under each column whose value in the last record is a double.
+		/// Writes a SUM formula under each column whose value in the last record is a double,
+		/// or is null in a column of type double.
 		/// Decimal and int columns get no total.
 		/// </summary>
 		protected void GrantTotal()
@@ -179,7 +180,8 @@ namespace Lorrerex.Excel
 				// records it runs from C2 to C4.
 				var startcell = this.BeginColumn + this.BeginRow;
 				var endcell = this.BeginColumn + this.EndRow;
-				var dataType = this.DataRow[col.ColumnName].GetType();
+				var cellValue = this.DataRow[col.ColumnName];
+				var dataType = cellValue is DBNull ? col.DataType : cellValue.GetType();
 				if (dataType.Equals(typeof(double)))
 				{
 					this.xls.SetCellValue(Row, Column, new TFormula("=SUM(" + startcell + ":" + endcell + ")"), 7);
