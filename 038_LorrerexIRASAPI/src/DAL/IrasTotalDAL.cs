@@ -94,8 +94,9 @@ namespace Lorrerex.IRASAPI.DAL
             sql.AppendLine("AND USERID = :USERID ");
             sql.AppendLine("AND SUBMISSIONID = :SUBMISSIONID ");
             sql.AppendLine("ORDER BY BATCH, SUB_DATE");
-            // These keys are added to the shared dictionary, so it must not already hold them from
-            // an earlier call.
+            // The shared dictionary is replaced before these keys are added, so keys from an
+            // earlier call are not carried over.
+            param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "USERID", obj.userID);
             param.Add(dbconn.ParamSyntax + "Year", obj.Year);
             param.Add(dbconn.ParamSyntax + "SUBMISSIONID", obj.SUBMISSIONID);
@@ -124,6 +125,7 @@ namespace Lorrerex.IRASAPI.DAL
             sql.AppendLine("AND (RCB_NO = :RCBNO) ");
             sql.AppendLine("AND USERID = :USERID");
             sql.AppendLine("ORDER BY BATCH, SUB_DATE");
+            param = new Dictionary<string, object>();
             param.Add(dbconn.ParamSyntax + "USERID", this.obj.userID);
             param.Add(dbconn.ParamSyntax + "Year", this.obj.Year);
             param.Add(dbconn.ParamSyntax + "RCBNO", this.obj.RCBNO);
@@ -147,6 +149,7 @@ namespace Lorrerex.IRASAPI.DAL
         public DataTable ExportToExcelSubmitted(string IRR8ATYPE, string CompanyCode, string Year, string DOCUMENTID, string SubStatus, string BatchIndicator, string UserID, int Revision, string SubmissionId)
         {
             sql.Clear();
+            param = new Dictionary<string, object>();
             sql.AppendLine("SELECT IRASAPI.DOCUMENT_IND AS DOCUMENT_INDICATOR,IRASAPI.IR8ATYPE AS TYPE,EMPLOYEE.EMP_NO ,EMP_NAME , EMPLOYEE.COMPANY_CODE,                     ");
             sql.AppendLine("NEW_IC,INCOME_TAX_AC_NO,PR_APPROVE_DATE,EMP_PASS_AC_NO,FUND_AC_NO,PASSPORT_NO,                                       ");
             sql.AppendLine("MARITAL_STATUS,EMPSERV.[OCCUPATION] AS OCCUPATION_CODE,[SEX],employee.[DEPARTMENT_CODE] ,employee.[COST_CENTRE_CODE],");
