@@ -174,7 +174,6 @@ namespace Lorrerex.IRASAPI
           }
 
           MessageBox.Show(exceptionMsg);
-          return false;
         }
 
         // Error replies such as 400 or 500 carry a JSON body in the same shape as a success. It is
