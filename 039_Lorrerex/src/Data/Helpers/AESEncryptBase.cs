@@ -154,6 +154,7 @@ namespace Lorrerex.Data.Helpers
                     {
                         if (dt.Columns.Contains(fieldName))
                         {
+                            if (dr.IsNull(fieldName)) continue;
                             var decrypt = dr.Field<string>(fieldName).Trim();
                             var result = decrypt == encrypt ? "" : f_DecryptField(decrypt).Trim();
 
@@ -176,6 +177,7 @@ namespace Lorrerex.Data.Helpers
                     {
                         if (dt.Columns.Contains(fieldName))
                         {
+                            if (dr.IsNull(fieldName)) continue;
                             var decrypt = dr.Field<string>(fieldName).Trim();
 
                             // Two threads may both miss the key and both decrypt; GetOrAdd keeps
@@ -195,6 +197,7 @@ namespace Lorrerex.Data.Helpers
                     {
                         if (dt.Columns.Contains(fieldName))
                         {
+                            if (dr.IsNull(fieldName)) continue;
                             var decrypt = dr.Field<string>(fieldName).Trim();
                             dr.SetField<string>(fieldName, dict[decrypt]);
                         }
