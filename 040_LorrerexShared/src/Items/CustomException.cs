@@ -54,14 +54,14 @@ namespace Lorrerex.Shared.Items
     {
         /// <summary>
         /// Unwraps nested CustomException layers to the first inner exception of another type; a
-        /// null inner Exception ends the loop and then throws on .Message.
+        /// null inner Exception stops at that layer and returns its own message.
         /// </summary>
         public static string GetMessage(this Exception exp)
         {
-            while (exp is CustomException)
+            while (exp is CustomException && (exp as CustomException).Exception != null)
                 exp = (exp as CustomException).Exception;
 
-            return exp.Message;
+            return exp is CustomException ? (exp as CustomException).Message : exp.Message;
         }
 
         /// <summary>
