@@ -125,8 +125,10 @@ namespace Lorrerex.Solution.Language
                 {
                     string path = Resources.LanguagePath + "\\" + language + "\\" + project.Key + "\\" + file.Key + ".xml";
                     ds.ReadXml(path);
+                    DataSet pageDs = new DataSet();
+                    pageDs.ReadXml(path);
                     // Add throws on an existing key, so loading twice into the same manager fails.
-                    LanguageResource.Entities.Add(project.Key.ToLower() + "_" + file.Key.ToLower(),DataSetHelper.ConvertDsToList<ResourceElement>(ds));
+                    LanguageResource.Entities.Add(project.Key.ToLower() + "_" + file.Key.ToLower(),DataSetHelper.ConvertDsToList<ResourceElement>(pageDs));
                 }
             }
 
