@@ -96,10 +96,8 @@ namespace Lorrerex.Solution.Language
                         {
                             case "Lorrerex.eSolution.Controls.UltraWebGrid":
                             case "System.Web.UI.WebControls.GridView":
-                                // The array has one element, so the grid branch indexes items[1]
-                                // and throws; the catch below turns it into an
-                                // InvalidControlException.
-                                SetText(ref ctrl, new string[] { controlkeyval.Value }, controlkeyval.Value.ToString());
+                                // Two items: column 0, with the value as the header key at [1].
+                                SetText(ref ctrl, new string[] { controlkeyval.ID, controlkeyval.Value }, controlkeyval.Value.ToString());
                                 break;
 
 
