@@ -246,12 +246,14 @@ namespace Lorrerex.Solution.Language.Utils
                 {
                     string path = LanguageConfig.LanguagePath + "\\" + language + "\\" + kvpPr.Key + "\\" + kvpPg.Key + ".xml";
                    
-                    result.ReadXml(path);
+                    DataSet pageDs = new DataSet();
+                    pageDs.ReadXml(path);
+                    result.Merge(pageDs);
                     // Entity keys are lowercase "project_page": folder "HR" with file "Employee"
                     // gives "hr_employee", the form PeelPageName yields, and folder "share" with
                     // "default" gives the shared key. Add throws on a repeated key, so load only
                     // once per manager.
-                    this.Language.Entities.Add(kvpPr.Key.ToLower() + "_" + kvpPg.Key.ToLower(), DataSetHelper.DatasetToList<LanguageItem>(result));
+                    this.Language.Entities.Add(kvpPr.Key.ToLower() + "_" + kvpPg.Key.ToLower(), DataSetHelper.DatasetToList<LanguageItem>(pageDs));
                  
                 }
             }
