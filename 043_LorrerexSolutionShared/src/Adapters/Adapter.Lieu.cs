@@ -249,11 +249,11 @@ namespace Lorrerex.Solution.Shared.Adapters
                 for (int i = 0; i < param.Query.InType.Count; i++)
                 {
                     if (inType == "")
-                        inType = "{0}ADJU_TYPE_" + i.ToString(CultureInfo.InvariantCulture);
+                        inType = "{0}InType_" + i.ToString(CultureInfo.InvariantCulture);
                     else
-                        inType = inType + ", {0}ADJU_TYPE_" + i.ToString(CultureInfo.InvariantCulture);
+                        inType = inType + ", {0}InType_" + i.ToString(CultureInfo.InvariantCulture);
 
-                    conditions.Add("ADJU_TYPE_" + i.ToString(CultureInfo.InvariantCulture), param.Query.InType[i].Trim());
+                    conditions.Add("InType_" + i.ToString(CultureInfo.InvariantCulture), param.Query.InType[i].Trim());
                 }
                 queries.Add("ADJU_TYPE  in (" + inType + ") \n");
             }
@@ -359,9 +359,11 @@ namespace Lorrerex.Solution.Shared.Adapters
                     conditions.Add("INAPRROVAL_" + i.ToString(CultureInfo.InvariantCulture), param.Query.InStatus[i]);
                 }
 
-                // If every item is blank, instatus stays empty and the blank branch yields "in
-                // ()".
-                if (existBlank)
+                // If every item is blank, instatus stays empty and only the blank/NULL test is
+                // added.
+                if (existBlank && instatus == "")
+                    queries.Add("(APPROVAL = '' or APPROVAL is null) \n");
+                else if (existBlank)
                     queries.Add("(APPROVAL = '' or APPROVAL is null or APPROVAL  in (" + instatus + ")) \n");
                 else
                     queries.Add("APPROVAL  in (" + instatus + ") \n");
