@@ -354,7 +354,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             BaseParam param = (BaseParam)iparam;
             if (param.Employment == null) return;
 
-            string joinType = param.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : param.JoinType.ToString();
+            string joinType = param.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : param.JoinType == BaseParam.JoinTypes.Right ? "right" : "left";
             if (param.JoinType == BaseParam.JoinTypes.Inner)
             {
                 TableName = TableName + string.Format("{0} EMPLOYMT M on T.{1} = M.EMP_NO", joinType, EmpNoField);
@@ -364,7 +364,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             }
             else
             {
-                TableName = TableName + string.Format("left {0} join EMPLOYMT M on T.{1} = M.EMP_NO", joinType, EmpNoField);
+                TableName = TableName + string.Format("{0} join EMPLOYMT M on T.{1} = M.EMP_NO", joinType, EmpNoField);
 
                 if (param.Emp != null)
                     TableName = TableName + " and E.EMP_NO = M.EMP_NO";
@@ -418,8 +418,8 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             BaseParam param = (BaseParam)iparam;
 
-            string joinType = (param.JoinType == BaseParam.JoinTypes.Inner ? string.Empty : param.JoinType.ToString());
-            TableName = TableName + string.Format("left {0} join CODE C ON T.{1} = C.CODE", joinType, param.Column.JoinField);
+            string joinType = (param.JoinType == BaseParam.JoinTypes.Inner ? "inner" : param.JoinType == BaseParam.JoinTypes.Right ? "right" : "left");
+            TableName = TableName + string.Format("{0} join CODE C ON T.{1} = C.CODE", joinType, param.Column.JoinField);
         }
 
         /// < summary >
@@ -972,7 +972,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             Dictionary<string, object> conditions = new Dictionary<string, object>();
             List<string> queries = new List<string>();
 
-            GetQuery(param, ref queries, ref conditions);
+            GetQuery<T>(param, queries, conditions);
             PrepareJoin(ref queries);
 
             JoinQueryWithCode(param, ref queries, ref conditions);
