@@ -288,7 +288,7 @@ namespace Lorrerex.Solution.Shared.Adapters
 					"EMP_NO={0}EMP_NO \n",
 			};
 			string sql = string.Format("select {0} from {1} {2}", fieldName, TableName, JoinQuery(queries));
-			return Lorrerex.Data.Helpers.DbHelperFactory.Instance(DbConnToken).ExecuteScalar(sql, pars).ToString().Trim();
+			return Convert.ToString(Lorrerex.Data.Helpers.DbHelperFactory.Instance(DbConnToken).ExecuteScalar(sql, pars)).Trim();
 		}
 
 		public int SyncEmail(string empNo, string email)
