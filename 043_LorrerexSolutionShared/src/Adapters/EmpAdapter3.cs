@@ -336,7 +336,7 @@ namespace Lorrerex.Solution.Shared.Adapters
               "EMP_NO={0}EMP_NO \n",
             };
             string sqlString = string.Format("select {0} from {1} {2}", fieldName, TableName, JoinQuery(queries));
-            string field = DbHelperFactory.Instance(this.DbConnToken).ExecuteScalar(sqlString, parameters).ToString().Trim();
+            string field = DbHelperFactory.Instance(this.DbConnToken).ExecuteScalar(sqlString, parameters)?.ToString().Trim() ?? string.Empty;
             return field;
         }
         #endregion
