@@ -114,13 +114,13 @@ namespace Lorrerex.Solution.Shared.Adapters
                 queries.Add("( PAY_EFFECTIVE_DATE < {0}PAY_EFFECTIVE_DATE_BEFORE) \n");            
             }
 
-            // Unlike the effective-date range, the ends are not checked. A null Item1 or Item2
-            // throws here. Using both range filters adds DATE1 twice, which throws.
-            if (param.Query.BetweenProgressionDate != null)
+            // As with the effective-date range, both ends are required. Separate keys let both
+            // range filters be combined.
+            if (param.Query.BetweenProgressionDate != null && param.Query.BetweenProgressionDate.Item1.HasValue && param.Query.BetweenProgressionDate.Item2.HasValue)
             {
-                conditions.Add("DATE1", param.Query.BetweenProgressionDate.Item1.Value);
-                conditions.Add("DATE2", param.Query.BetweenProgressionDate.Item2.Value);
-                queries.Add("( PROGRESSION_DATE between {0}DATE1 and {0}DATE2 ) \n");
+                conditions.Add("PROG_DATE1", param.Query.BetweenProgressionDate.Item1.Value);
+                conditions.Add("PROG_DATE2", param.Query.BetweenProgressionDate.Item2.Value);
+                queries.Add("( PROGRESSION_DATE between {0}PROG_DATE1 and {0}PROG_DATE2 ) \n");
             }
         }
 
