@@ -223,9 +223,10 @@ namespace Lorrerex.Solution.Shared.Adapters
             }
 
             // Removes the leading " AND" or " and". Every filter starts with a four-character
-            // connector, so the rest is a valid WHERE body. With no filters, strWhere stays empty
-            // and "where" has no condition.
+            // connector, so the rest is a valid WHERE body. With no filters, strWhere becomes
+            // "1 = 1" so "where" always has a condition.
             if (!string.IsNullOrEmpty(strWhere)) strWhere = strWhere.Substring(4, strWhere.Length - 4);
+            else strWhere = " 1 = 1 ";
 
             //orderby
             var strTempOri = string.Empty;
