@@ -89,7 +89,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         }
 
         /// <summary>
-        /// The default is ascending date then time, and TimeDesc gives the same order.
+        /// The default is ascending date then time, and TimeDesc gives descending date then time.
         /// </summary>
         public override string GetOrderBy(IParam iparam)
         {
@@ -98,7 +98,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             switch (iParam.OrderBy)
             {
                 case MessageParam.OrderBys.TimeDesc:
-                    orderBy = "[DATE], [TIME]";
+                    orderBy = "[DATE] DESC, [TIME] DESC";
                     break;
             }
             return orderBy;
