@@ -35,7 +35,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             switch (param.Field)
             {
                 case PublishParam.Fields.Basic:
-                    field = "\n";
+                    field = "ID, DATE \n";
                     break;
             }
 
