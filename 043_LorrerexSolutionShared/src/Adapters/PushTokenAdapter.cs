@@ -101,11 +101,11 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             PushTokenParam param = (PushTokenParam)iparam;
 
-            var t = param.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : param.JoinType.ToString();
+            var t = param.JoinType == BaseParam.JoinTypes.Inner ? "inner join" : param.JoinType == BaseParam.JoinTypes.Right ? "right" : "left";
             if (param.JoinType == BaseParam.JoinTypes.Inner)
                 this.TableName += string.Format("{0} EMPLOYEE E ON T.EMP_NO = E.EMP_NO", t);
             else
-                this.TableName += string.Format("left {0} join EMPLOYEE E ON T.EMP_NO = E.EMP_NO", t);
+                this.TableName += string.Format("{0} join EMPLOYEE E ON T.EMP_NO = E.EMP_NO", t);
         }
 
 
