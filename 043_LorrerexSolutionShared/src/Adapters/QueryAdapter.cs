@@ -149,9 +149,9 @@ namespace Lorrerex.Solution.Shared.Adapters
                 // with spaces around it from the format.
                 string cSuffix = type == "A" ? "'" : "";
 
-                // Each row replaces the text instead of appending to it, so only the last row by
-                // ID appears in the result.
-                text = string.Format(" {0} {1} {2} {3} {4} {5} {6} {7}",
+                // Each row is appended to the text, so all rows appear in ID order in the
+                // result.
+                text += string.Format(" {0} {1} {2} {3} {4} {5} {6} {7}",
                     status, field, op, cSuffix, value, cSuffix, status2, relation);
             }
             return text;
