@@ -123,8 +123,10 @@ namespace Lorrerex.Solution.Shared.Adapters
                 strCheck = strCheck + $" {leftflag} {alias}[{columnname}] {operateflag} {yinyin}{fieldvalue}{yinyin} {rightflag} {reltype}";
             }
             strCheck = strCheck.Trim();
-            if (strCheck.EndsWith("AND"))
+            if (strCheck.EndsWith(" AND", StringComparison.OrdinalIgnoreCase))
                 strCheck = strCheck.Remove(strCheck.Length - 3);
+            else if (strCheck.EndsWith(" OR", StringComparison.OrdinalIgnoreCase))
+                strCheck = strCheck.Remove(strCheck.Length - 2);
             return strCheck;
         }
 
