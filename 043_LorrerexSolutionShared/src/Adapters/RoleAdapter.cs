@@ -178,6 +178,7 @@ namespace Lorrerex.Solution.Shared.Adapters
                 }
             }
             
+            if (strRole == "") return 0;
             strSql.Append(" AND [ROLE] in (" + strRole + ")  \n");
             conditions.Add("TO_EMP_NO", toEmpNo);
             conditions.Add("FROM_EMP_NO", fromEmpNo); 
