@@ -55,7 +55,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             foreach (var pair in param)
             {
                 // A blank or whitespace-only value becomes an IS NULL test instead of a parameter.
-                if (!string.IsNullOrEmpty(pair.Value.ToString().Trim()))
+                if (pair.Value != null && !string.IsNullOrEmpty(pair.Value.ToString().Trim()))
                 {
                     dicParam.Add(cnt.ToString(CultureInfo.InvariantCulture), pair.Value);
                     filters.Add(QuoteIdentifier(pair.Key, true) + "={0}" + cnt + "  \n");
@@ -135,7 +135,7 @@ namespace Lorrerex.Solution.Shared.Adapters
                         else if (pair.Value.Trim().ToUpper().Equals("DESC"))
                             od = " DESC ";
                         f = QuoteIdentifier(f, false); // Qouted if it has no qoutes in it
-                        order = (i == orderByFields.Count - 1) ? order + f + od : order + f + od + " , ";
+                        order = string.IsNullOrEmpty(order) ? f + od : order + " , " + f + od;
                     }
 
                     i++;
