@@ -109,9 +109,9 @@ namespace Lorrerex.Solution.Shared.Core.Handlers
 
                     var rsCompany = dt.AsEnumerable();
 
-                    // Rows whose COUNTRY equals the chosen country are dropped, and this compare
-                    // uses the raw column value rather than the trimmed one.
-                    if (!string.IsNullOrEmpty(country)) rsCompany = rsCompany.Where(c => c.Field<string>("COUNTRY") != country);
+                    // Only rows whose COUNTRY equals the chosen country are kept, and this compare
+                    // uses the trimmed column value, like the country list.
+                    if (!string.IsNullOrEmpty(country)) rsCompany = rsCompany.Where(c => c.Field<string>("COUNTRY").ToTrim() == country);
 
                     if (!string.IsNullOrEmpty(prm.IncludeCompany))
                     {
