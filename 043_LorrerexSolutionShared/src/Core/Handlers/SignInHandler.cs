@@ -514,6 +514,18 @@ namespace Lorrerex.Solution.Shared.Core.Handlers
             if (dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
+                if (!string.IsNullOrEmpty(dr["LOCK_DATETIME"].ToTrim()))
+                {
+                    DateTime lockDtm = dr["LOCK_DATETIME"].ToDateTime();
+
+                    if (lockDtm >= DateTime.Now)
+                    {
+                        Result.IsLogin = false;
+                        Result.Code = "PwdIsLock";
+                        Result.Message = "User Id has been locked, please contact administrator.";
+                        return Result.IsLogin;
+                    }
+                }
                 string pwd = dr["PASSWORD"].ToTrim();
                 Param.PwdChangeDate = dr["CHANGE_DATE"].ToDateTimeNull();
                 Param.LastLoginDateTime = dr["LAST_LOGIN_DATETIME"].ToDateTimeNull();
@@ -1104,8 +1116,8 @@ namespace Lorrerex.Solution.Shared.Core.Handlers
             else
             {
                 Param.PwdChange = pwdChange;
-                if (Param.IcNo == Param.Pwd) Result.IsLogin = true;
-                else if (Token.DefaultPwd == "nric_passport" && Param.PassportNo == Param.Pwd) Result.IsLogin = true;
+                if (!string.IsNullOrEmpty(Param.Pwd) && Param.IcNo == Param.Pwd) Result.IsLogin = true;
+                else if (!string.IsNullOrEmpty(Param.Pwd) && Token.DefaultPwd == "nric_passport" && Param.PassportNo == Param.Pwd) Result.IsLogin = true;
             }
             return Result.IsLogin;
         }
