@@ -156,8 +156,8 @@ namespace Lorrerex.Solution.Shared.Handlers
 						var entApprovalGroup = entApprovalGroups.Current;
 						if (entApprovalGroup != null && entApprovalGroup.Level.HasValue)
 						{
-							var supNo = entApprovalGroup.SupNo;
-							if (supNo.ToString().Equals(fromSupNo))
+							var supNo = entApprovalGroup.SupNo.Trim();
+							if (supNo.Equals(fromSupNo))
 								supNo = toSupNo;
 
 							var key = entApprovalGroup.Level.Value;
@@ -203,8 +203,7 @@ namespace Lorrerex.Solution.Shared.Handlers
 						while (entApprovalGroups2.MoveNext())
 						{
 							var entApprovalGroup = entApprovalGroups2.Current;
-							// Only SupNo is trimmed here, while the lookup in the first pass is
-							// not trimmed.
+							// SupNo is trimmed here, as in the lookup in the first pass.
 							if (entApprovalGroup.SupNo.Trim().Equals(fromSupNo))
 							{
 								// Only Id and SupNo are set, so only the approver changes.
