@@ -409,8 +409,8 @@ namespace Lorrerex.Solution.Shared.Handlers
                         if (ent.Level==null)
                             continue;
                        // The check runs on the routes as they will look after the swap. Here the
-                       // comparison is on the raw SupNo, while the update below trims it first.
-                       string sup = ent.SupNo;
+                       // comparison is on the trimmed SupNo, as in the update below.
+                       string sup = ent.SupNo.Trim();
                        if (sup.ToString().Equals(fromSupNo))
                         sup = toSupNo;
                         int lvl = ent.Level.Value;
