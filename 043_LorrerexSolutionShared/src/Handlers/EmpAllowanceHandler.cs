@@ -53,6 +53,7 @@ namespace Lorrerex.Solution.Shared.Handlers
             
             if (param.Base == null)
             {
+                param.Base = new();
                 param.Base.FlowType = this.CredentialToken.Module.ToLower();
                 param.Base.EmpNo = this.CredentialToken.EmpNo;
                 param.Base.Module = this.CredentialToken.Module;
