@@ -96,6 +96,7 @@ namespace Lorrerex.Solution.Shared.Handlers
             param.JoinType = BaseParam.JoinTypes.Outer;
             if (param.Base == null)
             {
+                param.Base = new();
                 param.Base.FlowType = this.CredentialToken.Module.ToLower();
                 param.Base.EmpNo = this.CredentialToken.EmpNo;
                 param.Base.Module = this.CredentialToken.Module;
