@@ -96,8 +96,8 @@ namespace Lorrerex.Solution.Shared.Handlers
         {
             FaceParam param = new FaceParam();
             // Filter by employee number alone; the active flag stays false, so inactive rows are
-            // found and reused too, not duplicated. A null or empty empNo adds no filter and
-            // matches any row.
+            // found and reused too, not duplicated. A null or empty empNo adds no filter, so no
+            // matched row is reused for it and a new row is inserted.
             param.Query.EmpNo = empNo;
             FaceHandler handler = new FaceHandler(CredentialToken);
             DataTable dt = handler.Get(param);
@@ -111,7 +111,7 @@ namespace Lorrerex.Solution.Shared.Handlers
 
             // If several rows match, only the first row's ID is updated and the rest are left
             // unchanged.
-            if (dt != null && dt.Rows.Count > 0)
+            if (!string.IsNullOrEmpty(empNo) && dt != null && dt.Rows.Count > 0)
             {
                 // The ID must be set before updating, since the new entity carries no key of its
                 // own.
