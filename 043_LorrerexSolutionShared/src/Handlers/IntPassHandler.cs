@@ -127,7 +127,7 @@ namespace Lorrerex.Solution.Shared.Handlers
             if (now > intPass.OtpExpiredDate)
                 return new ResultItem { Message = "Password expired.", Status = -1 };
 
-            if (intPass.Otp == otp)
+            if (!string.IsNullOrEmpty(otp) && intPass.Otp == otp)
                 return new ResultItem { Message = "Password matched.", Status = 1 };
 
             return new ResultItem { Message = "Invalid password.", Status = -1 };
