@@ -42,11 +42,22 @@ namespace Lorrerex.Solution.Shared.Handlers
             if(string.IsNullOrEmpty(empNo))
                 throw  new Exception("Emp no cannot be empty.");
 
-            // The duplicate check filters by employee only, so any preference already held by that
-            // employee blocks the insert with -1.
+            // The duplicate check matches employee, page and role, so a preference already held by
+            // that employee for the same page and role blocks the insert with -1.
             var param = new PreferenceParam { Query = { EmpNo = empNo } };
             var dt = Get(param);
-            if (dt.Rows.Count > 0)
+            var page = values.ContainsKey("PAGE") ? Convert.ToString(values["PAGE"]) : "";
+            var role = values.ContainsKey("ROLE") ? Convert.ToString(values["ROLE"]) : "";
+            var exists = false;
+            foreach (DataRow row in dt.Rows)
+            {
+                if (Convert.ToString(row["PAGE"]) == page && Convert.ToString(row["ROLE"]) == role)
+                {
+                    exists = true;
+                    break;
+                }
+            }
+            if (exists)
             {
                 ErrMsg = "Same record exists.";
                 return -1;
