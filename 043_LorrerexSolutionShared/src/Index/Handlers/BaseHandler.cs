@@ -316,9 +316,8 @@ namespace Lorrerex.Solution.Shared.Index.Handlers
         /// </summary>
         protected string GetFieldTypeName(int index)
         {
-            // The twelfth entry is one string that lists several names separated by semicolons.
-            // The position of every entry after it sets which name a later index returns.
-            string[] names = new string[] { "ADS_LOGICAL", "ADS_NUMERIC", "ADS_DATE", "ADS_STRING", "ADS_CISTRING", "ADS_MEMO", "ADS_VARCHAR", "ADS_COMPACTDATE", "ADS_DOUBLE", "ADS_INTEGER", "ADS_IMAGE", "ADS_BINARY; ADS_SHORTINT; ADS_TIME; ADS_TIMESTAMP; ADS_AUTOINC; ADS_RAW; ADS_CURDOUBLE", "ADS_MONEY", "ADS_ROWVERSION", "ADS_MODTIME" };
+            // Each entry holds one name, and its position sets which index returns it.
+            string[] names = new string[] { "ADS_LOGICAL", "ADS_NUMERIC", "ADS_DATE", "ADS_STRING", "ADS_CISTRING", "ADS_MEMO", "ADS_VARCHAR", "ADS_COMPACTDATE", "ADS_DOUBLE", "ADS_INTEGER", "ADS_IMAGE", "ADS_BINARY", "ADS_SHORTINT", "ADS_TIME", "ADS_TIMESTAMP", "ADS_AUTOINC", "ADS_RAW", "ADS_CURDOUBLE", "ADS_MONEY", "ADS_ROWVERSION", "ADS_MODTIME" };
             // The index is shifted down by one because field type numbers start at 1 while the
             // array starts at 0.
             return names[index - 1];
@@ -327,8 +326,8 @@ namespace Lorrerex.Solution.Shared.Index.Handlers
         /// <summary>
         /// Opens the dictionary at
         /// AdsDBPath\Company\&lt;DefaultCompany&gt;\&lt;DefaultCompany&gt;.ADD on the local server
-        /// and logs in as ADSSYS. hDD receives whatever handle AdsConnect60 writes. Only codes 7077
-        /// and 7078 set ErrMsg, so any other nonzero code leaves ErrMsg as it was.
+        /// and logs in as ADSSYS. hDD receives whatever handle AdsConnect60 writes. Codes 7077
+        /// and 7078 set a specific ErrMsg, and any other nonzero code sets a general one.
         /// </summary>
         protected void ConnectDB(out uint hDD)
         {
@@ -353,6 +352,10 @@ namespace Lorrerex.Solution.Shared.Index.Handlers
             else if (uirc == 7078)
             {
                 ErrMsg = "Authentication error";
+            }
+            else if (uirc != AE_SUCCESS)
+            {
+                ErrMsg = string.Format("Cannot connect to the data dictionary, error code {0}", uirc);
             }
         }
     }
