@@ -87,10 +87,11 @@ namespace Lorrerex.Solution.Shared.Index.Handlers
                 {
                     // The query is lowered before the split, so the "FROM" separator never matches
                     // anything on its own. Index 1 is the text after the first "from", and a query
-                    // with no "from" throws here, which ends the whole run through the catch
-                    // below.
+                    // with no text after "from" is skipped.
                     string[] queryString = dataRow["QUERY"].ToTrim().ToLower().Split(new string[] { "from", "FROM" },
                         StringSplitOptions.RemoveEmptyEntries);
+                    if (queryString.Length < 2)
+                        continue;
                     // Only text after "from" that holds "BY" or "WHERE" is reshaped. The test is a
                     // substring test, so a table name containing "BY" also passes.
                     if (queryString[1].ToTrim().ToUpper().Contains("BY") ||
@@ -129,9 +130,9 @@ namespace Lorrerex.Solution.Shared.Index.Handlers
 
                     for (var i = 0; i < sqlTable.Count(); i++)
                     {
-                        // The token after any token containing "BY" is taken as a column. If "BY"
-                        // is the last token, i + 1 runs past the end and throws.
-                        if (sqlTable[i].ToTrim().ToUpper().Contains("BY"))
+                        // The token after any token containing "BY" is taken as a column. A last
+                        // token containing "BY" has no following token and is ignored.
+                        if (sqlTable[i].ToTrim().ToUpper().Contains("BY") && i + 1 < sqlTable.Count())
                         {
                             if(!tableColumns.Exists(x => x.Contains(sqlTable[i + 1].ToTrim())))
                                 tableColumns.Add(sqlTable[i + 1].ToTrim());
