@@ -456,7 +456,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                 {
                     var stinRows = dt.Select(selectSup + " AND STANDIN_LEVEL=" + standIn);
 
-                    if (dt.Columns.Contains("STATUS")) status = stinRows[0]["STATUS"].ToTrim();
+                    if (dt.Columns.Contains("STATUS") && stinRows.Length != 0) status = stinRows[0]["STATUS"].ToTrim();
 
                     if (stinRows.Length != 0)
                         standIns.Add(new Approver { EmpNo = stinRows[0]["SUP_NO"].ToTrim(), Status = status, Level = stinRows[0]["LEVEL"].ToInt(), StandInLevel = stinRows[0]["STANDIN_LEVEL"].ToIntNull() });
@@ -977,7 +977,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                                 {
                                     entity.Id = null;
                                     hdlrGroup.Insert(entity);
-                                    itmDetail.OldValue = "";
+                                    itmDetail.OldValue = itmDetail.OldValue ?? "";
                                     itmDetail.NewValue = entity.SupNo;
                                 }
                             }
@@ -1289,7 +1289,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                 {
                     var index = 0;
                     var profile = "_%" + empNo;
-                    var aa = roleEntities.Where(r => r.EmpNo == empNo);
+                    var aa = roleEntities.Where(r => r.EmpNo == empNo && r.Profile != "-1");
                     for (int i = 0; i < aa.Count(); i++)
                     {
                         if (CredentialToken.DbType == "SQL")
@@ -1352,9 +1352,9 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                         }
                         else
                         {
-                            // Outside SQL the person's whole query is deleted on every row and
-                            // then reinserted, so only the row from the last pass is kept.
-                            queryHdlr.Delete(false, profile, null);
+                            // Outside SQL the person's whole query is deleted on the first row,
+                            // and then every row is inserted.
+                            if (i == 0) queryHdlr.Delete(false, profile, null);
                             var item2 = new QueryEntity
                             {
                                 Code = profile,
