@@ -110,7 +110,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
 
             if (itm.Route != null)
             {
-                p.Query.flow = itm.Route.FlowType;
+                p.Query.Flow = itm.Route.FlowType;
                 p.Query.Module = itm.Route.Module;
 
                 //level 1, 2, 3
@@ -799,7 +799,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
         /// <returns></returns>
         public bool IsCurrentApprover(string empNo)
         {
-            if (Approvers.Count > 0)
+            if (Approvers != null && Approvers.Count > 0)
             {
                 int i = 0;
                 foreach (Approver approver in Approvers)
@@ -929,11 +929,11 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
 
             EmpParam prm = new EmpParam();
             prm.Field = customFields == null ? EmpParam.Fields.All : EmpParam.Fields.Custom;
-            prm.Query.MapFieldGrouping = filterItem.MapFieldGrouping;
+            prm.Query.MapFieldGrouping = filterItem?.MapFieldGrouping;
             // The first day of the token's year and month is used as the termination cut-off, so
             // employees still present in that period are listed.
             prm.Query.TerminationDate = Convert.ToDateTime(CredentialToken.Year + "-" + CredentialToken.Month + "-01");
-            prm.Query.InEmpNo = filterItem.EmpSelectedValues;
+            prm.Query.InEmpNo = filterItem?.EmpSelectedValues;
             prm.Query.LikeEmp = empSearch;
             prm.Column.CustomField = strCustomFields;
             prm.Base.SubQuery = new QueryManager(CredentialToken).GetExpression(item.Query, alias, null);
@@ -2436,11 +2436,19 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                     newValues["From Emp"] = empNo;
                     newValues["To Emps"] = string.Join(",", toEmpNos);
 
-                    // The shared token's module is switched for each action log entry and is not
-                    // restored here.
+                    // The shared token's module is switched for each action log entry and is
+                    // restored after it.
+                    string oldModule = CredentialToken.Module;
                     CredentialToken.Module = module;
-                    ActionManager actionMan = new ActionManager(CredentialToken);
-                    actionMan.Insert("Copy Module Flow", newValues);
+                    try
+                    {
+                        ActionManager actionMan = new ActionManager(CredentialToken);
+                        actionMan.Insert("Copy Module Flow", newValues);
+                    }
+                    finally
+                    {
+                        CredentialToken.Module = oldModule;
+                    }
                 }
 
                 ApprovalHandler handApp = new ApprovalHandler(CredentialToken);
@@ -2627,6 +2635,12 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                                 sup4, sup5, standins)
                             : handler.CopyNonExistApprovalFlowFromEmployee(itm.ToModule, itm.ToFlow, empNo, sup, sup2,
                                 sup3, sup4, sup5, standins);
+
+                        if (!blnRes)
+                        {
+                            ErrMsg = handler.ErrMsg;
+                            break;
+                        }
                     }
                 }
             }
