@@ -197,7 +197,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                 // n-th "sup" approver, so level 1 maps to index 0 of that list.
                 return this.Approvers.Where(a => a.Role == "sup").ElementAt(this.CurrentLevel - 1);
             }
-            set { CurrentApprover = value; }
+            set { CurrentLevel = value == null ? -1 : value.Level; }
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
                 if (this.PendingLevel == 0) return Approvers[PendingLevel];
                 return this.Approvers.Where(a => a.Role == "sup").ElementAt(this.PendingLevel - 1);
             }
-            set { PendingApprover = value; }
+            set { PendingLevel = value == null ? -1 : value.Level; }
         }
 
         /// <summary>
@@ -1100,7 +1100,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
             }
             else if (this.RouteItem.Role == "sup")
             {
-                if (this.PendingLevel == -1) return false;
+                if (this.PendingLevel == -1 || this.CurrentLevel == -1) return false;
                 if (this.PendingApprover.EmpNo == CurrentApprover.EmpNo) return true;
                 if (this.PendingApprover.StandIn != null) if (this.PendingApprover.StandIn.Any(s => s.EmpNo == CurrentApprover.EmpNo)) return true;
                 if (this.PendingApprover.Group != null) if (this.PendingApprover.Group.Any(g => g.EmpNo == CurrentApprover.EmpNo)) return true;
@@ -1180,7 +1180,7 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
             bool auto = true;
             if (!string.IsNullOrEmpty(this.RouteItem.AutoUpdateStatus))
                 auto = this.RouteItem.AutoUpdateStatus.Contains("Submit");
-            return this.UpdateStatus("A", a, true);
+            return this.UpdateStatus("A", a, auto);
         }
 
         public virtual int Approve(Approver a = null)
@@ -1318,8 +1318,8 @@ namespace Lorrerex.Solution.Shared.Managers.Approval
             {
                 if (a.Status == checkStatus) return true;
 
-                if (a.Group != null)
-                return a.Group.Any(s => s.Status == checkStatus);
+                if (a.Group != null && a.Group.Any(s => s.Status == checkStatus))
+                return true;
             }
             return false;
         }
