@@ -153,12 +153,12 @@ namespace Lorrerex.Solution.Shared.Managers
 			// the caller's subordinates; any other role sees only the caller's own record.
 			switch (this.CredentialToken.Role) {
 				case "hr":
-					RoleItem hr = this.Token.Role.GetRole(this.CredentialToken.Role);
+					RoleItem hr = this.Token != null ? this.Token.Role.GetRole(this.CredentialToken.Role) : null;
 					if (hr != null) itm.QueryCode = hr.QueryCode;
 					dt = this.Get(itm);
 					break;
 				case "entry":
-					RoleItem entry = this.Token.Role.GetRole(this.CredentialToken.Role);
+					RoleItem entry = this.Token != null ? this.Token.Role.GetRole(this.CredentialToken.Role) : null;
 					if (entry != null) itm.QueryCode = entry.QueryCode;
 					dt = this.Get(itm);
 					break;
