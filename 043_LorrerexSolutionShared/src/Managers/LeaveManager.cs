@@ -188,9 +188,11 @@ namespace Lorrerex.Solution.Shared.Managers
 
                 leave.Id = id;
 
-                // The result of InsertDetails is not checked, so a detail failure still reports
-                // the header as inserted.
-                this.InsertDetails(details, leave.Id, audit);
+                // A detail failure is returned to the caller instead of reporting the header as
+                // inserted.
+                ResultItem detailResult = this.InsertDetails(details, leave.Id, audit);
+                if (detailResult.Status != 1)
+                    return detailResult;
 
                 return new ResultItem { Message = "Record has been inserted.", Status = 1 };
             }
@@ -231,11 +233,15 @@ namespace Lorrerex.Solution.Shared.Managers
             LeaveHandler handler = new LeaveHandler(CredentialToken);
             try
             {
-                this.DeleteDetails(ent.Id.Value, audit);
+                ResultItem deleteResult = this.DeleteDetails(ent.Id.Value, audit);
+                if (deleteResult.Status != 1)
+                    return deleteResult;
 
                 handler.Update(ent, audit);
 
-                this.InsertDetails(details, ent.Id, audit);
+                ResultItem insertResult = this.InsertDetails(details, ent.Id, audit);
+                if (insertResult.Status != 1)
+                    return insertResult;
 
                 return new ResultItem { Message = "Record has been updated.", Status = 1 };
             }
