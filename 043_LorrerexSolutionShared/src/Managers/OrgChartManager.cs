@@ -249,9 +249,8 @@ namespace Lorrerex.Solution.Shared.Managers
 
                             foreach (DataRow d in dt.Rows)
                             {
-                                // This is a substring test on the comma list, so an EMP_NO that is
-                                // part of another boss's number also matches.
-                                if (boss.Item1.Contains(d["EMP_NO"].ToString().Trim()))
+                                // Each EMP_NO is matched exactly against the split boss list.
+                                if (dr.Contains(d["EMP_NO"].ToString().Trim()))
                                 {
                                     d["SUP_NO"] = virtualBossName;
                                     foundBoss = true;
