@@ -156,11 +156,12 @@ namespace Lorrerex.Solution.Shared.Managers
         public bool IsRole(string empNo, string role, string flow = null)
         {
             // Setting EmpNo does not clear the cache, so a table already loaded for another
-            // employee is reused.
+            // employee is reused. Flows other than the default are queried directly.
             EmpNo = empNo;
+            var useFlow = string.IsNullOrEmpty(flow) ? _defaultFlow : flow;
             var filter =
-                $"ROLE='{EscapeFilter(role)}' and FLOW='{EscapeFilter(string.IsNullOrEmpty(flow) ? _defaultFlow : flow)}'";
-            var dv = new DataView(Table, filter, "", DataViewRowState.CurrentRows);
+                $"ROLE='{EscapeFilter(role)}' and FLOW='{EscapeFilter(useFlow)}'";
+            var dv = new DataView(useFlow == _defaultFlow ? Table : GetRole(empNo, useFlow), filter, "", DataViewRowState.CurrentRows);
             return dv.Count > 0;
         }
 
