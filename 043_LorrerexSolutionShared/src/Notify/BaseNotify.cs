@@ -1407,7 +1407,7 @@ namespace Lorrerex.Solution.Shared.Notify
 
                                 var mailItem = GetMailItem(mailConfig, type, notifier, child, "batch", url);
 
-                                mailItem.ExportFile = item.ExportFile;
+                                if (item != null) mailItem.ExportFile = item.ExportFile;
 
                                 mailItem.TemplateId = notify.MailValue;
 
@@ -1477,7 +1477,7 @@ namespace Lorrerex.Solution.Shared.Notify
 
                         var mailItem = GetMailItem(mailConfig, type, notifier, child, "single", url);
 
-                        mailItem.ExportFile = item.ExportFile;
+                        if (item != null) mailItem.ExportFile = item.ExportFile;
 
                         mailItem.TemplateId = notify.MailValue;
 
@@ -2031,7 +2031,7 @@ namespace Lorrerex.Solution.Shared.Notify
                             }
                         }
 
-                        subDetail = subDetail + "<td>" + colValue + "</td>";
+                        subDetail = subDetail + "<td>" + System.Net.WebUtility.HtmlEncode(colValue) + "</td>";
                     }
 
                     details += subDetail + "</tr>";
