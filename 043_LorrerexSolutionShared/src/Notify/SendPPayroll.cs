@@ -89,7 +89,7 @@ namespace Lorrerex.Solution.Shared.Notify
             MailConfigAdapter adapter = new MailConfigAdapter(DbPointer);
             MailConfigParam param = new MailConfigParam();
             param.Query.Module = "System";
-            param.Query.Value = "Password";
+            param.Query.Value = "PasswordPayroll";
             DataTable dt = adapter.Open(param);
             if (dt.Rows.Count > 0)
                 return 0;
