@@ -29,13 +29,10 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
         #region Adapter
         public DataTable GetUserProfile(string userId)
         {
-            // The value is also passed as a bound parameter, so this doubling of quotes reaches
-            // the database as part of the value. An ID containing a quote will not match its
-            // stored row, unlike the other lookups, which send the ID as given.
-            userId = userId.Replace("'", "''");
+            // The value is passed as a bound parameter, so the ID is sent as given, like the
+            // other lookups.
 
-            // The subquery must yield a single row. A user listed in more than one group makes
-            // this query fail instead of picking one.
+            // A user listed in more than one group returns one row per group.
             string strSql = @"select UP.USERID, UP.USER_PW, UP.USER_NAME,GUP.GROUP_ID,
                              GUP.PROFILE_ID,UAP.EMP_NO, UAP.ACCESS_QUERY, UAP.WAGE_QUERY,
                              UAP.IS_RESTRICT_USRE,UAP.LOCK_BASIC,UAP.IS_AUTOPROMT_RPT,
@@ -45,7 +42,7 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
                              inner join dbo.GROUP_USER_PROFILE as GUP on UP.USERID = GUP.USERID
                              inner join USER_ACCESS_PROFILE as UAP on UP.USERID = UAP.USERID
                              inner join GROUP_PROFILE_MASTER as GPM on GUP.GROUP_ID = GPM.GROUP_ID
-                             where UP.USERID = {0}USERID and GUP.PROFILE_ID = (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID={0}USERID)";
+                             where UP.USERID = {0}USERID and GUP.PROFILE_ID IN (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID={0}USERID)";
 
             strSql = string.Format(strSql, DbConnToken.ParamSyntax);
 
@@ -102,7 +99,7 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
                              inner join USER_ACCESS_PROFILE as UAP on UP.USERID = UAP.USERID
                              inner join GROUP_PROFILE_MASTER as GPM on GUP.GROUP_ID = GPM.GROUP_ID
                              where (UAP.EMAIL_AC_NO = {0}EMAIL_AC_NO AND UAP.EMAIL_AC_NO <> '' AND UAP.EMAIL_AC_NO IS NOT NULL)
-                             and GUP.PROFILE_ID = (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID=UP.USERID)";
+                             and GUP.PROFILE_ID IN (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID=UP.USERID)";
 
             strSql = string.Format(strSql, DbConnToken.ParamSyntax);
 
@@ -410,15 +407,16 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
             // Cuts the time off today's date, so an employee terminated today is not locked until
             // tomorrow.
             parameters.Add("TERMINATION_DATE", Convert.ToDateTime(DateTime.Now.ToShortDateString()));
-            // The parameter marker is written as @ here, unlike the other queries, which use the
-            // provider's prefix.
+            // The parameter marker uses the provider's prefix, like the other queries.
             string strSql = @"SELECT EMPLOYEE.EMP_NO,UP.ISLOCK,EMPLOYEE.TERMINATION_DATE,UP.USERID 
  FROM EMPLOYEE, USER_ACCESS_PROFILE UAP,USER_PROFILE UP   
- WHERE(YEAR(TERMINATION_DATE) > 1900 AND TERMINATION_DATE < @TERMINATION_DATE)   
+ WHERE(YEAR(TERMINATION_DATE) > 1900 AND TERMINATION_DATE < {0}TERMINATION_DATE)   
  AND TERMINATION_STATUS <> 'AC'
  AND UAP.EMP_NO = EMPLOYEE.EMP_NO 
  AND UAP.USERID = UP.USERID 
  AND UP.ISLOCK <> 'T'";
+
+            strSql = string.Format(strSql, DbConnToken.ParamSyntax);
 
             dt = dbHelper.OpenTable(strSql, "dt", parameters);
             if (dt != null)
@@ -434,10 +432,12 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
                         // in the row.
                         strSql = @"UPDATE User_Profile 
 SET
-ISLOCK= @IsLocked 
+ISLOCK= {0}IsLocked 
  WHERE USERID IN ( 
  SELECT USERID FROM USER_ACCESS_PROFILE  
- WHERE EMP_NO = @EmpNO) ";
+ WHERE EMP_NO = {0}EmpNO) ";
+
+                        strSql = string.Format(strSql, DbConnToken.ParamSyntax);
 
                         parameters = new Dictionary<string, object>();
                         parameters.Add("IsLocked", "T");
