@@ -130,19 +130,21 @@ namespace Lorrerex.Solution.Shared.Push
         {
             var template = ((BaseDataItem)iitem).Template;
             if (string.IsNullOrEmpty(template)) return string.Empty;
-            // The reader is never disposed. Lines are joined without newlines, and any "<%@ Page"
+            // The reader is disposed once read. Lines are joined without newlines, and any "<%@ Page"
             // directive line is dropped.
-            StreamReader sr = File.OpenText(template);
             string s = string.Empty;
             string body = string.Empty;
-            while ((s = sr.ReadLine()) != null)
+            using (StreamReader sr = File.OpenText(template))
             {
-                if (s.StartsWith("<%@ Page"))
+                while ((s = sr.ReadLine()) != null)
                 {
-                    continue;
-                }
+                    if (s.StartsWith("<%@ Page"))
+                    {
+                        continue;
+                    }
 
-                body += s;
+                    body += s;
+                }
             }
 
             return body;
