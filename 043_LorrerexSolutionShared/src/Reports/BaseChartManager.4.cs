@@ -21,12 +21,12 @@ namespace Lorrerex.Solution.Shared.Reports
         /// </summary>
         public DataTable GetLegend(DataTable data)
         {
-            // Builds the legend from chart rows; reads Rows[0] when DATA_NAME exists, so that case
-            // needs at least one row, and it writes back rounded VALUE cells into the caller's
+            // Builds the legend from chart rows; reads Rows[0] when DATA_NAME exists and a row is
+            // present, and it writes back rounded VALUE cells into the caller's
             // table.
             var dt = new DataTable();
             var itemName = "";
-            if (data.Columns.Contains("DATA_NAME"))
+            if (data.Columns.Contains("DATA_NAME") && data.Rows.Count > 0)
             {
                 itemName = data.Rows[0]["DATA_NAME"].ToTrim();
             }
