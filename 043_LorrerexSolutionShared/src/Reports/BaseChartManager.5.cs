@@ -283,6 +283,7 @@ namespace Lorrerex.Solution.Shared.Reports
                                 // items.
                                 Dictionary<string, ChartItem> data = temp.ToDictionary(o => o.Key, o => new ChartItem() { Index = o.Value.Index, Label = o.Value.Label, Color = o.Value.Color, Value = 0 });
                                 dtSeries = new DataView(dt) { RowFilter = $"GROUPING='{group.Key.Replace("'", "''")}' AND ITEM='{serie.Key.Replace("'", "''")}'" }.ToTable();
+                                if (dtSeries.Rows.Count == 0) continue;
 
                                 foreach (DataRow dr in dtSeries.Rows)
                                 {
