@@ -65,7 +65,7 @@ namespace Lorrerex.Solution.Shared.Reports
                     throw new ArgumentException("Invalid template name.");
                 if (CredentialToken.Language != "En")
                 {
-                    string langForm = ((dynamic)param).Template.Replace(".", ".zh.");
+                    string langForm = string.Format("{0}\\{1}", path, ((dynamic)param).Template.Replace(".", "." + CredentialToken.Language + "."));
                     if (File.Exists(langForm))
                         mainForm = langForm;
                 }
