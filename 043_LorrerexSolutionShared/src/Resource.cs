@@ -309,6 +309,7 @@ namespace Lorrerex.Solution.Shared
             { "A", "Completed" },
             { "C", "Cancelled" },
             { "G", "Progress" },
+            { "E", "Error" },
         };
 
         /// <summary>
