@@ -241,11 +241,13 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
         /// <summary>
         /// The order matters: names from module.xml override the table names, then permissions are
         /// applied, and only then is HTML rendered. If GetModuleMenuSource fails it returns null,
-        /// and the foreach here then throws; the reason is in ErrMsg.
+        /// and this method then returns null too; the reason is in ErrMsg.
         /// </summary>
         public string BuildModuleMenu(string company, bool isPayrollLogin = false)
         {
             List<MenuSource> source = GetModuleMenuSource(company, isPayrollLogin);
+            if (source == null)
+                return null;
 
             var modules = LoadModuleMenu();
             foreach (MenuSource s in source.Where(s => modules.ContainsKey(s.Module)))
@@ -381,6 +383,8 @@ namespace Lorrerex.Solution.Shared2.Core.Handlers
         public string BuildActionMenu()
         {
             List<MenuSource> source = GetActionMenuSource();
+            if (source == null)
+                return null;
 
             ProcessActionMenuSource(source);
 
