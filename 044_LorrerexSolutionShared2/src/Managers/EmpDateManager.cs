@@ -73,7 +73,7 @@ namespace Lorrerex.Solution.Shared2.Managers
                             int iMonth = 0;
                             if (Now.Month > HIRED.Month) { iMonth = (Now.Month) - (HIRED.Month + 1); }
                             else if (Now.Month == HIRED.Month) { iMonth = 0; }
-                            else { iMonth = (Now.Month) + (11 - HIRED.Month); }
+                            else { iYear--; iMonth = (Now.Month) + (11 - HIRED.Month); }
 
                             // The service text is written back into the row so the formatting and
                             // code lookup below read it like any other field.
@@ -138,7 +138,7 @@ namespace Lorrerex.Solution.Shared2.Managers
                     var CardList = new CardList();
                     var cardItems = new List<CardList.CardItem>();
                     vF.RowFilter = "CATEGORY ='" + key + "' AND CODE ='" + (v ?? string.Empty).Replace("'", "''") + "'";
-                    if (vF.Count > 0) { CardList.Code = vF[0]["DESC"].ToTrim(); CardList.Name = vF[0]["CODE"].ToTrim(); }
+                    if (vF.Count > 0) { CardList.Name = vF[0]["DESC"].ToTrim(); CardList.Code = vF[0]["CODE"].ToTrim(); }
                     
                     foreach (var c in list.Items)
                     {
