@@ -115,8 +115,11 @@ namespace Lorrerex.Solution.Shared2.Managers
             {
                 case "hr":
                 case "entry":
-                    var ret = Token.Role.GetRole(CredentialToken.Role);
-                    if (ret != null) itm.QueryCode = ret.QueryCode;
+                    if (Token != null)
+                    {
+                        var ret = Token.Role.GetRole(CredentialToken.Role);
+                        if (ret != null) itm.QueryCode = ret.QueryCode;
+                    }
                     return Get(itm);
                 case "sup":
                     itm.Supervisors = CredentialToken.EmpNo;
