@@ -87,7 +87,8 @@ namespace Lorrerex.Solution.Shared2.Managers
                 var retId = pgHdlr.InsertReturnId(payGroup, audit);
                 payGroup.Id = retId;
 
-                this.InsertDetail(detail, payGroup.Id, audit);
+                var detailResult = this.InsertDetail(detail, payGroup.Id, audit);
+                if (detailResult.Status != 1) return detailResult;
                 return new ResultItem { Message = "Record has been inserted.", Status = 1 };
             }
             catch (Exception ex)
@@ -122,7 +123,8 @@ namespace Lorrerex.Solution.Shared2.Managers
             try
             {
                 pgHdlr.Update(ent, audit);
-                UpdateDetails(detail, audit);
+                var detailResult = UpdateDetails(detail, audit);
+                if (detailResult.Status != 1) return detailResult;
 
                 return new ResultItem { Message = "Record has been updated.", Status = 1 };
             }
@@ -156,7 +158,8 @@ namespace Lorrerex.Solution.Shared2.Managers
             try
             {
                 pgHdlr.Delete(ent, audit);
-                DeleteDetail(ent.Id.Value, audit);
+                var detailResult = DeleteDetail(ent.Id.Value, audit);
+                if (detailResult.Status != 1) return detailResult;
 
                 return new ResultItem { Message = "Record has been deleted.", Status = 1 };
             }
