@@ -75,7 +75,7 @@ namespace Lorrerex.Solution.Shared2.Managers
 
         public string GetAlias(string tableName)
         {
-            return tableName.Replace("EMPS_", "").Substring(0, 3) + ".";
+            return "[" + tableName.Replace("EMPS_", "").Substring(0, 3) + "].";
         }
 
         #endregion
@@ -101,15 +101,15 @@ namespace Lorrerex.Solution.Shared2.Managers
             switch (tableName)
             {
                 case "EMPS_ADDRESS":
-                    sql = "left join EMPS_ADDRESS ADD on ADD.COM_ID=PER.COM_ID and ADD.EMP_ID=PER.EMP_ID " +
-                          "and ADD.EFFECTIVE_DATE<='" + currDate + "' and ADD.TYPE='" + type + "' " +
-                          "and ADD.ID=(select top 1 ADD1.ID from EMPS_ADDRESS ADD1 where ADD1.COM_ID=PER.COM_ID and ADD1.EMP_ID=PER.EMP_ID " +
+                    sql = "left join EMPS_ADDRESS [ADD] on [ADD].COM_ID=PER.COM_ID and [ADD].EMP_ID=PER.EMP_ID " +
+                          "and [ADD].EFFECTIVE_DATE<='" + currDate + "' and [ADD].TYPE='" + type + "' " +
+                          "and [ADD].ID=(select top 1 ADD1.ID from EMPS_ADDRESS ADD1 where ADD1.COM_ID=PER.COM_ID and ADD1.EMP_ID=PER.EMP_ID " +
                           "and ADD1.EFFECTIVE_DATE<='" + currDate + "' and ADD1.TYPE='" + type + "' order by EFFECTIVE_DATE desc)";
                     break;
                 case "EMPS_ALLOWANCE":
-                    sql = "left join EMPS_ALLOWANCE ALL on ALL.COM_ID=PER.COM_ID and ALL.EMP_ID=PER.EMP_ID " +
-                          "and ALL.EFFECTIVE_DATE<='" + currDate + "' " +
-                          "and ALL.ID=(select top 1 ALL1.ID from EMPS_ALLOWANCE ALL1 where ALL1.COM_ID=PER.COM_ID and ALL1.EMP_ID=PER.EMP_ID " +
+                    sql = "left join EMPS_ALLOWANCE [ALL] on [ALL].COM_ID=PER.COM_ID and [ALL].EMP_ID=PER.EMP_ID " +
+                          "and [ALL].EFFECTIVE_DATE<='" + currDate + "' " +
+                          "and [ALL].ID=(select top 1 ALL1.ID from EMPS_ALLOWANCE ALL1 where ALL1.COM_ID=PER.COM_ID and ALL1.EMP_ID=PER.EMP_ID " +
                           "and ALL1.EFFECTIVE_DATE<='" + currDate + "' order by EFFECTIVE_DATE desc)";
                     break;
                 case "EMPS_BANK":
@@ -204,7 +204,8 @@ namespace Lorrerex.Solution.Shared2.Managers
                     if (isOpIn) return string.Format("'{0}'", string.Join("','", EscapeSql(ent.Value).Split(',')));
                     else return string.Format("'{0}'", ent.Value.ToDateTime().ToString("yyyy-MM-dd"));
             }
-            return string.Format("{0}", ent.Value);
+            if (isOpIn) return string.Format("'{0}'", string.Join("','", EscapeSql(ent.Value).Split(',')));
+            return string.Format("'{0}'", EscapeSql(ent.Value));
         }
 
         private static string EscapeSql(string value)
