@@ -121,7 +121,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
 
             // When neither list has values, no condition is added, and the delete takes whatever
             // JoinQuery gives for an empty list.
-            var q = $@"delete from {TableName} {JoinQuery(wheres)}";
+            var q = $@"delete from {tableName ?? TableName} {JoinQuery(wheres)}";
             return DbHelperFactory.Instance(DbConnToken).ExecuteNonQuery(q, queries);
         }
 
