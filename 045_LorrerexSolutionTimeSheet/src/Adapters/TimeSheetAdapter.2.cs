@@ -54,7 +54,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                 sqlQuery = string.Format(sqlQuery, TableName, setClause, BRIRENEX_TRANS_Where);
                 sqlQuery += string.Format("update BRIRENEX_APPROVAL set STATUS = 'A', " +
                     "DATE = '" + DateTime.Now.Date.ToString("yyyy-MM-dd") + "', " +
-                    "TIME = '" + DateTime.Now.ToString("HH:mm:s") + "'" +
+                    "TIME = '" + DateTime.Now.ToString("HH:mm:ss") + "'" +
                     " from BRIRENEX_APPROVAL A inner join BRIRENEX_TRANS T on A.LINK_ID = T.ID {0} and (A.STATUS = 'P');", BRIRENEX_TRANS_Where);
             }
             else
@@ -81,6 +81,8 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                             break;
                         case "Blank":
                             StatusStrg.Add("(STATUS = '' or STATUS is null)");
+                            break;
+                        case "":
                             break;
                         default:
                             int iStart = _status.IndexOf("(") + 1;
