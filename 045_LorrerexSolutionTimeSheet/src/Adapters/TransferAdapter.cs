@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using Lorrerex.Data.Helpers;
 using Lorrerex.Misc;
@@ -160,6 +161,9 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                 }
                 payTypeFilter += "PAY_TYPE like 'H%' ";
             }
+
+            if (String.IsNullOrEmpty(payTypeFilter))
+                payTypeFilter = "1 = 0 ";
 
             sql = isExcludeTermination ? String.Format(sql, dtTo.ToString("yyyy-MM-dd"), query, payTypeFilter) : String.Format(sql, dtFrom.ToString("yyyy-MM-dd"), query, payTypeFilter);
             
@@ -404,6 +408,14 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                     if (table.Columns[c].DataType.Name == "String")
                     {
                         val = "'" + row[c].ToTrim().Replace("'", "") + "'";   
+                    }
+                    else if (table.Columns[c].DataType == typeof(DateTime))
+                    {
+                        val = row[c] == DBNull.Value ? "null" : "'" + ((DateTime)row[c]).ToString("yyyy-MM-dd'T'HH:mm:ss.fff", CultureInfo.InvariantCulture) + "'";
+                    }
+                    else if (table.Columns[c].DataType == typeof(bool))
+                    {
+                        val = row[c] == DBNull.Value ? "null" : ((bool)row[c] ? "1" : "0");
                     }
                     else
                     {
