@@ -44,11 +44,11 @@ namespace Lorrerex.Solution.TimeSheet.Entities
 
         private string _field = string.Empty;
         /// <summary>
-        /// The setter skips Set, so changes to Field are not tracked as modified, unlike its
+        /// The setter calls Set, so changes to Field are tracked as modified, like its
         /// neighbours.
         /// </summary>
         [Field("FIELD")]
-        public string Field { set { _field = value; } get { return _field; } }
+        public string Field { set { Set("FIELD"); _field = value; } get { return _field; } }
 
         private string _method = string.Empty;
         [Field("METHOD")]
