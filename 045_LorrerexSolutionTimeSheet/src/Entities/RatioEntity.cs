@@ -88,14 +88,14 @@ namespace Lorrerex.Solution.TimeSheet.Entities
         }
 
         /// <summary>
-        /// This setter does not call Set, so changing Field is never recorded as a changed column,
-        /// unlike every other property here.
+        /// This setter calls Set, so changing Field is recorded as a changed column,
+        /// like every other property here.
         /// </summary>
         [Field("FIELD", true, "", 0)]
         public String Field
         {
             get { return _field; }
-            set { _field = value; }
+            set { Set("FIELD"); _field = value; }
         }
 
         /// <summary>
