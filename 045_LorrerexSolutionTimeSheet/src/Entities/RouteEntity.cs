@@ -49,11 +49,10 @@ namespace Lorrerex.Solution.TimeSheet.Entities
         [Field("LINK_ID", true)]
         public int? LinkId { get { return _linkId; } set { Set("LINK_ID"); _linkId = value; } }
         /// <summary>
-        /// This setter marks "STATUS", not "FLOW". A change to Flow alone therefore marks the
-        /// STATUS column, and FLOW is never marked.
+        /// This setter marks the FLOW column, so a change to Flow alone is saved.
         /// </summary>
         [Field("FLOW", true)]
-        public string Flow { get { return _flow; } set { Set("STATUS"); _flow = value; } }
+        public string Flow { get { return _flow; } set { Set("FLOW"); _flow = value; } }
         [Field("TYPE", true)]
         public string Type { get { return _type; } set { Set("TYPE"); _type = value; } }
         [Field("EMP_NO", true)]
