@@ -374,6 +374,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// Groups pass empty table and key to the base because their columns belong to the owning
     /// shift's row.
     /// </summary>
+    [Serializable()]
     public class CalEntity : Lorrerex.Solution.Shared.Entities.BaseEntity
     {        
         public ShiftEntity ShiftEntity;
@@ -406,6 +407,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// <summary>
     /// Meal settings stored as MEAL_* columns of the owning shift row.
     /// </summary>
+    [Serializable()]
     public class MealEntity : Lorrerex.Solution.Shared.Entities.BaseEntity
     {
         public ShiftEntity ShiftEntity;
@@ -502,6 +504,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// <summary>
     /// Lateness settings stored as LT_* columns of the owning shift row.
     /// </summary>
+    [Serializable()]
     public class LatenessEntity : Lorrerex.Solution.Shared.Entities.BaseEntity
     {
         public ShiftEntity ShiftEntity;
@@ -574,6 +577,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// Undertime settings stored as UT_* columns of the owning shift row, laid out like lateness
     /// but with EndTime where lateness has StartTime.
     /// </summary>
+    [Serializable()]
     public class UndertimeEntity : Lorrerex.Solution.Shared.Entities.BaseEntity
     {
         public ShiftEntity ShiftEntity;
@@ -646,6 +650,7 @@ namespace Lorrerex.Solution.TimeSheet.Entities
     /// <summary>
     /// Time windows for automatic shift matching, stored as AUTO_* columns of the owning shift row.
     /// </summary>
+    [Serializable()]
     public class AutoMappingEntity : Lorrerex.Solution.Shared.Entities.BaseEntity
     {
         public ShiftEntity ShiftEntity;
