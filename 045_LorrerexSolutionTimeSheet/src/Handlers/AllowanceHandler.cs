@@ -114,7 +114,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers {
                foreach (var group in ratios3.Select(r => r.Group.ToTrim()).Distinct()) {
 
                   // วน ratios ตาม component
-                  foreach (var ratio in ratios3.Where(r => r.Group == group).Reverse()) {
+                  foreach (var ratio in ratios3.Where(r => r.Group.ToTrim() == group).Reverse()) {
 
                      // ถ้า field ใน ratio ตรงกับ allowance item และ method ตรงกับรายการยอดรวม แคลคุเลทเลย
                      if (component.Key == ratio.Field && Enum.TryParse(ratio.Method, out AllowanceMethod method)) {
