@@ -81,8 +81,8 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                         // From LockDayStart on, it is LockDay of the current month. Example:
                         // LockDay 10 and LockDayStart 15 on the 12th locks up to the 10th of last
                         // month.
-                        lckDate = (now < dsInt) ? new DateTime(year, month, dateInt).AddMonths(-1) :
-                            new DateTime(year, month, dateInt);
+                        lckDate = (now < dsInt) ? new DateTime(year, month, 1).AddMonths(-1).AddDays(Math.Min(dateInt, DateTime.DaysInMonth(month == 1 ? year - 1 : year, month == 1 ? 12 : month - 1)) - 1) :
+                            new DateTime(year, month, Math.Min(dateInt, DateTime.DaysInMonth(year, month)));
                     }
                 }
             }
@@ -138,6 +138,11 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             foreach (DataRow row in dView.ToTable(true, new[] { "LINK_ID" }).Rows)
             {
                 var linkId = row["LINK_ID"].ToIntNull();
+                if (!linkId.HasValue)
+                {
+                    if (TimeSheetToken.JobAllowance == "1") return;
+                    continue;
+                }
                 dView.RowFilter = $"LINK_ID = {linkId}";
                 var dataView = dView.ToTable();
                 var dataView1 = new DataTable();
