@@ -30,13 +30,16 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 				if (!string.IsNullOrEmpty(sheet.Leave.LeaveCode))
 				{
 					dynamic extraLeaves = sheet.Leave.LeaveCode.Split(',');
+					bool matched = false;
 					foreach (dynamic lvc in leaves)
 					{
+						if (matched) break;
 						foreach (dynamic cust in extraLeaves)
 						{
 							if (lvc == cust)
 							{
 								assingedLeaves.Add(ent);
+								matched = true;
 								break;
 							}
 						}
