@@ -30,7 +30,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 
             var db = new AdsLite
             {
-                ConnectionString = string.Format("data source={0};tabletype=vfp;servertype={1};", destDirectory, serverType) 
+                ConnectionString = string.Format("data source={0};tabletype=vfp;servertype={1};", srcDirectory, serverType) 
             };
             db.OpenConnection();
             DataTable dt = db.OpenTable("select * from " + dbfName);
@@ -38,7 +38,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 
             StreamWriter file = new StreamWriter(fileName, true);
             foreach (string transaction in from object dr in dt.Rows
-                                           select string.Join(",", ((DataRow)dr).ItemArray.Cast<string>().ToArray().Select((string t) => t.Trim()).ToArray<string>()) into t
+                                           select string.Join(",", ((DataRow)dr).ItemArray.Select(o => Convert.ToString(o)).ToArray().Select((string t) => t.Trim()).ToArray<string>()) into t
                                            select t
                      )
             {
