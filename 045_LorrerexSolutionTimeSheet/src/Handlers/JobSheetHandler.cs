@@ -280,6 +280,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             TimeSpan? lastTime = TimeSpan.MinValue;
             string lastEmpNo = string.Empty;
             int sortNo = 1;
+            var usedKeys = new HashSet<string>();
             
             for (int i = 0; i < table.Rows.Count; i++)
             {
@@ -301,6 +302,10 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                     // The next duplicate starts at 2, so its offset is 1 second.
                     sortNo = 2;
                 }
+                // A key already taken by an earlier moved row moves forward one second at a time
+                // until it is free.
+                for (int s = 1; !usedKeys.Add(dr["KEY"].ToString()); s++)
+                    dr["KEY"] = string.Format("{0}_{1:yyyyMMdd}_{2:hhmmssfff}", dr["EMP_NO"].ToTrim(), dr["DATE"].ToDate(), dr["TIME"].ToTime().Add(new TimeSpan(0, 0, 0, s)));
                 lastDate = dr["DATE"].ToDate();
                 lastTime = dr["TIME"].ToTime();
                 lastEmpNo = dr["EMP_NO"].ToTrim();
