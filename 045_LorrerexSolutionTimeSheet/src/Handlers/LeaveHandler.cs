@@ -212,7 +212,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             timesheet.Leave.Hours += totalHours;
 
             timesheet.Leave.LeaveCode = string.Join(",", leaveCodes);
-            timesheet.Leave.AmPm = string.Join(",", ampms);
+            timesheet.Leave.AmPm = string.Join(",", ampms.Where(a => !string.IsNullOrEmpty(a)).Distinct());
             timesheet.Leave.Description = string.Join("+", descriptions);
 
             if (!string.IsNullOrEmpty(timesheet.Leave.LeaveCode))
@@ -225,7 +225,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                 {
                     // On a split-shift half ("$" type), a 0.5-day leave stays FullDay because that
                     // half is the whole shift.
-                    if (!timesheet.Type.StartsWith("$") || timesheet.Leave.Day != 0.5)
+                    if (string.IsNullOrEmpty(timesheet.Type) || !timesheet.Type.StartsWith("$") || timesheet.Leave.Day != 0.5)
                     {
                         timesheet.Leave.Type = timesheet.Leave.AmPm.Contains(",") ? LeaveType.BothSession : LeaveType.HalfDay;
                     }
@@ -369,7 +369,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             sumsheet.Leave.Hours = totalHours;
 
             sumsheet.Leave.LeaveCode = string.Join(",", leaveCodes);
-            sumsheet.Leave.AmPm = string.Join(",", ampms);
+            sumsheet.Leave.AmPm = string.Join(",", ampms.Where(a => !string.IsNullOrEmpty(a)).Distinct());
             sumsheet.Leave.Description = string.Join("+", descriptions);
 
             if (!string.IsNullOrEmpty(sumsheet.Leave.LeaveCode))
