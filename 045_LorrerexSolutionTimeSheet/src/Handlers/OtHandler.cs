@@ -350,7 +350,8 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                 if (shift.Overtime.CrossNight.Ratios.Any())
                 {
                     if(shift.Overtime.CrossNight.StartTime != null){
-                        timesheet.Overtime.CrossNight.TimeSpan = timesheet.TimeOut - shift.Overtime.CrossNight.StartTime;
+                        if(timesheet.TimeOut > shift.Overtime.CrossNight.StartTime)
+                            timesheet.Overtime.CrossNight.TimeSpan = timesheet.TimeOut - shift.Overtime.CrossNight.StartTime;
                     }else{
                         timesheet.Overtime.CrossNight.TimeSpan = timesheet.TimeOut;
                     }
@@ -598,6 +599,8 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                 // Past-midnight hours are taken out of day overtime so they are not counted twice.
                 if (timesheet.Overtime.TimeSpan.Value.TotalHours > 0)
                     timesheet.Overtime.TimeSpan = timesheet.Overtime.TimeSpan - timesheet.Overtime.CrossNight.TimeSpan;
+                if (timesheet.Overtime.TimeSpan.Value.TotalHours < 0)
+                    timesheet.Overtime.TimeSpan = TimeSpan.Zero;
 
                 timesheet.Overtime.Hours = Math.Round(timesheet.Overtime.TimeSpan.Value.TotalHours, 2, MidpointRounding.AwayFromZero);
                 timesheet.Overtime.CrossNight.Hours = Math.Round(timesheet.Overtime.CrossNight.TimeSpan.Value.TotalHours, 2, MidpointRounding.AwayFromZero);
@@ -772,8 +775,10 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                         }
                     }
                 }
-                // The next tier starts where this one ended, so tiers never overlap.
-                start = end;
+                // The next tier starts where this one ended (laid back from clock-out, it ends
+                // where this one started), so tiers never overlap.
+                if (TimeSheetToken.JobDistribute == "1") end = start;
+                else start = end;
             }
 
             if (shift.TimeIn == null) return;
