@@ -102,9 +102,10 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                     }
 
                     if (tIn < shift.TimeIn) { ent.TimeInSpan = shift.TimeIn - tIn; }
+                    else { ent.TimeInSpan = TimeSpan.Zero; }
 
-                    // Relies on TimeInSpan having a value; it is only set here when the entry
-                    // starts before the shift.
+                    // Relies on TimeInSpan having a value; it is zero when the entry starts at or
+                    // after the shift.
                     ent.ReqTiHrs = Math.Round((ent.TimeInSpan.Value).TotalHours, 2, MidpointRounding.AwayFromZero);
                 }
 
