@@ -75,7 +75,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                     timeIn = startTime;
                 }
 
-                timesheet.DayRate.PublicHoliday.TimeSpan = timeOut - timeIn;
+                timesheet.DayRate.PublicHoliday.TimeSpan = (timeOut > timeIn) ? timeOut - timeIn : TimeSpan.Zero;
             }
 
             // Rounded to two places with halves away from zero, e.g. 7h 20m gives 7.33.
