@@ -119,8 +119,9 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                             // one.
                             for (int i = index; i < unitBreaks.Count(); i++)
                             {
-                                breakInTemp = (TimeSpan)unitBreaks.ElementAt(i).TimeIn;
-                                breakOutTemp = (TimeSpan)unitBreaks.ElementAt(i).TimeOut;
+                                BreakEntity unitBreak = unitBreaks.ElementAt(i);
+                                breakInTemp = unitBreak.TimeIn ?? unitBreak.TimeOut.Value.Subtract(TimeSpan.FromMinutes((double)unitBreak.BreakMinutes));
+                                breakOutTemp = unitBreak.TimeOut ?? unitBreak.TimeIn.Value.Add(TimeSpan.FromMinutes((double)unitBreak.BreakMinutes));
                                 index++;
                                 break;
                             }
@@ -186,6 +187,9 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                             continue;
                         }
                         calc = true;
+                        // When the paid breaks took all the overtime, nothing is left for the
+                        // overtime time line.
+                        if (!isEndOfLoop) break;
 
                         // Overtime starts at the shift overtime start time, or the shift end when
                         // none is set.
@@ -424,8 +428,16 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 
                     }
 
-                    // The next overtime item starts where this one ended.
-                    timeIn = timeOut;
+                    // The next overtime item starts where this one ended, or ends where this one
+                    // started when jobs are distributed.
+                    if (TimeSheetToken.JobDistribute == "1")
+                    {
+                        timeOut = timeIn;
+                    }
+                    else
+                    {
+                        timeIn = timeOut;
+                    }
                 }
 
             }
