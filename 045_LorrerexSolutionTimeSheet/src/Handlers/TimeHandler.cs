@@ -703,7 +703,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
                 {
                     // Midway uses whole hours, e.g. 08:00 to 17:00 is 9 hours, so the meal starts
                     // 4 hours in at 12:00.
-                    var break1Hrs = (int)((timesheet.TimeOut.Value - timesheet.TimeIn.Value).Hours / 2d);
+                    var break1Hrs = (int)((timesheet.TimeOut.Value - timesheet.TimeIn.Value).Add(timesheet.TimeOut < timesheet.TimeIn ? new TimeSpan(1, 0, 0, 0) : TimeSpan.Zero).Hours / 2d);
                     timeOutAm = timesheet.TimeIn.Value.Add(new TimeSpan(break1Hrs, 0, 0));
                     timeInPm = timeOutAm.Value.Add(shift.Meal.Hours.Value.ToTimeSpan());
                 }
