@@ -236,6 +236,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             if (table != null)
             {
                 SetStartEndIndex();
+                List.Clear();
 
                 DataColumn col1 = new DataColumn("KEY", typeof(String));
                 col1.DefaultValue = "";
