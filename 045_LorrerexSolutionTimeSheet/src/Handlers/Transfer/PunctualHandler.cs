@@ -30,7 +30,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers.Transfer
             // Trimmed so that it compares equal to the trimmed EMP_NO values below.
             empNo = empNo.Trim();
             double amount = 0;
-            // Used as the tier ceiling only when the highest category carries no number after the
+            // Used as the tier ceiling only when no category carries a number after the
             // code.
             int max = 10;
 
@@ -58,10 +58,10 @@ namespace Lorrerex.Solution.TimeSheet.Handlers.Transfer
             if (paramTable.Rows.Count == 0)
                 return amount;
 
-            // Max is a string comparison, so "P9" sorts above "P10" and max would come out as 9.
+            // Max compares the numbers after the code, so "P10" counts above "P9".
             // Tiers beyond the first gap are never reached in any case, because of the break
             // below.
-            var maxNo = paramTable.AsEnumerable().Select(s => s.Field<string>("CATEGORY").Trim()).Max().Replace(code, "").ToIntNull();
+            var maxNo = paramTable.AsEnumerable().Select(s => s.Field<string>("CATEGORY").Trim().Replace(code, "").ToIntNull()).Max();
             if(maxNo.HasValue)
                 max = maxNo.ToInt();
 
@@ -243,7 +243,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers.Transfer
                         // Each day is counted at most once, even if several listed types match it.
                         foreach (string item in otherTypes)
                         {
-                            if (r["LV"].ToTrim().Contains(item))
+                            if (!string.IsNullOrEmpty(item) && r["LV"].ToTrim().Contains(item))
                             {
                                 otherCounts++;
                                 break;
