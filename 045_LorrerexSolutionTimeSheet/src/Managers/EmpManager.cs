@@ -40,7 +40,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
 			this.Token.Role.UserRoles = this.TimeSheetToken.Role.UserRoles;
         }
 
-		public EmpManager(CredentialToken credentialToken, TimeSheetToken timeSheetToken) : base(credentialToken, timeSheetToken) { }
+		public EmpManager(CredentialToken credentialToken, TimeSheetToken timeSheetToken) : base(credentialToken, timeSheetToken) { this.TimeSheetToken = timeSheetToken; }
 
         public DataTable Get(QueryItem itm)
         {
