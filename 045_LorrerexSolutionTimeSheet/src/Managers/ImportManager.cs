@@ -238,7 +238,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             // the journal rows already in memory.
             PrepareCache(ent);
 
-            LoadTimeByCountry(ent.EmpNo);
+            LoadTimeByCountry(string.IsNullOrEmpty(TimeSheetToken.ReadCardNo) ? ent.EmpNo : ent.CardNo);
 
             ImportCache(ent);
 
@@ -377,7 +377,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                 Config.ImportType == ImportTypeValue.ImportRawQuick ||
                 Config.ImportType == ImportTypeValue.ImportCache)
             {
-                LoadTimeByCountry(ent.EmpNo);
+                LoadTimeByCountry(string.IsNullOrEmpty(TimeSheetToken.ReadCardNo) ? ent.EmpNo : ent.CardNo);
 
                 ImportCache(ent);
             }
@@ -387,7 +387,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             }
             else if (Config.ImportType == ImportTypeValue.ReprocessOnly || Config.ImportType == ImportTypeValue.ReprocessAll)
             {
-                LoadTimeByCountry(ent.EmpNo);
+                LoadTimeByCountry(string.IsNullOrEmpty(TimeSheetToken.ReadCardNo) ? ent.EmpNo : ent.CardNo);
 
                 Reprocess(ent);
             }
@@ -2788,7 +2788,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                         if (sumOverTime[item.Key] != item.Value.Hour + timesheet.Overtime.EarlyIn.Items[item.Key].Hour)
                         {
                             // subtract
-                            var minus = Math.Round(item.Value.Hour - sumOverTime[item.Key], 2, MidpointRounding.AwayFromZero);
+                            var minus = Math.Round(item.Value.Hour + timesheet.Overtime.EarlyIn.Items[item.Key].Hour - sumOverTime[item.Key], 2, MidpointRounding.AwayFromZero);
                             dv[ii][item.Key] = dv[ii][item.Key].ToDouble() + minus;
                         }
                     }
