@@ -740,10 +740,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                 {
                     dt.Rows[i]["WK_HRS"] = this.GetVariance(sumWrkHrs, timeSheet.WorkHours);
                     dt.Rows[i]["NM_HRS"] = this.GetVariance(sumNormHrs, timeSheet.NormalHours);
-                    // sumOt is empty when there is only one row or the timesheet has no overtime
-                    // items. The last row then gets the plain average of each component, which for
-                    // one row is the whole value.
-                    if (sumOt.Count == 0)
+                    // The sums are all empty when there is only one row or the timesheet has no
+                    // component items. The last row then gets the plain average of each component,
+                    // which for one row is the whole value.
+                    if (sumOt.Count + sumAlw.Count + sumDr.Count + sumPr.Count == 0)
                     {
                         foreach (var itm in timeSheet.Overtime.Items)
                         {
