@@ -1033,6 +1033,8 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                     // 08:00 start gives a span of 1 hour.
                     if (timeIn < shift.TimeIn)
                         itm.OtReq.TimeInSpan = shift.TimeIn - timeIn;
+                    else
+                        itm.OtReq.TimeInSpan = TimeSpan.Zero;
                     // Rounded to two places with halves away from zero, so 20 minutes gives 0.33
                     // and 45 minutes gives 0.75.
                     itm.OtReq.ReqTiHrs = Math.Round(itm.OtReq.TimeInSpan.Value.TotalHours, 2, MidpointRounding.AwayFromZero);
