@@ -670,23 +670,25 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             var dir = new UriBuilder(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
             var templatePath = string.Format("{0}\\TimeSheet\\Template\\Mail\\", Directory.GetParent(Uri.UnescapeDataString(dir.Path))) + fileName;
 
-            var file = System.IO.File.OpenText(templatePath);
-            var body = string.Empty;
-            var subject = string.Empty;
-            string line;
-            while ((line = file.ReadLine()) != null)
+            using (var file = System.IO.File.OpenText(templatePath))
             {
-                // The first line that is not blank after trimming becomes the subject.
-                if (string.IsNullOrEmpty(subject))
+                var body = string.Empty;
+                var subject = string.Empty;
+                string line;
+                while ((line = file.ReadLine()) != null)
                 {
-                    subject = line.Trim();
-                    continue;
+                    // The first line that is not blank after trimming becomes the subject.
+                    if (string.IsNullOrEmpty(subject))
+                    {
+                        subject = line.Trim();
+                        continue;
+                    }
+                    // Body lines are trimmed and joined with no separator, so line breaks in the
+                    // template are lost.
+                    body += line.Trim();
                 }
-                // Body lines are trimmed and joined with no separator, so line breaks in the
-                // template are lost.
-                body += line.Trim();
+                return Tuple.Create(subject, body);
             }
-            return Tuple.Create(subject, body);
         }
 
         /// <summary>
