@@ -817,26 +817,32 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             // The LT, UT, OT, OTTI, DR and ALW round lists are optional. A null list is skipped.
             if (ent.LtRounds != null)
             {
+                PrepareRecordAudits(ent.LtRounds);
                 rounds.Insert(ent.LtRounds);
             }
             if (ent.UtRounds != null)
             {
+                PrepareRecordAudits(ent.UtRounds);
                 rounds.Insert(ent.UtRounds);
             }
             if (ent.OtRounds != null)
             {
+                PrepareRecordAudits(ent.OtRounds);
                 rounds.Insert(ent.OtRounds);
             }
             if (ent.OtTiRounds != null)
             {
+                PrepareRecordAudits(ent.OtTiRounds);
                 rounds.Insert(ent.OtTiRounds);
             }
             if (ent.DrRounds != null)
             {
+                PrepareRecordAudits(ent.DrRounds);
                 rounds.Insert(ent.DrRounds);
             }
             if (ent.AlwRounds != null)
             {
+                PrepareRecordAudits(ent.AlwRounds);
                 rounds.Insert(ent.AlwRounds);
             }
 
