@@ -752,7 +752,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             var param_shift = new ShiftParam() { Query = { WorkGroup = workGroup, Shift = shift } };
             var dt_shift = new ShiftHandler(this.CredentialToken).Get(param_shift);
             
-            if (timesheet.Rows.Count > 0)
+            if (timesheet.Rows.Count > 0 && dt_shift.Rows.Count > 0)
             {
                 workcode = dt_shift.Rows[0]["WORK_CODE"].ToTrim();
             }
