@@ -258,6 +258,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             foreach (var empNo in empNos)
             {
                 DataTable newTransaction = null;
+                string newTransactionKey = null;
                 foreach (var l in collectionLayout)
                 {
                     var key = (string.IsNullOrEmpty(l.DateFrom) ? minDate : GetDate(parameter.PayPeriod, l.DateFrom)).ToString("yyyyMMdd")
@@ -272,8 +273,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
 
                         if (!string.IsNullOrEmpty(TimeSheetToken.OtMax))
                         {
-                            if (collectionLayout.Any(e => e.Alias.StartsWith("#_OT")) && newTransaction == null)
+                            if (collectionLayout.Any(e => e.Alias.StartsWith("#_OT")) && newTransactionKey != key)
                             {
+                                newTransactionKey = key;
+                                newTransaction = null;
                                 DataView dv = transaction.AsDataView();
                                 filter = string.Format(filter, empNo["EMP_NO"].ToTrim(),
                                                        string.IsNullOrEmpty(l.DateFrom) ? null : GetDate(parameter.PayPeriod, l.DateFrom).ToString("yyyy-MM-dd"),
@@ -559,7 +562,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
 
                     if (source.Columns[fieldName].DataType == typeof(DateTime))
                     {
-                        row[e.MappingField] = found[0][fieldName].ToDate().Value.ToString("dd/MM/yyyy");
+                        row[e.MappingField] = (object)found[0][fieldName].ToDate()?.ToString("dd/MM/yyyy") ?? DBNull.Value;
                     }
                     else
                     {
@@ -883,7 +886,8 @@ namespace Lorrerex.Solution.TimeSheet.Managers
 
                 foreach (DataRow empRow in table.Rows)
                 {
-                    string empNo = EscapeSql(empRow[1].ToTrim());    // select empno from dataframe
+                    if (empRow[0].ToTrim() != "1") continue;
+                    string empNo = EscapeSql(empRow[empColumn].ToTrim());    // select empno from dataframe
 
                     string sqlDeleteTrans = "delete from BRIRENEX_TRANS_MID where EMP_NO = '" + empNo + "' and PAY_PERIOD = '" + EscapeSql(p.PayPeriod) + "' and PAY_CYCLE = 'M';";
 
@@ -1026,6 +1030,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                         else
                         {
                             var tr = td.NewRow();
+                            tr["USERID"] = userID;
                             tr["EMP_NO"] = empNo;
                             tr["TABLE_NAME"] = table;
                             tr["FIELD"] = field;
