@@ -784,7 +784,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                     {
                         // Shift hours are counted only for days with some accumulated hours, so a
                         // day with no hours adds nothing to idHours.
-                        if (r1["ACCUM_HRS"].ToDouble() > 0)
+                        if (r1["ACCUM_HRS"].ToDouble() > 0 && timesheet.Columns.Contains("SHIFT_HRS"))
                         {
                             idHours += r1["SHIFT_HRS"].ToDouble();
                         }
