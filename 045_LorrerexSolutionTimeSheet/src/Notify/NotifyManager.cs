@@ -193,7 +193,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
                     {
                         string empNo = eno.Split(new char[] { ',' })[0]; 
                         string entryNo = eno.Split(new char[] { ',' })[1]; 
-                        var x = itms.Where(i => i.OtReq.EmpNo == empNo && i.OtReq.SubmittedBy == entryNo && i.OtReq.IsApproved);
+                        var x = itms.Where(i => i.OtReq.EmpNo.ToTrim() == empNo && i.OtReq.SubmittedBy.ToTrim() == entryNo && i.OtReq.IsApproved);
                         ret = BatchNotify(x, action);
                         if (!ret.Ok)
                             return ret;
