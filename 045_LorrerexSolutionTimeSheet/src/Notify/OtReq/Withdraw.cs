@@ -65,6 +65,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify.OtReq
             if (item.Approvers == null) return string.Join(";", names);
             for (int i = stage; i >= 0; i--)
             {
+                if (item.Approvers[i] == null) continue;
                 string email1 = item.Approvers[i].Email;
                 if (!(names.Contains(email1)))
                 {
