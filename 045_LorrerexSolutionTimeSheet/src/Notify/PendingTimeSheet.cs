@@ -60,7 +60,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
             DataTable dt = ts.Get(new QueryItem() { Employees = item.EmpList, Status = "BlankPending", StartDate = item.StartDate.ToDateTime(), EndDate = item.EndDate.ToDateTime() });
             string stringBuilder0 = string.Empty;
             #region Get EmpOT Datas
-            EmpParam empParam= new EmpParam() {Query = { InEmpNo = item.EmpList.Split(',').ToList() } };
+            EmpParam empParam= new EmpParam() {Query = { InEmpNo = item.EmpList.Split(',').Select(e => e.Trim()).ToList() } };
             IEnumerable<EmpEntity> emps = new EmpHandler(CredentialToken).Get(empParam).ToCollection<EmpEntity>(false, true, false);
             // Writes one row per entry in EmpList, including duplicates and employees with no
             // pending timesheets. Sum over no rows gives 0, so those rows show zeros.
@@ -70,8 +70,8 @@ namespace Lorrerex.Solution.TimeSheet.Notify
 
                 DataView dv = dt.AsDataView();
                 dv.RowFilter = "EMP_NO ='" + empNo.ToTrim() + "'";
-                // Every listed employee must be found here, or emp is null and reading EmpName
-                // throws.
+                // A listed employee that is not found here leaves emp null, and the name cell is
+                // left empty.
                 EmpEntity emp = emps.Where(x => x.EmpNo.Equals(empNo.ToTrim())).FirstOrDefault();
                 DataTable dr = dv.ToTable();
                 // Field<double> throws on null values, so the hour columns must be filled. For
@@ -86,7 +86,7 @@ namespace Lorrerex.Solution.TimeSheet.Notify
 
                 // The totals are not encoded. double.ToString follows the current culture, so the
                 // decimal separator depends on the server settings.
-                stringBuilder0 += "<tr><td>" + WebUtility.HtmlEncode(empNo.ToTrim()) + "</td><td>" + WebUtility.HtmlEncode(emp.EmpName) + "</td><td>" + ord.ToString() + "</td><td>" + nd.ToString() + "</td><td>" + ld.ToString() + "</td><td>" + ud.ToString() + "</td><td>" + ot1.ToString() + "</td><td>" + ot2.ToString() + "</td><td>" + ot3.ToString() + "</td></tr>";
+                stringBuilder0 += "<tr><td>" + WebUtility.HtmlEncode(empNo.ToTrim()) + "</td><td>" + WebUtility.HtmlEncode(emp == null ? string.Empty : emp.EmpName) + "</td><td>" + ord.ToString() + "</td><td>" + nd.ToString() + "</td><td>" + ld.ToString() + "</td><td>" + ud.ToString() + "</td><td>" + ot1.ToString() + "</td><td>" + ot2.ToString() + "</td><td>" + ot3.ToString() + "</td></tr>";
             }
 
             #endregion
