@@ -114,11 +114,11 @@ namespace Lorrerex.Solution.TimeSheet.Reports
 					string t2condition = parameters[1].ToString().Trim();
 
 					if (t1valueType == typeof(string))
-						t1condition = string.Concat("'", t1condition, "'");
+						t1condition = string.Concat("'", t1condition.Replace("'", "''"), "'");
 					else if (t1valueType == typeof(DateTime))
 						t1condition = string.Concat("'", DateTime.Parse(t1condition).ToString("yyyy-MM-dd"), "'");
 					if (t2valueType == typeof(string))
-						t2condition = string.Concat("'", t2condition, "'");
+						t2condition = string.Concat("'", t2condition.Replace("'", "''"), "'");
 					else if (t2valueType == typeof(DateTime))
 						t2condition = string.Concat("'", DateTime.Parse(t2condition).ToString("yyyy-MM-dd"), "'");
 
