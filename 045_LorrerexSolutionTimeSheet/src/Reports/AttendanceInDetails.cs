@@ -180,20 +180,24 @@ namespace Lorrerex.Solution.TimeSheet.Reports
 					var jurnalParam = new JournalParam
 					{
 						OrderBy = JournalParam.OrderBys.EmpNo_DateTime,
-						Query = { InEmpNo = p.EmpNo.Split(',').ToList(), GreaterEqualDateTime = p.StartDate, LesserEqualDateTime = p.EndDate }
+						Query = { GreaterEqualDateTime = p.StartDate, LesserEqualDateTime = p.EndDate }
 					};
+					if (!string.IsNullOrEmpty(p.EmpNo))
+					{
+						jurnalParam.Query.InEmpNo = p.EmpNo.Split(',').ToList();
+					}
 					var journal = new JournalHandler(CredentialToken).Get(jurnalParam);
 					foreach (DataRow row in dt2.Rows)
 					{
 						string empNo = row["EMP_NO"].ToTrim();
 						var dtTimeIn = row["TIMEIN"].ToDateTime();
-						string timeIn = dtTimeIn.ToString("HH:mm");
+						string timeIn = row["DATE"].ToDateTime().ToString("yyyy-MM-dd") + dtTimeIn.ToString(" HH:mm");
 						
 						foreach (DataRow rowj in journal.Rows)
 						{
 							string empNoJ = rowj["EMP_NO"].ToTrim();
 							var dtTime = rowj["DATE_TIME"].ToDateTime();
-							string time = dtTime.ToString("HH:mm");
+							string time = dtTime.ToString("yyyy-MM-dd HH:mm");
 							if (string.CompareOrdinal(empNo, empNoJ) == -1) break;
 							if (empNo == empNoJ && timeIn == time)
 							{
