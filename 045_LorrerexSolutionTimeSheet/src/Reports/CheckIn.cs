@@ -120,7 +120,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     drsg = groupdt.Select("WORKGROUP = '" + dr["WORKGROUP1"].ToTrim() + "' AND SHIFT = '" +
                     dr["SHIFT1"].ToTrim() + "' AND ISNULL(WDAY,'') = ''");
                 if (drsg.Any())
-                    dr["DAY2_BT1"] = drsg[0]["DAY2_BT"].ToDateTime();
+                    dr["DAY2_BT1"] = dr["DATE1"].ToDateTime().Date + drsg[0]["DAY2_BT"].ToDateTime().TimeOfDay;
                 
                 drsg = groupdt.Select("WORKGROUP = '" + dr["WORKGROUP2"].ToTrim() + "' AND SHIFT = '" +
                                        dr["SHIFT2"].ToTrim() + "' AND ISNULL(WDAY,'') = '" + dr["DATE2"].ToDateTime().DayOfWeek.ToString().Substring(0, 3) + "'");
@@ -128,7 +128,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     drsg = groupdt.Select("WORKGROUP = '" + dr["WORKGROUP2"].ToTrim() + "' AND SHIFT = '" +
                     dr["SHIFT2"].ToTrim() + "' AND ISNULL(WDAY,'') = ''");
                 if (drsg.Any())
-                    dr["DAY2_BT2"] = drsg[0]["DAY2_BT"].ToDateTime();
+                    dr["DAY2_BT2"] = dr["DATE2"].ToDateTime().Date + drsg[0]["DAY2_BT"].ToDateTime().TimeOfDay;
 
                 // The counts and last times are kept per employee, and journal rows come ordered
                 // by date and time, so Val holds the latest punch in each window.
