@@ -98,15 +98,15 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                         if (allowStart == null)
                             allowStart = date;
                         cnt++;
-                        // days is the span since the run began, and it is larger than cnt once a
+                        // days is the span since the run began, and it reaches cnt once a
                         // date is skipped; from Jan 1 counted as 1, Jan 2 as 2 and Jan 5 as 3,
                         // days is 4 and the run breaks.
                         var days = (date - allowStart.Value).TotalDays;
                         if (hrs <= 0)
                         {
-                            // cnt already includes this zero-hour day, so a run may qualify with
-                            // one day fewer than mindays worked.
-                            if (cnt >= mindays && allowEnd.HasValue)
+                            // cnt already includes this zero-hour day, so it is taken off before
+                            // the run is compared with mindays.
+                            if (cnt - 1 >= mindays && allowEnd.HasValue)
                             {
                                 allowList.Add(new Tuple<DateTime, DateTime>(allowStart.Value, allowEnd.Value));
                             }
@@ -116,24 +116,27 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                         }
                         else
                         {
-                            // A gap ends the old run, and this date starts a new one with
-                            // allowStart still null.
-                            if (cnt < days)
+                            // A gap ends the old run, and this date starts a new one.
+                            if (cnt <= days)
                             {
-                                if (cnt >= mindays)
+                                if (cnt - 1 >= mindays)
                                 {
                                     allowList.Add(new Tuple<DateTime, DateTime>(allowStart.Value, allowEnd.Value));
                                 }
-                                allowStart = null;
+                                allowStart = date;
                                 allowEnd = null;
-                                cnt = 0;
+                                cnt = 1;
                             }
                             allowEnd = date;
                         }
                     }
 
-                    // A run still open at the last row is never added to allowList, so it is left
-                    // out of the report.
+                    if (cnt >= mindays && allowEnd.HasValue)
+                    {
+                        allowList.Add(new Tuple<DateTime, DateTime>(allowStart.Value, allowEnd.Value));
+                    }
+
+                    // A run still open at the last row is added to allowList above.
                     foreach (DataRow row1 in dt.Rows)
                     {
                         var date = DateTime.Parse(row1["DATE"].ToString().Trim());
