@@ -11,7 +11,7 @@ using Lorrerex.Solution.TimeSheet.Params;
 namespace Lorrerex.Solution.TimeSheet.Reports
 {
     /// <summary>
-    /// Duty roster limited to a date range of under six months.
+    /// Duty roster limited to a date range of at most six months.
     /// </summary>
     [Shared.Reports.Report("DutyRoster2")]
     public class DutyRoster2 : DutyRoster
@@ -26,12 +26,9 @@ namespace Lorrerex.Solution.TimeSheet.Reports
         public override DataSet LoadData(IParam iparam)
         {
             var param = (ReportParam) iparam;
-            // Only the month numbers are compared, so years are ignored; Jan to Jul is 6 and is
-            // refused, while Jan to Jan of the next year is 0 and is let through.
-            var months = param.EndDate.Month >= param.StartDate.Month
-                ? param.EndDate.Month - param.StartDate.Month
-                : param.EndDate.Month + 12 - param.StartDate.Month;
-            if (months >= 6)
+            // The end date may be at most six calendar months after the start date, counting the
+            // year, as in DutyRoster.
+            if (param.EndDate > param.StartDate.AddMonths(6))
                 throw (new Exception("Date range can't be more than 6 months."));
 
             var query = new QueryItem
