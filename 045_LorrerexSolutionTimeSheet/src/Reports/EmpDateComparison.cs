@@ -312,10 +312,10 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     var year = parameters[0].ToInt();
                     var month = parameters[1].ToInt();
 
-                    // Month bounds are formatted dd/MM/yyyy here, unlike the yyyy-MM-dd used for
-                    // single days in ComputeHour.
-                    var startDate = new DateTime(year, month, 1).ToString("dd/MM/yyyy");
-                    var endDate = new DateTime(year, month, DateTime.DaysInMonth(year, month)).ToString("dd/MM/yyyy");
+                    // Month bounds are formatted yyyy-MM-dd here, like the single days in
+                    // ComputeHour.
+                    var startDate = new DateTime(year, month, 1).ToString("yyyy-MM-dd");
+                    var endDate = new DateTime(year, month, DateTime.DaysInMonth(year, month)).ToString("yyyy-MM-dd");
 
                     var dv = new DataView(this._dt)
                     {
@@ -348,8 +348,8 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     var year = parameters[0].ToInt();
                     var month = parameters[1].ToInt();
 
-                    var startDate = new DateTime(year, month, 1).ToString("dd/MM/yyyy");
-                    var endDate = new DateTime(year, month, DateTime.DaysInMonth(year, month)).ToString("dd/MM/yyyy");
+                    var startDate = new DateTime(year, month, 1).ToString("yyyy-MM-dd");
+                    var endDate = new DateTime(year, month, DateTime.DaysInMonth(year, month)).ToString("yyyy-MM-dd");
 
                     var dv = new DataView(this._dt)
                     {
