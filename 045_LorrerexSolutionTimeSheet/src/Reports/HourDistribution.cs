@@ -80,7 +80,14 @@ namespace Lorrerex.Solution.TimeSheet.Reports
 
             var sheetRepo = new JobSheetHandler(this.CredentialToken);
             var data = sheetRepo.Get(sheetParam);
-            data.TableName = "DATA";
+            if(data == null)
+            {
+                data = new DataTable("DATA");
+            }
+            else
+            {
+                data.TableName = "DATA";
+            }
 
             var dataset = new DataSet()
                           {
