@@ -95,10 +95,10 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     var desc = "";
                     if (dmt != null && dmt.Rows.Count > 0)
                     {
-                        // Code text goes into the filter unescaped, so a quote inside a code
-                        // affects the match.
+                        // Code text goes into the filter with single quotes doubled so it matches
+                        // literally.
                         var @select =
-                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim() + "' AND CATEGORY = '" + o.Key + "'");
+                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + o.Key.Replace("'", "''") + "'");
                         if (@select.Any())
                         {
                             desc = @select[0]["DESC"].ToString().Trim();
