@@ -566,7 +566,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
             result.Tables.Add(dt.Copy());
 
 
-            codeTable.Dispose();
+            if (codeTable != null) codeTable.Dispose();
             dt.Dispose();
             periodDt.Dispose();
             timesheetTable.Dispose();
