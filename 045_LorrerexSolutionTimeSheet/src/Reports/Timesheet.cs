@@ -145,9 +145,12 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                 WeeklySheetManager wsm = new WeeklySheetManager(CredentialToken);
 
                 var eParam = new EmpPeriodParam();
-                // EmpNo is split on commas with no null check, so weekly shift requires a non-null
-                // employee list.
-                eParam.Query.InEmpNo = rp.EmpNo.Split(',').ToList();
+                // EmpNo is split on commas only when set; an empty employee list leaves the
+                // employee filter off.
+                if (!string.IsNullOrEmpty(rp.EmpNo))
+                {
+                    eParam.Query.InEmpNo = rp.EmpNo.Split(',').ToList();
+                }
                 eParam.Query.InYear = new List<string>
                 {
                     rp.StartDate.Year.ToString(CultureInfo.InvariantCulture),
@@ -335,23 +338,26 @@ namespace Lorrerex.Solution.TimeSheet.Reports
 
                 var jParam = new JournalParam();
                 jParam.OrderBy = JournalParam.OrderBys.EmpNo_DateTime;
-                jParam.Query.InEmpNo = rp.EmpNo.Split(',').ToList();
+                if (!string.IsNullOrEmpty(rp.EmpNo))
+                {
+                    jParam.Query.InEmpNo = rp.EmpNo.Split(',').ToList();
+                }
                 jParam.Query.GreaterEqualDateTime = rp.StartDate;
                 jParam.Query.LesserEqualDateTime = rp.EndDate;
 
                 DataTable jDt = new JournalHandler(CredentialToken).Get(jParam);
 
-                // Matches a journal entry to a job row by employee and time-in at minute
+                // Matches a journal entry to a job row by employee, date and time-in at minute
                 // precision; the first match wins.
                 foreach (DataRow dr in jobSheet.Rows)
                 {
                     var empNo = dr["EMP_NO"].ToTrim();
-                    var timein = dr["TIMEIN"].ToDateTime().ToString("HH:mm");
+                    var timein = dr["DATE"].ToDateTime().ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + dr["TIMEIN"].ToDateTime().ToString(" HH:mm", CultureInfo.InvariantCulture);
 
                     foreach (DataRow jrow in jDt.Rows)
                     {
                         var jEmpNo = jrow["EMP_NO"].ToTrim();
-                        var dateTime = jrow["DATE_TIME"].ToDateTime().ToString("HH:mm");
+                        var dateTime = jrow["DATE_TIME"].ToDateTime().ToString("yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture);
 
                         // Stops early once the journal employee sorts after this one, relying on
                         // ordinal ordering by EMP_NO. A culture-sorted source could stop before a
