@@ -135,9 +135,10 @@ namespace Lorrerex.Solution.TimeSheet.Reports
 
                             foreach (var otColumn in otList)
                             {
-                                // Row totals use double.Parse without a catch, so a null OT cell
-                                // in a listed employee's row throws.
-                                totalOtRow = totalOtRow + double.Parse(dr[otColumn].ToString());
+                                // Row totals use double.Parse without a catch; a null OT cell
+                                // adds nothing.
+                                if (!dr.IsNull(otColumn))
+                                    totalOtRow = totalOtRow + double.Parse(dr[otColumn].ToString());
                             }
 
                             drNew["TOTAL_OT"] = totalOtRow;
