@@ -41,10 +41,10 @@ namespace Lorrerex.Solution.TimeSheet.Reports
     {
       System.Data.DataSet dataSet = new System.Data.DataSet();
       ReportParam reportParam = (ReportParam) iparam;
-      // The range is checked by month number only, ignoring day and year, and wraps across a year
-      // end. March to August gives 5 and passes; November to May gives 5 + 12 - 11 = 6 and is
+      // The end date may be at most six calendar months after the start date, counting the year.
+      // 1 March to 1 September passes; 1 March to 2 September, or any multi-year range, is
       // refused.
-      if ((reportParam.EndDate.Month >= reportParam.StartDate.Month ? reportParam.EndDate.Month - reportParam.StartDate.Month : reportParam.EndDate.Month + 12 - reportParam.StartDate.Month) >= 6)
+      if (reportParam.EndDate > reportParam.StartDate.AddMonths(6))
         throw (new System.Exception("Date range can't be more than 6 months."));
 
       Lorrerex.Solution.TimeSheet.Items.QueryItem queryItem = new Lorrerex.Solution.TimeSheet.Items.QueryItem() { 
