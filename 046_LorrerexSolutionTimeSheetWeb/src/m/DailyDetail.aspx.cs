@@ -218,11 +218,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
         {
             var manager = new TimeSheetManager(Credential);
 
-            if (Referer.Equals("right"))
+            if ("right".Equals(Referer))
             {
                 Date = Date.Value.AddDays(1);
             }
-            else if (Referer.Equals("left"))
+            else if ("left".Equals(Referer))
             {
                 Date = Date.Value.AddDays(-1);
             }
