@@ -258,7 +258,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
             // Employees with SelfEdit "2" cannot type times. The current time goes into the first
             // empty box, time in before time out, and both boxes are then locked. For example, a
             // record that already has a time in gets only its time out stamped.
-            if (SignInToken.Role.Equals("emp") && TimeSheetToken.SelfEdit == "2")
+            if (SignInToken != null && SignInToken.Role.Equals("emp") && TimeSheetToken.SelfEdit == "2")
             {
                 if (string.IsNullOrEmpty(txtTimeIn.Text))
                 {
