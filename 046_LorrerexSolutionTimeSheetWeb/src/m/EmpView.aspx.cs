@@ -553,6 +553,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                            {
                                Company = signInToken.Company,
                                LoginId = signInToken.LoginId,
+                               EmpNo = signInToken.EmpNo,
                                EmpName = signInToken.EmpName,
                                Role = signInToken.Role,
                                Period = signInToken.Period,
