@@ -252,7 +252,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                 return;
             }
 
-            var ids = Request["chkId"];
+            var ids = Request["chkId"] ?? string.Empty;
             ids.Split(',').ToList().ForEach(m =>
                 {
                     switch (action)
