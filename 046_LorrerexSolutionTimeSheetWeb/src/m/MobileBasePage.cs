@@ -98,7 +98,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                 string dStr = sDate.Substring(0, 2);
                 string dMonth = sDate.Substring(2, 1);
 
-                dt = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, dStr));
+                dt = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, "01"));
                 switch (dMonth)
                 {
                     case "L":
@@ -110,6 +110,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     default:
                         break;
                 }
+                dt = new DateTime(dt.Year, dt.Month, Math.Min(dStr.ToInt(), DateTime.DaysInMonth(dt.Year, dt.Month)));
             }
             else if (sDate.Length > 4 && (sDate.Contains("+") || sDate.Contains("-")))
             {
@@ -118,7 +119,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                 var dSymbol = sDate.Substring(3, 1);
                 var dAdd = sDate.Substring(4, sDate.Length - 4).ToInt();
 
-                dt = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, dStr));
+                dt = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, "01"));
                 switch (dMonth)
                 {
                     case "L":
@@ -130,6 +131,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     default:
                         break;
                 }
+                dt = new DateTime(dt.Year, dt.Month, Math.Min(dStr.ToInt(), DateTime.DaysInMonth(dt.Year, dt.Month)));
 
                 dt = (dSymbol == "+") ? dt.AddDays(dAdd) : dt.AddDays(-dAdd);
             }
