@@ -422,6 +422,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     Company = sigInToken.Company,
                     LoginId = sigInToken.LoginId,
                     EmpName = sigInToken.EmpName,
+                    EmpNo = sigInToken.EmpNo,
                     Role = sigInToken.Role,
                     Period = sigInToken.Period,
                     Module = "TimeSheet",
