@@ -121,6 +121,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
         {
             if (!Page.IsPostBack)
             {
+                hidCurrentTiming.Value = DateTime.Now.ToString();
                 this.InitControls();
                 FillDdlJobNo();
                 FillDdlActivityNo();
@@ -131,6 +132,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
             }
             else
             {
+                var postedTiming = hidCurrentTiming.Value;
                 hidCurrentTiming.Value = DateTime.Now.ToString();
                 if (Request.Form["__EVENTTARGET"] == btnAction.ClientID)
                 {
@@ -140,7 +142,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     if (item.Action.Equals("Submit".ToLower()) && !string.IsNullOrEmpty(TimeSheetToken.RefreshMap) && IsEmp)
                     {
                         TimeSpan limitDate = TimeSpan.Zero;
-                        TimeSpan currentDate = DateTime.Now.Subtract(hidCurrentTiming.Value.ToDateTime());
+                        TimeSpan currentDate = DateTime.Now.Subtract(postedTiming.ToDateTime());
                         TimeSpan.TryParse(TimeSheetToken.RefreshMap, out limitDate);
                         if (currentDate >= limitDate)
                         {
