@@ -153,7 +153,12 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                         // date format of the current culture. The time comes from the "HH:mm" text
                         // box, so the two join as "<short date> 08:30". Both are parsed in the
                         // same culture, so that culture must read back its own short date.
-                        DateTime dateTime = DateTime.Parse(lblDate.Text + " " + time);
+                        DateTime dateTime;
+                        if (!DateTime.TryParse(lblDate.Text + " " + time, out dateTime))
+                        {
+                            lblError.Text = "Please input a valid time.";
+                            return;
+                        }
                         Service.UpdateJournal(AuthToken, id.ToInt(), dateTime, status);
                     }
                 }
