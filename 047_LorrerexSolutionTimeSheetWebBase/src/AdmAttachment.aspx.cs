@@ -163,7 +163,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         private ResultItem SaveFile()
         {
             string attachpath = Server.MapPath(".") + "\\Upload\\" + SignInToken.Company;
-            string filename = "timesheet_" + hidEmpNo.Value + "_" + global::System.DateTime.Now.ToString("yyyyMMddHHmmss");
+            string filename = "timesheet_" + global::System.IO.Path.GetFileName(hidEmpNo.Value.Replace("\\", "/")) + "_" + global::System.DateTime.Now.ToString("yyyyMMddHHmmss");
             filename = filename.Replace("'", "");
 
             int MAX_FILE_SIZE = 1024 * 4096;
