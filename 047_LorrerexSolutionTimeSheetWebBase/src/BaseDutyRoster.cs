@@ -539,7 +539,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
         // When OT requests are in use, changing the shift deletes that day's OT request for the
         // employee before the calendar is updated.
-        if ( !string.IsNullOrEmpty( TimeSheetToken.OtReq ) )
+        if ( !string.IsNullOrEmpty( TimeSheetToken.OtReq ) && !shift.Equals( lblShift.Text.Trim() ) )
         {
           var date = DateTime.ParseExact( lblDate.Text, "dd/MM/yyyy", null );
           new OtReqHandler( Credential ).Delete( lblEmpNo.Text.Trim(), date, Request );
