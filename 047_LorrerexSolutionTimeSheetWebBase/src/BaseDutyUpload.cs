@@ -152,9 +152,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
           succ = false;
           MsgBox.Prompt(this, "No match employees are found.");
         }
-        // This runs even when empMst is null, which is only reached after succ was set false in
-        // that case.
-        empMst.CaseSensitive = true;
+        else {
+          // This runs only when empMst holds rows.
+          empMst.CaseSensitive = true;
+        }
       }
       DataTable shiftMst = null;
       if(succ) {
@@ -165,8 +166,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
           succ = false;
           MsgBox.Prompt(this, "No shifts information is found.");
         }
-        // Same ordering as above: this is reached after the empty check, with the same null case.
-        shiftMst.CaseSensitive = true;
+        else {
+          // Same ordering as above: this runs only when shiftMst holds rows.
+          shiftMst.CaseSensitive = true;
+        }
       }
       if(succ) {
         DataTable excelDt = ds.Tables[0];
