@@ -133,9 +133,14 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 CheckBox chkSelect = (CheckBox)gvEmpPeriodSetup.Rows[i].Cells[CheckCol].FindControl("chkSelect");
                 Label lblEmpNo = (Label)gvEmpPeriodSetup.Rows[i].Cells[CheckCol].FindControl("lblEmpNo");
                 HiddenField hidPeriod = (HiddenField)gvEmpPeriodSetup.Rows[i].Cells[CheckCol].FindControl("hidPeriod");
+                HiddenField hidFrom = (HiddenField)gvEmpPeriodSetup.Rows[i].Cells[PeriodCol].FindControl("hidFrom");
 
                 if (chkSelect.Checked)
                 {
+                    if ((base.SignInToken.Role ?? string.Empty).Trim().ToLower() != "hr" && TimeSheetToken.CalEditBackDate != "1")
+                    {
+                        if (DateTime.Today > hidFrom.Value.ToDate()) { continue; }
+                    }
                     EmpPeriodEntity entity = new EmpPeriodEntity() { Id = hidId.Value.ToIntNull() };
                     Handler.Delete<EmpPeriodEntity>(entity);
                     manager.Delete(lblEmpNo.Text.Trim(), hidPeriod.Value.Trim());
@@ -256,9 +261,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                                                                            EmpNo = b.emp,
                                                                            Year = b.period.Substring(0, 4),
                                                                            Period = b.period,
-                                                                           StartDate = b.item.Text.Substring(1, 10).ToDate(),
-                                                                           EndDate = b.item.Text.Substring(14, 10).ToDate(),
-                                                                           ProrateDate = b.item.Text.Length > 27 ? b.item.Text.Substring(27, 10).ToDate() : null,
+                                                                           StartDate = PeriodDates(b.item.Text)[0].ToDate(),
+                                                                           EndDate = PeriodDates(b.item.Text)[1].ToDate(),
+                                                                           ProrateDate = PeriodDates(b.item.Text).Length > 2 ? PeriodDates(b.item.Text)[2].ToDate() : null,
                                                                            WorkGroup = ddlWorkGroup.SelectedValue.Trim(),
                                                                            Shift = ddlShift.SelectedValue.Trim()
                                                                        })
@@ -271,6 +276,14 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             #endregion
         }
         #region Helper Methods
+
+        /// <summary>
+        /// Splits a period list text into its date parts
+        /// </summary>
+        private static string[] PeriodDates(string text)
+        {
+            return text.Trim().Trim('[', ']').Split(new[] { " - " }, StringSplitOptions.None);
+        }
 
         /// <summary>
         /// Bind Data
