@@ -133,7 +133,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 var dir = Server.MapPath(rawDir);
                 var targetPath = Server.MapPath(targetDir);
                 var logPath = Server.MapPath(logDir);
-                var fileName = Path.Combine(dir, Path.GetFileName(customFile.Value.ToTrim()));
+                var fileName = Path.Combine(dir, Guid.NewGuid().ToString("N"));
                 var updateField = "BATCH_NO";
                 var configure = new Solution.Shared.Managers.RawManager.Configure()
                 {
@@ -183,6 +183,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 Solution.TimeSheet.Managers.RawManager ip = ipObject;
 
                 ip.Config = configure;
+                if (!string.IsNullOrEmpty(extension))
+                    fileName += "." + extension.TrimStart('.');
                 customFile.PostedFile.SaveAs(fileName);
 
                 var empField = configure.RawMapField + ",";
