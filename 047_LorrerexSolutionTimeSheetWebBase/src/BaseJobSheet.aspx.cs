@@ -108,6 +108,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 return;
             }
 
+            var dt = (DataTable) Session["CacheJobSheet"];
+            if (dt == null)
+            {
+                lblMessage.Text = "Fail to save data.";
+                return;
+            }
+
             handler.Delete(new JobSheetEntity
             {
                 Conditions = new ConditionItem[]
@@ -119,16 +126,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                     }
                 }
             });
-            var dt = (DataTable) Session["CacheJobSheet"];
-            if (dt == null)
-            {
-                lblMessage.Text = "Fail to save data.";
-                return;
-            }
 
             dt = BindCodeDescription(dt, "DESC", "CODE");
 
-            if (TimeSheetToken.JobCalculate == "1")
+            if (TimeSheetToken.JobCalculate == "1" && timesheet.WorkHours != 0 && dt.Rows.Count > 0)
             {
                 foreach (var comp in timesheet.DayRate.Items)
                 {
@@ -415,7 +416,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         {
             var canEdit = true;
             
-            if (_isEditable && string.IsNullOrEmpty(TimeSheetToken.JobSkipLock))
+            if (string.IsNullOrEmpty(TimeSheetToken.JobSkipLock))
             {
                 var empNo = valEmpNo.Text.ToTrim();
                 var status = hidStatus.Value.ToTrim();
