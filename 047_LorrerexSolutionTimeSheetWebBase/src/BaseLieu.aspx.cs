@@ -95,9 +95,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                     item.Ot.Add(new KeyValuePair<string, double>(dr["FIELD_NAME"].ToTrim(), val));
                 }
             }
-            // The categories plus lieu must equal the original total exactly. For example, with a
-            // total of 4, PH 0.5 and OT 2 need lieu 1.5.
-            if (oThrs != totalOT + lieuHours)
+            // The categories plus lieu must equal the original total to two decimal places. For
+            // example, with a total of 4, PH 0.5 and OT 2 need lieu 1.5.
+            if (Math.Round(oThrs, 2) != Math.Round(totalOT + lieuHours, 2))
             {
                 lblMessage.Text = String.Format("Sum of OT and lieu hours must be {0}", oThrs);
                 lblMessage.CssClass = "alert";
