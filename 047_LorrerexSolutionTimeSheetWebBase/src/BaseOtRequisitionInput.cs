@@ -253,8 +253,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 }
 
                 // Only the first request whose Apply returned a positive value is reported back;
-                // later saves leave the JSON untouched. If none saved, an empty argument is passed
-                // to the parent handler.
+                // later saves leave the JSON untouched. If none saved, null is passed to the parent
+                // handler.
                 if (string.IsNullOrEmpty(result.ToString()) && result2 > 0)
                 {
                     result.Append("{");
@@ -273,7 +273,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             this.Page.ClientScript.RegisterStartupScript(
                 typeof(Page),
                 this.ClientID + "close",
-                "window.parent.EditIsDoneHandler(" + result.ToString() + "," + ToScriptValue(RequestKeys["row"]) + ");",
+                "window.parent.EditIsDoneHandler(" + (result.Length > 0 ? result.ToString() : "null") + "," + ToScriptValue(RequestKeys["row"]) + ");",
                 true);
         }
 
@@ -356,9 +356,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 return;
             }
 
-            // First throws when no request matches, since the null check above never sees an empty
-            // sequence.
-            var otreq = items.First(); ;
+            // When no request matches, the form is left as it is.
+            var otreq = items.FirstOrDefault();
+
+            if (otreq == null)
+            {
+                return;
+            }
             var shift = otreq.Shift;
 
             txtEmployee.Text = otreq.EmpName + " [" + otreq.EmpNo + "] [" + otreq.WorkGroup + "]";
@@ -460,6 +464,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
                 if (!match)
                 {
+                    if (currentEmpNo != empNo.ToTrim())
+                    {
+                        empCount++;
+                    }
+
                     dates.Add(date.ToDateTime());
                     empNos.Add(string.Format("{0}:{1}", empNo, date));
                 }
