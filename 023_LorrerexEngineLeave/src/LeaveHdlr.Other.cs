@@ -691,7 +691,7 @@ namespace Lorrerex.Engine.Leave
                                     _action = "Approved";
                             }
 
-                            if (itmMisc.Status == "Y" && itmToken.DirectAppr == "1" && itmMisc._Approved == "4" && itmMisc.SupList[0, 3] == itmMisc.SupList[0, 4])
+                            if (_action == "Approved" || itmMisc.Status == "Y" && itmToken.DirectAppr == "1" && itmMisc._Approved == "4" && itmMisc.SupList[0, 3] == itmMisc.SupList[0, 4])
                                 _action = "Approved";
                             else if (itmMisc.Status == "Y" && itmMisc._Approved == "1" && _send != "0")
                                 _action = "Recommended";
