@@ -125,5 +125,27 @@ namespace Lorrerex.Tests.eSolution
             // Sent or not (a mail server may or may not answer on the shipped port), the mail is logged, addressed to the applicant.
             Assert.Equal("e001@demo.example", Scalar("SELECT TO_ADDR FROM MAILLOG WHERE CATEGORY = 'eLeave'").ToString().Trim());
         }
+
+        [Fact]
+        public void ADirectApprovalThatEndsTheChainIsMailedAsApproved()
+        {
+            // Direct approval: E002 is the first and the second approver and there is no third, so E002's first-level approval is final.
+            string app = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string dir = Path.GetDirectoryName(typeof(LeaveApprovalTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "host", "eSolution.sql"))) dir = Path.GetDirectoryName(dir);
+            Directory.CreateDirectory(app + "eLeave/Template/Email");
+            File.Copy(Path.Combine(dir, "034_LorrerexeSolutioneLeave/src/Template/Email/LeaveMail.html"), app + "eLeave/Template/Email/LeaveMail.html");
+            token.DirectAppr = "1";
+            MiscItem approval = Approval();
+            approval._Approved = "1";
+            approval.SupList = new string[4, 5] { { "E002", "E002", "", "", "" }, { "", "", "", "", "" }, { "", "", "", "", "" }, { "", "", "", "", "" } };
+            approval.ApplPhysicalPath = app;
+            approval.IpAddress = "127.0.0.1";
+            var handler = new Leave_Handler();
+            handler.ProcessOtherLeaveHeader(code, employee, token, config, approval);
+            Directory.Delete(app, true);
+
+            Assert.Equal("Approved", Convert.ToString(Scalar("SELECT TRANS FROM MAILLOG WHERE CATEGORY = 'eLeave'")).Trim());
+        }
     }
 }

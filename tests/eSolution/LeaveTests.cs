@@ -190,5 +190,35 @@ namespace Lorrerex.Tests.eSolution
             Assert.NotNull(list.Items.FindByValue("E002"));
             db.CloseConnection();
         }
+
+        [Fact]
+        public void CopyingLastYearsProrateRowsKeepsTheirUnit()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            for (int id = 1; id <= 2; id++)
+                Assert.True(db.ExecuteNonQuery("INSERT INTO PRORATE_ALLOCATE_MASTER (ID, LEAVE_CODE, [YEAR], NO_AFTERHIRED) VALUES (" + id + ", 'ANNU', " + (year - 2 + id) + ", 0)"), db.ErrMsg);
+            Assert.True(db.ExecuteNonQuery("INSERT INTO PRORATE_ALLOCATE_DETAIL (LINK_ID, NO_OF_MONTHS, ENTITLEMENT, UNIT, WHOSE_NAT, PRORATE, FORMULA) VALUES (1, 12, 14, '1', '0', '0', '0')"), db.ErrMsg);
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = new ELeaveToken(ref db, "ADMIN");
+            db.CloseConnection();
+            var context = System.Web.HttpContext.Current;
+            System.Web.HttpContext.Current = null;
+            var page = new LeaveProrateAllocate();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (var list in new[] { new[] { "ddlYear", year.ToString() }, new[] { "ddlCompany", "" }, new[] { "ddlLvSchm", "" }, new[] { "ddlLvCode", "ANNU" } })
+            {
+                var ddl = new System.Web.UI.WebControls.DropDownList();
+                ddl.Items.Add(list[1]);
+                typeof(LeaveProrateAllocate).GetField(list[0], flags).SetValue(page, ddl);
+            }
+            typeof(LeaveProrateAllocate).GetField("clGridView", flags).SetValue(page, new System.Web.UI.WebControls.GridView());
+
+            page.GetType().GetMethod("btnCopy_Click", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+
+            db = data.Open();
+            Assert.Equal("1", Convert.ToString(Scalar(db, "SELECT UNIT FROM PRORATE_ALLOCATE_DETAIL WHERE LINK_ID = 2")).Trim());
+            db.CloseConnection();
+        }
     }
 }
