@@ -204,7 +204,7 @@ namespace Lorrerex.eSolution.eLeave.Report
 
                     " WHERE EMPLOYEE.EMP_NO ='" + SqlText(strOldEmpCode) + "' ";
 
-                    if (eLeaveToken.QueryParameter.ReportSortBy != "")
+                    if (eLeaveToken.QueryParameter.ReportSortBy != "" && System.Text.RegularExpressions.Regex.IsMatch(eLeaveToken.QueryParameter.ReportSortBy, "^[A-Za-z_][A-Za-z0-9_]*$"))
                         strsql = strsql + " ORDER BY EMPLOYEE." + eLeaveToken.QueryParameter.ReportSortBy;
                     else
                         strsql += " ORDER BY EMPLOYEE.EMP_NAME";
