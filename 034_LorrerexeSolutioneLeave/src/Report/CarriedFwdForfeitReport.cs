@@ -41,7 +41,7 @@ namespace Lorrerex.eSolution.eLeave.Report
                 "LEFT JOIN EMPLIEU AS CF ON CF.EMP_NO = EMP_LVTX.EMPCODE AND CF.ADJU_TYPE = '2' AND CF.LEAVE_CODE=EMP_LVTX.LEAVE_CODE AND CF.REMARKS = 'System Initialize New Year' AND CF.LEAVE_DATE >= '" + stFirsDayOfYear + "' AND CF.LEAVE_DATE <= '" + stLastDayOfYear + "' " + 
                 "WHERE EMP_LVTX.YEAR = " + eLeaveToken.QueryParameter.Year + " AND EMP_LVTX.MONTH = 12 " + eLeaveToken.QueryParameter.ConditionEmpFilter.Replace("LEVCODE", "EMP_LVTX") + "AND EMP_LVTX.LEAVE_CODE = 'ANNU' ";
 
-            if(eLeaveToken.QueryParameter.ReportSortBy != "")
+            if(eLeaveToken.QueryParameter.ReportSortBy != "" && System.Text.RegularExpressions.Regex.IsMatch(eLeaveToken.QueryParameter.ReportSortBy, "^[A-Za-z_][A-Za-z0-9_]*$"))
                 sqlStr = sqlStr + " ORDER BY EMPLOYEE." + eLeaveToken.QueryParameter.ReportSortBy;
             else
                 sqlStr += " ORDER BY EMPLOYEE.EMP_NAME";
