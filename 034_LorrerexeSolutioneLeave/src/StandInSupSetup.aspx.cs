@@ -189,7 +189,7 @@ namespace Lorrerex.eSolution.eLeave
             string stinByAll = SqlText(ddlEmployee.SelectedValue.Trim());
             for (int i = 0; i <= UltraWebGrid1.Rows.Count - 1; i++)
             {
-                string sqlStr = "update EMPLOYEE set STIN = '" + stinByAll + "' where EMP_NO = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("emp_no").Text.Trim()) + "'";
+                string sqlStr = "update EMPLOYEE set STIN = '" + stinByAll + "' where EMP_NO = '" + SqlText(UltraWebGrid1.Rows[i].Cells.FromKey("emp_no").Text.Trim()) + "' and SUPERVISOR_CODE = '" + SqlText(LoginSession.EmpNo) + "'";
                 bool result = DbConn.ExecuteNonQuery(sqlStr, false);
                 if (result == false)
                 {
