@@ -256,6 +256,7 @@ namespace Lorrerex.eSolution.ePaySlip
             {
                 attempt = reader[0].ToString().Trim();
             }
+            reader.Close();
 
             if (!string.IsNullOrEmpty(attempt))
             {
@@ -603,6 +604,7 @@ namespace Lorrerex.eSolution.ePaySlip
                     {
                         pwdLock = reader[0].ToString().Trim();
                     }
+                    reader.Close();
 
                     if (pwdLock == string.Empty)
                     {
