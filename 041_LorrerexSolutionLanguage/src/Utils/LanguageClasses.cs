@@ -383,7 +383,7 @@ namespace Lorrerex.Solution.Language.Utils
                         {
                             case "Lorrerex.eSolution.Controls.UltraWebGrid":
                             case "System.Web.UI.WebControls.GridView":
-                                SetText(ref ctrl, new string[] { pgc.Value }, pgc.Value.ToString());
+                                SetText(ref ctrl, new string[] { pgc.ID, pgc.Value }, pgc.Value.ToString());
                                 break;
                             case "System.Web.UI.WebControls.Panel":
                                 SetPanelText(ref ctrl, pgc.Value.ToString());
