@@ -53,5 +53,18 @@ namespace Lorrerex.Tests.Excel
             Assert.Null(total.GetCell(3));
             Assert.Null(total.GetCell(4));
         }
+
+        [Fact]
+        public void CreateXls_TotalsADoubleColumnWhoseLastRecordIsEmpty()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "ExcelReportTests-" + Guid.NewGuid().ToString("N") + ".xlsx");
+            var table = Table(10.25);
+            table.Rows[1]["Amount"] = DBNull.Value;
+            new ExcelReport { SheetName = "Staff", dataTable = table }.CreateXls(path);
+
+            IWorkbook book;
+            using (var f = File.OpenRead(path)) book = WorkbookFactory.Create(f);
+            Assert.Equal("SUM(C2:C3)", book.GetSheetAt(0).GetRow(3).GetCell(2).CellFormula);
+        }
     }
 }

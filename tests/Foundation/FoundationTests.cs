@@ -44,6 +44,21 @@ namespace Lorrerex.Tests.Foundation
         }
 
         [Fact]
+        public void NricFieldsHoldingNullStayNullWhenTheTableIsDecrypted()
+        {
+            var helper = new AESEncryptHelper(":") { Encryption = AESEncryptBase.EncryptType.Aes };
+            var table = new System.Data.DataTable();
+            table.Columns.Add("NEW_IC", typeof(string));
+            table.Rows.Add(helper.f_EncryptField("S1234567D"));
+            table.Rows.Add(DBNull.Value);
+
+            helper.DecryptNRICField(table, new List<string> { "NEW_IC" });
+
+            Assert.Equal("S1234567D", table.Rows[0]["NEW_IC"]);
+            Assert.True(table.Rows[1].IsNull("NEW_IC"));
+        }
+
+        [Fact]
         public void AccessFileGivesEachUserTheirOwnPassword()
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -109,6 +124,29 @@ namespace Lorrerex.Tests.Foundation
             Assert.Equal("Default", res.Eval("Missing", "Default"));
             Assert.Null(res.GetResource("NoSuchPage"));
             Assert.Equal("", res.EvalByControlID("NoSuchPage", "btnSave"));
+        }
+
+        [Fact]
+        public void EachPageOfALanguageHoldsOnlyItsOwnItems()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder + @"\Language\Ms\HR");
+            File.WriteAllText(folder + @"\Language\Ms\HR\Employee.xml", "<Items><Item><ID>lblName</ID><Value>Nama</Value></Item></Items>");
+            File.WriteAllText(folder + @"\Language\Ms\HR\Leave.xml", "<Items><Item><ID>lblDays</ID><Value>Hari</Value></Item></Items>");
+            string serverPath = LanguageConfig.ServerPath;
+            LanguageConfig.ServerPath = folder;
+            try
+            {
+                var manager = new LanguageManager();
+                manager.LoadLanguage2("Ms");
+                Assert.Equal(new[] { "lblName" }, manager.Language.Entities["hr_employee"].ConvertAll(i => i.ID));
+                Assert.Equal(new[] { "lblDays" }, manager.Language.Entities["hr_leave"].ConvertAll(i => i.ID));
+            }
+            finally
+            {
+                LanguageConfig.ServerPath = serverPath;
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

@@ -86,6 +86,16 @@ namespace Lorrerex.Tests.IrasDom
         }
 
         [Fact]
+        public void Submission_batches_are_listed_twice_on_one_data_layer()
+        {
+            new IrasApiManager(new IrasRepositoryService(db)).Build(Info(true), null);
+            var dal = new Lorrerex.IRASAPI.DAL.IrasTotalDAL(new DbAppSettings { userID = "ADMIN", Year = "2024", RCBNO = "200012345A" }, db);
+
+            Assert.Equal(2, dal.GetIR8ASubmissionBatches().Rows.Count);
+            Assert.Null(Record.Exception(() => dal.GetIR8ASubmissionBatches()));
+        }
+
+        [Fact]
         public void Ex_gratia_and_compensation_are_filed_in_their_own_fields()
         {
             Assert.True(db.ExecuteNonQuery("UPDATE IR8AR SET GRATUITY2 = 300, GRATUITY4 = 400 WHERE EMPCODE = 'E001';"), db.ErrMsg);

@@ -85,6 +85,76 @@ namespace Lorrerex.Tests.eSolution
         }
 
         [Fact]
+        public void TheLeaveTakenReportGivesTheBalanceOfThePeriodPicked()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            Assert.True(new LeaveAdapter().AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 3), "", "E002"));
+            var token = new ELeaveToken(ref db, "E002");
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = token;
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", Year = year.ToString(), Month = "03" };
+            // LeaveReport2's month and year picked (February), not the signed-in period (March)
+            QueryParameter q = token.QueryParameter;
+            q.Period_Month = "02";
+            q.Period_Year = year.ToString();
+            q.Emp_Filter = "'E001','E002'";
+            q.ConditionByLeaveCode = " AND LEVCODE.LEAVE_CODE IN ('ANNU') ";
+            q.ConditionByDate = " AND LEVCODE.END_DATE >= '" + year + "-01-01' AND LEVCODE.START_DATE <= '" + year + "-12-31'";
+            q.ConditionEmpFilter = " AND LEVCODE.EMPCODE IN ('E001','E002')";
+            var ds = new DataSet();
+            new ReportFactoryProvider(ref ds, ref db, token).GetReport("TakenReport");
+
+            Assert.Equal(14.0, Convert.ToDouble(ds.Tables["LEAVETAKEN"].Rows[0]["TXBALANCE"]));
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheEntitlementRecordsReportListsEmployeesWithoutAServiceRecord()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            var token = new ELeaveToken(ref db, "E002");
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = token;
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", Year = year.ToString(), Month = "03" };
+            // the shipped data holds no EMPSERV row, so the length of service is null
+            token.QueryParameter.Month = "03";
+            token.QueryParameter.Year = year.ToString();
+            token.QueryParameter.ConditionByLeaveCode = " AND LEVCODE.LEAVE_CODE IN ('ANNU') ";
+            token.QueryParameter.ConditionEmpFilter = " AND LEVCODE.EMPCODE IN ('E001','E002')";
+            var ds = new DataSet();
+            new ReportFactoryProvider(ref ds, ref db, token).GetReport("Entitle_Report");
+
+            DataTable ent = ds.Tables["ENTEMP"];
+            Assert.Equal(2, ent.Rows.Count);
+            Assert.Equal("Demo Employee", ent.Rows[0]["EMP_NAME"]);
+            Assert.True(ent.Rows[0].IsNull("LEN_OF_SVS_YRS"));
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheEmployeeSummaryReportRunsWithALeaveRowOfATerminatedEmployee()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("UPDATE EMPLOYEE SET TERMINATION_DATE = '" + (year - 1) + "-06-30' WHERE EMP_NO = 'E002'"), db.ErrMsg);
+            var token = new ELeaveToken(ref db, "E002");
+            System.Web.HttpContext.Current.Session["ELeaveToken"] = token;
+            System.Web.HttpContext.Current.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", Year = year.ToString(), Month = "03" };
+            token.QueryParameter.Period_Year = year.ToString();
+            token.QueryParameter.Period_Month = "03";
+            token.QueryParameter.LoginPeriod = year + "03";
+            token.QueryParameter.LeaveCode = "'ANNU'";
+            token.QueryParameter.ConditionEmpFilter = " AND LEVCODE.EMPCODE IN ('E001','E002')";
+            var ds = new DataSet();
+            new ReportFactoryProvider(ref ds, ref db, token).GetReport("LeaveSummaryEmployee");
+
+            DataRow e001 = ds.Tables["LEAVETAKEN"].Select("EMPCODE = 'E001'")[0];
+            Assert.Equal("Demo Employee", e001["Emp_Name"]);
+            Assert.Equal("ADMIN", e001["DEPARTMENT_CODE"]);
+            db.CloseConnection();
+        }
+
+        [Fact]
         public void TheCompanyListOfTheLeaveScreensHoldsEachCompanyOnce()
         {
             DbConnect db = data.Open();
