@@ -250,7 +250,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
                 }
                 else
                 {
-                    if (Param.IcNo == Param.Pwd)
+                    if (!string.IsNullOrEmpty(Param.Pwd) && Param.IcNo == Param.Pwd)
                     {
                         Result.IsLogin = true;
                     }
@@ -287,7 +287,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
             }
             else
             {
-                if (Param.IcNo == Param.Pwd)
+                if (!string.IsNullOrEmpty(Param.Pwd) && Param.IcNo == Param.Pwd)
                 {
                     Result.IsLogin = true;
                 }
