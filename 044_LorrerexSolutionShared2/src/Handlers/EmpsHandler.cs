@@ -62,6 +62,7 @@ namespace Lorrerex.Solution.Shared2.Handlers
             param.JoinType = EmpsParam.JoinTypes.Left;
             if(param.Base == null)
             {
+                param.Base = new();
                 param.Base.FlowType = CredentialToken.Module.ToLower();
                 param.Base.EmpNo = CredentialToken.EmpNo;
                 param.Base.Module = CredentialToken.Module;
