@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
@@ -25,6 +26,30 @@ namespace Lorrerex.Tests.SolutionShared
                 var dt = new EmpHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", Module = "System" }).Get(param);
 
                 Assert.Equal(2, dt.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void AnEmployeeAskedForByRoleWithoutApprovalItemsGetsHimself()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                var param = new EmpParam { Base = null };
+
+                var dt = new EmpHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "E001", EmpNo = "E001", Module = "System" }).GetByRole("emp", null, param);
+
+                Assert.Equal("E001", Assert.Single(dt.Rows.Cast<System.Data.DataRow>())["EMP_NO"].ToString().Trim());
+            }
+        }
+
+        [Fact]
+        public void AFieldOfAnEmployeeNumberWithNoRowIsEmpty()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                var handler = new EmpHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", Module = "System" });
+
+                Assert.Equal("", handler.GetField("E999", "EMP_NAME"));
             }
         }
     }
