@@ -130,7 +130,7 @@ namespace Lorrerex.Solution.Shared.PayrollMerge
                              inner join USER_ACCESS_PROFILE as UAP on UP.USERID = UAP.USERID
                              inner join GROUP_PROFILE_MASTER as GPM on GUP.GROUP_ID = GPM.GROUP_ID
                              where (UP.AD_ID = {0}AD_ID AND UP.AD_ID <> '' AND UP.AD_ID IS NOT NULL)
-                             and GUP.PROFILE_ID = (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID=UP.USERID)";
+                             and GUP.PROFILE_ID IN (SELECT PROFILE_ID FROM GROUP_USER_PROFILE WHERE USERID=UP.USERID)";
 
             strSql = string.Format(strSql, DbConnToken.ParamSyntax);
 
