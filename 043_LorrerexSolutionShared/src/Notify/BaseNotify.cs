@@ -186,7 +186,7 @@ namespace Lorrerex.Solution.Shared.Notify
 
             if (string.IsNullOrEmpty(template)) return string.Empty;
 
-            var stream = File.OpenText(template);
+            using var stream = File.OpenText(template);
 
             var line = string.Empty;
 
