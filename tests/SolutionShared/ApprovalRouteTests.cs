@@ -51,5 +51,11 @@ namespace Lorrerex.Tests.SolutionShared
             Assert.Equal("S003", new Route("E001", "emp", "MED").NextApprover.EmpNo);
             Assert.Equal("S001", new Route("E001", "emp", "ANN").NextApprover.EmpNo);
         }
+
+        [Fact]
+        public void ASupervisorOutsideTheRouteHasNothingPendingOnIt()
+        {
+            Assert.False(new Route("S009", "sup").IsPendingByUser());
+        }
     }
 }

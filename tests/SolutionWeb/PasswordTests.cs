@@ -91,5 +91,18 @@ namespace Lorrerex.Tests.SolutionWeb
                 Assert.False(SignsIn("S0000001A"));
             }
         }
+
+        /// <summary>The forgot-password mail's setting (049 BaseForgotPassword's SendP2, template "Password2") is made once.</summary>
+        [Fact]
+        public void TheForgotPasswordMailSettingIsMadeOnce()
+        {
+            using (var db = ShippedDb())
+            {
+                var send = new Lorrerex.Solution.Shared.Notify.SendP2(new CredentialToken { Company = SolutionSharedDb.Company, Language = "En" }, new SignInToken());
+                send.LoadMailConfig();
+                send.LoadMailConfig();
+                Assert.Equal(1, System.Convert.ToInt32(db.Scalar("SELECT COUNT(*) FROM CFG_MAIL WHERE MODULE = 'System' AND [VALUE] = 'Password2'")));
+            }
+        }
     }
 }
