@@ -788,7 +788,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
 
 				strQuery = string.Format(strQuery, this.TableName, query1_, query2_);
                 
-				string strQuery1 = "update BRIRENEX_APPROVAL set STATUS = 'A', DATE = '" + DateTime.Now.Date.ToString("yyyy-MM-dd") + "', TIME = '" + DateTime.Now.ToString("HH:mm:s") + "'";
+				string strQuery1 = "update BRIRENEX_APPROVAL set STATUS = 'A', DATE = '" + DateTime.Now.Date.ToString("yyyy-MM-dd") + "', TIME = '" + DateTime.Now.ToString("HH:mm:ss") + "'";
 				strQuery1 += " from BRIRENEX_APPROVAL A inner join BRIRENEX_TRANS T on A.LINK_ID = T.ID {0} and (A.STATUS = 'P');";
 
 				strQuery1 = string.Format(strQuery1, query2_);    
