@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
@@ -109,6 +110,78 @@ namespace Lorrerex.Tests.TimeSheet
             workday.DayRate.PublicHoliday.Items.Add("PH_FULL", new ComponentEntity());
             handler.CalcHours(workday, shift);
             Assert.Equal(0, workday.DayRate.PublicHoliday.Hours);
+        }
+
+        [Fact]
+        public void ANightShiftLeftBeforeThePastMidnightRateStartKeepsItsOvertime()
+        {
+            var handler = new OtHandler(credential);
+            var shift = new ShiftEntity { TimeIn = T(22), TimeOut = T(6), ShiftHours = 8, IsCrossNightShift = true };
+            shift.Overtime.Ratios = new List<RatioEntity>();
+            shift.Overtime.StartTime = T(6);
+            shift.Overtime.CrossNight.StartTime = T(7);
+            shift.Overtime.CrossNight.Ratios = new List<RatioEntity> { new RatioEntity { Field = "OTCN", Rate = 2, Ceiling = 24 } };
+            var night = new TimeSheetEntity { TimeIn = T(22), TimeOut = T(6, 30) };
+            night.CrossNight.IsCrossNight = true;
+            night.Overtime.Items.Add("OT15", new ComponentEntity());
+
+            handler.CalcHours(night, shift);
+            Assert.Equal(0.5, night.Overtime.Hours);
+            Assert.Equal(0, night.Overtime.CrossNight.Hours);
+        }
+
+        [Fact]
+        public void AHolidayRateStartingAfterClockOutGivesNoHolidayHours()
+        {
+            var handler = new PhDayRateHandler(credential);
+            var shift = DayShift();
+            shift.DayRate.PublicHoliday.StartTime = T(20);
+            var holiday = new TimeSheetEntity { TimeIn = T(8), TimeOut = T(16), WorkSpan = T(8) };
+            holiday.PublicHoliday.IsPh = true;
+            holiday.DayRate.PublicHoliday.Items.Add("PH_FULL", new ComponentEntity());
+
+            handler.CalcHours(holiday, shift);
+            Assert.Equal(0, holiday.DayRate.PublicHoliday.Hours);
+        }
+
+        [Fact]
+        public void TwoMorningLeavesMakeAHalfDayNotBothSessions()
+        {
+            var handler = new LeaveHandler(credential);
+            var day = new TimeSheetEntity();
+            handler.GetLeave(day, new List<LeaveEntity>
+            {
+                new LeaveEntity { LeaveCode = "AL", AmPm = "AM", Hour = 1 },
+                new LeaveEntity { LeaveCode = "MC", AmPm = "AM", Hour = 2 }
+            });
+            Assert.Equal(Lorrerex.Solution.TimeSheet.Core.Resource.LeaveType.HalfDay, day.Leave.Type);
+        }
+
+        [Fact]
+        public void AnAllowanceRuleNamingTwoOfTheDaysLeavesIsTakenOnce()
+        {
+            var handler = new AllowanceHandler(credential);
+            var day = new TimeSheetEntity();
+            day.Leave.LeaveCode = "AL,MC";
+            var rules = handler.FilterLeave<AllowanceEntity>(day, new List<AllowanceEntity> { new AllowanceEntity { Field = "MEAL", Leaves = "AL,MC" } });
+            Assert.Single(rules);
+        }
+
+        [Fact]
+        public void APaidBreakWithOnlyAStartTimeTakesItsMinutesOutOfTheOvertimeLine()
+        {
+            var handler = new TimeBreakHandler(credential);
+            var shift = DayShift();
+            shift.OtBreakList = new List<BreakEntity>();
+            var day = new TimeSheetEntity { TimeIn = T(8), TimeOut = T(19) };
+            day.Overtime.Items.Add("OT15", new ComponentEntity { Hour = 2 });
+            day.Overtime.Break.Items.Add("OT15", new ComponentEntity());
+            day.TimeLine.Overtime.Items.Add("OT15", new bool[48, 60]);
+            day.TimeLine.Break.Items.Add("OT15", new bool[48, 60]);
+
+            handler.CalcTimeLine(day, shift, new List<BreakEntity> { new BreakEntity { TimeIn = T(17), BreakMinutes = 30, Unit = 1 } });
+            Assert.Equal(0.5, day.Overtime.Break.Items["OT15"].Hour);
+            Assert.Equal(90, day.TimeLine.Overtime.Items["OT15"].Cast<bool>().Count(m => m));
         }
 
         [Fact]

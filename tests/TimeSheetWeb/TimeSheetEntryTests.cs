@@ -133,6 +133,28 @@ namespace Lorrerex.Tests.TimeSheetWeb
         }
 
         /// <summary>
+        /// The job sheet keys a day whose two lines share a time and a third comes one second later: the
+        /// second line's key moves a second on, so the third's moves further and all three stay keyed.
+        /// </summary>
+        [Fact]
+        public void JobSheetLinesAtTheSameTimeAndOneSecondLaterAreKeyed()
+        {
+            using (Db())
+            {
+                var jobs = new DataTable();
+                jobs.Columns.Add("EMP_NO"); jobs.Columns.Add("DATE", typeof(DateTime)); jobs.Columns.Add("TIME", typeof(TimeSpan));
+                jobs.Rows.Add("E001", new DateTime(2024, 5, 6), new TimeSpan(8, 0, 0));
+                jobs.Rows.Add("E001", new DateTime(2024, 5, 6), new TimeSpan(8, 0, 0));
+                jobs.Rows.Add("E001", new DateTime(2024, 5, 6), new TimeSpan(8, 0, 1));
+                var handler = new Lorrerex.Solution.TimeSheet.Handlers.JobSheetHandler(new TimeSheetService().GetCredential(Auth));
+
+                handler.SetKey(jobs);
+
+                Assert.Equal(3, jobs.Rows.Cast<DataRow>().Select(r => r["KEY"].ToString()).Distinct().Count());
+            }
+        }
+
+        /// <summary>
         /// Batch Approve lists each employee by name: the import leaves the day rows' own name empty. With weekly
         /// shifts on (shipped weekly_shift 1) it also reads the week rows by its layout type, which ships for them.
         /// </summary>
