@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers;
+using Lorrerex.Solution.TimeSheet.Managers;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
 
@@ -182,6 +184,35 @@ namespace Lorrerex.Tests.TimeSheet
             handler.CalcTimeLine(day, shift, new List<BreakEntity> { new BreakEntity { TimeIn = T(17), BreakMinutes = 30, Unit = 1 } });
             Assert.Equal(0.5, day.Overtime.Break.Items["OT15"].Hour);
             Assert.Equal(90, day.TimeLine.Overtime.Items["OT15"].Cast<bool>().Count(m => m));
+        }
+
+        [Fact]
+        public void ANightsMealIsCutMidwayThroughTheClockedHours()
+        {
+            var handler = new TimeHandler(credential);
+            var shift = new ShiftEntity { TimeIn = T(22), TimeOut = T(6), ShiftHours = 8 };
+            shift.Meal.Hours = 1;
+            var night = new TimeSheetEntity { TimeIn = T(22), TimeOut = T(6) };
+
+            handler.CalcTimeLine(night, shift, new List<BreakEntity>());
+
+            // 22:00 to 06:00 is 8 hours, so the meal takes the hour from 02:00, row 26 of the next day.
+            Assert.Equal(7 * 60, night.TimeLine.WorkHrs.Cast<bool>().Count(m => m));
+            Assert.False(night.TimeLine.WorkHrs[26, 0]);
+        }
+
+        [Fact]
+        public void ADaysAllowanceIsSpreadOverItsJobRowsInFull()
+        {
+            var day = new TimeSheetEntity { WorkHours = 8, NormalHours = 8 };
+            day.Allowance.Items.Add("_ALW1", new ComponentEntity { Amount = 10 });
+            var rows = new DataTable();
+            foreach (var column in new[] { "WK_HRS", "NM_HRS", "_ALW1" }) rows.Columns.Add(column, typeof(double));
+            for (var i = 0; i < 3; i++) rows.Rows.Add(0, 0, 0);
+
+            new JobSheetManager(credential).AverageHours(rows, day);
+
+            Assert.Equal(new[] { 3.33, 3.33, 3.34 }, rows.AsEnumerable().Select(r => r.Field<double>("_ALW1")));
         }
 
         [Fact]

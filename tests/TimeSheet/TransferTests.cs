@@ -59,6 +59,25 @@ namespace Lorrerex.Tests.TimeSheet
         }
 
         [Fact]
+        public void TwoMappingsIntoOnePayrollFieldAreTransferredAsTheirSum()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                // The overtime hours go into the same payroll field (P_HTRX PAYDAY) as the shipped normal hours mapping.
+                db.Run("INSERT INTO BRIRENEX_TRANSFER (SELECTED, [NO], CATEGORY, COMPONENT, MAP_FIELD, DISPLAY_NAME, WIDTH, LINK_C, MAP_REF) VALUES ('1', 2, 'Payroll', 'EXT_HRS', 'EXT_HRS', 'Overtime Hours', 80, 'P_HTRX:PAYDAY', 'VALUE')",
+                       "INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], STATUS, NM_HRS, EXT_HRS) VALUES ('E002', '2026-12-01', 'Approved', 6, 2)");
+                var manager = new TransferManager(Credential("ADMIN"));
+                var p = new Parameter { ConnectionType = "ADS", PayPeriod = "202612", PayCycle = "E", DateFrom = new DateTime(2026, 12, 1), DateTo = new DateTime(2026, 12, 31),
+                                        IsPayD = true, IsPayH = true, IsPaySe = true, IsPaySn = true, Company = "", Department = "", Category = "", Section = "", CostCentre = "", Employee = "" };
+
+                var table = manager.Calculate(p);
+                manager.Transfer(p, ref table);
+
+                Assert.Equal("E002 P_HTRX PAYDAY 8.0", db.Scalar("SELECT group_concat(EMP_NO || ' ' || TABLE_NAME || ' ' || FIELD || ' ' || [VALUE], '|') FROM TABLE_REF"));
+            }
+        }
+
+        [Fact]
         public void DutyCopyCopiesTheDaysOntoTheStartDate()
         {
             using (var db = SolutionSharedDb.Shipped())

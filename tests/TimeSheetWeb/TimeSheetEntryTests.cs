@@ -177,6 +177,25 @@ namespace Lorrerex.Tests.TimeSheetWeb
             }
         }
 
+        /// <summary>
+        /// The import reloads the days before it cleans each one (045 ImportManager.Clean reads the day's stored shifts
+        /// through TimeSheetHandler.Locate); a day with one row keeps one shift however often the days are loaded.
+        /// </summary>
+        [Fact]
+        public void ADaysShiftIsLocatedOnceWhenTheDaysAreLoadedAgain()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO BRIRENEX_TRANS (EMP_NO, [DATE], SHIFT) VALUES ('E001', '2024-05-06', 'D')");
+                var handler = new Lorrerex.Solution.TimeSheet.Handlers.TimeSheetHandler(new Lorrerex.Solution.Shared.Tokens.CredentialToken { Company = SolutionSharedDb.Company, LoginId = "E001" });
+                var day = new DateTime(2024, 5, 6);
+                handler.Load(day, day, "E001");
+                handler.Load(day, day, "E001");
+
+                Assert.Equal("D", handler.Locate("E001", day));
+            }
+        }
+
         [Fact]
         public void ALineAddedWithoutItsTimesIsRefused()
         {
