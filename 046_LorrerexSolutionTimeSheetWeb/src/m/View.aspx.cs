@@ -541,6 +541,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                 var cr = new CredentialToken();
                 cr.Company = token.Company;
                 cr.LoginId = token.LoginId;
+                cr.EmpNo = token.EmpNo;
                 cr.EmpName = token.EmpName;
                 cr.Role = token.Role;
                 cr.Period = token.Period;
