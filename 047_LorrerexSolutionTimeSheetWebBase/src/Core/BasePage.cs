@@ -182,12 +182,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
                 var date1 = sDate.Substring(0, 2);
                 var sign1 = sDate.Substring(2, 1);
 
-                date = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, date1));
+                date = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, "01"));
                 switch (sign1)
                 {
                     case "L": date = date.AddMonths(-1); break;
                     case "N": date = date.AddMonths(1); break;
                 }
+                date = new DateTime(date.Year, date.Month, Math.Min(date1.ToInt(), DateTime.DaysInMonth(date.Year, date.Month)));
             }
             else if (sDate.Length > 4 && (sDate.Contains("+") || sDate.Contains("-")))
             {
@@ -196,12 +197,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
                 var sign2 = sDate.Substring(3, 1);
                 var date2 = sDate.Substring(4, sDate.Length - 4).ToInt();
 
-                date = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, date1));
+                date = Convert.ToDateTime(string.Format("{0}-{1}-{2}", SignInToken.Year, SignInToken.Month, "01"));
                 switch (sign1)
                 {
                     case "L": date = date.AddMonths(-1); break;
                     case "N": date = date.AddMonths(1); break;
                 }
+                date = new DateTime(date.Year, date.Month, Math.Min(date1.ToInt(), DateTime.DaysInMonth(date.Year, date.Month)));
 
                 date = sign2 == "+" ? date.AddDays(date2) : date.AddDays(-date2);
             }
