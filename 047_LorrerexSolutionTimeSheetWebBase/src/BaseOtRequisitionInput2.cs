@@ -269,7 +269,12 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 return;
             }
 
-            OtReq2Item otReqItem = otReqItems.First();
+            OtReq2Item otReqItem = otReqItems.FirstOrDefault();
+            if (otReqItem == null)
+            {
+                return;
+            }
+
             this.txtEmployee.Text = otReqItem.OtReq.EmpName + " [" + otReqItem.OtReq.EmpNo + "] [" + otReqItem.OtReq.WorkGroup + "]";
             this.txtDate.Text = otReqItem.OtReq.Date == null ? string.Empty : otReqItem.OtReq.Date.Value.ToString("dd/MM/yyyy");
             if (this.ddlShift.Items.FindByText(otReqItem.OtReq.ShiftCode) != null)
@@ -377,6 +382,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
                 if (!chkExists)
                 {
+                    if (empTemp != empNo.ToTrim())
+                    {
+                        cnt++;
+                    }
+
                     dates.Add(date.ToDateTime());
                     selectedEmps.Add(string.Format("{0}:{1}", empNo, date));
                 }
