@@ -28,5 +28,19 @@ namespace Lorrerex.Tests.TimeSheetWeb
             catch (TargetInvocationException) { }   // Redirect ends the response
             Assert.Contains("Daily.aspx?", ctx.Response.RedirectLocation);
         }
+
+        /// <summary>A day code for the 31st of last month ("31L") is read in a sign-in month of 30 days (it was built in that month first).</summary>
+        [Fact]
+        public void TheLastMonthsThirtyFirstIsReadInAShorterMonth()
+        {
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/m/List.aspx", ""), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Year = "2026", Month = "04" };
+            var page = new Lorrerex.Solution.TimeSheet.Web.m.List();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            Assert.Equal(new DateTime(2026, 3, 31), page.CovertDate("31L"));
+        }
     }
 }
