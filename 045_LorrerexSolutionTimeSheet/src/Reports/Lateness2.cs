@@ -96,10 +96,10 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     var desc = "";
                     if (dmt != null && dmt.Rows.Count > 0)
                     {
-                        // The code value is spliced into the filter text, so a code containing a
-                        // quote changes or breaks the expression.
+                        // Code text goes into the filter with single quotes doubled so it matches
+                        // literally.
                         var @select =
-                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim() + "' AND CATEGORY = '" + o.Key + "'");
+                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + o.Key + "'");
                         if (@select.Any())
                         {
                             desc = @select[0]["DESC"].ToString().Trim();
