@@ -346,7 +346,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     if (dmt != null && dmt.Rows.Count > 0)
                     {
                         var dRe =
-                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim() + "' AND CATEGORY = '" + o.Key + "'");
+                            dmt.Select("CODE = '" + dr[o.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + o.Key + "'");
                         if (dRe.Any())
                         {
                             desc = dRe[0]["DESC"].ToString().Trim();
@@ -368,7 +368,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     var desc = "";
                     if (dmt != null && dmt.Rows.Count > 0)
                     {
-                        var dRe = dmt.Select("CODE = '" + dr["DEPARTMENT_CODE"].ToString().Trim() + "' AND CATEGORY = 'DEP'");
+                        var dRe = dmt.Select("CODE = '" + dr["DEPARTMENT_CODE"].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = 'DEP'");
                         if (dRe.Any())
                         {
                             desc = dRe[0]["DESC"].ToString().Trim();
