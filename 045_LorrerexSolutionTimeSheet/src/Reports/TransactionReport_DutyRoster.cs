@@ -447,7 +447,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     {
                         // The description is matched on both the trimmed code and the grouping key
                         // as category. When nothing matches, LINK_DESC is "".
-                        var drCategory = categoryTable.Select("CODE = '" + row[x.Field].ToString().Trim() + "' AND CATEGORY = '" + x.Key + "'");
+                        var drCategory = categoryTable.Select("CODE = '" + row[x.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + x.Key + "'");
                         if (drCategory.Any())
                             desc = drCategory[0]["DESC"].ToString().Trim();
                     }
@@ -526,7 +526,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     string desc = "";
                     if (categoryTable != null && categoryTable.Rows.Count > 0)
                     {
-                        var drCategory = categoryTable.Select("CODE = '" + row[x.Field].ToString().Trim() + "' AND CATEGORY = '" + x.Key + "'");
+                        var drCategory = categoryTable.Select("CODE = '" + row[x.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + x.Key + "'");
                         if (drCategory.Any())
                             desc = drCategory[0]["DESC"].ToString().Trim();
                     }
