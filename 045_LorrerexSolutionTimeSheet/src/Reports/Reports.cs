@@ -91,9 +91,9 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     string Desc = "";
                     if (codeTable != null && codeTable.Rows.Count > 0)
                     {
-                        // The code is quoted into the filter text, so a code containing a single
-                        // quote breaks the expression. Only the first matching row's DESC is used.
-                        DataRow[] rSearchMap = codeTable.Select("CODE = '" + dr[map.Field].ToString().Trim() + "' AND CATEGORY = '" + map.Key + "'");
+                        // The code is quoted into the filter text with single quotes doubled. Only
+                        // the first matching row's DESC is used.
+                        DataRow[] rSearchMap = codeTable.Select("CODE = '" + dr[map.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + map.Key + "'");
                         if (rSearchMap.Any()) Desc = rSearchMap[0]["DESC"].ToString().Trim();
 
                     }
@@ -176,7 +176,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
                     string Desc = "";
                     if (codeTable != null && codeTable.Rows.Count > 0)
                     {
-                        DataRow[] rSearchMap = codeTable.Select("CODE = '" + dr[map.Field].ToString().Trim() + "' AND CATEGORY = '" + map.Key + "'");
+                        DataRow[] rSearchMap = codeTable.Select("CODE = '" + dr[map.Field].ToString().Trim().Replace("'", "''") + "' AND CATEGORY = '" + map.Key + "'");
                         if (rSearchMap.Any()) Desc = rSearchMap[0]["DESC"].ToString().Trim();
 
                     }
