@@ -155,7 +155,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                     {
                         var txtData = (TextBox)o.FindControl(dr["FIELD_NAME"].ToTrim());
                         var hidData = (HiddenField)o.FindControl("hid" + dr["FIELD_NAME"].ToTrim());
-                        if (txtData != null && hidData != null && txtData.Text != hidData.Value) { dicModify.Add(method, txtData.Text); }
+                        if (txtData != null && hidData != null && txtData.Text != hidData.Value) { dicModify[method] = dicModify.ContainsKey(method) ? dicModify[method] + "," + txtData.Text : txtData.Text; }
                     }
                 }
             }
