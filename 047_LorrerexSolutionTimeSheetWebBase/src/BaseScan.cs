@@ -47,6 +47,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
             var result = default(Shared.Items.ResultItem);
+            bool allOk = true;
             // The employee numbers come from the hidden field of each ticked row. They are used
             // only when the role is not "emp".
             var ids = gvEmployee.Rows.Cast<GridViewRow>().Select(item => new { item, cb = item.FindControl("chkRow") as CheckBox }).Where(b => b.cb.Checked).Select(b => b.item.FindControl("hidEmpNo") as HiddenField).Select(lbl => lbl.Value).ToList();
@@ -60,7 +61,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 {
                     EmpNo = SignInToken.EmpNo,
                     InOut = rbtnStatus.SelectedValue,
-                    Date = DateTime.Now.Date.ToString("yyyy-MM-dd"),
+                    Date = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById(TimeSheetToken.TimeZone)).ToString("yyyy-MM-dd"),
                     Time = txtTime.Text,
                     Timezone = TimeSheetToken.TimeZone,
                     Temperature1 = ddlTemperature1.SelectedValue.ToInt(),
@@ -72,21 +73,22 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             else if(ids.Count > 0)
             {
                 #region have selected emp
-                // One Scan call is made per selected employee. Afterwards result holds only the
-                // last call's outcome, which decides the message.
+                // One Scan call is made per selected employee. The message reports success only
+                // when every call succeeded.
                 foreach (var id in ids)
                 {
                     param = new Items.ScanItem
                     {
                         EmpNo = id,
                         InOut = rbtnStatus.SelectedValue,
-                        Date = DateTime.Now.Date.ToString("yyyy-MM-dd"),
+                        Date = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById(TimeSheetToken.TimeZone)).ToString("yyyy-MM-dd"),
                         Time = txtTime.Text,
                         Timezone = TimeSheetToken.TimeZone,
                         Temperature1 = ddlTemperature1.SelectedValue.ToInt(),
                         Temperature2 = ddlTemperature2.SelectedValue.ToInt()
                     };
                     result = new JournalManager(Credential).Scan(param);
+                    allOk &= result.Status > 0;
                 }
                 #endregion
             }
@@ -96,11 +98,15 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 return;
             }
 
-            // The success text appears only when Status is above zero. Otherwise the label is left
-            // unchanged.
-            if (result.Status > 0)
+            // The success text appears only when Status is above zero. Otherwise a failure text
+            // is shown.
+            if (result.Status > 0 && allOk)
             {
                 lblMessage.Text = "Timing has been submitted.";
+            }
+            else
+            {
+                lblMessage.Text = "Timing could not be submitted.";
             }
             // Rebinding keeps the employee list sorted by the current Sort value.
             BindData(Sort);
