@@ -379,10 +379,6 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             {
                 isEditable = true;
             }
-            if (TimeSheetToken.EntryEmailBtn == "1")
-            {
-                isEditable = true;
-            }
             #endregion
 
             #region Lock discrepancy
@@ -500,7 +496,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 {
                     if (!string.IsNullOrEmpty(no))
                     {
-                        List<string> lemp = (from x in dtEmps.AsEnumerable() where x.Field<string>("SUP_NO").ToTrim() == no.ToTrim() select x.Field<string>("EMP_NO").ToTrim()).Distinct().ToList();
+                        List<string> lemp = (from x in dtEmps.AsEnumerable() where x.Field<int>("LEVEL") == 1 && x.Field<string>("SUP_NO").ToTrim() == no.ToTrim() select x.Field<string>("EMP_NO").ToTrim()).Distinct().ToList();
 
                         List<TimeSheetItem> destination = new List<TimeSheetItem>();
                         destination.Add(new TimeSheetItem()
@@ -715,6 +711,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         /// </summary>
         private void ImportData()
         {
+            if (ddlGrouping.FilterItem.EmpSelectedValues == null) return;
+
             string[] Emps = ddlGrouping.FilterItem.EmpSelectedValues.ToArray();
 
             DateTime startDate = dpStartDate.Text.ToDateTimeNull() ?? DateTime.Now.Date;
