@@ -699,9 +699,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 condition = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", ddlField.SelectedValue, ddlOperator.SelectedValue, conditionValue);
             }
 
-            // A full requery runs only when dates, employees or status differ from the last bind.
+            // A full requery runs only when dates, employees, status or the hours condition differ from the last bind.
             // Otherwise the pager's Reset flag decides, so plain page changes fetch one page only.
-            if (ViewState["StartDate"].ToDate() == startDate && ViewState["EndDate"].ToDate() == endDate && ViewState["Employees"].ToString() == SelectedEmployees && ViewState["Status"].ToString() == status)
+            if (ViewState["StartDate"].ToDate() == startDate && ViewState["EndDate"].ToDate() == endDate && ViewState["Employees"].ToString() == SelectedEmployees && ViewState["Status"].ToString() == status && Convert.ToString(ViewState["Condition"]) == condition)
             {
                 requery = ((BaseCustomPager)custPager).Reset;
             }
@@ -731,6 +731,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             ViewState["EndDate"] = endDate;
             ViewState["Employees"] = SelectedEmployees;
             ViewState["Status"] = status;
+            ViewState["Condition"] = condition;
 
             // The date range is narrowed to the earliest and latest DATE actually returned, so the
             // merges below cover only dates in the result. With no rows the filter dates stay.
