@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Web;
 using System.Web.Services;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
@@ -24,7 +25,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
     {
         protected GridView gvFirstDayHistory;
         protected GridView gvSecondDayHistory;
-        private static CredentialToken _token;
+        private static CredentialToken _token
+        {
+            get { return (CredentialToken)HttpContext.Current.Session["BaseTimingToken"]; }
+            set { HttpContext.Current.Session["BaseTimingToken"] = value; }
+        }
         #region Properties
 
         private DataTable _layout;
@@ -106,8 +111,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                     case "IMAGE_ID":
                         var ph = (PlaceHolder)e.Row.FindControl(fieldName);
                         var id = ((DataRowView)e.Row.DataItem).Row["IMAGE_ID"].ToTrim();
-                        if (ph == null) return;
-                        if (string.IsNullOrEmpty(id)) return;
+                        if (ph == null) continue;
+                        if (string.IsNullOrEmpty(id)) continue;
 
                         var linkButton = new LinkButton
                         {
@@ -121,25 +126,25 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
                     case "DATE":
                         var lblDate = (Label)e.Row.FindControl(fieldName);
-                        if (lblDate == null) return;
+                        if (lblDate == null) continue;
                         lblDate.Text = ((DataRowView)e.Row.DataItem).Row["DATE_TIME"].ToDateTime().ToString("dd/MM/yyyy");
                         break;
 
                     case "TIME":
                         var lblTime = (Label)e.Row.FindControl(fieldName);
-                        if (lblTime == null) return;
+                        if (lblTime == null) continue;
                         lblTime.Text = ((DataRowView)e.Row.DataItem).Row["DATE_TIME"].ToDateTime().ToString("HH:mm:ss");
                         break;
 
                     case "DATE_TIME":
                     case "DATE_TIME2":
                         var lblDateTime = (Label)e.Row.FindControl(fieldName);
-                        if (lblDateTime == null) return;
+                        if (lblDateTime == null) continue;
                         lblDateTime.Text = ((DataRowView)e.Row.DataItem).Row[fieldName].ToDateTime().ToString("dd/MM/yyyy HH:mm:ss");
                         break;
                     default:
                         var label = (Label)e.Row.FindControl(fieldName);
-                        if (label == null) return;
+                        if (label == null) continue;
                         label.Text = GetText(e, fieldName);
                         break;
                 }
@@ -175,8 +180,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                     case "IMAGE_ID":
                         var ph = (PlaceHolder)e.Row.FindControl(fieldName);
                         var id = ((DataRowView)e.Row.DataItem).Row["IMAGE_ID"].ToTrim();
-                        if (ph == null) return;
-                        if (string.IsNullOrEmpty(id)) return;
+                        if (ph == null) continue;
+                        if (string.IsNullOrEmpty(id)) continue;
 
                         var linkButton = new LinkButton
                         {
@@ -190,25 +195,25 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
                     case "DATE":
                         var lblDate = (Label)e.Row.FindControl(fieldName);
-                        if (lblDate == null) return;
+                        if (lblDate == null) continue;
                         lblDate.Text = ((DataRowView)e.Row.DataItem).Row["DATE_TIME"].ToDateTime().ToString("dd/MM/yyyy");
                         break;
 
                     case "TIME":
                         var lblTime = (Label)e.Row.FindControl(fieldName);
-                        if (lblTime == null) return;
+                        if (lblTime == null) continue;
                         lblTime.Text = ((DataRowView)e.Row.DataItem).Row["DATE_TIME"].ToDateTime().ToString("HH:mm:ss");
                         break;
 
                     case "DATE_TIME":
                     case "DATE_TIME2":
                         var lblDateTime = (Label)e.Row.FindControl(fieldName);
-                        if (lblDateTime == null) return;
+                        if (lblDateTime == null) continue;
                         lblDateTime.Text = ((DataRowView)e.Row.DataItem).Row[fieldName].ToDateTime().ToString("dd/MM/yyyy HH:mm:ss");
                         break;
                     default:
                         var label = (Label)e.Row.FindControl(fieldName);
-                        if (label == null) return;
+                        if (label == null) continue;
                         label.Text = GetText(e, fieldName);
                         break;
                 }
@@ -332,7 +337,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
         #region WebMethod
 
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string GetImage(string id)
         {
             var handler = new JournalImageHandler(_token);
