@@ -280,9 +280,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
         }
 
         /// <summary>
-        /// Adds a total row to the calculated table and sends it with a one-row HEADER table to the
-        /// Excel report. The total row is added to the table held in ViewState, so each preview
-        /// adds another one. The next postback's rebind also shows it in the grid.
+        /// Adds a total row to a copy of the calculated table and sends it with a one-row HEADER
+        /// table to the Excel report. The table held in ViewState is left without the total row.
         /// </summary>
         protected void btnPreview_Click(object sender, EventArgs e) {
             var table = ViewState["DataSource"];
@@ -291,6 +290,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
             }
 
             // Add Total
+            table = ((DataTable)table).Copy();
             ((DataTable)table).TableName = "DataSource";
             var row = ((DataTable)table).NewRow();
             try {
@@ -365,10 +365,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
             headRow["COMPANY_NAME"] = Credential.Company;
             headRow["PAY_PERIOD"] = payPeriod;
             headRow["PAY_CYCLE"] = ddlPayCycle.Text;
-            // A blank date yields null, which DataRow does not accept. A DBNull is needed for a
-            // blank date to reach the header row.
-            headRow["DATE_FROM"] = wdcDateFrom.Text.ToDateTimeNull();
-            headRow["DATE_TO"] = wdcDateTo.Text.ToDateTimeNull();
+            // A blank date yields null, which DataRow does not accept, so it is written as
+            // DBNull.
+            headRow["DATE_FROM"] = (object)wdcDateFrom.Text.ToDateTimeNull() ?? DBNull.Value;
+            headRow["DATE_TO"] = (object)wdcDateTo.Text.ToDateTimeNull() ?? DBNull.Value;
             headRow["QUERY"] = ddlQuery.Text;
             headRow["UPDATE_PAY_PERIOD"] = cbUpdatePayPeriod.Checked;
             headRow["OT_LC"] = cbRate.Checked;
