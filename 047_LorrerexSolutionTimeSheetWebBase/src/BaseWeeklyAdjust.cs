@@ -103,23 +103,23 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 var newRow = table.NewRow();
                 foreach (DataColumn column in table.Columns)
                 {
-                    // Columns start from the raw posted form values, and the edit controls below
-                    // then overwrite them. Fields with no edit control keep the posted value, or
-                    // null if nothing was posted under that name.
-                    newRow[column.ColumnName] = System.Web.HttpContext.Current.Request.Form[column.ColumnName];
+                    // Columns start empty, and the edit controls below then fill them. Fields
+                    // with no edit control stay null.
+                    newRow[column.ColumnName] = DBNull.Value;
                 }
                 foreach (DataRow dr in Layout.Rows) {
                     var field=Extensions.ToTrim(dr["FIELD_NAME"]);
-                    var tmpl = row.FindControl(field);
+                    var ctrlName = StripField(field);
+                    var tmpl = row.FindControl(ctrlName);
 
                     if (tmpl!=null && tmpl is PlaceHolder) {
-                        var txt = tmpl.FindControl("txt_" + field);
+                        var txt = tmpl.FindControl("txt_" + ctrlName);
                         // Only fields that are visible in the layout have a column, so writing to
                         // a hidden field here would throw. The Contains check skips those fields.
                         if (txt != null && table.Columns.Contains(field)) {
                             newRow[field] = ((BaseCustomTextBox)txt).Text;
                         }
-                        var chk = tmpl.FindControl("chk_" + field);
+                        var chk = tmpl.FindControl("chk_" + ctrlName);
                         if (chk != null && table.Columns.Contains(field)) {
                             // A checked box is stored as "Y" and an unchecked one as an empty
                             // string, matching the values GetChecked reads back.
@@ -135,9 +135,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
                 // edited values.
                 handler.Update(entity, null);
                 // An empty DISABLED value means the row is enabled, so only enabled rows are
-                // recalculated. This line needs a DISABLED column in the table, which exists only
-                // when the layout marks DISABLED as visible.
-                if (newRow["DISABLED"].ToString()=="")
+                // recalculated. The saved entity holds the edited value, or the stored one when
+                // the layout hides DISABLED.
+                if (Extensions.ToTrim(entity.Disabled)=="")
                 {
                     manager.Reprocess(Extensions.ToInt(id), null);
                 }
@@ -424,6 +424,12 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         #endregion
 
         #region Utility
+
+        private static string StripField(string field)
+        {
+            field = field.Replace("$", "");
+            return field.Contains(".") ? Extensions.ToTrim(field.Split('.')[1]) : field;
+        }
 
         protected string GetField(object column)
         {
