@@ -237,9 +237,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
         }
 
         /// <summary>
-        /// Writes GridControl_GlobalObject for page scripts. Each later entry starts with a comma,
-        /// so when CurrentDate is null but a later value is set the object opens with a leading
-        /// comma.
+        /// Writes GridControl_GlobalObject for page scripts. Each later entry starts with a comma
+        /// unless it is the first entry written into the object.
         /// </summary>
         protected override void GenerateGloablControlObject()
         {
@@ -249,11 +248,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
             // The inner empty checks always pass because the outer if already ensures a value, so
             // "null" is never written.
             if (!string.IsNullOrEmpty(PostbackTriggerId))
-                globalJsonString = globalJsonString + ",\n\"PostbackTrigger\":\"" + (!string.IsNullOrEmpty(PostbackTriggerId) ? PostbackTriggerId : "null") + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "" : ",") + "\n\"PostbackTrigger\":\"" + (!string.IsNullOrEmpty(PostbackTriggerId) ? PostbackTriggerId : "null") + @"""";
             if (!string.IsNullOrEmpty(CurrentEmpNo))
-                globalJsonString = globalJsonString + ",\n\"CurrentEmpNo\":\"" + (!string.IsNullOrEmpty(CurrentEmpNo) ? HttpUtility.JavaScriptStringEncode(CurrentEmpNo) : "null") + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "" : ",") + "\n\"CurrentEmpNo\":\"" + (!string.IsNullOrEmpty(CurrentEmpNo) ? HttpUtility.JavaScriptStringEncode(CurrentEmpNo) : "null") + @"""";
             if (CurrentLinkId != null)
-                globalJsonString = globalJsonString + ",\n\"CurrentLinkId\":\"" + CurrentLinkId.Value.ToString() + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "" : ",") + "\n\"CurrentLinkId\":\"" + CurrentLinkId.Value.ToString() + @"""";
             globalJsonString += @"};" + "\n";
             // Keyed on ClientID, so two grids on one page register separate blocks but both assign
             // the same global variable, and the last one wins.
