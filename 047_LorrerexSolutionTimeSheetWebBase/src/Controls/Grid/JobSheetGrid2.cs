@@ -224,8 +224,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
         }
 
         /// <summary>
-        /// Writes GridControl_GlobalObject; a null CurrentDate with later values set leaves a
-        /// leading comma in the object.
+        /// Writes GridControl_GlobalObject; each value after the first is preceded by a comma.
         /// </summary>
         protected override void GenerateGloablControlObject()
         {
@@ -235,11 +234,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
             // The inner empty checks never fall through to "null" because the outer if already
             // passed.
             if (!string.IsNullOrEmpty(PostbackTriggerId))
-                globalJsonString = globalJsonString + ",\n\"PostbackTrigger\":\"" + (!string.IsNullOrEmpty(PostbackTriggerId) ? PostbackTriggerId : "null") + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "\n" : ",\n") + "\"PostbackTrigger\":\"" + (!string.IsNullOrEmpty(PostbackTriggerId) ? PostbackTriggerId : "null") + @"""";
             if (!string.IsNullOrEmpty(CurrentEmpNo))
-                globalJsonString = globalJsonString + ",\n\"CurrentEmpNo\":\"" + (!string.IsNullOrEmpty(CurrentEmpNo) ? HttpUtility.JavaScriptStringEncode(CurrentEmpNo) : "null") + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "\n" : ",\n") + "\"CurrentEmpNo\":\"" + (!string.IsNullOrEmpty(CurrentEmpNo) ? HttpUtility.JavaScriptStringEncode(CurrentEmpNo) : "null") + @"""";
             if (CurrentLinkId != null)
-                globalJsonString = globalJsonString + ",\n\"CurrentLinkId\":\"" + CurrentLinkId.Value.ToString() + @"""";
+                globalJsonString = globalJsonString + (globalJsonString.EndsWith("{") ? "\n" : ",\n") + "\"CurrentLinkId\":\"" + CurrentLinkId.Value.ToString() + @"""";
             globalJsonString += @"};" + "\n";
             Page.ClientScript.RegisterClientScriptBlock(GetType(), ClientID + "GlobalControlJsonObject", globalJsonString, true);
         }
@@ -262,7 +261,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                 @"    width: '100%'," +
                                 @"    colNames: [" + LayoutJson + @"]," +
                                 @"colModel: [" + JsonColumns + @"]," +
-                                "rowNum: " + DataSource.Tables[0].Rows.Count.ToString(CultureInfo.InvariantCulture) + "," + 
+                                "rowNum: " + (DataSource != null ? DataSource.Tables[0].Rows.Count : 0).ToString(CultureInfo.InvariantCulture) + "," + 
                                 "rowList: []," +
                                 @"    pgbuttons: false," +
                                 @"    pgtext: null," +
