@@ -267,15 +267,15 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
 
 				       + "{" + "name:'SHIFT'," + "jsonmap:'cell.SHIFT',width:80},"
 
-				       + "{" + "name:'SHIFT_TIMEIN'," + "jsonmap:'cell.SHIFT_TIMEIN',width:80},"
+				       + "{" + "name:'SHIFT_TIMEIN'," + "jsonmap:'cell.SHIFT_IN',width:80},"
 
-				       + "{" + "name:'SHIFT_TIMEOUT'," + "jsonmap:'cell.SHIFT_TIMEOUT',width:80},"
+				       + "{" + "name:'SHIFT_TIMEOUT'," + "jsonmap:'cell.SHIFT_OUT',width:80},"
 
 				       + "{" + "name:'TIMEIN'," + "jsonmap:'cell.TIMEIN',width:80},"
 
 				       + "{" + "name:'TIMEOUT'," + "jsonmap:'cell.TIMEOUT',width:80},"
 
-				       + "{" + "name:'OTHRS'," + "jsonmap:'cell.OTHRS',width:80}";
+				       + "{" + "name:'OTHRS'," + "jsonmap:'cell.REQ_HRS',width:80}";
 			}
 		}
 		/// <summary>
@@ -289,7 +289,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
 			{
 				var result = string.Empty;
 
-				if (Layout != null)
+				if (Layout != null && Layout.Rows.Count > 0)
 				{
 					var colIndex = Layout.Rows.Count;
 					foreach (DataRow layoutItem in Layout.Rows)
