@@ -391,7 +391,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                 }
                                 else
                                 {
-                                    timeSheetJsonData.Append(HttpUtility.JavaScriptStringEncode(dr[dc.ColumnName].ToTrim()) + "\"");
+                                    timeSheetJsonData.Append(HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(dr[dc.ColumnName].ToTrim())) + "\"");
                                 }
 
                             }
@@ -566,9 +566,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                     foreach (DataRow row in MainLayout.Rows)
                     {
                         toCounter--;
-                        // Captions are placed inside single quotes without escaping, so a display
-                        // name containing an apostrophe breaks the script.
-                        dataSourceCaptions += "'" + row["DISPLAY_NAME"].ToTrim() + "'";
+                        // Captions are placed inside single quotes and escaped for the script
+                        // string.
+                        dataSourceCaptions += "'" + HttpUtility.JavaScriptStringEncode(row["DISPLAY_NAME"].ToTrim()) + "'";
                         if (toCounter > 0)
                         {
                             dataSourceCaptions += ",";
@@ -610,12 +610,12 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                             if (row["FIELD_NAME"].ToTrim().ToUpper() == "DISABLED")
                             {
                                 //if current validator is in HR, SUPERVISOR or ADJUSTMENT role and allowed to adjust row, then generates DISABLED column
-                                if (Access == "hr"
+                                if (row["VISIBLE"].ToTrim() != "1" || Access == "hr"
                                     || Access == "sup" && TimeSheetToken.SupAdjust == "1"
                                     || Access == "entry" && TimeSheetToken.EntryAdjust == "1"
                                     || Access == "emp" && TimeSheetToken.SelfAdjust == "1")
                                 {
-                                    dataSourceCaptions += "'" + row["DISPLAY_NAME"].ToTrim() + "'";
+                                    dataSourceCaptions += "'" + HttpUtility.JavaScriptStringEncode(row["DISPLAY_NAME"].ToTrim()) + "'";
                                 }
                                 else
                                 {
@@ -631,25 +631,25 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                 // The employee name caption is added only when the data actually
                                 // has an EMP_NAME column. This must match the EMP_NO case in
                                 // TimeSheetgridColumnJson or caption and column counts diverge.
-                                if (DataSource != null && DtDetail.Columns.Contains("EMP_NAME"))
+                                if (DataSource != null && DtDetail.Columns.Contains("EMP_NAME") && row["VISIBLE"].ToTrim() == "1")
                                 {
 
                                     // Field<string> throws if FIELD_NAME is not a string column,
                                     // and Trim throws on a null FIELD_NAME.
                                     var empNameRows = Layout.AsEnumerable().Where(x => x.Field<string>("FIELD_NAME").Trim().Contains("EMP_NAME"));
-                                    dataSourceCaptions += "'" + row["DISPLAY_NAME"].ToTrim() + "'"
+                                    dataSourceCaptions += "'" + HttpUtility.JavaScriptStringEncode(row["DISPLAY_NAME"].ToTrim()) + "'"
                                                           + (empNameRows.Any()
-                                                                 ? ",'" + empNameRows.First().Field<string>("DISPLAY_NAME").Trim() + "'"
+                                                                 ? ",'" + HttpUtility.JavaScriptStringEncode(empNameRows.First().Field<string>("DISPLAY_NAME").Trim()) + "'"
                                                                  : "");
                                 }
                                 else
                                 {
-                                    dataSourceCaptions += "'" + row["DISPLAY_NAME"].ToTrim() + "'";
+                                    dataSourceCaptions += "'" + HttpUtility.JavaScriptStringEncode(row["DISPLAY_NAME"].ToTrim()) + "'";
                                 }
                             }
                             else
                             {
-                                dataSourceCaptions += "'" + row["DISPLAY_NAME"].ToTrim() + "'";
+                                dataSourceCaptions += "'" + HttpUtility.JavaScriptStringEncode(row["DISPLAY_NAME"].ToTrim()) + "'";
                             }
 
                             if (toCounter > 0)
