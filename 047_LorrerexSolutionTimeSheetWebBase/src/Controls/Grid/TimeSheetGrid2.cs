@@ -105,8 +105,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
         #region Generate Json
         protected override string JsonDataSource
         {
-            // Without a DataSource the grid gets an empty string as its datastr.
-            get { return (DataSource != null) ? TimeSheetJsonData : string.Empty; }
+            // Without a DataSource table this returns an empty string.
+            get { return (DtDetail != null) ? TimeSheetJsonData : string.Empty; }
         }
 
         private string SummaryDataJson
@@ -184,7 +184,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                             }
                             else
                             {
-                                json += JsonText(dr[column.ColumnName]) + "\"";
+                                json += JsonText(HttpUtility.HtmlEncode(dr[column.ColumnName].ToTrim())) + "\"";
                             }
                             // Writes a comma only between data columns. Each virtual column below
                             // adds its own leading comma, so the object stays valid whether or not
@@ -324,23 +324,23 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                 // colModel the same length.
                                 if (!(((Access == "hr") || (Access == "sup" && TimeSheetToken.SupAdjust == "1")) || (Access == "entry" && TimeSheetToken.EntryAdjust == "1") || Access == "emp" && TimeSheetToken.SelfAdjust == "1")) continue;
 
-                                layoutJson = layoutJson + @"'" + row["DISPLAY_NAME"].ToTrim() + @"'";
+                                layoutJson = layoutJson + @"'" + JsonText(row["DISPLAY_NAME"]) + @"'";
                             }
                             else if (row["FIELD_NAME"].ToTrim().ToUpper() == "EMP_NO")
                             {
-                                if (DataSource != null && DtDetail.Columns.Contains("EMP_NAME"))
+                                if (DtDetail != null && DtDetail.Columns.Contains("EMP_NAME"))
                                 {
                                     var r1 = Layout.AsEnumerable().Where(x => x.Field<string>("FIELD_NAME").Trim().Contains("EMP_NAME"));
                                     // Puts the EMP_NAME header straight after EMP_NO, in the same
                                     // position where the column model inserts the EMP_NAME column.
-                                    layoutJson = layoutJson + "'" + row["DISPLAY_NAME"].ToTrim() + "'" + (r1.Any() ? ",'" + r1.First().Field<string>("DISPLAY_NAME").Trim() + "'" : "");
+                                    layoutJson = layoutJson + "'" + JsonText(row["DISPLAY_NAME"]) + "'" + (r1.Any() ? ",'" + JsonText(r1.First().Field<string>("DISPLAY_NAME")) + "'" : "");
                                 }
                                 else
-                                    layoutJson = layoutJson + @"'" + row["DISPLAY_NAME"].ToTrim() + @"'";
+                                    layoutJson = layoutJson + @"'" + JsonText(row["DISPLAY_NAME"]) + @"'";
                             }
                             else
                             {
-                                layoutJson = layoutJson + @"'" + row["DISPLAY_NAME"].ToTrim() + @"'";
+                                layoutJson = layoutJson + @"'" + JsonText(row["DISPLAY_NAME"]) + @"'";
                             }
 
                             if (count > 0) { layoutJson += ","; }
@@ -451,7 +451,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                     switch (runTimeFieldName)
                     {
                         case "EMP_NO":
-                            if (DataSource != null && DtDetail.Columns.Contains("EMP_NAME"))
+                            if (DtDetail != null && DtDetail.Columns.Contains("EMP_NAME"))
                             {
                                 var result = Layout.AsEnumerable().Where(x => x.Field<string>("FIELD_NAME").Trim().Contains("EMP_NAME"));
                                 // Closes the EMP_NO object and opens a new one for EMP_NAME. The
@@ -701,14 +701,17 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid
                                     }, ";
             if (!addBindDropDownWithColumn)
                 onloadOption = "";
+            string dataStr = JsonDataSource;
+            if (string.IsNullOrEmpty(dataStr))
+                dataStr = @"{""total"": ""1"",""page"": ""1"",""records"": ""0"",""rows"":[]}";
             string onloadScript = @" $(function () {$('#" + GridClientId + @"').jqGrid({datastr:" +
-                                 JsonDataSource + @",mtype: 'POST',
+                                 dataStr + @",mtype: 'POST',
                                 editurl:'../TimeSheet/WebService/TimeSheetService.asmx/SaveTimeSheet',
                                 datatype: 'jsonstring',height: 'auto',
                                 autowidth: true,
                                 shrinkToFit: true,
                                 colNames: [" + LayoutJson + @"],colModel: [" + JsonColumns + @"],rowNum: " +
-                                 DtDetail.Rows.Count + @",rowList: [],
+                                 (DtDetail != null ? DtDetail.Rows.Count : 0) + @",rowList: [],
                                 pgbuttons: false,
                                 pgtext: null,
                                 pager: '#" + PagerClientId + @"',gridview: true,
