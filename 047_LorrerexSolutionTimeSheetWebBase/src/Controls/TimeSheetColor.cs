@@ -121,6 +121,16 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls
             }
         }
 
+        private static void SetColor(XmlElement root, string nodeName, string value)
+        {
+            XmlNode child = root.SelectSingleNode(nodeName);
+            if (child == null)
+            {
+                child = root.AppendChild(root.OwnerDocument.CreateElement(nodeName));
+            }
+            ((XmlElement)child).SetAttribute("Color", value);
+        }
+
         /// <summary>
         /// Writes the current colours back. An existing file is updated in place, which keeps any
         /// other content it has. A missing file is created from scratch with the full element set.
@@ -135,21 +145,20 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Controls
                 XmlElement root = XmlDoc.DocumentElement;
                 if (root != null)
                 {
-                    // Assumes every named element already has a Color attribute; a file without
-                    // one throws here before anything is saved.
-                    root.SelectSingleNode("Off").Attributes["Color"].Value = Off;
-                    root.SelectSingleNode("Odd").Attributes["Color"].Value = Odd;
-                    root.SelectSingleNode("Leave").Attributes["Color"].Value = Leave;
-                    root.SelectSingleNode("BreakLate").Attributes["Color"].Value = BreakLate;
-                    root.SelectSingleNode("Late").Attributes["Color"].Value = Late;
-                    root.SelectSingleNode("Undertime").Attributes["Color"].Value = Undertime;
-                    root.SelectSingleNode("Overtime").Attributes["Color"].Value = Overtime;
-                    root.SelectSingleNode("Allowance").Attributes["Color"].Value = Allowance;
-                    root.SelectSingleNode("DayRate").Attributes["Color"].Value = DayRate;
-                    root.SelectSingleNode("Job").Attributes["Color"].Value = Job;
-                    root.SelectSingleNode("Fri").Attributes["Color"].Value = Fri;
-                    root.SelectSingleNode("Sat").Attributes["Color"].Value = Sat;
-                    root.SelectSingleNode("Sun").Attributes["Color"].Value = Sun;
+                    // A named element or its Color attribute that is missing is added to the file.
+                    SetColor(root, "Off", Off);
+                    SetColor(root, "Odd", Odd);
+                    SetColor(root, "Leave", Leave);
+                    SetColor(root, "BreakLate", BreakLate);
+                    SetColor(root, "Late", Late);
+                    SetColor(root, "Undertime", Undertime);
+                    SetColor(root, "Overtime", Overtime);
+                    SetColor(root, "Allowance", Allowance);
+                    SetColor(root, "DayRate", DayRate);
+                    SetColor(root, "Job", Job);
+                    SetColor(root, "Fri", Fri);
+                    SetColor(root, "Sat", Sat);
+                    SetColor(root, "Sun", Sun);
                 }
                 // Saves even when the document has no root, so a root-less file is written back
                 // unchanged.
