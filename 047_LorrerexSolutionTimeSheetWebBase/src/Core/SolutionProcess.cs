@@ -661,9 +661,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
             MenuList menu = new MenuList();
             // Starts true, so clock in/out stays allowed when no InOutIp list is configured.
             bool visible = true;
-            // Takes the first address resolved for the server's own host name and throws if
-            // resolution fails or yields no address.
-            string localIp = Dns.GetHostByName(Dns.GetHostName()).AddressList[0].ToString();
+            // Takes the address of the client that sent the current request.
+            string localIp = HttpContext.Current.Request.UserHostAddress;
 
             menu.AddItem("VisibleRoleMenu", module, "emp", "true");
             if (TimeSheetToken.Role.IsRole("hr"))
@@ -727,7 +726,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Core
                 menu.AddItem("VisibleMenuItem", module, "hr", "brirenexHrOTReqDay", "true");
             }
 
-            // Every server address must appear in the comma-separated InOutIp list, after
+            // Every client address must appear in the comma-separated InOutIp list, after
             // trimming. The first miss sets visible to false and stops the loop.
             if (!string.IsNullOrEmpty(localIp) && !string.IsNullOrEmpty(TimeSheetToken.InOutIp))
             {
