@@ -57,6 +57,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base {
             if (!IsPostBack) {
                 BindData();
             }
+            base.OnPreRender(e);
         }
 
         protected void dpFromDate_DateChanged(object sender, DateChangedEventArgs e) {
