@@ -24,7 +24,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
         [OperationContract]
         IEnumerable<ShiftEntity> GetShifts(string authToken);
 
-        [OperationContract]
+        [OperationContract(Name = "GetShiftsByEmpDate")]
         string GetShifts(string authToken, string workGroup, string empNo, string date);
 
         [OperationContract]
@@ -35,7 +35,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
         IEnumerable<ColumnItem> GetTimeSheetJson(
             string authToken, string empNo, DateTime? date, string direction, string access);
 
-        [OperationContract]
+        [OperationContract(Name = "GetTimeSheetJsonById")]
         IEnumerable<ColumnItem> GetTimeSheetJson(string authToken, int id, string access);
 
         /// <summary>
