@@ -237,9 +237,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
             if (timesheet.Rows.Count == 0)
                 return null;
 
-            // Both sides test the same FieldName against different literals, so this condition is
-            // false for every layout entry and GetApprovedByName is never reached from here.
-            if (fields.Any(e => e.FieldName == "APPROVED_BY" && e.FieldName == "$APPROVED_BY_NAME"))
+            // Approver names are filled when the layout contains both approver fields.
+            if (fields.Any(e => e.FieldName == "APPROVED_BY") && fields.Any(e => e.FieldName == "$APPROVED_BY_NAME"))
             {
                 var mgr = new TimeSheetManager(GetCredential(authToken));
                 mgr.GetApprovedByName(timesheet);
@@ -290,9 +289,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
             if (timesheet.Rows.Count == 0)
                 return json;
 
-            // Same always-false condition as in the LIST overload: one FieldName cannot equal two
-            // different literals, so approver names are not filled here.
-            if (fields.Any(e => e.FieldName == "APPROVED_BY" && e.FieldName == "$APPROVED_BY_NAME"))
+            // Same condition as in the LIST overload.
+            if (fields.Any(e => e.FieldName == "APPROVED_BY") && fields.Any(e => e.FieldName == "$APPROVED_BY_NAME"))
             {
                 var mgr = new TimeSheetManager(GetCredential(authToken));
                 mgr.GetApprovedByName(timesheet);
