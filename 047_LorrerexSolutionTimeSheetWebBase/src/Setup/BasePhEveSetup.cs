@@ -75,8 +75,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 
         protected void btnSave_Click(Object sender, EventArgs e)
         { 
-            // Every listed row is written back, changed or not, and the success message follows
-            // without checking any result.
+            // Every listed row is written back, changed or not, and the handler's error text
+            // replaces the success message when any update fails.
+            string Msg = "Record has been saved.";
             for (int i = 0; i < gvPhEve.Rows.Count; i++) {
                 HiddenField hidId = (HiddenField)gvPhEve.Rows[i].Cells[ColCheck].FindControl("hidId");
                 Lorrerex.Web.Controls.BaseUiDatePicker udpSubDate = (Lorrerex.Web.Controls.BaseUiDatePicker)gvPhEve.Rows[i].Cells[ColDate].FindControl("udpSubDate");
@@ -89,9 +90,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                 entity.State = txtSubState.Text.Trim();
                 // Year is not set here, so the row's year is whatever Update does with a missing
                 // value.
-                Handler.Update<PhEveEntity>(entity, null, true);
+                if (Handler.Update<PhEveEntity>(entity, null, true) < 0) {
+                    Msg = Handler.ErrMsg;
+                }
             }
-            Lorrerex.Web.Misc.MsgBoxs.MsgBox.Prompt(this, "Record has been saved.", Lorrerex.Web.Misc.MsgBoxs.PromptTypes.Information, null, Lorrerex.Web.Misc.MsgBoxs.PromptActions.Nothing, null, null);
+            Lorrerex.Web.Misc.MsgBoxs.MsgBox.Prompt(this, Msg, Lorrerex.Web.Misc.MsgBoxs.PromptTypes.Information, null, Lorrerex.Web.Misc.MsgBoxs.PromptActions.Nothing, null, null);
             BindData();
         }
         #endregion
