@@ -56,6 +56,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 
         protected void ddlProfile_SelectedIndexChanged(object sender, EventArgs e)
         {
+            gvAlwProfile.EditIndex = -1;
+            GetData();
             BindData();
         }
 
