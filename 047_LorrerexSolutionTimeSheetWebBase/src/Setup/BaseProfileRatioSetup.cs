@@ -140,7 +140,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                     // The profile's row count comes from the full cached table, and the last row
                     // hides Down. With 4 rows, indices run 0 to 3 and Down is hidden on row 3.
                     var rows = ((DataTable)ViewState[RatioProfile]).Select(
-                        $"PROFILE = '{ddlProfile.SelectedValue.ToTrim()}'");
+                        $"PROFILE = '{ddlProfile.SelectedValue.ToTrim().Replace("'", "''")}'");
                     lbtnDown.Visible = e.Row.RowIndex != rows.Length - 1;
                 }
             }
@@ -278,7 +278,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             }
 
             DataView dv = dt.DefaultView;
-            dv.RowFilter = $"PROFILE = '{ddlProfile.SelectedValue.ToTrim()}'";
+            dv.RowFilter = $"PROFILE = '{ddlProfile.SelectedValue.ToTrim().Replace("'", "''")}'";
             // No sort is applied when adding, so the new row stays last and EditIndex = count - 1
             // points at it. For example, 3 rules plus the new row give EditIndex 3. Sorting by
             // CEILING could move the row.
