@@ -144,7 +144,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                     // The last row of the profile hides Down. With 3 rows, Down is hidden on row
                     // index 2.
                     var rows = ((DataTable)ViewState[RoundProfile]).Select(
-                        $"PROFILE = '{ddlProfile.SelectedValue.ToTrim()}'");
+                        $"PROFILE = '{ddlProfile.SelectedValue.ToTrim().Replace("'", "''")}'");
                     lbtnDown.Visible = e.Row.RowIndex != rows.Length - 1;
                 }
             }
@@ -218,7 +218,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             // SortNo 4.
             if (!ee.Id.HasValue)
             {
-                DataRow[] rows = dt.Select($"PROFILE = '{ee.Profile}'");
+                DataRow[] rows = dt.Select($"PROFILE = '{ee.Profile.Replace("'", "''")}'");
                 ee.SortNo = rows.Length;
             }
 
@@ -285,7 +285,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             }
 
             DataView dv = dt.DefaultView;
-            dv.RowFilter = $"PROFILE = '{ddlProfile.SelectedValue.ToTrim()}'";
+            dv.RowFilter = $"PROFILE = '{ddlProfile.SelectedValue.ToTrim().Replace("'", "''")}'";
             dv.Sort = "PROFILE,SORT_NO";
 
             gvRoundProfile.DataSource = dv;
