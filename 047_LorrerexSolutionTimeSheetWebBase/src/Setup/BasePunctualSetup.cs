@@ -66,6 +66,13 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                     if (!Validate(gvr))
                         return;
 
+                    string newNo = ((TextBox)gvr.FindControl("txtNo")).Text.ToInt().ToString();
+                    if (dt.Rows.Cast<DataRow>().Any(r => r.Field<string>("no") == newNo))
+                    {
+                        MsgBox.Prompt(this, "No " + newNo + " already exists.");
+                        return;
+                    }
+
                     DataRow dr = dt.NewRow();
                     BindRowData(ref dr, gvr);
                     dt.Rows.Add(dr);
