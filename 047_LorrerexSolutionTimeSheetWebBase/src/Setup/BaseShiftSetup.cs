@@ -322,9 +322,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                 {
                     CodeParam param = new CodeParam { Query = { Category = "WGP", LikeDescription = ddlWorkGroup.SelectedItem.Text.Trim() }, OrderBy = CodeParam.OrderBys.DescriptionAndCode };
                     DataTable dt = new CodeHandler(Credential).Get(param);
-                    if (dt.Rows.Count == 1)
+                    DataRow match = dt.AsEnumerable().FirstOrDefault(r => r["ID"].ToTrim() == ddlWorkGroup.SelectedValue.Trim());
+                    if (match != null)
                     {
-                        value = dt.Rows[0]["CODE"].ToTrim();
+                        value = match["CODE"].ToTrim();
                     }
                 }
 
