@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -102,7 +103,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                 return null;
             }
         }
-        private static CredentialToken _token;
+        private static CredentialToken _token
+        {
+            get { return HttpContext.Current.Session["BaseJournal.Token"] as CredentialToken; }
+            set { HttpContext.Current.Session["BaseJournal.Token"] = value; }
+        }
 
         protected void Page_Init(object sender, EventArgs e)
         {
@@ -184,9 +189,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                             string photoId = ((DataRowView)e.Row.DataItem).Row["IMAGE_ID"].ToTrim();
 
                             if (ph == null)
-                                return;
+                                break;
                             if (string.IsNullOrEmpty(photoId))
-                                return;
+                                break;
 
                             LinkButton linkBtn = new LinkButton
                             {
@@ -553,7 +558,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                 int month = reqPeriod.Substring(4, 2).ToInt();
 
                 startDate = DateFrom ?? new DateTime(year, month, 1);
-                endDate = DateTo ?? DateUtil.GetMonthLastDate(curDate);
+                endDate = DateTo ?? DateUtil.GetMonthLastDate(new DateTime(year, month, 1));
             }
 
             dpStartDate.Text = startDate.ToString("dd/MM/yyyy");
@@ -569,7 +574,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 
         #region To Get Photo For Grid View
 
-        [System.Web.Services.WebMethod]
+        [System.Web.Services.WebMethod(EnableSession = true)]
         public static string GetImage(string id)
         {
             DataTable dtPhoto = new TimeSheet.Handlers.JournalImageHandler(_token).Get(new JournalImageParam
