@@ -170,7 +170,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                 foreach (var str in list)
                 {
                     items--;
-                    if (exclude && (str.StartsWith("$") || str.StartsWith("%"))) continue;
+                    if (exclude && (str.StartsWith("$") || str.StartsWith("%")))
+                    {
+                        if (items == 0) json = json.TrimEnd(',');
+                        continue;
+                    }
                     json += "{\"option\":{";
                     json += "\"value\":\"" + str + "\",";
                     json += "\"text\":\"" + str + "\"}}";
@@ -394,6 +398,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
             var status = -1;
             var identifier = 0;
             var countUsedLieu = 0;
+            var rejectIds = new List<object>();
             try
             {
                 if (ids.Length > 0)
@@ -460,7 +465,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                                 if (!string.IsNullOrEmpty(handler.TimeSheetToken.TimeSheetMail) &&
                                     token.TimeSheetMail.Contains("Reject") && status > -1)
                                 {
-                                    SendMailReject(ids, "Reject");
+                                    rejectIds.Add(id);
                                 }
 
                                 #endregion
@@ -470,7 +475,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                                 #region Reset
 
                                 var reset = handler.Reset(id.ToIntNull());
-                                if (!string.IsNullOrEmpty(oilLeaveCode))
+                                if (reset >= 0 && !string.IsNullOrEmpty(oilLeaveCode))
                                 {
                                     reset = oilLeaveManager.Reject(id.ToIntNull());
                                     if (reset == -1)
@@ -510,6 +515,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                                 continue;
                         }
                         identifier++;
+                    }
+                    if (rejectIds.Count > 0)
+                    {
+                        SendMailReject(rejectIds.ToArray(), "Reject");
                     }
                     if (!string.IsNullOrEmpty(oilLeaveCode) && countUsedLieu > 0)
                     {
@@ -582,7 +591,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                             rows[i].Delete();
                         }
                         dt.AcceptChanges();
-                        manager.Delete(recordId.ToInt(), true);
+                        foreach (var delId in recordId.Split(','))
+                        {
+                            manager.Delete(delId.ToInt(), true);
+                        }
                         break;
                 }
                 HttpContext.Current.Session["CacheJobSheet"] = dt;
@@ -654,8 +666,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
 
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
                     if (items > 0)
                     {
@@ -1066,7 +1078,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                 {
                     if (code.IsActive != null)
                         if (!code.IsActive.Value)
+                        {
+                            items--;
+                            if (items == 0) json = json.TrimEnd(',');
                             continue;
+                        }
 
                     var value = code.Code;
                     var text = handler.TimeSheetToken.JobNoDesc == "1" ? code.Description : value;
@@ -1147,7 +1163,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                 {
                     if (code.IsActive != null)
                         if (!code.IsActive.Value)
+                        {
+                            items--;
+                            if (items == 0) json = json.TrimEnd(',');
                             continue;
+                        }
 
                     var value = code.Code;
                     var text = handler.TimeSheetToken.JobNoDesc == "1" ? code.Description : value;
