@@ -162,8 +162,9 @@ namespace Lorrerex.Solution.Web
                 reQueryString = reQueryString.Replace("%2f", "/");
                 reQueryString = reQueryString.Replace("%3d", "=");
 
-                if (StrUtil.IsBase64String(reQueryString))
-                    reQueryString = EncryptUtil.AesDecrypt(reQueryString);
+                if (!StrUtil.IsBase64String(reQueryString))
+                    return;
+                reQueryString = EncryptUtil.AesDecrypt(reQueryString);
 
                 string[] KeyValue = reQueryString.Split('&');
 
