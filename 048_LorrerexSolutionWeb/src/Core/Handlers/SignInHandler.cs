@@ -342,7 +342,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
         {
             if (Result.IsLogin)
             {
-                Token.EmpNo = Param.UserId;
+                Token.EmpNo = string.IsNullOrEmpty(Param.EmpNo) ? Param.UserId : Param.EmpNo;
                 Token.LoginId = Param.UserId;
                 Token.P = EncryptUtil.HexEncrypt(Param.Pwd);
                 Token.LastChangePwd = Param.LastChangePwd;
