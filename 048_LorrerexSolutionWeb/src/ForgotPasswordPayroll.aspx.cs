@@ -110,6 +110,7 @@ namespace Lorrerex.Solution.Web
                 {                
                     var rs = Notify(handler.Param);
                     lblResult.Text = rs.Success ? "The credential information has been sent to user's registered email." : rs.Message;
+                    break;
                 }
                 else
                 {
@@ -235,7 +236,7 @@ namespace Lorrerex.Solution.Web
 
             var tokenParam = new CredentialToken
             {
-                Company = ddlCompany.SelectedValue,
+                Company = param.Company,
                 SolutionName = ConfigUtil.Key("SolutionName"),
                 Language = "En"
             };
