@@ -115,11 +115,12 @@ namespace Lorrerex.Solution.Web
 
             if (token == null)
             {
-                var handler = new ParameterHandler(new CredentialToken { Company = _signInToken.Company });
+                var company = string.IsNullOrEmpty(Request["company"]) ? AD.Key("DefaultCompany") : Request["company"].Replace("-n-", "&");
+                var handler = new ParameterHandler(new CredentialToken { Company = company });
                 var param = new ParameterParam { Query = { Category = "System" } };
 
                 var dat = handler.Get(param);
-                _signInToken = dat.ToToken<SignInToken>();
+                token = dat.ToToken<SignInToken>();
             }
 
             token.LogDateTime = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
@@ -263,7 +264,11 @@ namespace Lorrerex.Solution.Web
                 var dat = empHandler.Get(param);
 
                 if (dat.Rows.Count > 0)
+                {
                     _signInToken.EmpNo = dat.Rows[0]["EMP_NO"].ToTrim();
+                    _credential.EmpNo = _signInToken.EmpNo;
+                    _signInHandler.Param.UserId = _signInToken.EmpNo;
+                }
             }
         }
 
