@@ -151,7 +151,7 @@ namespace Lorrerex.Solution.Web.m
             {
                 this.ddlYear.Items.Add(i.ToString());
             }
-            if (this.ddlYear.Items.FindByValue(DateTime.Now.Year.ToTrim()) != null) this.ddlYear.Items.FindByValue(SignInToken.Year).Selected = true;
+            if (this.ddlYear.Items.FindByValue(SignInToken.Year) != null) this.ddlYear.Items.FindByValue(SignInToken.Year).Selected = true;
 
             // set value base on current period
             var currentCategory = SignInToken.Month;
@@ -240,6 +240,7 @@ namespace Lorrerex.Solution.Web.m
             dcCalendar.VisibleDate = dcCalendar.RangeStartDate;
 
             CalendarItem calItem = this.InvokeGetCalendarItem(dcCalendar, startDate, endDate, ddlField1.SelectedValue.ToTrim(), ddlField2.SelectedValue.ToTrim());
+            if (calItem == null) return;
             dcCalendar.DataSource = calItem.DataSet;
             dcCalendar.DataBind();
         }
