@@ -44,7 +44,7 @@ namespace Lorrerex.Solution.Web.m
                 //set password type
                 ddlPwdType.SelectedValue = "Secondary";
 
-                var authToken = Request["c"].ToString(CultureInfo.InvariantCulture).Trim() + "," + SignInToken.LoginId + "," + SignInToken.EmpNo + "," + SignInToken.Role + "," + SignInToken.Period;
+                var authToken = Request["c"].ToString(CultureInfo.InvariantCulture).Trim() + "," + SignInToken.LoginId + "," + SignInToken.EmpNo + "," + SignInToken.Role + "," + SignInToken.Period + "," + Module;
                 ParamHandler handler = new ParamHandler(GetCredential(authToken));
                 ParamParam param = new ParamParam
                 {
@@ -61,10 +61,9 @@ namespace Lorrerex.Solution.Web.m
                 {
                     if (SignInToken.ChangeEPwd == "1" || SignInToken.ChangeEPwd == "2") this.trPwdType.Visible = true;
                     this.ShowMsg();
+                    ddlPwdType.SelectedIndex = (this.RequestKeys["module"] == "PaySlip") ? 1 : 0;
                 }
             }
-
-            ddlPwdType.SelectedIndex = (this.RequestKeys["module"] == "PaySlip") ? 1 : 0;
         }
 
         protected void btnSubmit_Click(object sender, EventArgs e)
