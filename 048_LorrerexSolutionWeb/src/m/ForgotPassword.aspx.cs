@@ -84,6 +84,7 @@ namespace Lorrerex.Solution.Web.m
                     var result = Notify(passwordHandler.Param);
                     lblResult.Text = result.Success ? "The credential information has been sent to user's registered email."
                              : result.Message;
+                    return;
                 }
                 else
                 {
@@ -186,7 +187,7 @@ namespace Lorrerex.Solution.Web.m
 
                 var credentialToken = new CredentialToken
                 {
-                    Company = ddlCompany.SelectedValue,
+                    Company = param.Company,
                     SolutionName = ConfigUtil.Key("SolutionName"),
                     Language = "En"
                 };
@@ -210,7 +211,7 @@ namespace Lorrerex.Solution.Web.m
             else
             {
                 var sp = new SendP(
-                    new CredentialToken { Company = ddlCompany.SelectedValue, Language = "En" },
+                    new CredentialToken { Company = param.Company, Language = "En" },
                     _token);
                 var pitem = new PItem
                 {
