@@ -132,9 +132,7 @@ namespace Lorrerex.Solution.Web.m
             if (module == "Claim") moduleName += ".Business";
 
             dynamic objAppraisal = ReflectionUtilSingleton.Instance.CreateInstance(moduleName ?? "", moduleName + callFullName, Credential);
-            // The methodName and objParam arguments are not used; LoadDashboard is always called
-            // without arguments.
-            object objResult = objAppraisal.LoadDashboard();
+            object objResult = ReflectionUtilSingleton.Instance.InvokeMethod((object)objAppraisal, methodName, objParam);
 
             return objResult;
         }
