@@ -77,7 +77,7 @@ namespace Lorrerex.Solution.Web.Base
                     }
                     else
                     {
-                        Response.Write("Invalid User " + Identifier + " in " + company);
+                        Response.Write("Invalid User " + Server.HtmlEncode(Identifier) + " in " + Server.HtmlEncode(company));
                         return;
                     }
                 }
