@@ -163,9 +163,9 @@ namespace Lorrerex.Solution.Web.Base
 
                 IEnumerable<TemplateControlItem> orderTemp = _templateProperties.OrderBy(itmTemp => itmTemp.ColNum);
 
-                _templateProperties = orderTemp.ToArray();
-                TemplateControlItem[] fields = orderTemp.ToArray();
                 bool hasCategory = !string.IsNullOrEmpty(ddlCategory.SelectedValue.ToTrim());
+                _templateProperties = orderTemp.Where(f => !(hasCategory && (f.ColName.ToTrim().ToUpper().Contains("_QUERY") || f.ColName.ToTrim().ToUpper().Contains("_MENU")))).ToArray();
+                TemplateControlItem[] fields = orderTemp.ToArray();
 
                 #region add controls
 
@@ -346,7 +346,7 @@ namespace Lorrerex.Solution.Web.Base
                         DropDownList ddl = (DropDownList)gvData.Rows[i].Cells[j].FindControl("ddl" + fieldName);
                         if (ddl != null)
                         {
-                            string Value = dt.DefaultView.ToTable().Rows[i][fieldName].ToTrim();
+                            string Value = dt.DefaultView.ToTable().Rows[gvData.Rows[i].DataItemIndex][fieldName].ToTrim();
                             if (ddl.Items.FindByValue(Value) != null) ddl.SelectedValue = Value;
                             ddl.Attributes.Add("OnChange", onPropertyChange);
                         }
