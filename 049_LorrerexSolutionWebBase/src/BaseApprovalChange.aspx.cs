@@ -400,15 +400,12 @@ namespace Lorrerex.Solution.Web.Base
                 Layer = "Business";
                 object objTflow = InvokeMethod(tflowParam, tflowConstructorParam, TransApprovalManager, "ChangeTranApprovers");
 
-                // A null result means the transaction manager call could not be made. In that case
-                // hasError stays false and the success message is still shown.
-                if (objTflow != null)
+                // A null result means the transaction manager call could not be made. That is
+                // treated as a failure, the same as a false result.
+                hasError = objTflow == null || !(bool)objTflow;
+                if (hasError)
                 {
-                    hasError = !(bool)objTflow;
-                    if (hasError)
-                    {
-                        dvError.InnerHtml = "Failed To Change Transaction Flow.";
-                    }
+                    dvError.InnerHtml = "Failed To Change Transaction Flow.";
                 }
             }
             #endregion
