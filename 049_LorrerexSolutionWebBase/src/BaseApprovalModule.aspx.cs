@@ -179,9 +179,8 @@ namespace Lorrerex.Solution.Web.Base
                     string currModule = lblModule.Text.Trim();
                     string curFlow = lblFlow.Text.Trim();
                     string curCategory = lblCategory.Text.Trim();
-                    // The key is built as module + "," + flow, the same shape GetData uses, so a
-                    // grid row whose module and flow pair had no template in InitControls throws
-                    // KeyNotFoundException here.
+                    // The key is built as module + "," + flow, the same shape GetData uses; a
+                    // module and flow pair with no template got an empty list in InitControls.
                     List<TemplateControlItem> approvalItems = ColumnItems[currModule + "," + curFlow];
                     #region DicColumnIndex
                     Dictionary<string, ApprovalByEmpColumnItem> DicColumnIndex =
@@ -488,8 +487,8 @@ namespace Lorrerex.Solution.Web.Base
                 string codeName = lblCode.Text.Trim();
                 string flowName = lblFlow.Text.Trim();
                 string cateName = lblCategory.Text.Trim();
-                // The lookup uses the same module + "," + flow key as the save path; a missing key
-                // throws, so every flow bound into the grid must have been read by GetData.
+                // The lookup uses the same module + "," + flow key as the save path; InitControls
+                // gave every flow of the module a key, an empty list when it had no template.
                 List<TemplateControlItem> approvalItems = moduleTemplates[codeName + "," + flowName];
                 foreach (TemplateControlItem item in approvalItems)
                 {
@@ -710,12 +709,14 @@ namespace Lorrerex.Solution.Web.Base
                 foreach (KeyValuePair<string, string> item in Flows)
                 {
                     GetData(currentModule, item.Key, ref totalColumn, ref ColumnsAndModule);
-                    IEnumerable<TemplateControlItem> approvalItems = ColumnsAndModule[currentModule + "," + item.Key];
+                    IEnumerable<TemplateControlItem> approvalItems;
+                    if (!ColumnsAndModule.TryGetValue(currentModule + "," + item.Key, out approvalItems))
+                        ColumnsAndModule.Add(currentModule + "," + item.Key, approvalItems = new List<TemplateControlItem>());
                     #region Cache replace Approval Columns name and Original Name
-                    // Indexes restart at 1 for each flow, but DicColumnIndex is shared by the
-                    // whole module and skips names already seen, so a name keeps the index given
-                    // by the first flow that had it.
-                    int replaceCol = 1;
+                    // Indexes continue after the names already indexed for the module, and
+                    // DicColumnIndex is shared by the whole module and skips names already seen,
+                    // so a name keeps the index given by the first flow that had it.
+                    int replaceCol = DicColumnIndex.Count + 1;
                     if (approvalItems != null)
                     {
                         foreach (TemplateControlItem approvalItem in approvalItems)
@@ -758,7 +759,8 @@ namespace Lorrerex.Solution.Web.Base
                     #endregion
                 }
                 // DynamicColumnCount is the largest visible approver count over the module's
-                // flows, as found by GetData.
+                // flows, as found by GetData, or the number of indexed names if that is larger.
+                if (totalColumn < DicColumnIndex.Count) totalColumn = DicColumnIndex.Count;
                 DynamicColumnCount.Add(currentModule, totalColumn);
                 DicModuleColumnIndex.Add(currentModule, DicColumnIndex);
             }
