@@ -645,6 +645,7 @@ namespace Lorrerex.Solution.Web.Base
 
                                                 dtError.Rows.Add(newRow);
 
+                                                isSuccess = false;
                                                 break;
                                             }
                                         }
