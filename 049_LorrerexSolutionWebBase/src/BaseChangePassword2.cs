@@ -71,7 +71,7 @@ namespace Lorrerex.Solution.Web.Base
                     if (value.Rows[0][dateField] != DBNull.Value)
                         validDateTime = Convert.ToDateTime(value.Rows[0][dateField]);
                 }
-                if (validDateTime == null || validDateTime > DateTime.Now)
+                if (validDateTime != null && validDateTime > DateTime.Now)
                 {
                     if (String.IsNullOrEmpty(txtPwd.Text))
                     {
@@ -118,7 +118,8 @@ namespace Lorrerex.Solution.Web.Base
 			if (!string.IsNullOrEmpty(tempKeys))
 			{
 				tempKeys = tempKeys.Replace("%2b", "+"); tempKeys = tempKeys.Replace("%2f", "/"); tempKeys = tempKeys.Replace("%3d", "=");
-				if (tempKeys.IsBase64String()) tempKeys = tempKeys.AesDecrypt();
+				if (!tempKeys.IsBase64String()) return;
+				tempKeys = tempKeys.AesDecrypt();
 				String[] keys = tempKeys.Split('&');
 				foreach (string key in keys)
 				{
