@@ -62,7 +62,7 @@ namespace Lorrerex.Solution.Web.Base
                 dt = dvSort.ToTable(true, "PERIOD");
                 var val = ConfigUtil.Key("ReadLeaveSet").ToInt();
                 if(!string.IsNullOrEmpty(ConfigUtil.Key(Credential.Company + "-ReadLeaveSet"))) val = ConfigUtil.Key(Credential.Company + "-ReadLeaveSet").ToInt();
-                val = val != 1 && val <= dt.Rows.Count ? dt.Rows.Count - val : dt.Rows.Count;
+                val = val <= dt.Rows.Count ? dt.Rows.Count - val : 0;
 
                 for (int i = dt.Rows.Count - 1; i >= val; i--)
                     ddlYear.Items.Add(dt.Rows[i]["PERIOD"].ToTrim());
