@@ -203,8 +203,8 @@ namespace Lorrerex.Solution.Web.Base
 
                     DataRow[] drRows = dtTmp.Select(String.Format("CODE = '{0}'", strModule.Replace("'", "''")));
 
-                    // System rows skip both module checks, but drRows[0] below still needs a
-                    // module row, so a System row with no matching module throws.
+                    // System rows skip both module checks. When no module row matches, the
+                    // description below falls back to the row's module code.
                     if (strModule.Equals("System"))
                     {
                     }
@@ -220,8 +220,8 @@ namespace Lorrerex.Solution.Web.Base
                         if (!drRows.Any()) continue;
                     }
 
-                    String strDesc = drRows[0]["DESCRIPTION"].ToTrim();
-                    String strModule2 = drRows[0]["CODE"].ToString().Trim();
+                    String strDesc = drRows.Any() ? drRows[0]["DESCRIPTION"].ToTrim() : "";
+                    String strModule2 = drRows.Any() ? drRows[0]["CODE"].ToString().Trim() : strModule;
 
                     if (String.IsNullOrEmpty(strDesc))
                     {
