@@ -266,7 +266,7 @@ namespace Lorrerex.Solution.Web.Base
                     string mouseOverCss = (e.Row.RowIndex % 2 == 0 ? GridViewRowCss : GridViewAlternateRowCss);
                     
                     string url = "javascript:MultiSelect(this, '" + mouseOverCss + "'," +
-                                 "'" + CallControlName + "', " +
+                                 "'" + System.Web.HttpUtility.JavaScriptStringEncode(CallControlName) + "', " +
                                  "'" + Server.UrlEncode(lblEmpNo.Text.Trim()) + "'," +
                                  "'" + Server.UrlEncode(lblEmpName.Text.Trim().Replace("'", "\\'")) + "', " +
                                  "'" + chkChk.ClientID + "');";
@@ -276,7 +276,7 @@ namespace Lorrerex.Solution.Web.Base
                 else
                 {
                     string url = "javascript:setEmpInfo('" + lblEmpNo.Text + "','" + lblEmpName.Text.Replace("'", "\\'") +
-                                         "','" + CallControlName + "');";
+                                         "','" + System.Web.HttpUtility.JavaScriptStringEncode(CallControlName) + "');";
                     e.Row.Attributes.Add("onclick", url);
                     e.Row.Attributes.Add("onmouseover", "this.style.cursor='pointer'; this.className='" + GridViewRowMouseOverCss + "'");
                     e.Row.Attributes.Add("onmouseout", (e.Row.RowIndex % 2 == 0 ? "this.style.textDecoration='none'; this.className='" + GridViewRowCss + "'" : "this.style.textDecoration='none'; this.className='" + GridViewAlternateRowCss + "'"));
@@ -783,11 +783,11 @@ namespace Lorrerex.Solution.Web.Base
                 jScrpt.Append(" $(document).ready(function () { \n  ");
                 jScrpt.Append(" try { \n  ");
                 jScrpt.Append("     if (parent != null) { \n  ");
-                jScrpt.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                jScrpt.Append("         var code = parent.eval(codeName); \n  ");
+                jScrpt.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                jScrpt.Append("         var code = parent[codeName](); \n  ");
                 jScrpt.Append("         document.getElementById('" + hidMultiCodes.ClientID + "').value = code; \n  ");
-                jScrpt.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                jScrpt.Append("         var desc = parent.eval(descName); \n  ");
+                jScrpt.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                jScrpt.Append("         var desc = parent[descName](); \n  ");
                 jScrpt.Append("         document.getElementById('" + hidMultiDescs.ClientID + "').value = desc; \n  ");
                 jScrpt.Append("         SelectRows(); \n  ");
                 jScrpt.Append("     } \n  ");
