@@ -199,7 +199,7 @@ namespace Lorrerex.Solution.Web.Base
                 return;
             }
             
-            btnConfirm.Attributes.Add("onclick", "SetMailList('" + gvEmployee.ClientID + "','" + RequestKeys["controlid"] + "')");
+            btnConfirm.Attributes.Add("onclick", "SetMailList('" + gvEmployee.ClientID + "','" + System.Web.HttpUtility.JavaScriptStringEncode(Convert.ToString(RequestKeys["controlid"])) + "')");
         }
     }
 }
