@@ -98,7 +98,7 @@ namespace Lorrerex.Solution.Web.Base
                 if (IsCustomError(ex))
                 {
                     divCustom.Visible = true;
-                    litCustom.Text = GetMessage(except.Message, ex.Source, true);
+                    litCustom.Text = GetMessage(except.Message, except.Source, true);
 
                     try
                     {
