@@ -160,6 +160,8 @@ namespace Lorrerex.Solution.Web.Base
                     this.lblResult.Text = "Invalid captcha input.";
                     return;
                 }
+
+                GetCaptcha();
             }
 
             var userId = ConfigUtil.Key("CyptoEncrypt") == "1" ? AESDecrypt.DecryptStringAES(txtUserId.Text.Trim()) : txtUserId.Text.Trim();
