@@ -380,7 +380,7 @@ namespace Lorrerex.Solution.Web.Base
             {
                 Dictionary<string, object> detailLog = new Dictionary<string, object>
                 {
-                    { newFileName, "<a href='" + getFile + "' target='_blank'>Download</a>"}
+                    { newFileName, "<a href='" + HttpUtility.HtmlAttributeEncode(getFile) + "' target='_blank'>Download</a>"}
                 };
                 var action = new ActionManager(Credential);
                 action.Insert("Import Data", detailLog);
