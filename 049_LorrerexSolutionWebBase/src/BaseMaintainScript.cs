@@ -66,7 +66,7 @@ namespace Lorrerex.Solution.Web.Base
                         // The TimeSolution module keeps its tables at the site root, so its folder
                         // has no module prefix; any other module is read from
                         // "<module>/DBScripts/tables".
-                        String module = li.Value == TimeSolutionModuleName ? "DBScripts/tables/" : li.Value + "/DBScripts/";
+                        String module = li.Value == TimeSolutionModuleName ? "DBScripts/" : li.Value + "/DBScripts/";
                         String path = module + "tables";
                         String freetablepath = MapPath(String.Format("~/{0}", path));
                         DirectoryInfo di = new DirectoryInfo(freetablepath);
@@ -571,6 +571,10 @@ namespace Lorrerex.Solution.Web.Base
                 try
                 {
                     DataTable tblIdx = GetFreeTableIndexInfo(tableName, adiPath, fullFilePath, ref errMsg);
+                    if (!String.IsNullOrEmpty(errMsg))
+                    {
+                        return false;
+                    }
                     if (tblIdx != null && tblIdx.Rows.Count > 0)
                     {
                         foreach (DataRow dr in tblIdx.Rows)
@@ -673,6 +677,10 @@ namespace Lorrerex.Solution.Web.Base
                 try
                 {
                     DataTable tblIdx = GetFreeTableIndexInfo(tableName, adiPath, fullFilePath, ref errMsg);
+                    if (!String.IsNullOrEmpty(errMsg))
+                    {
+                        return false;
+                    }
                     if (tblIdx != null && tblIdx.Rows.Count > 0)
                     {
                         foreach (DataRow dr in tblIdx.Rows)
@@ -755,8 +763,8 @@ namespace Lorrerex.Solution.Web.Base
                         Type type = kvp.Value;
                         String val = dr[kvp.Key].ToString().Trim();
 
-                        // Only strings, dates, times and booleans carry their values; every other
-                        // column type, numbers included, is written as null.
+                        // Only strings, dates, times, booleans and numbers carry their values;
+                        // every other column type is written as null.
                         if (type == typeof(String))
                         {
                             val = "'" + val.Replace("'", "''") + "'";
@@ -776,6 +784,10 @@ namespace Lorrerex.Solution.Web.Base
                         else if (type == typeof(bool))
                         {
                             val = (val.ToUpper().Trim().Equals("TRUE") || val.ToUpper().Trim().Equals("1")) ? "1" : "0";
+                        }
+                        else if (type == typeof(Int16) || type == typeof(Int32) || type == typeof(Int64) || type == typeof(Decimal) || type == typeof(Double) || type == typeof(Single))
+                        {
+                            val = String.IsNullOrEmpty(val) ? "null" : Convert.ToString(dr[kvp.Key], CultureInfo.InvariantCulture).Trim();
                         }
                         else
                         {
