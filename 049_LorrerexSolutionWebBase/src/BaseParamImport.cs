@@ -81,7 +81,7 @@ namespace Lorrerex.Solution.Web.Base
             {
                 var paramParam = new ParamParam
                 {
-                    Query = { Module = SignInToken.Module },
+                    Query = { Module = "System" },
                     OrderBy = ParamParam.OrderBys.Code
                 };
                 var dt = new ParamHandler(Credential).Get(paramParam);
@@ -105,12 +105,12 @@ namespace Lorrerex.Solution.Web.Base
                     entities.Add(new ParamEntity
                     {
                         Module = "System",
-                        Code = dr.Cells[ColName].Text.Trim(),
-                        Value1 = dr.Cells[ColValue1].Text.Trim(),
-                        Value2 = dr.Cells[ColValue2].Text.Trim(),
-                        Value3 = dr.Cells[ColValue3].Text.Trim(),
-                        Category = dr.Cells[ColCategory].Text.Trim(),
-                        SortNo = dr.Cells[ColSortNo].Text.Trim().ToInt()
+                        Code = HttpUtility.HtmlDecode(dr.Cells[ColName].Text).Trim(),
+                        Value1 = HttpUtility.HtmlDecode(dr.Cells[ColValue1].Text).Trim(),
+                        Value2 = HttpUtility.HtmlDecode(dr.Cells[ColValue2].Text).Trim(),
+                        Value3 = HttpUtility.HtmlDecode(dr.Cells[ColValue3].Text).Trim(),
+                        Category = HttpUtility.HtmlDecode(dr.Cells[ColCategory].Text).Trim(),
+                        SortNo = HttpUtility.HtmlDecode(dr.Cells[ColSortNo].Text).Trim().ToInt()
                     });
                 }
 
