@@ -334,8 +334,8 @@ namespace Lorrerex.Solution.Web.Base
         /// </summary>
         private string CaptchaText
         {
-            get { if (ViewState["CaptchaText"] == null) ViewState["CaptchaText"] = ""; return ViewState["CaptchaText"].ToTrim(); }
-            set { ViewState["CaptchaText"] = value; }
+            get { if (Session["CaptchaText"] == null) Session["CaptchaText"] = ""; return Session["CaptchaText"].ToTrim(); }
+            set { Session["CaptchaText"] = value; }
         }
 
         /// <summary>
@@ -355,11 +355,11 @@ namespace Lorrerex.Solution.Web.Base
             GetRequestKeys();
             if (!IsPostBack)
             {
+                FillDdlMonth();
                 InitControls();
                 InitCaptcha();
                 FillDdlCompany();
                 FillDdlYear();
-                FillDdlMonth();
 
                 SignInRedirect();
             }
@@ -1137,7 +1137,7 @@ namespace Lorrerex.Solution.Web.Base
             {
                 if (!string.IsNullOrEmpty(configSingPassPayroll))
                 {
-                    litSingPass.Text = $"<a href='{interalSingPass}' target='_blank' rel='noopener noreferrer' style='text-decoration:none'><img src='Images/SingPass.png' border='0' /><div>{configSingPassText}</div></a>";
+                    litSingPass.Text = $"<a href='{HttpUtility.HtmlAttributeEncode(interalSingPass)}' target='_blank' rel='noopener noreferrer' style='text-decoration:none'><img src='Images/SingPass.png' border='0' /><div>{configSingPassText}</div></a>";
                     litSingPass.Visible = true;
                 }
             }
@@ -1145,7 +1145,7 @@ namespace Lorrerex.Solution.Web.Base
             {
                 if (!string.IsNullOrEmpty(configSingPass))
                 {
-                    litSingPass.Text = $"<a href='{interalSingPass}' target='_self' rel='noopener noreferrer' style='text-decoration:none'><img src='Images/SingPass.png' border='0' /><div>{configSingPassText}</div></a>";
+                    litSingPass.Text = $"<a href='{HttpUtility.HtmlAttributeEncode(interalSingPass)}' target='_self' rel='noopener noreferrer' style='text-decoration:none'><img src='Images/SingPass.png' border='0' /><div>{configSingPassText}</div></a>";
                     litSingPass.Visible = true;
                 }
                 else
