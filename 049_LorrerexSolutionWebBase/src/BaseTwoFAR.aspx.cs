@@ -15,6 +15,7 @@ namespace Lorrerex.Solution.Web.Base
     public partial class BaseTwoFAR : System.Web.UI.Page
     {
         protected RequestUtil RequestKeys = new RequestUtil();
+        private bool _isEncryptedRequest;
         private SignInToken _signInToken;
         private SignInToken SignInToken
         {
@@ -38,7 +39,7 @@ namespace Lorrerex.Solution.Web.Base
         {
             GetRequestKeys();
 
-            if (RequestKeys["trans"] == "Activate")
+            if (RequestKeys["trans"] == "Activate" && _isEncryptedRequest)
             {
                 Activate();
             }
@@ -136,7 +137,10 @@ namespace Lorrerex.Solution.Web.Base
                 requestParams = requestParams.Replace("%3d", "=");
 
                 if (StrUtil.IsBase64String(requestParams))
+                {
                     requestParams = EncryptUtil.AesDecrypt(requestParams);
+                    _isEncryptedRequest = true;
+                }
 
                 var kv = requestParams.Split('&');
                 foreach (var key in kv)
