@@ -341,7 +341,7 @@ namespace Lorrerex.Solution.Web.Base
             // stray commas.
             hidToRequestControls.Value = popUp1.Item2 + "," + popUp2.Item2 + "," + popUp3.Item2;
 
-            Dictionary<string, string> dict = this.GetColorLegend();
+            Dictionary<string, string> dict = this.GetColorLegend() ?? new Dictionary<string, string>();
             // These two keys are added after the module legend. A module legend that already has
             // either key makes Add throw.
             dict.Add("invaliddates", "Unavailable");
