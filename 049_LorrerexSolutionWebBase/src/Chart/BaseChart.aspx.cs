@@ -295,9 +295,9 @@ namespace Lorrerex.Solution.Web.Base.Chart
             ddlCode1.Items.Add("");
             lblCode1.Text = this.GetLabel1();
             List<LstItem> lst = this.GetCode1();
-            // GetCode1 returns null when the reflected call gives no list, and the foreach then
-            // throws.
-            foreach (LstItem item in lst)
+            // GetCode1 returns null when the reflected call gives no list, and then only the
+            // blank item is added.
+            foreach (LstItem item in lst ?? new List<LstItem>())
             {
                 ListItem control = new ListItem(item.Text, item.Value);
                 ddlCode1.Items.Add(control);
@@ -624,10 +624,9 @@ namespace Lorrerex.Solution.Web.Base.Chart
                                 else if (variableName == "LAST_MONTH_FIRST_DAY")
                                 {
                                     DateTime dt = this.SignInToken.ActiveDate;
-                                    // This is one month back from the active date, then shifted by
-                                    // the offset. The day of the month is kept, not set to the
-                                    // first.
-                                    dt = dt.AddMonths(-1);// last month
+                                    // This is the first day of the month before the active date,
+                                    // then shifted by the offset.
+                                    dt = new DateTime(dt.Year, dt.Month, 1).AddMonths(-1);// last month
                                     DateTime afterDt = dt.AddMonths(no);
                                     string skey = "(#" + variableName + num + ")";
                                     keyValue = keyValue.Replace(skey, afterDt.ToString("yyyy-MM-dd"));
