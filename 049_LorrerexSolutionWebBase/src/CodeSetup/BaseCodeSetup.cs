@@ -426,7 +426,7 @@ this.value = this.value.toLocaleUpperCase();
                 }
             }
 
-            this.ColumnItems.AddRange(categoryDic.ContainsKey(gridViewCategory) ? categoryDic[gridViewCategory] : categoryDic["DEFAULT"]);
+            this.ColumnItems.AddRange(categoryDic.ContainsKey(gridViewCategory) ? categoryDic[gridViewCategory] : categoryDic.ContainsKey("DEFAULT") ? categoryDic["DEFAULT"] : new List<ColumnItem>());
         }
 
         var dt = new DataTable();
