@@ -244,7 +244,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
                         // name, then employee number.
                         approverString = this.IsUsedEmpAlias && !string.IsNullOrEmpty(approver.EmpAlias) ? approver.EmpAlias : !string.IsNullOrEmpty(approver.EmpName) ? approver.EmpName : approver.EmpNo;
 
-                        if (approver.Group != null)
+                        if (approver.Group != null && approver.Group.Count > 0)
                         {
                             List<string> approverList = new List<string>();
                             // Group members show as one cell joined by " | ". The tooltip comes
