@@ -247,7 +247,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
 
         /// <summary>
         /// In multi mode the setter cleans a comma list into a semicolon list, for example " A1,
-        /// ,B2" becomes "A1;B2"; SetEmpName and the getter still split on commas.
+        /// ,B2" becomes "A1;B2"; SetEmpName splits on either separator.
         /// </summary>
         public string EmpNo
         {
@@ -433,9 +433,8 @@ try {" + (AllowPostBack ? "bindDataEmpInfo_" + this.ClientID + "(code, desc);" :
             }
             else if (MultiSelect && !string.IsNullOrEmpty(EmpNo))   // multiselect mode
             {
-                // Splits on commas only, so values in the semicolon form made by the EmpNo setter
-                // count as one code.
-                string[] strCodes = EmpNo.Split(',');
+                // Splits on commas and on the semicolons made by the EmpNo setter.
+                string[] strCodes = EmpNo.Split(new[] { ',', ';' });
                 var codes = strCodes.Where(e => !string.IsNullOrEmpty(e.Trim())).ToList();
 
                 EmpHandler handler = new EmpHandler(this.Credential);
@@ -611,9 +610,10 @@ try {" + (AllowPostBack ? "bindDataEmpInfo_" + this.ClientID + "(code, desc);" :
         {
             // Hidden first and reshown only when a script is registered; since Enabled reads this
             // same visibility, once it is false only AutoRenderPopUp brings the button back.
+            bool enabled = this.Enabled;
             ibtnEmpSearch.Visible = false;
             // 顯示小按鈕
-            if (this.Enabled || this.AutoRenderPopUp)
+            if (enabled || this.AutoRenderPopUp)
             {
                 this.RegisterMainScript();
                 ibtnEmpSearch.Visible = true;
