@@ -184,7 +184,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
                                Where(dr =>
                                          roleId.Contain(dr["Role_Id"].ToTrim()) &&
                                          dr["PagePath"].ToTrim().Length > 0 &&
-                                         dr["ItemUrl"].ToTrim().Contains(".aspx") &&
+                                         dr["PagePath"].ToTrim().Contains(".aspx") &&
                                          url.IndexOf(dr["PagePath"].ToTrim().Substring(0, dr["PagePath"].ToTrim().IndexOf(".aspx")) + ".aspx", StringComparison.InvariantCultureIgnoreCase) > -1);
                         }
                         
