@@ -247,7 +247,7 @@ namespace Lorrerex.Solution.Web.Base {
 			#region Get Option
 			string actType = ConfigurationManager.AppSettings["ConnectionType"].ToString();
 			string folder = "";
-			if(actType == "ADS") {
+			if(actType == "ADS" || actType == "ADSOLEDB") {
 				folder = "ads_";
 			} else if(actType == "SQL") {
 				folder = "sql_";
