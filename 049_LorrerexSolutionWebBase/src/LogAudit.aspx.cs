@@ -410,7 +410,7 @@ namespace Lorrerex.Solution.Web.Base
                         {
                             isFileAccessOk = (Server.MapPath(virtualPath).ToUpper().Equals(attFilePath.ToUpper()));
                         }
-                        catch (Exception) { throw; }
+                        catch (Exception) { isFileAccessOk = false; }
 
                         if (!isFileAccessOk)
                         {
