@@ -135,6 +135,11 @@ namespace Lorrerex.Solution.Web.Base
 
                     html = Regex.Replace(html, "<input[^>]*id=\"(__VIEWSTATE)\"[^>]*>", string.Empty, RegexOptions.IgnoreCase);
 
+                    html = Regex.Replace(html, @"<(script|iframe|object|embed|applet|noscript)\b[^>]*>[\s\S]*?</\1\s*>", string.Empty, RegexOptions.IgnoreCase);
+                    html = Regex.Replace(html, @"</?(script|iframe|object|embed|applet|noscript|frame|frameset|base)\b[^>]*>", string.Empty, RegexOptions.IgnoreCase);
+                    html = Regex.Replace(html, @"\s+on[a-z]+\s*=\s*(""[^""]*""|'[^']*'|[^\s>]+)", string.Empty, RegexOptions.IgnoreCase);
+                    html = Regex.Replace(html, @"(href|src|action|formaction|xlink:href)\s*=\s*([""']?)\s*(javascript|vbscript):", "$1=$2#", RegexOptions.IgnoreCase);
+
                     this.valSubject.Text = dt.Rows[0]["SUBJECT"].ToString().Trim();
                     this.valCc.Text = dt.Rows[0]["CC"].ToString().Trim();
 
