@@ -121,10 +121,8 @@ namespace Lorrerex.Solution.Web.Base {
 
                 // A child element counts as a list when it has more than one child and every
                 // child's name equals the first child's name, or when its own name is the English
-                // plural of its first child's name. The first test lowercases each child name but
-                // compares it with the first name unlowercased, so children whose names contain
-                // capitals never match on that test.
-                bool isList = gn.HasElements && ((gn.Elements().Count() > 1 && gn.Elements().All(e => e.Name.LocalName.ToLower() == gn.Elements().First().Name.LocalName)) || gn.Name.LocalName.ToLower() == pluralizationService.Pluralize(gn.Elements().First().Name.LocalName).ToLower());
+                // plural of its first child's name. The first test compares both names lowercased.
+                bool isList = gn.HasElements && ((gn.Elements().Count() > 1 && gn.Elements().All(e => e.Name.LocalName.ToLower() == gn.Elements().First().Name.LocalName.ToLower())) || gn.Name.LocalName.ToLower() == pluralizationService.Pluralize(gn.Elements().First().Name.LocalName).ToLower());
                 // A list node contributes its children as the values; any other node contributes
                 // itself, so its value is a single item.
                 var elementGrouped = (!isList) ? new List<XElement>() { gn } : gn.Elements().ToList();
@@ -160,17 +158,17 @@ namespace Lorrerex.Solution.Web.Base {
                     var status = (HiddenField)row.FindControl("hidStatus");
                     var durantion = (Label)row.FindControl("lblDuration");
 
-                    dynamic values = GetExpandoFromXml(argumentHid.Value.Trim());
+                    dynamic values = string.IsNullOrEmpty(argumentHid.Value.Trim()) ? (object)new ExpandoObject() : GetExpandoFromXml(argumentHid.Value.Trim());
                     foreach (dynamic argument in values) {
 
                         string name = argument.Key.Trim();
                         if (ignoreName.Contains(name))
                             continue;
 
-                        // A nested ExpandoObject is flattened to a comma-joined line only when all
-                        // of its values are plain. MapFieldGrouping is excluded here and rendered
-                        // by its own branch below.
-                        if (argument.Value.GetType().Name == "ExpandoObject" && name != "MapFieldGrouping"){
+                        // A nested ExpandoObject or list is flattened to a comma-joined line only
+                        // when all of its values are plain. MapFieldGrouping is excluded here and
+                        // rendered by its own branch below.
+                        if ((argument.Value.GetType().Name == "ExpandoObject" || argument.Value is List<object>) && name != "MapFieldGrouping"){
                             bool isArray = true;
                             string arrayArgument = "";
                             System.Collections.Generic.List<dynamic> arrayDyn = null;
