@@ -85,7 +85,14 @@ namespace Lorrerex.Solution.Web.Base
             {
                 index++;
                 hidIndexCheck.Value = index.ToTrim();
-                lblStatus.Text = string.Format("Processing Company [{0}] ({1}/{2})", checkedCompanies[index].Value, index + 1, count);
+
+                if (index == count)
+                {
+                    lblStatus.Text = "Process Completed.";
+                    hidRunCheck.Value = "0";
+                }
+                else
+                    lblStatus.Text = string.Format("Processing Company [{0}] ({1}/{2})", checkedCompanies[index].Value, index + 1, count);
             }
             else if (index < count)
             {
@@ -127,7 +134,14 @@ namespace Lorrerex.Solution.Web.Base
             {
                 index++;
                 hidIndexEncrypt.Value = index.ToTrim();
-                lblStatus.Text = string.Format("Processing Company [{0}] ({1}/{2})", checkedCompanies[index].Value, index + 1, count);
+
+                if (index == count)
+                {
+                    lblStatus.Text = "Process Completed.";
+                    hidRunEncrypt.Value = "0";
+                }
+                else
+                    lblStatus.Text = string.Format("Processing Company [{0}] ({1}/{2})", checkedCompanies[index].Value, index + 1, count);
             }
             else if (index < count)
             {
