@@ -81,6 +81,7 @@ namespace Lorrerex.Solution.Web.Base
                 if (!string.IsNullOrEmpty(RequestKeys["module"]))
                     SignInToken.Module = RequestKeys["module"];
             }
+            base.OnInit(e);
         }
 
         [System.Web.Services.WebMethod(EnableSession = true)]
