@@ -330,6 +330,7 @@ namespace Lorrerex.Solution.Web.Base
             catch (Exception e)
             {
                 var message = e.Message + " && " + mail.ErrMsg;
+                lblErrorMsg.Text = message;
             }
         }
 
