@@ -110,6 +110,8 @@ namespace Lorrerex.Solution.Web.Base
                 //to read from the upload file
                 System.IO.StreamReader sr = new System.IO.StreamReader(ImportPath);
 
+                try
+                {
                 //to read line by line 
                 string line;
                 while ((line = sr.ReadLine()) != null)
@@ -131,19 +133,23 @@ namespace Lorrerex.Solution.Web.Base
 
                     }
 
-                    // Single quotes are doubled before saving. A password containing a quote is
-                    // therefore stored with the quote doubled.
-                    csv[1] = csv[1].Replace("'", "''");
-                    // Only the first comma separates the employee number from the password. A line
-                    // with no comma throws here, because csv[1] does not exist.
+                    // A blank line or a line with no comma has no password part and is skipped.
+                    if (csv.Length < 2) continue;
+                    // Single quotes are kept as they are, so a password containing a quote is
+                    // stored as uploaded.
+                    // Only the first comma separates the employee number from the password.
                     InsertUpdateTableP(csv[0].Trim()
                             , csv[1].Trim()
                             );
                 }
+                }
+                finally
+                {
                 sr.Close();
                 // The temporary copy is deleted only after the reader is closed. Otherwise the
                 // file would still be locked.
                 if (System.IO.File.Exists(PathText)) System.IO.File.Delete(PathText);
+                }
 
                 BindData(); 
 
