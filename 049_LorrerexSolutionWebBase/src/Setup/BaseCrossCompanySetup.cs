@@ -290,10 +290,11 @@ namespace Lorrerex.Solution.Web.Base.Setup {
         private DataTable GetEmployee(CredentialToken credentail, string empNo) {
             var employeePara = new EmpParam { Query = { EmpNo = empNo } };
             employeePara.Column.CustomField = "EMP_NO,EMP_NAME,EMP_ALIAS,EMAIL_AC_NO";
-            if (!string.IsNullOrEmpty(ConfigUtil.Key("LoginIdField"))) {
+            var loginIdField = !string.IsNullOrEmpty(SignInToken.LoginIdField) ? SignInToken.LoginIdField : ConfigUtil.Key("LoginIdField");
+            if (!string.IsNullOrEmpty(loginIdField)) {
                 // The configured login-id column is fetched as well, so btnAdd_Click can read it
                 // from the row.
-                employeePara.Column.CustomField += "," + ConfigUtil.Key("LoginIdField");
+                employeePara.Column.CustomField += "," + loginIdField;
             }
             employeePara.Field = EmpParam.Fields.Personal;
             var result = new EmpHandler(credentail).Get(employeePara);
