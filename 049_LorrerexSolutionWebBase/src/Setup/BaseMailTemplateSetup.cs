@@ -160,7 +160,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
             ddlFile.Items.Clear();
             // Module is trimmed before the empty check, so a value of only spaces is treated as
             // missing.
-            string module = Credential.Module.Trim();
+            string module = (Credential.Module ?? "").Trim();
             if (string.IsNullOrEmpty(module))
             {
                 MsgBox.Prompt(this, string.Format(Lorrerex.Shared.Resource.Messages.Alert.RequireSelect, "module"));
