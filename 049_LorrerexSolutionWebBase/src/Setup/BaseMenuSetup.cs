@@ -414,9 +414,12 @@ namespace Lorrerex.Solution.Web.Base.Setup
                     TextBox txtItemName = e.Row.Cells[ColCItemName].FindControl("txtItemName") as TextBox;
                     Label lblTag = e.Row.Cells[ColCTag].FindControl("lblTag") as Label;
                     string tag = lblTag.Text;
-                    // Matches saved entries to menu items by tag, case-insensitively; only the
-                    // first match is used.
-                    var iqs = dt.AsEnumerable().Where(m => m.Field<string>("Tag").ToTrim().Equals(tag, StringComparison.CurrentCultureIgnoreCase));
+                    Label lblRole = ((Control)sender).NamingContainer.FindControl("lblRole") as Label;
+                    string role = lblRole != null ? lblRole.Text.ToTrim() : "";
+                    // Matches saved entries to menu items by role and tag, case-insensitively; only
+                    // the first match is used.
+                    var iqs = dt.AsEnumerable().Where(m => m.Field<string>("Tag").ToTrim().Equals(tag, StringComparison.CurrentCultureIgnoreCase)
+                        && m.Field<string>("Role").ToTrim().Equals(role, StringComparison.CurrentCultureIgnoreCase));
                     if (iqs.Any())
                     {
                         CheckBox ckb = e.Row.Cells[ColCId].FindControl("ckbId") as CheckBox;
