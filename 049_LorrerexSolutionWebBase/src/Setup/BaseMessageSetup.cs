@@ -63,7 +63,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
                 Label lblFrom = (Label)e.Row.FindControl("lblFrom");
                 Label lblBody = (Label)e.Row.FindControl("lblBody");
                 lblDate.Text = te.Date.Value.ToString("dd/MM/yyyy");
-                lblTime.Text = te.Time.Value.ToString(@"hh\:mm");
+                lblTime.Text = te.Time.Value.ToString(@"HH\:mm");
                 // Sender and body are HTML-encoded because labels render text as markup.
                 lblFrom.Text = HttpUtility.HtmlEncode(te.From);
                 lblBody.Text = HttpUtility.HtmlEncode(te.Body);
