@@ -224,8 +224,8 @@ namespace Lorrerex.Solution.Web.Base.Setup {
 
             // The not-found prompt shows only on the first load; on a postback with no employee
             // the grid just stays hidden.
-            if (string.IsNullOrEmpty(hidEmpNo.Value.Trim()) && !IsPostBack) {
-                MsgBox.Prompt(this, "Employee could not be found.");
+            if (string.IsNullOrEmpty(hidEmpNo.Value.Trim())) {
+                if (!IsPostBack) MsgBox.Prompt(this, "Employee could not be found.");
                 return;
             }
 
