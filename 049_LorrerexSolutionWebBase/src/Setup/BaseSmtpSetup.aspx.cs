@@ -254,11 +254,11 @@ namespace Lorrerex.Solution.Web.Base.Setup
                 case 2:
                     // Only the exact strings "1" or "TRUE" count as checked. Comparison is
                     // case-sensitive, so "true" reads as unchecked.
-                    chkSSL.Checked = ent.Value1.Equals("1") || ent.Value1.Equals("TRUE");
+                    chkSSL.Checked = "1".Equals(ent.Value1) || "TRUE".Equals(ent.Value1);
                     hidIdSSL.Value = ent.Id.ToString();
                     break;
                 case 3:
-                    chkAuthentication.Checked = ent.Value1.Equals("1") || ent.Value1.Equals("TRUE");
+                    chkAuthentication.Checked = "1".Equals(ent.Value1) || "TRUE".Equals(ent.Value1);
                     hidAuthentication.Value = ent.Id.ToString();
                     break;
                 case 4:
