@@ -140,7 +140,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
 
                     int? iId = arrQuery[6].ToIntNull();
 
-                    string sDesc = arrQuery[7].Trim();
+                    string sDesc = arrQuery.Length > 7 ? arrQuery[7].Trim() : string.Empty;
 
                     QueryEntity entity = new QueryEntity()
                     {
