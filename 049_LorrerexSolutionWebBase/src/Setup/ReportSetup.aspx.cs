@@ -172,7 +172,7 @@ namespace Lorrerex.Solution.Web.Base.Setup
             gvReport.Visible = false;
 
             // The grid stays hidden when there is no module or no role.
-            if (string.IsNullOrEmpty(Credential.Module.Trim()) || string.IsNullOrEmpty(ddlRole.SelectedValue.Trim()))
+            if (string.IsNullOrEmpty(Credential.Module) || string.IsNullOrEmpty(Credential.Module.Trim()) || string.IsNullOrEmpty(ddlRole.SelectedValue.Trim()))
                 return;
 
             gvReport.Visible = true;
