@@ -152,6 +152,12 @@ namespace Lorrerex.Solution.Web.Base.Setup
 
         protected void ddlReport_SelectedIndexChanged(object sender, EventArgs e)
         {
+            // A template that is only another report's default is replaced; a typed one is kept.
+            var template = txtTemplate.Text.Trim();
+            if (ddlReport.Items.Cast<ListItem>().Any(i => i.Value.Trim() + ".xls" == template))
+            {
+                txtTemplate.Text = "";
+            }
             SetDefaultReportTemplate();
         }
 
