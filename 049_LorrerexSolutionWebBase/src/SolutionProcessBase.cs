@@ -290,6 +290,7 @@ namespace Lorrerex.Solution.Web.Base
 
             string[] pValue =null;
             object oValue = WebReflectionUtilSingleton.Instance.GetSessionInstanceValue(sessionName, assemblyName, classFullname, propertyName);
+            pValue = oValue as string[];
 
             return pValue;
             #endregion
