@@ -240,10 +240,10 @@ namespace Lorrerex.Solution.Web.Base.Tools {
         private void RegisterJsScritpt() {
             if (!string.IsNullOrEmpty(CloseDialog)) {
                 StringBuilder sbScript = new StringBuilder();
-                string strCloseDialog = CloseDialog.Contains("(") && CloseDialog.Contains(")") ? CloseDialog.Trim() : CloseDialog.Trim() + "()";
+                string strCloseDialog = CloseDialog.Contains("(") ? CloseDialog.Substring(0, CloseDialog.IndexOf('(')).Trim() : CloseDialog.Trim();
                 sbScript.Append(" <script type='text/javascript'> \n  ");
                 sbScript.Append("    function CloseDialog() { \n  ");
-                sbScript.Append("         parent." + strCloseDialog + "; \n  ");
+                sbScript.Append("         parent['" + HttpUtility.JavaScriptStringEncode(strCloseDialog) + "'](); \n  ");
                 sbScript.Append("     } \n  ");
                 sbScript.Append(" </script> \n  ");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "empSearch"+this.ClientID, sbScript.ToString());
@@ -256,11 +256,11 @@ namespace Lorrerex.Solution.Web.Base.Tools {
                 strScript.Append(" $(document).ready(function () { \n  ");
                 strScript.Append(" try { \n  ");
                 strScript.Append("     if (parent != null) { \n  ");
-                strScript.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                strScript.Append("         var code = parent.eval(codeName); \n  ");
+                strScript.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                strScript.Append("         var code = parent[codeName](); \n  ");
                 strScript.Append("         document.getElementById('" + hidMultiCodes.ClientID + "').value = code; \n  ");
-                strScript.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                strScript.Append("         var desc = parent.eval(descName); \n  ");
+                strScript.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                strScript.Append("         var desc = parent[descName](); \n  ");
                 strScript.Append("         document.getElementById('" + hidMultiDescs.ClientID + "').value = desc; \n  ");
                 strScript.Append("         SelectRows(); \n  ");
                 strScript.Append("     } \n  ");
