@@ -16,7 +16,8 @@ namespace Lorrerex.Solution.Web.Misc.HttpModule
                 var clientIp = HttpContext.Current.Request.UserHostAddress;    // 客户端IP地址
                 var cacheKey = "RateLimit_" + clientIp + "_" + requestPath;   // 缓存键：IP地址+URI路径
                 var cache = HttpRuntime.Cache;
-                var currentRequests = cache[cacheKey] != null ? (int)cache[cacheKey] : 0;
+                var entry = cache[cacheKey] as Tuple<int, DateTime>;            // 计数与窗口到期时间
+                var currentRequests = entry != null ? entry.Item1 : 0;
                 
                 if (currentRequests >= MAX_REQUESTS)
                 {
@@ -28,7 +29,8 @@ namespace Lorrerex.Solution.Web.Misc.HttpModule
                 }
                 else
                 {
-                    cache.Insert(cacheKey, currentRequests + 1, null, DateTime.Now.Add(TIME_WINDOW), System.Web.Caching.Cache.NoSlidingExpiration);
+                    var expiry = entry != null ? entry.Item2 : DateTime.Now.Add(TIME_WINDOW);
+                    cache.Insert(cacheKey, Tuple.Create(currentRequests + 1, expiry), null, expiry, System.Web.Caching.Cache.NoSlidingExpiration);
                 }
             };
         }
