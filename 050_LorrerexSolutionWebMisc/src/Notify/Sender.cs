@@ -207,7 +207,7 @@ namespace Lorrerex.Solution.Web.Misc.Notify
             if (cc != null)     Mail.Cc = cc;
             if (subject != null)    Mail.Subject = subject;
 
-            Bind(viewBag, model);
+            Bind(viewBag ?? ViewBag, model);
             var precompile = Helper.Precompile(template);
             Mail.Body = _render.DoRender(precompile);
 
