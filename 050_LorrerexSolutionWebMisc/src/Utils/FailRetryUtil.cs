@@ -102,11 +102,14 @@ namespace Lorrerex.Solution.Web.Misc.Utils
             var dt = Table;
             if (dt == null) return string.Empty;
 
-            Refresh(dt);
+            lock (dt)
+            {
+                Refresh(dt);
 
-            var rows = dt.Select("LoginId='" + Escape(loginId) + "' and IPAddress='" + Escape(ipAddress) + "'");
-            if (rows.Length != 0) return rows[0]["FailRetry"].ToString();
-            else return string.Empty;
+                var rows = dt.Select("LoginId='" + Escape(loginId) + "' and IPAddress='" + Escape(ipAddress) + "'");
+                if (rows.Length != 0) return rows[0]["FailRetry"].ToString();
+                else return string.Empty;
+            }
         }
         public void Remove(string loginId, string ipAddress, bool unlockPassword = false)
         {
@@ -129,33 +132,39 @@ namespace Lorrerex.Solution.Web.Misc.Utils
         }
         private void Refresh(DataTable dt)
         {
-            for (var i = dt.Rows.Count - 1; i >= 0; i--)
+            lock (dt)
             {
-                var row = dt.Rows[i];
-                if (row["ActiveTime"] != null && row["ActiveTime"] != DBNull.Value)
+                for (var i = dt.Rows.Count - 1; i >= 0; i--)
                 {
-                    // A non-numeric interval setting throws here, on every read and write.
-                    var interval = int.Parse(FailRetryInterval);
-                    // For example, with the default 20 minutes, a failure at 10:00 is dropped by
-                    // any call at or after 10:20, which also ends its lock.
-                    if ((DateTime.Now - Convert.ToDateTime(row["ActiveTime"])).TotalMinutes >= interval) dt.Rows.Remove(row);
+                    var row = dt.Rows[i];
+                    if (row["ActiveTime"] != null && row["ActiveTime"] != DBNull.Value)
+                    {
+                        // A non-numeric interval setting throws here, on every read and write.
+                        var interval = int.Parse(FailRetryInterval);
+                        // For example, with the default 20 minutes, a failure at 10:00 is dropped by
+                        // any call at or after 10:20, which also ends its lock.
+                        if ((DateTime.Now - Convert.ToDateTime(row["ActiveTime"])).TotalMinutes >= interval) dt.Rows.Remove(row);
+                    }
                 }
+                dt.AcceptChanges();
+                HttpContext.Current.Application.Lock();
+                HttpContext.Current.Application[TableName] = dt;
+                HttpContext.Current.Application.UnLock();
             }
-            dt.AcceptChanges();
-            HttpContext.Current.Application.Lock();
-            HttpContext.Current.Application[TableName] = dt;
-            HttpContext.Current.Application.UnLock();
         }
         public bool IsLock(string loginId, string ipAddress)
         {
             var dt = Table;
             if (dt == null) return false;
 
-            Refresh(dt);
+            lock (dt)
+            {
+                Refresh(dt);
 
-            var rows = dt.Select("LoginId='" + Escape(loginId) + "' and IPAddress='" + Escape(ipAddress) + "'");
-            if (rows.Length != 0) return Extensions.ToBoolean(rows[0]["IsLock"]);
-            else return false;
+                var rows = dt.Select("LoginId='" + Escape(loginId) + "' and IPAddress='" + Escape(ipAddress) + "'");
+                if (rows.Length != 0) return Extensions.ToBoolean(rows[0]["IsLock"]);
+                else return false;
+            }
         }
     }
 }
