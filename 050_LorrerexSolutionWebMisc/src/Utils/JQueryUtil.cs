@@ -193,7 +193,7 @@ namespace Lorrerex.Solution.Web.Misc.Utils
             if ((Cleditor.Css) && !(Cleditor.Loaded))
             {
                 var css = new HtmlGenericControl("link") { ID = "jquery.cleditor.css" };
-                css.Attributes.Add("href", Page.ResolveClientUrl("~/" + JQueryDir + "/cleditor/jquery.cleditor.css"));
+                css.Attributes.Add("href", Page.ResolveClientUrl("~/" + Module + "/" + JQueryDir + "/cleditor/jquery.cleditor.css"));
                 css.Attributes.Add("type", "text/css");
                 css.Attributes.Add("rel", "stylesheet");
                 Page.Header.Controls.Add(css);
