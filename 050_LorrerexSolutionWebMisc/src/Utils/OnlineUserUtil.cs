@@ -257,17 +257,20 @@ namespace Lorrerex.Solution.Web.Misc.Utils
             if (dt == null) return false;
 
             RemoveInactive(dt);
-            DataRow[] drs = dt.Select("LoginId='" + EscapeFilterValue(loginId) + "' and Company='" + EscapeFilterValue(company) + "'");
-            if (drs.Length > 0) return true;
-            else
+            lock (dt)
             {
-                string id = !string.IsNullOrEmpty(sId) ? sId : HttpContext.Current.Session.SessionID;
-                drs = dt.Select("SystemId='" + EscapeFilterValue(id) + "'");
-                if (drs.Length > 0)
+                DataRow[] drs = dt.Select("LoginId='" + EscapeFilterValue(loginId) + "' and Company='" + EscapeFilterValue(company) + "'");
+                if (drs.Length > 0) return true;
+                else
                 {
-                    dt.Rows.Remove(drs[0]);
+                    string id = !string.IsNullOrEmpty(sId) ? sId : HttpContext.Current.Session.SessionID;
+                    drs = dt.Select("SystemId='" + EscapeFilterValue(id) + "'");
+                    if (drs.Length > 0)
+                    {
+                        dt.Rows.Remove(drs[0]);
+                    }
+                    return false;
                 }
-                return false;
             }
         }
 
