@@ -80,6 +80,8 @@ namespace Lorrerex.Solution.Web.Misc.Utils
 
         private void Refresh(DataTable dt)
         {
+            lock (dt)
+            {
             // Walks backwards so removing a row does not shift the rows still to be checked.
             for (var i = dt.Rows.Count - 1; i >= 0; i--)
             {
@@ -92,6 +94,7 @@ namespace Lorrerex.Solution.Web.Misc.Utils
                 }
             }
             dt.AcceptChanges();
+            }
             HttpContext.Current.Application.Lock();
             HttpContext.Current.Application[TableName] = dt;
             HttpContext.Current.Application.UnLock();
@@ -104,7 +107,11 @@ namespace Lorrerex.Solution.Web.Misc.Utils
 
             Refresh(dt);
 
-            var rows = dt.Select("LoginId='" + Escape(loginId) + "'");
+            DataRow[] rows;
+            lock (dt)
+            {
+                rows = dt.Select("LoginId='" + Escape(loginId) + "'");
+            }
             if (rows.Length != 0)
             {
                 // Minutes is only the minutes part of the difference, so this is true only while
