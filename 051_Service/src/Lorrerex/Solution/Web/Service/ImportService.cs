@@ -269,7 +269,7 @@ namespace Lorrerex.Solution.Web.Service
                     {
                         count++;
                         keys = keys + (count == dicCondition.Count ? dic.Key : dic.Key + ",");
-                        keyValues = keyValues + (count == dicCondition.Count ? dic.Value.ToString().Trim() : dic.Value.ToString().Trim() + ",");
+                        keyValues = keyValues + (count == dicCondition.Count ? Convert.ToString(dic.Value).Trim() : Convert.ToString(dic.Value).Trim() + ",");
                     }
 
                     utility.LogTransaction("UPDATE", ent, dbName, dateTimeIndex, keys, keyValues, oldValues, dicData);
