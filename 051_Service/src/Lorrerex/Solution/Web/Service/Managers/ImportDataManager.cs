@@ -66,12 +66,11 @@ namespace Lorrerex.Solution.Web.Service.Managers
                         // employee number once after trimming.
                         empDict.Add(val, val);
                     }
-                    if (raw.Rows.Count > 1)
+                    if (raw.Rows.Count > 0)
                     {
-                        // Row 0 is never checked or deleted here, so the first data row always
-                        // survives the filter, matching the fixed-key check that also starts at
-                        // row 1.
-                        for (int i = 1; i < raw.Rows.Count; i++)
+                        // Every row, starting at row 0, is checked here, matching the import loop
+                        // that also starts at row 0.
+                        for (int i = 0; i < raw.Rows.Count; i++)
                         {
                             string ExcelVal = raw.Rows[i][identifier].ToString().Trim();
                             if (!empDict.ContainsKey(ExcelVal))
@@ -155,10 +154,10 @@ namespace Lorrerex.Solution.Web.Service.Managers
                 {
                     string colName = primary.Key.Trim();
                     string colValue = primary.Value.ToString().Trim();
-                    // Every row from index 1 on must carry the fixed value for each key column. A
+                    // Every row must carry the fixed value for each key column. A
                     // column missing under both its plain and bracketed name fails the whole
                     // check.
-                    for (int idx = 1; idx < excelData.Rows.Count; idx++)
+                    for (int idx = 0; idx < excelData.Rows.Count; idx++)
                     {
                         if (excelData.Columns.Contains(colName))
                         {
@@ -293,7 +292,7 @@ namespace Lorrerex.Solution.Web.Service.Managers
                     {
                         // Rows are read by field name, so this relies on the renaming above; an
                         // auto-increment field never gets here because it was not renamed.
-                        string value = excelData.Rows[i][field.FieldName].ToString().Trim();
+                        string value = excelData.Rows[i][field.FieldName.Trim()].ToString().Trim();
 
                         if (!string.IsNullOrEmpty(field.DataType))
                         {
