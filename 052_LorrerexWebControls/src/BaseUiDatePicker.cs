@@ -220,9 +220,9 @@ namespace Lorrerex.Web.Controls
             get
             {
                 DateTime dt;
-                // Parses with the invariant-free current culture provider (null); any text not
+                // Parses with the invariant culture so '/' stays a literal slash; any text not
                 // matching RealDateFormat exactly yields MinValue rather than throwing.
-                if (DateTime.TryParseExact(_txtDate.Text, RealDateFormat, null, System.Globalization.DateTimeStyles.None, out dt))
+                if (DateTime.TryParseExact(_txtDate.Text, RealDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt))
                 {
                     return dt;
                 }
@@ -231,7 +231,7 @@ namespace Lorrerex.Web.Controls
             }
             set
             {
-                _txtDate.Text = value == DateTime.MinValue ? string.Empty : value.ToString(RealDateFormat);
+                _txtDate.Text = value == DateTime.MinValue ? string.Empty : value.ToString(RealDateFormat, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -260,7 +260,7 @@ namespace Lorrerex.Web.Controls
             {
                 DateTime dt;
                 return
-                    DateTime.TryParseExact(_txtDate.Text, RealDateFormat,null, System.Globalization.DateTimeStyles.None, out dt);
+                    DateTime.TryParseExact(_txtDate.Text, RealDateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dt);
             }
         }
 
@@ -275,8 +275,9 @@ namespace Lorrerex.Web.Controls
             get
             {
                 // jQuery UI would show "yyyy" as an eight-digit year, so a .NET-style four-y
-                // format is reduced to "yy" before going to the client.
-                return _dateFormat.Replace("yyyy", "yy");
+                // format is reduced to "yy" before going to the client. Month letters are lowered
+                // since jQuery UI reads 'M' as a month name.
+                return _dateFormat.Replace("yyyy", "yy").Replace('M', 'm');
             }
             set
             {
@@ -427,9 +428,13 @@ namespace Lorrerex.Web.Controls
                 string.Format(".{0} input[type=text]", CssClass) : string.Format("#{0}", DpClientId);
             var scriptBuilder = new StringBuilder();
 
-            // When ReadOnly the opening of the function is not emitted, yet option lines and
-            // closing braces still are, so the generated script depends on this branch.
-            if (!ReadOnly)
+            // When ReadOnly no datepicker is attached; the attach function is still defined so
+            // AttachClientFun stays callable.
+            if (ReadOnly)
+            {
+                Page.ClientScript.RegisterStartupScript(GetType(), Guid.NewGuid().ToString(), "var " + ClientFunName + " = function(){};", true);
+                return;
+            }
             scriptBuilder.AppendLine
 (string.Format(@"            var {0} = function(){{
                 $('{1}').datepicker({{
@@ -487,6 +492,14 @@ namespace Lorrerex.Web.Controls
                 scriptBuilder.AppendLine(@"                },");
             }
             scriptBuilder.AppendLine("                dateFormat: '"+DateFormat+"', ");
+            if (CenterScreen)
+            {
+                scriptBuilder.AppendLine(@"                beforeShow: function( input, inst ) {");
+                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""position"",""absolute"");");
+                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""top"", (($(window).height() - $('.ui-datepicker').outerHeight()) / 2) + $(window).scrollTop() + ""px"");");
+                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""left"", (($(window).width() - $('.ui-datepicker').outerWidth()) / 2) + $(window).scrollLeft() + ""px"");");
+                scriptBuilder.AppendLine(@"                },");
+            }
 
             // With a callback or postback, the datepicker options are closed here and a change
             // handler is chained so typed edits fire the same code as a selection; the closing at
@@ -501,23 +514,13 @@ namespace Lorrerex.Web.Controls
                 scriptBuilder.AppendLine(string.Format(@"
                 onSelect: function(datestr, elm) {{{0}}},", clientSideCallback));
                 scriptBuilder.AppendLine(@"                 }),");
-                scriptBuilder.AppendLine(string.Format(@" $('{0}').change(function(datestr, elm) {{{1}}}", pickerId, clientSideCallback));
+                scriptBuilder.AppendLine(string.Format(@" $('{0}').change(function() {{var datestr = $(this).val(), elm = this;{1}}}", pickerId, clientSideCallback));
                 scriptBuilder.AppendLine(@")");
 
                 // Function name uses UniqueID so each picker posts back to its own
                 // RaisePostBackEvent.
                 var script = string.Format("function dateChanged_{0}() {{{1}}}\r\n", UniqueID, Page.ClientScript.GetPostBackEventReference(this, String.Empty));
                 Page.ClientScript.RegisterStartupScript(GetType(), Guid.NewGuid().ToString(), script, true);
-            }
-            // Emitted after the options object was already closed when a callback or postback is
-            // set.
-            if (CenterScreen)
-            {
-                scriptBuilder.AppendLine(@"                beforeShow: function( input, inst ) {");
-                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""position"",""absolute"");");
-                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""top"", (($(window).height() - $('.ui-datepicker').outerHeight()) / 2) + $(window).scrollTop() + ""px"");");
-                scriptBuilder.AppendLine(@"                    $('.ui-datepicker').css(""left"", (($(window).width() - $('.ui-datepicker').outerWidth()) / 2) + $(window).scrollLeft() + ""px"");");
-                scriptBuilder.AppendLine(@"                },");
             }
             if (_autoPostBack || !string.IsNullOrEmpty(SelectCallback))
             {
