@@ -72,13 +72,13 @@ namespace Lorrerex.Web.Controls
         Description(""),
         Browsable(true),
         DefaultValue(true)]
-        public bool Draggable { get; set; }
+        public bool Draggable { get; set; } = true;
 
         [Category("Behavior"),
        Description(""),
        Browsable(true),
        DefaultValue(true)]
-        public bool Modal { get; set; }
+        public bool Modal { get; set; } = true;
 
         [Category("Behavior"),
         Description(""),
