@@ -136,6 +136,23 @@ namespace Lorrerex.Web.Controls
     #endregion
 
     protected static string TinyTblPreFix = "sorter";
+
+    private string tinyTblScript;
+
+    protected override void OnPreRender(EventArgs e)
+    {
+      base.OnPreRender(e);
+      if (tinyTblScript != null)
+      {
+        this.Page.ClientScript.RegisterStartupScript(
+          this.GetType(), this.ClientID + "TinyRptTbl", tinyTblScript);
+      }
+    }
+
+    private static string IndexList(string value)
+    {
+      return new string(value.Where(c => (c >= '0' && c <= '9') || c == ',' || c == ' ' || c == '-').ToArray());
+    }
      
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -206,11 +223,11 @@ namespace Lorrerex.Web.Controls
       }
       if (!string.IsNullOrEmpty(SumColIndexes))
       {
-        sb.Append("     sum: [" + SumColIndexes + "],   \n ");
+        sb.Append("     sum: [" + IndexList(SumColIndexes) + "],   \n ");
       }
       if (!string.IsNullOrEmpty(AverageColIndexes))
       {
-        sb.Append("     avg: [" + AverageColIndexes + "],  \n ");
+        sb.Append("     avg: [" + IndexList(AverageColIndexes) + "],  \n ");
       }
       sb.Append("     init: true  \n ");
       sb.Append(" });  \n ");
@@ -233,10 +250,9 @@ namespace Lorrerex.Web.Controls
         sb.Append("     });  \n ");
       }
 
-      this.Page.ClientScript.RegisterStartupScript(
-        this.GetType(), this.ClientID + "TinyRptTbl",
+      tinyTblScript =
         "<script type='text/javascript' src='" + this.ResolveClientUrl("~/Controls/CustomReportGrid/script.js") + "'></script>" +
-        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n");
+        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n";
 
       divSearch.Attributes.Remove("style");
       btnFirst.Attributes.Remove("onclick");
