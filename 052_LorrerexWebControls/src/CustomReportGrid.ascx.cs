@@ -172,6 +172,13 @@ namespace Lorrerex.Web.Controls
       }
     }
 
+    private static string ToIndexList(string value)
+    {
+      return string.Join(",", value.Split(',')
+        .Select(s => { int n; return int.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n.ToString(CultureInfo.InvariantCulture) : null; })
+        .Where(s => s != null).ToArray());
+    }
+
     private void RegisterTinyTbl(bool updateGridView)
     {
       var sb = new StringBuilder();
@@ -206,11 +213,11 @@ namespace Lorrerex.Web.Controls
       }
       if (!string.IsNullOrEmpty(SumColIndexes))
       {
-        sb.Append("     sum: [" + SumColIndexes + "],   \n ");
+        sb.Append("     sum: [" + ToIndexList(SumColIndexes) + "],   \n ");
       }
       if (!string.IsNullOrEmpty(AverageColIndexes))
       {
-        sb.Append("     avg: [" + AverageColIndexes + "],  \n ");
+        sb.Append("     avg: [" + ToIndexList(AverageColIndexes) + "],  \n ");
       }
       sb.Append("     init: true  \n ");
       sb.Append(" });  \n ");
