@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -116,9 +117,9 @@ namespace Lorrerex.Web.Controls
                     jqueryTextBoxPicker += "                 try { \n ";
                     jqueryTextBoxPicker += "                  var oriVal = document.getElementById('" + this.hidDatePicker.ClientID + "').value; ";
                     jqueryTextBoxPicker += "                  var arrStr = oriVal.split('/');  \n ";
-                    // Rebuilds the selected date as yyyy-mm-dd. For example, 25/12/2023 becomes
-                    // 2023-12-25 before it is formatted with DisplayFormat.
-                    jqueryTextBoxPicker += "                  var now = new Date(arrStr[2] + '-' + arrStr[1] + '-' + arrStr[0]); \n ";
+                    // Rebuilds the selected date as a local date from its year, month and day. For example,
+                    // 25/12/2023 becomes 25 December 2023 before it is formatted with DisplayFormat.
+                    jqueryTextBoxPicker += "                  var now = new Date(arrStr[2], arrStr[1] - 1, arrStr[0]); \n ";
                     // Only the visible text changes; the hidden field keeps dd/mm/yy, so Value
                     // still parses.
                     jqueryTextBoxPicker += "                  $('#" + txtDatePicker.ClientID + "').val($.datepicker.formatDate('" + DisplayFormat + "', now)); \n ";
@@ -169,7 +170,7 @@ namespace Lorrerex.Web.Controls
 
                 try
                 {
-                    DateTime dt = DateTime.ParseExact(hidDatePicker.Value, "dd/MM/yyyy", null);
+                    DateTime dt = DateTime.ParseExact(hidDatePicker.Value, "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     return dt;
                 }
                 catch (Exception)
@@ -182,7 +183,7 @@ namespace Lorrerex.Web.Controls
                 // The value round-trips through ToString and DateTime.Parse with the current
                 // culture, then is stored as dd/MM/yyyy, which drops the time part.
                 string strDateTime = !value.HasValue ? "" : value.ToString();
-                string strVal = String.IsNullOrEmpty(strDateTime.Trim()) ? "" : DateTime.Parse(strDateTime).ToString("dd/MM/yyyy");
+                string strVal = String.IsNullOrEmpty(strDateTime.Trim()) ? "" : DateTime.Parse(strDateTime).ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
                 this.txtDatePicker.Text = strVal;
                 this.hidDatePicker.Value = strVal;
