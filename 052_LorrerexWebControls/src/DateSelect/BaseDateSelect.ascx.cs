@@ -229,11 +229,11 @@ namespace Lorrerex.Web.Controls.DateSelect
 					// not.
 					if ((chk != null && chk.Checked) || SkipChecked)
 					{
-						// The first selected row whose start time is after its end time ends the
-						// whole read, so it and all rows after it are left out of the result.
+						// A selected row whose start time is after its end time is left out of the
+						// result; the rows after it are still read.
 						if (stTime.Text.ToTime() > edTime.Text.ToTime())
 						{
-							break;
+							continue;
 						}
 
 						var d = new DateSelectItem()
@@ -263,7 +263,7 @@ namespace Lorrerex.Web.Controls.DateSelect
 								}
 								else
 								{
-									if (editable.StartsWith("txt"))
+									if (editable.StartsWith("txt") || (editable == "ddl" && !(layoutRow["VALUE"] is List<DateSelectFieldItem>)))
 									{
 										var txt = (BaseCustomTextBox)row.FindControl("txt_" + fieldname);
 
@@ -635,11 +635,14 @@ namespace Lorrerex.Web.Controls.DateSelect
 			}
 			else if (controlType == "date")
 			{
-				// Date pickers are not set from the row data, so they start empty on each bind.
+				// Date pickers are set from the row data when it holds a value.
 				var newControl = new BaseUiDatePicker();
 				newControl.ID = "date" + field;
 				newControl.CssClass = "date" + field;
 				newControl.Width = width;
+				var dateText = GetText(e, field);
+				if (dateText != "")
+					newControl.CalendarDate = dateText.ToDateTime();
 				ph.Controls.Add(newControl);
 			}
 		}
@@ -992,7 +995,7 @@ namespace Lorrerex.Web.Controls.DateSelect
 							var displayName = layoutRow["FIELD_NAME"].ToTrim();
 
 							var values = from fieldItem
-								in item.FieldItem where fieldItem.FieldName.Contains(displayName)
+								in item.FieldItem where fieldItem.FieldName == displayName
 								select fieldItem.Value;
 
 							if (values.Any())
