@@ -266,9 +266,8 @@ namespace Lorrerex.Web.Controls.DateSelect
                         TimeSpan dtStart = txtStart.Text.ToTime();
                         TimeSpan dtEnd = txtEnd.Text.ToTime();
 
-                        // Breaks out of the row loop, so a row whose start is after its end also
-                        // drops every later row from the result, not just itself.
-                        if (dtStart > dtEnd) break;
+                        // Skips a row whose start is after its end; later rows are still read.
+                        if (dtStart > dtEnd) continue;
 
                         var item = new DateSelectItem
                         {
@@ -318,9 +317,10 @@ namespace Lorrerex.Web.Controls.DateSelect
                                     else if (isEditable == "ddl")
                                     {
                                         var ddl = (DropDownList) row.FindControl("ddl_" + displayName);
+                                        var ddlTxt = ddl == null ? (CustomTextBox) row.FindControl("txt_" + displayName) : null;
                                         itemFieldItem.Add(new DateSelectFieldItem
                                         {
-                                            Value = ddl.SelectedValue,
+                                            Value = ddl != null ? ddl.SelectedValue : ddlTxt.Text.Trim(),
                                             FieldName = displayName
                                         });
 
@@ -752,13 +752,17 @@ namespace Lorrerex.Web.Controls.DateSelect
 
             else if (editable == "date")
             {
-                // The date picker is created empty; its value is not filled from the row data.
+                // The date picker is filled from the row data when a value is stored.
                 var date = new UiDatePicker
                                {
                                    ID = "date" + field,
                                    CssClass = "date" + field,
                                    Width = width
                                };
+
+                var dateText = GetText(e, field);
+                if (!string.IsNullOrEmpty(dateText))
+                    date.CalendarDate = dateText.ToDateTime();
 
                 ph.Controls.Add(date);
             }
@@ -1104,9 +1108,7 @@ namespace Lorrerex.Web.Controls.DateSelect
                     foreach (DataRow tmpl in Layout.Rows)
                     {
                         var displayName = tmpl["FIELD_NAME"].ToTrim();
-                        // Matches by substring, not equality: a stored field name that contains
-                        // the layout field name also matches, and only the first match is used.
-                        var value = item.FieldItem.Where(fieldItem => fieldItem.FieldName.Contains(displayName)).Select(fieldItem => fieldItem.Value);
+                        var value = item.FieldItem.Where(fieldItem => fieldItem.FieldName == displayName).Select(fieldItem => fieldItem.Value);
 
                         if (value.Any())
                             dr[displayName] = value.First();
