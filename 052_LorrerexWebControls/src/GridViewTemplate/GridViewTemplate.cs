@@ -86,9 +86,8 @@ namespace Lorrerex.Web.Controls.GridViewTemplate
                 var row = (GridViewRow)chk.NamingContainer;
                 var val = ((DataRowView)row.DataItem)[colName].ToString().ToUpper().Trim();
 
-                // After trimming and upper-casing, the box is checked when the stored value is "1"
-                // or "0".
-                chk.Checked = (val == "1" || val == "0");
+                // After trimming and upper-casing, the box is checked when the stored value is "1".
+                chk.Checked = (val == "1");
             }
             catch
             { }
