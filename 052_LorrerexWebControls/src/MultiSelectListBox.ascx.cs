@@ -41,6 +41,7 @@ namespace Lorrerex.Web.Controls
         {
             ListSelected.Items.Clear();
             hidSelectedCode.Value = "";
+            _selectedList = null;
         }
 
         public void ClearUnSelectedItemList()
