@@ -276,7 +276,7 @@ namespace Lorrerex.Web.Controls
                                                     // Cell n is read from the row as it is after earlier
                                                     // merges in this row, so n counts the current cells,
                                                     // not the original columns.
-                                                    if (index < maxHeaderIndex)
+                                                    if (index < e.Row.Cells.Count)
                                                     {
                                                         Label lb = e.Row.Cells[index].FindControlsOfType<Label>().FirstOrDefault();
 
