@@ -121,7 +121,7 @@ namespace Lorrerex.Web.Controls
             {
                 // An index of -1 (nothing selected) or an empty list yields an empty string
                 // instead of indexing the list.
-                if (Items.Count <= 0 || ActiveTabIndex < 0)
+                if (Items.Count <= 0 || ActiveTabIndex < 0 || ActiveTabIndex >= Items.Count)
                     return string.Empty;
                 return ((TabItem)Items[ActiveTabIndex]).Text;
             }
@@ -131,7 +131,7 @@ namespace Lorrerex.Web.Controls
         {
             get
             {
-                if (Items.Count <= 0 || ActiveTabIndex < 0)
+                if (Items.Count <= 0 || ActiveTabIndex < 0 || ActiveTabIndex >= Items.Count)
                     return string.Empty;
                 return ((TabItem)Items[ActiveTabIndex]).Value;
             }
@@ -165,6 +165,7 @@ namespace Lorrerex.Web.Controls
 
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             InitAttributes();
         }
 
