@@ -113,7 +113,7 @@ namespace Lorrerex.Web.Controls
                                       .Append($"('{DialogId}', ")
                                       .Append("{")
                                       .Append("url: '" + Url + "',")
-                                      .Append(!string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HtmlContent + "\"," : "")
+                                      .Append(!string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "")
                                       .Append(!string.IsNullOrEmpty(HtmlContentFrom) ? "htmlContentFrom: \"" + HtmlContentFrom + "\"," : "")
                                       .Append("}")
                                       .AppendLine("); return false;}) });").ToString();
@@ -130,7 +130,11 @@ namespace Lorrerex.Web.Controls
                     }
                     else
                     {
-                        trigger.Attributes["onclick"] = $"javascript:{OpenDialogFunName}('{DialogId}', {"{url: '" + Url + "'}"});return false;";
+                        var triggerOptions = "{url: '" + Url + "',"
+                                             + (!string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "")
+                                             + (!string.IsNullOrEmpty(HtmlContentFrom) ? "htmlContentFrom: \"" + HtmlContentFrom + "\"," : "")
+                                             + "}";
+                        trigger.Attributes["onclick"] = $"javascript:{OpenDialogFunName}('{DialogId}', {triggerOptions});return false;";
                     }
                 }
             }
@@ -142,7 +146,7 @@ namespace Lorrerex.Web.Controls
                                 .Append(OpenDialogFunName)
                                 .Append($"('{DialogId}', ")
                                 .Append("{")
-                                .Append(!string.IsNullOrEmpty(Url) ? "url:'" + Url + "'," : !string.IsNullOrEmpty(HtmlContent) ? "htmlContent:\"" + HtmlContent + "\"," : "")
+                                .Append(!string.IsNullOrEmpty(Url) ? "url:'" + Url + "'," : !string.IsNullOrEmpty(HtmlContent) ? "htmlContent:\"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "")
                                 .Append("});")
                                 .AppendLine("});").ToString();
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "AutoShowDialogScript_" + ClientID, autoOpen, true);
