@@ -67,7 +67,7 @@ namespace Lorrerex.Web.Controls
 
             if ((!string.IsNullOrEmpty(TriggerBy)) && TriggerType == TriggerTypes.None)
             {
-                var htmlContent = !string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HtmlContent + "\"," : "";
+                var htmlContent = !string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "";
                 var htmlContentFrom = !string.IsNullOrEmpty(HtmlContentFrom) ? "htmlContentFrom: \"" + HtmlContentFrom + "\"," : "";
                 var bindClick = $@"$(function() {{ $(""{TriggerBy}"").click(function() {{ {OpenDialogFunName}('{DialogId}', {{ url: '{Url}',{htmlContent}{htmlContentFrom} }}); return false;}})}});";
                 Page.ClientScript.RegisterStartupScript(GetType(), "ShowDialogScript_" + ClientID, bindClick, true);
@@ -84,7 +84,7 @@ namespace Lorrerex.Web.Controls
             // 開啟自動打開的對話盒
             if (TriggerEventType != TriggerEventTypes.Click && !ConfirmDialog)
             {
-                var urlOption = !string.IsNullOrEmpty(Url) ? "url:\"" + Url + "\"," : !string.IsNullOrEmpty(HtmlContent) ? "htmlContent:\"" + HtmlContent + "\"," : "";
+                var urlOption = !string.IsNullOrEmpty(Url) ? "url:\"" + Url + "\"," : !string.IsNullOrEmpty(HtmlContent) ? "htmlContent:\"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "";
                 var autoOpen = "$(function() { " + OpenDialogFunName + "(\"" + DialogId + "\", {" + urlOption + "});});";
                 Page.ClientScript.RegisterStartupScript(GetType(), "AutoShowDialogScript_" + ClientID, autoOpen, true);
             }
