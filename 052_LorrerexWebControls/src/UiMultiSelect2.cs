@@ -96,7 +96,7 @@ namespace Lorrerex.Web.Controls
                 // script error shows an alert instead of stopping the page.
                 string _script = " function selecttionChanged_" + this.ClientID + "() { "
                     + "try { \r\n "
-                    + (string.IsNullOrEmpty(OnClose) ? "" : OnClose)
+                    + (string.IsNullOrEmpty(OnClose) ? "" : OnClose + ";\r\n ")
                     + this.Page.ClientScript.GetPostBackEventReference(this, "")
                     + " } "
                     + "catch(o) { alert(o); } }\r\n";
