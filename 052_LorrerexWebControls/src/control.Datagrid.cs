@@ -266,10 +266,10 @@ namespace Lorrerex.Web.Controls
                     }
                     // The blank rows go straight after the first closing tr, which is the header
                     // row; IndexOf is case-sensitive and returns -1 when no lowercase tag exists,
-                    // so the slice would then start at 4.
-                    if (_addEmptyHeaders >= 1)
+                    // and then no rows are added.
+                    int index = html.IndexOf("</tr>");
+                    if (_addEmptyHeaders >= 1 && index >= 0)
                     {
-                        int index = html.IndexOf("</tr>");
                         string first = html.Substring(0, index + 5);
                         string second = html.Substring(index + 5);
                         html = first + Headers + second;
@@ -281,8 +281,8 @@ namespace Lorrerex.Web.Controls
                     html = string.Format("<div class='{0}' id='{1}'>{2}</div>", FreezeContainerCss, "div" + this.ID, html);
                 }
 
-                // NextMatch().Index is 0 only when there is no further match, which marks the last
-                // row; the first opening tag gains a thead and the last one a tbody.
+                // The first opening tag gains a thead and the second one a tbody, so every data
+                // row falls inside it.
                 int matches = 0;
                 html = System.Text.RegularExpressions.Regex.Replace(
                     html,
@@ -291,13 +291,12 @@ namespace Lorrerex.Web.Controls
                       {
                           // With a single row that row counts as the first match, so it gets the
                           // thead and no tbody is opened.
-                          bool last = (match.NextMatch().Index == 0);
                           matches++;
                           if (matches == 1)
                           {
                               return "<thead><tr";
                           }
-                          else if (last)
+                          else if (matches == 2)
                           {
                               return "<tbody><tr";
                           }
@@ -307,7 +306,7 @@ namespace Lorrerex.Web.Controls
                     System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
                 // The same pass over closing tags ends thead after the first row and tbody after
-                // the last, matching the opening pass above.
+                // the last (NextMatch().Index is 0 only when there is no further match).
                 matches = 0;
                 html = System.Text.RegularExpressions.Regex.Replace(
                     html,
