@@ -15,15 +15,15 @@ namespace Lorrerex.Web.Controls
         {
             // The setup script is registered under a fixed key, so only the first grid of this
             // type on a page gets its script added.
-            bool flag = this.FreezeHeader || this.FreezeColumns > 0;
+            bool flag = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
             if (flag) this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomDataGrid), "FreezeGridView", FrozenScript(), true);
             base.OnPreRender(e);
         }
 
         protected override void OnInit(EventArgs e)
         {
-            // A frozen footer alone loads the plugin files, yet OnPreRender registers no setup
-            // script for it. The freeze flags are read here in OnInit, so they must already be set
+            // A frozen footer alone loads the plugin files, and OnPreRender registers the setup
+            // script for it too. The freeze flags are read here in OnInit, so they must already be set
             // from markup.
             if (this.FreezeColumns >= 1 || this.FreezeHeader || this.FreezeFooter)
             {
@@ -47,7 +47,7 @@ namespace Lorrerex.Web.Controls
     {
         protected override void OnPreRender(EventArgs e)
         {
-            bool flag = this.FreezeHeader || this.FreezeColumns > 0;
+            bool flag = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
             if (flag) this.Page.ClientScript.RegisterStartupScript(typeof(CustomDataGrid2), "FreezeGridView", FrozenScript(), true);
             base.OnPreRender(e);
         }
