@@ -368,7 +368,7 @@ namespace Lorrerex.Web.Controls
             {
                 script.AppendLine("    $(\"#chk" + this.ID + "\").change(function () {\r\n" +
                                   "                                            if ($(\"#chk" + this.ID + "\").is(\":checked\")) {\r\n" +
-                                  "                                                $(\"#" + this.ID + "\").tinytbl(\"destroy\");\r\n" +
+                                  "                                                $(\"#" + this.ClientID + "\").tinytbl(\"destroy\");\r\n" +
                                   "                                                $(\"#txtLF" + this.ID + "\").prop(\"disabled\", false);\r\n" +
                                   "                                            } else {\r\n" +
                                   "                                                $(\"#txtLF" + this.ID + "\").prop(\"disabled\", true);\r\n" +
@@ -419,7 +419,7 @@ namespace Lorrerex.Web.Controls
             bool Render = this.FreezeHeader || this.FreezeColumns > 0;
             if (Render)
             {
-                this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomGridView), "FreezeGridView", this.GetRenderScript(), true);
+                this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomGridView), "FreezeGridView" + this.ClientID, this.GetRenderScript(), true);
             }
         }
 
@@ -454,8 +454,8 @@ namespace Lorrerex.Web.Controls
             if (Render)
             {
                 // Registers under typeof(CustomGridView) rather than its own type, so it shares
-                // the "FreezeGridView" key with CustomGridView in the startup-script set.
-                this.Page.ClientScript.RegisterStartupScript(typeof(CustomGridView), "FreezeGridView", this.GetRenderScript(), true);
+                // the "FreezeGridView" key prefix with CustomGridView in the startup-script set.
+                this.Page.ClientScript.RegisterStartupScript(typeof(CustomGridView), "FreezeGridView" + this.ClientID, this.GetRenderScript(), true);
             }
         }
 
