@@ -45,9 +45,9 @@ namespace Lorrerex.Web.Misc
         /// </summary>
         public static IEnumerable<WebControl> GetAllControls(this WebControl control, Type type)
         {
-            // Casts every child to WebControl, so enumeration throws if any child is a literal or
-            // HTML control; only exact type matches are returned, not subclasses.
-            var controls = control.Controls.Cast<WebControl>();
+            // Keeps only WebControl children, so literal or HTML controls and anything nested in
+            // them are skipped; only exact type matches are returned, not subclasses.
+            var controls = control.Controls.OfType<WebControl>();
 
             return controls.SelectMany(ctrl => ctrl.GetAllControls(type))
                             .Concat(controls)
