@@ -22,7 +22,7 @@ namespace Lorrerex.Web.Misc.Utils
             // reach the browser changed.
             P.Response.AddHeader("content-disposition", "attachment; filename=" + fi.Name);
 
-            System.IO.FileStream fs = new System.IO.FileStream(filepath, FileMode.Open);
+            System.IO.FileStream fs = new System.IO.FileStream(filepath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
             long sizes = fs.Length;
             byte[] fileBuffers = new byte[Convert.ToInt32(sizes)];
