@@ -89,7 +89,7 @@ namespace Lorrerex.WebUtil
             aRetVal = AdsSetServerType(usServerLoaded);
 
             //Open a access table
-            aRetVal = AdsOpenTable(0, accessPath, "ACCESS", ADS_ADT, ADS_ANSI, 0, ADS_CHECKRIGHTS, ADS_EXCLUSIVE, out hConnect);
+            aRetVal = AdsOpenTable(0, accessPath, "ACCESS", ADS_ADT, ADS_ANSI, 0, ADS_CHECKRIGHTS, ADS_DEFAULT, out hConnect);
 
             //Enable Encryption a DataTable 
             aRetVal = AdsEnableEncryption(hConnect, accessPass);
@@ -150,11 +150,15 @@ namespace Lorrerex.WebUtil
             AESEncryption aes = new AESEncryption();
             string digest = aes.DecryptString(ReadFile(file));
             var splited = digest.Split(new String[] { "\r\n" }, StringSplitOptions.None)
-                .Select(s => s.Split(':'))
+                .Select(s => s.Split(new char[] { ':' }, 2))
                 .Where(s => s.Length > 1)
                 .ToDictionary(x => x[0], x => x[1]);
 
-            return new string[] { userName, splited[userName] };
+            string password;
+            if (!splited.TryGetValue(userName, out password))
+                return null;
+
+            return new string[] { userName, password };
         }
 
         /// <summary>
