@@ -119,6 +119,11 @@ namespace Lorrerex.WebUtil
 
             manualResetEvent = new ManualResetEvent(false);
 
+            lock (objLock)
+            {
+                remainingWorkItems = 1;
+            }
+
             for (int k = 0; k < i; k++)
             {
                 lock (objLock)
@@ -128,6 +133,15 @@ namespace Lorrerex.WebUtil
 
                 string ip = mark + ipArray[k];
                 ThreadPool.QueueUserWorkItem(new WaitCallback(DoTask), ip);
+            }
+
+            lock (objLock)
+            {
+                remainingWorkItems--;
+                if (remainingWorkItems == 0)
+                {
+                    manualResetEvent.Set();
+                }
             }
 
             manualResetEvent.WaitOne();
@@ -151,10 +165,10 @@ namespace Lorrerex.WebUtil
 
         private void myPing_PingCompleted(Object sender, PingCompletedEventArgs e)
         {
-            string ip = e.Reply.Address.ToString();
+            string ip = e.UserState.ToString();
             string name = string.Empty;
 
-            if (e.Reply.Status == IPStatus.Success)
+            if (e.Reply != null && e.Reply.Status == IPStatus.Success)
             {
                 if (RetrieveCompName)
                 {
