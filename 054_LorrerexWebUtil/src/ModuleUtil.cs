@@ -23,6 +23,10 @@ namespace Lorrerex.WebUtil
         {
             // For example, eLeave gives Lorrerex.eSolution.eLeave.ELeaveToken.
             string ClassName = AssemblyName + "." + SessionName;
+            if (AssemblyName == "Lorrerex.eSolution.eHR" && SessionName == "EEmployeeToken")
+            {
+                ClassName = "Lorrerex.eSolution.eEmployee." + SessionName;
+            }
 
             string sValue = string.Empty;
             object oResult = null;
@@ -40,8 +44,8 @@ namespace Lorrerex.WebUtil
 
         /// <summary>
         /// Performs the same lookup as the setter, including the eHR to eEmployee class remap. The
-        /// lookup result is stored in oResult, while the value returned is sValues, which stays
-        /// null in every case.
+        /// lookup result is returned as a string array, or null when it is missing or of another
+        /// type.
         /// </summary>
         public static string[] GetTokenValues(string AssemblyName, string SessionName, string sPropertyName)
         {
@@ -61,6 +65,7 @@ namespace Lorrerex.WebUtil
                                                                                AssemblyName,
                                                                                ClassName,
                                                                                sPropertyName);
+            sValues = oResult as string[];
             return sValues;
            
         }

@@ -1,8 +1,7 @@
 namespace Lorrerex.WebUtil
 {
     /// <summary>
-    /// Binds to the eAppraisal assembly. It also offers the array reader, which returns null as
-    /// ModuleUtil is written.
+    /// Binds to the eAppraisal assembly. It also offers the array reader.
     /// </summary>
     public class eAppraisalUtil : ModuleUtil
     {
@@ -15,8 +14,7 @@ namespace Lorrerex.WebUtil
         }
 
         /// <summary>
-        /// Passes through to ModuleUtil.GetTokenValues, which always returns null in the code
-        /// shown.
+        /// Passes through to ModuleUtil.GetTokenValues.
         /// </summary>
         public static string[] GetTokenValues(string sPropertyName)
         {

@@ -15,7 +15,7 @@ namespace Lorrerex.WebUtil
         }
 
         /// <summary>
-        /// Routes to ModuleUtil.GetTokenValues, whose return value is always null as shown.
+        /// Routes to ModuleUtil.GetTokenValues.
         /// </summary>
         public static string[] GetTokenValues(string sPropertyName)
         {

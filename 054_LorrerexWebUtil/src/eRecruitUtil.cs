@@ -1,7 +1,7 @@
 namespace Lorrerex.WebUtil
 {
     /// <summary>
-    /// Binds to the eRecruit assembly. GetTokenValues returns null as ModuleUtil is written.
+    /// Binds to the eRecruit assembly.
     /// </summary>
     public class eRecruitUtil : ModuleUtil
     {
@@ -14,8 +14,7 @@ namespace Lorrerex.WebUtil
         }
 
         /// <summary>
-        /// Passes through to ModuleUtil.GetTokenValues, which always returns null in the code
-        /// shown.
+        /// Passes through to ModuleUtil.GetTokenValues.
         /// </summary>
         public static string[] GetTokenValues(string sPropertyName)
         {
