@@ -39,26 +39,29 @@ namespace Lorrerex.WebUtil
                     return;
 
                 string sessionId = HttpContext.Current.Session.SessionID;
-                DataRow[] rows = tblUser.Select("SessionId='" + sessionId + "'");
-                if (rows.Length > 0)
+                lock (tblUser)
                 {
-                    rows[0]["EmpNo"] = login.EmpNo;  // in case empno changed.
-                    rows[0]["LastActiveTime"] = DateTime.Now;
-                    rows[0]["LastActivePage"] = ActivePage; 
-                }
-                else
-                {
-                    DataRow dr = tblUser.NewRow();
-                    dr["SessionId"] = sessionId;
-                    dr["EmpNo"] = login.EmpNo;
-                    dr["LoginTime"] = DateTime.Now;
-                    dr["LastActiveTime"] = DateTime.Now;
-                    dr["LastActivePage"] = ActivePage;
-                    dr["IPAddress"] = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"]; 
-                    tblUser.Rows.Add(dr);
-                }
+                    DataRow[] rows = tblUser.Select("SessionId='" + sessionId + "'");
+                    if (rows.Length > 0)
+                    {
+                        rows[0]["EmpNo"] = login.EmpNo;  // in case empno changed.
+                        rows[0]["LastActiveTime"] = DateTime.Now;
+                        rows[0]["LastActivePage"] = ActivePage; 
+                    }
+                    else
+                    {
+                        DataRow dr = tblUser.NewRow();
+                        dr["SessionId"] = sessionId;
+                        dr["EmpNo"] = login.EmpNo;
+                        dr["LoginTime"] = DateTime.Now;
+                        dr["LastActiveTime"] = DateTime.Now;
+                        dr["LastActivePage"] = ActivePage;
+                        dr["IPAddress"] = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"]; 
+                        tblUser.Rows.Add(dr);
+                    }
 
-                tblUser.AcceptChanges();
+                    tblUser.AcceptChanges();
+                }
 
                 HttpContext.Current.Application.Lock();
                 HttpContext.Current.Application[OnlineUserKey] = tblUser;
@@ -154,24 +157,27 @@ namespace Lorrerex.WebUtil
             SetApplication("OnlineUserOnUpdating", "y");
             HttpContext.Current.Application.UnLock();
 
-            // Walks backwards so removing a row does not shift indexes not yet visited.
-            for (int i = tblUser.Rows.Count - 1; i >= 0; i--)
+            lock (tblUser)
             {
-                DataRow dr = tblUser.Rows[i];
-                if (dr["LastActiveTime"] != null && dr["LastActiveTime"] != DBNull.Value)
+                // Walks backwards so removing a row does not shift indexes not yet visited.
+                for (int i = tblUser.Rows.Count - 1; i >= 0; i--)
                 {
-                    TimeSpan span = DateTime.Now - Convert.ToDateTime(dr["LastActiveTime"]);
-                    if (span.TotalMinutes >= Convert.ToInt16(sUserAliveTime)) 
-                        tblUser.Rows.Remove(dr);
+                    DataRow dr = tblUser.Rows[i];
+                    if (dr["LastActiveTime"] != null && dr["LastActiveTime"] != DBNull.Value)
+                    {
+                        TimeSpan span = DateTime.Now - Convert.ToDateTime(dr["LastActiveTime"]);
+                        if (span.TotalMinutes >= Convert.ToInt16(sUserAliveTime)) 
+                            tblUser.Rows.Remove(dr);
+                    }
                 }
+
+                HttpContext.Current.Application.Lock();
+                SetApplication("OnlineUserOnUpdating", "n");
+                SetApplication("OnlineUserLastUpdateTime", DateTime.Now.ToString());
+                HttpContext.Current.Application.UnLock();
+
+                tblUser.AcceptChanges();
             }
-
-            HttpContext.Current.Application.Lock();
-            SetApplication("OnlineUserOnUpdating", "n");
-            SetApplication("OnlineUserLastUpdateTime", DateTime.Now.ToString());
-            HttpContext.Current.Application.UnLock();
-
-            tblUser.AcceptChanges();
 
             HttpContext.Current.Application.Lock();
             HttpContext.Current.Application[OnlineUserKey] = tblUser; 
@@ -186,25 +192,28 @@ namespace Lorrerex.WebUtil
 
             // A row must match both the employee and the session. DataTable comparisons ignore
             // case by default, so the upper-cased EmpNo stored below still matches.
-            DataRow[] rows = tblUser.Select("EmpNo='" + EscapeFilter(sLoginUserId) + "' and SessionId='" + EscapeFilter(sSessionId) + "'");
-            if (rows.Length > 0)
+            lock (tblUser)
             {
-                rows[0]["LastActiveTime"] = DateTime.Now;
-                rows[0]["LastActivePage"] = ActivePage;
-            }
-            else
-            {
-                DataRow dr = tblUser.NewRow();
-                dr["EmpNo"] = sLoginUserId.ToUpper();
-                dr["SessionId"] = sSessionId;
-                dr["LoginTime"] = DateTime.Now;
-                dr["LastActiveTime"] = DateTime.Now;
-                dr["LastActivePage"] = ActivePage;
-                dr["IPAddress"] = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"]; 
-                tblUser.Rows.Add(dr);
-            }
+                DataRow[] rows = tblUser.Select("EmpNo='" + EscapeFilter(sLoginUserId) + "' and SessionId='" + EscapeFilter(sSessionId) + "'");
+                if (rows.Length > 0)
+                {
+                    rows[0]["LastActiveTime"] = DateTime.Now;
+                    rows[0]["LastActivePage"] = ActivePage;
+                }
+                else
+                {
+                    DataRow dr = tblUser.NewRow();
+                    dr["EmpNo"] = sLoginUserId.ToUpper();
+                    dr["SessionId"] = sSessionId;
+                    dr["LoginTime"] = DateTime.Now;
+                    dr["LastActiveTime"] = DateTime.Now;
+                    dr["LastActivePage"] = ActivePage;
+                    dr["IPAddress"] = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"]; 
+                    tblUser.Rows.Add(dr);
+                }
 
-            tblUser.AcceptChanges();
+                tblUser.AcceptChanges();
+            }
 
             HttpContext.Current.Application.Lock();
             HttpContext.Current.Application[OnlineUserKey] = tblUser;
@@ -226,19 +235,22 @@ namespace Lorrerex.WebUtil
             if (string.IsNullOrEmpty(sSessionId))
                 sVariable = "EmpNo='" + EscapeFilter(sLoginUserId) + "'";
 
-            DataRow[] rows = tblUser.Select(sVariable);
-            if (rows.Length > 0)
+            lock (tblUser)
             {
-                foreach(DataRow r in rows)
-                    tblUser.Rows.Remove(r);
-             }
+                DataRow[] rows = tblUser.Select(sVariable);
+                if (rows.Length > 0)
+                {
+                    foreach(DataRow r in rows)
+                        tblUser.Rows.Remove(r);
+                 }
 
-            HttpContext.Current.Application.Lock();
-            SetApplication("OnlineUserOnUpdating", "n");
-            SetApplication("OnlineUserLastUpdateTime", DateTime.Now.ToString());
-            HttpContext.Current.Application.UnLock();
+                HttpContext.Current.Application.Lock();
+                SetApplication("OnlineUserOnUpdating", "n");
+                SetApplication("OnlineUserLastUpdateTime", DateTime.Now.ToString());
+                HttpContext.Current.Application.UnLock();
 
-            tblUser.AcceptChanges();
+                tblUser.AcceptChanges();
+            }
 
             HttpContext.Current.Application.Lock();
             HttpContext.Current.Application[OnlineUserKey] = tblUser;
