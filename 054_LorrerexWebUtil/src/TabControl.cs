@@ -223,6 +223,7 @@ namespace Lorrerex.WebUtil
 
         protected override void OnInit(EventArgs e)
         {
+            base.OnInit(e);
             InitAttributes();
         }
 
@@ -234,7 +235,7 @@ namespace Lorrerex.WebUtil
             // The null checks keep any width, height or alignment set in markup, because
             // declarative values are applied before OnInit.
             this.TabWidth = (this.TabWidth == null) ? "81px" : this.TabWidth;
-            this.TabHeight = (this.TabHeight == null) ? "21px" : this.TabHeight;
+            this.TabHeight = (this.TabHeight == null) ? "21" : this.TabHeight;
             this.TextAlign = (this.TextAlign == null) ? "center" : this.TextAlign;
         }
 
@@ -414,6 +415,9 @@ namespace Lorrerex.WebUtil
                         this.ViewState["activeTabIndex"] = 0;
                 }
             }
+
+            if (this.ActiveTabIndex >= Items.Count)
+                this.ActiveTabIndex = Items.Count > 0 ? 0 : -1;
         }
 
         /// <summary>
@@ -638,7 +642,7 @@ namespace Lorrerex.WebUtil
                 writer.AddAttribute(HtmlTextWriterAttribute.Width, TabWidth);
 
                 // TabHeight is expected as a bare number because "px" is appended. The default
-                // "21px" would therefore produce "21pxpx", which browsers ignore.
+                // "21" therefore produces "21px".
                 if (!string.IsNullOrEmpty(this.TabHeight.Trim()))
                 {
                     writer.AddAttribute(HtmlTextWriterAttribute.Style, "height:" + this.TabHeight + "px;");
