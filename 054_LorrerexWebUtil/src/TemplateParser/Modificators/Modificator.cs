@@ -29,6 +29,8 @@ namespace Lorrerex.WebUtil.TemplateParser.Modificators
             Value = Value.Replace("&", "&amp;");
             Value = Value.Replace("<", "&lt;");
             Value = Value.Replace(">", "&gt;");
+            Value = Value.Replace("\"", "&quot;");
+            Value = Value.Replace("'", "&#39;");
         }
     }
 
