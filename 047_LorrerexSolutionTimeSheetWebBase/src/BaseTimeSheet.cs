@@ -779,7 +779,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
             #region Check if parameters are changed...
             if (ViewState["StartDate"].ToDate() == startDate && ViewState["EndDate"].ToDate() == endDate
-                && ViewState["Employees"].ToString() == SelectedEmployees && ViewState["Status"].ToString() == Status)
+                && ViewState["Employees"].ToString() == SelectedEmployees && ViewState["Status"].ToString() == Status && Convert.ToString(ViewState["Statement"]) == statement)
             {
                 reset = ((BaseCustomPager)custPager).Reset;
             }
@@ -810,6 +810,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
             ViewState["EndDate"] = endDate;
             ViewState["Employees"] = SelectedEmployees;
             ViewState["Status"] = Status;
+            ViewState["Statement"] = statement;
 
             startDate = dt.Rows.Count > 0
                             ? dt.AsEnumerable().Select(cols => cols.Field<DateTime>("DATE")).OrderBy(p => p.Ticks).FirstOrDefault()
