@@ -583,6 +583,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
         {
             // Imports clock data one selected employee at a time. Invalid or empty dates fall back
             // to today.
+            if (ddlGrouping.FilterItem.EmpSelectedValues == null) return;
+
             string[] selectedEmp = ddlGrouping.FilterItem.EmpSelectedValues.ToArray();
 
             ImportManager.Configure configure = new ImportManager.Configure
