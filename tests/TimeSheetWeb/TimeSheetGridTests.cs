@@ -1,7 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Xml;
+using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
+using Lorrerex.Solution.TimeSheet.Web.Base.Controls;
 using Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
@@ -50,6 +58,66 @@ namespace Lorrerex.Tests.TimeSheetWeb
             var grid = new Grid { ID = "jobsheetGrid" };
             grid.ClientEvents.OnSelectRow = "JobSheetSelectRow";
             Assert.Equal(",\nonSelectRow :function(rowID, state){JobSheetSelectRow(jobsheetGrid_Grid,rowID,state);}", grid.Events);
+        }
+
+        class ReqGrid : OtReqGrid
+        {
+            public string Data => JsonDataSource;
+            public string Columns => JsonColumns;
+        }
+
+        /// <summary>
+        /// Without a layout the OT requisition grid's default columns S.TimeIn, S.TimeOut and R.Hours show the shift's
+        /// times and the requested hours of the row.
+        /// </summary>
+        [Fact]
+        public void TheDefaultOtRequisitionColumnsShowTheShiftTimesAndTheRequestedHours()
+        {
+            var grid = new ReqGrid { DataSource = new List<OtReqEntity> { new OtReqEntity { Id = 1, EmpNo = "E001", Status = "Pending", Date = new DateTime(2026, 1, 5), ReqHrs = 2,
+                Shift = new ShiftItem { WorkGroup = "WG1", Shift = "D", TimeIn = new TimeSpan(8, 0, 0), TimeOut = new TimeSpan(17, 0, 0) } } } };
+            var cells = Regex.Matches(grid.Columns, @"name:'(SHIFT_TIMEIN|SHIFT_TIMEOUT|OTHRS)',jsonmap:'cell\.(\w+)'").Cast<Match>()
+                .Select(m => Regex.Match(grid.Data, "\"" + m.Groups[2].Value + "\":\"([^\"]*)\"").Groups[1].Value);
+            Assert.Equal("08:00 17:00 2.00", string.Join(" ", cells));
+        }
+
+        class HostRequest : System.Web.Hosting.SimpleWorkerRequest
+        {
+            readonly string root;
+            public HostRequest(string root) : base("/Solution", root, "TimeSheet.aspx", "", new StringWriter()) { this.root = root; }
+            public override string MapPath(string path) => Path.Combine(root, path.TrimStart('/'));
+        }
+
+        /// <summary>
+        /// Saving the grid's colours into a colour file that names only some of them (as the constructor reads it)
+        /// writes every colour.
+        /// </summary>
+        [Fact]
+        public void ColoursAreSavedIntoAColourFileThatNamesOnlySomeOfThem()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "TimeSheetColor" + Guid.NewGuid().ToString("N"));
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            {
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            }
+            HttpContext.Current = new HttpContext(new HostRequest(root));
+            try
+            {
+                var file = HttpContext.Current.Server.MapPath("~/TimeSheet/Template/XML/TimeSheetColor.xml");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllText(file, "<TimesheetColor><Off Color=\"#cccccc\" /><Late /></TimesheetColor>");
+                var colors = new TimeSheetColor { Late = "#ff0000", Sun = "#00ff00" };
+                colors.Save();
+
+                var doc = new XmlDocument();
+                doc.Load(file);
+                Assert.Equal("#cccccc #ff0000 #00ff00", string.Join(" ", new[] { "Off", "Late", "Sun" }.Select(n => doc.DocumentElement.SelectSingleNode(n).Attributes["Color"].Value)));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
         }
     }
 }
