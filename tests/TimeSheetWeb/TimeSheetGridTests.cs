@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
+using System.Web.SessionState;
 using System.Xml;
 using Lorrerex.Solution.TimeSheet.Entities;
 using Lorrerex.Solution.TimeSheet.Handlers.Import;
 using Lorrerex.Solution.TimeSheet.Items;
 using Lorrerex.Solution.TimeSheet.Managers;
+using Lorrerex.Solution.TimeSheet.Tokens;
 using Lorrerex.Solution.TimeSheet.Web.Base.Controls;
 using Lorrerex.Solution.TimeSheet.Web.Base.Controls.Grid;
 using Lorrerex.Tests.SolutionShared;
@@ -117,6 +120,42 @@ namespace Lorrerex.Tests.TimeSheetWeb
             {
                 HttpContext.Current = null;
                 if (Directory.Exists(root)) Directory.Delete(root, true);
+            }
+        }
+
+        class SheetGrid : TimeSheetGrid
+        {
+            public string Captions => (string)typeof(TimeSheetGrid).GetProperty("LayoutJson", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(this);
+            public string Columns => JsonColumns;
+        }
+
+        /// <summary>
+        /// The time sheet grid gives one caption per column: a caption with an apostrophe stays one script string, and a
+        /// hidden DISABLED column keeps its caption for a role without adjust rights.
+        /// </summary>
+        [Fact]
+        public void TheTimeSheetGridGivesOneCaptionPerColumn()
+        {
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/TimeSheet.aspx", ""), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["TimeSheetToken"] = new TimeSheetToken();
+            HttpContext.Current = ctx;
+            try
+            {
+                var layout = new DataTable();
+                foreach (var column in new[] { "FIELD_NAME", "DISPLAY_NAME", "VISIBLE", "WIDTH", "EDITABLE", "TABLE_NAME" }) layout.Columns.Add(column);
+                layout.Rows.Add("DATE", "Date", "1", "80", "", "BRIRENEX_TRANS");
+                layout.Rows.Add("SUP_REMARK", "Supervisor's Remark", "1", "120", "", "BRIRENEX_TRANS");
+                layout.Rows.Add("DISABLED", "Disabled", "0", "40", "", "BRIRENEX_TRANS");
+                var grid = new SheetGrid { Access = "emp", Layout = layout };
+
+                Assert.Equal("'Date','Supervisor\\u0027s Remark','Disabled'", grid.Captions);
+                Assert.Equal(3, Regex.Matches(grid.Columns, "name:'").Count);
+            }
+            finally
+            {
+                HttpContext.Current = null;
             }
         }
     }
