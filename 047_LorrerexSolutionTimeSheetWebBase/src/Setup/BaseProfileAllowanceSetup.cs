@@ -181,7 +181,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                     // cached table filtered by profile, so it must use the same filter as
                     // BindData.
                     DataTable dt = (DataTable)ViewState["dtAlwProfile"];
-                    DataRow[] rows = dt.Select(string.Format("PROFILE = '{0}'", ddlProfile.SelectedValue.ToTrim()));
+                    DataRow[] rows = dt.Select(string.Format("PROFILE = '{0}'", ddlProfile.SelectedValue.ToTrim().Replace("'", "''")));
                     lbtnDown.Visible = !(e.Row.RowIndex == rows.Length - 1);
                 }
             }
@@ -254,7 +254,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             // is 4. This yields sort number 3 only if sort numbers start at zero.
             if (!entity.Id.HasValue)
             {
-                DataRow[] rows = dtValueParser.Select(string.Format("PROFILE = '{0}'", entity.Profile));
+                DataRow[] rows = dtValueParser.Select(string.Format("PROFILE = '{0}'", entity.Profile.Replace("'", "''")));
                 entity.SortNo = rows.Length;
             }
 
@@ -349,9 +349,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             }
 
             DataView dvDict = dt.DefaultView;
-            // The profile is put straight into a filter expression, so a quote in the profile name
-            // breaks the filter.
-            dvDict.RowFilter = string.Format("PROFILE = '{0}'", ddlProfile.SelectedValue.ToTrim());
+            dvDict.RowFilter = string.Format("PROFILE = '{0}'", ddlProfile.SelectedValue.ToTrim().Replace("'", "''"));
             dvDict.Sort = "PROFILE,SORT_NO,CODE,UNIT";
             gvAlwProfile.DataSource = dvDict;
             gvAlwProfile.DataBind();
