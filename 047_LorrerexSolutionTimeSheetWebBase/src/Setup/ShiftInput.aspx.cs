@@ -21,9 +21,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
             // cleaned value.
             string queryString = Decode(RequestKeys["wg"].ToTrim());
 
-            // With this flag on, the "wg" value is treated as a workgroup description. It is
-            // swapped for its code only when exactly one WGP code matches. With zero or several
-            // matches the raw value is kept as it is.
+            // With this flag on, the "wg" value is treated as a workgroup description and swapped
+            // for the code whose description it is. Without such a code the raw value is kept.
             if (TimeSheetToken.WorkgroupDesc == "1")
             {
                 var param = new CodeParam
@@ -33,9 +32,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
                 };
 
                 var dt = new CodeHandler(Credential).Get(param);
-                if (dt.Rows.Count == 1)
+                DataRow match = dt.AsEnumerable().FirstOrDefault(r => r["DESC"].ToTrim() == queryString);
+                if (match != null)
                 {
-                    queryString = dt.Rows[0]["CODE"].ToTrim();
+                    queryString = match["CODE"].ToTrim();
                 }
             }
             // FillDdlPhShift filters by this label, so it must be set before that list is filled.
