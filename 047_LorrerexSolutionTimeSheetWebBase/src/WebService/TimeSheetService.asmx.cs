@@ -718,8 +718,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                     var text = handler.TimeSheetToken.ActivityNoDesc == "1" ? code.Description : value;
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
 
                     if (items > 0)
@@ -771,8 +771,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                     var text = handler.TimeSheetToken.TaskNoDesc == "1" ? code.Description : value;
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
 
                     if (items > 0)
@@ -928,8 +928,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
 
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + cell + "\",";
-                    json += "\"text\":\"" + cell + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(cell) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(cell) + "\"}}";
 
                     if (items > 0)
                     {
@@ -1088,8 +1088,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                     var text = handler.TimeSheetToken.JobNoDesc == "1" ? code.Description : value;
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
                     if (items > 0)
                     {
@@ -1129,8 +1129,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                     var text = handler.TimeSheetToken.ActivityNoDesc == "1" ? code.Description : value;
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
                     if (items > 0)
                     {
@@ -1173,8 +1173,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.WebService
                     var text = handler.TimeSheetToken.JobNoDesc == "1" ? code.Description : value;
                     items--;
                     json += "{\"option\":{";
-                    json += "\"value\":\"" + value + "\",";
-                    json += "\"text\":\"" + text + "\"}}";
+                    json += "\"value\":\"" + HttpUtility.JavaScriptStringEncode(value) + "\",";
+                    json += "\"text\":\"" + HttpUtility.JavaScriptStringEncode(text) + "\"}}";
 
                     if (items > 0)
                     {
