@@ -206,5 +206,64 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 Assert.Equal("No adjustment", ex.Message);
             }
         }
+
+        /// <summary>
+        /// The mobile time sheet's day (047 TimeSheetService.GetTimeSheetJson) shows who approved it when its layout
+        /// holds both approver fields.
+        /// </summary>
+        [Fact]
+        public void TheMobileDayShowsTheApproversName()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE, CATEGORY) VALUES (7, 'TimeSheet', 'timesheetMobile', 'APPROVED_BY', 'Approved By', 'BRIRENEX_TRANS', '0', 'LIST'), (8, 'TimeSheet', 'timesheetMobile', '$APPROVED_BY_NAME', 'Approver', 'BRIRENEX_TRANS', '1', 'LIST')",
+                       "INSERT INTO BRIRENEX_TRANS (ID, EMP_NO, [DATE], STATUS, APPROVED_BY) VALUES (1, 'E001', '2024-05-06', 'Approved', 'E002')");
+                var items = new TimeSheetService().GetTimeSheetJson(Auth, 1, "emp");
+
+                Assert.Equal("Demo Supervisor", items.Single(i => i.Column == "APPROVED_BY_NAME").Value);
+            }
+        }
+
+        /// <summary>
+        /// The time sheet service's contract (047 ITimeSheetService) is described, as a service host does when it opens.
+        /// </summary>
+        [Fact]
+        public void TheServiceContractIsDescribed()
+        {
+            var contract = System.ServiceModel.Description.ContractDescription.GetContract(typeof(Lorrerex.Solution.TimeSheet.Web.Base.Service.ITimeSheetService));
+
+            Assert.Equal(contract.Operations.Count, contract.Operations.Select(o => o.Name).Distinct().Count());
+        }
+
+        /// <summary>
+        /// The job sheet's job list (047 WebService TimeSheetService.GetJobNoList) is JSON the page can read when a job's
+        /// description, shown in place of its code (job_no_key's second value), holds a double quote.
+        /// </summary>
+        [Fact]
+        public void TheJobListReadsWithAQuoteInADescription()
+        {
+            using (var db = Db())
+            {
+                db.Run("UPDATE CFG_PARAM SET VALUE2 = '1' WHERE MODULE = 'TimeSheet' AND CODE = 'job_no_key'",
+                       "UPDATE CODE SET [DESC] = 'Pipe 12\" fitting' WHERE CATEGORY = 'JOB' AND CODE = 'J2'");
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/WebService/TimeSheetService.asmx", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s",
+                    new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies,
+                    System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new Lorrerex.Solution.Shared.Tokens.SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001", EmpNo = "E001", Period = "202405" };
+                System.Web.HttpContext.Current = ctx;
+                try
+                {
+                    var json = new Lorrerex.Solution.TimeSheet.Web.Base.WebService.TimeSheetService().GetJobNoList();
+                    var options = (object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(json);
+
+                    Assert.Contains(options, o => (string)((Dictionary<string, object>)((Dictionary<string, object>)o)["option"])["text"] == "Pipe 12\" fitting");
+                }
+                finally
+                {
+                    System.Web.HttpContext.Current = null;
+                }
+            }
+        }
     }
 }
