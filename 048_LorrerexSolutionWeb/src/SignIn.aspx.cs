@@ -35,8 +35,8 @@ namespace Lorrerex.Solution.Web
             Session.Clear();
             if (!IsPostBack)
             {
-                InitControls();
                 FillDdlYearMonth();
+                InitControls();
                 FillDdlCompany();
             }
             // ReInitControls runs on every request, not only the first, because the branding, year
@@ -228,10 +228,13 @@ namespace Lorrerex.Solution.Web
                 // trimmed PERIOD values of the company's leave sets.
                 if (ConfigUtil.Key("FollowLeaveSet") == "1")     //用於載入Year的清單
                 {
+                    var sSelectedYear = ddlYear.SelectedValue;
                     ddlYear.Items.Clear();
                     var leaveSetHandler = new LeaveSetHandler(new CredentialToken() { Company = Company });
                     var dtLeaveSet = leaveSetHandler.Get(null);
                     ddlYear.Items.AddRange(dtLeaveSet.AsEnumerable().Select(m => new ListItem(m.Field<string>("PERIOD").Trim())).ToArray());
+                    var selectedYearItem = ddlYear.Items.FindByValue(sSelectedYear);
+                    if (selectedYearItem != null) selectedYearItem.Selected = true;
                 }
 
                 #endregion
@@ -283,9 +286,9 @@ namespace Lorrerex.Solution.Web
                 }
                 if (sForgotPassword == "1")
                 {
-                    // The dropdown value is used here even in text box modes. '#' is sent as
+                    // The selected company is used here, from the text box or the dropdown. '#' is sent as
                     // "-HASH-" so it does not end the query string.
-                    var company = ddlCompany.SelectedValue.Trim().Replace("#", "-HASH-");
+                    var company = Company.Trim().Replace("#", "-HASH-");
                     lnkForgotPwd.Text = sForgotPasswordMsg;
                     lnkForgotPwd.NavigateUrl = "ForgotPwd.aspx?company=" + company;
                     lnkForgotPwd.Visible = true;
