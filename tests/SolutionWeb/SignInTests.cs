@@ -39,6 +39,22 @@ namespace Lorrerex.Tests.SolutionWeb
         }
 
         [Fact]
+        public void ASignInByAnotherLoginFieldCarriesTheEmployeeNumber()
+        {
+            var dir = Directory.GetCurrentDirectory();
+            while (!File.Exists(Path.Combine(dir, "host", "Solution.sql"))) dir = Path.GetDirectoryName(dir);
+            using (var db = new SolutionSharedDb(File.ReadAllText(Path.Combine(dir, "host", "Solution.sql"))))
+            {
+                // signed in by e-mail address: E001 has no INTPASS row under that id, so his IC number is the password
+                var handler = new SignInHandler(new SignInToken()) { Param = { LoginIdField = "EMAIL_AC_NO", UserId = "e001@example.com", Pwd = "S0000001A", Year = "2024", Month = "05", Company = SolutionSharedDb.Company } };
+                var result = handler.TryLogin();
+                Assert.True(result.IsLogin, result.ErrMsg);
+                Assert.Equal("E001", handler.Token.EmpNo);
+                Assert.Equal("e001@example.com", handler.Token.LoginId);
+            }
+        }
+
+        [Fact]
         public void AnEmptyUserIdIsRefused()
         {
             var empty = Login("", "welcome1");
