@@ -267,19 +267,22 @@ namespace Lorrerex.WebUtil
             if (tblUser == null)
                 return false;
 
-            DataRow[] rows = tblUser.Select("EmpNo='" + EscapeFilter(sEmpNo) + "'");
-            if (rows.Length > 0)
+            lock (tblUser)
             {
-                return true;
-            }
-            else
-            {
-                string sessionId = HttpContext.Current.Session.SessionID;
-                DataRow[] row = tblUser.Select("SessionId='" + sessionId + "'");
-                if (row.Length > 0)
-                    tblUser.Rows.Remove(row[0]);
+                DataRow[] rows = tblUser.Select("EmpNo='" + EscapeFilter(sEmpNo) + "'");
+                if (rows.Length > 0)
+                {
+                    return true;
+                }
+                else
+                {
+                    string sessionId = HttpContext.Current.Session.SessionID;
+                    DataRow[] row = tblUser.Select("SessionId='" + sessionId + "'");
+                    if (row.Length > 0)
+                        tblUser.Rows.Remove(row[0]);
             
-                return false;
+                    return false;
+                }
             }
         }
     }
