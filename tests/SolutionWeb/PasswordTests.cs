@@ -1,4 +1,6 @@
 using System.IO;
+using System.Web;
+using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Handlers;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core.Entities;
@@ -26,6 +28,25 @@ namespace Lorrerex.Tests.SolutionWeb
         static PasswordHandler Handler()
         {
             return new PasswordHandler(new CredentialToken { Company = SolutionSharedDb.Company }) { Param = { FailRetryMax = "2" } };
+        }
+
+        /// <summary>The forgot-password link's page (049 ChangePassword2) with its query string.</summary>
+        class ChangePassword2Page : Lorrerex.Solution.Web.Base.BaseChangePassword2
+        {
+            public string LinkEmpNo(string query)
+            {
+                var request = new HttpRequest("", "http://127.0.0.1/Solution/ChangePassword2.aspx?" + query, query);
+                typeof(System.Web.UI.Page).GetField("_request", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(this, request);
+                GetRequestKeys();
+                return RequestKeys["e"];
+            }
+        }
+
+        [Fact]
+        public void TheResetLinkNamesItsEmployeeOnlyWhenEncrypted()
+        {
+            Assert.Equal("E001", new ChangePassword2Page().LinkEmpNo(EncryptUtil.AesEncrypt("e=E001&c=" + SolutionSharedDb.Company)));
+            Assert.Equal("", new ChangePassword2Page().LinkEmpNo("e=E001&c=" + SolutionSharedDb.Company));
         }
 
         [Fact]

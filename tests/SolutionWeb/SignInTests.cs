@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Web;
+using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Tokens;
 using Lorrerex.Solution.Web.Core.Entities;
 using Lorrerex.Solution.Web.Core.Handlers;
@@ -51,6 +54,33 @@ namespace Lorrerex.Tests.SolutionWeb
                 Assert.True(result.IsLogin, result.ErrMsg);
                 Assert.Equal("E001", handler.Token.EmpNo);
                 Assert.Equal("e001@example.com", handler.Token.LoginId);
+            }
+        }
+
+        /// <summary>The two-factor grant page (049 TwoFAR, where the _2far mail's link leads) opened with its query string.</summary>
+        class TwoFARPage : Lorrerex.Solution.Web.Base.BaseTwoFAR
+        {
+            public void Open(string query)
+            {
+                var request = new HttpRequest("", "http://127.0.0.1/Solution/TwoFAR.aspx?" + query, query);
+                typeof(System.Web.UI.Page).GetField("_request", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(this, request);
+                Page_Load(this, EventArgs.Empty);
+            }
+        }
+
+        [Fact]
+        public void OnlyTheEncryptedMailLinkGrantsTwoFactorAccess()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO CFG_ADMIN (USER_ID, LINK_DATETIME) VALUES ('ADMIN', '" + DateTime.Now.AddHours(1).ToString("yyyy-MM-dd HH:mm:ss") + "')");
+                var query = "u=ADMIN&c=" + SolutionSharedDb.Company + "&trans=Activate";
+
+                new TwoFARPage().Open(query);
+                Assert.Equal(DBNull.Value, db.Scalar("SELECT LINK_DATETIME2 FROM CFG_ADMIN WHERE USER_ID = 'ADMIN'"));
+
+                new TwoFARPage().Open(EncryptUtil.AesEncrypt(query));
+                Assert.NotEqual(DBNull.Value, db.Scalar("SELECT LINK_DATETIME2 FROM CFG_ADMIN WHERE USER_ID = 'ADMIN'"));
             }
         }
 
