@@ -35,7 +35,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
                 //Set Mouse Cursor Style 
                 e.Row.Attributes.Add("style", "cursor:pointer;");
                 //Set JavaScript when clicked 
-                e.Row.Attributes["onclick"] = "SetCode('" + gvQuery.ClientID + "','" + RequestKeys["controlid"] + "', '" + e.Row.RowIndex.ToString() + "');";
+                e.Row.Attributes["onclick"] = "SetCode('" + gvQuery.ClientID + "','" + System.Web.HttpUtility.JavaScriptStringEncode(Convert.ToString(RequestKeys["controlid"])) + "', '" + e.Row.RowIndex.ToString() + "');";
 
                 var col = (System.Data.DataRowView)e.Row.DataItem;
 
