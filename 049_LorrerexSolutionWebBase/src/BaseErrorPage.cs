@@ -119,7 +119,7 @@ namespace Lorrerex.Solution.Web.Base
                     {
                         lblSource.Text = except.Source;
                         lblHelpLink.Text = except.HelpLink;
-                        lblMessage.Text = GetMessage(except.Message, ex.Source, false);
+                        lblMessage.Text = GetMessage(except.Message, except.Source, false);
                     }
 
                     if (ex is CustomException) lblType.Text = (ex as CustomException).ExceptionType.ToString();
