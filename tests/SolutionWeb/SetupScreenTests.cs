@@ -94,5 +94,40 @@ namespace Lorrerex.Tests.SolutionWeb
                 Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM SYS_MESSAGE"));
             }
         }
+
+        class ChangePeriod : Lorrerex.Solution.Web.Base.BaseChangePeriod
+        {
+            public ChangePeriod() { ddlYear = new System.Web.UI.WebControls.DropDownList(); }
+            public string[] Years() => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Web.UI.WebControls.ListItem>(ddlYear.Items), i => i.Value));
+        }
+
+        [Fact]
+        public void ChangePeriodListsTheLatestLeaveYearWhenOneYearIsToBeRead()
+        {
+            // 049 BaseChangePeriod with ReadLeaveSet = 1: the year list holds the last leave-set period.
+            using (var db = Db())
+            {
+                db.Run("CREATE TABLE LEAVESET ([PERIOD] CHAR(50))", "INSERT INTO LEAVESET ([PERIOD]) VALUES ('2023')", "INSERT INTO LEAVESET ([PERIOD]) VALUES ('2024')");
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/ChangePeriod.aspx", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s", new System.Web.SessionState.SessionStateItemCollection(),
+                    new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", EmpNo = "ADMIN", Module = "System" };
+                SolutionSharedDb.Settings.Set("ReadLeaveSet", "1");
+                var page = new ChangePeriod();
+                foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                    System.Linq.Enumerable.First(typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic), f => f.FieldType == part.GetType()).SetValue(page, part);
+                System.Web.HttpContext.Current = ctx;
+                try
+                {
+                    page.FillDdlYear();
+                    Assert.Equal(new[] { "2024" }, page.Years());
+                }
+                finally
+                {
+                    System.Web.HttpContext.Current = null;
+                    SolutionSharedDb.Settings.Set("ReadLeaveSet", "");
+                }
+            }
+        }
 }
 }
