@@ -129,5 +129,44 @@ namespace Lorrerex.Tests.SolutionWeb
                 }
             }
         }
+
+        class ParamImport : Lorrerex.Solution.Web.Base.BaseParamImport
+        {
+            public bool Tickable(string code)
+            {
+                var row = new System.Web.UI.WebControls.GridViewRow(0, 0, System.Web.UI.WebControls.DataControlRowType.DataRow, System.Web.UI.WebControls.DataControlRowState.Normal);
+                var chk = new System.Web.UI.WebControls.CheckBox { ID = "chkId" };
+                for (int i = 0; i < 7; i++) row.Cells.Add(new System.Web.UI.WebControls.TableCell { Text = i == 1 ? code : "" });
+                row.Cells[0].Controls.Add(chk);
+                gvParams_RowDataBound(null, new System.Web.UI.WebControls.GridViewRowEventArgs(row));
+                return chk.Enabled;
+            }
+        }
+
+        [Fact]
+        public void ParamImportCannotTickASystemParameterSystemHoldsFromAnotherModule()
+        {
+            // 049 BaseParamImport imports as System parameters, so a code System already holds is not offered again.
+            using (Db())
+            {
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/ParamImport.aspx", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s", new System.Web.SessionState.SessionStateItemCollection(),
+                    new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", EmpNo = "ADMIN", Module = "TimeSheet" };
+                var page = new ParamImport();
+                foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                    System.Linq.Enumerable.First(typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic), f => f.FieldType == part.GetType()).SetValue(page, part);
+                System.Web.HttpContext.Current = ctx;
+                try
+                {
+                    Assert.False(page.Tickable("pwd_encrypt"));
+                    Assert.True(page.Tickable("paging_pgsize"));
+                }
+                finally
+                {
+                    System.Web.HttpContext.Current = null;
+                }
+            }
+        }
 }
 }
