@@ -311,10 +311,10 @@ namespace Lorrerex.Solution.Web.Tools.m
             if (!string.IsNullOrEmpty(CloseDialog))
             {
                 StringBuilder strBuilder = new StringBuilder();
-                string jsStr = CloseDialog.Contains("(") && CloseDialog.Contains(")") ? CloseDialog.Trim() : CloseDialog.Trim() + "()";
+                string jsStr = CloseDialog.Contains("(") ? CloseDialog.Substring(0, CloseDialog.IndexOf('(')).Trim() : CloseDialog.Trim();
                 strBuilder.Append(" <script type='text/javascript'> \n  ");
                 strBuilder.Append("    function CloseDialog() { \n  ");
-                strBuilder.Append("         parent." + jsStr + "; \n  ");
+                strBuilder.Append("         parent['" + System.Web.HttpUtility.JavaScriptStringEncode(jsStr) + "'](); \n  ");
                 strBuilder.Append("     } \n  ");
                 strBuilder.Append(" </script> \n  ");
                 Page.ClientScript.RegisterClientScriptBlock(GetType(), "empSearch" + ClientID, strBuilder.ToString());
