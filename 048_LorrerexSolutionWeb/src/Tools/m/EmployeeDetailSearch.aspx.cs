@@ -326,11 +326,11 @@ namespace Lorrerex.Solution.Web.Tools.m
                 strBuilder.Append(" $(document).ready(function () { \n  ");
                 strBuilder.Append(" try { \n  ");
                 strBuilder.Append("     if (parent != null) { \n  ");
-                strBuilder.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                strBuilder.Append("         var code = parent.eval(codeName); \n  ");
+                strBuilder.Append("         var codeName = 'getSelectedValues' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                strBuilder.Append("         var code = parent[codeName](); \n  ");
                 strBuilder.Append("         document.getElementById('" + hidMultiCodes.ClientID + "').value = code; \n  ");
-                strBuilder.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value + '() ';  \n  ");
-                strBuilder.Append("         var desc = parent.eval(descName); \n  ");
+                strBuilder.Append("         var descName = 'getSelectedDescs' + document.getElementById('" + hidCallCodeControl.ClientID + "').value;  \n  ");
+                strBuilder.Append("         var desc = parent[descName](); \n  ");
                 strBuilder.Append("         document.getElementById('" + hidMultiDescs.ClientID + "').value = desc; \n  ");
                 strBuilder.Append("         SelectRows(); \n  ");
                 strBuilder.Append("     } \n  ");
