@@ -98,8 +98,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
         }
 
         /// <summary>
-        /// The base OnInit is not called here. The Context check guards against running without an
-        /// HTTP context.
+        /// The Context check guards against running without an HTTP context.
         /// </summary>
         protected override void OnInit(EventArgs e)
         {
@@ -113,6 +112,7 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Scanner
                     return;
                 }
             }
+            base.OnInit(e);
         }
 
         protected void SignOut()
