@@ -1,11 +1,17 @@
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using System.Web.UI;
+using System.Web.UI.WebControls;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Reports;
 using Lorrerex.Solution.Shared.Tokens;
+using Lorrerex.Solution.Web.Base;
 using Lorrerex.Solution.Web.Base.Reports;
+using Lorrerex.Web.Controls;
 using Lorrerex.Tests.SolutionShared;
 using Xunit;
 
@@ -59,6 +65,45 @@ namespace Lorrerex.Tests.SolutionWeb
                 Assert.Equal("E002", dt.Rows[0]["ID"].ToString().Trim());
                 Assert.Equal("Demo Supervisor", dt.Rows[0]["EMP_NAME"].ToString().Trim());
             }
+        }
+
+        /// <summary>LogReport's grid with one report run per row, as its markup holds it; the arguments' messages are kept.</summary>
+        class ReportLog : BaseLogReport
+        {
+            class Cells : ITemplate
+            {
+                public void InstantiateIn(Control cell)
+                {
+                    cell.Controls.Add(new HiddenField { ID = "hidArgument" });
+                    cell.Controls.Add(new LinkButton { ID = "ibtnArgument", Visible = false });
+                    cell.Controls.Add(new LinkButton { ID = "ibtnFile" });
+                    cell.Controls.Add(new HiddenField { ID = "hidStatus" });
+                    cell.Controls.Add(new Label { ID = "lblDuration" });
+                }
+            }
+
+            public readonly List<string> Messages = new List<string>();
+
+            public override string GetErrorLink(string message) { Messages.Add(message); return ""; }
+
+            public void Show(params string[] arguments)
+            {
+                gvReportLog = new BaseCustomGridView { AutoGenerateColumns = false };
+                gvReportLog.Columns.Add(new TemplateField { ItemTemplate = new Cells() });
+                gvReportLog.DataSource = arguments.Select(a => new { Value = a }).ToList();
+                gvReportLog.DataBind();
+                for (var i = 0; i < arguments.Length; i++) ((HiddenField)gvReportLog.Rows[i].FindControl("hidArgument")).Value = arguments[i];
+                BindGridView();
+            }
+        }
+
+        [Fact]
+        public void AReportRunsListArgumentsAreShownWithAllTheirValues()
+        {
+            var log = new ReportLog();
+            log.Show("<BaseReportParam><ReportName>OtSummary</ReportName><Codes><Code>A1</Code><Code>B2</Code></Codes>" +
+                     "<Selected><EmpNo>E001</EmpNo><EmpNo>E002</EmpNo></Selected></BaseReportParam>", "");
+            Assert.Equal(new[] { "<b>Codes</b> : A1,B2 <br /><b>Selected</b> : E001,E002 <br />" }, log.Messages);
         }
     }
 }
