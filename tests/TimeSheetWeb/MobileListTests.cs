@@ -42,5 +42,22 @@ namespace Lorrerex.Tests.TimeSheetWeb
                 typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
             Assert.Equal(new DateTime(2026, 3, 31), page.CovertDate("31L"));
         }
+
+        /// <summary>The mobile page raises its Init event, so a page's Init handlers run (049's MobileBasePage skipped the page's own OnInit).</summary>
+        [Fact]
+        public void ThePagesInitHandlersRun()
+        {
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/m/List.aspx", ""), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Role = "sup" };
+            var page = new Lorrerex.Solution.TimeSheet.Web.m.List();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            var inits = 0;
+            page.Init += (sender, e) => inits++;
+            typeof(Page).GetMethod("OnInit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { EventArgs.Empty });
+            Assert.Equal(1, inits);
+        }
     }
 }
