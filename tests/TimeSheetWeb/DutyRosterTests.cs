@@ -168,5 +168,35 @@ namespace Lorrerex.Tests.TimeSheetWeb
             typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetField("empList", flags).SetValue(filter, emp);
             Assert.Equal("Demo Supervisor", string.Join(",", filter.FilterItem.EmpSelectedTexts));
         }
+
+        /// <summary>The look-up box of several employees (mode 4) names each of them: the numbers its setter joins with semicolons were looked up as one.</summary>
+        [Fact]
+        public void SeveralTypedEmployeesAreNamed()
+        {
+            using (SolutionSharedDb.Shipped())
+            {
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var page = new Lorrerex.Solution.Web.Base.BasePage();
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetField("_credential", flags).SetValue(page, new Lorrerex.Solution.Shared.Tokens.CredentialToken { Company = SolutionSharedDb.Company, Module = "TimeSheet", LoginId = "E001", EmpNo = "E001", Role = "admin" });
+                var emp = new Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList { Page = page };
+                void Set(string field, object control) => typeof(Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList).GetField(field, flags).SetValue(emp, control);
+                Set("txtCode", new System.Web.UI.WebControls.TextBox());
+                Set("txtValue", new System.Web.UI.WebControls.TextBox());
+                Set("hidEmpAlias", new System.Web.UI.WebControls.HiddenField());
+                Set("hidMultiSelect", new System.Web.UI.WebControls.HiddenField());
+                Set("dvMultiSelectValues", new System.Web.UI.HtmlControls.HtmlGenericControl("div"));
+                var names = new System.Web.UI.HtmlControls.HtmlGenericControl("div");
+                Set("dvMultiSelectDesc", names);
+                var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/Chart.aspx", ""), new System.Web.HttpResponse(TextWriter.Null));
+                System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s", new System.Web.SessionState.SessionStateItemCollection(),
+                    new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+                ctx.Session["SignInToken"] = new Lorrerex.Solution.Shared.Tokens.SignInToken { LoginId = "E001" };
+                emp.MultiSelect = true;
+                System.Web.HttpContext.Current = ctx;
+                try { emp.EmpNo = "E001,E002"; }
+                finally { System.Web.HttpContext.Current = null; }
+                Assert.Equal("Demo%2bUser, Demo%2bSupervisor ", names.InnerHtml);
+            }
+        }
     }
 }
