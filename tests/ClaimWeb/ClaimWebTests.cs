@@ -118,6 +118,18 @@ namespace Lorrerex.Tests.ClaimWeb
             }
         }
 
+        /// <summary>The claim views' approval status (049 BaseApprovalStatus) names an approver whose group list is empty, as one without a group.</summary>
+        [Fact]
+        public void AnApproverWithAnEmptyGroupIsNamedOnTheApprovalStatus()
+        {
+            var status = new Lorrerex.Solution.Web.Base.Controls.BaseApprovalStatus { IsUsedInGrid = true };
+            var literal = new Literal();
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseApprovalStatus).GetField("ltApprovalStatus", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(status, literal);
+            status.Approvers = new List<Approver> { new Approver { EmpNo = "E002", EmpName = "Demo Supervisor", Level = 1, Status = "A", Group = new List<Approver>() } };
+            status.ReBindData();
+            Assert.Contains("Demo Supervisor", literal.Text);
+        }
+
         [Fact]
         public void ChangePeriodShowsAStoredPeriodOlderThanTheYearsItLists()
         {
