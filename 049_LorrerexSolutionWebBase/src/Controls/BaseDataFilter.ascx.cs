@@ -590,7 +590,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
                     if (!string.IsNullOrEmpty(empList.EmpNo))
                     {
                         item.EmpSelectedValues =
-                            empList.EmpNo.Split(',').ToList();
+                            empList.EmpNo.Split(',', ';').ToList();
                         item.EmpSelectedTexts = empList.EmpName.Split(',').ToList();
                     }
                 }
