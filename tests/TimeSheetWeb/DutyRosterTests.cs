@@ -169,6 +169,20 @@ namespace Lorrerex.Tests.TimeSheetWeb
             Assert.Equal("Demo Supervisor", string.Join(",", filter.FilterItem.EmpSelectedTexts));
         }
 
+        /// <summary>The filter of the look-up box of several employees (mode 4) holds each number the box keeps (joined with semicolons).</summary>
+        [Fact]
+        public void TheFilterHoldsEachTypedEmployee()
+        {
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var filter = new Lorrerex.Solution.Web.Base.Controls.BaseDataFilter { EmpLookUp = "4" };
+            var emp = new Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList();
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList).GetField("txtCode", flags).SetValue(emp, new System.Web.UI.WebControls.TextBox { Text = "E001;E002" });
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseEmployeeList).GetField("txtValue", flags).SetValue(emp, new System.Web.UI.WebControls.TextBox { Text = "Demo User,Demo Supervisor" });
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetField("dlMapField", flags).SetValue(filter, new System.Web.UI.WebControls.DataList());
+            typeof(Lorrerex.Solution.Web.Base.Controls.BaseDataFilter).GetField("empList", flags).SetValue(filter, emp);
+            Assert.Equal(new[] { "E001", "E002" }, filter.FilterItem.EmpSelectedValues);
+        }
+
         /// <summary>The look-up box of several employees (mode 4) names each of them: the numbers its setter joins with semicolons were looked up as one.</summary>
         [Fact]
         public void SeveralTypedEmployeesAreNamed()
