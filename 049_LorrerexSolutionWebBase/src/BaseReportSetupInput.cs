@@ -141,6 +141,9 @@ namespace Lorrerex.Solution.Web.Base
 
         protected void ddlReport_SelectedIndexChanged(object sender, System.EventArgs e)
         {
+            // A template that is only another report's default is replaced; a typed one is kept.
+            foreach (ListItem item in ddlReport.Items)
+                if (item.Value.Trim() + ".xls" == txtTemplate.Text.Trim()) txtTemplate.Text = "";
             SetDefaultReportTemplate();
         }
 
