@@ -110,7 +110,7 @@ namespace Lorrerex.Solution.Web.Base
             gvReport.Visible = false;
             // The grid stays hidden unless both a module and a role are present, so nothing is
             // queried without them.
-            if (string.IsNullOrEmpty(this.Credential.Module.Trim()) || string.IsNullOrEmpty(ddlRole.SelectedValue.Trim())) return;
+            if (string.IsNullOrEmpty((this.Credential.Module ?? "").Trim()) || string.IsNullOrEmpty(ddlRole.SelectedValue.Trim())) return;
 
             gvReport.Visible = true;
 
