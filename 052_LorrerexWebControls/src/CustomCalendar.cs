@@ -373,7 +373,7 @@ namespace Lorrerex.Web.Controls
                         // the template is bound to no data.
                         if (!IsOutsideMonth)
                             SetupCalendarItem(cell, dtt, ItemTemplate, day.Date);
-                        else
+                        else if (NoDataTemplate != null)
                             SetupCalendarItem(cell, null, NoDataTemplate, day.Date);
                     }
                     else if (NoDataTemplate != null)
