@@ -58,7 +58,7 @@ namespace Lorrerex.Web.Controls
     /// ship it to aspx user control that is using CustomPager. </param>
     private void Pager_PageChanged(Object sender, CustomPageChangeArgs e)
     {
-      PageChanged(this, e);
+      if (PageChanged != null) PageChanged(this, e);
     }
 
     #region Events
