@@ -103,8 +103,7 @@ namespace Lorrerex.eSolution.Controls
         /// <param name="e"></param>
         private void Pager_PageChanged(object sender, CustomPageChangeArgs e)
         {
-            // A PageChanged handler must be attached, or this call throws on any paging postback.
-            PageChanged.Invoke(this, e);
+            PageChanged?.Invoke(this, e);
         }
 
         /// <summary>
