@@ -58,6 +58,7 @@ namespace Lorrerex.eSolution.Controls
         {
             ListSelected.Items.Clear();
             hidSelectedCode.Value = "";
+            _SelectedList = null;
         }
 
         public void ClearUnSelectedItemList()
