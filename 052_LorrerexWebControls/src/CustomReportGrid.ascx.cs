@@ -136,6 +136,18 @@ namespace Lorrerex.Web.Controls
     #endregion
 
     protected static string TinyTblPreFix = "sorter";
+
+    private string tinyTblScript;
+
+    protected override void OnPreRender(EventArgs e)
+    {
+      base.OnPreRender(e);
+      if (tinyTblScript != null)
+      {
+        this.Page.ClientScript.RegisterStartupScript(
+          this.GetType(), this.ClientID + "TinyRptTbl", tinyTblScript);
+      }
+    }
      
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -240,10 +252,9 @@ namespace Lorrerex.Web.Controls
         sb.Append("     });  \n ");
       }
 
-      this.Page.ClientScript.RegisterStartupScript(
-        this.GetType(), this.ClientID + "TinyRptTbl",
+      tinyTblScript =
         "<script type='text/javascript' src='" + this.ResolveClientUrl("~/Controls/CustomReportGrid/script.js") + "'></script>" +
-        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n");
+        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n";
 
       divSearch.Attributes.Remove("style");
       btnFirst.Attributes.Remove("onclick");
