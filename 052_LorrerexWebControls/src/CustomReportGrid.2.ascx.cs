@@ -136,6 +136,18 @@ namespace Lorrerex.Web.Controls
     #endregion
 
     protected static string TinyTblPreFix = "sorter";
+
+    private string tinyTblScript;
+
+    protected override void OnPreRender(EventArgs e)
+    {
+      base.OnPreRender(e);
+      if (tinyTblScript != null)
+      {
+        this.Page.ClientScript.RegisterStartupScript(
+          this.GetType(), this.ClientID + "TinyRptTbl", tinyTblScript);
+      }
+    }
      
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -172,6 +184,13 @@ namespace Lorrerex.Web.Controls
       }
     }
 
+    private static string ToIndexList(string value)
+    {
+      return string.Join(",", value.Split(',')
+        .Select(s => { int n; return int.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? n.ToString(CultureInfo.InvariantCulture) : null; })
+        .Where(s => s != null).ToArray());
+    }
+
     private void RegisterTinyTbl(bool updateGridView)
     {
       var sb = new StringBuilder();
@@ -206,11 +225,11 @@ namespace Lorrerex.Web.Controls
       }
       if (!string.IsNullOrEmpty(SumColIndexes))
       {
-        sb.Append("     sum: [" + SumColIndexes + "],   \n ");
+        sb.Append("     sum: [" + ToIndexList(SumColIndexes) + "],   \n ");
       }
       if (!string.IsNullOrEmpty(AverageColIndexes))
       {
-        sb.Append("     avg: [" + AverageColIndexes + "],  \n ");
+        sb.Append("     avg: [" + ToIndexList(AverageColIndexes) + "],  \n ");
       }
       sb.Append("     init: true  \n ");
       sb.Append(" });  \n ");
@@ -233,10 +252,9 @@ namespace Lorrerex.Web.Controls
         sb.Append("     });  \n ");
       }
 
-      this.Page.ClientScript.RegisterStartupScript(
-        this.GetType(), this.ClientID + "TinyRptTbl",
+      tinyTblScript =
         "<script type='text/javascript' src='" + this.ResolveClientUrl("~/Controls/CustomReportGrid/script.js") + "'></script>" +
-        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n");
+        "<script type=\"text/javascript\"> \n try {  \n" + sb + " } catch(e) {} \n </script>  \n";
 
       divSearch.Attributes.Remove("style");
       btnFirst.Attributes.Remove("onclick");
