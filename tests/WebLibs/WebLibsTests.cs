@@ -19,7 +19,7 @@ namespace Lorrerex.Tests.WebLibs
 {
     /// <summary>
     /// The request rules the Solution pages rest on: the rate limit, licence seats and the
-    /// encrypted query string.
+    /// encrypted query string; and the dates and flags 052's controls write and read.
     /// </summary>
     public class WebRequestTests
     {
@@ -80,6 +80,44 @@ namespace Lorrerex.Tests.WebLibs
             Assert.Equal("Leave.aspx?company=A", keys["l"]);
             Assert.Equal("", keys["missing"]);
             Assert.Equal("Leave.aspx?a=1&trans=T", RequestKeysUtil.Get(EncryptUtil.AesEncrypt("l=Leave.aspx?a=1&trans=T"))["l"]);
+        }
+
+        [Fact]
+        public void DatePickersKeepSlashDatesOnAServerWithDottedDates()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var uiPicker = new Lorrerex.Web.Controls.BaseUiDatePicker { CalendarDate = new DateTime(2023, 12, 25) };
+                Assert.Equal("25/12/2023", uiPicker.Text);
+                var picker = new Lorrerex.Web.Controls.DatePicker { Value = new DateTime(2024, 1, 5) };
+                Assert.Equal("05/01/2024", picker.DisplayValue);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AZeroFlagLeavesTheGridCheckBoxClear()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("OK?");
+            table.Rows.Add("0");
+            table.Rows.Add("1");
+            var checks = table.DefaultView.Cast<System.Data.DataRowView>().Select(item =>
+            {
+                var row = new System.Web.UI.WebControls.GridViewRow(0, 0, System.Web.UI.WebControls.DataControlRowType.DataRow, System.Web.UI.WebControls.DataControlRowState.Normal) { DataItem = item };
+                var cell = new System.Web.UI.WebControls.TableCell();
+                row.Cells.Add(cell);
+                new Lorrerex.Web.Controls.GridViewTemplate.GvEditCheckBoxTemplate("cbrow", "OK?").InstantiateIn(cell);
+                var box = (System.Web.UI.WebControls.CheckBox)cell.Controls[0];
+                box.DataBind();
+                return box.Checked;
+            }).ToArray();
+            Assert.Equal(new[] { false, true }, checks);
         }
     }
 
