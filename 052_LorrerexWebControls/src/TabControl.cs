@@ -180,7 +180,7 @@ namespace Lorrerex.Web.Controls
             // The ?? keeps any value set declaratively in markup. Only an unset property gets the
             // default.
             TabWidth = TabWidth ?? "81px";
-            TabHeight = TabHeight ?? "21px";
+            TabHeight = TabHeight ?? "21";
             TextAlign = TextAlign ?? "center";
         }
 
