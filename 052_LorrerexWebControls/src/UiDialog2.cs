@@ -65,10 +65,10 @@ namespace Lorrerex.Web.Controls
         </div>";
             Controls.Add(new LiteralControl(tag));
 
+            var htmlContent = !string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "";
+            var htmlContentFrom = !string.IsNullOrEmpty(HtmlContentFrom) ? "htmlContentFrom: \"" + HtmlContentFrom + "\"," : "";
             if ((!string.IsNullOrEmpty(TriggerBy)) && TriggerType == TriggerTypes.None)
             {
-                var htmlContent = !string.IsNullOrEmpty(HtmlContent) ? "htmlContent: \"" + HttpUtility.JavaScriptStringEncode(HtmlContent) + "\"," : "";
-                var htmlContentFrom = !string.IsNullOrEmpty(HtmlContentFrom) ? "htmlContentFrom: \"" + HtmlContentFrom + "\"," : "";
                 var bindClick = $@"$(function() {{ $(""{TriggerBy}"").click(function() {{ {OpenDialogFunName}('{DialogId}', {{ url: '{Url}',{htmlContent}{htmlContentFrom} }}); return false;}})}});";
                 Page.ClientScript.RegisterStartupScript(GetType(), "ShowDialogScript_" + ClientID, bindClick, true);
             }
@@ -77,7 +77,7 @@ namespace Lorrerex.Web.Controls
                 // 透過屬性注入對話盒參數
                 if (trigger != null)
                 {
-                    trigger.Attributes["onclick"] = $"{OpenDialogFunName}(\"{DialogId}\", {{ url: '{Url + "'"} }}); return false;";
+                    trigger.Attributes["onclick"] = $"{OpenDialogFunName}(\"{DialogId}\", {{ url: '{Url}',{htmlContent}{htmlContentFrom} }}); return false;";
                 }
             }
 
