@@ -648,7 +648,7 @@ namespace Lorrerex.Web.Controls {
                 // script runs first, and then the postback starts with an empty argument.
                 script.AppendLine("close: function(){selecttionChanged_" + ClientID + "();}");
                 var multiselectScript = " function selecttionChanged_" + ClientID + "() { try { \r\n " +
-                                        ( string.IsNullOrEmpty( OnClose ) ? "" : OnClose ) +
+                                        ( string.IsNullOrEmpty( OnClose ) ? "" : OnClose + ";\r\n " ) +
                                         Page.ClientScript.GetPostBackEventReference(this, "") +
                                         " } catch(o) { alert(o); } }\r\n";
                 // Registered under a key that includes ClientID, so each instance gets its own
