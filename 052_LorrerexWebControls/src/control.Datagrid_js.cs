@@ -13,10 +13,8 @@ namespace Lorrerex.Web.Controls
     {
         protected override void OnPreRender(EventArgs e)
         {
-            // The setup script is registered under a fixed key, so only the first grid of this
-            // type on a page gets its script added.
             bool flag = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
-            if (flag) this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomDataGrid), "FreezeGridView", FrozenScript(), true);
+            if (flag) this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomDataGrid), "FreezeGridView" + this.ClientID, FrozenScript(), true);
             base.OnPreRender(e);
         }
 
@@ -48,7 +46,7 @@ namespace Lorrerex.Web.Controls
         protected override void OnPreRender(EventArgs e)
         {
             bool flag = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
-            if (flag) this.Page.ClientScript.RegisterStartupScript(typeof(CustomDataGrid2), "FreezeGridView", FrozenScript(), true);
+            if (flag) this.Page.ClientScript.RegisterStartupScript(typeof(CustomDataGrid2), "FreezeGridView" + this.ClientID, FrozenScript(), true);
             base.OnPreRender(e);
         }
 
