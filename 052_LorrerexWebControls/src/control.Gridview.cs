@@ -416,7 +416,7 @@ namespace Lorrerex.Web.Controls
             // The base runs first so the table sections are set before the setup script is
             // registered.
             base.OnPreRender(e);
-            bool Render = this.FreezeHeader || this.FreezeColumns > 0;
+            bool Render = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
             if (Render)
             {
                 this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomGridView), "FreezeGridView" + this.ClientID, this.GetRenderScript(), true);
@@ -425,7 +425,7 @@ namespace Lorrerex.Web.Controls
 
         protected override void OnInit(EventArgs e)
         {
-            if (FreezeColumns >= 1 || FreezeHeader)
+            if (FreezeColumns >= 1 || FreezeHeader || FreezeFooter)
             {
                 string jsURL = this.Page.ClientScript.GetWebResourceUrl(typeof(CustomGridView), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js");
                 this.Page.ClientScript.RegisterClientScriptBlock(typeof(CustomGridView), "jquery.ui.tinytbl", "\n<script src='" + HttpContext.Current.Server.HtmlEncode(jsURL) + "'></script>");
@@ -450,7 +450,7 @@ namespace Lorrerex.Web.Controls
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            bool Render = this.FreezeHeader || this.FreezeColumns > 0;
+            bool Render = this.FreezeHeader || this.FreezeColumns > 0 || this.FreezeFooter;
             if (Render)
             {
                 // Registers under typeof(CustomGridView) rather than its own type, so it shares
@@ -461,7 +461,7 @@ namespace Lorrerex.Web.Controls
 
         protected override void OnInit(EventArgs e)
         {
-            if (FreezeColumns >= 1 || FreezeHeader)
+            if (FreezeColumns >= 1 || FreezeHeader || FreezeFooter)
             {
                 string jsURL = this.Page.ClientScript.GetWebResourceUrl(typeof(CustomGridView2), "Lorrerex.Web.Controls.js.tinytbl.jquery.ui.tinytbl.js");
                 this.Page.ClientScript.RegisterStartupScript(typeof(CustomGridView2), "jquery.ui.tinytbl", "\n<script src='" + HttpContext.Current.Server.HtmlEncode(jsURL) + "'></script>");
