@@ -94,7 +94,7 @@ namespace Lorrerex.Data.Utils
 
         /// <summary>
         /// After decryption the file holds CRLF-separated "user:password" lines. Lines without ':'
-        /// are skipped, and text after a second ':' is dropped. Duplicate user names make
+        /// are skipped, and a password may hold ':' itself. Duplicate user names make
         /// ToDictionary throw, and an absent userName throws KeyNotFoundException.
         /// </summary>
         public string[] DecryptAccess(string file, string userName)
@@ -103,7 +103,7 @@ namespace Lorrerex.Data.Utils
             var data = ae.DecryptString(ReadFile(file));
             var lines = data.Split(new[] { "\r\n" }, System.StringSplitOptions.None);
 
-            var dict = lines.Select(s => s.Split(':')).Where(s => s.Length > 1)
+            var dict = lines.Select(s => s.Split(new[] { ':' }, 2)).Where(s => s.Length > 1)
                 .ToDictionary(x => x[0], x => x[1]);
 
             return new[] { userName, dict[userName] };
