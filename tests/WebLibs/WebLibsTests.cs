@@ -119,6 +119,35 @@ namespace Lorrerex.Tests.WebLibs
             }).ToArray();
             Assert.Equal(new[] { false, true }, checks);
         }
+
+        [Fact]
+        public void AccessFileKeepsColonsInPasswordsAndAnUnknownUserGetsNull()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.WriteAllText(file, new Lorrerex.WebUtil.AESEncryption().EncryptString("sa:pw:1\r\napp:pw2"));
+            var util = new Lorrerex.WebUtil.AccessUtil();
+            Assert.Equal(new[] { "sa", "pw:1" }, util.GetAccessInfo(file, "sa"));
+            Assert.Null(util.GetAccessInfo(file, "guest"));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void TabTextAfterARebindToFewerTabsReadsNoStaleTab()
+        {
+            var tabs = new Lorrerex.WebUtil.TabControl { DataSource = new[] { "Leave", "Claim", "Payslip" } };
+            tabs.DataBind();
+            tabs.ActiveTabIndex = 2;
+            tabs.DataSource = new[] { "Leave", "Claim" };
+            tabs.DataBind();
+            Assert.Equal("Leave", tabs.Text);
+
+            var tabs2 = new Lorrerex.Web.Controls.TabControl { DataSource = new[] { "Leave", "Claim", "Payslip" } };
+            tabs2.DataBind();
+            tabs2.ActiveTabIndex = 2;
+            tabs2.DataSource = new[] { "Leave", "Claim" };
+            tabs2.DataBind();
+            Assert.Equal("", tabs2.Value);
+        }
     }
 
     /// <summary>
