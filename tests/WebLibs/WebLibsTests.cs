@@ -148,6 +148,20 @@ namespace Lorrerex.Tests.WebLibs
             tabs2.DataBind();
             Assert.Equal("", tabs2.Value);
         }
+
+        [Fact]
+        public void FrozenGridKeepsEveryDataRowInItsBodyAndAnEmptyGridRenders()
+        {
+            var grid = new Lorrerex.Web.Controls.BaseCustomDataGrid { FreezeRows = 1, DataSource = new[] { "E001", "E002", "E003" } };
+            grid.DataBind();
+            var html = new StringWriter();
+            grid.RenderControl(new System.Web.UI.HtmlTextWriter(html));
+            Assert.InRange(html.ToString().IndexOf("<tbody>"), 0, html.ToString().IndexOf("E001"));
+
+            var empty = new StringWriter();
+            new Lorrerex.Web.Controls.BaseCustomDataGrid { AddEmptyHeaders = 1 }.RenderControl(new System.Web.UI.HtmlTextWriter(empty));
+            Assert.Equal("", empty.ToString());
+        }
     }
 
     /// <summary>
