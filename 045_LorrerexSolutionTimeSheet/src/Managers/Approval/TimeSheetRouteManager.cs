@@ -64,10 +64,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers.Approval
         }
 
         /// <summary>
-        /// Moves pending overtime approvals from one supervisor to another; category and roles are
-        /// not read.
+        /// Moves pending overtime approvals from one supervisor to another; category, roles and the
+        /// filters that Approval Change passes as well are not read.
         /// </summary>
-        public bool ChangeTranApprovers(string fromSupNo, string toSupNo, string flow, string category, List<string> roles = null)
+        public bool ChangeTranApprovers(string fromSupNo, string toSupNo, string flow, string category, List<string> roles = null, bool isRawChangeFlow = false, string filterColumn = null, string filterValue = null, string specificEmpNo = "")
         {
             //Get pending Ot Applications
             if (flow == "otreq")
