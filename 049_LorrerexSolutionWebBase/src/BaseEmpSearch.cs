@@ -760,13 +760,13 @@ namespace Lorrerex.Solution.Web.Base
             {
                 var jScrpt = new StringBuilder();
 
-                string paramCall = CloseDialog.Contains("(") && CloseDialog.Contains(")")
-                                     ? CloseDialog.Trim()
-                                     : CloseDialog.Trim() + "()";
+                string paramCall = CloseDialog.Contains("(")
+                                     ? CloseDialog.Substring(0, CloseDialog.IndexOf('(')).Trim()
+                                     : CloseDialog.Trim();
 
                 jScrpt.Append(" <script type='text/javascript'> \n  ");
                 jScrpt.Append("    function CloseDialog() { \n  ");
-                jScrpt.Append("         parent." + paramCall + "; \n  ");
+                jScrpt.Append("         parent['" + System.Web.HttpUtility.JavaScriptStringEncode(paramCall) + "'](); \n  ");
                 jScrpt.Append("     } \n  ");
                 jScrpt.Append(" </script> \n  ");
 
