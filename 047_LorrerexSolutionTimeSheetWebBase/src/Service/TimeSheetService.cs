@@ -57,7 +57,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
             // The group is looked up only when none is given and the date parses as dd/MM/yyyy.
             // Otherwise the workGroup passed in, possibly empty, goes straight to GetShifts.
             if (String.IsNullOrEmpty(workGroup)
-                    && DateTime.TryParseExact(date, "dd/MM/yyyy", null, System.Globalization.DateTimeStyles.None, out DateTime dt))
+                    && DateTime.TryParseExact(date, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime dt))
             {
                 var calParam = new CalendarParam()
                 {
@@ -620,7 +620,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
                     }
                     else if (fieldName == "DATE")
                     {
-                        lstData.Add("\"" + fieldDis + "\":\"" + ts.Date.Value.ToString("dd/MM/yyyy") + "\"");
+                        lstData.Add("\"" + fieldDis + "\":\"" + ts.Date.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "\"");
                     }
                     else if (fieldName == "WORKGROUP")
                     {
@@ -679,11 +679,11 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
                     }
                     else if (fieldName == "SUBMITTED_DATE")
                     {
-                        lstData.Add("\"" + fieldDis + "\":\"" + (ts.SubmittedDate.HasValue ? ts.SubmittedDate.Value.ToString("dd/MM/yyyy") : "") + "\"");
+                        lstData.Add("\"" + fieldDis + "\":\"" + (ts.SubmittedDate.HasValue ? ts.SubmittedDate.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) : "") + "\"");
                     }
                     else if (fieldName == "APPROVED_DATE")
                     {
-                        lstData.Add("\"" + fieldDis + "\":\"" + (ts.ApprovedDate.HasValue ? ts.ApprovedDate.Value.ToString("dd/MM/yyyy") : "") + "\"");
+                        lstData.Add("\"" + fieldDis + "\":\"" + (ts.ApprovedDate.HasValue ? ts.ApprovedDate.Value.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) : "") + "\"");
                     }
                 }
 
