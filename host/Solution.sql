@@ -147,7 +147,6 @@ INSERT INTO CFG_ROLE (MODULE, EMP_NO, [ROLE], FLOW, QUERY) VALUES ('TimeSheet', 
 INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (6, 'TimeSheet', 'timesheet', 'LT_HRS', 'Late Hours', 'BRIRENEX_TRANS', '1'), (7, 'TimeSheet', 'timesheet', 'UT_HRS', 'Undertime Hours', 'BRIRENEX_TRANS', '1');
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('TimeSheet', 'timezone', 'Asia/Singapore');
 
--- issue 25
 -- 043's sign-in checks the administrator's password (PAYPARA1.MASTEREL, Rijndael) by the System parameter pwd_encrypt.
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'pwd_encrypt', '1');
 -- The mail server start.sh runs on this machine (043's MailManager and SMTP Setup read these; start.sh writes its port).
@@ -159,7 +158,6 @@ CREATE TABLE CLIENT_COMPANY (ID INTEGER PRIMARY KEY, CLIENT_ID CHAR(50), COMPANY
 -- The employee's Change Password item (menu_CasualLabour's clEmpChangePwd, shown by 013's SolutionProcess when change_pwd is 1).
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('CasualLabour', 'change_pwd', '1');
 
--- issue 26
 -- Claim currencies (Quick Setup's currency list, the exchange rates): CurrencyEntity, CurrencyDetailEntity.
 CREATE TABLE CLM_CURRENCY (ID INTEGER PRIMARY KEY, CODE CHAR(10), [DESC] CHAR(50));
 CREATE TABLE CLM_CURRENCY_DTL (ID INTEGER PRIMARY KEY, CURRENCY_CODE CHAR(10), START_DATE DATE, END_DATE DATE, EXCHANGE_RATE DOUBLE);
@@ -216,7 +214,6 @@ INSERT INTO CFG_EXPORT (FILE_NAME, MAP_NAME) VALUES ('TIMESHEET.CSV', 'TIMESHEET
 -- Menu profiles (049 MenuSetup writes a profile's menu items; 043's MenuHandler shows them for a CFG_ROLE row's MENU_PROFILE).
 CREATE TABLE CFG_MENU (ID INTEGER PRIMARY KEY, MODULE CHAR(50), [ROLE] CHAR(50), [PROFILE] CHAR(50), TAG CHAR(100), ITEM_NAME CHAR(100), SORT_NO INTEGER);
 
--- issue 27
 -- Claim: E001's benefit scheme STD as a scheme code (CODE category BEN), as the entitlement setup's scheme list reads it.
 INSERT INTO CODE (CODE, [DESC], [CATEGORY], MCODE) VALUES ('STD', 'Standard', 'BEN', 'HR');
 -- Claim: a category of Claim's Code Setup (Claim/Setup/CodeSetup.aspx lists CODE rows of CATEGORY_CODE Claim; LONG_DESC
@@ -234,7 +231,6 @@ INSERT INTO CFG_REPORT (MODULE, [VALUE], NAME, [ROLE], SORT_NO, ACTIVE, [TYPE], 
  '<canvas id="chart@INDEX" width="600" height="300"></canvas>@TABLE',
  '(function () { var cv = document.getElementById(''chart@INDEX''), cx = cv.getContext(''2d''), labels = [@LABELS], sets = [<{ label: "@TITLE", color: "@COLOR", values: [@VALUES] }>], max = 1, w = cv.width / (labels.length * (sets.length + 1)); sets.forEach(function (s) { s.values.forEach(function (v) { max = Math.max(max, v); }); }); labels.forEach(function (l, i) { sets.forEach(function (s, j) { var h = (cv.height - 20) * s.values[i] / max; cx.fillStyle = s.color; cx.fillRect(w * (i * (sets.length + 1) + j), cv.height - 20 - h, w - 2, h); }); cx.fillStyle = "#000"; cx.fillText(l, w * i * (sets.length + 1), cv.height - 5); }); })();');
 
--- issue 28
 -- TimeSheet: the day's times in the time sheet grid, and the TYPE and PERIOD its total row reads (TimeSheetManager.CreateTotal), kept hidden.
 INSERT INTO CFG_LAYOUT (SORT_NO, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE, EDITABLE) VALUES (8, 'TimeSheet', 'timesheet', 'TIMEIN', 'Time In', 'BRIRENEX_TRANS', '1', '1'), (9, 'TimeSheet', 'timesheet', 'TIMEOUT', 'Time Out', 'BRIRENEX_TRANS', '1', '1'), (10, 'TimeSheet', 'timesheet', 'TYPE', 'Type', 'BRIRENEX_TRANS', '0', ''), (11, 'TimeSheet', 'timesheet', 'PERIOD', 'Period', 'BRIRENEX_TRANS', '0', '');
 -- TimeSheet grid: a day's work group (hidden; its OT requisition is asked for by work group and shift), its OT requisition ($EDIT) and job sheet ($JOB) links; the job numbers the job sheet offers (job_no_key JOB).
@@ -271,7 +267,6 @@ WITH RECURSIVE d(x) AS (SELECT '2026-01-01' UNION ALL SELECT date(x, '1 day') FR
 INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1, VALUE2) VALUES ('TimeSheet', 'ot_req', '1', 'emp');
 INSERT INTO CFG_LAYOUT (SORT_NO, WIDTH, MODULE, [TYPE], FIELD_NAME, DISPLAY_NAME, TABLE_NAME, VISIBLE) VALUES (1, 60, 'TimeSheet', 'otreq', 'EMP_NO', 'Emp No', 'BRIRENEX_TRANS_REQ', '1'), (2, 150, 'TimeSheet', 'otreq', 'EMP_NAME', 'Name', 'BRIRENEX_TRANS_REQ', '1'), (3, 80, 'TimeSheet', 'otreq', 'DATE', 'Date', 'BRIRENEX_TRANS_REQ', '1'), (4, 50, 'TimeSheet', 'otreq', 'SHIFT', 'Shift', 'BRIRENEX_TRANS_REQ', '1'), (5, 60, 'TimeSheet', 'otreq', 'TIMEIN', 'Time In', 'BRIRENEX_TRANS_REQ', '1'), (6, 60, 'TimeSheet', 'otreq', 'TIMEOUT', 'Time Out', 'BRIRENEX_TRANS_REQ', '1'), (7, 60, 'TimeSheet', 'otreq', 'REQ_HRS', 'OT Hours', 'BRIRENEX_TRANS_REQ', '1'), (8, 100, 'TimeSheet', 'otreq', 'STATUS', 'Status', 'BRIRENEX_TRANS_REQ', '1'), (9, 150, 'TimeSheet', 'otreq', 'REMARK', 'Remark', 'BRIRENEX_TRANS_REQ', '1');
 
--- issue 48
 -- CasualLabour Migrate (migrate 1, 010 MigrateAdapter/MigrateManager): the older version's tables it copies from, empty, each
 -- row marked MIGRATED with its new ID; the old IDs the copies keep; the cost centres' stand-in supervisors it makes groups of.
 CREATE TABLE OT_RATE_MASTER (ID INTEGER PRIMARY KEY, TITLE CHAR(50), DESCRIPTION CHAR(200), MIGRATED INTEGER);

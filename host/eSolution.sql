@@ -184,7 +184,6 @@ CREATE TABLE GL_MAPPING (ID INTEGER PRIMARY KEY, MEDICAL_CODE CHAR(50), SUBCODE 
 CREATE TABLE CLM_APP_FLOW_MASTER (ID INTEGER PRIMARY KEY, CLAIM_TYPE CHAR(50), EMP_NO CHAR(50), APP_CATEGORY_CODE CHAR(50));
 CREATE TABLE APPROVAL_FLOW_GROUP (FLOW_GROUP CHAR(50), FLOW_GROUP_DESC CHAR(254));
 
--- issue 21
 -- eClaim is switched on for the company (the left menu's module list, its token at sign-in); E002 administers it
 -- (007 EClaimToken: an eClaim row named <EmpNo>@dm), so E002's eClaim menu adds the admin panels.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('System', 'eClaim', 'T', ''), ('eClaim', 'E002@dm', '', '');
@@ -233,7 +232,6 @@ ALTER TABLE EMP_PROS ADD COLUMN OLD_DEPARTMENT CHAR(50);
 -- The employees' e-mail addresses (Forgot password mails the password there).
 UPDATE EMPLOYEE SET EMAIL_AC_NO = lower(EMP_NO) || '@demo.example';
 
--- issue 22
 ALTER TABLE CODE ADD COLUMN SUPPDOC_REMINDER CHAR(50);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION1 CHAR(254);
 ALTER TABLE PRORATE_ALLOCATE_DETAIL ADD COLUMN CONDITION2 CHAR(254);
@@ -262,7 +260,6 @@ UPDATE EMPMISC SET CHAR10 = '5' WHERE EMP_NO IN ('E001', 'E002');
 -- Employee Details (emp_data 1 shows it on the menus): the query whose table EmpData1 its template lists.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'emp_data', '1', ''), ('eLeave', 'emp_data_query1', '', 'SELECT EMP_NO, EMP_NAME, DEPARTMENT_CODE, SECTION_CODE, HIRED_DATE FROM EMPLOYEE WHERE EMP_NO = ''#EMP_NO''');
 
--- issue 23
 -- eClaim: the claim line's description (ClaimRecordItem.sRemark); REASON holds the approver's reject reason.
 ALTER TABLE MEDICAL ADD COLUMN REMARK CHAR(254);
 -- a travel expense claim's lines sort by their expense's ORDERING (as the request's lines do).
@@ -303,7 +300,6 @@ INSERT INTO CLM_TRAVEL_EXP_SETTING (EXPENSES_CODE, CATEGORY, FIELDNAME, COLUMN_T
 INSERT INTO MEDSCH (TRNNO, SCHEME_CODE, CLAIM_CODE) VALUES (230, 'DEMO', 'TRX'), (231, 'DEMO', 'TRQ');
 INSERT INTO MEDTBL (TRNNO, [FROM], [TO], MAX_CLAIM) VALUES (230, 0, 99, 5000), (231, 0, 99, 5000);
 
--- issue 24
 -- eClaim's code setup keeps a category's description (LONG_DESC) and the claim a code maps to (MAPCLAIM) on CODE.
 ALTER TABLE CODE ADD COLUMN LONG_DESC CHAR(254);
 ALTER TABLE CODE ADD COLUMN MAPCLAIM CHAR(50);
@@ -398,7 +394,7 @@ INSERT INTO EMP_BNK (EMP_CODE, BANK_ID, BANK_NAME, BANK_AC_NO, BENEFICIARY, DESC
  ('E002', '7171', 'Demo Bank', '9007654321', 'Demo Supervisor', 'DEMOSGSG', 'Demo Bank', '1 Bank Street', 'Singapore', 'SG');
 -- The company's debit accounts for each payment type and currency.
 INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eClaim', 'clm_sgd_giro', '0019990001', ''), ('eClaim', 'clm_inr_giro', '0019990002', ''), ('eClaim', 'clm_usd_eft', '0019990003', '');
--- Countries (CTY) for per-diem rates: the travel cities issue 23 ships.
+-- Countries (CTY) for per-diem rates: the travel cities above (SG, MY).
 -- eClaim's setup features the admin menu offers only when on (009 CheckMenu): quick setup, per-diem, e-mail CC groups, GL setup and
 -- employee yearly entitlement; GEN is the flexi-points claim (evrato_flexi_claim_code) whose yearly entitlement, bonus and
 -- carry-forward (Carry Forward Entitlement reads the flexi code's CURRENT from MEDENT) make up its limit.
@@ -444,7 +440,7 @@ ALTER TABLE EMPLOYEE ADD COLUMN TEL_NO CHAR(50);
 ALTER TABLE EMPLOYEE ADD COLUMN EDUCATION_C0DE CHAR(50);
 ALTER TABLE EMPLOYEE ADD COLUMN CLASSIFICATION_CODE CHAR(50);
 -- With yearly entitlement on (emp_yearly_entitlement) the travel forms' limit is read from MEDENT too, not from their scheme
--- (5000 each, issue 23): E001's and E002's 2026 entitlement for TRQ and TRX, so travel requests and expenses can be submitted.
+-- (5000 each): E001's and E002's 2026 entitlement for TRQ and TRX, so travel requests and expenses can be submitted.
 INSERT INTO MEDENT (EMP_NO, CLAIM_CODE, SUBCLAIM, [YEAR], BF, [CURRENT], BALANCE, BONUSAMT, ADJUSTED) VALUES ('E001', 'TRQ', '', '2026', 0, 5000, 5000, 0, 0),
  ('E002', 'TRQ', '', '2026', 0, 5000, 5000, 0, 0), ('E001', 'TRX', '', '2026', 0, 5000, 5000, 0, 0), ('E002', 'TRX', '', '2026', 0, 5000, 5000, 0, 0);
 -- The cost centre of a travel request's expense line (as MEDICAL's), which the travel request report reads from CLM_TRAVEL_REQ_DETAIL.

@@ -21,7 +21,7 @@ using Xunit;
 namespace Lorrerex.Tests.ClaimWeb
 {
     /// <summary>
-    /// 018's Claim setup screens served in issue 56 (currency, grouping field, news, define template and setting, smart search) and
+    /// 018's Claim setup screens (currency, grouping field, news, define template and setting, smart search) and
     /// Claim's menu, through the handlers and managers their pages call, on the shipped schema (host/Solution.sql).
     /// </summary>
     [Collection(SolutionSharedDb.Collection)]
