@@ -804,7 +804,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             {
                 ListItem found = DDL.Items.FindByText(list.ToString());
                 string V = found.Value;
-                arrList2.Add((string)V);
+                arrList2.Add(V);
                 DDL.Items.Remove(found);
             }
 
