@@ -803,8 +803,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             foreach (object list in arrList)
             {
                 ListItem found = DDL.Items.FindByText(list.ToString());
-                string V = found.Value;
-                arrList2.Add(V);
+                arrList2.Add(found.Value);
                 DDL.Items.Remove(found);
             }
 
