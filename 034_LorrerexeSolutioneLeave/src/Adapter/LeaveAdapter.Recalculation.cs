@@ -107,7 +107,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 DataTable dt = new DataTable();
                 // An employee with no row leaves every setting empty, and the hire-date check
                 // later rejects the run.
-                prorateCheck = OpenTableEmployee(ref DbConn, sEmpNo, "", ref dt, 26);
+                prorateCheck = OpenTableEmployee(ref DbConn, sEmpNo, "", ref dt, EmployeeColumnSelection.ALL);
                 if (!prorateCheck)
                     return false;
 
