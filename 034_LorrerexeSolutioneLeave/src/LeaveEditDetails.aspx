@@ -4,7 +4,7 @@
 <head id="Head1" runat="server"><title></title></head>
 <body>
 <script type="text/javascript">
-// A day's Day and AM/PM lists (LeaveEditDetails.5.aspx.cs binds these to their changes) keep each other right: a half day
+// A day's Day and AM/PM lists (LeaveEditDetails.DayGridAndChecks.aspx.cs binds these to their changes) keep each other right: a half day
 // has its AM or PM, a full day none.
 function dropDownddlDayChanged(day, ampm) {
   var d = document.getElementById(day), a = document.getElementById(ampm);
