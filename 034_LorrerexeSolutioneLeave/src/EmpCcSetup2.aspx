@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EmpCcSetup.2.aspx.cs" Inherits="Lorrerex.eSolution.eLeave.EmpCcSetup2" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="EmpCcSetup2.aspx.cs" Inherits="Lorrerex.eSolution.eLeave.EmpCcSetup2" %>
 <%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
 <html>
 <head id="Head1" runat="server"><title></title></head>
