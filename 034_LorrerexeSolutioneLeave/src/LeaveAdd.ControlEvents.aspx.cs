@@ -655,7 +655,7 @@ namespace Lorrerex.eSolution.eLeave
                     if (dwrkDay2 > 0)
                     {
                         dwrkDay = dwrkDay2;
-                        dwrkDay1 = Convert.ToDouble(Math.Round(dwrkDay2 / 2, 2));
+                        dwrkDay1 = Math.Round(dwrkDay2 / 2, 2);
                     }
 
                     // With HrDayConflict on, mixing hour-based and day-based leave on one date is

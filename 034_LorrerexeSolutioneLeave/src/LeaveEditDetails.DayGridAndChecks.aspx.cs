@@ -86,7 +86,7 @@ namespace Lorrerex.eSolution.eLeave
                 if (dSftMapDay > 0)
                 {
                     dOneDay = dSftMapDay;
-                    dHalfDay1 = Convert.ToDouble(Math.Round(dSftMapDay / 2, 2));
+                    dHalfDay1 = Math.Round(dSftMapDay / 2, 2);
 
                     ddlDay.Items.Clear();
                     ddlDay.Items.Add(dOneDay.ToString());
@@ -293,7 +293,7 @@ namespace Lorrerex.eSolution.eLeave
             if (dSftMapDay > 0)
             {
                 dOneDay = dSftMapDay;
-                dHalfDay = Convert.ToDouble(Math.Round(dSftMapDay / 2, 2));
+                dHalfDay = Math.Round(dSftMapDay / 2, 2);
             }
 
             foreach (DataRow dtRow in dt.Rows)

@@ -253,7 +253,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 if (dtTemp.Rows.Count > 0)
                 {
-                    DataRow dr = (DataRow)dtTemp.Rows[0];
+                    DataRow dr = dtTemp.Rows[0];
                     sLeaveCode = dr["CODE"].ToString().Trim();
                 }
             }
@@ -284,7 +284,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 if (dtTemp.Rows.Count > 0)
                 {
-                    DataRow dr = (DataRow)dtTemp.Rows[0];
+                    DataRow dr = dtTemp.Rows[0];
                     sCalLeave = dr["N1CLAIM"].ToString().Trim();
                     if (dr["METHOD"].ToString().Trim() == "W" || dr["METHOD"].ToString().Trim() == "C")
                         sCalUnit = "sum(DAY)";
@@ -375,7 +375,7 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     if (dtTemp.Rows.Count > 0)
                     {
-                        DataRow dr = (DataRow)dtTemp.Rows[0];
+                        DataRow dr = dtTemp.Rows[0];
                         sReplaceLeave = dr["N1CLAIM"].ToString().Trim();
                         // A claimed code that claims back against sLeaveCode is dropped so the
                         // chain cannot loop back onto itself.
@@ -458,7 +458,7 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     if (tblTrx.Rows.Count > 0)
                     {
-                        DataRow rData = (DataRow)tblTrx.Rows[0];
+                        DataRow rData = tblTrx.Rows[0];
                         // SUM returns NULL when nothing matches, which counts as 0 taken.
                         if (rData["UNITS"] != System.DBNull.Value)
                             dblMonthUnit = Convert.ToDouble(rData["UNITS"]);
@@ -485,7 +485,7 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if (tblTrx.Rows.Count > 0)
                         {
-                            DataRow rData = (DataRow)tblTrx.Rows[0];
+                            DataRow rData = tblTrx.Rows[0];
                             if (rData["UNITS"] != System.DBNull.Value)
                                 dblMonthUnit2 = Convert.ToDouble(rData["UNITS"]);
                         }
@@ -529,7 +529,7 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if (tblTrx.Rows.Count > 0)
                         {
-                            DataRow rData = (DataRow)tblTrx.Rows[0];
+                            DataRow rData = tblTrx.Rows[0];
                             if (rData["UNITS"] != System.DBNull.Value)
                                 dblCalculated = Convert.ToDouble(rData["UNITS"]);
                         }
@@ -576,7 +576,7 @@ namespace Lorrerex.eSolution.eLeave
                             {
                                 if (tblTrx.Rows.Count > 0)
                                 {
-                                    DataRow rData = (DataRow)tblTrx.Rows[0];
+                                    DataRow rData = tblTrx.Rows[0];
                                     if (rData["UNITS"] != System.DBNull.Value)
                                         dblCalculate = Convert.ToDouble(rData["UNITS"]);
                                 }
@@ -617,7 +617,7 @@ namespace Lorrerex.eSolution.eLeave
                             {
                                 if (tblTrx.Rows.Count > 0)
                                 {
-                                    DataRow rData = (DataRow)tblTrx.Rows[0];
+                                    DataRow rData = tblTrx.Rows[0];
                                     if (rData["UNITS"] != System.DBNull.Value)
                                         dblReCalculated = Convert.ToDouble(rData["UNITS"]);
                                 }

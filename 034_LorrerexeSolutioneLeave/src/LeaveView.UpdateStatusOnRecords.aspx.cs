@@ -441,7 +441,7 @@ namespace Lorrerex.eSolution.eLeave
                                         params1[11] = Convert.ToString(UltraWebGrid1.Rows[I].Cells.FromKey("SUPERVISOR_CODE5").Text).ToTrim();
 
                                     // Slot 12 is always filled from txtReason, even when empty.
-                                    params1[12] = Convert.ToString(txtReason.Text).ToTrim();
+                                    params1[12] = txtReason.Text.ToTrim();
 
                                     if (!string.IsNullOrEmpty(UltraWebGrid1.Rows[I].Cells.FromKey("STIN").Text))
                                         params1[13] = Convert.ToString(UltraWebGrid1.Rows[I].Cells.FromKey("STIN").Text).ToTrim();
