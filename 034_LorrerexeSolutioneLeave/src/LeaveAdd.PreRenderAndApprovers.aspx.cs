@@ -203,8 +203,7 @@ namespace Lorrerex.eSolution.eLeave
             // so Download2.aspx receives a single opaque value.
             string param = "c=" + sCompany + "&m=" + sModule + "&p=" + sPwd + "&file=" + fileName;
             string hashstr = EncryptUtil.AesEncrypt(param);
-            string url = "Download2.aspx?" + hashstr;
-            return url;
+            return "Download2.aspx?" + hashstr;
         }
         
         private bool FillDDLCDOfficer()
