@@ -254,7 +254,7 @@ namespace Lorrerex.eSolution.eLeave
             Double dDay = 0;
             Double dHour = 0;
             String LeavCode = "";
-            String MethMix = string.Empty;
+            String sExistingLeave = string.Empty;
             String AmPm = "";
             String Method = "";
 
@@ -265,9 +265,9 @@ namespace Lorrerex.eSolution.eLeave
             {
                 DataRow dtRow = dt.Rows[0];
                 LeavCode = dtRow["LEAVE_CODE"].ToString().Trim();
-                MethMix = dtRow["LEAVE_CODE"].ToString().Trim();
+                sExistingLeave = dtRow["LEAVE_CODE"].ToString().Trim();
                 if (dtRow["DESC"].ToString().Trim() != "")
-                    MethMix = dtRow["DESC"].ToString().Trim();
+                    sExistingLeave = dtRow["DESC"].ToString().Trim();
                 AmPm = dtRow["AM_PM"].ToString().Trim();
                 Method = dtRow["METHOD"].ToString().Trim();
             }
@@ -310,7 +310,7 @@ namespace Lorrerex.eSolution.eLeave
                 && ((Method == "H" && (lblMethod.Text == "W" || lblMethod.Text == "C"))
                 || ((Method == "W" || Method == "C") && lblMethod.Text == "H")))
             {
-                MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate);
+                MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate);
                 return true;
             }
 
@@ -323,13 +323,13 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     if (dHour > 0 && dDay1 == dOneDay)
                     {
-                        MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                        MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                         return true;
                     }
 
                     if (AmPm == "" && dDay > 0 && dDay1 > 0)
                     {
-                        MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                        MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                         return true;
                     }
 
@@ -337,7 +337,7 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if (sAmPm1 == AmPm)
                         {
-                            MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                            MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                             return true;
                         }
                     }
@@ -346,7 +346,7 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if (sAmPm1 == AmPm)
                         {
-                            MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                            MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                             return true;
                         }
                     }
@@ -356,7 +356,7 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     if (dDay == dOneDay && sAmPm1 == "")
                     {
-                        MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                        MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                         return true;
                     }
 
@@ -364,7 +364,7 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if (sAmPm1 == AmPm)
                         {
-                            MsgBox.MsgPrompt(this, "You already have " + MethMix + " on date " + sDate + ".");
+                            MsgBox.MsgPrompt(this, "You already have " + sExistingLeave + " on date " + sDate + ".");
                             return true;
                         }
                     }
@@ -380,12 +380,12 @@ namespace Lorrerex.eSolution.eLeave
             // whatever the AM/PM values are.
             if ((dDay1 + dDay) > dOneDay && ((sAmPm1 == "" && AmPm == "") || (sAmPm1 != "" && AmPm == "") || (sAmPm1 == "" && AmPm != "")))
             {
-                MsgBox.MsgPrompt(this, "You have already applied for " + MethMix + " on " + sDate + ".");
+                MsgBox.MsgPrompt(this, "You have already applied for " + sExistingLeave + " on " + sDate + ".");
                 return true;
             }
             else if ((dDay1 + dDay) > dOneDay)
             {
-                MsgBox.MsgPrompt(this, "You have already applied for " + MethMix + " on " + sDate + ".");
+                MsgBox.MsgPrompt(this, "You have already applied for " + sExistingLeave + " on " + sDate + ".");
                 return true;
             }
 
@@ -395,7 +395,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 if (sAmPm1 == AmPm)
                 {
-                    MsgBox.MsgPrompt(this, "You have already applied for " + MethMix + " on " + sDate + ".");
+                    MsgBox.MsgPrompt(this, "You have already applied for " + sExistingLeave + " on " + sDate + ".");
                     return true;
                 }
             }
@@ -404,7 +404,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 if (sAmPm1 == AmPm)
                 {
-                    MsgBox.MsgPrompt(this, "You have already applied for " + MethMix + " on " + sDate + ".");
+                    MsgBox.MsgPrompt(this, "You have already applied for " + sExistingLeave + " on " + sDate + ".");
                     return true;
                 }
             }

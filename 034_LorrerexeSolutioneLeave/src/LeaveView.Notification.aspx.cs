@@ -83,9 +83,9 @@ namespace Lorrerex.eSolution.eLeave {
             string empMonth = LoginSession.Year + "-12-31";
             string EMPND = "";
             string CCEMP = "";
-            string draEmail2 = "";
+            string sCcEmpEmail = "";
             string CCEMP2 = "";
-            string sADcrf2 = "";
+            string sCcEmp2Email = "";
             string cdoon = "";
             string applier = "";
             string localCompany = string.Empty;
@@ -422,16 +422,16 @@ namespace Lorrerex.eSolution.eLeave {
                                     return false;
                                 }
 
-                                string ADCRF = string.Empty;
+                                string sCcEmail = string.Empty;
                                 if (dtEmployee.Rows.Count > 0)
                                 {
                                     DataRow drTable = dtEmployee.Rows[0];
-                                    ADCRF = drTable["EMAIL_AC_NO"].ToString().Trim();
-                                    if (!string.IsNullOrEmpty(ADCRF))
+                                    sCcEmail = drTable["EMAIL_AC_NO"].ToString().Trim();
+                                    if (!string.IsNullOrEmpty(sCcEmail))
                                     {
-                                        if (!Lorrerex.DataUtil.Str.Contains(CC, ADCRF, ';'))
+                                        if (!Lorrerex.DataUtil.Str.Contains(CC, sCcEmail, ';'))
                                         {
-                                            if (CC == "") CC = ADCRF; else CC = CC + ";" + ADCRF;
+                                            if (CC == "") CC = sCcEmail; else CC = CC + ";" + sCcEmail;
                                         }
                                     }
                                 }
@@ -456,15 +456,15 @@ namespace Lorrerex.eSolution.eLeave {
                                         return false;
                                     }
 
-                                    string ADCRF = string.Empty;
+                                    string sCcEmail = string.Empty;
                                     foreach (DataRow dr in dtEmployee.Rows)
                                     {
-                                        ADCRF = dr["EMAIL_AC_NO"].ToString().Trim();
-                                        if (!string.IsNullOrEmpty(ADCRF))
+                                        sCcEmail = dr["EMAIL_AC_NO"].ToString().Trim();
+                                        if (!string.IsNullOrEmpty(sCcEmail))
                                         {
-                                            if (!Lorrerex.DataUtil.Str.Contains(CC, ADCRF, ';'))
+                                            if (!Lorrerex.DataUtil.Str.Contains(CC, sCcEmail, ';'))
                                             {
-                                                if (CC == "") CC = ADCRF; else CC = CC + ";" + ADCRF;
+                                                if (CC == "") CC = sCcEmail; else CC = CC + ";" + sCcEmail;
                                             }
                                         }
                                     }
@@ -1628,12 +1628,12 @@ namespace Lorrerex.eSolution.eLeave {
                             }
                             foreach (DataRow dr in dtEmployee.Rows)
                             {
-                                draEmail2 = dr["EMAIL_AC_NO"].ToString().Trim();
-                                if (!string.IsNullOrEmpty(draEmail2))
+                                sCcEmpEmail = dr["EMAIL_AC_NO"].ToString().Trim();
+                                if (!string.IsNullOrEmpty(sCcEmpEmail))
                                 {
-                                    if (!Lorrerex.DataUtil.Str.Contains(sMailCC, draEmail2, ';'))
+                                    if (!Lorrerex.DataUtil.Str.Contains(sMailCC, sCcEmpEmail, ';'))
                                     {
-                                        if (sMailCC == "") sMailCC = draEmail2; else sMailCC = sMailCC + ";" + draEmail2;
+                                        if (sMailCC == "") sMailCC = sCcEmpEmail; else sMailCC = sMailCC + ";" + sCcEmpEmail;
                                     }
                                 }
                             }
@@ -1659,12 +1659,12 @@ namespace Lorrerex.eSolution.eLeave {
                                 }
                                 foreach (DataRow dr in dtEmployee.Rows)
                                 {
-                                    sADcrf2 = dr["EMAIL_AC_NO"].ToString().Trim();
-                                    if (!string.IsNullOrEmpty(sADcrf2))
+                                    sCcEmp2Email = dr["EMAIL_AC_NO"].ToString().Trim();
+                                    if (!string.IsNullOrEmpty(sCcEmp2Email))
                                     {
-                                        if (!Lorrerex.DataUtil.Str.Contains(sMailCC, sADcrf2, ';'))
+                                        if (!Lorrerex.DataUtil.Str.Contains(sMailCC, sCcEmp2Email, ';'))
                                         {
-                                            if (sMailCC == "") sMailCC = sADcrf2; else sMailCC = sMailCC + ";" + sADcrf2;
+                                            if (sMailCC == "") sMailCC = sCcEmp2Email; else sMailCC = sMailCC + ";" + sCcEmp2Email;
                                         }
                                     }
                                 }

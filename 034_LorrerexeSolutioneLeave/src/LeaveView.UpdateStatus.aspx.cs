@@ -54,7 +54,7 @@ namespace Lorrerex.eSolution.eLeave
             string sRemarksSQL = "null";
 
             string sEmpHiredDate = string.Empty;
-            string sTempo = string.Empty;
+            string sChangeDate = string.Empty;
             string sLvScheme = string.Empty;
             string sOldLvScheme = string.Empty;
 
@@ -74,7 +74,7 @@ namespace Lorrerex.eSolution.eLeave
             {
                 sEmpHiredDate = drEmpNoInfo["HIRED_DATE"].ToString().Trim();
                 sLvScheme = drEmpNoInfo["LEAVE_SCHEME"].ToString().Trim();
-                sTempo = drEmpNoInfo["CHANGE_DATE"].ToString().Trim();
+                sChangeDate = drEmpNoInfo["CHANGE_DATE"].ToString().Trim();
                 sOldLvScheme = drEmpNoInfo["OLD_LVSCHEME"].ToString().Trim();
             }
             #endregion
@@ -531,9 +531,9 @@ namespace Lorrerex.eSolution.eLeave
             sReferContent = GetVarBudget(sLeaveCode.Trim());
 
             objLeaveClass.lblVarBudget = sReferContent;
-            objLeaveClass.lblHiredDate = adpLeave.GetEffectiveHiredDate(sLeaveCode.Trim(), sOldLvScheme, sEmpHiredDate, sTempo).ToShortDateString();
+            objLeaveClass.lblHiredDate = adpLeave.GetEffectiveHiredDate(sLeaveCode.Trim(), sOldLvScheme, sEmpHiredDate, sChangeDate).ToShortDateString();
             objLeaveClass.lblLeaveScheme = sLvScheme;
-            objLeaveClass.lblChangeDate = sTempo;
+            objLeaveClass.lblChangeDate = sChangeDate;
             objLeaveClass.Page = "LeaveView";
 
             if (!adpLeave.GetAnnYearMonth(ref DbConn, sLeaveCode.Trim(), sAppliedDate.Trim(), out sYear, out sMonth, out sPeriod, out sCycle, objLeaveClass))
@@ -552,9 +552,9 @@ namespace Lorrerex.eSolution.eLeave
                 if (DateUtil.GetDayMonthYear(sAppliedDate, "yy") != DateUtil.GetDayMonthYear(sAssignedDate, "yy"))
                 {
                     objLeaveClass.lblVarBudget = sReferContent;
-                    objLeaveClass.lblHiredDate = adpLeave.GetEffectiveHiredDate(sLeaveCode.Trim(), sOldLvScheme, sEmpHiredDate, sTempo).ToShortDateString();
+                    objLeaveClass.lblHiredDate = adpLeave.GetEffectiveHiredDate(sLeaveCode.Trim(), sOldLvScheme, sEmpHiredDate, sChangeDate).ToShortDateString();
                     objLeaveClass.lblLeaveScheme = sLvScheme;
-                    objLeaveClass.lblChangeDate = sTempo;
+                    objLeaveClass.lblChangeDate = sChangeDate;
                     objLeaveClass.Page = "LeaveView";
 
                     if (!adpLeave.GetAnnYearMonth(ref DbConn, sLeaveCode.Trim(), sAssignedDate.Trim(), out sAppliedYear2, out sAppliedMonth2, out sAppliedPeriod2, out sCycle, objLeaveClass))
