@@ -451,7 +451,7 @@ namespace Lorrerex.eSolution.eLeave
             }
 
             // Default supervisors are OR-ed in, so they appear whatever the other restriction is;
-            // the parentheses at line 412 keep the OR inside the termination filter.
+            // the parentheses in the query below keep the OR inside the termination filter.
             if (ELeaveSession.DefSupStr != "")
             {
                 if (sRestrict != "")

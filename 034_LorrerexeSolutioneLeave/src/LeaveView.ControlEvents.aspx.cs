@@ -535,7 +535,7 @@ namespace Lorrerex.eSolution.eLeave
                         }
                         // The claimed code's taken figure starts with its own transactions plus
                         // sLeaveCode's own units. It then adds those of the other codes claiming
-                        // against it; line 485 excludes sLeaveCode so its units are not counted
+                        // against it; the query below excludes sLeaveCode so its units are not counted
                         // twice.
                         dblCalculated += dblMonthUnit;
 

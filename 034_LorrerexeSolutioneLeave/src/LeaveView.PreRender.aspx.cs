@@ -45,7 +45,7 @@ namespace Lorrerex.eSolution.eLeave
                 Label l_lblEntInfo = new Label();
                 l_lblEntInfo.Text = ELeaveSession.LblEntInfo;
                 // Order matters: every longer token starting with "#BF" must be replaced before
-                // "#BF" at line 50. Otherwise "#BF" would match inside them and leave fragments
+                // "#BF" below. Otherwise "#BF" would match inside them and leave fragments
                 // such as "MINUSTAKEN" after the brought-forward value.
                 l_lblEntInfo.Text = l_lblEntInfo.Text.Replace("#BFMINUSTAKEN", txtBfMinusTaken.Text);
                 l_lblEntInfo.Text = l_lblEntInfo.Text.Replace("#BFMINUSTOTALTAKEN", txtBfMinusTotalTaken.Text);
