@@ -4,14 +4,14 @@
 <%@ Register TagPrefix="uc" TagName="SiteMapBar" Src="~/Controls/SiteMapBar.ascx" %>
 <html>
 <head id="Head1" runat="server"><title>Crew Adjustment</title>
-<%-- eCrewHideControl: the class CrewAdjustment.5.aspx.cs gives the row fields and buttons that the adjustment shown does not use. --%>
+<%-- eCrewHideControl: the class CrewAdjustment.BindData.aspx.cs gives the row fields and buttons that the adjustment shown does not use. --%>
 <style type="text/css">.eCrewHideControl { display: none; }</style></head>
 <body>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery.min.js") %>"></script>
 <script type="text/javascript" src="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.js") %>"></script>
 <link rel="stylesheet" type="text/css" href="<%= ResolveUrl("~/js/jquery-ui/jquery-ui.min.css") %>" />
 <script type="text/javascript">
-    // A row's (or the header's) replacement search button (CrewAdjustment.5.aspx.cs): CallCrewPopUp(2, crew field, more
+    // A row's (or the header's) replacement search button (CrewAdjustment.BindData.aspx.cs): CallCrewPopUp(2, crew field, more
     // query) loads the crew search pane in replacement mode for that field; showPopupViaClient (its click handler) keeps
     // the button from posting the page; ClearValue empties a field (the clear button).
     function CallCrewPopUp(type, ctl, more) { document.getElementById('ifrmCrewSearch').src = 'Tool/CrewSearch.aspx?mode=' + (type == 2 ? 'replacement' : 'all') + '&call_control_name=' + ctl + more; }
