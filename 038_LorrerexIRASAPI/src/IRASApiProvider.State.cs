@@ -7,7 +7,7 @@ using Lorrerex.IRASAPI.Items;
 namespace Lorrerex.IRASAPI
 {
     /// <summary>
-    /// The state the submission pieces (IRASApiProvider.cs, .2.cs, .3.cs) work on.
+    /// The state the submission pieces (IRASApiProvider.cs, .StatusRemarks.cs, .HumanReadableMessage.cs) work on.
     /// </summary>
     public partial class IRASApiProvider
     {
