@@ -53,8 +53,7 @@ namespace Lorrerex.eSolution
                 }
                 else if (sCategory.Equals("eJob", StringComparison.CurrentCultureIgnoreCase))
                 {
-                    string sttt = eJobUtil.GetTokenValue("SupSetup");
-                    if (sttt == "1")
+                    if (eJobUtil.GetTokenValue("SupSetup") == "1")
                     {
                         bOwnApproval = true;
                     }
