@@ -337,7 +337,7 @@ namespace Lorrerex.Engine.Leave
                 return false;
             }
 
-            if (DataUtil.Misc.IsDateTime((object)itmEmployee.HiredDate))
+            if (DataUtil.Misc.IsDateTime(itmEmployee.HiredDate))
             {
                 hiredate = Convert.ToDateTime(itmEmployee.HiredDate);
                 // ANNU, and the UseEffAnnu settings "1" and "3", count service from the scheme
@@ -346,11 +346,11 @@ namespace Lorrerex.Engine.Leave
                 if ((itmCode.Code == "ANNU" && itmToken.UseEffAnnu != "2" ||
                     itmToken.UseEffAnnu == "1" ||
                     (itmToken.UseEffAnnu == "2" && String.IsNullOrEmpty(itmEmployee.OldLvScheme)) ||
-                    itmToken.UseEffAnnu == "3") && (DataUtil.Misc.IsDateTime((object)itmEmployee.ChangeDate)))
+                    itmToken.UseEffAnnu == "3") && (DataUtil.Misc.IsDateTime(itmEmployee.ChangeDate)))
                     hiredate = Convert.ToDateTime(itmEmployee.ChangeDate);
 
                 terminationdate = contractenddate;
-                if (DataUtil.Misc.IsDateTime((object)itmEmployee.TerminationDate))
+                if (DataUtil.Misc.IsDateTime(itmEmployee.TerminationDate))
                 {
                     resigndate = Convert.ToDateTime(itmEmployee.TerminationDate);
                     // A termination date only shortens the year when it falls strictly inside the
@@ -956,7 +956,7 @@ namespace Lorrerex.Engine.Leave
 
                             try
                             {
-                                if (DataUtil.Misc.IsDateTime((object)itmEmployee.TerminationDate))
+                                if (DataUtil.Misc.IsDateTime(itmEmployee.TerminationDate))
                                 {
                                     if (terminationdate < contractstartdate)
                                     {
@@ -1183,7 +1183,7 @@ namespace Lorrerex.Engine.Leave
                                             foreach (DataRow row1 in dt1.Rows)
                                             {
 
-                                                if (DataUtil.Misc.IsDateTime((object)row1["EFFECTIVE_DATE"].ToString().Trim()))
+                                                if (DataUtil.Misc.IsDateTime(row1["EFFECTIVE_DATE"].ToString().Trim()))
                                                 {
                                                     // The first dated promotion row sets the starting
                                                     // scheme. The history, not the employee's current
@@ -1238,7 +1238,7 @@ namespace Lorrerex.Engine.Leave
                                                             }
                                                             if (dt2.Rows.Count > 0)
                                                             {
-                                                                if (DataUtil.Misc.IsDouble((object)dt2.Rows[0]["ENTILEMENT"].ToString().Trim()))
+                                                                if (DataUtil.Misc.IsDouble(dt2.Rows[0]["ENTILEMENT"].ToString().Trim()))
                                                                 {
                                                                     // minfull keeps the highest entitlement seen under
                                                                     // any earlier scheme. tmpls3 and minfulldate record
@@ -1317,7 +1317,7 @@ namespace Lorrerex.Engine.Leave
                                                         }
                                                         if (dt2.Rows.Count > 0)
                                                         {
-                                                            if (DataUtil.Misc.IsDouble((object)dt2.Rows[0]["ENTILEMENT"].ToString().Trim()))
+                                                            if (DataUtil.Misc.IsDouble(dt2.Rows[0]["ENTILEMENT"].ToString().Trim()))
                                                             {
                                                                 tmpfull = Convert.ToDouble(dt2.Rows[0]["ENTILEMENT"].ToString().Trim());
                                                                 // An employee never drops below the best entitlement
@@ -1410,7 +1410,7 @@ namespace Lorrerex.Engine.Leave
                                             if (dt2.Rows.Count > 0)
                                             {
                                                 DataRow rowentp2 = dt2.Rows[0];
-                                                if (DataUtil.Misc.IsDouble((object)rowentp2["ENTILEMENT"].ToString().Trim()))
+                                                if (DataUtil.Misc.IsDouble(rowentp2["ENTILEMENT"].ToString().Trim()))
                                                 {
                                                     // TotalEnt[i] is the full yearly entitlement that
                                                     // applies in month i. It is not a monthly share.
@@ -1454,11 +1454,11 @@ namespace Lorrerex.Engine.Leave
                                                 }
                                                 else
                                                     badsetting = true;
-                                                if (DataUtil.Misc.IsDouble((object)rowentp2["BF"].ToString().Trim()))
+                                                if (DataUtil.Misc.IsDouble(rowentp2["BF"].ToString().Trim()))
                                                     Prev2YearUnlaveBF[i] = Convert.ToDouble(rowentp2["BF"].ToString().Trim());
                                                 else
                                                     Prev2YearUnlaveBF[i] = 0;
-                                                if (DataUtil.Misc.IsDouble((object)rowentp2["CURYR_BF"].ToString().Trim()))
+                                                if (DataUtil.Misc.IsDouble(rowentp2["CURYR_BF"].ToString().Trim()))
                                                     Prev2YearUnlaveCurr[i] = Convert.ToDouble(rowentp2["CURYR_BF"].ToString().Trim());
                                                 else
                                                     Prev2YearUnlaveCurr[i] = 0;
@@ -2500,7 +2500,7 @@ namespace Lorrerex.Engine.Leave
                         // For CalcMeth "I" codes, only the full entitlement is cleared. No monthly
                         // rows are written.
                         itmEmpEntParam.Query.Full = 0;
-                        itmEmpEntParam.Query.Id = Lorrerex.eSolution.Class.Extensions.ToInt((object)dtEmpEnt.Rows[0]["ID"].ToString().Trim());
+                        itmEmpEntParam.Query.Id = Lorrerex.eSolution.Class.Extensions.ToInt(dtEmpEnt.Rows[0]["ID"].ToString().Trim());
 
                         if (!this.adpEmpEnt.Update(itmEmpEntParam))
                         {
@@ -2563,14 +2563,14 @@ namespace Lorrerex.Engine.Leave
                             // row keeps 0 instead of the previous total.
                             if (i == 1)
                             {
-                                if (DataUtil.Misc.IsDouble((object)rowEmpEnt[chkcolumns].ToString().Trim()))
+                                if (DataUtil.Misc.IsDouble(rowEmpEnt[chkcolumns].ToString().Trim()))
                                     Taken[i - 1] = Convert.ToDouble(rowEmpEnt[chkcolumns].ToString().Trim());
                                 else
                                     Taken[i - 1] = 0;
                             }
                             else
                             {
-                                if (DataUtil.Misc.IsDouble((object)rowEmpEnt[chkcolumns].ToString().Trim()))
+                                if (DataUtil.Misc.IsDouble(rowEmpEnt[chkcolumns].ToString().Trim()))
                                     Taken[i - 1] = Taken[i - 2] + Convert.ToDouble(rowEmpEnt[chkcolumns].ToString().Trim());
                                 else
                                     Taken[i - 1] = Taken[i - 2];
