@@ -1,6 +1,0 @@
-namespace Lorrerex.Solution.Shared.Reports
-{
-    public partial class BaseChartManager : BaseReportManager
-    {
-    }
-}
