@@ -18,17 +18,17 @@ namespace Lorrerex.Solution.Shared.Reports
         {
             // A ReportId of -1 means the caller supplies the data; any other id loads SQL, name,
             // class and template from the stored report definition.
-            if (((dynamic)param).ReportId == -1)
+            if (param.ReportId == -1)
             {
                 DataSet ds = new DataSet();
-                if (((dynamic)param).Data != null)
+                if (param.Data != null)
                 {
                     // Only an exact DataTable or DataSet is used; any other Data type leaves the
                     // set empty.
-                    if (((dynamic)param).Data.GetType() == typeof(DataTable))
-                        ds.Tables.Add((DataTable)((dynamic)param).Data);
-                    else if (((dynamic)param).Data.GetType() == typeof(DataSet))
-                        ds = (DataSet)((dynamic)param).Data;
+                    if (param.Data.GetType() == typeof(DataTable))
+                        ds.Tables.Add((DataTable)param.Data);
+                    else if (param.Data.GetType() == typeof(DataSet))
+                        ds = (DataSet)param.Data;
                 }
 
                 FlexCelReport fr = new FlexCelReport();
@@ -36,15 +36,15 @@ namespace Lorrerex.Solution.Shared.Reports
 
                 // Each grouping field becomes a report value of its values joined by ", ", or an
                 // empty string when it has none.
-                if (((dynamic)param).MapFieldGrouping != null && ((dynamic)param).MapFieldGrouping.Count > 0)
-                    foreach (MapFieldItem mfi in ((dynamic)param).MapFieldGrouping)
+                if (param.MapFieldGrouping != null && param.MapFieldGrouping.Count > 0)
+                    foreach (MapFieldItem mfi in param.MapFieldGrouping)
                         fr.SetValue(mfi.Field, mfi.Values != null ? string.Join(", ", mfi.Values) : "");
 
-                if (((dynamic)param).StartDate != null)
-                    fr.SetValue("START_DATE", ((dynamic)param).StartDate.ToString("dd/MM/yyyy"));
+                if (param.StartDate != null)
+                    fr.SetValue("START_DATE", param.StartDate.ToString("dd/MM/yyyy"));
 
-                if (((dynamic)param).EndDate != null)
-                    fr.SetValue("END_DATE", ((dynamic)param).EndDate.ToString("dd/MM/yyyy"));
+                if (param.EndDate != null)
+                    fr.SetValue("END_DATE", param.EndDate.ToString("dd/MM/yyyy"));
 
                 fr.SetValue("TIMESTAMP", DateTime.Now.ToString("dd/MM/yyyy hh:mm:ss"));
 
@@ -58,26 +58,26 @@ namespace Lorrerex.Solution.Shared.Reports
                     fr.SetValue("COMPANY_NAME", CredentialToken.Company);
 
                 XlsFile xls = new XlsFile(true);
-                string mainForm = string.Format("{0}\\{1}", path, ((dynamic)param).Template);
+                string mainForm = string.Format("{0}\\{1}", path, param.Template);
                 // The joined template name may carry ".." or a rooted path, so the full path must
                 // resolve inside the template folder before any file is opened.
                 if (!IsWithinFolder(path, mainForm))
                     throw new ArgumentException("Invalid template name.");
                 if (CredentialToken.Language != "En")
                 {
-                    string langForm = string.Format("{0}\\{1}", path, ((dynamic)param).Template.Replace(".", "." + CredentialToken.Language + "."));
+                    string langForm = string.Format("{0}\\{1}", path, param.Template.Replace(".", "." + CredentialToken.Language + "."));
                     if (File.Exists(langForm))
                         mainForm = langForm;
                 }
 
                 // The custom key becomes part of a folder name, so keys holding file-name-invalid
                 // characters are ignored and the base template is kept.
-                if (!string.IsNullOrEmpty(((dynamic)param).CustomKey) && ((string)((dynamic)param).CustomKey).IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
+                if (!string.IsNullOrEmpty(param.CustomKey) && ((string)param.CustomKey).IndexOfAny(Path.GetInvalidFileNameChars()) < 0)
                 {
                     // The custom folder is the module segment suffixed with the key, e.g. module
                     // "Pay" and key "X" turn "...\Pay\..." into "...\Pay.X\...".
-                    string customPath = path.Replace(CredentialToken.Module, string.Format("{0}.{1}", CredentialToken.Module, (object)((dynamic)param).CustomKey));
-                    string customForm = string.Format("{0}\\{1}", customPath, ((dynamic)param).Template);
+                    string customPath = path.Replace(CredentialToken.Module, string.Format("{0}.{1}", CredentialToken.Module, (object)param.CustomKey));
+                    string customForm = string.Format("{0}\\{1}", customPath, param.Template);
                     if (File.Exists(customForm))
                         mainForm = customForm;
 
@@ -85,7 +85,7 @@ namespace Lorrerex.Solution.Shared.Reports
                     // custom one when both exist.
                     if (CredentialToken.Language != "En")
                     {
-                        string langTemplate = ((dynamic)param).Template.Replace(".", "." + CredentialToken.Language + ".");
+                        string langTemplate = param.Template.Replace(".", "." + CredentialToken.Language + ".");
                         string customLangForm = string.Format("{0}\\{1}", customPath, langTemplate);
                         if (File.Exists(customLangForm))
                             mainForm = customLangForm;
@@ -99,11 +99,11 @@ namespace Lorrerex.Solution.Shared.Reports
             }
             else
             {
-                dynamic dtReport = new ReportHandler(CredentialToken).Get(((dynamic)param).ReportId);
-                ((dynamic)param).Sql = dtReport.Rows[0]["SQL"].ToString().Trim();
-                ((dynamic)param).ReportName = dtReport.Rows[0]["NAME"].ToString().Trim();
-                ((dynamic)param).ReportValue = dtReport.Rows[0]["VALUE"].ToString().Trim();
-                ((dynamic)param).CustomKey = dtReport.Rows[0]["CUSTOM_KEY"].ToString().Trim();
+                dynamic dtReport = new ReportHandler(CredentialToken).Get(param.ReportId);
+                param.Sql = dtReport.Rows[0]["SQL"].ToString().Trim();
+                param.ReportName = dtReport.Rows[0]["NAME"].ToString().Trim();
+                param.ReportValue = dtReport.Rows[0]["VALUE"].ToString().Trim();
+                param.CustomKey = dtReport.Rows[0]["CUSTOM_KEY"].ToString().Trim();
                 // Older report definitions may lack this column, in which case the current
                 // NameSpace is kept.
                 if (dtReport.Columns.Contains("NAMESPACE"))
@@ -111,7 +111,7 @@ namespace Lorrerex.Solution.Shared.Reports
 
                 string template = dtReport.Rows[0]["TEMPLATE"].ToString().Trim();
 
-                dynamic report = GetReport(NameSpace, ((dynamic)param).ReportValue, ((dynamic)param).CustomKey);
+                dynamic report = GetReport(NameSpace, param.ReportValue, param.CustomKey);
                 report.CredentialToken = CredentialToken;
                 report.Token = Token;
                 report.DbPointer = base.DbPointer;
@@ -129,9 +129,9 @@ namespace Lorrerex.Solution.Shared.Reports
                     string companyForm = path + "\\" + CredentialToken.Company + "\\" + template;
                     string customForm = "";
                     string customCompanyForm = "";
-                    if (!string.IsNullOrEmpty(((dynamic)param).CustomKey))
+                    if (!string.IsNullOrEmpty(param.CustomKey))
                     {
-                        string customPath = path.Replace(CredentialToken.Module, string.Format("{0}.{1}", CredentialToken.Module, (object)((dynamic)param).CustomKey));
+                        string customPath = path.Replace(CredentialToken.Module, string.Format("{0}.{1}", CredentialToken.Module, (object)param.CustomKey));
                         customForm = customPath + "\\" + template;
                         customCompanyForm = string.Format("{0}\\{1}\\{2}", customPath, CredentialToken.Company, template);
                     }
@@ -175,10 +175,10 @@ namespace Lorrerex.Solution.Shared.Reports
                         xls.Open(defaultForm);
                     }
 
-                    ((dynamic)param).ExcelExtension = extension;
+                    param.ExcelExtension = extension;
 
                     FlexCelReport fr = new FlexCelReport();
-                    fr.SetValue("REPORT_NAME", ((dynamic)param).ReportName);
+                    fr.SetValue("REPORT_NAME", param.ReportName);
 
                     dynamic data = report.LoadData(param);
                     // Not every report type provides IsHtml, so a failure leaves HtmlMode at its
