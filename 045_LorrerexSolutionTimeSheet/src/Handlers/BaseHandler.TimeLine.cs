@@ -105,7 +105,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
         /// </summary>
         protected bool[,] WriteTimeLine(TimeSpan timeIn, TimeSpan timeOut, double hour, bool[,] timeLine, bool value = true)
         {
-            int minute = ((double)Math.Ceiling(hour * 60)).ToInt();
+            int minute = Math.Ceiling(hour * 60).ToInt();
             if (timeIn > timeOut) timeOut = timeOut.Add(new TimeSpan(1, 0, 0, 0));
             int hourIn = timeIn.Hours;
             int hourOut = timeOut.Days == 1 ? (timeOut.Hours + 24) : timeOut.Hours;
