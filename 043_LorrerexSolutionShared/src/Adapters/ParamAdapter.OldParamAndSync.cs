@@ -61,8 +61,7 @@ namespace Lorrerex.Solution.Shared.Adapters
                 IDbHelper helper = DbHelperFactory.Instance(this.DbConnToken);
                 // Both statements run in one batch, and the count returned is whatever
                 // ExecuteNonQuery reports for that batch.
-                int ret = helper.ExecuteNonQuery(CommandType.Text, sql);
-                return ret;
+                return helper.ExecuteNonQuery(CommandType.Text, sql);
             }
             return 0;
         }
