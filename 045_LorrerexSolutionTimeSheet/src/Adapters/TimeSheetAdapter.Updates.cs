@@ -111,8 +111,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
                   "set {1} {2} and ((TIMEIN is not null and TIMEOUT is not null) or (LV <> '') or (ODD = '' and LV = '' and TIMEIN is null and TIMEOUT is null))";
                 sqlQuery = string.Format(sqlQuery, TableName, setClause, Where2);
             }
-            int Count = DbHelperFactory.Instance(DbConnToken).ExecuteNonQuery(sqlQuery, GetDictionary(Params2, Params));
-            return Count;
+            return DbHelperFactory.Instance(DbConnToken).ExecuteNonQuery(sqlQuery, GetDictionary(Params2, Params));
         }
         #endregion
 
@@ -139,8 +138,7 @@ namespace Lorrerex.Solution.TimeSheet.Adapters
 
         query += (blankStatusOnly) ? "and isnull(status,'') = '' " : string.Empty;
 
-        int Count = DbHelperFactory.Instance(DbConnToken).ExecuteNonQuery(query, (Dictionary<string, object>)null);
-        return Count;
+        return DbHelperFactory.Instance(DbConnToken).ExecuteNonQuery(query, (Dictionary<string, object>)null);
     }
 
         public int AddColumnWithName(string columnName)
