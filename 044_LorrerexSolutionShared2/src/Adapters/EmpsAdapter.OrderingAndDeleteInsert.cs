@@ -48,9 +48,9 @@ namespace Lorrerex.Solution.Shared2.Adapters
         {
             IDbHelper helper = DbHelperFactory.Instance(base.DbConnToken);
             string sql = $"delete from {this.TableName} where PERIOD='{EscapeSqlLiteral(period)}' and USER_ID='{EscapeSqlLiteral(userId)}'";
-            string str2 = $"insert into {this.TableName} ({string.Join(",", fields.ToArray())}) {selectSql}";
+            string insertSql = $"insert into {this.TableName} ({string.Join(",", fields.ToArray())}) {selectSql}";
             int num = helper.ExecuteNonQuery(sql, (Dictionary<string, object>)null);
-            return helper.ExecuteNonQuery(str2, (Dictionary<string, object>)null);
+            return helper.ExecuteNonQuery(insertSql, (Dictionary<string, object>)null);
         }
 
         private static string EscapeSqlLiteral(string value)
