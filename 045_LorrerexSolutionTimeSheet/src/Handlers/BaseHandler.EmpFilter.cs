@@ -33,12 +33,12 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             // attribute.
             dynamic emp_field = emps.First().EmpField;
             List<T> result = new List<T>();
-            List<T> _RET = new List<T>();
+            List<T> rulesWithoutValues = new List<T>();
 
             foreach (var itm in items)
             {
                 if (string.IsNullOrEmpty(itm.EmpValue))
-                    _RET.Add(itm);
+                    rulesWithoutValues.Add(itm);
                 else
                 {
                     // A value listed twice, such as "A,A", adds the same rule twice; values are
@@ -73,7 +73,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
             }
 
             // When nothing matches and every rule lists values, an empty list is returned.
-            return result.Any() ? result : _RET;
+            return result.Any() ? result : rulesWithoutValues;
         }
     }
 }
