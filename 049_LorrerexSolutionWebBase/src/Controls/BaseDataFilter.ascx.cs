@@ -892,7 +892,7 @@ namespace Lorrerex.Solution.Web.Base.Controls
             foreach (DataListItem itm in dlMapField.Items)
             {
                 var uims = (BaseUiMultiSelect)itm.FindControl("uimsMapField");
-                if ((string)Request.Params["__EVENTTARGET"] == uims.UniqueID)
+                if (Request.Params["__EVENTTARGET"] == uims.UniqueID)
                 {
                     return true;
                 }
@@ -903,8 +903,8 @@ namespace Lorrerex.Solution.Web.Base.Controls
 
         public bool IsPostBackEmpLookUp()
         {
-            if ((string) Request.Params["__EVENTTARGET"] == uimsEmp.UniqueID
-            || (string) Request.Params["__EVENTTARGET"] == (btnEmpListPostback.UniqueID)
+            if (Request.Params["__EVENTTARGET"] == uimsEmp.UniqueID
+            || Request.Params["__EVENTTARGET"] == (btnEmpListPostback.UniqueID)
                 )
             {
                 return true;
@@ -915,9 +915,9 @@ namespace Lorrerex.Solution.Web.Base.Controls
 
         public bool IsPostBackStandIn()
         {
-            if ((string)Request.Params["__EVENTTARGET"] == chkStandIn.UniqueID
+            if (Request.Params["__EVENTTARGET"] == chkStandIn.UniqueID
             ||
-                (string)Request.Params["__EVENTTARGET"] == chkStandIn2.UniqueID
+                Request.Params["__EVENTTARGET"] == chkStandIn2.UniqueID
                 )
             {
                 return true;
