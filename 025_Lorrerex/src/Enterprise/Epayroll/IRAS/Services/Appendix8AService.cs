@@ -303,8 +303,8 @@ namespace Lorrerex.Enterprise.Epayroll.IRAS.Services
                             // per residence.
                             if (index == 1)
                             {
-                                HotelAccommodation = Math.Round((decimal)(b.HotelAccommodation ?? 0), 2, MidpointRounding.AwayFromZero);
-                                HotelAmt = Math.Round((decimal)(b.HotelAmt ?? 0), 2, MidpointRounding.AwayFromZero);
+                                HotelAccommodation = Math.Round(b.HotelAccommodation ?? 0, 2, MidpointRounding.AwayFromZero);
+                                HotelAmt = Math.Round(b.HotelAmt ?? 0, 2, MidpointRounding.AwayFromZero);
 
                                 //Mark these to our Appendix object
                                 _Appendix8A.actualCostOfHotelOrServicedApartment = HotelAccommodation;
