@@ -215,9 +215,9 @@ namespace Lorrerex.eSolution.ePaySlip
             this.lblVal.Style.Add("display", "none");
 
 
-            string timestampus = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
+            string windowsAccount = System.Security.Principal.WindowsIdentity.GetCurrent().Name;
 
-            string[] temp = timestampus.Split('\\');
+            string[] temp = windowsAccount.Split('\\');
             string compname = temp[0].ToString(); //the first index of the array is the domain name
             string UID = temp[temp.Length - 1].ToString().Trim();
             ((EPaySlipToken)this.Session["EPaySlipToken"]).WinId = UID;
