@@ -388,7 +388,7 @@ namespace Lorrerex.eSolution.ePaySlip
                     }
                 }
 
-                if (DbConn != null && DbConn.DbSource == 1)
+                if (DbConn != null && DbConn.DbSource == DBSource.MSSQL)
                     sCompanyFieldGlobal = "COMPANYCODE";
 
                 if (!String.IsNullOrEmpty(((EPaySlipToken)this.Session["EPaySlipToken"]).CheckMonth))
@@ -548,7 +548,7 @@ namespace Lorrerex.eSolution.ePaySlip
                 if (Session["sesChangeEmpNo"] != null && Session["sesChangeEmpNo"].ToString().Trim() != string.Empty)
                     ChangeEmpNo(Session["sesChangeEmpNo"].ToString().Trim());
 
-                if (DbConn != null && DbConn.DbSource == 3)
+                if (DbConn != null && DbConn.DbSource == DBSource.Advantage)
                 {
                     //Audit
                     AuditItem newAudit = new AuditItem()
@@ -575,7 +575,7 @@ namespace Lorrerex.eSolution.ePaySlip
 
 
 
-                if (DbConn != null && DbConn.DbSource == 3)
+                if (DbConn != null && DbConn.DbSource == DBSource.Advantage)
                 {
                     //Audit
                     AuditItem newAudit = new AuditItem()
