@@ -25,7 +25,7 @@ namespace Lorrerex.Data.Helpers
             get
             {
                 if (_dbConnToken == null) return null;
-                if (_dbConnToken.DbSource == 4)
+                if (_dbConnToken.DbSource == (int)DbSourceType.Azure)
                 {
                     var connectionString = $"Server=tcp:{_dbConnToken.Server},1433; Database={_dbConnToken.Database}; Authentication=Active Directory Default; Encrypt=True; TrustServerCertificate=False;";
                     return connectionString;
