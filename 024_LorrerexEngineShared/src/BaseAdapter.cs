@@ -812,7 +812,7 @@ namespace Lorrerex.Engine.Shared
             var pos = raw.LastIndexOf(".Where", StringComparison.Ordinal);
             if (pos > -1)
             {
-                bool isAgnm = raw.IndexOf("TransparentIdentifier", pos, StringComparison.Ordinal) > -1;
+                bool hasTransparentIdentifier = raw.IndexOf("TransparentIdentifier", pos, StringComparison.Ordinal) > -1;
 
                 var flag = false;
                 var ar = raw.ToCharArray(pos, length - pos);
@@ -833,7 +833,7 @@ namespace Lorrerex.Engine.Shared
                         }
                         if (capture)
                         {
-                            if (isAgnm)
+                            if (hasTransparentIdentifier)
                             {
                                 while (ar[i] != '(')
                                     i++;
