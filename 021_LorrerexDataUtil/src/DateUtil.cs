@@ -46,8 +46,7 @@ namespace Lorrerex.DataUtil
         // Get month first date
         public static DateTime GetMonthFirstDate(DateTime date)
         {
-            DateTime tmpdate = new DateTime(date.Year,date.Month, 1);
-            return tmpdate;
+            return new DateTime(date.Year,date.Month, 1);
         }
 
         // Get month last date
