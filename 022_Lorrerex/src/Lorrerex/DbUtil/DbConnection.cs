@@ -576,8 +576,7 @@ namespace Lorrerex.DbUtil
             // ArgumentException.
             object type = Enum.Parse(typeof(SqlDbType), sType, true);
 
-            SqlDbType SQLType = (SqlDbType)type;
-            return SQLType;
+            return (SqlDbType)type;
         }
 
         #region IAdapter Members
