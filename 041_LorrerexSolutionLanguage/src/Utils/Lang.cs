@@ -107,8 +107,7 @@ namespace Lorrerex.Solution.Language.Utils
             string[] page = fullpagename.Replace("lorrerex.solution.", "").Split('.');
             string project = page[0];
             string filename = page[page.Length - 1];
-            string s = GetPath(language, project, filename);
-            return s;
+            return GetPath(language, project, filename);
 
         }
 
