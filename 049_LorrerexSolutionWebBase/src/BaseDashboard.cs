@@ -161,8 +161,7 @@ namespace Lorrerex.Solution.Web.Base
             if (!string.IsNullOrEmpty(company)) Credential.Company = company;
             if (module == "Claim") strNs += ".Business";
             dynamic typedResult = ReflectionUtilSingleton.Instance.CreateInstance(strNs ?? "", strNs + callFullName, new object[] { Credential });
-            object tmpResult = typedResult.LoadDashboard();
-            return tmpResult;
+            return typedResult.LoadDashboard();
         }
 
         private string GetLoadingScreen()

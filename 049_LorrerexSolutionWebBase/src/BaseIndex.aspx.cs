@@ -36,8 +36,7 @@ namespace Lorrerex.Solution.Web.Base
         {
             get
             {
-                double i = ConfigUtil.Key("IdleTimeLogout").ToDouble() * 60 * 1000;
-                return i;
+                return ConfigUtil.Key("IdleTimeLogout").ToDouble() * 60 * 1000;
             }
         }
         public string TabWindow

@@ -105,8 +105,7 @@ namespace Lorrerex.Solution.Web.Base.Approval
                 GetType(string.Format("Lorrerex.Solution.{0}.Handlers.BaseHandler", SignInToken.Module)),
                 Credential);
             var token = handler.GetType().GetProperty(SignInToken.Module + "Token");
-            object token2 = token.GetValue(handler, null);
-            return token2;
+            return token.GetValue(handler, null);
         }
 
         public struct HeaderControlValue
