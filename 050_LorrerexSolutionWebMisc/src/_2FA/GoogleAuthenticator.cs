@@ -91,8 +91,7 @@ namespace Lorrerex.Solution.Web.Misc._2FA
             IntPassEntity entity = handler.GetEntity(param);
             var pins = entity.GoogleCode;
             var authenticator = new TwoFactorAuthenticator();
-            var pins2 = authenticator.GetCurrentPINs(pins, TimeSpan.FromMinutes(5), false);
-            return pins2;
+            return authenticator.GetCurrentPINs(pins, TimeSpan.FromMinutes(5), false);
         }
     }
 }
