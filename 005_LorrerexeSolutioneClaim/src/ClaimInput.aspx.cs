@@ -319,32 +319,32 @@ namespace Lorrerex.eSolution.eClaim
                 {
                     Control ucCyvemex = Page.LoadControl("../UserControl/ucCyvemexLegend.ascx");
 
-                    pnlUserControl.Controls.Add((Control)ucCyvemex);
+                    pnlUserControl.Controls.Add(ucCyvemex);
                 }
                 else if (sUniqueKey.EqualsIgnoreCase("CYVEMEX_OVERSEA"))
                 {
                     Control ucCyvemexOversea = Page.LoadControl("../UserControl/ucCyvemexOversea.ascx");
                     ucCyvemexOversea.ID = "ucCyvemexOversea";
-                    pnlHeaderUserControl.Controls.Add((Control)ucCyvemexOversea);
+                    pnlHeaderUserControl.Controls.Add(ucCyvemexOversea);
                 }
                 else if (sUniqueKey.EqualsIgnoreCase("CALVOVEL_TRAVEL"))
                 {
                     Control ucCalvovel = Page.LoadControl("../UserControl/ucCalvovelTravel.ascx");
                     ucCalvovel.ID = "ucCalvovelTravel";
-                    pnlHeaderUserControl.Controls.Add((Control)ucCalvovel);
+                    pnlHeaderUserControl.Controls.Add(ucCalvovel);
                 }
                 else if (sUniqueKey.EqualsIgnoreCase("C21_OVERSEAS"))
                 {
                     Control ucC21Overseas = Page.LoadControl("../UserControl/ucC21Overseas.ascx");
                     ucC21Overseas.ID = "ucC21Overseas";
-                    pnlHeaderUserControl.Controls.Add((Control)ucC21Overseas);
+                    pnlHeaderUserControl.Controls.Add(ucC21Overseas);
                 }
                 else
                 {
                     if (EClaimSession.ShowInfoLegend)
                     {
                         Control ucInfoLegend = Page.LoadControl("../UserControl/ucInfoLegend.ascx");
-                        pnlUserControl.Controls.Add((Control)ucInfoLegend);
+                        pnlUserControl.Controls.Add(ucInfoLegend);
                     }
                     else if (sUniqueKey.EqualsIgnoreCase("VALROBEX_TRANS"))
                     {
@@ -366,7 +366,7 @@ namespace Lorrerex.eSolution.eClaim
                     {
                         Control ucValrobexOT = Page.LoadControl("../UserControl/ucValrobexOTHeaderBar.ascx");
                         ucValrobexOT.ID = "ucValrobexOT";
-                        pnlHeaderUserControl.Controls.Add((Control)ucValrobexOT);
+                        pnlHeaderUserControl.Controls.Add(ucValrobexOT);
                     }
                 }               
             }
@@ -383,7 +383,7 @@ namespace Lorrerex.eSolution.eClaim
                     Control ucRgsCpstSummary = Page.LoadControl("../UserControl/ucRgsCpstSummary.ascx");
                     ucRgsCpstSummary.ID = "ucRgsCpstSummary";
 
-                    pnlFooterUserControl.Controls.Add((Control)ucRgsCpstSummary);
+                    pnlFooterUserControl.Controls.Add(ucRgsCpstSummary);
                 }
             }
         }
