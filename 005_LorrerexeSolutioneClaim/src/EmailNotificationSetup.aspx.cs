@@ -64,7 +64,7 @@ namespace Lorrerex.eSolution.eClaim
                 return;
             }
 
-            DataTable dt = (DataTable)DbConn.dbDataSet.Tables[sTableName];
+            DataTable dt = DbConn.dbDataSet.Tables[sTableName];
             Helper.TrimDt(dt);
 
             custPager.SetPager(dt, null, gvApprover);
