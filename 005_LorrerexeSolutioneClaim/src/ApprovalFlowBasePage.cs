@@ -841,9 +841,9 @@ namespace Lorrerex.eSolution.eClaim
                                 // An empty limit cell is stored as DBNull. ValidateUploadLimit
                                 // then reports it as "cannot be empty" instead of failing on a
                                 // cast.
-                                if ((object)(xls.GetCellValue(i, j)) != null)
+                                if (xls.GetCellValue(i, j) != null)
                                 {
-                                    row[j - 1] = (double)((object)(xls.GetCellValue(i, j)));
+                                    row[j - 1] = (double)xls.GetCellValue(i, j);
                                 }
                                 else
                                 {
