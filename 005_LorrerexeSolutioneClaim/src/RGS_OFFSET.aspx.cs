@@ -204,8 +204,7 @@ namespace Lorrerex.eSolution.eClaim
             ClaimCardAdapter.Parameter inParam = new ClaimCardAdapter.Parameter();
             inParam.Query.TransNo = Request.Params["trans_no"].Trim();
             inParam.Query.IsTravelRequest = false;
-            DataTable dtClaimData = clmCardAdpt.GetClaimData(ref dbConn, inParam);
-            return dtClaimData;
+            return clmCardAdpt.GetClaimData(ref dbConn, inParam);
         }
 
         public DataTable GetEntitlement(ref DbConnect dbConn, string sMedicalDate)
@@ -220,8 +219,7 @@ namespace Lorrerex.eSolution.eClaim
             param.Query.CompanyName = LoginSession.Company;
             param.Query.EnableProrateYearlyEnt = EClaimSession.ProratedYearlyEnt;
             param.Query.FinancialYearStartMonth = EClaimSession.FinancialYearStartMonth;
-            DataTable dtEntitlement = entitlementAdapter.GetEntitlement(ref dbConn, param);
-            return dtEntitlement;
+            return entitlementAdapter.GetEntitlement(ref dbConn, param);
         }
 
         public string GetBalance(ref DbConnect dbConn, DataTable dtEntitlement, string sType, string sMedicalDate)
