@@ -339,8 +339,7 @@ namespace Lorrerex.eSolution.eClaim
         /// </summary>
         private string GetYtdText(string newYtdText)
         {
-            string htmlTag = string.Format(@"<span style='color:{0}'>" + newYtdText + "</span>", "#0000FF;");
-            return htmlTag;
+            return string.Format(@"<span style='color:{0}'>" + newYtdText + "</span>", "#0000FF;");
         }
         #endregion
     }
