@@ -29,8 +29,7 @@ namespace Lorrerex.eSolution.eClaim
         {
             get
             {
-                String sClaimApproved = Request.Params["claimApprove"] ?? "";
-                return sClaimApproved;
+                return Request.Params["claimApprove"] ?? "";
             }
         }
 
