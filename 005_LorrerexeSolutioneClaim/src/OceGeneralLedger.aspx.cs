@@ -46,8 +46,6 @@ namespace Lorrerex.eSolution.eClaim
             DataTable snew = dvTemp.ToTable();
             _dt.TableName = "DataTable";
 
-            DataTable s4 = snew;
-
             DataTable dtSource = clsClaimRptData.GetGlTemplate(ref dbConn, CurrencyCode, StartDate, EndDate);
             DataView dvCurrCode = clsClaimRptData.GetCurrencyCode(ref dbConn).DefaultView;
 
@@ -61,27 +59,27 @@ namespace Lorrerex.eSolution.eClaim
             double TotalVISA = 0;
             int lineNo = 1;
             string[] oDbsCode = EClaimSession.DbsRecordCode.Split(',');
-            for (int i = 0; i < s4.Rows.Count; i++)
+            for (int i = 0; i < snew.Rows.Count; i++)
             {
                 DataRow rowData;
                 rowData = dtSource.NewRow();
-                DateTime dtMedDate = Convert.ToDateTime(s4.Rows[i]["MEDICAL_DATE"].ToString().Trim());
-                if (s4.Rows[i]["MEDICAL_CODE"].ToString().Trim() == "VISA")
+                DateTime dtMedDate = Convert.ToDateTime(snew.Rows[i]["MEDICAL_DATE"].ToString().Trim());
+                if (snew.Rows[i]["MEDICAL_CODE"].ToString().Trim() == "VISA")
                 {
-                    if (i + 1 < s4.Rows.Count)
+                    if (i + 1 < snew.Rows.Count)
                     {
                         // Rows are sorted by EMPCODE, MEDICAL_CODE and MEDICAL_DATE, so VISA rows
                         // of one claim usually sit next to each other. Amounts are summed while
                         // the next row is still VISA with the same TRANS_NO. For example, three
                         // adjacent VISA rows of 100, 50 and 25 on one TRANS_NO give a single
                         // recovery line of 175 after the third row.
-                        if (s4.Rows[i + 1]["MEDICAL_CODE"].ToString().Trim() == "VISA" && s4.Rows[i]["TRANS_NO"].ToString().Trim() == s4.Rows[i + 1]["TRANS_NO"].ToString().Trim())
+                        if (snew.Rows[i + 1]["MEDICAL_CODE"].ToString().Trim() == "VISA" && snew.Rows[i]["TRANS_NO"].ToString().Trim() == snew.Rows[i + 1]["TRANS_NO"].ToString().Trim())
                         {
-                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                         }
                         else
                         {
-                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                             IsVisa = true;
                         }
                     }
@@ -89,7 +87,7 @@ namespace Lorrerex.eSolution.eClaim
                     {
                         // The last row in the table always closes any open VISA run, so the total
                         // is never left unwritten.
-                        TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                        TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                         IsVisa = true;
                     }
                 }
@@ -98,9 +96,9 @@ namespace Lorrerex.eSolution.eClaim
 
                 rowData["NO"] = lineNo;
 
-                rowData["TRANS_NO"] = s4.Rows[i]["TRANS_NO"].ToString().Trim();
-                rowData["REC_ID"] = s4.Rows[i]["REC_ID"].ToString().Trim();
-                rowData["EMP_NO"] = s4.Rows[i]["EMP_NO"].ToString().Trim();
+                rowData["TRANS_NO"] = snew.Rows[i]["TRANS_NO"].ToString().Trim();
+                rowData["REC_ID"] = snew.Rows[i]["REC_ID"].ToString().Trim();
+                rowData["EMP_NO"] = snew.Rows[i]["EMP_NO"].ToString().Trim();
                 rowData["JOURNAL_TYPE"] = "B";
                 string strjournalNo = string.Empty;
 
@@ -109,7 +107,7 @@ namespace Lorrerex.eSolution.eClaim
                     // The country code from STRING4 is built straight into the filter text. A
                     // value that contains a quote changes or breaks the expression. When there is
                     // no match, JOURNAL_NO stays empty.
-                    dvCurrCode.RowFilter = " COUNTRY_CODE = '" + s4.Rows[i]["STRING4"].ToString().Trim() + "' ";
+                    dvCurrCode.RowFilter = " COUNTRY_CODE = '" + snew.Rows[i]["STRING4"].ToString().Trim() + "' ";
                     DataTable oCurrInfo = dvCurrCode.ToTable();
                     if (oCurrInfo.Rows.Count > 0)
                         strjournalNo = oCurrInfo.Rows[0]["CURRENCY_DESC"].ToString().Trim();
@@ -123,49 +121,49 @@ namespace Lorrerex.eSolution.eClaim
 
                 #region File Calim Data
 
-                string strDesc = s4.Rows[i]["REMARK"].ToString().Trim();
+                string strDesc = snew.Rows[i]["REMARK"].ToString().Trim();
 
-                switch (s4.Rows[i]["MEDICAL_CODE"].ToString().Trim())
+                switch (snew.Rows[i]["MEDICAL_CODE"].ToString().Trim())
                 {
                     case "ITCSTD":
                     case "STD":
-                        strDesc = s4.Rows[i]["SUBCODE"].ToString().Trim() + "-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = snew.Rows[i]["SUBCODE"].ToString().Trim() + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "WINCLO":
-                        strDesc = "WIN-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = "WIN-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "VISA":
-                        if (s4.Rows[i]["SUBCODE"].ToString().Trim() == "VPEX")
+                        if (snew.Rows[i]["SUBCODE"].ToString().Trim() == "VPEX")
                         {
-                            strDesc = "PER-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                            strDesc = "PER-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         }
                         else
-                            strDesc = "VISA-" + s4.Rows[i]["COUNTRY_CODE"].ToString().Trim() + "-" + s4.Rows[i]["SUBCODE"].ToString().Trim() + "-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                            strDesc = "VISA-" + snew.Rows[i]["COUNTRY_CODE"].ToString().Trim() + "-" + snew.Rows[i]["SUBCODE"].ToString().Trim() + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "MEDICAL":
-                        strDesc = "MED-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = "MED-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                 }
 
                 // Travel descriptions replace any description set in the switch above. For
                 // TRAVALLW the start date is taken from MEDICAL_DATE instead of DATE1. A date of 5
                 // March written as "ddMM" gives "0503".
-                if (s4.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVEL" || s4.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
+                if (snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVEL" || snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
                 {
-                    DateTime dtDate = ConvertUtil.ConvertObjToDateTime(s4.Rows[i]["DATE1"].ToString().Trim());
-                    DateTime dtTo = ConvertUtil.ConvertObjToDateTime(s4.Rows[i]["TO_DATE"].ToString().Trim());
+                    DateTime dtDate = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["DATE1"].ToString().Trim());
+                    DateTime dtTo = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["TO_DATE"].ToString().Trim());
 
-                    if (s4.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
+                    if (snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
                     {
-                        dtDate = ConvertUtil.ConvertObjToDateTime(s4.Rows[i]["MEDICAL_DATE"].ToString().Trim());
+                        dtDate = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["MEDICAL_DATE"].ToString().Trim());
                     }
-                    if (s4.Rows[i]["SUBCODE"].ToString().Trim() == "ALLOWN")
+                    if (snew.Rows[i]["SUBCODE"].ToString().Trim() == "ALLOWN")
                     {
-                        strDesc = "ALL-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
+                        strDesc = "ALL-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
                     }
                     else
                     {
-                        strDesc = s4.Rows[i]["COUNTRY_CODE"].ToString().ToUpper().Trim() + "-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + s4.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
+                        strDesc = snew.Rows[i]["COUNTRY_CODE"].ToString().ToUpper().Trim() + "-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
                     }
 
                 }
@@ -181,32 +179,32 @@ namespace Lorrerex.eSolution.eClaim
                 rowData["DATE"] = strDate;
 
                 //New logic read claim code from gl account code table
-                string strGlCode = GetGlAccountCode(oClaimCodeSubCode, s4.Rows[i]["MEDICAL_CODE"].ToString().Trim(), s4.Rows[i]["SUBCODE"].ToString().Trim());
+                string strGlCode = GetGlAccountCode(oClaimCodeSubCode, snew.Rows[i]["MEDICAL_CODE"].ToString().Trim(), snew.Rows[i]["SUBCODE"].ToString().Trim());
                 if (string.IsNullOrEmpty(strGlCode))
                     strGlCode = "-";
 
                 // The sign is flipped for the ledger: 120.50 becomes "-120.50", and "-30" becomes
                 // "30". A zero amount stays as it is.
-                if (ConvertUtil.ConvertStrToDouble(s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim()) > 0)
+                if (ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim()) > 0)
                 {
-                    rowData["AMOUNT"] = "-" + s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim();
+                    rowData["AMOUNT"] = "-" + snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim();
                 }
                 else
                 {
-                    rowData["AMOUNT"] = s4.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim().Replace("-", "");
+                    rowData["AMOUNT"] = snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim().Replace("-", "");
                 }
 
                 rowData["GL"] = strGlCode;
 
-                string strVat = s4.Rows[i]["STRING6"].ToString().Trim();
+                string strVat = snew.Rows[i]["STRING6"].ToString().Trim();
 
                 // When STRING6 gives no tax code, it is taken from GST_AMOUNT: "22" if GST is
                 // positive, otherwise "16". An empty GST also gives "16".
                 if (string.IsNullOrEmpty(strVat))
                 {
-                    if (!string.IsNullOrEmpty(s4.Rows[i]["GST_AMOUNT"].ToString()))
+                    if (!string.IsNullOrEmpty(snew.Rows[i]["GST_AMOUNT"].ToString()))
                     {
-                        strVat = ConvertUtil.ConvertStrToDouble(s4.Rows[i]["GST_AMOUNT"].ToString()) > 0 ? "22" : "16";
+                        strVat = ConvertUtil.ConvertStrToDouble(snew.Rows[i]["GST_AMOUNT"].ToString()) > 0 ? "22" : "16";
                     }
                     else
                         strVat = "16";
@@ -214,7 +212,7 @@ namespace Lorrerex.eSolution.eClaim
 
                 rowData["VAT_CODE"] = strVat;
 
-                string _vatAmount = s4.Rows[i]["GST_AMOUNT"].ToString().Trim().Replace("-", "");
+                string _vatAmount = snew.Rows[i]["GST_AMOUNT"].ToString().Trim().Replace("-", "");
                 // Only a tax code of "22" with a non-zero GST gets a negative tax amount, which
                 // matches the sign flip on AMOUNT. Every other code keeps the unsigned value. An
                 // empty value becomes "0".
@@ -229,8 +227,8 @@ namespace Lorrerex.eSolution.eClaim
                 }
 
                 rowData["VAT_AMOUNT"] = _vatAmount;
-                rowData["COST_CENTER"] = s4.Rows[i]["COST_CENTRE_CODE"].ToString().Trim();
-                rowData["COST_UNIT"] = s4.Rows[i]["STRING2"].ToString().Trim();
+                rowData["COST_CENTER"] = snew.Rows[i]["COST_CENTRE_CODE"].ToString().Trim();
+                rowData["COST_UNIT"] = snew.Rows[i]["STRING2"].ToString().Trim();
 
                 dtSource.Rows.Add(rowData);
 
@@ -245,8 +243,8 @@ namespace Lorrerex.eSolution.eClaim
                     rowData2 = dtSource.NewRow();
                     rowData2["NO"] = lineNo;
                     rowData2["REC_ID"] = "VISA-" + lineNo;
-                    rowData2["TRANS_NO"] = s4.Rows[i]["TRANS_NO"].ToString().Trim();
-                    rowData2["EMP_NO"] = s4.Rows[i]["EMP_NO"].ToString().Trim();
+                    rowData2["TRANS_NO"] = snew.Rows[i]["TRANS_NO"].ToString().Trim();
+                    rowData2["EMP_NO"] = snew.Rows[i]["EMP_NO"].ToString().Trim();
                     rowData2["JOURNAL_TYPE"] = "B";
                     rowData2["JOURNAL_NO"] = strjournalNo;
                     rowData2["PERIOD"] = "-";
