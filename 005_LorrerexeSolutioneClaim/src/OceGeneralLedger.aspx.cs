@@ -43,7 +43,7 @@ namespace Lorrerex.eSolution.eClaim
             _ds.Tables.Add(_dt.Clone());
             DataView dvTemp = new DataView(_dt);
             dvTemp.Sort = "EMPCODE,MEDICAL_CODE,MEDICAL_DATE";
-            DataTable snew = dvTemp.ToTable();
+            DataTable dtSortedClaims = dvTemp.ToTable();
             _dt.TableName = "DataTable";
 
             DataTable dtSource = clsClaimRptData.GetGlTemplate(ref dbConn, CurrencyCode, StartDate, EndDate);
@@ -59,27 +59,27 @@ namespace Lorrerex.eSolution.eClaim
             double TotalVISA = 0;
             int lineNo = 1;
             string[] oDbsCode = EClaimSession.DbsRecordCode.Split(',');
-            for (int i = 0; i < snew.Rows.Count; i++)
+            for (int i = 0; i < dtSortedClaims.Rows.Count; i++)
             {
                 DataRow rowData;
                 rowData = dtSource.NewRow();
-                DateTime dtMedDate = Convert.ToDateTime(snew.Rows[i]["MEDICAL_DATE"].ToString().Trim());
-                if (snew.Rows[i]["MEDICAL_CODE"].ToString().Trim() == "VISA")
+                DateTime dtMedDate = Convert.ToDateTime(dtSortedClaims.Rows[i]["MEDICAL_DATE"].ToString().Trim());
+                if (dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().Trim() == "VISA")
                 {
-                    if (i + 1 < snew.Rows.Count)
+                    if (i + 1 < dtSortedClaims.Rows.Count)
                     {
                         // Rows are sorted by EMPCODE, MEDICAL_CODE and MEDICAL_DATE, so VISA rows
                         // of one claim usually sit next to each other. Amounts are summed while
                         // the next row is still VISA with the same TRANS_NO. For example, three
                         // adjacent VISA rows of 100, 50 and 25 on one TRANS_NO give a single
                         // recovery line of 175 after the third row.
-                        if (snew.Rows[i + 1]["MEDICAL_CODE"].ToString().Trim() == "VISA" && snew.Rows[i]["TRANS_NO"].ToString().Trim() == snew.Rows[i + 1]["TRANS_NO"].ToString().Trim())
+                        if (dtSortedClaims.Rows[i + 1]["MEDICAL_CODE"].ToString().Trim() == "VISA" && dtSortedClaims.Rows[i]["TRANS_NO"].ToString().Trim() == dtSortedClaims.Rows[i + 1]["TRANS_NO"].ToString().Trim())
                         {
-                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                         }
                         else
                         {
-                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                            TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                             IsVisa = true;
                         }
                     }
@@ -87,7 +87,7 @@ namespace Lorrerex.eSolution.eClaim
                     {
                         // The last row in the table always closes any open VISA run, so the total
                         // is never left unwritten.
-                        TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
+                        TotalVISA = TotalVISA + ConvertUtil.ConvertStrToDouble(dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim());
                         IsVisa = true;
                     }
                 }
@@ -96,9 +96,9 @@ namespace Lorrerex.eSolution.eClaim
 
                 rowData["NO"] = lineNo;
 
-                rowData["TRANS_NO"] = snew.Rows[i]["TRANS_NO"].ToString().Trim();
-                rowData["REC_ID"] = snew.Rows[i]["REC_ID"].ToString().Trim();
-                rowData["EMP_NO"] = snew.Rows[i]["EMP_NO"].ToString().Trim();
+                rowData["TRANS_NO"] = dtSortedClaims.Rows[i]["TRANS_NO"].ToString().Trim();
+                rowData["REC_ID"] = dtSortedClaims.Rows[i]["REC_ID"].ToString().Trim();
+                rowData["EMP_NO"] = dtSortedClaims.Rows[i]["EMP_NO"].ToString().Trim();
                 rowData["JOURNAL_TYPE"] = "B";
                 string strjournalNo = string.Empty;
 
@@ -107,7 +107,7 @@ namespace Lorrerex.eSolution.eClaim
                     // The country code from STRING4 is built straight into the filter text. A
                     // value that contains a quote changes or breaks the expression. When there is
                     // no match, JOURNAL_NO stays empty.
-                    dvCurrCode.RowFilter = " COUNTRY_CODE = '" + snew.Rows[i]["STRING4"].ToString().Trim() + "' ";
+                    dvCurrCode.RowFilter = " COUNTRY_CODE = '" + dtSortedClaims.Rows[i]["STRING4"].ToString().Trim() + "' ";
                     DataTable oCurrInfo = dvCurrCode.ToTable();
                     if (oCurrInfo.Rows.Count > 0)
                         strjournalNo = oCurrInfo.Rows[0]["CURRENCY_DESC"].ToString().Trim();
@@ -121,49 +121,49 @@ namespace Lorrerex.eSolution.eClaim
 
                 #region File Calim Data
 
-                string strDesc = snew.Rows[i]["REMARK"].ToString().Trim();
+                string strDesc = dtSortedClaims.Rows[i]["REMARK"].ToString().Trim();
 
-                switch (snew.Rows[i]["MEDICAL_CODE"].ToString().Trim())
+                switch (dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().Trim())
                 {
                     case "ITCSTD":
                     case "STD":
-                        strDesc = snew.Rows[i]["SUBCODE"].ToString().Trim() + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = dtSortedClaims.Rows[i]["SUBCODE"].ToString().Trim() + "-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "WINCLO":
-                        strDesc = "WIN-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = "WIN-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "VISA":
-                        if (snew.Rows[i]["SUBCODE"].ToString().Trim() == "VPEX")
+                        if (dtSortedClaims.Rows[i]["SUBCODE"].ToString().Trim() == "VPEX")
                         {
-                            strDesc = "PER-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                            strDesc = "PER-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         }
                         else
-                            strDesc = "VISA-" + snew.Rows[i]["COUNTRY_CODE"].ToString().Trim() + "-" + snew.Rows[i]["SUBCODE"].ToString().Trim() + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                            strDesc = "VISA-" + dtSortedClaims.Rows[i]["COUNTRY_CODE"].ToString().Trim() + "-" + dtSortedClaims.Rows[i]["SUBCODE"].ToString().Trim() + "-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                     case "MEDICAL":
-                        strDesc = "MED-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim();
+                        strDesc = "MED-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim();
                         break;
                 }
 
                 // Travel descriptions replace any description set in the switch above. For
                 // TRAVALLW the start date is taken from MEDICAL_DATE instead of DATE1. A date of 5
                 // March written as "ddMM" gives "0503".
-                if (snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVEL" || snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
+                if (dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVEL" || dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
                 {
-                    DateTime dtDate = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["DATE1"].ToString().Trim());
-                    DateTime dtTo = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["TO_DATE"].ToString().Trim());
+                    DateTime dtDate = ConvertUtil.ConvertObjToDateTime(dtSortedClaims.Rows[i]["DATE1"].ToString().Trim());
+                    DateTime dtTo = ConvertUtil.ConvertObjToDateTime(dtSortedClaims.Rows[i]["TO_DATE"].ToString().Trim());
 
-                    if (snew.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
+                    if (dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().TrimEnd() == "TRAVALLW")
                     {
-                        dtDate = ConvertUtil.ConvertObjToDateTime(snew.Rows[i]["MEDICAL_DATE"].ToString().Trim());
+                        dtDate = ConvertUtil.ConvertObjToDateTime(dtSortedClaims.Rows[i]["MEDICAL_DATE"].ToString().Trim());
                     }
-                    if (snew.Rows[i]["SUBCODE"].ToString().Trim() == "ALLOWN")
+                    if (dtSortedClaims.Rows[i]["SUBCODE"].ToString().Trim() == "ALLOWN")
                     {
-                        strDesc = "ALL-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
+                        strDesc = "ALL-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
                     }
                     else
                     {
-                        strDesc = snew.Rows[i]["COUNTRY_CODE"].ToString().ToUpper().Trim() + "-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + snew.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
+                        strDesc = dtSortedClaims.Rows[i]["COUNTRY_CODE"].ToString().ToUpper().Trim() + "-" + dtDate.ToString("ddMM") + "-" + dtTo.ToString("ddMM") + "-" + dtSortedClaims.Rows[i]["EMP_ALIAS"].ToString().Trim().ToUpper();
                     }
 
                 }
@@ -179,32 +179,32 @@ namespace Lorrerex.eSolution.eClaim
                 rowData["DATE"] = strDate;
 
                 //New logic read claim code from gl account code table
-                string strGlCode = GetGlAccountCode(oClaimCodeSubCode, snew.Rows[i]["MEDICAL_CODE"].ToString().Trim(), snew.Rows[i]["SUBCODE"].ToString().Trim());
+                string strGlCode = GetGlAccountCode(oClaimCodeSubCode, dtSortedClaims.Rows[i]["MEDICAL_CODE"].ToString().Trim(), dtSortedClaims.Rows[i]["SUBCODE"].ToString().Trim());
                 if (string.IsNullOrEmpty(strGlCode))
                     strGlCode = "-";
 
                 // The sign is flipped for the ledger: 120.50 becomes "-120.50", and "-30" becomes
                 // "30". A zero amount stays as it is.
-                if (ConvertUtil.ConvertStrToDouble(snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim()) > 0)
+                if (ConvertUtil.ConvertStrToDouble(dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim()) > 0)
                 {
-                    rowData["AMOUNT"] = "-" + snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim();
+                    rowData["AMOUNT"] = "-" + dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim();
                 }
                 else
                 {
-                    rowData["AMOUNT"] = snew.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim().Replace("-", "");
+                    rowData["AMOUNT"] = dtSortedClaims.Rows[i]["EMPLOYER_AMOUNT"].ToString().Trim().Replace("-", "");
                 }
 
                 rowData["GL"] = strGlCode;
 
-                string strVat = snew.Rows[i]["STRING6"].ToString().Trim();
+                string strVat = dtSortedClaims.Rows[i]["STRING6"].ToString().Trim();
 
                 // When STRING6 gives no tax code, it is taken from GST_AMOUNT: "22" if GST is
                 // positive, otherwise "16". An empty GST also gives "16".
                 if (string.IsNullOrEmpty(strVat))
                 {
-                    if (!string.IsNullOrEmpty(snew.Rows[i]["GST_AMOUNT"].ToString()))
+                    if (!string.IsNullOrEmpty(dtSortedClaims.Rows[i]["GST_AMOUNT"].ToString()))
                     {
-                        strVat = ConvertUtil.ConvertStrToDouble(snew.Rows[i]["GST_AMOUNT"].ToString()) > 0 ? "22" : "16";
+                        strVat = ConvertUtil.ConvertStrToDouble(dtSortedClaims.Rows[i]["GST_AMOUNT"].ToString()) > 0 ? "22" : "16";
                     }
                     else
                         strVat = "16";
@@ -212,7 +212,7 @@ namespace Lorrerex.eSolution.eClaim
 
                 rowData["VAT_CODE"] = strVat;
 
-                string _vatAmount = snew.Rows[i]["GST_AMOUNT"].ToString().Trim().Replace("-", "");
+                string _vatAmount = dtSortedClaims.Rows[i]["GST_AMOUNT"].ToString().Trim().Replace("-", "");
                 // Only a tax code of "22" with a non-zero GST gets a negative tax amount, which
                 // matches the sign flip on AMOUNT. Every other code keeps the unsigned value. An
                 // empty value becomes "0".
@@ -227,8 +227,8 @@ namespace Lorrerex.eSolution.eClaim
                 }
 
                 rowData["VAT_AMOUNT"] = _vatAmount;
-                rowData["COST_CENTER"] = snew.Rows[i]["COST_CENTRE_CODE"].ToString().Trim();
-                rowData["COST_UNIT"] = snew.Rows[i]["STRING2"].ToString().Trim();
+                rowData["COST_CENTER"] = dtSortedClaims.Rows[i]["COST_CENTRE_CODE"].ToString().Trim();
+                rowData["COST_UNIT"] = dtSortedClaims.Rows[i]["STRING2"].ToString().Trim();
 
                 dtSource.Rows.Add(rowData);
 
@@ -243,8 +243,8 @@ namespace Lorrerex.eSolution.eClaim
                     rowData2 = dtSource.NewRow();
                     rowData2["NO"] = lineNo;
                     rowData2["REC_ID"] = "VISA-" + lineNo;
-                    rowData2["TRANS_NO"] = snew.Rows[i]["TRANS_NO"].ToString().Trim();
-                    rowData2["EMP_NO"] = snew.Rows[i]["EMP_NO"].ToString().Trim();
+                    rowData2["TRANS_NO"] = dtSortedClaims.Rows[i]["TRANS_NO"].ToString().Trim();
+                    rowData2["EMP_NO"] = dtSortedClaims.Rows[i]["EMP_NO"].ToString().Trim();
                     rowData2["JOURNAL_TYPE"] = "B";
                     rowData2["JOURNAL_NO"] = strjournalNo;
                     rowData2["PERIOD"] = "-";
