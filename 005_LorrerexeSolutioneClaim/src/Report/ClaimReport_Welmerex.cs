@@ -32,7 +32,7 @@ namespace Lorrerex.eSolution.eClaim.Report
             // Quotes in the period and cycle are doubled by EscapeSql. The third character of
             // ac_code decides currency2: when it is '0' the value is 0, otherwise the stored
             // value, or 0 when that is null.
-            string zz = @"
+            string sSql = @"
                 select '" + this.DateGiro.ToString("yyyy/MM/dd") + @"',trans_no, left(ac_code,7) as ac_code1,substring(ac_code,8,1) as ac_code2,
                 substring(ac_code,9,1) as ac_code3,case substring(ac_code,9,1) when '0' then 0 else isnull(currency2,0) end  currency2,gst_amount,	 remark,'' as remark2,COST_CENTRE_CODE,
                 employer_amount,emp_name 
@@ -40,7 +40,7 @@ namespace Lorrerex.eSolution.eClaim.Report
                 where m.empcode = e.emp_no and period_to_transfer = '" + EscapeSql(LoginYear) + EscapeSql(PeriodToTransfer) + "' and cycle = '" + EscapeSql(Cycle) + "' AND claim_approved = true;";
 
             DataTable dt = new DataTable();
-            DbConn.OpenTable(zz, ref dt);
+            DbConn.OpenTable(sSql, ref dt);
             // No header row is written. Values are joined with commas and not quoted, so a comma
             // inside remark or emp_name would move the later fields.
             var csv = ExportTableToCsvString(dt, false);
