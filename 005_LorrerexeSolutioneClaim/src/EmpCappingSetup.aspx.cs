@@ -88,11 +88,11 @@ namespace Lorrerex.eSolution.eClaim
                                             EmpNo = ((Label)row.FindControl("lblEmpNo")).Text.Trim(),
                                             Amount = ((Lorrerex.eSolution.Controls.WebNumericEdit)row.FindControl("wneLimit")).Text.ToDouble()
                                             };
-            var iFace = new ClmEmpCapAdapter(); 
+            var empCapAdapter = new ClmEmpCapAdapter(); 
             OpenDB(); 
-            if (!iFace.Update(ref DbConn, item))
+            if (!empCapAdapter.Update(ref DbConn, item))
             {
-                MsgBox.MsgPrompt(Page, iFace.ErrMsg);
+                MsgBox.MsgPrompt(Page, empCapAdapter.ErrMsg);
                 CloseDB();
                 return;
             }
