@@ -19,9 +19,9 @@ namespace Lorrerex.eSolution.eClaim {
 
         protected void Page_Load(object sender, EventArgs e) {
             var objRole = new SecurityRole();
-            var vueLToken = Session["LoginToken"] as LoginToken;
+            var loginToken = Session["LoginToken"] as LoginToken;
             
-            if (vueLToken != null && objRole.IsAdministrator(vueLToken.IsProfileAdminOfeClaim)) {
+            if (loginToken != null && objRole.IsAdministrator(loginToken.IsProfileAdminOfeClaim)) {
                 if (!IsPostBack)
                     FillDdlEmployee();
 
