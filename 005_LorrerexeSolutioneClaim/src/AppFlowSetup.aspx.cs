@@ -757,8 +757,8 @@ namespace Lorrerex.eSolution.eClaim
 
         protected void ddlCriteria1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string getDonorCode = ddlCriteria1.SelectedValue.Trim();
-            if (string.IsNullOrEmpty(getDonorCode))
+            string sCategory = ddlCriteria1.SelectedValue.Trim();
+            if (string.IsNullOrEmpty(sCategory))
             {
                 this.gvCriteria1.DataSource = null;
                 this.gvCriteria1.DataBind();
@@ -767,7 +767,7 @@ namespace Lorrerex.eSolution.eClaim
 
             DataTable dtCriteria1 = null;
             CodeAdapter.Parameter _p = new CodeAdapter.Parameter();
-            _p.Query.Category = getDonorCode.Trim();
+            _p.Query.Category = sCategory.Trim();
             _p.OrderBy = CodeAdapter.OrderBy.CodeAsc;
             CodeAdapter adapter = new CodeAdapter();
             OpenDB();
