@@ -237,7 +237,7 @@ namespace Lorrerex.eSolution.eClaim
                 case "lnkLastPage":
                     // The last page number equals the item count because the list holds pages 1 to
                     // TotalPages.
-                    args.CurrentPageNumber = System.Convert.ToInt32(ddlPageNumber.Items.Count);
+                    args.CurrentPageNumber = ddlPageNumber.Items.Count;
                     break;
                 default:
                     break;
