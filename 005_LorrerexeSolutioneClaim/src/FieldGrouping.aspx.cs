@@ -211,7 +211,7 @@ namespace Lorrerex.eSolution.eClaim
             GroupFieldItem objGroupField = new GroupFieldItem
             {
                 Id = gsGroupFieldId.ToInt32(), 
-                sGroupName = ((TextBox)gvRow.Cells[GroupNameCol].FindControl("txtGroupName")).Text.ToString(), 
+                sGroupName = ((TextBox)gvRow.Cells[GroupNameCol].FindControl("txtGroupName")).Text, 
                 sSubCode = this.ddlSubClaim.SelectedValue.Trim(),
                 sClaimCode = this.ddlClaimCode.SelectedValue.Trim()
             };
