@@ -23,8 +23,8 @@ namespace Lorrerex.eSolution.eClaim
         private const string VsData = "VsData";
         private const string VsDay = "VsDay";
         /// <summary>
-        /// These cell indexes must match the column order in the grid markup. RowUpdating reads the
-        /// same cells by literal index (2 to 9), so both places need changing together if a column
+        /// These cell indexes must match the column order in the grid markup. RowDataBound and
+        /// RowUpdating both read the cells through them, so only they need changing if a column
         /// moves.
         /// </summary>
         private const int DateFromCol = 2;
@@ -315,14 +315,14 @@ namespace Lorrerex.eSolution.eClaim
                 PerDiemItem oPerDiem = new PerDiemItem
                 {
                     sCountryCode = ddlCountryCode.SelectedValue.Trim(),
-                    dtStartDate = ((WebDateChooser)row.Cells[2].Controls[1]).Value.ToDateTime(),
-                    dtEndDate = ((WebDateChooser)row.Cells[3].Controls[1]).Value.ToDateTime(),
-                    sDay = ((DropDownList)row.Cells[4].Controls[1]).SelectedValue,
-                    dtDepartTimeFrom = (((WebMaskEdit)row.Cells[5].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[5].Controls[1]).Value.ToDbDateTime(),
-                    dtDepartTimeTo = (((WebMaskEdit)row.Cells[6].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[6].Controls[1]).Value.ToDbDateTime(),
-                    dtReturnTimeFrom = (((WebMaskEdit)row.Cells[7].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[7].Controls[1]).Value.ToDbDateTime(),
-                    dtReturnTimeTo = (((WebMaskEdit)row.Cells[8].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[8].Controls[1]).Value.ToDbDateTime(),
-                    dAmount = ((WebCurrencyEdit)row.Cells[9].Controls[1]).Value.ToDouble(),
+                    dtStartDate = ((WebDateChooser)row.Cells[DateFromCol].Controls[1]).Value.ToDateTime(),
+                    dtEndDate = ((WebDateChooser)row.Cells[DateToCol].Controls[1]).Value.ToDateTime(),
+                    sDay = ((DropDownList)row.Cells[DayCol].Controls[1]).SelectedValue,
+                    dtDepartTimeFrom = (((WebMaskEdit)row.Cells[DepartTimeFromCol].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[DepartTimeFromCol].Controls[1]).Value.ToDbDateTime(),
+                    dtDepartTimeTo = (((WebMaskEdit)row.Cells[DepartTimeToCol].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[DepartTimeToCol].Controls[1]).Value.ToDbDateTime(),
+                    dtReturnTimeFrom = (((WebMaskEdit)row.Cells[ReturnTimeFromCol].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[ReturnTimeFromCol].Controls[1]).Value.ToDbDateTime(),
+                    dtReturnTimeTo = (((WebMaskEdit)row.Cells[ReturnTimeToCol].Controls[1]).Value.ToString() == @"  :  ") ? null : ((WebMaskEdit)row.Cells[ReturnTimeToCol].Controls[1]).Value.ToDbDateTime(),
+                    dAmount = ((WebCurrencyEdit)row.Cells[PerDiemCol].Controls[1]).Value.ToDouble(),
                     Id = id.ToInt32()
                 };
 
