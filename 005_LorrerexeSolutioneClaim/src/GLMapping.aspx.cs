@@ -176,11 +176,11 @@ namespace Lorrerex.eSolution.eClaim
             GLMappingItem obj = new GLMappingItem()
             {
                 Id = Extensionz.ToInt32(lID),
-                sClaimType = ((DropDownList)row.Cells[1].FindControl("ddlClaimType")).SelectedValue.Trim(),
-                sSubCode = ((DropDownList)row.Cells[2].FindControl("ddlSubClaim")).SelectedValue.Trim(),
-                sField = ((TextBox)row.Cells[3].FindControl("txtField")).Text,
-                sAccountCode = ((TextBox)row.Cells[4].FindControl("txtAcctCode")).Text,
-                sAccountDesc = ((TextBox)row.Cells[5].FindControl("txtAcctDesc")).Text
+                sClaimType = ((DropDownList)row.Cells[ClaimTypeCol].FindControl("ddlClaimType")).SelectedValue.Trim(),
+                sSubCode = ((DropDownList)row.Cells[SubClaimCol].FindControl("ddlSubClaim")).SelectedValue.Trim(),
+                sField = ((TextBox)row.Cells[FieldCol].FindControl("txtField")).Text,
+                sAccountCode = ((TextBox)row.Cells[AcctCodeCol].FindControl("txtAcctCode")).Text,
+                sAccountDesc = ((TextBox)row.Cells[AcctDescCol].FindControl("txtAcctDesc")).Text
             };
 
             GLAcctCodeAdapter lAdapter = new GLAcctCodeAdapter();
