@@ -126,11 +126,11 @@ namespace Lorrerex.eSolution.eClaim
 
             var item = new EmailDisplayColItem
                            {
-                               sDisplayColText = ((Label)(grdrw.Cells[2].Controls[1])).Text.Trim(),
+                               sDisplayColText = ((Label)(grdrw.Cells[ColTextCol].Controls[1])).Text.Trim(),
                                iDisplayColOrder =
-                                   ((WebNumericEdit)(grdrw.Cells[3].Controls[1])).Text.Trim().ToInt32(),
+                                   ((WebNumericEdit)(grdrw.Cells[DisplayOrderCol].Controls[1])).Text.Trim().ToInt32(),
                                iEmailTemptId = ddlTemplateName.SelectedValue.ToInt32(),
-                               bDisplay = ((CheckBox)(grdrw.Cells[4].Controls[1])).Checked,
+                               bDisplay = ((CheckBox)(grdrw.Cells[VisibilityCol].Controls[1])).Checked,
 
                                iDisplayColId = gvTemplate.DataKeys[e.RowIndex].Values[0].ToString().ToInt32(),
 
