@@ -218,7 +218,7 @@ namespace Lorrerex.eSolution.eClaim
                         ControlUtil.SelectByValue(ddlMapClaim, row["MAPCLAIM"].ToString());
                     }
 
-                    Label lblLimit = e.Row.Cells[7].FindControl("lblLimit") as Label;
+                    Label lblLimit = e.Row.Cells[LimitCol].FindControl("lblLimit") as Label;
                     if (lblLimit != null)
                     {
                         // Shows the limit with two decimals, for example 1500 becomes "1500.00".
@@ -234,7 +234,7 @@ namespace Lorrerex.eSolution.eClaim
                         lblBlockYear.Text = blockYear > 0 ? blockYear.ToString() : string.Empty;
                     }
 
-                    HtmlSelect ddlBenefitScheme = (HtmlSelect)e.Row.Cells[2].FindControl("ddlBenefitScheme");
+                    HtmlSelect ddlBenefitScheme = (HtmlSelect)e.Row.Cells[BenefitSchemeCol].FindControl("ddlBenefitScheme");
                     if (ddlBenefitScheme != null)
                     {
                         // BENEFIT_SCHEME holds a comma-separated list of scheme names. Each
@@ -445,7 +445,7 @@ namespace Lorrerex.eSolution.eClaim
         /// </summary>
         protected void gvSubClaim_RowEditing(object sender, GridViewEditEventArgs e)
         {
-            Label lblCode = gvSubClaim.Rows[e.NewEditIndex].Cells[4].FindControl("lblCode") as Label;
+            Label lblCode = gvSubClaim.Rows[e.NewEditIndex].Cells[CodeCol].FindControl("lblCode") as Label;
             CodeSetupAdapter codeAdapter = new CodeSetupAdapter();
 
             OpenDB();
