@@ -121,7 +121,7 @@ namespace Lorrerex.eSolution.eClaim
                     }
                 }
 
-                Label lblEmpNo = ((Label)e.Row.Cells[2].FindControl("lblEmpNo"));
+                Label lblEmpNo = ((Label)e.Row.Cells[EmpNoCol].FindControl("lblEmpNo"));
 
                 if (lblEmpNo != null && !string.IsNullOrEmpty(lblEmpNo.Text))
                 {
