@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         public bool Equals(DataRow x, DataRow y)
         {
             // return true if the fields match:
-            return ((string)x.Field<string>("ID")).Trim() == ((string)y.Field<string>("ID")).Trim();
+            return x.Field<string>("ID").Trim() == y.Field<string>("ID").Trim();
         }
 
         public int GetHashCode(DataRow obj)
