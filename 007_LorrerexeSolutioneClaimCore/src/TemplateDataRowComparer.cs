@@ -14,7 +14,7 @@ namespace Lorrerex.eSolution.eClaim.Core
         public bool Equals(DataRow x, DataRow y)
         {
             // return true if the fields match:
-            return ((string)x.Field<string>("UseField")).ToUpper().Trim() == ((string)y.Field<string>("UseField")).ToUpper().Trim();
+            return x.Field<string>("UseField").ToUpper().Trim() == y.Field<string>("UseField").ToUpper().Trim();
         }
 
         public int GetHashCode(DataRow obj)
