@@ -457,7 +457,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                     ClaimCardAdapter.Parameter param = new ClaimCardAdapter.Parameter();
                     param.Query.TransNo = sTransNo;
 
-                    DataTable dt = (DataTable)adapter.GetClaimData(ref dbConn, param);
+                    DataTable dt = adapter.GetClaimData(ref dbConn, param);
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         return dt.Rows[0]["REMARK"].ToString().Trim();
