@@ -61,8 +61,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (lData != null)
                     if (lData.Rows.Count > 0)
                     {
-                        IEnumerable<CurrencyItem> Currencys = lData.ToCollection<CurrencyItem>();
-                        return Currencys;
+                        return lData.ToCollection<CurrencyItem>();
                     }
             }
             // Callers get null both for a failed query and for zero rows, never an empty
@@ -88,8 +87,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (lData != null)
                     if (lData.Rows.Count > 0)
                     {
-                        IEnumerable<CurrencyItem> Currencys = lData.ToCollection<CurrencyItem>();
-                        return Currencys;
+                        return lData.ToCollection<CurrencyItem>();
                     }
             }
             return null;
@@ -123,8 +121,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (lData != null)
                     if (lData.Rows.Count > 0)
                     {
-                        IEnumerable<CurrencyCodeItem> Currencys = lData.ToCollection<CurrencyCodeItem>();
-                        return Currencys;
+                        return lData.ToCollection<CurrencyCodeItem>();
                     }
             }
             return null;
@@ -146,8 +143,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (lData != null)
                     if (lData.Rows.Count > 0)
                     {
-                        IEnumerable<CurrencyCodeItem> Currencys = lData.ToCollection<CurrencyCodeItem>();
-                        return Currencys;
+                        return lData.ToCollection<CurrencyCodeItem>();
                     }
             }
             return null;
@@ -171,8 +167,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 if (lData != null)
                     if (lData.Rows.Count > 0)
                     {
-                        IEnumerable<CompanyCurrencyItem> Currencys = lData.ToCollection<CompanyCurrencyItem>();
-                        return Currencys;
+                        return lData.ToCollection<CompanyCurrencyItem>();
                     }
             }
             return null;
