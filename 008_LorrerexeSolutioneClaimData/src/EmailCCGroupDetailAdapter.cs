@@ -84,8 +84,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 DataTable dt = dbConn.dbDataSet.Tables["dtCcGroupDetail"];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    IEnumerable<EmailCCGroupDetailItem> iCcGroupDetail = dt.ToCollection<EmailCCGroupDetailItem>();
-                    return iCcGroupDetail;
+                    return dt.ToCollection<EmailCCGroupDetailItem>();
                 }
             }
             return null;
@@ -108,8 +107,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 DataTable dt = dbConn.dbDataSet.Tables["dtCcGroupDetail"];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    IEnumerable<EmailCCGroupDetailItem> iCcGroupDetail = dt.ToCollection<EmailCCGroupDetailItem>();
-                    return iCcGroupDetail;
+                    return dt.ToCollection<EmailCCGroupDetailItem>();
                 }
             }
             return null;
