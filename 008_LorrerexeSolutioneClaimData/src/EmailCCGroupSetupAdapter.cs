@@ -81,8 +81,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 DataTable dt = dbConn.dbDataSet.Tables["dtCcGroupItem"];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    IEnumerable<EmailCCGroupItem> iCcGroup = dt.ToCollection<EmailCCGroupItem>();
-                    return iCcGroup;
+                    return dt.ToCollection<EmailCCGroupItem>();
                 }
             }
             return null;
