@@ -113,8 +113,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                 DataTable dt = dbConn.dbDataSet.Tables["dtCcRoute"];
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    IEnumerable<EmailCcRouteItem> iCcRoute = dt.ToCollection<EmailCcRouteItem>();
-                    return iCcRoute;
+                    return dt.ToCollection<EmailCcRouteItem>();
                 }
                 return null;
             }
