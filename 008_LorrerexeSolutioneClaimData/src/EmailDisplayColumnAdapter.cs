@@ -57,8 +57,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if (tblParam != null && tblParam.Rows.Count > 0)
             {
-                var iptDisCol = tblParam.ToCollection<EmailDisplayColItem>();
-                return iptDisCol;
+                return tblParam.ToCollection<EmailDisplayColItem>();
             }
 
             return null;
