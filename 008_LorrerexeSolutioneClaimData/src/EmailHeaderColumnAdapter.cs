@@ -55,8 +55,7 @@ namespace Lorrerex.eSolution.eClaim.Data {
             DataTable dt = dbConn.dbDataSet.Tables["dtHeaderCol"];
 
             if (dt != null && dt.Rows.Count > 0) {
-                var emHeaderCol = dt.ToCollection<EmailHeaderColumnItem>();
-                return emHeaderCol;
+                return dt.ToCollection<EmailHeaderColumnItem>();
             } else return null;
         }
 
