@@ -124,8 +124,7 @@ namespace Lorrerex.eSolution.eClaim.Data {
             DataTable dt = dbConn.dbDataSet.Tables["dtHeader"];
 
             if (dt != null && dt.Rows.Count > 0) {
-                var emHeader = dt.ToCollection<EmailHeaderItem>();
-                return emHeader;
+                return dt.ToCollection<EmailHeaderItem>();
             }
             else return null;
         }
