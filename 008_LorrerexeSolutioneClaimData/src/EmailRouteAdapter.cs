@@ -104,8 +104,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if(tblParam != null && tblParam.Rows.Count > 0)
             {
-                var iptRoute = tblParam.ToCollection<EmailRouteItem>();
-                return iptRoute;
+                return tblParam.ToCollection<EmailRouteItem>();
             }
 
             return null;
@@ -124,8 +123,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             var tblParam = dbConn.dbDataSet.Tables["dtRoute"];
             if (tblParam != null && tblParam.Rows.Count > 0)
             {
-                var iptRoute = tblParam.ToCollection<EmailRouteItem>();
-                return iptRoute;
+                return tblParam.ToCollection<EmailRouteItem>();
             }
             return null;
          
