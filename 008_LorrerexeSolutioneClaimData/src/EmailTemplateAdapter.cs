@@ -57,8 +57,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if (tblParam != null && tblParam.Rows.Count > 0)
             {
-                var iptEmailTemplate = tblParam.ToCollection<EmailTemplateItem>();
-                return iptEmailTemplate;
+                return tblParam.ToCollection<EmailTemplateItem>();
             }
 
             return null;
@@ -96,8 +95,7 @@ namespace Lorrerex.eSolution.eClaim.Data
 
             if (tblParam != null && tblParam.Rows.Count > 0)
             {
-                var iptEmailTemplate = tblParam.ToCollection<EmailTemplateItem>();
-                return iptEmailTemplate;
+                return tblParam.ToCollection<EmailTemplateItem>();
             }
 
             return null;
