@@ -292,8 +292,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             // If any SUB row has a null MAPCLAIM, the NOT IN test is never true, and childless MED
             // codes drop out of the result.
             var command = "select MED.CODE,SUB.CODE as SUBCLAIM from CODE MED inner join CODE SUB on MED.CODE=SUB.MAPCLAIM and SUB.CATEGORY=" + DbConnToken.ParamSyntax + "SUBCATEGORY and MED.CATEGORY=" + DbConnToken.ParamSyntax + "MEDCATEGORY union select CODE,'' as SUBCLAIM from CODE where CATEGORY=" + DbConnToken.ParamSyntax + "MEDCATEGORY and CODE not in (select MAPCLAIM from CODE where CATEGORY=" + DbConnToken.ParamSyntax + "SUBCATEGORY)";
-            var dtb = DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
-            return dtb;
+            return DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
         }
 
         /// <summary>
@@ -328,8 +327,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
             var command = "select distinct C.CODE,C.[DESC] as TEMPLATE_DESC,C.METHOD,C.TEMPLATE_FILE \n " +
             "from CODE C,EMPLOYEE E,MEDSCH M \n " + JoinQuery(where);
-            var dtb = DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
-            return dtb;
+            return DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
         }
 
         /// <summary>
@@ -391,8 +389,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             var command = "select distinct C.CODE,C.TEMPLATE_FILE,C.[DESC] as TEMPLATE_DESC,C.[DESC],C.PROCESS_METHOD,C.APPROVAL_FLOW_METHOD \n " +
             "from CODE C,EMPLOYEE E,MEDSCH M \n " + JoinQuery(where) +
             " order by C.[DESC] \n";
-            var dtb = DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
-            return dtb;
+            return DbHelperFactory.Instance(DbConnToken).OpenTable(command, "ClaimCodeData", conditions);
         }
         /// <summary>
         /// Lists the SUB codes whose parent MED code passes the same filters as
@@ -438,8 +435,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
             // applies to the parent codes, not to the sub-claims.
             command += ") and (BENEFIT_SCHEME IS NULL OR BENEFIT_SCHEME = '' OR BENEFIT_SCHEME LIKE " + DbConnToken.ParamSyntax + "BENEFIT_SCHEME)";
 
-            var dtb = DbHelperFactory.Instance(DbConnToken).OpenTable(command, "SubClaimData", conditions);
-            return dtb;
+            return DbHelperFactory.Instance(DbConnToken).OpenTable(command, "SubClaimData", conditions);
         }
 
         public string GetTemplateByTransNo(string transNo, bool isTravelRequest)
