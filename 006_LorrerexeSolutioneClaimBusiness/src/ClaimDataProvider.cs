@@ -67,8 +67,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                 BindClaimCardReload(ref dbConn, info);
             }
 
-            var cardBatchInfo = new ClaimCardBatchItem { ClaimCards = cardBatchInfos };
-            return cardBatchInfo;
+            return new ClaimCardBatchItem { ClaimCards = cardBatchInfos };
         }
 
         public bool RemoveClaimCardBatch(ref DbConnect dbConn, string sTransNo)
