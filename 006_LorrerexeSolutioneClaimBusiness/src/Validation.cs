@@ -2076,8 +2076,7 @@ namespace Lorrerex.eSolution.eClaim.Business
             var objTemplateHelper = new TemplateHelper();
             string sTemplateFileName = objTemplateHelper.GetTemplateFileName(ref dbConn, sClaimCode);
             // Unlike ReturnMilegeAmount, the extension is stripped before the key is looked up.
-            string templateKey = objTemplateHelper.GetUniqueKey(Path.GetFileNameWithoutExtension(sTemplateFileName));
-            return templateKey;
+            return objTemplateHelper.GetUniqueKey(Path.GetFileNameWithoutExtension(sTemplateFileName));
         }
 
         #endregion
