@@ -554,8 +554,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
 
         public static int GetRandomNum(int iMinValue, int iMaxValue) {
             var random = new Random((int)DateTime.Now.Ticks);
-            var num = random.Next(iMinValue, iMaxValue);
-            return num;
+            return random.Next(iMinValue, iMaxValue);
         }
 
         public static bool EqualsIgnoreCase(string sValue, string sCompareValue) {
@@ -650,8 +649,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
 
         public static DateTime GetLastDayOfMonth(DateTime dt) {
             int lastDayInTheMonth = DateTime.DaysInMonth(dt.Year, dt.Month);
-            DateTime lastDay = new DateTime(dt.Year, dt.Month, lastDayInTheMonth);
-            return lastDay;
+            return new DateTime(dt.Year, dt.Month, lastDayInTheMonth);
         }
 
         public static void AddFilterColumn(ref System.Data.DataTable dt) {
