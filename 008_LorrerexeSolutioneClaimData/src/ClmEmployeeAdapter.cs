@@ -530,8 +530,7 @@ and
             {
                 { "EMP_NO", sEmpNo }
             };
-            var dt = dbConn.OpenTable(sSql, false, "dtEmpPlacement", dicParam) ? dbConn.dbDataSet.Tables["dtEmpPlacement"] : new DataTable();
-            return dt;
+            return dbConn.OpenTable(sSql, false, "dtEmpPlacement", dicParam) ? dbConn.dbDataSet.Tables["dtEmpPlacement"] : new DataTable();
         }
         public DataTable GetEmpPlacementActive(ref DbUtil.DbConnect dbConn, string sEmpNo, DateTime dtDate)
         {
