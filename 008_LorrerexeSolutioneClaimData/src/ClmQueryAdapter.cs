@@ -82,8 +82,7 @@ namespace Lorrerex.eSolution.eClaim.Data
             string sSql = "INSERT INTO QUERY (CODE) values ";
             sSql += "(" + dbConn.ParamSyntax + "CODE)";
 
-            bool blnRes = dbConn.ExecuteNonQuery(sSql, false, dicParam);
-            return blnRes;
+            return dbConn.ExecuteNonQuery(sSql, false, dicParam);
         }
 
         public bool Update(ref DbConnect dbConn, QueryTableItem itmQuery)
