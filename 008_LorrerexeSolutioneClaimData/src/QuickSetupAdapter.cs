@@ -54,8 +54,7 @@ namespace Lorrerex.eSolution.eClaim.Data
                            "values (" + dbConn.ParamSyntax + "CODE," + dbConn.ParamSyntax + "DESC," + dbConn.ParamSyntax + "CATEGORY," + dbConn.ParamSyntax + "METHOD," + dbConn.ParamSyntax + "TEMPLATE_FILE," + dbConn.ParamSyntax + "FLOW_GROUP," + dbConn.ParamSyntax + "PROCESS_METHOD," +
                            dbConn.ParamSyntax + "INCLUDE_PENDING," + dbConn.ParamSyntax + "IS_TRANSPORT_CLAIM," + dbConn.ParamSyntax + "INSTALL_KEY," + dbConn.ParamSyntax +
                            "WITHGST," + dbConn.ParamSyntax + "WITHSUBCLAIM)";
-            var bInsert = dbConn.ExecuteNonQuery(sInsert, false, dnParam);
-            return bInsert;
+            return dbConn.ExecuteNonQuery(sInsert, false, dnParam);
         }
 
         /// <summary>
