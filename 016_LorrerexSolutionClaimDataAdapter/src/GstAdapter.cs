@@ -24,8 +24,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
 
         public override string GetField(IParam iparam)
         {
-            string sql = "*";
-            return sql;
+            return "*";
         }
 
         public override void GetQuery(IParam iparam, ref List<string> queries, ref Dictionary<string, object> conditions)
