@@ -134,8 +134,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 }
             }
             string syntax = "delete from " + TableName + " " + JoinQuery(queries, "");
-            int effected = ExecuteNonQuery(syntax, conditions);
-            return effected;
+            return ExecuteNonQuery(syntax, conditions);
         }
         #endregion
     }
