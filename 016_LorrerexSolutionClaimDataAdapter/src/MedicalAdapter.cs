@@ -963,8 +963,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
                 {"TRANS_NO", requestId}
             };
             string query = "SELECT * FROM MEDICAL WHERE TRAVEL_REQ_TRANS_NO = " + this.DbConnToken.ParamSyntax + "TRANS_NO";
-            DataTable dt= Open(query, "IsRequestIdInUsed", conditions);
-            return dt;
+            return Open(query, "IsRequestIdInUsed", conditions);
         }
 
         /// <summary>   
@@ -1070,8 +1069,7 @@ namespace Lorrerex.Solution.Claim.Data.Adapters
         public int Save(DataTable dt, int i, bool audit = false, MedicalEntity ent = null)
         {            
             string query = GenerateUpdateQuery(dt, i);
-            int result = ExecuteNonQuery(query, null);
-            return result;
+            return ExecuteNonQuery(query, null);
         }
 
         public int Import(DataTable dt, int i, bool audit = false, MedicalEntity ent = null)
