@@ -190,11 +190,11 @@ namespace Lorrerex.eSolution.eClaim.Business
             //Create delegate for Travel Request - End
 
             //Delegate for expression - Start
-            ClmMiscHelperAdapter ialcmisc = new ClmMiscHelperAdapter();
+            ClmMiscHelperAdapter miscHelperAdapter = new ClmMiscHelperAdapter();
             // Binds GetExpressionTable by name. If it is renamed or its signature changes,
             // CreateDelegate throws here, because this binding is outside the try block.
             MethodInfo mi = typeof(ClmMiscHelperAdapter).GetMethod("GetExpressionTable", BindingFlags.Public | BindingFlags.Instance);
-            GetExpressionDelegate = (DelegateGetExpression)Delegate.CreateDelegate(typeof(DelegateGetExpression), ialcmisc, mi);
+            GetExpressionDelegate = (DelegateGetExpression)Delegate.CreateDelegate(typeof(DelegateGetExpression), miscHelperAdapter, mi);
             //Delegate for expression - End
         }
 
