@@ -1365,8 +1365,8 @@ namespace Lorrerex.eSolution.eClaim.Business
 
         public string GetTemplateFile(ref Lorrerex.DbUtil.DbConnect dbConn, Lorrerex.eSolution.eClaim.Core.ClaimCardItem[] cci)
         {
-            var dtem = new ClmTravelExpensesAdapter();
-            return !IsTravelRequestDetail ? cci[0].ClaimCodeInfo.Template_FileName : dtem.GetTravelExpensesTemplate(ref dbConn);
+            var travelExpensesAdapter = new ClmTravelExpensesAdapter();
+            return !IsTravelRequestDetail ? cci[0].ClaimCodeInfo.Template_FileName : travelExpensesAdapter.GetTravelExpensesTemplate(ref dbConn);
         }
 
         public DataTable GetClaimData(ref Lorrerex.DbUtil.DbConnect dbConn, string sTransNo, string[] sColumn, string sClaimApproved, string sStatus, string sRecId)
