@@ -303,7 +303,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             string result = string.Empty;
             if (!string.IsNullOrEmpty(sInput.Trim())) {
                 Dictionary<string, object> dict = GetSqlDictionary();
-                if (iDbSource == 1)
+                if (iDbSource == (int)DbConnect.DataBaseSyntax.DB_SQLSERVER)
                     result = ExeCast(dict, ref sInput);
                 else
                     return sInput;
@@ -360,7 +360,7 @@ namespace Lorrerex.eSolution.eClaim.Core {
             System.Data.DataTable dt = null;
             Dictionary<string, object> dictParam = new Dictionary<string, object>() { { "TABLENAME", sTableName } };
             string sSql = "SELECT LTRIM(RTRIM(NAME)) AS ID,LTRIM(RTRIM(NAME)) AS NAME,CONVERT(FIELD_TYPE,SQL_VARCHAR),FIELD_LENGTH \r\n                            FROM SYSTEM.COLUMNS WHERE PARENT = " + DbConn.ParamSyntax + "TABLENAME";
-            if (DbConn.DbSource == 1)
+            if (DbConn.DbSource == (int)DbConnect.DataBaseSyntax.DB_SQLSERVER)
                 sSql = "SELECT COLUMN_NAME as ID,COLUMN_NAME as NAME,DATA_TYPE,CHARACTER_MAXIMUM_LENGTH as FIELD_LENGTH\r\n                         FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = " + DbConn.ParamSyntax + "TABLENAME";
 
             if (DbConn.OpenTable(sSql, false, sTableName, dictParam))
