@@ -38,10 +38,10 @@ namespace Lorrerex.eSolution.eClaim.Data
         {
             switch (iDbSource)
             {
-                case 1:
+                case DBSource.MSSQL:
                     adp = new SqlAdapter(dbconn.dbConn);
                     break;
-                case 3:
+                case DBSource.Advantage:
                     adp = new AdsAdapter(dbconn.dbConn);
                     break;
                 default:
