@@ -628,12 +628,12 @@ namespace Lorrerex.eSolution.eClaim.Data
             {
                 switch (dbConn.DbSource)
                 {
-                    case 1:
-                    case 4:
+                    case DBSource.MSSQL:
+                    case DBSource.Azure:
                         sCommand += "TRUNCATE TABLE " + item + ";" + Environment.NewLine;
                         break;
 
-                    case 3:
+                    case DBSource.Advantage:
                         sCommand += "DELETE FROM " + item + ";" + "EXECUTE PROCEDURE SP_ZAPTABLE('" + item + "');" + Environment.NewLine;
                         break;
 
