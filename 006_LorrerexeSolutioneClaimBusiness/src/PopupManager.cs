@@ -157,13 +157,13 @@ namespace Lorrerex.eSolution.eClaim.Business
                             string fName = dr[lsCustomCols[i]].ToString().Trim();
                             if (!string.IsNullOrEmpty(dr[lsCustomCols[i]].ToString().Trim()))
                             {
-                                string CTLX = "eClaim.New";
-                                string CTLZ = FileAttachUtil.Password;
-                                string sCTLZ = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + CTLX + "&p=" + CTLZ + "&file=" + fName);
+                                string sModule = "eClaim.New";
+                                string sPassword = FileAttachUtil.Password;
+                                string sFileParam = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + sModule + "&p=" + sPassword + "&file=" + fName);
 
                                 if (fName.ToUpper().Contains(".ZIP"))
                                 {
-                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                 }
                                 else
                                 {
@@ -174,7 +174,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                 {
                                     if (fName.ToUpper().Contains(".ZIP"))
                                     {
-                                        dr[lsCustomCols[i]] = "<a href='" + TokenLogin.Domain + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                        dr[lsCustomCols[i]] = "<a href='" + TokenLogin.Domain + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                     }
                                     else
                                     {
@@ -186,7 +186,7 @@ namespace Lorrerex.eSolution.eClaim.Business
                                 {
                                     if (fName.ToUpper().Contains(".ZIP"))
                                     {
-                                        dr[lsCustomCols[i]] = "<a href='" + TokenLogin.Domain2 + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                        dr[lsCustomCols[i]] = "<a href='" + TokenLogin.Domain2 + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                     }
                                     else
                                     {
@@ -437,11 +437,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                             {
                                 if (fName.ToUpper().Contains(".ZIP"))
                                 {
-                                    string CTLX = "eClaim.New";
-                                    string CTLZ = FileAttachUtil.Password;
-                                    string sCTLZ = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + CTLX + "&p=" + CTLZ + "&file=" + fName);
+                                    string sModule = "eClaim.New";
+                                    string sPassword = FileAttachUtil.Password;
+                                    string sFileParam = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + sModule + "&p=" + sPassword + "&file=" + fName);
 
-                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                 }
                                 else
                                 {
@@ -611,11 +611,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                             {
                                 if (fName.ToUpper().Contains(".ZIP"))
                                 {
-                                    string CTLX = "eClaim.New";
-                                    string CTLZ = FileAttachUtil.Password;
-                                    string sCTLZ = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + CTLX + "&p=" + CTLZ + "&file=" + fName);
+                                    string sModule = "eClaim.New";
+                                    string sPassword = FileAttachUtil.Password;
+                                    string sFileParam = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + sModule + "&p=" + sPassword + "&file=" + fName);
 
-                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                 }
                                 else
                                 {
@@ -773,11 +773,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                             {
                                 if (fName.ToUpper().Contains(".ZIP"))
                                 {
-                                    string CTLX = "eClaim.New";
-                                    string CTLZ = FileAttachUtil.Password;
-                                    string sCTLZ = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + CTLX + "&p=" + CTLZ + "&file=" + fName);
+                                    string sModule = "eClaim.New";
+                                    string sPassword = FileAttachUtil.Password;
+                                    string sFileParam = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + sModule + "&p=" + sPassword + "&file=" + fName);
 
-                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                 }
                                 else
                                 {
@@ -931,11 +931,11 @@ namespace Lorrerex.eSolution.eClaim.Business
                             {
                                 if (fName.ToUpper().Contains(".ZIP"))
                                 {
-                                    string CTLX = "eClaim.New";
-                                    string CTLZ = FileAttachUtil.Password;
-                                    string sCTLZ = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + CTLX + "&p=" + CTLZ + "&file=" + fName);
+                                    string sModule = "eClaim.New";
+                                    string sPassword = FileAttachUtil.Password;
+                                    string sFileParam = EncryptUtil.AesEncrypt("f=xml_attachments&m=" + sModule + "&p=" + sPassword + "&file=" + fName);
 
-                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sCTLZ + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
+                                    dr[lsCustomCols[i]] = "<a href='" + PathHelper.eClaimZipAttachedFilePath + sFileParam + "' target=_blank>" + HttpUtility.HtmlEncode(fName.Trim()) + "</a> ";
                                 }
                                 else
                                 {
