@@ -60,11 +60,11 @@ namespace Lorrerex.Solution.Claim.Business.Managers.Approval
         /// </summary>
         public bool ChangeTranactionApprovalApprovers(string fromSupNo, string toSupNo, string flow, string category, List<string> roles = null, bool isRawChangeFlow = false, string filterColumn = null, string filterValue = null, string specificEmpNo = "")
         {
-            string rrr = "";
+            string roleList = "";
             if (roles != null && roles.Count > 0)
             {
                 // Builds a comma list with a trailing comma, e.g. roles A and B give "A,B,".
-                rrr = roles.Aggregate(rrr, (current, r) => current + r + ",");
+                roleList = roles.Aggregate(roleList, (current, r) => current + r + ",");
             }
 
             // Only the exact value "1", ignoring surrounding spaces, turns on changing all
@@ -77,7 +77,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers.Approval
                 {"Flow", flow}, {"Category", category}, {"AllRecords", bChangeAllApprs}, {"SpecificEmp", specificEmpNo}
             };
 
-            if (!string.IsNullOrEmpty(rrr)) dict.Add("Roles", rrr);
+            if (!string.IsNullOrEmpty(roleList)) dict.Add("Roles", roleList);
 
             // The filter is logged and applied only when both the column and the value are given.
             if (!string.IsNullOrEmpty(filterColumn) && !string.IsNullOrEmpty(filterValue))
@@ -136,10 +136,10 @@ namespace Lorrerex.Solution.Claim.Business.Managers.Approval
         /// </summary>
         public bool ChangeTranactionApprovers(string fromSupNo, string toSupNo, string flow, string category, List<string> roles = null, string filterColumn = null, string filterValue = null, string specificEmpNo = "")
         {
-            string rrr = "";
+            string roleList = "";
             if (roles != null && roles.Count > 0)
             {
-                rrr = roles.Aggregate(rrr, (current, r) => current + r + ",");
+                roleList = roles.Aggregate(roleList, (current, r) => current + r + ",");
             }
 
             var dict = new Dictionary<string, object>
@@ -148,7 +148,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers.Approval
                 {"Flow", flow}, {"Category", category}, {"Specific Emp", specificEmpNo}
             };
 
-            if (!string.IsNullOrEmpty(rrr)) dict.Add("Roles", rrr);
+            if (!string.IsNullOrEmpty(roleList)) dict.Add("Roles", roleList);
 
             if (!string.IsNullOrEmpty(filterColumn) && !string.IsNullOrEmpty(filterValue))
                 dict.Add(filterColumn, filterValue);
