@@ -63,16 +63,16 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.EmployeeDetailSearch
         public DataTable GetFilter1(CredentialToken credential)
         {
             // The code and the description are the same text for each employee type.
-            var dump = new List<string> { "INT", "EXT", "AGY" };
+            var empTypes = new List<string> { "INT", "EXT", "AGY" };
             var dt = new DataTable();
             dt.Columns.Add("CODE");
             dt.Columns.Add("DESC");
 
-            foreach (var tune in dump)
+            foreach (var empType in empTypes)
             {
                 var d = dt.NewRow();
-                d["CODE"] = tune;
-                d["DESC"] = tune;
+                d["CODE"] = empType;
+                d["DESC"] = empType;
                 dt.Rows.Add(d); 
             }
 
