@@ -49,28 +49,28 @@ namespace Lorrerex.Solution.CasualLabour.Notify
         {
             base.SetUrl(iitem);
             var item = (BaseDataItem)iitem;
-            var spl = item.Url;
+            var url = item.Url;
             if (!string.IsNullOrEmpty(CasualLabourToken.UrlText))
-                spl.Text = CasualLabourToken.UrlText;
-            spl.Module = CredentialToken.Module;
-            spl.Role = "sup";
-            spl.Location = "ApproveEvent";
-            spl.UserId = item.Approver.EmpNo;
-            spl.LoginId = item.Approver.LoginId;
-            spl.Pwd = new EmpManager(CredentialToken, CasualLabourToken).GetEncrytedPassword(item.Approver.EmpNo);
+                url.Text = CasualLabourToken.UrlText;
+            url.Module = CredentialToken.Module;
+            url.Role = "sup";
+            url.Location = "ApproveEvent";
+            url.UserId = item.Approver.EmpNo;
+            url.LoginId = item.Approver.LoginId;
+            url.Pwd = new EmpManager(CredentialToken, CasualLabourToken).GetEncrytedPassword(item.Approver.EmpNo);
         }
 
         public override void SetUrl(IItem iitem, Shared.Managers.Approval.Approver approver)
         {
             base.SetUrl(iitem);
-            var spl = ((BaseDataItem)iitem).Url;
+            var url = ((BaseDataItem)iitem).Url;
             if (!string.IsNullOrEmpty(CasualLabourToken.UrlText))
-                spl.Text = CasualLabourToken.UrlText;
-            spl.Role = "sup";
-            spl.Location = "ApproveEvent";
-            spl.UserId = approver.EmpNo;
-            spl.LoginId = approver.LoginId;
-            spl.Pwd = new EmpManager(CredentialToken, CasualLabourToken).GetEncrytedPassword(approver.EmpNo);
+                url.Text = CasualLabourToken.UrlText;
+            url.Role = "sup";
+            url.Location = "ApproveEvent";
+            url.UserId = approver.EmpNo;
+            url.LoginId = approver.LoginId;
+            url.Pwd = new EmpManager(CredentialToken, CasualLabourToken).GetEncrytedPassword(approver.EmpNo);
         }
 
         public DataTable GetShifts(IItem iitem)
