@@ -78,7 +78,7 @@ namespace Lorrerex.Solution.CasualLabour.Adapters
 
         public void GetQuery(object param, List<string> queries, Dictionary<string, object> conditions)
         {
-            dynamic dParam = (dynamic)param;
+            dynamic dParam = param;
 
             // One value is tested against staff, identity card and pass number. The OR group is in
             // parentheses so it stays one term when joined with the other conditions.
