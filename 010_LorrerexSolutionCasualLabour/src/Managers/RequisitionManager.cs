@@ -807,7 +807,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                     {
                         if (itm.CasualLabour.WorkStationTimeOut == null)
                         {
-                            var workStationTimeOut = date >= reqEndDt.AddMinutes(-Convert.ToInt32(CasualLabourToken.TimeOutGrace)) ? reqEndDt.ToTime() : GetRoundTime(date, Convert.ToInt32(CasualLabourToken.TimeOutRound));
+                            var workStationTimeOut = date >= reqEndDt.AddMinutes(-CasualLabourToken.TimeOutGrace) ? reqEndDt.ToTime() : GetRoundTime(date, CasualLabourToken.TimeOutRound);
 
                             itm.CasualLabour.TimeOut = TimeSpan.FromMinutes(Math.Floor(workStationTimeOut.TotalMinutes));
                             itm.CasualLabour.WorkStationTimeOut = TimeSpan.FromMinutes(Math.Floor(date.ToTime().TotalMinutes));
