@@ -354,7 +354,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 
             if (!string.IsNullOrEmpty(prm.Period))
                 queries.Add(@"M.[PERIOD_TO_TRANSFER]='" + CredentialToken.Year + Escape(prm.Period) + "' and M.[CYCLE]='" +
-                            Escape(Convert.ToString(prm.Cycle)) + @"' 
+                            Escape(prm.Cycle) + @"' 
 ");
 
             // The range applies only when StartDate is set. EndDate is used without a check of its
