@@ -160,7 +160,7 @@ namespace Lorrerex.Solution.Claim.Core.Utils
         public static string ReturnYtdText(string newYtdText)
         {
             // newYtdText goes straight into the HTML markup without encoding.
-            return string.Format("<span style='color:{0}'>" + newYtdText + "</span>", "#0000ff");
+            return string.Format("<span style='color:{0}'>" + newYtdText + "</span>", Resource.Color.Blue);
         }
 
 
