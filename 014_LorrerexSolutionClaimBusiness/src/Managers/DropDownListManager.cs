@@ -114,10 +114,10 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                         var childrenAge = ClaimToken.ChildrenAgeFilter.ToInt().ToString();
                         // DbSource 1 and 3 take different date-function syntax; any other value
                         // adds no child clause.
-                        if (DbConnToken.DbSource == 1)
+                        if (DbConnToken.DbSource == (int)Core.Enums.DbSources.Mssql)
                             sql = sql + "or ((RELATIONSHIP = 'SON' and datediff(YY, birth_date, GETDATE()) <= " + childrenAge +
                                   ") or(RELATIONSHIP = 'DAUGHTER' and datediff(YY, birth_date, getdate()) <= " + childrenAge + ")))";
-                        else if (DbConnToken.DbSource == 3)
+                        else if (DbConnToken.DbSource == (int)Core.Enums.DbSources.Advantage)
                             sql = sql + "or ((RELATIONSHIP='SON' and TIMESTAMPDIFF(SQL_TSI_YEAR,birth_date,CURDATE()) <= " + childrenAge +
                                   ") or (RELATIONSHIP = 'DAUGHTER' and TIMESTAMPDIFF(SQL_TSI_YEAR, birth_date, CURDATE()) <= " + childrenAge + ")))";
                     }
@@ -144,10 +144,10 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                     }
                     if (ClaimToken.EnableFilterChildrenAge)
                     {
-                        if (DbConnToken.DbSource == 1)
+                        if (DbConnToken.DbSource == (int)Core.Enums.DbSources.Mssql)
                             sql = sql + "and ((relationship not in ('SON', 'DAUGHTER')) or (relationship in ('SON', 'DAUGHTER') and datediff(YY,birth_date,getdate()) <= " +
                                   ClaimToken.ChildrenAgeFilter.ToInt() + ") ) ";
-                        else if (DbConnToken.DbSource == 3)
+                        else if (DbConnToken.DbSource == (int)Core.Enums.DbSources.Advantage)
                             sql = sql + "and ((relationship not in ('SON', 'DAUGHTER')) or (relationship in ('SON', 'DAUGHTER') and TIMESTAMPDIFF(SQL_TSI_YEAR,birth_date,CURDATE()) <= " +
                                   ClaimToken.ChildrenAgeFilter.ToInt() + " )) ";
                     }
@@ -240,7 +240,7 @@ namespace Lorrerex.Solution.Claim.Business.Managers
                 default:
                     // The Companies table is read only for DbSource 1; otherwise COM comes from
                     // the code table like other categories.
-                    if (DbConnToken.DbSource == 1 && category == "COM")
+                    if (DbConnToken.DbSource == (int)Core.Enums.DbSources.Mssql && category == "COM")
                     {
                         sql = string.Format(SelectFormat, "ltrim(rtrim(CompanyCode)) AS CODE,ltrim(rtrim(CompanyName)) AS [DESC]", "Companies", "1=1");
                         filterField = "[CompanyName]";
