@@ -1090,8 +1090,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 RequisitionCost = entities.Count == 0 ? 0 : entities.Sum(o => o.Cost.ToDouble())
             };
 
-            var shLog2 = shLog;
-            new EventDetailHandler(CredentialToken).Update(shLog2, false);
+            new EventDetailHandler(CredentialToken).Update(shLog, false);
 
             var shParam = new EventDetailParam { Query = { LinkId = eventId } };
             var entities2 = new EventDetailHandler(CredentialToken).GetEntities(shParam).ToList();
@@ -1104,8 +1103,7 @@ namespace Lorrerex.Solution.CasualLabour.Managers
                 RequisitionCost = entities2.Count == 0 ? 0 : entities2.Sum(o => o.RequisitionCost.ToDouble())
             };
             
-            var evLog2 = evLog;
-            new Handlers.EventHandler(CredentialToken).Update(evLog2, false);
+            new Handlers.EventHandler(CredentialToken).Update(evLog, false);
         }
 
         public byte[] GetEmpPhoto(string empNo)
