@@ -48,8 +48,8 @@ namespace Lorrerex.Solution.Claim.Business.Validate
                 // maxClaim 1200 with an anniversary on 20 Mar gives 9 months, so 900.
                 int remainMonths = (12 - month) + 1;
                 if (day > 15) remainMonths -= 1;
-                double quarterly = maxClaim / 12;
-                maxClaim = quarterly * remainMonths;
+                double monthlyAmount = maxClaim / 12;
+                maxClaim = monthlyAmount * remainMonths;
             }
 
             return maxClaim;
