@@ -88,8 +88,8 @@ namespace Lorrerex.Solution.Claim.Business.Managers
 			}
 			catch { }
 
-			var year = DateTime.Now.ToString("yyMMdd");
-			var newSeq = year + AppUtil.ReturnId(4, seq < 1 ? 1 : seq + 1);
+			var datePrefix = DateTime.Now.ToString("yyMMdd");
+			var newSeq = datePrefix + AppUtil.ReturnId(4, seq < 1 ? 1 : seq + 1);
 
 			// Tries up to 100 consecutive numbers by parsing the candidate as a long and adding
 			// one. If every candidate already exists, an empty string is returned and callers must
