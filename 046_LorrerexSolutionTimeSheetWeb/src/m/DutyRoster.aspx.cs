@@ -199,9 +199,9 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
         {
             ddlEmployee.Items.Clear();
 
-            foreach (var entitY in Service.GetEmployees(AuthToken, "timesheet").OrderBy(e => e.EmpName))
+            foreach (var employee in Service.GetEmployees(AuthToken, "timesheet").OrderBy(e => e.EmpName))
             {
-                var item = new ListItem { Text = entitY.EmpName, Value = entitY.EmpNo };
+                var item = new ListItem { Text = employee.EmpName, Value = employee.EmpNo };
                 ddlEmployee.Items.Add(item);
             }            
         }
@@ -214,10 +214,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
 
             var entities = Service.GetDistinctShifts(AuthToken, workGroup);
 
-            foreach (var entitY in entities)
+            foreach (var shiftEntity in entities)
             {
-                var desc = entitY.ShiftDescription.Trim();
-                var shift = entitY.Shift.Trim();
+                var desc = shiftEntity.ShiftDescription.Trim();
+                var shift = shiftEntity.Shift.Trim();
 
                 if (!string.IsNullOrEmpty(shift))
                 {
@@ -356,18 +356,18 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
 
                 // Only a day that has a record gets an ID and IS_FOUND = "1". Other days stay
                 // read-only.
-                var entitY = entities.Find(x => x.Date == reportDate);
-                if (entitY != null)
+                var calendarEntity = entities.Find(x => x.Date == reportDate);
+                if (calendarEntity != null)
                 {
                     if (TimeSheetToken.CalSubmitAppr == "1")
                     {
-                        dr["STATUS"] = entitY.Status.ToTrim();
+                        dr["STATUS"] = calendarEntity.Status.ToTrim();
                     }
-                    dr["SHIFT"] = entitY.Shift.Trim();
-                    dr["SHIFT_DESC"] = entitY.Shift.Trim();
-                    dr["WORKGROUP"] = entitY.WorkGroup.Trim();
+                    dr["SHIFT"] = calendarEntity.Shift.Trim();
+                    dr["SHIFT_DESC"] = calendarEntity.Shift.Trim();
+                    dr["WORKGROUP"] = calendarEntity.WorkGroup.Trim();
                     dr["IS_FOUND"] = "1";
-                    dr["ID"] = entitY.Id;
+                    dr["ID"] = calendarEntity.Id;
                 }
 
                 // 班别说明
@@ -411,10 +411,10 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                     }
                     else
                     {
-                        foreach (var statuS in TimeSheetToken.CalShowLvStatus.Split(',').ToList())
+                        foreach (var lvStatus in TimeSheetToken.CalShowLvStatus.Split(',').ToList())
                         {
                             var lvEntities = lvs.FindAll(x => x.Date == reportDate
-                                && x.Status == statuS && !string.IsNullOrEmpty(x.LeaveCode));
+                                && x.Status == lvStatus && !string.IsNullOrEmpty(x.LeaveCode));
                             if (lvEntities != null)
                             {
                                 var lvCodes = string.Empty;
@@ -440,7 +440,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                                     // LV builds up as "status:codes" pairs separated by commas,
                                     // with codes joined by " + ". For example: "A:AL-AM +
                                     // SL,P:CL".
-                                    dr["LV"] += statuS + ":" + lvCodes;
+                                    dr["LV"] += lvStatus + ":" + lvCodes;
                                 }
                             }
                         }
@@ -533,18 +533,18 @@ namespace Lorrerex.Solution.TimeSheet.Web.m
                             // workgroup - shift
                             if (shiftEntity.WorkGroup.Trim() == rvWorkGroup)
                             {
-                                var desckS = shiftEntity.ShiftDescription.Trim();
-                                var shiftS = shiftEntity.Shift.Trim();
+                                var shiftDesc = shiftEntity.ShiftDescription.Trim();
+                                var shiftCode = shiftEntity.Shift.Trim();
 
-                                if (string.IsNullOrEmpty(desckS) || TimeSheetToken.CalShiftDesc != "1")
+                                if (string.IsNullOrEmpty(shiftDesc) || TimeSheetToken.CalShiftDesc != "1")
                                 {
-                                    desckS = shiftS;
+                                    shiftDesc = shiftCode;
                                 }
 
                                 // Skips duplicates, so each shift code appears once per row list.
-                                if (ddlCalendarShift.Items.FindByValue(shiftS) == null)
+                                if (ddlCalendarShift.Items.FindByValue(shiftCode) == null)
                                 {
-                                    ddlCalendarShift.Items.Add(new ListItem(desckS, shiftS));
+                                    ddlCalendarShift.Items.Add(new ListItem(shiftDesc, shiftCode));
                                 }
                             }
                         }
