@@ -160,10 +160,10 @@ namespace Lorrerex.Solution.Claim.Web.Controls
                     var flag = false;
                     // A plain-text scan: any piece without '=' means some value held a raw '&',
                     // and only then is the masking pass below run.
-                    var langentcy = reqKey.Split('&');
-                    foreach (var langent in langentcy)
+                    var pairs = reqKey.Split('&');
+                    foreach (var pair in pairs)
                     {
-                        if (!langent.Contains("="))
+                        if (!pair.Contains("="))
                         {
                             flag = true;
                             break;
