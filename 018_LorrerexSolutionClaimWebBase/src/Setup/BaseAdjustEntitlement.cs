@@ -65,8 +65,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 // every row or every postback. The table then travels in the page's view state.
                 if (ViewState["VsMapClaim"] == null)
                 {
-                    var parma = new DropDownListManager(Credential, ClaimToken);
-                    var dt = parma.GetCategory("MED", null, null, false);
+                    var dropDownListManager = new DropDownListManager(Credential, ClaimToken);
+                    var dt = dropDownListManager.GetCategory("MED", null, null, false);
                     ViewState.Add("VsMapClaim", dt);
                     return dt;
                 }
@@ -84,8 +84,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                     // flow. It is cached in the same way as the claim categories.
                     var queryCode = ClaimToken.Role.GetRoleQueryCode(Credential.Role, "claim");
 
-                    var parma = new DropDownListManager(Credential, ClaimToken);
-                    var dt = parma.GetEmployee(queryCode, SignInToken.ActiveDate, null, null, null, null, null, null, "TERMINATION_DATE", false, null);
+                    var dropDownListManager = new DropDownListManager(Credential, ClaimToken);
+                    var dt = dropDownListManager.GetEmployee(queryCode, SignInToken.ActiveDate, null, null, null, null, null, null, "TERMINATION_DATE", false, null);
                     ViewState.Add("VsEmployee", dt);
                     return dt;
                 }
