@@ -799,8 +799,8 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
 
         protected void GetCode(string viewStateName, string category, string claimCode)
         {
-            var entity = new DropDownListManager(Credential, ClaimToken);
-            var dt = entity.GetCategory(category, claimCode, null, false);
+            var dropDownListManager = new DropDownListManager(Credential, ClaimToken);
+            var dt = dropDownListManager.GetCategory(category, claimCode, null, false);
 
             //store it into ViewState
             if (dt != null && dt.Rows.Count > 0)
