@@ -128,12 +128,12 @@ namespace Lorrerex.Solution.Claim.Web.Setup
                     // Only these two names are renamed in formulas; the other old names in Fields
                     // are left as they are here.
                     var formula = row["FORMULA"].ToTrim().Replace("CURRENCY1", "RECEIPT_AMOUNT").Replace("EXG_RATE", "EXCHANGE_RATE");
-                    var prochg = new CodeEntity
+                    var codeEntity = new CodeEntity
                     {
                         Id = row["ID"].ToInt(),
                         Formula = formula
                     };
-                    Handler.Update<CodeEntity>(prochg);
+                    Handler.Update<CodeEntity>(codeEntity);
                 }
             }
             MsgBox.Prompt(Page, "Record has been updated.");
