@@ -27,8 +27,7 @@ namespace Lorrerex.Solution.Web.Notify
         public override string GetTo(IItem iitem)
         {
             PItem item = (PItem)iitem;
-            string to = EmpEmail[item.EmpNo];
-            return to;
+            return EmpEmail[item.EmpNo];
         }
         public override object GetViewBag(IItem iitem)
         {
@@ -58,15 +57,13 @@ namespace Lorrerex.Solution.Web.Notify
         {
             PItem item = (PItem)iitem;
             UrlItem createUrl = item.Url;
-            string link = string.Format("{0}/{1}/{2}", createUrl.Domain, createUrl.SolutionName, GetLink(item));
-            return link;
+            return string.Format("{0}/{1}/{2}", createUrl.Domain, createUrl.SolutionName, GetLink(item));
         }
         public override string GetUrl2(IItem iitem)
         {
             PItem item = (PItem)iitem;
             UrlItem createUrl = item.Url;
-            string link = string.Format("{0}/{1}/{2}", createUrl.Domain2, createUrl.SolutionName, GetLink(item));
-            return link;
+            return string.Format("{0}/{1}/{2}", createUrl.Domain2, createUrl.SolutionName, GetLink(item));
         }
         public string GetLink(PItem item)
         {
@@ -102,8 +99,7 @@ namespace Lorrerex.Solution.Web.Notify
             entity.From = "postmaster@mailhost.example";
             entity.Template = "SendP.aspx";
             entity.Active = "1";
-            int count = new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(entity, null, false);
-            return count;
+            return new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(entity, null, false);
         }
     }
 
@@ -118,8 +114,7 @@ namespace Lorrerex.Solution.Web.Notify
         public override string GetTo(IItem iitem)
         {
             PItem item = (PItem)iitem;
-            string to = EmpEmail[item.EmpNo];
-            return to;
+            return EmpEmail[item.EmpNo];
         }
         public override object GetViewBag(IItem iitem)
         {
@@ -149,15 +144,13 @@ namespace Lorrerex.Solution.Web.Notify
         {
             PItem item = (PItem)iitem;
             UrlItem createUrl = item.Url;
-            string link = string.Format("{0}/{1}/{2}", createUrl.Domain, createUrl.SolutionName, GetLink(item));
-            return link;
+            return string.Format("{0}/{1}/{2}", createUrl.Domain, createUrl.SolutionName, GetLink(item));
         }
         public override string GetUrl2(IItem iitem)
         {
             PItem item = (PItem)iitem;
             UrlItem createUrl = item.Url;
-			string link = string.Format("{0}/{1}/{2}", createUrl.Domain2, createUrl.SolutionName, GetLink(item));
-			return link;
+			return string.Format("{0}/{1}/{2}", createUrl.Domain2, createUrl.SolutionName, GetLink(item));
         }
         public string GetLink(PItem item)
         {
@@ -191,8 +184,7 @@ namespace Lorrerex.Solution.Web.Notify
             entity.From = "postmaster@mailhost.example";
             entity.Template = "SendP3.aspx";
             entity.Active = "1";
-            int count = new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(entity, null, false);
-            return count;
+            return new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(entity, null, false);
         }
     }
 
