@@ -69,8 +69,7 @@ namespace Lorrerex.Solution.Web.Notify
             entity.Active = "1";
 
             MailConfigHandler handler = new MailConfigHandler(this.CredentialToken);
-            int count = handler.Insert<MailConfigEntity>(entity);
-            return count;
+            return handler.Insert<MailConfigEntity>(entity);
         }
 
         public override void SetUrl(IItem iitem)
