@@ -114,8 +114,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
         public IEnumerable<LayoutEntity> GetLayoutEntities(string authToken, string type, string category, string access)
         {
             var layoutHdr = new LayoutHandler(GetCredential(authToken));
-            var layoutEnts = layoutHdr.GetEntities("", category, "", type, access, "");
-            return layoutEnts;
+            return layoutHdr.GetEntities("", category, "", type, access, "");
         }
 
         private DataTable GetTimeSheet(string authToken, int? id)
@@ -356,22 +355,19 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Service
         public int Approve(string authToken, int id)
         {
             var tsMgr = new TimeSheetManager(GetCredential(authToken));
-            var result = tsMgr.Approve(id);
-            return result;
+            return tsMgr.Approve(id);
         }
 
         public int Reject(string authToken, int id, string reason)
         {
             var tsMgr = new TimeSheetManager(GetCredential(authToken));
-            var result = tsMgr.Reject(id, reason);
-            return result;
+            return tsMgr.Reject(id, reason);
         }
 
         public int Delete(string authToken, int id)
         {
             var tsMgr = new TimeSheetManager(GetCredential(authToken));
-            var result = tsMgr.Delete(id);
-            return result;
+            return tsMgr.Delete(id);
         }
         #endregion
 
