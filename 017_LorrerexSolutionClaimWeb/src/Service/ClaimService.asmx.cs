@@ -70,8 +70,7 @@ namespace Lorrerex.Solution.Claim.Web.Service {
         [WebMethod]
         public DataTable GetClaimCode(string authToken) {
             var mgr = new DropDownListManager(GetCredential(authToken), ClaimToken);
-            var dt = mgr.GetCategory("MED");
-            return dt;
+            return mgr.GetCategory("MED");
         }
         /// <summary>
         /// Gets the claim.
@@ -102,8 +101,7 @@ namespace Lorrerex.Solution.Claim.Web.Service {
                 ClaimCodes = !string.IsNullOrEmpty(claimCode) ? claimCode.Split(',').ToList() : null
             };
             var mgr = new Business.Managers.TransManager(GetCredential(authToken), ClaimToken);
-            var dt = mgr.GetClaimCardGroup(param);
-            return dt;
+            return mgr.GetClaimCardGroup(param);
         }
         /// <summary>
         /// Gets the claim details.
@@ -260,8 +258,7 @@ namespace Lorrerex.Solution.Claim.Web.Service {
                 ShowCurrentMonthTaken = claimToken.ShowCurrentMonthTaken,
                 ShowTaken = true
             };
-            var dt = mgrEntitlement.GetEntitlement(param, employees);
-            return dt;
+            return mgrEntitlement.GetEntitlement(param, employees);
         }
         /// <summary>
         /// Gets the entitlement item.
