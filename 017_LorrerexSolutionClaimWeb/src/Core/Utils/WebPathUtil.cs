@@ -13,8 +13,7 @@ namespace Lorrerex.Solution.Claim.Web.Core.Utils {
             get {
                 // Every other path in this class is built from this root, so changing it moves the
                 // approval, log, template and upload folders together.
-                String vPath = "/Claim/";
-                return vPath;
+                return "/Claim/";
             }
         }
         /// <summary>
