@@ -619,8 +619,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Setup
 
         public static string GetVirtualPath(string company, string photoName)
         {
-            string vPath = @"..\Images\Journal\" + company + @"\" + photoName;
-            return vPath;
+            return @"..\Images\Journal\" + company + @"\" + photoName;
         }
 
         public static string GetPhotoPath(string company, string photoName)
