@@ -99,8 +99,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls
             var ht = new Dictionary<string, object> { { "EmpNo", empNo }, { "TransNo", transNo } };
             // The delegate must take (category, mapCode, dictionary) and return a DataView. Any
             // other signature or return type fails at run time through DynamicInvoke.
-            var dt = (DataView)method.DynamicInvoke(category, mapCode, ht);
-            return dt;
+            return (DataView)method.DynamicInvoke(category, mapCode, ht);
         }
 
         #region Controls in Claim Header and Detail
