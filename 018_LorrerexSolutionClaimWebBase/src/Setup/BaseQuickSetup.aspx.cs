@@ -976,7 +976,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
         /// </summary>
         private void InsertTravelSetting(string claimCode)
         {
-            var enttchar = new TravelSettingEntity
+            var travelSetting = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_FARE",
@@ -984,7 +984,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = true,
             };
 
-            var enttchar2 = new TravelSettingEntity
+            var travelSetting2 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_HTL",
@@ -992,7 +992,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = true,
             };
 
-            var enttchar3 = new TravelSettingEntity
+            var travelSetting3 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_MEAL",
@@ -1000,7 +1000,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = true,
             };
 
-            var enttchar4 = new TravelSettingEntity
+            var travelSetting4 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_TRN",
@@ -1008,7 +1008,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = true,
             };
 
-            var enttchar5 = new TravelSettingEntity
+            var travelSetting5 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_MOB",
@@ -1016,7 +1016,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = false,
             };
 
-            var enttchar6 = new TravelSettingEntity
+            var travelSetting6 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_VISA",
@@ -1024,7 +1024,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = false,
             };
 
-            var enttchar7 = new TravelSettingEntity
+            var travelSetting7 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_ENT",
@@ -1032,7 +1032,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = false,
             };
 
-            var enttchar8 = new TravelSettingEntity
+            var travelSetting8 = new TravelSettingEntity
             {
                 ClaimCode = claimCode,
                 SubClaim = "EXP_OTHR",
@@ -1040,14 +1040,14 @@ namespace Lorrerex.Solution.Claim.Web.Base.Setup
                 IsPreDefined = false,
             };
 
-            Handler.Insert<TravelSettingEntity>(enttchar);
-            Handler.Insert<TravelSettingEntity>(enttchar2);
-            Handler.Insert<TravelSettingEntity>(enttchar3);
-            Handler.Insert<TravelSettingEntity>(enttchar4);
-            Handler.Insert<TravelSettingEntity>(enttchar5);
-            Handler.Insert<TravelSettingEntity>(enttchar6);
-            Handler.Insert<TravelSettingEntity>(enttchar7);
-            Handler.Insert<TravelSettingEntity>(enttchar8);
+            Handler.Insert<TravelSettingEntity>(travelSetting);
+            Handler.Insert<TravelSettingEntity>(travelSetting2);
+            Handler.Insert<TravelSettingEntity>(travelSetting3);
+            Handler.Insert<TravelSettingEntity>(travelSetting4);
+            Handler.Insert<TravelSettingEntity>(travelSetting5);
+            Handler.Insert<TravelSettingEntity>(travelSetting6);
+            Handler.Insert<TravelSettingEntity>(travelSetting7);
+            Handler.Insert<TravelSettingEntity>(travelSetting8);
         }
 
         private void DeleteTravelSetting(string claimCode)
