@@ -713,7 +713,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
 
         protected void StoreTravelExpenseSettingsIntoViewState(string vsTravelExpenseSetting, string category)
         {
-            var equipEntity = new TravelSettingParam
+            var param = new TravelSettingParam
             {
                 Query =
                 {
@@ -723,7 +723,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Core
                 Child = new ChildItem()
             };
 
-            var dt = new TravelSettingHandler(Credential).Get(equipEntity);
+            var dt = new TravelSettingHandler(Credential).Get(param);
             if (dt != null && dt.Rows.Count > 0)
                 ViewState.Add(vsTravelExpenseSetting, dt);
         }
