@@ -55,8 +55,8 @@ namespace Lorrerex.Engine.Leave
                 paramLeaveTrx = new LeaveTrxAdapter.Parameter();
                 paramLeaveTrx.Field = LeaveTrxAdapter.Field.DateDayHourAmpm;
                 paramLeaveTrx.Query.Approved = "Y";
-                paramLeaveTrx.Query.geYear = ((string)sStartYear).ToInt();
-                paramLeaveTrx.Query.leYear = ((string)sYear).ToInt();
+                paramLeaveTrx.Query.geYear = sStartYear.ToInt();
+                paramLeaveTrx.Query.leYear = sYear.ToInt();
                 paramLeaveTrx.Query.LeaveCode = itmToken.ROLvCode;
                 paramLeaveTrx.Query.EmpNo = itmEmployee.EmpNo;
 
@@ -137,15 +137,15 @@ namespace Lorrerex.Engine.Leave
                             paramELieu.Query.EmpNo = itmEmployee.EmpNo;
                             paramELieu.Query.LeaveCode = itmCode.Code;
                             paramELieu.Query.LeaveDate = sLeaveDate;
-                            paramELieu.Query.LvDay = ((string)sLvDay).ToDouble();
-                            paramELieu.Query.LvHour = ((string)sLvHour).ToDouble();
+                            paramELieu.Query.LvDay = sLvDay.ToDouble();
+                            paramELieu.Query.LvHour = sLvHour.ToDouble();
                             paramELieu.Query.AmPm = sAmPm;
                             paramELieu.Query.Approval = "Y";
                             paramELieu.Query.Taken = 0;
                             // A new row starts fully unspent, so its balance equals the earned
                             // amount in the column this code is measured in.
-                            paramELieu.Query.Balance = ((string)sLvDay).ToDouble();
-                            if (itmCode.Method == "H") paramELieu.Query.Balance = ((string)sLvHour).ToDouble();
+                            paramELieu.Query.Balance = sLvDay.ToDouble();
+                            if (itmCode.Method == "H") paramELieu.Query.Balance = sLvHour.ToDouble();
                             if (sExpiredDate != "null") paramELieu.Query.ExpiredDate = sExpiredDate;
                             paramELieu.Query.EtcLink = "L";
                             if (!adpEmpLieu.Insert(paramELieu))
@@ -161,7 +161,7 @@ namespace Lorrerex.Engine.Leave
                             if (!string.IsNullOrEmpty(sId))
                             {
                                 paramELieu = new EmpLieuAdapter.Parameter();
-                                paramELieu.Query.Id = ((string)sId).ToInt();
+                                paramELieu.Query.Id = sId.ToInt();
                                 paramELieu.Query.Taken = 0;
                                 paramELieu.Query.BalanceCustom = sBalanceColumn;
                                 if (!adpEmpLieu.Update(paramELieu))
@@ -219,8 +219,8 @@ namespace Lorrerex.Engine.Leave
             paramLeaveTrx.Query.Approved = "Y";
             paramLeaveTrx.Query.EmpNo = itmEmployee.EmpNo;
             paramLeaveTrx.Query.LeaveCode = itmCode.Code;
-            paramLeaveTrx.Query.geYear = ((string)sStartYear).ToInt();
-            paramLeaveTrx.Query.leYear = ((string)sYear).ToInt();
+            paramLeaveTrx.Query.geYear = sStartYear.ToInt();
+            paramLeaveTrx.Query.leYear = sYear.ToInt();
             // Date order makes earlier leave consume the oldest balances first.
             paramLeaveTrx.OrderBy = LeaveTrxAdapter.OrderBy.Date;
 
@@ -357,7 +357,7 @@ namespace Lorrerex.Engine.Leave
                             {
                                 // existing balance larger or equal than RO days //
                                 paramELieu = new EmpLieuAdapter.Parameter();
-                                paramELieu.Query.Id = ((string)sELId).ToInt();
+                                paramELieu.Query.Id = sELId.ToInt();
 
                                 // A row that already carries TAKEN from an earlier transaction
                                 // gets its reference extended with this one rather than replaced.
@@ -615,11 +615,11 @@ namespace Lorrerex.Engine.Leave
 
                 paramEmpEnt = new EmpEntAdapter.Parameter();
 
-                paramEmpEnt.Query.Avail = ((string)sAdjuEN).ToDouble();
-                paramEmpEnt.Query.BF = ((string)sAdjuFW).ToDouble();
-                paramEmpEnt.Query.Current = ((string)sAdjuSP).ToDouble();
-                paramEmpEnt.Query.ForfeitInit = ((string)sAdjuFR).ToDouble();
-                paramEmpEnt.Query.Id = ((string)sEmpEntId).ToInt();
+                paramEmpEnt.Query.Avail = sAdjuEN.ToDouble();
+                paramEmpEnt.Query.BF = sAdjuFW.ToDouble();
+                paramEmpEnt.Query.Current = sAdjuSP.ToDouble();
+                paramEmpEnt.Query.ForfeitInit = sAdjuFR.ToDouble();
+                paramEmpEnt.Query.Id = sEmpEntId.ToInt();
                 if (!adpEmpEnt.Update(paramEmpEnt))
                 {
                     ErrMsg = adpEmpEnt.ErrMsg + "-04719";
@@ -629,10 +629,10 @@ namespace Lorrerex.Engine.Leave
             else
             {
                 //Insert EmpEnt
-                paramEmpEnt.Query.Avail = ((string)sAdjuEN).ToDouble();
-                paramEmpEnt.Query.BF = ((string)sAdjuFW).ToDouble();
-                paramEmpEnt.Query.Current = ((string)sAdjuSP).ToDouble();
-                paramEmpEnt.Query.ForfeitInit = ((string)sAdjuFR).ToDouble();
+                paramEmpEnt.Query.Avail = sAdjuEN.ToDouble();
+                paramEmpEnt.Query.BF = sAdjuFW.ToDouble();
+                paramEmpEnt.Query.Current = sAdjuSP.ToDouble();
+                paramEmpEnt.Query.ForfeitInit = sAdjuFR.ToDouble();
                 if (!adpEmpEnt.Insert(paramEmpEnt))
                 {
                     ErrMsg = adpEmpEnt.ErrMsg + "-04734";
@@ -681,7 +681,7 @@ namespace Lorrerex.Engine.Leave
                 if (Lorrerex.DataUtil.Misc.IsDouble(dr["HOUR"]))
                 {
                     // using Max working Hours //
-                    double dbTmp = (string.IsNullOrEmpty(itmToken.MaxHrPerDay)) ? 8.0 : ((string)itmToken.MaxHrPerDay).ToDouble();
+                    double dbTmp = (string.IsNullOrEmpty(itmToken.MaxHrPerDay)) ? 8.0 : itmToken.MaxHrPerDay.ToDouble();
                     if ((dr["HOUR"].ToDouble() > 0.0) && (dr["HOUR"].ToDouble() < dbTmp))
                         bReturn = false;
                 }
