@@ -271,13 +271,13 @@ namespace Lorrerex.Engine.Leave
             ref bool bProceedCancel, ref string sMsgCancelFailed)
         {
             /* Get cancellation date according to check leave current date */
-            DateTime CutOffDate = (DateTime)System.DateTime.Now.Date;
-            DateTime MonthFirstDate = (DateTime)System.DateTime.Now.Date;
+            DateTime CutOffDate = System.DateTime.Now.Date;
+            DateTime MonthFirstDate = System.DateTime.Now.Date;
             if (itmToken.ChckCancelLv != "")
             {
-                int iDay = Convert.ToInt32(System.DateTime.Now.Day);
-                int iMonth = Convert.ToInt32(System.DateTime.Now.Month);
-                int iYear = Convert.ToInt32(System.DateTime.Now.Year);
+                int iDay = System.DateTime.Now.Day;
+                int iMonth = System.DateTime.Now.Month;
+                int iYear = System.DateTime.Now.Year;
                 MonthFirstDate = new DateTime(iYear, iMonth, 1);
 
                 // ChckCancelLv is "day/month/year". Each part may be blank or "*" (keep today's
@@ -301,23 +301,23 @@ namespace Lorrerex.Engine.Leave
                                     if (iArr == 0) // Day
                                     {
                                         CutOffDate = CutOffDate.AddDays(Convert.ToDouble(sArrChckCancelLv[iArr].Trim()));
-                                        iDay = Convert.ToInt32(CutOffDate.Day);
-                                        iMonth = Convert.ToInt32(CutOffDate.Month);
-                                        iYear = Convert.ToInt32(CutOffDate.Year);
+                                        iDay = CutOffDate.Day;
+                                        iMonth = CutOffDate.Month;
+                                        iYear = CutOffDate.Year;
                                     }
                                     else if (iArr == 1) // Month
                                     {
                                         CutOffDate = CutOffDate.AddMonths(Convert.ToInt32(sArrChckCancelLv[iArr].Trim()));
-                                        iDay = Convert.ToInt32(CutOffDate.Day);
-                                        iMonth = Convert.ToInt32(CutOffDate.Month);
-                                        iYear = Convert.ToInt32(CutOffDate.Year);
+                                        iDay = CutOffDate.Day;
+                                        iMonth = CutOffDate.Month;
+                                        iYear = CutOffDate.Year;
                                     }
                                     else if (iArr == 2) // Year
                                     {
                                         CutOffDate = CutOffDate.AddYears(Convert.ToInt32(sArrChckCancelLv[iArr].Trim()));
-                                        iDay = Convert.ToInt32(CutOffDate.Day);
-                                        iMonth = Convert.ToInt32(CutOffDate.Month);
-                                        iYear = Convert.ToInt32(CutOffDate.Year);
+                                        iDay = CutOffDate.Day;
+                                        iMonth = CutOffDate.Month;
+                                        iYear = CutOffDate.Year;
                                     }
                                 }
                             }
