@@ -676,7 +676,7 @@ namespace Lorrerex.Engine.Leave
                     if (dtLeve.Rows.Count > 0)
                     {
                         DataRow dr = dtLeve.Rows[0];
-                        if (dr["DAYS"].ToString().Trim() != "") dALLCL = ((double)Convert.ToDouble(dr["DAYS"].ToString()));
+                        if (dr["DAYS"].ToString().Trim() != "") dALLCL = Convert.ToDouble(dr["DAYS"].ToString());
                     }
                     prmLv = null;
                     dtLeve.Clear();
