@@ -229,7 +229,7 @@ namespace Lorrerex.eSolution.Controls
                 case "lnkLastPage":
                     // The page number is the last item of the dropdown, whose items run from 1 to
                     // TotalPages.
-                    args.CurrentPageNumber = Convert.ToInt32(ddlPageNumber.Items.Count);
+                    args.CurrentPageNumber = ddlPageNumber.Items.Count;
                     break;
             }
 
