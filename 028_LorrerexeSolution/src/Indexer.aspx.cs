@@ -60,8 +60,7 @@ namespace Lorrerex.eSolution
             get
             {
                 MobileUtil mu = new MobileUtil();
-                string s = mu.IsMobile() ? "1" : "";
-                return s;
+                return mu.IsMobile() ? "1" : "";
             }
         }
         public string TabWindow
