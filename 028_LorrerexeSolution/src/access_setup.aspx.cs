@@ -372,8 +372,7 @@ namespace Lorrerex.eSolution
             if (iQueryNo == 1)
                 strSQL = "select EMPID,EMPCOM from SETUP where EMPID = '" + sSupList + "'";
 
-            bool retValue = DbConn.OpenTable(strSQL, ref dtSetup);
-            return retValue;
+            return DbConn.OpenTable(strSQL, ref dtSetup);
         }
 
         public bool OpenTableEmployee(ref DbConnect DbConn, string sEmpNo, string sDept, ref DataTable dtEmployee, int iQueryNo)
@@ -383,8 +382,7 @@ namespace Lorrerex.eSolution
             if (iQueryNo == 1)
                 strSQL = "select * from EMPLOYEE where EMP_NO = '" + sEmpNo + "' " + sDept;
 
-            bool retValue = DbConn.OpenTable(strSQL, ref dtEmployee);
-            return retValue;
+            return DbConn.OpenTable(strSQL, ref dtEmployee);
         }
 
         private DataTable GetEmpTable(string sOCompany, bool bIsCrossDB)
