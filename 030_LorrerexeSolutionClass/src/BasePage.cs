@@ -1005,8 +1005,7 @@ namespace Lorrerex.eSolution.Class
             else
                 sMenuFilePath = GetMenuFilePath(sModule, sPath, customKey);
             XmlMenu xm = new XmlMenu(sMenuFilePath);
-            DataSet ds = xm.LoadMenu();
-            return ds;
+            return xm.LoadMenu();
         }
 
         protected string GetMenuFilePath(string sModule, string customKey = "")
