@@ -68,8 +68,7 @@ namespace Lorrerex.eSolution.Class
             // The assembly and the full type name both come from the current application, for
             // example "Lorrerex.eSolution.HR" plus ".ApprovalSetupView".
             string sAssemblyName = "Lorrerex.eSolution." + LoginSession.EApplication;
-            object oReturn = ReflectionUtilSingleton.Instance.InvokeMethod(sAssemblyName, sAssemblyName + sCallFullName, sMethodName, objParam);
-            return oReturn;
+            return ReflectionUtilSingleton.Instance.InvokeMethod(sAssemblyName, sAssemblyName + sCallFullName, sMethodName, objParam);
         }
 
         public static void InitialTemplate(ref DbConnect DbConn, TemplateField tf, ITemplateControlItem itmProperties)
