@@ -1814,8 +1814,7 @@ namespace Lorrerex.eSolution
       DataTable dtEmployeeQuery = GetEmployeeByQuery(queryCode, empNo);
       CloseDB();
       // A failed filtered query returns null, which would throw here.
-      bool isView = dtEmployeeQuery.Rows.Count == 0;
-      return isView;
+      return dtEmployeeQuery.Rows.Count == 0;
     }
 
     /// <summary>
