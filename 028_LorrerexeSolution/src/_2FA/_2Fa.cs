@@ -157,8 +157,7 @@ namespace Lorrerex.eSolution._2FA
                     {
                         OneWaySmsUtil sms = new OneWaySmsUtil(smtpAuth, smtpAuthID, smtpAuthPassword);
                         string message = string.Format(sms_message, otp);
-                        ResultItem result = sms.Send(MobilePhone, mail_sender, message);
-                        return result;
+                        return sms.Send(MobilePhone, mail_sender, message);
                     }
                 }
 
