@@ -574,8 +574,7 @@ namespace Lorrerex.eSolution.Core
 
                     drprof.Close();
 
-                    LoginResult result1 = PayrollTokenProcess(p, ref tokenLogin, ref sProfileEmpNo);
-                    return result1;
+                    return PayrollTokenProcess(p, ref tokenLogin, ref sProfileEmpNo);
                 }
             }
 
