@@ -533,8 +533,8 @@ namespace Lorrerex.eSolution
                 //Asset : to check the assets taken by staffs
                 if (!string.IsNullOrEmpty(LoginSession.RuneHR))
                 {
-                    string bb = string.Empty;
-                    string cc = string.Empty;
+                    string sGroupIds = string.Empty;
+                    string sGroupEmpNos = string.Empty;
                     string empgroup = string.Empty;
                     
                     IDataReader myHR = adpDirectoryTemplate.OpenTable(ref DbConn, false, "select distinct (GROUP_ID) from EMP_ACS_PROF where EMP_NO = '" + EscapeSql(LoginSession.EmpNo.ToString().Trim()) + "'");
@@ -542,21 +542,21 @@ namespace Lorrerex.eSolution
                     {
                         // Prepending leaves the empty element at the end after Split, and it is
                         // queried as a group name as well.
-                        bb = myHR[0].ToString().Trim() + "," + bb; //--> GROUP_ID
+                        sGroupIds = myHR[0].ToString().Trim() + "," + sGroupIds; //--> GROUP_ID
                     }
 
-                    string[] myGroup = bb.Split(',');
+                    string[] myGroup = sGroupIds.Split(',');
                     foreach (string gr in myGroup)
                     {
                         // The employee numbers of every group the user belongs to are gathered
-                        // into cc.
+                        // into sGroupEmpNos.
                         myHR = adpDirectoryTemplate.OpenTable(ref DbConn, false, "select distinct (EMP_NO) from AGROUP where GROUPNAME='" + EscapeSql(gr) + "'");                        
                         while (myHR.Read())
                         {
-                            cc = myHR[0].ToString().Trim() + "," + cc; //--> EMP_NO
+                            sGroupEmpNos = myHR[0].ToString().Trim() + "," + sGroupEmpNos; //--> EMP_NO
                         }
                     }
-                    string[] asset = cc.Split(',');
+                    string[] asset = sGroupEmpNos.Split(',');
                     foreach (string assetemp in asset)
                     {
                         // Only assets with E_STATUS 'P' are collected, one item per matching
