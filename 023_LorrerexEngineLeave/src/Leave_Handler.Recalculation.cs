@@ -50,7 +50,7 @@ namespace Lorrerex.Engine.Leave
             String[] SummaryDescp = new String[12];
 
             double BF = 0, Cur = 0, Full = 0, Avl = 0, FirstMonthDays = 0, NoCalMth = 0;
-            int checkergamount = 0;
+            int iEligibleChildren = 0;
             bool migrantsql = false, boolmigrant = false, badsetting = false,
                 pl = false, chkcontract = false,
                 displays = false, sharedpl = false;
@@ -233,9 +233,9 @@ namespace Lorrerex.Engine.Leave
                                         sharedpl = true;
                                     }
                                 }
-                                // checkergamount counts eligible children. Father_Mother collects
+                                // iEligibleChildren counts eligible children. Father_Mother collects
                                 // their distinct nationalities as a comma list.
-                                checkergamount++;
+                                iEligibleChildren++;
                                 if (Father_Mother == "")
                                     Father_Mother = nationality;
                                 else
@@ -248,7 +248,7 @@ namespace Lorrerex.Engine.Leave
 
                         // A child-leave code with no eligible child, or whose required nationality
                         // is missing from the list, is treated as a bad setting.
-                        if (checkergamount == 0)
+                        if (iEligibleChildren == 0)
                             badsetting = true;
                         else if (itmCode.ChildNationality != "")
                         {
@@ -560,7 +560,7 @@ namespace Lorrerex.Engine.Leave
                             {
                                 // The entitlement for "F" is one Day per eligible child, capped at
                                 // 4.
-                                Enti[0] = Convert.ToInt32(checkergamount * itmCode.Day);
+                                Enti[0] = Convert.ToInt32(iEligibleChildren * itmCode.Day);
                                 if (Enti[0] > 4)
                                     Enti[0] = 4;
                                 NoMonths[0] = 0;
