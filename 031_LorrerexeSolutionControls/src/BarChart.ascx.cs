@@ -49,7 +49,7 @@ namespace Lorrerex.eSolution.Controls
         /// Divisor for the printed value of each bar. For example, with the default 10000, an
         /// amount of 25000 is shown as 2.
         /// </summary>
-        private int aa = 10000;
+        private int iInterval = 10000;
 
         #endregion
         #region .Properties.
@@ -116,8 +116,8 @@ namespace Lorrerex.eSolution.Controls
 
         public int Interval
         {
-            get { return aa; }
-            set { aa = value; }
+            get { return iInterval; }
+            set { iInterval = value; }
         }
 
  
@@ -187,7 +187,7 @@ namespace Lorrerex.eSolution.Controls
                 int width = (int)(((iWidth - (0.2f * iWidth)) / amount.Length));
                 int recWidth = (int)((0.65f * iWidth) / amount.Length);
                 int height = 0;
-                int a = aa;
+                int a = iInterval;
                 int xhorline1 = (iWidth / 100) * 10;
                 int yhorline1 = (iHeight / 100) * 93;
                 int xhorline2 = (iWidth / 100) * 4;
