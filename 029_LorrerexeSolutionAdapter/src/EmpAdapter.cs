@@ -2504,11 +2504,11 @@ string sEApplication, string sMapCode, string IsEntryQuery, string adminAppBehal
         public bool FillReaderEmp(ref DbConnect DbConn, bool bWithTrans, ref IDataReader dr, int iSortMethod, string sAccess, string sEmpNo, string sYear, string sMonth, string sNext)
         {
             string strSortBy = "";
-            if (iSortMethod == 1)
+            if (iSortMethod == SortByEmpNo)
                 strSortBy = "EMP_NO";
-            else if (iSortMethod == 2)
+            else if (iSortMethod == SortByEmpName)
                 strSortBy = "EMP_NAME";
-            else if (iSortMethod == 3)
+            else if (iSortMethod == SortByEmpAlias)
                 strSortBy = "EMP_ALIAS";
 
             string strNext = string.Empty;
