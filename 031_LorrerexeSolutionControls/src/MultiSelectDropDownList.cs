@@ -144,7 +144,7 @@ namespace Lorrerex.eSolution.Controls
         {
             get
             {
-                return Convert.ToString(Container.Style["height"]);
+                return Container.Style["height"];
             }
             set
             {
