@@ -88,8 +88,7 @@ namespace Lorrerex.Engine.Leave
             foreach (string s in list)
             {
                 ListItem liFound = DDL.Items.FindByText(s.ToString());
-                string sValue = liFound.Value;
-                listValue.Add(sValue);
+                listValue.Add(liFound.Value);
                 DDL.Items.Remove(liFound);
             }
             DDL.Items.Clear();
