@@ -421,8 +421,7 @@ namespace Lorrerex.eSolution
 
             bool bResult = oAdapter.Open(ref DbConn, sTableName, oTable);
 
-            DataSet dsMiscSetting = DbConn.dbDataSet;
-            return dsMiscSetting.Tables[sTableName];
+            return DbConn.dbDataSet.Tables[sTableName];
         }
         private string GetModuleIconClass(string sModule, string sStartEApplication)
         {
