@@ -164,9 +164,7 @@ namespace Lorrerex.eSolution.Class
             // param adds no controls, so a fresh builder is needed for each control to be filled.
             if (dtMenu == null || dtMenu.TableName != param)
 			{
-                string role = access;   
-                string userUid = userId;
-				DataSet ds = new MenuDataSet().GetMenuDataSet(role, userUid, "ECLAIM_ENTRY");
+				DataSet ds = new MenuDataSet().GetMenuDataSet(access, userId, "ECLAIM_ENTRY");
 				// Renaming the table to param is what makes the check above skip later calls.
 				dtMenu = ds.Tables[0];
 				dtMenu.TableName = param;		
