@@ -925,8 +925,7 @@ namespace Lorrerex.eSolution.Controls
                 }
                 if (DataSource is DataSet)
                 {
-                    DataSet ds = (DataSet)DataSource;
-                    dsSource = ds;
+                    dsSource = (DataSet)DataSource;
                 }
                 if (dsSource == null)
                     throw new Exception("Error finding the DataSource.  Please check  the DataSource and DataMember properties.");
