@@ -298,7 +298,7 @@ namespace Lorrerex.eSolution.eLeave
                                     // The sum is taken from the HOUR column when the cut-off
                                     // method is "H" and from DAY otherwise, so the approved total
                                     // is in the same unit as the adjustment below.
-                                    dApplyLv = ((DataTable)DbConn.dbDataSet.Tables["dtLeavTrx"]).Compute(sCutOffMethod == "H" ? "Sum(HOUR)" : "Sum(DAY)", "").ToDouble();
+                                    dApplyLv = DbConn.dbDataSet.Tables["dtLeavTrx"].Compute(sCutOffMethod == "H" ? "Sum(HOUR)" : "Sum(DAY)", "").ToDouble();
                                 }
                                 //total preleave
                                 dToTNewBal = Convert.ToDouble(txtMaxDay.Text.Trim());

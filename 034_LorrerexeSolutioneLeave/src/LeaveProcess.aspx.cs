@@ -545,7 +545,7 @@ namespace Lorrerex.eSolution.eLeave
                         , objItemx.EmpNo
                         , objItemx.LeaveCode
                         , objItemx.Type
-                        , (DateTime)objItemx.LeaveDate
+                        , objItemx.LeaveDate
                     );
 
                     if (tbl != null && tbl.Rows.Count > 0)
@@ -600,7 +600,7 @@ namespace Lorrerex.eSolution.eLeave
                 return false;
             }
 
-            if (Convert.ToString(wdcStartDate.Text) == null)
+            if (wdcStartDate.Text == null)
             {
                 ErrMsg = "Please select Date.";
                 return false;

@@ -75,7 +75,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 if (pub_OffWorkDay > 0)
                 {
                     dbWorkDay = pub_OffWorkDay;
-                    dbWorkDay2 = Convert.ToDouble(Math.Round(pub_OffWorkDay / 2, 2));
+                    dbWorkDay2 = Math.Round(pub_OffWorkDay / 2, 2);
                 }
                 if (sId != "")
                 {
