@@ -382,7 +382,7 @@ namespace Lorrerex.eSolution.eCrew.Core
         date = date.AddDays(1);
       // Example, with Sunday as first day: Tuesday 2 April 2024 moves to Saturday the 6th, 5 days
       // after the 1st, so 5 / 7 truncates to 0 and this returns week 1.
-      return (int)Math.Truncate((double)date.Subtract(beginningOfMonth).TotalDays / 7f) + 1;
+      return (int)Math.Truncate(date.Subtract(beginningOfMonth).TotalDays / 7f) + 1;
     }
 
 		public Color GetColorCode(string sWorkCode)
