@@ -747,8 +747,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.CrewGroup = sCrewGroup;
             prm.Query.ShiftIn = sMultiShift;
             prm.Query.CrewIn = sMultiCrew;
-            bool isOk = this.Open(ref DbConn, sTblName, prm);
-            return isOk;
+            return this.Open(ref DbConn, sTblName, prm);
         }
 
         /// <summary>
@@ -1003,9 +1002,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.EmpNo = sEmpNo;
             prm.Query.Date = sDate;
             prm.OrderBy = OrderBy.EmpNo_Date;
-            bool isOk = this.Open(ref DbConn, sTblName, prm);
-            
-            return isOk;
+            return this.Open(ref DbConn, sTblName, prm);
         }
 
         public bool OpenDistinctEmpList(ref DbConnect DbConn, string sTblName, string sEmpNo, object dStartDate, object dEndDate)
@@ -1030,9 +1027,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.CrewGroup = sCrewGroup;
             prm.Query.ShiftIn = sMultiShift;
             prm.Query.CrewIn = sMultiCrew;
-            bool isOk = this.Open(ref DbConn, sTblName, prm);
-
-            return isOk;
+            return this.Open(ref DbConn, sTblName, prm);
         }
 
         public bool OpenEmpOnOffDateByRange(ref DbConnect DbConn, string sTblName, string sEmpNo, object dStartDate, object dEndDate)
@@ -1056,9 +1051,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             prm.Query.CrewGroup = sCrewGroup;
             prm.Query.ShiftIn = sMultiShift;
             prm.Query.CrewIn = sMultiCrew;
-            bool isOk = this.Open(ref DbConn, sTblName, prm);
-
-            return isOk;
+            return this.Open(ref DbConn, sTblName, prm);
         }
 
         /// <summary>

@@ -250,8 +250,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             }
             prm.OrderBy = OrderBy.Year_Shift_WeekNo;
 
-            bool ok = Open(ref DbConn, sTableName, prm);
-            return ok;
+            return Open(ref DbConn, sTableName, prm);
         }
 
         /// <summary>

@@ -197,8 +197,7 @@ namespace Lorrerex.eSolution.eCrew.Adapter
             if (!String.IsNullOrEmpty(sFromDate)) prm.Query.FromDate = sFromDate;
             if (!String.IsNullOrEmpty(sToDate)) prm.Query.ToDate = sToDate;
 
-            bool isSuccess = this.Open(ref DbConn, sTableName, prm);
-            return isSuccess;
+            return this.Open(ref DbConn, sTableName, prm);
         }
 
 
