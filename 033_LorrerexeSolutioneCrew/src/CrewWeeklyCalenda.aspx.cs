@@ -88,8 +88,7 @@ namespace Lorrerex.eSolution.eCrew
                     return ViewState["dtCalendar"] as DataTable;
                 else
                 {
-                    DataTable temp = new DataTable("dtCalendar");
-                    return temp;
+                    return new DataTable("dtCalendar");
                 }
             }
             set { ViewState["dtCalendar"] = value; }
