@@ -96,7 +96,7 @@ namespace Lorrerex.eSolution.eLeave
 				#region Bind lblPeriod
 				DataTable tbl1 = new DataTable();
 				// Mode 4 lists the periods, and the one matching the login year is preselected.
-				bool flgOK = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref tbl1, 4);
+				bool flgOK = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref tbl1, (int)LeaveAdapter.LeaveSetCol.LeaveYear);
 				if (!flgOK) { ErrMsg = DbConn.ErrMsg; CloseDB(); return; }
 
 				ddlPeriod.Items.Clear();

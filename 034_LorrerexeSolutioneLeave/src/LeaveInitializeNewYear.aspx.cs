@@ -333,7 +333,7 @@ namespace Lorrerex.eSolution.eLeave
         {
             string sYear = System.DateTime.Now.Year.ToTrim();
             DataTable dtYear = new DataTable();
-            bool result = _adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dtYear, 4);
+            bool result = _adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dtYear, (int)LeaveAdapter.LeaveSetCol.LeaveYear);
 
             if (!result)
             {

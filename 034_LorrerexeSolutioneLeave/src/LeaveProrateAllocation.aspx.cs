@@ -120,7 +120,7 @@ namespace Lorrerex.eSolution.eLeave
                 DataTable dt = new DataTable();
                 // Mode 4 returns the list of periods; the period matching the login year is
                 // preselected, otherwise the first row stays selected.
-                bool res = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dt, 4);
+                bool res = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dt, (int)LeaveAdapter.LeaveSetCol.LeaveYear);
                 if (!res)
                 {
                     ErrMsg = DbConn.ErrMsg;

@@ -416,7 +416,7 @@ namespace Lorrerex.eSolution.eLeave
 								// Mode 4 returns the list of periods. The period matching the
 								// login year is selected; if none matches, the first item stays
 								// selected.
-								fResult = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dtTemp, 4);
+								fResult = adpLeave.OpenTableLeaveSet(ref DbConn, "", ref dtTemp, (int)LeaveAdapter.LeaveSetCol.LeaveYear);
 								if (!fResult)
 								{
 									sErrMsg = DbConn.ErrMsg;
