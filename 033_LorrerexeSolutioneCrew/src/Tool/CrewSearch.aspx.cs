@@ -841,9 +841,9 @@ namespace Lorrerex.eSolution.eCrew.Tool
 
                 // Adds a hover tooltip to each label in every bound row. It is registered as one
                 // ready-handler script under the key "script".
-                StringBuilder jossips = new StringBuilder();
+                StringBuilder sbTooltips = new StringBuilder();
                 string strJSbegin = "<script type='text/javascript'> $(document).ready(function () {";
-                string jossipe = "}); </script>";
+                string strJSend = "}); </script>";
                 for (int i = 0; i < grdEmployees.Items.Count; i++)
                 {
 
@@ -860,19 +860,19 @@ namespace Lorrerex.eSolution.eCrew.Tool
                     string BaseClass = " baseClass: 'popup_gv_tootip', fixed: true, position: 'left' ";
                     string BaseClass2 = " baseClass: 'popup_gv_tootip', fixed: true, position: 'right' ";
 
-                    jossips.Append(" $('#" + lblEmpNo.ClientID + "').simpletip({ " + BaseClass2 + ", content: \"Crew No\"  }); ");
-                    jossips.Append(" $('#" + lblEmpName.ClientID + "').simpletip({ " + BaseClass2 + ", content: \"Crew Name\"  });  ");
+                    sbTooltips.Append(" $('#" + lblEmpNo.ClientID + "').simpletip({ " + BaseClass2 + ", content: \"Crew No\"  }); ");
+                    sbTooltips.Append(" $('#" + lblEmpName.ClientID + "').simpletip({ " + BaseClass2 + ", content: \"Crew Name\"  });  ");
 
-                    jossips.Append(" $('#" + lblOccupation.ClientID + "').simpletip({ " + BaseClass + ", content: \"Position\"  });  ");
-                    jossips.Append(" $('#" + lblPlanStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Plan Status\"  });  ");
-                    jossips.Append(" $('#" + lblActualStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Actual Status\"  });  ");
-                    jossips.Append(" $('#" + lblDetailStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Detail Status\"  });  ");
-                    jossips.Append(" $('#" + lblRigStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Rig\"  });  ");
-                    jossips.Append(" $('#" + lblCrewGroupStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Crew Group\"  });  ");
-                    jossips.Append(" $('#" + lblShiftStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Shift\"  });  ");
+                    sbTooltips.Append(" $('#" + lblOccupation.ClientID + "').simpletip({ " + BaseClass + ", content: \"Position\"  });  ");
+                    sbTooltips.Append(" $('#" + lblPlanStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Plan Status\"  });  ");
+                    sbTooltips.Append(" $('#" + lblActualStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Actual Status\"  });  ");
+                    sbTooltips.Append(" $('#" + lblDetailStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Detail Status\"  });  ");
+                    sbTooltips.Append(" $('#" + lblRigStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Rig\"  });  ");
+                    sbTooltips.Append(" $('#" + lblCrewGroupStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Crew Group\"  });  ");
+                    sbTooltips.Append(" $('#" + lblShiftStatus.ClientID + "').simpletip({ " + BaseClass + ", content: \"Shift\"  });  ");
                 }
-                string sJossips = strJSbegin + jossips.ToString() + jossipe;
-                Page.RegisterClientScriptBlock("script", sJossips);
+                string sTooltipScript = strJSbegin + sbTooltips.ToString() + strJSend;
+                Page.RegisterClientScriptBlock("script", sTooltipScript);
 
                 #endregion
 
