@@ -386,7 +386,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                     ErrMsg = "";
                     bool hol = CheckWorkDay(ref DbConn, apDate.ToString("dd/MM/yyyy"), sEmpNo, "W", objLeaveClass) == 0;
                     if (hol && !string.IsNullOrEmpty(ErrMsg)) return Tuple.Create("", "", "", "", "");
-                    bool resultun = false;
+                    bool bHasFullDayLeave = false;
                     // A full scan of all rows for every stepped day. Several full-day rows on one
                     // date each add to the per-code totals, but the day counts only once in
                     // totalLeave.
@@ -397,7 +397,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                         {
                             if (drcheck["DAY"].ToString().Trim() == "1")
                             {
-                                resultun = true;
+                                bHasFullDayLeave = true;
                                 string sLeavecode = drcheck["LEAVE_CODE"].ToString().Trim();
                                 if (leaveCodeWithTotalDay.ContainsKey(sLeavecode))
                                     leaveCodeWithTotalDay[sLeavecode] += drcheck["DAY"].ToDouble();
@@ -406,7 +406,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                             }
                         }
                     }
-                    if (resultun)
+                    if (bHasFullDayLeave)
                     {
                         totalLeave++;
                         // lastDate stays empty when the run is only the start day. A single-day
@@ -488,7 +488,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             if (sSAStat == "T")
             {
                 // Setting "1" falls through to the employee calendar, but skips the state day,
-                // public holiday and off-day checks below (see gbool).
+                // public holiday and off-day checks below (see bCheckStateAndHolidayTables).
                 if (ELeaveSession.SftWorkerCal == "1")
                 {
                     //-- going 2 Public Table first
@@ -600,12 +600,12 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             drw.Close(); drw.Dispose();
 
 
-            bool gbool = true;
+            bool bCheckStateAndHolidayTables = true;
             // Shift workers on setting "1" keep the employee calendar result and skip the state
             // and holiday tables.
-            if (ELeaveSession.SftWorkerCal == "1" && sSAStat == "T") gbool = false;
+            if (ELeaveSession.SftWorkerCal == "1" && sSAStat == "T") bCheckStateAndHolidayTables = false;
 
-            if (gbool)
+            if (bCheckStateAndHolidayTables)
             {
                 //-- tgk dlm State Days
                 if (sState == "" || sState == "NONE")
