@@ -16,15 +16,15 @@ namespace Lorrerex.eSolution.eLeave.Adapter
   #region "Send Email"
   public bool SendEmail(ref DbConnect DbConn, LeaveClass objLeaveClass)
   {
-   bool donotes = false;
+   bool bSkipEmail = false;
    if (ELeaveSession.DisableEmail == "1")
    {
-    donotes = true;
+    bSkipEmail = true;
    }
    //prevent sending the same email twice, e.g. on cross DB approval
    if (!string.IsNullOrEmpty(objLeaveClass.Action))
    {
-    if (!donotes)
+    if (!bSkipEmail)
     {
      MailLogAdapter clsMailLog = new MailLogAdapter();
      MailLogAdapter.Parameter prmMailLog = new MailLogAdapter.Parameter();
@@ -45,13 +45,13 @@ namespace Lorrerex.eSolution.eLeave.Adapter
      {
       if (dtMailLog.Rows.Count > 0)
       {
-       donotes = true;
+       bSkipEmail = true;
       }
      }
      prmMailLog = null;
     }
    }
-   if (donotes)
+   if (bSkipEmail)
    {
     return true;
    }
