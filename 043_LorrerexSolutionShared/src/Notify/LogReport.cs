@@ -39,7 +39,7 @@ namespace Lorrerex.Solution.Shared.Notify
         public override string GetFrom(IItem iitem)
         {
             var itm = (Items.LogReportItem)iitem;
-            return (string)itm.Sender;
+            return itm.Sender;
         }
 
         /// <summary>
@@ -70,20 +70,20 @@ namespace Lorrerex.Solution.Shared.Notify
             p.Query.Id = item.Id;
             var x = new ReportLogHandler(CredentialToken);
             var entity = x.GetEntity(p);
-            r = r.Replace("<%= ViewBag.LoginId %>", WebUtility.HtmlEncode((string)entity.LoginId));
-            r = r.Replace("<%= ViewBag.EmpNo %>", WebUtility.HtmlEncode((string)entity.EmpNo));
-            r = r.Replace("<%= ViewBag.Role %>", WebUtility.HtmlEncode((string)entity.Role));
-            r = r.Replace("<%= ViewBag.Module %>", WebUtility.HtmlEncode((string)entity.Module));
-            r = r.Replace("<%= ViewBag.Period %>", WebUtility.HtmlEncode((string)entity.Period));
-            r = r.Replace("<%= ViewBag.Value %>", WebUtility.HtmlEncode((string)entity.Value));
-            r = r.Replace("<%= ViewBag.Name %>", WebUtility.HtmlEncode((string)entity.Name));
-            r = r.Replace("<%= ViewBag.Argument %>", WebUtility.HtmlEncode(FormatXml((string)entity.Argument)));
-            r = r.Replace("<%= ViewBag.PId %>", WebUtility.HtmlEncode((string)entity.PId));
+            r = r.Replace("<%= ViewBag.LoginId %>", WebUtility.HtmlEncode(entity.LoginId));
+            r = r.Replace("<%= ViewBag.EmpNo %>", WebUtility.HtmlEncode(entity.EmpNo));
+            r = r.Replace("<%= ViewBag.Role %>", WebUtility.HtmlEncode(entity.Role));
+            r = r.Replace("<%= ViewBag.Module %>", WebUtility.HtmlEncode(entity.Module));
+            r = r.Replace("<%= ViewBag.Period %>", WebUtility.HtmlEncode(entity.Period));
+            r = r.Replace("<%= ViewBag.Value %>", WebUtility.HtmlEncode(entity.Value));
+            r = r.Replace("<%= ViewBag.Name %>", WebUtility.HtmlEncode(entity.Name));
+            r = r.Replace("<%= ViewBag.Argument %>", WebUtility.HtmlEncode(FormatXml(entity.Argument)));
+            r = r.Replace("<%= ViewBag.PId %>", WebUtility.HtmlEncode(entity.PId));
             // The placeholder and the field both spell Messsage with three s, and they must stay
             // matched.
-            r = r.Replace("<%= ViewBag.Messsage %>", WebUtility.HtmlEncode((string)entity.Messsage));
-            r = r.Replace("<%= ViewBag.Category %>", WebUtility.HtmlEncode((string)entity.Category));
-            r = r.Replace("<%= ViewBag.Namespace %>", WebUtility.HtmlEncode((string)entity.Namespace));
+            r = r.Replace("<%= ViewBag.Messsage %>", WebUtility.HtmlEncode(entity.Messsage));
+            r = r.Replace("<%= ViewBag.Category %>", WebUtility.HtmlEncode(entity.Category));
+            r = r.Replace("<%= ViewBag.Namespace %>", WebUtility.HtmlEncode(entity.Namespace));
             // QueryCode is always blanked, never filled.
             r = r.Replace("<%= ViewBag.QueryCode %>", "");
             // The three date casts throw if the entity has no value for them; dates come out as
@@ -117,8 +117,8 @@ namespace Lorrerex.Solution.Shared.Notify
             }
                
             foreach (var kv in dict)
-                xml = (string)(xml + "[" + kv.Key + " : " + kv.Value + "] ");
-            return (string)xml;
+                xml = xml + "[" + kv.Key + " : " + kv.Value + "] ";
+            return xml;
         }
 
         /// <summary>
