@@ -282,10 +282,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                                         {
                                             Shift = shift.Rows[0]["SHIFT"].ToTrim(),
                                             WorkGroup = shift.Rows[0]["WORKGROUP"].ToTrim(),
-                                            TimeIn = ((object)(shift.Rows[0]["TIMEIN"])).ToTimeNull(),
-                                            TimeOut = ((object)(shift.Rows[0]["TIMEOUT"])).ToTimeNull(),
-                                            Day2Breakline = ((object)(shift.Rows[0]["DAY2_BT"])).ToTimeNull(),
-                                            OtStartTime = ((object)(shift.Rows[0]["OT_START_TIME"])).ToTimeNull(),
+                                            TimeIn = shift.Rows[0]["TIMEIN"].ToTimeNull(),
+                                            TimeOut = shift.Rows[0]["TIMEOUT"].ToTimeNull(),
+                                            Day2Breakline = shift.Rows[0]["DAY2_BT"].ToTimeNull(),
+                                            OtStartTime = shift.Rows[0]["OT_START_TIME"].ToTimeNull(),
                                         };
                                         item.Flow.InitFlow(empReqs.First(), empCache);
                                         otReqList.Add(item);
@@ -303,10 +303,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                                             {
                                                 Shift = shift.Rows[0]["SHIFT"].ToTrim(),
                                                 WorkGroup = shift.Rows[0]["WORKGROUP"].ToTrim(),
-                                                TimeIn = ((object)(shift.Rows[0]["TIMEIN"])).ToTimeNull(),
-                                                TimeOut = ((object)(shift.Rows[0]["TIMEOUT"])).ToTimeNull(),
-                                                Day2Breakline = ((object)(shift.Rows[0]["DAY2_BT"])).ToTimeNull(),
-                                                OtStartTime = ((object)(shift.Rows[0]["OT_START_TIME"])).ToTimeNull(),
+                                                TimeIn = shift.Rows[0]["TIMEIN"].ToTimeNull(),
+                                                TimeOut = shift.Rows[0]["TIMEOUT"].ToTimeNull(),
+                                                Day2Breakline = shift.Rows[0]["DAY2_BT"].ToTimeNull(),
+                                                OtStartTime = shift.Rows[0]["OT_START_TIME"].ToTimeNull(),
                                             },
                                             Flow = new OtReqFlowItem()
                                         };
@@ -333,10 +333,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                                 {
                                     Shift = label + shift.Rows[0]["SHIFT"].ToTrim(),
                                     WorkGroup = shift.Rows[0]["WORKGROUP"].ToTrim(),
-                                    TimeIn = ((object)(shift.Rows[0]["TIMEIN"])).ToTimeNull(),
-                                    TimeOut = ((object)(shift.Rows[0]["TIMEOUT"])).ToTimeNull(),
-                                    Day2Breakline = ((object)(shift.Rows[0]["DAY2_BT"])).ToTimeNull(),
-                                    OtStartTime = ((object)(shift.Rows[0]["OT_START_TIME"])).ToTimeNull(),
+                                    TimeIn = shift.Rows[0]["TIMEIN"].ToTimeNull(),
+                                    TimeOut = shift.Rows[0]["TIMEOUT"].ToTimeNull(),
+                                    Day2Breakline = shift.Rows[0]["DAY2_BT"].ToTimeNull(),
+                                    OtStartTime = shift.Rows[0]["OT_START_TIME"].ToTimeNull(),
                                 };
                                 item.Flow.InitFlow(item, empCache);
                                 otReqList.Add(item);
@@ -354,10 +354,10 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                                     {
                                         Shift = shift.Rows[0]["SHIFT"].ToTrim(),
                                         WorkGroup = shift.Rows[0]["WORKGROUP"].ToTrim(),
-                                        TimeIn = ((object)(shift.Rows[0]["TIMEIN"])).ToTimeNull(),
-                                        TimeOut = ((object)(shift.Rows[0]["TIMEOUT"])).ToTimeNull(),
-                                        Day2Breakline = ((object)(shift.Rows[0]["DAY2_BT"])).ToTimeNull(),
-                                        OtStartTime = ((object)(shift.Rows[0]["OT_START_TIME"])).ToTimeNull(),
+                                        TimeIn = shift.Rows[0]["TIMEIN"].ToTimeNull(),
+                                        TimeOut = shift.Rows[0]["TIMEOUT"].ToTimeNull(),
+                                        Day2Breakline = shift.Rows[0]["DAY2_BT"].ToTimeNull(),
+                                        OtStartTime = shift.Rows[0]["OT_START_TIME"].ToTimeNull(),
                                     },
                                     Flow = new OtReqFlowItem()
                                 };
