@@ -95,7 +95,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             var para = new Dictionary<string, object> { { DbConnToken.ParamSyntax + "REPORTNAME", code } };
             var helper = DbHelperFactory.Instance(DbConnToken);
             var dt = helper.OpenTable(sql, TableName, para);
-            Func<string, string> getYinyin = field =>
+            Func<string, string> getQuote = field =>
             {
                 switch (field.ToUpper())
                 {
@@ -116,11 +116,11 @@ namespace Lorrerex.Solution.Shared.Adapters
                 var fieldtype = row["FIELDTYPE"].ToTrim();
                 var leftflag = row["LEFTFLAG"].ToTrim();
                 var rightflag = row["RIGHTFLAG"].ToTrim();
-                var yinyin = getYinyin(fieldtype);
+                var quote = getQuote(fieldtype);
                 if (reltype.ToUpper() != "AND" && reltype.ToUpper() != "OR")
                     reltype = "";
 
-                strCheck = strCheck + $" {leftflag} {alias}[{columnname}] {operateflag} {yinyin}{fieldvalue}{yinyin} {rightflag} {reltype}";
+                strCheck = strCheck + $" {leftflag} {alias}[{columnname}] {operateflag} {quote}{fieldvalue}{quote} {rightflag} {reltype}";
             }
             strCheck = strCheck.Trim();
             if (strCheck.EndsWith(" AND", StringComparison.OrdinalIgnoreCase))
