@@ -148,8 +148,8 @@ namespace Lorrerex.WebUtil
         public string[] GetAccessInfo(string file, string userName)
         {
             AESEncryption aes = new AESEncryption();
-            string digest = aes.DecryptString(ReadFile(file));
-            var splited = digest.Split(new String[] { "\r\n" }, StringSplitOptions.None)
+            string plainText = aes.DecryptString(ReadFile(file));
+            var splited = plainText.Split(new String[] { "\r\n" }, StringSplitOptions.None)
                 .Select(s => s.Split(new char[] { ':' }, 2))
                 .Where(s => s.Length > 1)
                 .ToDictionary(x => x[0], x => x[1]);
