@@ -688,10 +688,10 @@ namespace Lorrerex.Solution.Shared.Handlers
                 return text;
             // The resource key is the text with its spaces removed, looked up in the token's
             // language. If the key is missing, the text is returned unchanged.
-            var vTexteng = Language.Global.ResourceManager.GetString(text.Replace(" ", ""),
+            var translated = Language.Global.ResourceManager.GetString(text.Replace(" ", ""),
                 new System.Globalization.CultureInfo(this.CredentialToken.Language));
-            if (vTexteng != null)
-                text = text.Replace(text, vTexteng);
+            if (translated != null)
+                text = text.Replace(text, translated);
 
             return text;
         }
