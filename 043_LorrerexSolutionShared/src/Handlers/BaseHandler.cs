@@ -706,11 +706,11 @@ namespace Lorrerex.Solution.Shared.Handlers
                 Type propType = mi.PropertyType;
 
 
-                var elma = mi.GetCustomAttributes(typeof(TokenAttribute), false);
+                var tokenAttrs = mi.GetCustomAttributes(typeof(TokenAttribute), false);
 
                 // Properties without a TokenAttribute are skipped. Null strings are set to "" so
                 // callers never get null.
-                if (!elma.Any())
+                if (!tokenAttrs.Any())
                 {
                     if (propType == typeof(string))
                         if (mi.GetValue(obj, null) == null) mi.SetValue(obj, "", null);
@@ -720,7 +720,7 @@ namespace Lorrerex.Solution.Shared.Handlers
 
                 // The code is put straight into the Select filter, so a quote in the attribute
                 // name would break the expression.
-                DataRow[] dra = dt.Select($"CODE='{((TokenAttribute)elma[0]).Name}'");
+                DataRow[] dra = dt.Select($"CODE='{((TokenAttribute)tokenAttrs[0]).Name}'");
                 // With no parameter row for this code, the property keeps its default value, and a
                 // null string becomes "".
                 if (!dra.Any())
@@ -849,7 +849,7 @@ namespace Lorrerex.Solution.Shared.Handlers
                 {
                     // Scalar properties take the column at the attribute's Index from the first
                     // matching row only.
-                    var elm = ((TokenAttribute)elma[0]).Index;
+                    var elm = ((TokenAttribute)tokenAttrs[0]).Index;
                     mi.SetPropertyValue(dra[0][elm], obj);
                 }
             }
