@@ -67,7 +67,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             BaseParam param = (BaseParam)iparam;
             string output = string.Empty;
 
-            if (DbConnToken.DbSource == 3)
+            if (DbConnToken.DbSource == (int)DbSourceType.Advantage)
                 output = DbConnToken.GetSqlFetchRow(param.Filter.Top, param.Filter.StartAt);
 
             return output;
@@ -125,7 +125,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             BaseParam param = (BaseParam)iparam;
             string offSet = string.Empty;
 
-            if (DbConnToken.DbSource == 1)
+            if (DbConnToken.DbSource == (int)DbSourceType.Mssql)
                 offSet = DbConnToken.GetSqlFetchRow(param.Filter.Top, param.Filter.StartAt);
 
             if (!string.IsNullOrEmpty(offSet))
@@ -1867,7 +1867,7 @@ namespace Lorrerex.Solution.Shared.Adapters
         {
             string output = string.Empty;
 
-            if (DbConnToken.DbSource == 1)
+            if (DbConnToken.DbSource == (int)DbSourceType.Mssql)
                 output = "  WITH (NOLOCK)  ";
 
             return output;
