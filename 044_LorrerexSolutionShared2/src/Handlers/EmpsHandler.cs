@@ -173,27 +173,23 @@ namespace Lorrerex.Solution.Shared2.Handlers
         public EmpsEntity GetEntity(EmpsParam param)
         {
             DataTable dt = this.Get(param);
-            EmpsEntity result = this.ToEntity(dt);
-            return result;
+            return this.ToEntity(dt);
         }
 
         public IEnumerable<EmpsEntity> GetEntities(EmpsParam param)
         {
             DataTable dt = this.Get(param);
-            IEnumerable<EmpsEntity> result = this.ToEntities(dt);
-            return result;
+            return this.ToEntities(dt);
         }
 
         public EmpsEntity ToEntity(DataTable dt)
         {
-            EmpsEntity result = dt.ToClass<EmpsEntity>();
-            return result;
+            return dt.ToClass<EmpsEntity>();
         }
 
         public IEnumerable<EmpsEntity> ToEntities(DataTable dt)
         {
-            IEnumerable<EmpsEntity> result = dt.ToCollection<EmpsEntity>();
-            return result;
+            return dt.ToCollection<EmpsEntity>();
         }
 
         /// <summary>
