@@ -25,8 +25,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         {
             DashboardParam param = new DashboardParam();
             param.Query.Id = id;
-            DataTable dtr = new DashboardAdapter(DbPointer).Open(param);
-            return dtr;
+            return new DashboardAdapter(DbPointer).Open(param);
         }
         /// <summary>
         /// 工作面板 - Get - Param
@@ -35,8 +34,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// <returns></returns>
         public DataTable Get(DashboardParam param)
         {
-            DataTable dtr = new DashboardAdapter(DbPointer).Open(param);
-            return dtr;
+            return new DashboardAdapter(DbPointer).Open(param);
         }
         /// <summary>
         /// 工作面板 - GetData
@@ -45,8 +43,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// <returns></returns>
         public DataTable GetData(string sql)
         {
-            DataTable dtr = new DashboardAdapter(DbPointer).GetData(sql);
-            return dtr;
+            return new DashboardAdapter(DbPointer).GetData(sql);
            
         }
         /// <summary>
@@ -57,8 +54,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         public DashboardEntity GetEntity(DashboardParam param)
         {
             DataTable dtr = Get(param);
-            DashboardEntity ent = dtr.ToClass<DashboardEntity>();
-            return ent;
+            return dtr.ToClass<DashboardEntity>();
         }
         /// <summary>
         /// 工作面板 - GetEntities
@@ -68,8 +64,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         public IEnumerable<DashboardEntity> GetEntities(DashboardParam param)
         {
             DataTable dtr = Get(param);
-            IEnumerable<DashboardEntity> entities = dtr.ToCollection<DashboardEntity>();
-            return entities;
+            return dtr.ToCollection<DashboardEntity>();
         }
         /// <summary>
         /// 工作面板 - Insert
@@ -78,8 +73,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// <returns>Affect Rows = 1</returns>
         public int Insert(DashboardEntity ent)
         {
-            int affectRows = new DashboardAdapter(DbPointer).Insert(ent);
-            return affectRows;
+            return new DashboardAdapter(DbPointer).Insert(ent);
         }
         /// <summary>
         /// 工作面板 - Update
@@ -88,8 +82,7 @@ namespace Lorrerex.Solution.Shared.Handlers
         /// <returns>Affect Rows = 1</returns>
         public int Update(DashboardEntity ent)
         {
-            int affectRows = new DashboardAdapter(DbPointer).Update(ent);
-            return affectRows;
+            return new DashboardAdapter(DbPointer).Update(ent);
         }
         /// <summary>
         /// 工作面板 - Delete
@@ -110,8 +103,7 @@ namespace Lorrerex.Solution.Shared.Handlers
             // -- Prepare Record Audit, 'DashboardEntity' Must Have Properties --
             PrepareRecordAudit(ent);
             // -- Delete Immediately --
-            int affectRows = new DashboardAdapter(DbPointer).Delete(ent, audit);
-            return affectRows;
+            return new DashboardAdapter(DbPointer).Delete(ent, audit);
         }           
     }
 }                                
