@@ -1569,7 +1569,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             {
                 bool isTable = true;
 
-                string orginField = queries[i].Trim().Trim();
+                string orginField = queries[i].Trim();
                 string text2 = orginField.ToUpper();
                 string text3 = queries[i].Trim().ToUpper().Trim()
                     .Replace("UCASE(", "")

@@ -291,7 +291,7 @@ namespace Lorrerex.Solution.TimeSheet.Reports
         {
           var dataRows = _data.Select("EMP_NO = '" + parameters[0].ToTrim() + "'");
           if (dataRows.Any())
-            return dataRows[0][parameters[1].ToTrim().Trim()];
+            return dataRows[0][parameters[1].ToTrim()];
         }
         return "";
       } 
