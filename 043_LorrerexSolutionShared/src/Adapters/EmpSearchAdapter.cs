@@ -100,7 +100,7 @@ namespace Lorrerex.Solution.Shared.Adapters
             var sqlOriginal = sql;
             if (!itm.GetCount && !itm.IgnorePaging)
             {
-                // Paging is done in SQL only on SQL Server with a nonzero window. Npss gets every
+                // Paging is done in SQL only on SQL Server with a nonzero window. Advantage gets every
                 // row here and is sliced in memory below.
                 if ((itm.EndCount == 0 && itm.StartCount == 0) || DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage)
                 {
@@ -145,7 +145,7 @@ namespace Lorrerex.Solution.Shared.Adapters
                 dtSearchResult = dtSearch.Copy();                
             }
 
-            // Slices an Npss result in memory. StartCount is 1-based, and EndCount is clamped to
+            // Slices an Advantage result in memory. StartCount is 1-based, and EndCount is clamped to
             // the row count. The clamp writes back into itm. For example, with 5 rows, a window of
             // 3–10 returns rows 3 to 5. StartCount 0 would index -1 and throw.
             if (!itm.GetCount && !itm.IgnorePaging && itm.EndCount > 0 && DbConnToken.DbSource == (int)Lorrerex.Data.Helpers.DbSourceType.Advantage && dtSearch != null && dtSearch.Rows.Count > 0)
