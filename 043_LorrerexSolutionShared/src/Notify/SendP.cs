@@ -26,8 +26,7 @@ public class SendP : Notify
     public override string GetTo(IItem iitem)
     {
         PItem item = (PItem)iitem;
-        string EmpEmail = this.EmpEmail[item.EmpNo];
-        return EmpEmail;
+        return this.EmpEmail[item.EmpNo];
     }
 
     public override Object GetViewBag(IItem iitem)
@@ -54,9 +53,7 @@ public class SendP : Notify
         DataTable Table = new MailConfigAdapter(DbPointer).Open(Param);
         if (Table.Rows.Count > 0) return 0;
 
-        int Commit = 0;
-        Commit += CreateMailConfig();
-        return Commit;
+        return CreateMailConfig();
     }
 
     public int CreateMailConfig()
@@ -72,8 +69,7 @@ public class SendP : Notify
             Active = "1"
         };
 
-        int Commit = new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(Entity);
-        return Commit;
+        return new MailConfigHandler(CredentialToken).Insert<MailConfigEntity>(Entity);
     }
 
     public override void SetUrl(IItem iitem)
