@@ -25,8 +25,7 @@ namespace Lorrerex.Solution.Shared.Notify
         public override string GetTo(IItem iitem)
         {
             PItem item = (PItem)iitem;
-            string to = EmpEmail[item.EmpNo];
-            return to;
+            return EmpEmail[item.EmpNo];
         }
 
         public override dynamic GetViewBag(IItem iitem)

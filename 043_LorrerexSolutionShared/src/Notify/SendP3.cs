@@ -26,8 +26,7 @@ namespace Lorrerex.Solution.Shared.Notify
         public override string GetTo(IItem iitem)
         {
             PItem item = (PItem)iitem;
-            string emailStr = EmpEmail[item.EmpNo];
-            return emailStr;
+            return EmpEmail[item.EmpNo];
         }
 
         public override object GetViewBag(IItem iitem)

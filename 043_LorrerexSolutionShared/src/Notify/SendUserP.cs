@@ -38,8 +38,7 @@ namespace Lorrerex.Solution.Shared.Notify
             AdminHandler handler = new AdminHandler(CredentialToken);
             AdminEntity entity = handler.GetEntity(param);
 
-            string to = entity.Email;
-            return to;
+            return entity.Email;
         }
 
         public override dynamic GetViewBag(IItem iitem)

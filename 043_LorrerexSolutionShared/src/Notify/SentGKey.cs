@@ -22,8 +22,7 @@ namespace Lorrerex.Solution.Shared.Notify
         {
             GKeyItem item = (GKeyItem)iitem;
 
-            string to = EmpEmail[item.EmpNo];
-            return to;
+            return EmpEmail[item.EmpNo];
         }
 
         public override dynamic GetViewBag(IItem iitem)

@@ -35,8 +35,7 @@ namespace Lorrerex.Solution.Shared.Notify
             AdminEntity admin = new AdminHandler(CredentialToken).GetEntity(param);
             
             // The mail goes to the admin record's linked address, not to an address on the item.
-            string to = admin.LinkEmail;
-            return to;
+            return admin.LinkEmail;
         }
         #endregion GetTo
 
