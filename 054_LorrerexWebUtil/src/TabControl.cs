@@ -115,8 +115,8 @@ namespace Lorrerex.WebUtil
         {
             get
             {
-                object DataSourceIDValue = ViewState["DataTextField"];
-                return DataSourceIDValue == null ? String.Empty : (string)DataSourceIDValue;
+                object textField = ViewState["DataTextField"];
+                return textField == null ? String.Empty : (string)textField;
             }
             set
             {
@@ -137,8 +137,8 @@ namespace Lorrerex.WebUtil
         {
             get
             {
-                object DataSourceIDValue = ViewState["DataValueField"];
-                return DataSourceIDValue == null ? string.Empty : (string)DataSourceIDValue;
+                object valueField = ViewState["DataValueField"];
+                return valueField == null ? string.Empty : (string)valueField;
             }
             set
             {
