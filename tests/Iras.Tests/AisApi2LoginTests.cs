@@ -12,8 +12,9 @@ namespace Lorrerex.Tests.Iras
     /// </summary>
     public class AisApi2LoginTests : IClassFixture<WebApplicationFactory<Program>>
     {
+        readonly WebApplicationFactory<Program> _factory;
         readonly HttpClient _client;
-        public AisApi2LoginTests(WebApplicationFactory<Program> factory) => _client = factory.CreateClient();
+        public AisApi2LoginTests(WebApplicationFactory<Program> factory) => _client = (_factory = factory).CreateClient();
 
         [Fact]
         public async Task Login_GivesTokenForAdmin()
@@ -30,6 +31,16 @@ namespace Lorrerex.Tests.Iras
         {
             var response = await _client.PostAsJsonAsync("/api/Auth/loginX", new { username = "admin", password = "wrong" });
             Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+        }
+
+        [Fact]
+        public async Task Login_TakesTheUserFromTheSettings()
+        {
+            var client = _factory.WithWebHostBuilder(b => b.UseSetting("LoginX:Password", "s3cret-2")).CreateClient();
+            var shipped = await client.PostAsJsonAsync("/api/Auth/loginX", new { username = "admin", password = "password" });
+            Assert.Equal(HttpStatusCode.Unauthorized, shipped.StatusCode);
+            var set = await client.PostAsJsonAsync("/api/Auth/loginX", new { username = "admin", password = "s3cret-2" });
+            Assert.Equal(HttpStatusCode.OK, set.StatusCode);
         }
     }
 }

@@ -15,15 +15,19 @@ namespace AisApi2.Controllers
     public class AuthController : Microsoft.AspNetCore.Mvc.ControllerBase
     {
         private readonly Lorrerex.Enterprise.Security.JWT.JwtTokenGenerator _jwtTokenGenerator;
-        public AuthController(Lorrerex.Enterprise.Security.JWT.JwtTokenGenerator jwtTokenGenerator)
+        private readonly Microsoft.Extensions.Configuration.IConfiguration _configuration;
+        public AuthController(Lorrerex.Enterprise.Security.JWT.JwtTokenGenerator jwtTokenGenerator, Microsoft.Extensions.Configuration.IConfiguration configuration)
         {
             _jwtTokenGenerator = jwtTokenGenerator;
+            _configuration = configuration;
         }
 
+        /// The one user of the settings' "LoginX" section (appsettings.json) gets the token; without it, no one.
         [Microsoft.AspNetCore.Mvc.HttpPostAttribute("loginX")]
         public Microsoft.AspNetCore.Mvc.IActionResult Login([Microsoft.AspNetCore.Mvc.FromBodyAttribute] LoginRequest request)
         {
-            if (request.Username == "admin" && request.Password == "password")
+            var user = _configuration.GetSection("LoginX");
+            if (!string.IsNullOrEmpty(user["Password"]) && request.Username == user["Username"] && request.Password == user["Password"])
             {
                 var token = _jwtTokenGenerator.GenerateToken(request.Username, "Admin");
                 return Ok(new
