@@ -24,7 +24,7 @@ namespace Lorrerex.eSolution
             MEmpItem empItem = this.GetDeserializeItem<MEmpItem>(itmEmp);
             if (empItem != null)
             {
-                if (empItem.EmpNo == null)
+                if (empItem.EmpNo == null || !IsLogin(empItem.EmpNo, empItem.Password))
                     return null;
 
                 base.OpenDB();
@@ -70,10 +70,12 @@ namespace Lorrerex.eSolution
             if (string.IsNullOrEmpty(EmpNo))
                 return null;
 
-            if (string.IsNullOrEmpty(Password))
+            if (string.IsNullOrEmpty(Password) || !IsLogin(EmpNo, Password))
                 return null;
 
             var oEmpItem = this.GetEmpItem(true, EmpNo);
+            if (oEmpItem == null)
+                return null;
             string strIsLeaveSup = oEmpItem.EmpNo == "001" ? "1" : "0";
             oEmpItem.IsLeaveSup = strIsLeaveSup;
 
@@ -95,6 +97,23 @@ namespace Lorrerex.eSolution
             modules.Add("eLeave");
             modules.Add("eJob");
             return new SettingItem() { Modules = modules };
+        }
+
+        /// <summary>
+        /// The sign-in's own password check (LogMeIn.IsLogin, as SignIn.aspx calls it) in the default company.
+        /// </summary>
+        private bool IsLogin(string sEmpNo, string sPassword)
+        {
+            base.OpenDB();
+            var para = new Core.LogMeIn.Parameter
+            {
+                DbConn = DbConn, EmpNo = sEmpNo, Pwd = sPassword ?? "", Company = GetAppSettingValue("DefaultCompany"),
+                Year = DateTime.Now.Year.ToString(), MiscSettingTable = this.GetMiscSettingTable()
+            };
+            LoginToken token = new LoginToken();
+            bool bLogin = new Core.LogMeIn().IsLogin(para, ref token).IsLogin;
+            base.CloseDB();
+            return bLogin;
         }
 
         private DataTable GetMiscSettingTable()

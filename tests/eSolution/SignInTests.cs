@@ -66,5 +66,23 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("1", locked.IsPwdLock);
             Assert.True(SignIn("E002", "Pass1234").IsLogin);
         }
+
+        [Fact]
+        public void TheServiceSignInChecksThePasswordAsTheSignInDoes()
+        {
+            // eSolutionService opens the default company under AdvDBRoot (Company/DEMO/DEMO.add): a copy of the shipped data.
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName()) + "/";
+            System.IO.Directory.CreateDirectory(root + "Company/DEMO");
+            System.IO.File.Copy(data.Token.Database, root + "Company/DEMO/DEMO.add");
+            foreach (var setting in new[] { "AdvDBRoot=" + root, "AdvServerMode=LOCAL", "ConnectionType=ADS", "DefaultCompany=DEMO" })
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set(setting.Split('=')[0], setting.Split('=')[1]);
+            try
+            {
+                var service = new Lorrerex.eSolution.eSolutionService();
+                Assert.Null(service.ValidateLogin1("E001", "Pass12345"));
+                Assert.Equal("E001", service.ValidateLogin1("E001", "Pass1234").EmpNo);
+            }
+            finally { System.IO.Directory.Delete(root, true); }
+        }
     }
 }
