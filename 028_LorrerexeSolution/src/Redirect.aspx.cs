@@ -1025,6 +1025,13 @@ namespace Lorrerex.eSolution
                             dataReader1.GetValue(1).ToString().Trim();
                         if (dataReader1.GetValue(0).ToString().Trim() != Request["applicant"].Trim() || dataReader1.GetValue(2).ToString().Trim() != Request["nric"].Trim()) { return; }
                     }
+                    else
+                    {
+                        // No resume of that applicant with that identity number: no sign-in.
+                        dataReader1.Close();
+                        DbConn.CloseConnection();
+                        return;
+                    }
                     dataReader1.Close();
                     LoginToken.RuneRecruit = "eRecruit";
                     LoginToken.EApplication = "eRecruit";

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.Adapter;
 using Lorrerex.eSolution.Core;
@@ -83,6 +84,39 @@ namespace Lorrerex.Tests.eSolution
                 Assert.Equal("E001", service.ValidateLogin1("E001", "Pass1234").EmpNo);
             }
             finally { System.IO.Directory.Delete(root, true); }
+        }
+
+        /// <summary>Redirect.aspx's Page_Load, where an applicant's link signs in; the rest of its sign-in may stop in a test.</summary>
+        class ApplicantRedirect : Lorrerex.eSolution.Redirect
+        {
+            public void Open() { try { Page_Load(this, EventArgs.Empty); } catch (Exception) { } }
+        }
+
+        [Fact]
+        public void AnApplicantIsSignedInOnlyWithTheIdentityNumberOfHisResume()
+        {
+            foreach (var setting in new[] { "StartEApplication=eLeave", "ConnectionType=ADS", "AdvServerMode=LOCAL", "DefaultCompany=DEMO" })
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set(setting.Split('=')[0], setting.Split('=')[1]);
+            using (var web = new Lorrerex.Tests.eCrew.ESolutionDb(""))
+            {
+                string SignInAs(string nric)
+                {
+                    web.Context.Session["LoginToken"] = new LoginToken();
+                    var page = web.Page<ApplicantRedirect>();
+                    typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .First(f => f.FieldType == typeof(System.Web.HttpRequest))
+                        .SetValue(page, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/Redirect.aspx", "EmpType=Applicant&applicant=A1&nric=" + nric + "&company=DEMO"));
+                    page.Open();
+                    return ((LoginToken)web.Context.Session["LoginToken"]).EmpNo;
+                }
+                Assert.NotEqual("A1", SignInAs("S1234567A")); // no resume yet
+
+                DbConnect db = web.Open();
+                Assert.True(db.ExecuteNonQuery("insert into E_RESUME (EMP_NO, EMP_NAME, NRICNO_OR_PRID_OTHER) values ('A1', 'Applicant', 'S1234567A')"), db.ErrMsg);
+                db.CloseConnection();
+                Assert.NotEqual("A1", SignInAs("S7654321B"));
+                Assert.Equal("A1", SignInAs("S1234567A"));
+            }
         }
     }
 }
