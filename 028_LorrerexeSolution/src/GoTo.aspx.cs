@@ -25,7 +25,8 @@ namespace Lorrerex.eSolution
                 LoginSession.EApplication = strApp.Trim();
             }
 
-            if (Request["access"] != null || Request["role"] != null)
+            // A link's access or role (role first) is taken only where the user holds it; else the session keeps its own.
+            if ((Request["access"] != null || Request["role"] != null) && HoldsAccess(!string.IsNullOrEmpty(Request["role"]) ? Request["role"] : Request["access"] ?? ""))
             {
                 string sAccess = Request["access"] ?? "";
                 if (Request["role"] != null && !string.IsNullOrEmpty(Request["role"].ToString(CultureInfo.InvariantCulture)))
@@ -1212,6 +1213,47 @@ namespace Lorrerex.eSolution
                     Response.Redirect(sGoTO);
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether the signed-in user holds the access a menu or mail link names, by what the sign-in found
+        /// of him (the flags the left menu shows its role panels by): emp is everyone's; eLeave's sup,
+        /// entry, sa and admin and eCrew's sup1, sup2, sup3, hr and admin only their holders'. The other
+        /// modules' roles are kept by their own code, which is not here: their links' access stays.
+        /// </summary>
+        private static bool HoldsAccess(string sAccess)
+        {
+            bool bAdmin = LoginSession.EmpNo.ToUpper() == "ADMIN" || LoginSession.EmpNo.ToUpper() == "ADMINISTRATOR";
+            if (LoginSession.EApplication.Equals("eLeave", StringComparison.CurrentCultureIgnoreCase))
+            {
+                bAdmin = bAdmin || LoginSession.IsProfileAdmin == "1";
+                switch (sAccess)
+                {
+                    case "emp": return true;
+                    case "sup": return LoginSession.IsSup == "1" || LoginSession.IsLeaveSup == "1" || LoginSession.IsCoverDutyOfficer == "1" || LoginSession.IsHR == "1"
+                        || LoginSession.IsAssignSup != "" || LoginSession.IsSwapSup == "1" || eLeaveUtil.GetTokenValue("IsCertSup") == "1"
+                        || LoginSession.CrossDatabase == "Yes" || bAdmin && eLeaveUtil.GetTokenValue("AdmAppBehalf") == "1";
+                    case "entry": return LoginSession.IsEntry != "" || LoginSession.IsEntryQuery != "" || eLeaveUtil.GetTokenValue("AllIsEntry") == "1";
+                    case "sa": return LoginSession.IsSA != "";
+                    case "admin": return bAdmin || LoginSession.IsUserAdmin == "1";
+                    default: return false;
+                }
+            }
+            if (LoginSession.EApplication.Equals("eCrew", StringComparison.CurrentCultureIgnoreCase))
+            {
+                Func<string, bool> isSet = sFlag => ModuleUtil.GetTokenValue("Lorrerex.eSolution.eCrew", "ECrewToken", sFlag) == "1";
+                switch (sAccess)
+                {
+                    case "emp": return true;
+                    case "sup1": return isSet("IsSup1");
+                    case "sup2": return isSet("IsSup2");
+                    case "sup3": return isSet("IsSup3");
+                    case "hr": return isSet("IsHR");
+                    case "admin": return bAdmin || isSet("IsSup1") || isSet("IsHR");
+                    default: return false;
+                }
+            }
+            return true;
         }
 
         private bool StoreSessionId(string sEmpNo, string sSessionId)

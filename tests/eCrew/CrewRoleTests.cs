@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eCrew;
 using Lorrerex.WebUtil;
@@ -45,6 +46,34 @@ namespace Lorrerex.Tests.eCrew
             Assert.True(conn.ExecuteNonQuery("update EMPLOYEE set OCCUPATION_CODE = 'OIM' where EMP_NO = 'E001'"), conn.ErrMsg);
             conn.CloseConnection();
             Assert.Equal("sup2", SignIn("E001"));
+        }
+
+        /// <summary>GoTo.aspx, through which the module menus' links open a page in one of the user's roles.</summary>
+        class GoToPage : Lorrerex.eSolution.GoTo
+        {
+            public void Open() => Page_Load(null, null);
+        }
+
+        [Fact]
+        public void AMenuLinkTakesOnlyARoleTheUserHolds()
+        {
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into CODE (CATEGORY, CODE, [DESC], CATEGORY_CODE, SUP1, SUP2, SUP3) values ('ESO', 'SOLUTION', 'RIG1', 'eCrew', :SUP1, 'OIM', :SUP3)",
+                false, new Dictionary<string, object> { { ":SUP1", "E002" }, { ":SUP3", "E002" } }), conn.ErrMsg);
+            conn.CloseConnection();
+            string GoTo(string empNo, string access)
+            {
+                SignIn(empNo);
+                var page = db.Page<GoToPage>();
+                typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .First(f => f.FieldType == typeof(System.Web.HttpRequest))
+                    .SetValue(page, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/GoTo.aspx", "system=eCrew&access=" + access + "&goto=Daily_Schedule&target=parent"));
+                page.Open();
+                return LoginSession.ECrewAccess;
+            }
+
+            Assert.Equal("sup3", GoTo("E002", "sup3")); // the Rig Manager's menu
+            Assert.Equal("emp", GoTo("E001", "sup1"));  // crew only: stays crew
         }
     }
 }
