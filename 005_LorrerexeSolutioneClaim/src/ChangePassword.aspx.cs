@@ -1,5 +1,6 @@
 using System;
 using Lorrerex.WebUtil;
+using Lorrerex.Misc.Utils;
 using Lorrerex.eSolution.eClaim.Data;
 using Lorrerex.eSolution.eClaim.Core;
 using Lorrerex.eSolution.Controls;
@@ -88,6 +89,24 @@ namespace Lorrerex.eSolution.eClaim
                 };
 
                 OpenDB();
+
+                // The old password must be the stored one, compared as sign-in compares it: as typed, or (pwd_encrypt
+                // 1 or 2) Rijndael-encrypted, or (2) AES-encrypted.
+                var prmPassword = new PasswordAdapter.Parameter();
+                prmPassword.Query.Id = _tokenLogin.EmpNo;
+                string sOldPassword = txtOldPassword.Text.Trim();
+                string sStored = adapter.Open(ref DbConn, "INTPASS", prmPassword) && DbConn.dbDataSet.Tables["INTPASS"].Rows.Count > 0
+                    ? DbConn.dbDataSet.Tables["INTPASS"].Rows[0]["PASSWORD"].ToString().Trim() : null;
+                bool bRijndael = _tokenLogin.RijndaelPwdEncrypt == "1" || _tokenLogin.RijndaelPwdEncrypt == "2";
+                if (sStored == null || (sStored != sOldPassword && !(bRijndael && sStored == new RijndaelEncrypt().Encrypting(sOldPassword))
+                    && !(_tokenLogin.RijndaelPwdEncrypt == "2" && sStored == EncryptUtil.AesEncrypt(sOldPassword))))
+                {
+                    MsgBox.MsgPrompt(Page, @"Old Password is incorrect.");
+
+                    CloseDB();
+
+                    return;
+                }
 
                 if (!adapter.Update(ref DbConn, password))
                 {

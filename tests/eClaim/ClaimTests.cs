@@ -158,6 +158,33 @@ namespace Lorrerex.Tests.eClaim
             Assert.Empty(bar.Employees());
         }
 
+        [Fact]
+        public void ChangePasswordTakesTheNewPasswordOnlyAfterTheRightOldOne()
+        {
+            // E001 (Pass1234, kept Rijndael-encrypted under the shipped pwd_encrypt 1) changes his password on
+            // Change Password: a wrong old password leaves the stored one as it was.
+            ((LoginToken)db.Context.Session["LoginToken"]).RijndaelPwdEncrypt = "1";
+            var page = db.Page<Lorrerex.eSolution.eClaim.ChangePassword>();
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            Func<string, TextBox> box = name => (TextBox)typeof(Lorrerex.eSolution.eClaim.ChangePassword).GetField(name, flags).GetValue(page);
+            Func<string> stored = () =>
+            {
+                DbConnect conn = db.Open();
+                object pwd = null;
+                conn.ExecuteScalar("select PASSWORD from INTPASS where ID = 'E001'", false, ref pwd);
+                conn.CloseConnection();
+                return pwd.ToString().Trim();
+            };
+            typeof(Lorrerex.eSolution.eClaim.ChangePassword).GetMethod("Page_Load", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+            box("txtNewPassword").Text = box("txtNewPassword2").Text = "Pass5678";
+            box("txtOldPassword").Text = "Pass9999";
+            typeof(Lorrerex.eSolution.eClaim.ChangePassword).GetMethod("btnSave_Click", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+            Assert.Equal("umqG7wiKQ1Z2L384i7TkWg==", stored());
+            box("txtOldPassword").Text = "Pass1234";
+            typeof(Lorrerex.eSolution.eClaim.ChangePassword).GetMethod("btnSave_Click", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+            Assert.Equal("Pass5678", stored());
+        }
+
         class HeaderBar : Lorrerex.eSolution.eClaim.UserControl.ucClaimHeaderBar
         {
             public System.Web.UI.WebControls.ListItemCollection Employees()
