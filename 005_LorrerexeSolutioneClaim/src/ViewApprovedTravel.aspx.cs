@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -148,6 +149,22 @@ namespace Lorrerex.eSolution.eClaim
             var dbtoken = HttpContext.Current.Session["DbToken"] as DbToken;
             var dbConn = new DbConnect();
             dbConn.OpenConnection(dbtoken);
+
+            // Only a request the page lists for the signed-in approver (in either year it offers) is shown.
+            var clmBtravelAdapt = new ClmTravelRequestAdapter();
+            var currYear = LoginSession.LogDateTime.ToDateTime().Year;
+            bool bListed = false;
+            for (int year = currYear - 1; year <= currYear && !bListed; year++)
+            {
+                bListed = clmBtravelAdapt.OpenApproved(ref dbConn, "dtTravel", LoginSession.EmpNo, string.Empty, year.ToString())
+                    && dbConn.dbDataSet.Tables["dtTravel"].AsEnumerable().Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim()
+                        && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim());
+            }
+            if (!bListed)
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
 
             var pci = new PopupClaimCardItem
             {

@@ -142,6 +142,28 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ApprovedTravelRequestsShowsARequestsDetailOnlyToItsApprover()
+        {
+            // E002's request T7 of this year, approved by E002 (his own approver in the shipped flow): its detail
+            // (Approved Travel Requests' pop-up) is E002's to see, not E001's.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into CLM_TRAVEL_TRX (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CURRENCY1, APPLY_DATE, MEDICAL_DATE, CLAIM_APPROVED, STATUS) values ('R7', 'T7', 'E002', 'TRQ', 300, date('now'), date('now'), 1, '1')"), conn.ErrMsg);
+            Assert.True(conn.ExecuteNonQuery("insert into CLM_TRAVEL_REQ_DETAIL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, SUBCODE, CURRENCY1, APPLY_DATE, MEDICAL_DATE, ORDERING) values ('R8', 'T7', 'E002', 'TRX', 'AIR', 300, date('now'), date('now'), 1)"), conn.ErrMsg);
+            Assert.True(conn.ExecuteNonQuery("insert into EMP_TRANS_FLOW (CO_ID, CATEGORY, REC_ID, EMP_NO, LEVEL, SUPERVISOR_CODE, APPROVER) values ('DEMO', 'CLM', 'R7', 'E002', 1, 'E002', 'E002')"), conn.ErrMsg);
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E001");
+            EClaimSession.TravelExpTemplateFileName = "DEMO_TRX";
+            string src = Path.GetDirectoryName(Path.GetDirectoryName(Lines(ref conn, "TRQ", out _).TemplateFileName));
+            conn.CloseConnection();
+            var token = (Lorrerex.WebUtil.LoginToken)db.Context.Session["LoginToken"];
+            token.LogDateTime = DateTime.Now.ToString("yyyy-MM-dd");
+            HttpContext.Current = new HttpContext(new FormsRequest(src));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            Assert.Equal("", ViewApprovedTravel.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", ""));
+            token.EmpNo = "E002";
+            Assert.NotEqual("", ViewApprovedTravel.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", ""));
+        }
+
+        [Fact]
         public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
         {
             // Travel Request Setup's item lists hold the SUB codes mapped to the expense form (TRX); Edit/Update saves one.
