@@ -15,8 +15,10 @@ namespace Lorrerex.eSolution.eClaim
     {
         private string AmendedBy { get { return Request.Params["edit"] == null ? string.Empty : Request.Params["edit"]; } }
         private bool IsEditEvent { get { return Request.Params["edit"] == null ? false : true; } }
-        private bool IsApprover { get { return (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("SUP")); } }
-        private bool IsAdmin { get { return (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("ADMIN")); } }
+        // The role asked for holds only when the session's user has it (an approver; the eClaim administrator).
+        private bool IsApprover { get { return (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("SUP")) && EClaimSession.IsApprover; } }
+        private bool IsAdmin { get { return (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("ADMIN"))
+            && (LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim)); } }
         private bool IsResubmit { get { return Request.Params["resubmit"]==null?false:true; } }
         private bool IsEditDraft { get { return Request.Params["editdraft"] == null ? false : true; } }
 

@@ -142,6 +142,37 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void TravelRequestFormGivesTheApproversSaveOnlyToAnApprover()
+        {
+            // E001 (no approver, no eClaim administrator) opens his request form the way Approve Travel opens it for
+            // the approver (?role=sup) or Travel Request List for the administrator (?role=admin): he keeps Submit.
+            foreach (string role in new[] { "sup", "admin" })
+                Assert.Equal("Submit", SubmitButton("trans_no=T9&claim=TRQ&edit=E001&empno=E001&role=" + role).Text);
+            // E002, E001's approver, gets the approver's Save.
+            ((Lorrerex.WebUtil.LoginToken)db.Context.Session["LoginToken"]).EmpNo = "E002";
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E002");
+            conn.CloseConnection();
+            Assert.Equal("Save", SubmitButton("trans_no=T9&claim=TRQ&edit=E002&empno=E001&role=sup").Text);
+        }
+
+        // The request form's Submit button as the form lays it out for the query.
+        Lorrerex.eSolution.Controls.TSButton SubmitButton(string query)
+        {
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/eSolution/eClaim.New/Employee/Travel/TravelRequestInput.aspx", query), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            var page = db.Page<TravelRequestInput>();
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var button = (Lorrerex.eSolution.Controls.TSButton)typeof(TravelRequestInput).GetField("btnSubmit", flags).GetValue(page);
+            button.Text = "Submit";
+            typeof(TravelRequestInput).GetMethod("InitializeControl", flags).Invoke(page, null);
+            return button;
+        }
+
+        [Fact]
         public void ApprovedTravelRequestsShowsARequestsDetailOnlyToItsApprover()
         {
             // E002's request T7 of this year, approved by E002 (his own approver in the shipped flow): its detail
