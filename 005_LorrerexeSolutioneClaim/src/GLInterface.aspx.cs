@@ -33,6 +33,20 @@ namespace Lorrerex.eSolution.eClaim
         bool bIsAdmin = false;
         #endregion
 
+        /// <summary>
+        /// The role the page works under, from the session: the eClaim administrator (whose menu opens the page) may
+        /// name one with ?role=; anyone else works as finance (FIN).
+        /// </summary>
+        private string Role
+        {
+            get
+            {
+                bool bAdminUser = LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser
+                    || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim);
+                return bAdminUser ? Request.Params["role"] : "FIN";
+            }
+        }
+
         #region Page Event
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -58,7 +72,7 @@ namespace Lorrerex.eSolution.eClaim
         public void CheckRole()
         {
             // If is Admin
-            if (Request.Params["role"] != null && Request.Params["role"].Trim().ToUpper().Equals("ADMIN"))
+            if (Role != null && Role.Trim().ToUpper().Equals("ADMIN"))
             {
                 bIsAdmin = true;
             }           
@@ -67,7 +81,7 @@ namespace Lorrerex.eSolution.eClaim
 
         private void AllowExport()
         {
-            if (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("FIN"))
+            if (Role != null && Role.EqualsIgnoreCase("FIN"))
             {               
                 GLAccessSetupAdapter adpAcc = new GLAccessSetupAdapter();
                 OpenDB();
@@ -112,7 +126,7 @@ namespace Lorrerex.eSolution.eClaim
             {
                 dvCompany = objMgr.GetDropDownListCat(ref DbConn, "COM", string.Empty);
             }
-            else if (Request.Params["role"] != null && Request.Params["role"].EqualsIgnoreCase("FIN"))
+            else if (Role != null && Role.EqualsIgnoreCase("FIN"))
             {
                 dvCompany = GetFinCompany(objMgr).DefaultView;
             }
@@ -153,7 +167,7 @@ namespace Lorrerex.eSolution.eClaim
             objPara.Query.dtDateTo = dtEndDate;
             objPara.Query.Company = ddlCompany.SelectedValue.Trim();
             objPara.Query.EmpNo = ddlEmp.SelectedValue.Trim();
-            objPara.Query.objRole = Request.Params["role"];
+            objPara.Query.objRole = Role;
             objPara.Query.FinanceUserCompanyList = EClaimSession.FinanceUserCompanyList;
 
             DataTable dtData = adpInterface.GetGLData(ref DbConn, objPara);

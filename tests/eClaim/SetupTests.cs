@@ -192,6 +192,25 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void GlInterfaceExportsOutsideTheGlAccessWindowOnlyForTheAdministrator()
+        {
+            // GL Interface opened without ?role= (as the admin menu opens it), no GL access window set up: E002 signed
+            // in without eClaim's administrator right works as finance, whose export waits for the window; as the
+            // administrator (the shipped E002@dm) he exports.
+            Func<GLInterface, bool> exports = page =>
+            {
+                page.CheckRole();
+                var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                return ((System.Web.UI.WebControls.WebControl)typeof(GLInterface).GetField("btnExport", flags).GetValue(page)).Enabled;
+            };
+            Assert.False(exports(db.Page<GLInterface>()));
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E002");
+            conn.CloseConnection();
+            Assert.True(exports(db.Page<GLInterface>()));
+        }
+
+        [Fact]
         public void ClaimReportByApprovedDateKeepsItsClaimFilterForACohCompany()
         {
             DbConnect conn = db.Open();
