@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -149,6 +150,29 @@ namespace Lorrerex.eSolution.eClaim
             var dbtoken = HttpContext.Current.Session["DbToken"] as DbToken;
             var dbConn = new DbConnect();
             dbConn.OpenConnection(dbtoken);
+
+            // Only a claim the page lists for the signed-in approver (in either year it offers) is shown.
+            var adapter = new ClaimCardAdapter();
+            var query = new ClaimCardAdapter.Parameter();
+            query.Query.LoginUser = LoginSession.EmpNo;
+            query.Query.ClaimApproved = string.Empty;
+            query.Query.IsTravelExpenses = false;
+            query.Query.EnabledTravelReqClaim = EClaimSession.EnabledTravelReqClaim;
+            query.Query.ExcludeSubMedicalTransNo = !string.IsNullOrEmpty(EClaimSession.RgsFlexiDeductionCode);
+            var currYear = LoginSession.LogDateTime.ToDateTime().Year;
+            bool bListed = false;
+            for (int year = currYear - 1; year <= currYear && !bListed; year++)
+            {
+                query.Query.LoginDate = new DateTime(year, 1, 1);
+                var dv = adapter.GetApprovedClaim(ref dbConn, query);
+                bListed = dv != null && dv.Table.AsEnumerable().Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim()
+                    && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim());
+            }
+            if (!bListed)
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
 
             var popupManager = new PopupManager { IsTravelRequest = false, IsTravelRequestDetail = false };
             var popup = popupManager.GetPopupViewApprovedClaimCard1(ref dbConn, false, sTransNo, sClaimCode, sClaimApproved, sEmpNo, sStatus, EClaimSession.EnabledStandIn);
