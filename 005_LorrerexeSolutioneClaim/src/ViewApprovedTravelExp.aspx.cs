@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -117,6 +118,29 @@ namespace Lorrerex.eSolution.eClaim
             var dbtoken = HttpContext.Current.Session["DbToken"] as DbToken;
             var dbConn = new DbConnect();
             dbConn.OpenConnection(dbtoken);
+
+            // Only an expense claim (and its request) the page lists for the signed-in approver (in either year it
+            // offers) is shown.
+            var adapter = new ClaimCardAdapter();
+            var query = new ClaimCardAdapter.Parameter();
+            query.Query.LoginUser = LoginSession.EmpNo;
+            query.Query.ClaimApproved = string.Empty;
+            query.Query.IsTravelExpenses = true;
+            query.Query.EnabledTravelReqClaim = EClaimSession.EnabledTravelReqClaim;
+            var currYear = LoginSession.LogDateTime.ToDateTime().Year;
+            bool bListed = false;
+            for (int year = currYear - 1; year <= currYear && !bListed; year++)
+            {
+                query.Query.LoginDate = new DateTime(year, 1, 1);
+                var dv = adapter.GetApprovedClaim(ref dbConn, query);
+                bListed = dv != null && dv.Table.AsEnumerable().Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim()
+                    && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim() && r["TRAVEL_REQ_TRANS_NO"].ToString().Trim() == sReqFormTransNo.Trim());
+            }
+            if (!bListed)
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
 
             var popupManager = new PopupManager { IsTravelRequest = true, IsTravelRequestDetail = false, };
             var popup = popupManager.GetPopupClaimCardDetail(ref dbConn, false, sReqFormTransNo, "true",
