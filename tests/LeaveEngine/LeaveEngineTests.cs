@@ -222,6 +222,18 @@ namespace Lorrerex.Tests.LeaveEngine
             Assert.Equal("E001,E002,E004", string.Join(",", dt.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim())));
         }
 
+        /// <summary>An employee who applies on behalf (sup_app_behalf) lists himself and those he supervises, not everyone.</summary>
+        [Fact]
+        public void ApplyingOnBehalfListsTheUserAndThoseHeSupervises()
+        {
+            Exec("CREATE TABLE EMPLOYEE (EMP_NO CHAR(50), EMP_NAME CHAR(50), EMP_ALIAS CHAR(50), SUPERVISOR_CODE CHAR(50), SUPERVISOR_CODE2 CHAR(50), SUPERVISOR_CODE3 CHAR(50), SUPERVISOR_CODE4 CHAR(50), SUPERVISOR_CODE5 CHAR(50), TERMINATION_DATE DATE)",
+                "INSERT INTO EMPLOYEE (EMP_NO, SUPERVISOR_CODE, SUPERVISOR_CODE2) VALUES ('E001','E002',''), ('E002','',''), ('E003','E004','E002'), ('E004','','')");
+            var adapter = Adapter<EmployeeAdapter>();
+            var dt = new DataTable();
+            Assert.True(adapter.GetDefaultEmployeeListByRole(ref dt, new TokenItem { ELeaveAccess = "emp", EmpNo = "E002", SupAppBehalf = "1", LvGrpSup = "", LvGrpAppQuery = "", Period = "202403", LvSortEmpNo = "EMP_NO" }), adapter.ErrMsg);
+            Assert.Equal("E001,E002,E003", string.Join(",", dt.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim())));
+        }
+
         [Fact]
         public void WebUtilEncryptionRoundTrips()
         {

@@ -311,6 +311,13 @@ namespace Lorrerex.Engine.Leave.Adapter {
                         string sEmpSupGrp = EscapeInList(prmEmployee.Query.EmpSupGrp);
                         sQuery = sQuery + " (SUPERVISOR_CODE IN ( '" + sEmpSupGrp + "' ) or SUPERVISOR_CODE2 IN ( '" + sEmpSupGrp + "' ) or SUPERVISOR_CODE3 IN ( '" + sEmpSupGrp + "' ) or SUPERVISOR_CODE4 IN ( '" + sEmpSupGrp + "' ) or SUPERVISOR_CODE5 IN ( '" + sEmpSupGrp + "' )) ";
                     }
+                    else if (prmEmployee.Query.SupAppBehalf != null && prmEmployee.Query.SupAppBehalf != "")
+                    {
+                        // Applying on behalf (no supervisor group): the user, those he supervises at levels 1 to 5 and his leave group's.
+                        dnParam.Add("SupAppBehalf", prmEmployee.Query.SupAppBehalf);
+                        sQuery = sQuery + (sQuery.Length > 0 ? " AND " : " ");
+                        sQuery = sQuery + " (" + DbConn.ParamSyntax + "SupAppBehalf IN (EMP_NO, SUPERVISOR_CODE, SUPERVISOR_CODE2, SUPERVISOR_CODE3, SUPERVISOR_CODE4, SUPERVISOR_CODE5)" + prmEmployee.Query.LvGrpAppQuery + ") ";
+                    }
                     if (prmEmployee.Query.EmpSup != null && prmEmployee.Query.EmpSup != "")
                     {
                         string sEmpSup = prmEmployee.Query.EmpSup.Replace("'", "''");
