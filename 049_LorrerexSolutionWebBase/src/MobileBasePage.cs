@@ -72,9 +72,9 @@ namespace Lorrerex.Solution.Web.Base
                     Response.Redirect("~/m/SignIn.aspx");
                 }
 
-                //Request Keys
-                if (!string.IsNullOrEmpty(RequestKeys["role"]))
-                    SignInToken.Role = RequestKeys["role"];
+                //Request Keys: the role is taken from the encrypted query the menus and pages send; a plain one reads as the session's
+                if (!string.IsNullOrEmpty(RequestKeys["role"]) && !EncryptUtil.Verify(Request.QueryString.ToString()))
+                    RequestKeys["role"] = SignInToken.Role ?? string.Empty;
                 else if (!string.IsNullOrEmpty(RequestKeys["role"]))
                     SignInToken.Role = RequestKeys["role"];
 

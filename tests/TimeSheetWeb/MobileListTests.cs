@@ -59,5 +59,21 @@ namespace Lorrerex.Tests.TimeSheetWeb
             typeof(Page).GetMethod("OnInit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { EventArgs.Empty });
             Assert.Equal(1, inits);
         }
+
+        /// <summary>A role put in the plain query string leaves the session's role as it is (the menus and pages send the role encrypted).</summary>
+        [Fact]
+        public void ARoleInThePlainQueryLeavesTheSessionsRole()
+        {
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/TimeSheet/m/List.aspx", "role=hr"), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Role = "emp" };
+            var page = new Lorrerex.Solution.TimeSheet.Web.m.List();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            typeof(Lorrerex.Solution.Web.Base.MobileBasePage).GetMethod("GetRequestKeys", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
+            typeof(Page).GetMethod("OnInit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { EventArgs.Empty });
+            Assert.Equal("emp", ((SignInToken)ctx.Session["SignInToken"]).Role);
+        }
     }
 }
