@@ -880,7 +880,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base
 
             #region Setting up the datasource...
             timesheetGrid.PostbackTriggerId = btnQuery.ClientID;
-            timesheetGrid.Editable = true;
+            // A viewer's grid stays read-only (as InitControls set it); an employee edits his rows as OnRowBinding allows.
+            timesheetGrid.Editable = SignInToken.Role != "viewer";
             timesheetGrid.DataSource = dt.DataSet;
             timesheetGrid.Layout = layoutTable;
             timesheetGrid.Access = SignInToken.Role;
