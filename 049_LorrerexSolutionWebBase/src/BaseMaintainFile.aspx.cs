@@ -216,7 +216,7 @@ namespace Lorrerex.Solution.Web.Base
 
                 if (lsDocs.Count > 0)
                 {
-                    string zipName = txtZipName.Text.Trim() + ".zip";
+                    string zipName = System.IO.Path.GetFileName(txtZipName.Text.Trim()) + ".zip";
 
                     if (ddlApplication.SelectedValue.Trim().Equals(Other))
                     {
