@@ -160,9 +160,9 @@ namespace Lorrerex.Solution.Web.Base
             if (string.IsNullOrEmpty(filename))
                 return;
 
-            //restrict extension from uploading
+            //restrict extension from uploading: programs, and the pages, services and handlers the web server runs
             var fileExtension = Path.GetExtension(filename);
-            if (!string.IsNullOrEmpty(fileExtension) && (fileExtension.ToUpperInvariant() == ".EXE" || fileExtension.ToUpperInvariant() == ".DLL"))
+            if (!string.IsNullOrEmpty(fileExtension) && Array.IndexOf(new[] { ".EXE", ".DLL", ".ASPX", ".ASMX", ".ASHX", ".SVC" }, fileExtension.ToUpperInvariant()) >= 0)
             {
                 lblErrMsg.Text = "Invalid file format.";
                 lblErrMsg.CssClass = "error-msg";

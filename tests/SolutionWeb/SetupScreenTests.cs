@@ -168,5 +168,66 @@ namespace Lorrerex.Tests.SolutionWeb
                 }
             }
         }
+
+        class Uploader : Lorrerex.Solution.Web.Base.BaseUploader
+        {
+            public Uploader()
+            {
+                txtAttach = new System.Web.UI.WebControls.FileUpload { ID = "txtAttach" };
+                lblErrMsg = new System.Web.UI.WebControls.Label();
+                btnAttach = new System.Web.UI.WebControls.LinkButton();
+                Controls.Add(txtAttach);
+            }
+            public string Upload() { btnUpload_Click(null, System.EventArgs.Empty); return lblErrMsg.Text; }
+        }
+
+        /// <summary>A post of one file in the box txtAttach, to /Solution/Uploader.aspx served from root.</summary>
+        class UploadRequest : System.Web.Hosting.SimpleWorkerRequest
+        {
+            readonly string root; readonly byte[] body;
+            public UploadRequest(string root, string fileName) : base("/Solution", root, "Uploader.aspx", "", new StringWriter())
+            {
+                this.root = root;
+                body = System.Text.Encoding.ASCII.GetBytes("--B\r\nContent-Disposition: form-data; name=\"txtAttach\"; filename=\"" + fileName + "\"\r\nContent-Type: text/plain\r\n\r\nA report\r\n--B--\r\n");
+            }
+            public override string MapPath(string path) => Path.Combine(root, path.TrimStart('/'));
+            public override string GetHttpVerbName() => "POST";
+            public override string GetKnownRequestHeader(int index) =>
+                index == HeaderContentType ? "multipart/form-data; boundary=B" : index == HeaderContentLength ? body.Length.ToString() : base.GetKnownRequestHeader(index);
+            public override byte[] GetPreloadedEntityBody() => body;
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
+            public override int GetTotalEntityBodyLength() => body.Length;
+        }
+
+        [Fact]
+        public void TheUploaderRefusesAPageFile()
+        {
+            // 049 BaseUploader saves the picked file into the folder its query names (path=, else Upload), where the server would run a page (.aspx).
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Uploader" + System.Guid.NewGuid().ToString("N"))).FullName;
+            if (System.AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            {
+                System.AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                System.AppDomain.CurrentDomain.SetData(".appPath", System.AppDomain.CurrentDomain.BaseDirectory);
+            }
+            var ctx = new System.Web.HttpContext(new UploadRequest(root, "Report.aspx"));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s", new System.Web.SessionState.SessionStateItemCollection(),
+                new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", EmpNo = "ADMIN", Module = "System", Role = "admin" };
+            var page = new Uploader();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                System.Linq.Enumerable.First(typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic), f => f.FieldType == part.GetType()).SetValue(page, part);
+            typeof(System.Web.UI.Page).GetField("isPostBack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, true);
+            System.Web.HttpContext.Current = ctx;
+            try
+            {
+                Assert.Equal("Invalid file format.", page.Upload());
+                Assert.Empty(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
+            }
+            finally
+            {
+                System.Web.HttpContext.Current = null;
+                Directory.Delete(root, true);
+            }
+        }
 }
 }
