@@ -28,7 +28,8 @@ namespace Lorrerex.Solution.Web.Base
 
         private string Company
         {
-            get { return !String.IsNullOrEmpty(Request["c"]) ? Request["c"] : ConfigUtil.Key("DefaultCompany"); }
+            // A signed-in user's company is the session's; a batch URL, opened without a sign-in, names its own (c=).
+            get { return SignInToken != null ? SignInToken.Company : !String.IsNullOrEmpty(Request["c"]) ? Request["c"] : ConfigUtil.Key("DefaultCompany"); }
         }
         private string Module
         {
@@ -100,7 +101,9 @@ namespace Lorrerex.Solution.Web.Base
         protected override void OnPreInit(EventArgs e)
         {
             GetRequestKeys();
-            if (Session["SignInToken"] == null)
+            // Without a sign-in only a batch URL (v=, the Url this page shows, as a scheduled task opens it) runs, as
+            // admin for this request alone; a preview goes to sign in (BasePage).
+            if (Session["SignInToken"] == null && !IsPreview)
             {
                 SignInToken = new SignInToken
                 {
@@ -113,8 +116,9 @@ namespace Lorrerex.Solution.Web.Base
 
                 Session.Add("SignInToken", SignInToken);
                 Session.Add("CredentialToken", Credential);
+                Session.Abandon();
             }
-            else
+            else if (Session["SignInToken"] != null)
             {
                 SignInToken = (SignInToken)(Session["SignInToken"]);
                 SignInToken.Module = Module;

@@ -67,6 +67,38 @@ namespace Lorrerex.Tests.SolutionWeb
             Assert.Equal("Claim", token.Module);
         }
 
+        /// <summary>Runs Notification's OnPreInit on the query with the session's sign-in token; gives the session's token after it.</summary>
+        static SignInToken OpenNotification(string query, SignInToken token)
+        {
+            SolutionShared.SolutionSharedDb.Settings.Set("DefaultCompany", "DEMO");
+            var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Notification.aspx", query), new HttpResponse(TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(ctx, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 10, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = token;
+            var page = new Lorrerex.Solution.Web.Base.BaseNotification();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = ctx;
+            try { typeof(Page).GetMethod("OnPreInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { EventArgs.Empty }); }
+            catch (TargetInvocationException) { } // the sign-in redirect ends the response
+            finally { HttpContext.Current = null; }
+            return ctx.Session["SignInToken"] as SignInToken;
+        }
+
+        [Fact]
+        public void ANotificationPreviewWithoutASignInSignsNobodyIn()
+        {
+            Assert.Null(OpenNotification("m=TimeSheet", null));
+        }
+
+        [Fact]
+        public void NotificationKeepsTheCompanyTheUserSignedInTo()
+        {
+            // An administrator signed in to DEMO2 opens Notification from the TimeSheet menu (no c=).
+            var token = OpenNotification(EncryptUtil.AesEncrypt("rawurl=Notification.aspx&sid=s&role=hr&m=TimeSheet"), new SignInToken { LoginId = "ADMIN", Company = "DEMO2", Module = "System" });
+            Assert.Equal("DEMO2", token.Company);
+        }
+
         /// <summary>Runs where the program's folder holds Menu/module.xml (ModuleHandler reads it there): the tests' folder.</summary>
         public class SystemTemplates : MarshalByRefObject
         {
