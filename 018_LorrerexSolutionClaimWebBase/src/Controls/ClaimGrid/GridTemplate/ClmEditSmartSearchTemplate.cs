@@ -1,5 +1,6 @@
 using System.Data;
 using System.Drawing;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Lorrerex.Misc;
@@ -83,9 +84,10 @@ namespace Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate
                 // With a custom key, the popup page is looked up under that key's application
                 // folder instead of next to the current page.
                 if (!string.IsNullOrEmpty(_customKey)) link = "../../Claim." + _customKey + "/Application/" + link;
-                // The query and target control id go into the URL encrypted, and the client id
-                // lets the popup write the chosen value back into this box.
-                link += EncryptUtil.AesEncrypt("sql=" + _sql + "&controlid=" + tb.ClientID);
+                // The query stays in the session under a key; the key and target control id go into
+                // the URL encrypted, and the client id lets the popup write the chosen value back into this box.
+                HttpContext.Current.Session["SmartSearch" + _sql.GetHashCode()] = _sql;
+                link += EncryptUtil.AesEncrypt("key=" + _sql.GetHashCode() + "&controlid=" + tb.ClientID);
 
                 ib.OnClientClick = "ShowSmartSearch('" + link + "'); return false;";
             }
