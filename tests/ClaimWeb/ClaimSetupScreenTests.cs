@@ -187,6 +187,47 @@ namespace Lorrerex.Tests.ClaimWeb
         }
 
         [Fact]
+        public void SmartSearchOpensTheQueryItsFieldLeftNotOneTypedInItsAddress()
+        {
+            // Claim Input's SmartSearch field (ClmEditSmartSearchTemplate) links SmartSearch.aspx, whose Sql BindData opens.
+            const string purposes = "SELECT CODE, [DESC] FROM CODE WHERE CATEGORY = 'PURPOSE'";
+            var session = new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 10, true,
+                HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            Func<string, string> sql = query =>
+            {
+                HttpContext.Current = null; // mono's Page reads its configuration without a request
+                var page = new Lorrerex.Solution.Claim.Web.Base.Application.BaseSmartSearch();
+                var ctx = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Claim/Application/SmartSearch.aspx", query), new HttpResponse(TextWriter.Null));
+                SessionStateUtility.AddHttpSessionStateToContext(ctx, session);
+                foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                    typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+                HttpContext.Current = ctx;
+                typeof(Lorrerex.Solution.Web.Base.BasePage).GetMethod("GetRequestKeys", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, null);
+                return page.Sql;
+            };
+            try
+            {
+                // Claim Input's request, in the same session, binds the field's row.
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/Solution/Claim/Application/ClaimInput.aspx", ""), new HttpResponse(TextWriter.Null));
+                SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, session);
+                var rows = new DataTable();
+                rows.Columns.Add("STRING1");
+                rows.Rows.Add("");
+                var item = new DataGridItem(0, 0, ListItemType.EditItem) { DataItem = rows.DefaultView[0], ClientIDMode = ClientIDMode.AutoID }; // as the page's grid gives
+                var cell = new TableCell();
+                item.Cells.Add(cell);
+                new Lorrerex.Solution.Claim.Web.Base.Controls.ClaimGrid.GridTemplate.ClmEditSmartSearchTemplate("STRING1", 100, purposes, "", "").InstantiateIn(cell);
+                item.DataBind();
+                var link = ((ImageButton)cell.Controls[1]).OnClientClick;
+                var query = link.Substring(link.IndexOf('?') + 1, link.IndexOf("')") - link.IndexOf('?') - 1);
+
+                Assert.Equal(purposes, sql(query));
+                Assert.Equal("", sql("sql=" + HttpUtility.UrlEncode("SELECT EMP_NO AS CODE, EMP_NAME AS [DESC] FROM EMPLOYEE")));
+            }
+            finally { HttpContext.Current = null; }
+        }
+
+        [Fact]
         public void E002sClaimMenuShowsTheEntryPanelAndTheItemsTheShippedSwitchesTurnOn()
         {
             using (ClaimWebTests.Db())

@@ -10,7 +10,7 @@ namespace Lorrerex.Solution.Claim.Web.Base.Application
 {
     public partial class BaseSmartSearch : BasePage
     {
-        public string Sql { get { return RequestKeys["sql"].ToTrim(); } }
+        public string Sql { get { return Session["SmartSearch" + RequestKeys["key"]].ToTrim(); } }
 
         protected void Page_Load(object sender, EventArgs e)
         {
