@@ -58,6 +58,20 @@ namespace Lorrerex.Tests.eSolution
             }
         }
 
+        [Fact]
+        public void TheQueryBuilderListsTheEmployeesOfASavedQuery()
+        {
+            using (var data = new Lorrerex.Tests.eCrew.ESolutionDb("ADMIN"))
+            {
+                // Query Setup's builder (Setup/SqlWhereBuilder.aspx) asked by its page method for the employees of query SUP.
+                var db = data.Open();
+                Assert.True(db.ExecuteNonQuery("INSERT INTO QUERY (FIELD, [OP], [VALUE], RELATION, [TYPE], [STATUS], STATUS2, [CODE]) VALUES ('EMP_NO', '=', 'E002', '', 'A', '', '', 'SUP')"), db.ErrMsg);
+                db.CloseConnection();
+                DataTable employees = data.Page<Lorrerex.eSolution.Setup.SqlWhereBuilder>().GetEmpResultTable("SUP");
+                Assert.Equal(new[] { "E002" }, employees.Rows.Cast<DataRow>().Select(r => r["EMP_NO"].ToString()));
+            }
+        }
+
         class PasswordMail : PView
         {
             public string Body() => CreateEmailBody("E001", "Pass1234", "Demo Employee");

@@ -337,14 +337,15 @@ namespace Lorrerex.eSolution.Setup
         }
 
         [AjaxPro.AjaxMethod()]
-        public DataTable GetEmpResultTable(string sSql)
+        public DataTable GetEmpResultTable(string sQueryCode)
         {
             EmpAdapter.Parameter adpEmpInfo = new EmpAdapter.Parameter();
-            adpEmpInfo.Query.SubQueryString = sSql;
             adpEmpInfo.Field = EmpAdapter.Field.EmpNo;
 
             string tableName = "dtEmp";
             base.OpenDB();
+            // the employees of a saved query: its condition is built here from its QUERY rows, not taken from the client
+            adpEmpInfo.Query.SubQueryString = string.IsNullOrEmpty(sQueryCode) ? string.Empty : adpQuery.GetSubQuery(ref DbConn, sQueryCode);
             bool isSuccess = adpEmp.Open(ref DbConn, tableName, adpEmpInfo);
             base.CloseDB();
             if (!isSuccess)
