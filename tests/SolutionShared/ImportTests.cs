@@ -71,6 +71,20 @@ namespace Lorrerex.Tests.SolutionShared
             }
         }
 
+        [Fact]
+        public void AnAdditionalTaskIsRunOnlyFromTheProjectsOwnTypes()
+        {
+            using (SolutionSharedDb.Shipped())
+            {
+                string message = "";
+
+                var result = new ImportDataManager().ImportExcelData(WorkGroups(new[] { "WGP", "WG2", "Warehouse" }), WorkGroupLayout(), SolutionSharedDb.Company, "ADMIN", "127.0.0.1",
+                    new List<string>(), "mscorlib", "System.WeakReference", "get_IsAlive", new object[0], ref message);
+
+                Assert.False(result.Item1);
+            }
+        }
+
         private static DataTable WorkGroups(params string[][] lines)
         {
             var csv = new DataTable();

@@ -307,7 +307,7 @@ namespace Lorrerex.Solution.Web.Service
                         }
                     }
 
-                    object classInstance = ReflectionUtilSingleton.Instance.CreateInstance(ent.AssemblyName, ent.AssemblyClassFullName, new object[] { tokenClientSide });
+                    object classInstance = ent.AssemblyClassFullName.StartsWith("Lorrerex.", StringComparison.Ordinal) ? ReflectionUtilSingleton.Instance.CreateInstance(ent.AssemblyName, ent.AssemblyClassFullName, new object[] { tokenClientSide }) : null;
                     object result = ReflectionUtilSingleton.Instance.InvokeMethod(classInstance, ent.AssemblyMethodName, ent.AssemblyParam);
 
                     if (result != null && ((bool)result) == false)
