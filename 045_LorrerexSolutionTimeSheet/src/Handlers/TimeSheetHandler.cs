@@ -163,7 +163,7 @@ namespace Lorrerex.Solution.TimeSheet.Handlers
 
             DbPointer tempdb = DbPointer;
             tempdb.DbUser = "AdsSys";
-            tempdb.DbPassword = "<DB_PASSWORD>";
+            tempdb.DbPassword = System.Configuration.ConfigurationManager.AppSettings["AdsSysPassword"];
 
             string retVal;
             TimeSheetAdapter ad = new TimeSheetAdapter(tempdb);
