@@ -347,7 +347,11 @@ namespace Lorrerex.eSolution.eLeave
                         if (this.UltraWebGrid1.Rows[i].Cells.FromKey("CANNUID").Text == null ||
                             this.UltraWebGrid1.Rows[i].Cells.FromKey("CANNUID").Text.ToTrim() == "")
                         {
-                            if (Request.QueryString["trans"] != null && Request.QueryString["trans"] == "Approve")
+                            // An approver's edit goes on as supervisor: taken only where the user holds that role (the flags the left menu shows the supervisor's panel by).
+                            if (Request.QueryString["trans"] != null && Request.QueryString["trans"] == "Approve"
+                                && (LoginSession.IsSup == "1" || LoginSession.IsLeaveSup == "1" || LoginSession.IsCoverDutyOfficer == "1" || LoginSession.IsHR == "1" || LoginSession.IsAssignSup != ""
+                                || LoginSession.IsSwapSup == "1" || ELeaveSession.IsCertSup == "1" || LoginSession.CrossDatabase == "Yes"
+                                || (LoginSession.EmpNo.ToUpper() == "ADMIN" || LoginSession.EmpNo.ToUpper() == "ADMINISTRATOR" || LoginSession.IsProfileAdmin == "1") && ELeaveSession.AdmAppBehalf == "1"))
                                 LoginSession.ELeaveAccess = "sup";
                             
                             Response.Redirect("/" + PathUtil.GetSolutionName() + "/eLeave/LeaveAdd.aspx?emp_no=" + this.UltraWebGrid1.Rows[i].Cells.FromKey("EMPCODE").Text.ToTrim()

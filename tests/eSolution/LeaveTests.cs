@@ -290,5 +290,47 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("1", Convert.ToString(Scalar(db, "SELECT UNIT FROM PRORATE_ALLOCATE_DETAIL WHERE LINK_ID = 2")).Trim());
             db.CloseConnection();
         }
+
+        /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
+        class Ticked : System.Web.UI.ITemplate
+        {
+            public void InstantiateIn(System.Web.UI.Control container) => container.Controls.Add(new System.Web.UI.WebControls.CheckBox { ID = "chkSelect", Checked = true });
+        }
+
+        /// <summary>Edit Main of E001's pending leave on the page's approval list (?trans=Approve), by the user signed in: his access after.</summary>
+        static string EditOnTheApprovalList<T>(ESolutionDb data, string empNo) where T : System.Web.UI.Page, new()
+        {
+            DbConnect db = data.Open();
+            var context = System.Web.HttpContext.Current;
+            context.Session["ELeaveToken"] = new ELeaveToken(ref db, empNo);
+            context.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", EmpNo = empNo, Year = DateTime.Now.Year.ToString(), Month = "03", ELeaveAccess = "emp" };
+            Assert.Equal("", new eSolutionProcess().ProcessRedirectWithQuery(db)); // the sign-in's eLeave roles
+            db.CloseConnection();
+            System.Web.HttpContext.Current = null;
+            var page = new T();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (object part in new object[] { context, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/eLeave/LeaveView.aspx", "trans=Approve"), context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            var grid = new Lorrerex.eSolution.Controls.UltraWebGrid();
+            grid.Columns.Add(new Infragistics.WebUI.UltraWebGrid.TemplatedColumn { Key = "colSelect", CellTemplate = new Ticked() });
+            var rows = new DataTable();
+            foreach (string column in new[] { "APRROVED", "CANCEL_FLAG", "CANNUID", "EMPCODE", "LEAVE_CODE", "AUTOINC" }) rows.Columns.Add(column);
+            rows.Rows.Add("Pending", "", "", "E001", "ANNU", "1");
+            grid.DataSource = rows;
+            grid.DataBind();
+            typeof(T).GetField("UltraWebGrid1", flags).SetValue(page, grid);
+            try { typeof(T).GetMethod("btnEditMain_Click", flags).Invoke(page, new object[] { null, EventArgs.Empty }); }
+            catch (System.Reflection.TargetInvocationException) { } // Redirect (to LeaveAdd) ends the response
+            Assert.Contains("LeaveAdd.aspx?emp_no=E001", context.Response.RedirectLocation);
+            return Lorrerex.WebUtil.LoginSession.ELeaveAccess;
+        }
+
+        [Fact]
+        public void EditingOnTheApprovalListGoesOnAsSupervisorOnlyForASupervisor()
+        {
+            Assert.Equal("sup", EditOnTheApprovalList<LeaveView>(data, "E002"));
+            Assert.Equal("emp", EditOnTheApprovalList<LeaveView>(data, "E001")); // his own leave: he stays an employee
+        }
     }
 }
