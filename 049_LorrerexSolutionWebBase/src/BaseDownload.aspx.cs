@@ -169,7 +169,8 @@ namespace Lorrerex.Solution.Web.Base
             {
                 qs = qs.Replace("%2f", "/");
                 qs = qs.Replace("%3d", "=");
-                if (StrUtil.IsBase64String(qs)) qs = EncryptUtil.AesDecrypt(qs);
+                if (!EncryptUtil.Verify(qs)) return;
+                qs = EncryptUtil.AesDecrypt(qs);
 
                 string[] array1 = qs.Split(new char[1] { '&' });
                 for (int i = 0; i < array1.Length; i++)

@@ -1,8 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Entities;
 using Lorrerex.Solution.Shared.Handlers;
 using Lorrerex.Solution.Shared.Items;
@@ -19,7 +24,8 @@ namespace Lorrerex.Tests.SolutionWeb
 {
     /// <summary>
     /// The System screens' reads on the shipped schema: the report log (LogReport) lists the reports its user
-    /// queued in the module, the unlock page (UnlockPassword) lists the locked user ids with their names.
+    /// queued in the module, the unlock page (UnlockPassword) lists the locked user ids with their names; the
+    /// download page (Download) opens the attachment of a link made as the mail links are, encrypted.
     /// </summary>
     [Collection(SolutionSharedDb.Collection)]
     public class SystemLogTests
@@ -95,6 +101,42 @@ namespace Lorrerex.Tests.SolutionWeb
                 for (var i = 0; i < arguments.Length; i++) ((HiddenField)gvReportLog.Rows[i].FindControl("hidArgument")).Value = arguments[i];
                 BindGridView();
             }
+        }
+
+        [Fact]
+        public void ADownloadLinkOpensItsFileOnlyWhenEncrypted()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), file = Path.Combine(root, "receipt.txt");
+            Directory.CreateDirectory(Path.Combine(root, "Claim", "Upload", "DEMO"));
+            File.WriteAllText(file, "receipt one");
+            AttachUtil.Upload(file, Path.Combine(root, "Claim", "Upload", "DEMO", "r1.zip"), "pw");
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            {
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            }
+            string Open(string query)
+            {
+                var output = new StringWriter();
+                var context = new HttpContext(new Host(root, query, output));
+                var page = new BaseDownload();
+                foreach (object part in new object[] { context, context.Request, context.Response })
+                    typeof(Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+                HttpContext.Current = context;
+                try { typeof(BaseDownload).GetMethod("Page_Load", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, EventArgs.Empty }); }
+                finally { HttpContext.Current = null; }
+                context.Response.Flush();
+                return output.ToString();
+            }
+            Assert.Equal("receipt one", Open(EncryptUtil.AesEncrypt("file=r1.zip&p=pw&m=Claim&c=DEMO")));
+            Assert.Equal("", Open("file=r1.zip&p=pw&m=Claim&c=DEMO"));
+        }
+
+        class Host : System.Web.Hosting.SimpleWorkerRequest
+        {
+            readonly string root;
+            public Host(string root, string query, TextWriter output) : base("/Solution", root, "Download.aspx", query, output) { this.root = root; }
+            public override string MapPath(string path) => Path.Combine(root, path.TrimStart('/'));
         }
 
         [Fact]
