@@ -2302,7 +2302,11 @@ namespace Lorrerex.eSolution.eLeave
                     {
                         if ((UltraWebGrid1.Rows[m].Cells.FromKey("CANNUID").Text == null) || (UltraWebGrid1.Rows[m].Cells.FromKey("CANNUID").Text.Trim() == ""))
                         {
-                            if (Request.QueryString["trans"] != null && Request.QueryString["trans"] == "Approve")//Added on 02Oct2010    
+                            // An approver's edit goes on as supervisor: taken only where the user holds that role (the flags the left menu shows the supervisor's panel by).
+                            if (Request.QueryString["trans"] != null && Request.QueryString["trans"] == "Approve"//Added on 02Oct2010
+                                && (LoginSession.IsSup == "1" || LoginSession.IsLeaveSup == "1" || LoginSession.IsCoverDutyOfficer == "1" || LoginSession.IsHR == "1" || LoginSession.IsAssignSup != ""
+                                || LoginSession.IsSwapSup == "1" || ELeaveSession.IsCertSup == "1" || LoginSession.CrossDatabase == "Yes"
+                                || (LoginSession.EmpNo.ToUpper() == "ADMIN" || LoginSession.EmpNo.ToUpper() == "ADMINISTRATOR" || LoginSession.IsProfileAdmin == "1") && ELeaveSession.AdmAppBehalf == "1"))
                                 LoginSession.ELeaveAccess = "sup";  //Added on 25Oct2010                        
                             Response.Redirect("/" + PathUtil.GetSolutionName() + "/eLeave/LeaveAdd.aspx?emp_no=" + UltraWebGrid1.Rows[m].Cells.FromKey("EMPCODE").Text.Trim() + "&leave_code=" + UltraWebGrid1.Rows[m].Cells.FromKey("LEAVE_CODE").Text.Trim() + "&id=" + UltraWebGrid1.Rows[m].Cells.FromKey("AUTOINC").Text.Trim());
                         }

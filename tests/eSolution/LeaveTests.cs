@@ -331,6 +331,8 @@ namespace Lorrerex.Tests.eSolution
         {
             Assert.Equal("sup", EditOnTheApprovalList<LeaveView>(data, "E002"));
             Assert.Equal("emp", EditOnTheApprovalList<LeaveView>(data, "E001")); // his own leave: he stays an employee
+            Assert.Equal("sup", EditOnTheApprovalList<LeaveView2>(data, "E002"));
+            Assert.Equal("emp", EditOnTheApprovalList<LeaveView2>(data, "E001"));
         }
     }
 }
