@@ -4,6 +4,7 @@ namespace Lorrerex.Engine.Leave.Adapter
     using System.Collections.Generic;
     using System.Data;
     using System.Globalization;
+    using System.Text.RegularExpressions;
     using Lorrerex.DbUtil;
     public class EmpLieuAdapter : EngineLeavePage
     {
@@ -201,6 +202,17 @@ namespace Lorrerex.Engine.Leave.Adapter
             for (int i = 0; i < arrItems.Length; i++) arrItems[i] = arrItems[i].Replace("'", "''");
             return string.Join("','", arrItems);
         }
+        /// <summary>
+        /// A custom value of the SET clause, a number or a sum over the table's number columns as the leave engine
+        /// passes it (e.g. "LVDAY - (TAKEN + 0.5)"), with each number bound as a parameter; text with anything but
+        /// LVDAY, LVHOUR, TAKEN, BALANCE, plus and minus signs and parentheses is refused, which fails the statement.
+        /// </summary>
+        private static string BindCustom(DbConnect DbConn, string sField, string sCustom, Dictionary<string, object> dnParam)
+        {
+            string sSql = Regex.Replace(sCustom, @"\d+(\.\d+)?", m => { string sName = sField + "_CUSTOM" + dnParam.Count; dnParam.Add(sName, double.Parse(m.Value, CultureInfo.InvariantCulture)); return DbConn.ParamSyntax + sName; });
+            if (sSql.Contains("--") || Regex.Replace(sSql, Regex.Escape(DbConn.ParamSyntax) + @"\w+|\b(LVDAY|LVHOUR|TAKEN|BALANCE)\b|[\s()+-]", "") != "") throw new ArgumentException(sCustom);
+            return sSql;
+        }
         private bool GenerateQuery(DbConnect DbConn, EmpLieuAdapter.Parameter prmEmpLieu, string sProcess, ref string sViewTable, ref string sQuery, ref Dictionary<string, object> dnParam)
         {
             sQuery = "";
@@ -242,19 +254,19 @@ namespace Lorrerex.Engine.Leave.Adapter
                     }
                     else GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "AMPM", prmEmpLieu.Query.AmPm, sProcess);
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.BalanceCustom))
-                    if (sProcess == "UPDATE") sQuery += (sQuery.Length > 0 ? " , BALANCE = " + prmEmpLieu.Query.BalanceCustom + " " : " BALANCE = " + prmEmpLieu.Query.BalanceCustom + " ");
+                    if (sProcess == "UPDATE") sQuery += (sQuery.Length > 0 ? " , BALANCE = " + BindCustom(DbConn, "BALANCE", prmEmpLieu.Query.BalanceCustom, dnParam) + " " : " BALANCE = " + BindCustom(DbConn, "BALANCE", prmEmpLieu.Query.BalanceCustom, dnParam) + " ");
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.TakenCustom))
-                    if (sProcess == "UPDATE") sQuery += (sQuery.Length > 0 ? " , TAKEN = " + prmEmpLieu.Query.TakenCustom + " " : " TAKEN = " + prmEmpLieu.Query.TakenCustom + " ");
+                    if (sProcess == "UPDATE") sQuery += (sQuery.Length > 0 ? " , TAKEN = " + BindCustom(DbConn, "TAKEN", prmEmpLieu.Query.TakenCustom, dnParam) + " " : " TAKEN = " + BindCustom(DbConn, "TAKEN", prmEmpLieu.Query.TakenCustom, dnParam) + " ");
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.LvDayCustom))
                     if (sProcess == "UPDATE")
                         if (prmEmpLieu.Query.LvDayCustom == "NOTNULL")
                             sQuery += (sQuery.Length > 0 ? " , LVDAY IS NOT NULL " : " LVDAY IS NOT NULL ");
-                        else sQuery += (sQuery.Length > 0 ? " , LVDAY = " + prmEmpLieu.Query.LvDayCustom + " " : " LVDAY = " + prmEmpLieu.Query.LvDayCustom + " ");
+                        else sQuery += (sQuery.Length > 0 ? " , LVDAY = " + BindCustom(DbConn, "LVDAY", prmEmpLieu.Query.LvDayCustom, dnParam) + " " : " LVDAY = " + BindCustom(DbConn, "LVDAY", prmEmpLieu.Query.LvDayCustom, dnParam) + " ");
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.LvHourCustom))
                     if (sProcess == "UPDATE")
                         if (prmEmpLieu.Query.LvHourCustom == "NOTNULL")
                             sQuery += (sQuery.Length > 0 ? " , LVHOUR IS NOT NULL " : " LVHOUR IS NOT NULL ");
-                        else sQuery += (sQuery.Length > 0 ? " , LVHOUR = " + prmEmpLieu.Query.LvHourCustom + " " : " LVHOUR = " + prmEmpLieu.Query.LvHourCustom + " ");
+                        else sQuery += (sQuery.Length > 0 ? " , LVHOUR = " + BindCustom(DbConn, "LVHOUR", prmEmpLieu.Query.LvHourCustom, dnParam) + " " : " LVHOUR = " + BindCustom(DbConn, "LVHOUR", prmEmpLieu.Query.LvHourCustom, dnParam) + " ");
                 if (!string.IsNullOrEmpty(prmEmpLieu.Query.gBalance))
                     if (sProcess == "OPEN") sQuery += (sQuery.Length > 0 ? " AND [BALANCE] > " + double.Parse(prmEmpLieu.Query.gBalance, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + " " : " [BALANCE] > " + double.Parse(prmEmpLieu.Query.gBalance, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture) + " ");
                 if (prmEmpLieu.Query.LvDay != -999.999) GetQueryToGenerate(ref DbConn, ref dnParam, ref sQuery, ref sViewTable, "LVDAY", prmEmpLieu.Query.LvDay, sProcess);
