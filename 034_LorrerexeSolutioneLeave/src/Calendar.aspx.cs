@@ -104,6 +104,9 @@ namespace Lorrerex.eSolution.eLeave
                         cpySelected = System.Configuration.ConfigurationManager.AppSettings["DefaultCompany"].Trim();
                     else
                         Response.Redirect("/" + PathUtil.GetSolutionName() + "/Close.aspx");
+                    // The company names its folder under Company (and its database): a name that would lead out of the folder is refused as a missing one is.
+                    if (cpySelected.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0 || cpySelected.Contains("\\") || cpySelected.Trim('.') == "")
+                        Response.Redirect("/" + PathUtil.GetSolutionName() + "/Close.aspx");
 
                     bool bAuth = true;
 
