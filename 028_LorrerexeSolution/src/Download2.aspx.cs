@@ -171,8 +171,8 @@ namespace Lorrerex.eSolution
             {
                 sQueryString = sQueryString.Replace("%2f", "/");
                 sQueryString = sQueryString.Replace("%3d", "=");
-                if (StrUtil.IsBase64String(sQueryString))
-                    sQueryString = EncryptUtil.AesDecrypt(sQueryString);
+                if (!EncryptUtil.Verify(sQueryString)) return;
+                sQueryString = EncryptUtil.AesDecrypt(sQueryString);
 
                 string[] args = sQueryString.Split('&');
                 foreach (string item in args)
