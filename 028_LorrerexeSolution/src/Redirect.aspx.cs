@@ -1436,10 +1436,7 @@ namespace Lorrerex.eSolution
                         }
                         else
                         {
-                            if (Request["isvalidpwd"] == "1")
-                            {
-                            }
-                            else if (Request["supinbox"] == "1" || !string.IsNullOrEmpty(Request["goto"]))
+                            if (Request["supinbox"] == "1" || !string.IsNullOrEmpty(Request["goto"]))
                             {
                                 if (sPwdEnterprise.Contains("#") || sPwdEnterprise.Contains("&") || sPwdEnterprise.Contains("*"))
                                 {

@@ -118,5 +118,37 @@ namespace Lorrerex.Tests.eSolution
                 Assert.Equal("A1", SignInAs("S1234567A"));
             }
         }
+
+        [Fact]
+        public void AMailLinkSignsTheApproverInOnlyWithHisPassword()
+        {
+            // eLeave's approval mail links Redirect.aspx with the approver's number and stored password (p);
+            // the link opens the company's data file under AdvDBRoot: a copy of the shipped data.
+            string root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(root + "/Company/DEMO");
+            System.IO.File.Copy(data.Token.Database, root + "/Company/DEMO/DEMO.add");
+            foreach (var setting in new[] { "StartEApplication=eLeave", "ConnectionType=ADS", "AdvServerMode=LOCAL", "DefaultCompany=DEMO", "AdvDBRoot=" + root })
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set(setting.Split('=')[0], setting.Split('=')[1]);
+            try
+            {
+                using (var web = new Lorrerex.Tests.eCrew.ESolutionDb(""))
+                {
+                    string SignInAs(string p)
+                    {
+                        var page = web.Page<ApplicantRedirect>();
+                        typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                            .First(f => f.FieldType == typeof(System.Web.HttpRequest))
+                            .SetValue(page, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/Redirect.aspx",
+                                "eapplication=eLeave&supinbox=1&access=Supervisor&emp=E002&company=DEMO&logcompany=DEMO&logcycle=E&" + p));
+                        page.Open();
+                        return (web.Context.Session["LoginToken"] as LoginToken)?.EmpNo;
+                    }
+                    Assert.Equal("E002", SignInAs("p=umqG7wiKQ1Z2L384i7TkWg==")); // E002's stored password, as the mail puts it
+                    Assert.Null(SignInAs("p=Pass9999"));
+                    Assert.Null(SignInAs("p=Pass9999&isvalidpwd=1"));
+                }
+            }
+            finally { System.IO.Directory.Delete(root, true); }
+        }
     }
 }
