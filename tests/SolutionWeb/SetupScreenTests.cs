@@ -229,5 +229,54 @@ namespace Lorrerex.Tests.SolutionWeb
                 Directory.Delete(root, true);
             }
         }
+
+        /// <summary>A setup page of the signed-in ADMIN with each control it declares, on its first load or a post back.</summary>
+        static T SetupPage<T>(bool postBack) where T : System.Web.UI.Page, new()
+        {
+            var ctx = new System.Web.HttpContext(new System.Web.HttpRequest("", "http://127.0.0.1/Solution/Setup/Setup.aspx", "role=admin"), new System.Web.HttpResponse(TextWriter.Null));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(ctx, new System.Web.SessionState.HttpSessionStateContainer("s", new System.Web.SessionState.SessionStateItemCollection(),
+                new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            ctx.Session["SignInToken"] = new SignInToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN", EmpNo = "ADMIN", Module = "System", Role = "admin" };
+            System.Web.HttpContext.Current = null; // mono's Page reads the web configuration when made outside a request only
+            var page = new T();
+            foreach (object part in new object[] { ctx, ctx.Request, ctx.Response })
+                System.Linq.Enumerable.First(typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic), f => f.FieldType == part.GetType()).SetValue(page, part);
+            typeof(System.Web.UI.Page).GetField("isPostBack", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, postBack);
+            foreach (var f in typeof(T).BaseType.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                if (typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType) && f.FieldType.GetConstructor(System.Type.EmptyTypes) != null)
+                    f.SetValue(page, System.Activator.CreateInstance(f.FieldType));
+            System.Web.HttpContext.Current = ctx;
+            return page;
+        }
+
+        static string Rendered(System.Web.UI.Control control)
+        {
+            var text = new StringWriter();
+            control.RenderControl(new System.Web.UI.HtmlTextWriter(text));
+            return text.ToString();
+        }
+
+        class SmsSetup : Lorrerex.Solution.Web.Base.Setup.BaseSmsSetup
+        {
+            public string Open() { Page_Load(null, System.EventArgs.Empty); return Rendered(txtAuthPassword); }
+            public void Save(string sender) { txtSender.Text = sender; btnSave_Click(null, System.EventArgs.Empty); }
+        }
+
+        [Fact]
+        public void TheSmsSetupSendsNoGatewayPasswordAndASaveKeepsIt()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'sms_auth_pwd', 'Gw-Secret1')");
+                try
+                {
+                    Assert.DoesNotContain("Gw-Secret1", SetupPage<SmsSetup>(false).Open());
+                    SetupPage<SmsSetup>(true).Save("HR"); // the password box as the page gave it: blank
+                    Assert.Equal("Gw-Secret1", db.Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'sms_auth_pwd'"));
+                    Assert.Equal("HR", db.Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'sms_sender'"));
+                }
+                finally { System.Web.HttpContext.Current = null; }
+            }
+        }
 }
 }

@@ -78,7 +78,8 @@ namespace Lorrerex.Solution.Web.Base.Setup {
             Lorrerex.Solution.Shared.Handlers.ParamHandler ph = new Lorrerex.Solution.Shared.Handlers.ParamHandler(Credential);
             
             // Each setting updates its existing row, matched by code, or inserts a new one. Blank
-            // text is still saved and clears the stored value.
+            // text is still saved and clears the stored value, except a blank password box, which
+            // keeps the stored password (the page never sends it to the browser).
             ParamEntity pe1 = new ParamEntity();
             pe1.Value1 = txtAuthId.Text.Trim();
             DataRow[] rs1 = paramsDT.Select("CODE = '" + SmsParameter.AuthId + "'");
@@ -96,7 +97,7 @@ namespace Lorrerex.Solution.Web.Base.Setup {
             DataRow[] rs2 = paramsDT.Select("CODE = '" + SmsParameter.AuthPassword + "'");            
             if (rs2.Any()) {
                 pe2.Id = int.Parse(rs2[0]["ID"].ToString());
-                ph.Update(pe2);
+                if (pe2.Value1 != "") ph.Update(pe2);
             } else {
                 pe2.Code = SmsParameter.AuthPassword;
                 pe2.Module = "System";
@@ -156,9 +157,8 @@ namespace Lorrerex.Solution.Web.Base.Setup {
                     if (code.Equals(SmsParameter.AuthId)) {
                         txtAuthId.Text = value1;
                     } else if (code.Equals(SmsParameter.AuthPassword)) {
-                        // A password box does not render its Text, so the stored value is put in
-                        // the value attribute to keep it in the box and submit it again unchanged.
-                        txtAuthPassword.Attributes.Add("value", value1);
+                        // The stored password is not sent to the browser: the box stays empty,
+                        // and saving with it left blank keeps the stored one.
                     } else if (code.Equals(SmsParameter.Message)) {
                         txtMessage.Text = value1;
                     } else if (code.Equals(SmsParameter.Provider)) {
