@@ -278,5 +278,27 @@ namespace Lorrerex.Tests.SolutionWeb
                 finally { System.Web.HttpContext.Current = null; }
             }
         }
+
+        class SmtpSetup : Lorrerex.Solution.Web.Base.Setup.BaseSmtpSetup
+        {
+            public string Open() { InitControls(); return Rendered(txtAuthPs); }
+            public void Save(string passwordId) { hidAuthPs.Value = passwordId; btnSave_Click(null, System.EventArgs.Empty); }
+        }
+
+        [Fact]
+        public void TheSmtpSetupSendsNoMailPasswordAndASaveKeepsIt()
+        {
+            using (var db = Db())
+            {
+                db.Run("INSERT INTO CFG_PARAM (MODULE, CODE, VALUE1) VALUES ('System', 'smtp_auth_pwd', 'Smtp-Secret1')");
+                try
+                {
+                    Assert.DoesNotContain("Smtp-Secret1", SetupPage<SmtpSetup>(false).Open());
+                    SetupPage<SmtpSetup>(true).Save(db.Scalar("SELECT ID FROM CFG_PARAM WHERE CODE = 'smtp_auth_pwd'").ToString()); // the box left blank
+                    Assert.Equal("Smtp-Secret1", db.Scalar("SELECT VALUE1 FROM CFG_PARAM WHERE CODE = 'smtp_auth_pwd'"));
+                }
+                finally { System.Web.HttpContext.Current = null; }
+            }
+        }
 }
 }

@@ -140,7 +140,8 @@ namespace Lorrerex.Solution.Web.Base.Setup
                         id = hidAuthPs.Value.Trim();
                         ent.Value1 = txtAuthPs.Text.Trim();
                         ent.Code = param.Key;
-                        InsertUpdate(ent, id);
+                        // A blank password box keeps the stored password (the page never sends it).
+                        if (ent.Value1 != "") InsertUpdate(ent, id);
                         break;
                     case 6:
                         id = hidMethod.Value.Trim();
@@ -231,9 +232,9 @@ namespace Lorrerex.Solution.Web.Base.Setup
         /// </summary>
         protected void InitControls()
         {
-            // The type is set by attribute rather than by TextMode. The stored password is then
-            // still written into the rendered value, so saving without retyping it keeps it.
-            txtAuthPs.Attributes["type"] = "password";
+            // A password box renders no value: the stored password is not sent to the browser, and
+            // saving with the box left blank keeps it.
+            txtAuthPs.TextMode = TextBoxMode.Password;
             BindData();
         }
         #endregion
@@ -266,7 +267,6 @@ namespace Lorrerex.Solution.Web.Base.Setup
                     hidAuthID.Value = ent.Id.ToString();
                     break;
                 case 5:
-                    txtAuthPs.Text = ent.Value1;
                     hidAuthPs.Value = ent.Id.ToString();
                     break;
                 case 6:
