@@ -62,5 +62,18 @@ namespace Lorrerex.Tests.SolutionShared
             Assert.False(locked.IsLogin);
             Assert.Equal("PwdIsLock", locked.Code);
         }
+
+        [Fact]
+        public void TheForgotPasswordAnswerDoesNotHoldThePassword()
+        {
+            // The mobile sign-in's forgot password (043 m.SignInHandler.ForgetPwd) with E001's number and IC number.
+            using (var shipped = SolutionSharedDb.Shipped())
+            {
+                shipped.Run("UPDATE INTPASS SET COMPANY = '" + SolutionSharedDb.Company + "'");
+                var stored = shipped.Scalar("SELECT PASSWORD FROM INTPASS WHERE ID = 'E001'").ToString().Trim();
+                var answer = new Lorrerex.Solution.Shared.Core.Handlers.m.SignInHandler().ForgetPwd(SolutionSharedDb.Company, "E001", "S0000001A");
+                Assert.DoesNotContain(stored, answer.Item2); // it is mailed to E001 (no mail server here: the answer says why it failed)
+            }
+        }
     }
 }

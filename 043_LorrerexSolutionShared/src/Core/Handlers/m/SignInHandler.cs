@@ -5,6 +5,8 @@ using Lorrerex.Misc.Utils;
 using Lorrerex.Solution.Shared.Core.Entities;
 using Lorrerex.Solution.Shared.Core.Items.n;
 using Lorrerex.Solution.Shared.Handlers;
+using Lorrerex.Solution.Shared.Items;
+using Lorrerex.Solution.Shared.Notify;
 using Lorrerex.Solution.Shared.Params;
 using Lorrerex.Solution.Shared.Tokens;
 
@@ -176,15 +178,22 @@ namespace Lorrerex.Solution.Shared.Core.Handlers.m
                 var intPassHandler = new IntPassHandler(credential);
                 var passDt = intPassHandler.Get(param2);
 
-
+                string pwd;
                 if (passDt == null || passDt.Rows.Count <= 0)
                 {
-                    return new Tuple<bool, string>(true, ic);
+                    pwd = ic;
                 }
                 else
                 {
-                    return new Tuple<bool, string>(true, passDt.Rows[0]["PASSWORD"].ToString().Trim());
+                    pwd = passDt.Rows[0]["PASSWORD"].ToString().Trim();
                 }
+
+                // The password goes to the employee's registered email, as the forgot-password pages
+                // send it (SendP), and never back to the caller.
+                var send = new SendP(new CredentialToken { Company = company, Language = "En", Module = "System" });
+                send.LoadMailConfig();
+                var result = send.Notify(new PItem { TemplateId = "Password", EmpNo = empNo.Trim(), Password = pwd, PasswordType = "Password" });
+                return new Tuple<bool, string>(result.Success, result.Success ? "The credential information has been sent to user's registered email." : result.Message);
             }
         }
     }
