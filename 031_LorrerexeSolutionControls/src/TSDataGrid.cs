@@ -230,6 +230,7 @@ namespace Lorrerex.eSolution.Controls
                         break;
                     case "SelectAttachFileForm":
                         clm.ItemTemplate = new ClmItemAttachFileTemplate(xmlRow["UseField"].ToString().Trim());
+                        clm.EditItemTemplate = new ClmEditAttachFileTemplate(xmlRow["UseField"].ToString().Trim(), xmlRow["SelectCat"].ToString().Trim(), width);
                         break;
                     case "SelectForm":
                         clm.EditItemTemplate = new ClmEditSelectFormTemplate(xmlRow["UseField"].ToString().Trim(), xmlRow["SelectCat"].ToString().Trim(), width);
@@ -535,7 +536,14 @@ namespace Lorrerex.eSolution.Controls
                         break;
                     case "SelectAttachFileForm":
                         string sClaimNo = GetTransNo();
-                        if (!string.IsNullOrEmpty(((System.Web.UI.HtmlControls.HtmlInputFile)ctrl).PostedFile.FileName.ToString()))
+                        // A file the web server would run (.aspx, .config, ...) is not kept in the served attachment folder: the line keeps its file.
+                        string sExt = Path.GetExtension(((System.Web.UI.HtmlControls.HtmlInputFile)ctrl).PostedFile.FileName).Split(':')[0].TrimEnd(' ', '.').ToUpperInvariant();
+                        if (Array.IndexOf(new[] { ".ASPX", ".ASP", ".ASHX", ".ASMX", ".ASAX", ".ASCX", ".AXD", ".CONFIG", ".CSHTML", ".VBHTML", ".SVC", ".SOAP", ".REM", ".MASTER", ".CS", ".VB", ".SHTML", ".SHTM", ".STM", ".CER", ".PHP", ".EXE", ".DLL", ".BAT", ".CMD", ".COM" }, sExt) >= 0)
+                        {
+                            MsgBox.MsgPrompt(this.Page, "The file extension " + sExt.ToLowerInvariant() + " is not allowed.");
+                            obj = tableView[e.Item.DataSetIndex].Row[xmlRow["UseField"].ToString()].ToString().Trim();
+                        }
+                        else if (!string.IsNullOrEmpty(((System.Web.UI.HtmlControls.HtmlInputFile)ctrl).PostedFile.FileName.ToString()))
                         {
                             obj = Path.GetFileName(((System.Web.UI.HtmlControls.HtmlInputFile)ctrl).PostedFile.FileName.ToString());
                             HtmlInputFile PostedHtmlInputCtrl = (HtmlInputFile)e.Item.Cells[iStartIndex + (j - 1)].Controls[0];
@@ -545,7 +553,7 @@ namespace Lorrerex.eSolution.Controls
 
                                 string strFileName = String.Empty;
                                 strFileName = Path.GetFileName(PostedHtmlInputCtrl.PostedFile.FileName.Trim());
-                                strFileName = sClaimNo + "_" + strFileName;
+                                strFileName = Path.GetFileName(sClaimNo + "_" + strFileName);
                                 if (!String.IsNullOrEmpty(strFileName))
                                 {
                                     if (System.IO.File.Exists(myPath + strFileName))
@@ -563,6 +571,7 @@ namespace Lorrerex.eSolution.Controls
                                     else
                                         strFileName = strFileName.Substring(0, 50);
                                 }
+                                obj = strFileName;
                                 strFileName = myPath + strFileName;
                                 PostedHtmlInputCtrl.PostedFile.SaveAs(strFileName);
                             }

@@ -315,6 +315,66 @@ namespace Lorrerex.Tests.eClaim
 
         static string eClaimContextError() => " " + eClaimContext.Current["ErrorMsg"];
 
+        /// <summary>A post of one file in the box named field.</summary>
+        class UploadRequest : HostRequest
+        {
+            readonly byte[] body;
+            public UploadRequest(string root, string field, string fileName) : base(root) =>
+                body = System.Text.Encoding.ASCII.GetBytes("--B\r\nContent-Disposition: form-data; name=\"" + field + "\"; filename=\"" + fileName + "\"\r\n\r\nA receipt\r\n--B--\r\n");
+            public override string GetHttpVerbName() => "POST";
+            public override string GetKnownRequestHeader(int index) =>
+                index == HeaderContentType ? "multipart/form-data; boundary=B" : index == HeaderContentLength ? body.Length.ToString() : base.GetKnownRequestHeader(index);
+            public override byte[] GetPreloadedEntityBody() => body;
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
+            public override int GetTotalEntityBodyLength() => body.Length;
+        }
+
+        class AttachGrid : Lorrerex.eSolution.Controls.TSDataGrid
+        {
+            protected override List<string> GetPrimaryColumns(string table) => new List<string> { "REC_ID" };
+            protected override bool CheckRequiredField(Lorrerex.eSolution.Controls.TSDataGrid grid, ref string sErrMsg) => true;
+            protected override void UpdateResubmitRecord() { }
+            public void Update() => DataGrid_Update(this, new DataGridCommandEventArgs(Items[0], this, new CommandEventArgs("Update", null)));
+        }
+
+        [Fact]
+        public void AClaimLineKeepsItsAttachmentButNotAPageFile()
+        {
+            // Claim Input's grid (031 TSDataGrid) on a template with an attachment field (Template Control's FileUpload): the
+            // file picked for a line is kept in xml_attachments as <trans no>_<name>, the name the line's FILE1 then holds.
+            Seed().CloseConnection();
+            IHttpSessionState session = SessionStateUtility.GetHttpSessionStateFromContext(HttpContext.Current);
+            session["LoginToken"] = new LoginToken { EmpNo = "E001", EApplication = "eClaim" };
+            string template = Path.Combine(dir, "ATT.xml"), folder = Directory.CreateDirectory(Path.Combine(dir, "xml_attachments")).FullName;
+            File.WriteAllText(template, "<Templates>" + string.Concat(new[] { "REC_ID ReadOnly", "FILE1 SelectAttachFileForm" }.Select(f => "<Template><UseField>" + f.Replace(" ", "</UseField><FieldType>") +
+                "</FieldType><HeaderText/><Required/><Width>100</Width><Length>254</Length><DefaultValue/><Align/><ViewFolder>true</ViewFolder><EditForm>true</EditForm><SelectCat/><SumTotal/></Template>")) + "</Templates>");
+            string Save(string fileName)
+            {
+                var context = new HttpContext(new UploadRequest(dir, "grid$ctl01$FILE1", fileName));
+                SessionStateUtility.AddHttpSessionStateToContext(context, session);
+                HttpContext.Current = null; // mono's Page reads the web configuration when made outside a request
+                var page = new System.Web.UI.Page();
+                HttpContext.Current = context;
+                foreach (object part in new object[] { context, context.Request, context.Response })
+                    typeof(System.Web.UI.Page).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+                var grid = new AttachGrid { ID = "grid", EditItemIndex = 0 };
+                page.Controls.Add(new Label { ID = "lblTransNo", Text = "T1" });
+                page.Controls.Add(grid);
+                grid.Initialize("MEDICAL", "TRANS_NO = 'T1'", template, s => null, null);
+                var input = (System.Web.UI.IPostBackDataHandler)grid.Items[0].Cells[3].Controls[0];
+                input.LoadPostData("grid$ctl01$FILE1", null); // the post back hands the box its file
+                grid.Update();
+                DbConnect conn = db.Open();
+                object file = null;
+                Assert.True(conn.ExecuteScalar("select FILE1 from MEDICAL where REC_ID = 'R1'", false, ref file), conn.ErrMsg);
+                conn.CloseConnection();
+                return file.ToString().Trim();
+            }
+            Assert.Equal("T1_receipt.pdf", Save("receipt.pdf"));
+            Assert.Equal("T1_receipt.pdf", Save("Report.aspx"));
+            Assert.Equal(new[] { "T1_receipt.pdf" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+        }
+
         [Fact]
         public void ACalculatedAmountOfTheClaimGridIsShownInItsBox()
         {
