@@ -51,12 +51,9 @@ namespace Lorrerex.Solution.Web.Base
 
                 body = body.Replace("<a ", "<span ").Replace("<A ", "<span ").Replace("</a>", "</span>").Replace("</A>", "</span>");
                 body = System.Text.RegularExpressions.Regex.Replace(body, "<input[^>]*id=\"(__VIEWSTATE)\"[^>]*>", String.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                body = System.Text.RegularExpressions.Regex.Replace(body, @"<(script|iframe|object|embed|applet|noscript)\b[^>]*>[\s\S]*?</\1\s*>", String.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                body = System.Text.RegularExpressions.Regex.Replace(body, @"</?(script|iframe|object|embed|applet|noscript|frame|frameset|base)\b[^>]*>", String.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                body = System.Text.RegularExpressions.Regex.Replace(body, @"\s+on[a-z]+\s*=\s*(""[^""]*""|'[^']*'|[^\s>]+)", String.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                body = System.Text.RegularExpressions.Regex.Replace(body, @"(href|src|action|formaction|xlink:href)\s*=\s*([""']?)\s*(javascript|vbscript):", "$1=$2#", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-                valBody.Text = body;
+                // An SMS body is plain text (as the sms_message setting sends it): it is shown as text, not read as markup.
+                valBody.Text = HttpUtility.HtmlEncode(body);
             }
         }
     }
