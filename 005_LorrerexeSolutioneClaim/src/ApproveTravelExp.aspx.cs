@@ -611,6 +611,17 @@ namespace Lorrerex.eSolution.eClaim
             var dbconn = new DbUtil.DbConnect();
             dbconn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbUtil.DbToken);
 
+            // Only an expense claim (and its request) the page lists for the signed-in approver (or, on its admin list, for the eClaim administrator) is shown.
+            DataTable dtListed = new ClaimCardAdapter().GetClaimCardToApprove(ref dbconn, new ClaimCardAdapter.Parameter { Query = { SupervisorCode = LoginSession.EmpNo,
+                EnabledTravelReqClaim = true, IsEnableStandIn = EClaimSession.EnabledStandIn, IsTravelExpenses = true } });
+            if (!(LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim))
+                && (dtListed == null || !dtListed.AsEnumerable().Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim()
+                && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim() && r["TRAVEL_REQ_TRANS_NO"].ToString().Trim() == sReqFormTransNo.Trim())))
+            {
+                dbconn.CloseConnection();
+                return string.Empty;
+            }
+
             //Travel Request Detail - Popup
             string sTravelReqDetail = new PopupManager
             {

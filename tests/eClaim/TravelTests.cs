@@ -194,6 +194,38 @@ namespace Lorrerex.Tests.eClaim
             Assert.NotEqual("", ViewApprovedTravel.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", ""));
         }
 
+        bool pendingTravel;
+
+        // A list's pop-up as the signed-in employee gets it, over E002's travel request T7 and his expense claim X7
+        // on it, both waiting for E002 (his own approver in the shipped flow).
+        string Popup(string empNo, Func<string> popup)
+        {
+            DbConnect conn = db.Open();
+            if (!pendingTravel)
+            {
+                Assert.True(conn.ExecuteNonQuery("insert into CLM_TRAVEL_TRX (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, CURRENCY1, APPLY_DATE, MEDICAL_DATE, STATUS, CURR_SUPERVISOR_CODE) values ('R7', 'T7', 'E002', 'TRQ', 300, date('now'), date('now'), '1', 'E002')"), conn.ErrMsg);
+                Assert.True(conn.ExecuteNonQuery("insert into CLM_TRAVEL_REQ_DETAIL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, SUBCODE, CURRENCY1, APPLY_DATE, MEDICAL_DATE, ORDERING) values ('R9', 'T7', 'E002', 'TRX', 'AIR', 300, date('now'), date('now'), 1)"), conn.ErrMsg);
+                Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, SUBCODE, CURRENCY1, CLAIM_AMOUNT, APPLY_DATE, MEDICAL_DATE, STATUS, CURR_SUPERVISOR_CODE, TRAVEL_REQ_TRANS_NO) values ('R8', 'X7', 'E002', 'TRX', 'AIR', 250, 250, date('now'), date('now'), '1', 'E002', 'T7')"), conn.ErrMsg);
+                pendingTravel = true;
+            }
+            ((Lorrerex.WebUtil.LoginToken)db.Context.Session["LoginToken"]).EmpNo = empNo;
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, empNo);
+            EClaimSession.TravelExpTemplateFileName = "DEMO_TRX";
+            string src = Path.GetDirectoryName(Path.GetDirectoryName(Lines(ref conn, "TRQ", out _).TemplateFileName));
+            conn.CloseConnection();
+            HttpContext.Current = new HttpContext(new FormsRequest(src));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            return popup();
+        }
+
+        [Fact]
+        public void ApproveTravelExpensesShowsAClaimsDetailOnlyToItsApprover()
+        {
+            Assert.Equal("", Popup("E001", () => ApproveTravelExp.GetPopupDetail("X7", "T7", "", "E002", "")));
+            Assert.NotEqual("", Popup("E002", () => ApproveTravelExp.GetPopupDetail("X7", "T7", "", "E002", "")));
+            Assert.NotEqual("", Popup("ADMIN", () => ApproveTravelExp.GetPopupDetail("X7", "T7", "", "E002", "")));
+        }
+
         [Fact]
         public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
         {
