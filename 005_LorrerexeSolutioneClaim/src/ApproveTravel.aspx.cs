@@ -564,6 +564,15 @@ namespace Lorrerex.eSolution.eClaim
             var dbConn = new DbConnect();
             dbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
 
+            // Only a request the page lists for the signed-in approver is shown.
+            var listParam = new ClmTravelRequestAdapter.Parameter { Query = { SupervisorCode = LoginSession.EmpNo, IsEnabledStandIn = EClaimSession.EnabledStandIn } };
+            if (!new ClmTravelRequestAdapter().OpenApproveTravel(ref dbConn, "dtApproveTravel", listParam) || !dbConn.dbDataSet.Tables["dtApproveTravel"].AsEnumerable()
+                .Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim() && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim()))
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
+
             var param = new PopupClaimCardItem
             {
                 IsTravelRequest = true,

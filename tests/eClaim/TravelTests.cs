@@ -227,6 +227,13 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ApproveTravelShowsARequestsDetailOnlyToItsApprover()
+        {
+            Assert.Equal("", Popup("E001", () => ApproveTravel.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", "")));
+            Assert.NotEqual("", Popup("E002", () => ApproveTravel.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", "")));
+        }
+
+        [Fact]
         public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
         {
             // Travel Request Setup's item lists hold the SUB codes mapped to the expense form (TRX); Edit/Update saves one.
