@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.UI;
@@ -621,6 +622,13 @@ namespace Lorrerex.eSolution.eClaim
         {
             DbConnect dbConn = new DbConnect();
             dbConn.OpenConnection(System.Web.HttpContext.Current.Session["DbToken"] as DbToken);
+            // Only a claim of an employee whose claims the signed-in user's list shows is shown.
+            DataTable dtClaim = new ClaimCardAdapter().GetClaimData(ref dbConn, new ClaimCardAdapter.Parameter { Query = { TransNo = sTransNo } });
+            if (!IsListedEmp(ref dbConn, sEmpNo) || dtClaim == null || dtClaim.AsEnumerable().Any(r => !r["EMPCODE"].ToString().Trim().EqualsIgnoreCase(sEmpNo.Trim())))
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
             PopupManager pm = new PopupManager();
             string sResult = pm.GetPopupClaimCardDetail1(ref dbConn, false, sTransNo, sClaimCode, sClaimApproved, sEmpNo, sStatus, EClaimSession.EnabledStandIn, false);
             dbConn.CloseConnection();

@@ -385,6 +385,16 @@ namespace Lorrerex.eSolution.eClaim
                                                                    "TERMINATION_DATE");
         }
 
+        //to check whether the signed-in user's lists show an employee's claims: his own, the eClaim administrator's, his entry officer's
+        public static bool IsListedEmp(ref DbConnect dbConn, string sEmpNo)
+        {
+            if (sEmpNo.Trim().EqualsIgnoreCase(LoginSession.EmpNo) || LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser
+                || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim))
+                return true;
+            DataTable dtEntryEmp = new EntryofficerAdapter().GetEntryOfficer(ref dbConn, LoginSession.EmpNo, LoginSession.LoginDate.ToDateTime(), "TERMINATION_DATE");
+            return dtEntryEmp != null && dtEntryEmp.Select("EMP_NO = '" + sEmpNo.Trim().Replace("'", "''") + "'").Length > 0;
+        }
+
         /// <summary>
         /// EO row with Emp NO
         /// </summary>

@@ -109,6 +109,18 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ClaimListShowsAClaimsDetailOnlyToItsEmployeeOrHisEntryOfficer()
+        {
+            // E002 enters E001's claims as his entry officer (his list shows them); E001 is nobody's.
+            Assert.NotEqual("", Popup("E001", () => ClaimList.GetPopupClaimCardDetail("T2", "GEN", "", "E001", "")));
+            Assert.NotEqual("", Popup("E002", () => ClaimList.GetPopupClaimCardDetail("T2", "GEN", "", "E001", "")));
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("update MEDICAL set EMPCODE = 'E002' where TRANS_NO = 'T2'"), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal("", Popup("E001", () => ClaimList.GetPopupClaimCardDetail("T2", "GEN", "", "E002", "")));
+        }
+
+        [Fact]
         public void AgeCountsOnlyTheBirthdaysPassed()
         {
             // An age-banded entitlement (New Claim's list, the SLF_HLSC limit): born 30 years ago tomorrow is 29 today.
