@@ -742,6 +742,14 @@ namespace Lorrerex.eSolution.eClaim
         {
             DbConnect objConn = new DbConnect();
             objConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
+
+            // Only a request of an employee whose requests the signed-in user's list shows is shown.
+            DataTable dtRequest = new ClaimCardAdapter().GetClaimData(ref objConn, new ClaimCardAdapter.Parameter { Query = { TransNo = sTransNo, IsTravelRequest = true } });
+            if (!IsListedEmp(ref objConn, sEmpNo) || dtRequest == null || dtRequest.AsEnumerable().Any(r => !r["EMPCODE"].ToString().Trim().EqualsIgnoreCase(sEmpNo.Trim())))
+            {
+                objConn.CloseConnection();
+                return string.Empty;
+            }
             
             // Obtain Travel Request Header Information
             PopupManager popupManger = new PopupManager { IsTravelRequest = true, IsTravelRequestDetail = false };

@@ -234,6 +234,13 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void TravelRequestListShowsARequestsDetailOnlyToItsEmployee()
+        {
+            Assert.Equal("", Popup("E001", () => TravelRequestList.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", "")));
+            Assert.NotEqual("", Popup("E002", () => TravelRequestList.GetPopupClaimCardDetail("T7", "TRQ", "", "E002", "")));
+        }
+
+        [Fact]
         public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
         {
             // Travel Request Setup's item lists hold the SUB codes mapped to the expense form (TRX); Edit/Update saves one.
