@@ -664,6 +664,17 @@ namespace Lorrerex.eSolution.eClaim
             var dbConn = new DbConnect();
             dbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
 
+            /* Only an expense claim and its request of an employee whose claims the signed-in user's list shows are shown. */
+            var claimAdapter = new ClaimCardAdapter();
+            DataTable dtClaim = claimAdapter.GetClaimData(ref dbConn, new ClaimCardAdapter.Parameter { Query = { TransNo = sTransNo } });
+            DataTable dtRequest = claimAdapter.GetClaimData(ref dbConn, new ClaimCardAdapter.Parameter { Query = { TransNo = sReqFormTransNo, IsTravelRequest = true } });
+            if (!IsListedEmp(ref dbConn, sEmpNo) || dtClaim == null || dtRequest == null
+                || dtClaim.AsEnumerable().Concat(dtRequest.AsEnumerable()).Any(r => !r["EMPCODE"].ToString().Trim().EqualsIgnoreCase(sEmpNo.Trim())))
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
+
             /* Travel Request Popup. */
             var popup = new PopupManager { IsTravelRequest = true, IsTravelRequestDetail = false };
             var tbTravel = popup.GetPopupClaimCardDetail(ref dbConn, false, sReqFormTransNo, "true", sEmpNo, sStatus, EClaimSession.EnabledStandIn, false);

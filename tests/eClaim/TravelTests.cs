@@ -241,6 +241,13 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void TravelExpensesListShowsAClaimsDetailOnlyToItsEmployee()
+        {
+            Assert.Equal("", Popup("E001", () => TravelExpList.GetPopupDetail("X7", "T7", "", "E002", "")));
+            Assert.NotEqual("", Popup("E002", () => TravelExpList.GetPopupDetail("X7", "T7", "", "E002", "")));
+        }
+
+        [Fact]
         public void TravelRequestSetupListsTheExpenseTypesOfTheExpenseForm()
         {
             // Travel Request Setup's item lists hold the SUB codes mapped to the expense form (TRX); Edit/Update saves one.
