@@ -804,6 +804,16 @@ namespace Lorrerex.eSolution.eClaim
             // DbConnection Session Start
             dbConn.OpenConnection(HttpContext.Current.Session["DbToken"] as DbToken);
 
+            // Only a claim the page lists for the signed-in approver (or, on its admin list, for the eClaim administrator) is shown.
+            DataTable dtListed = new ClaimCardAdapter().GetClaimCardToApprove(ref dbConn, new ClaimCardAdapter.Parameter { Query = { SupervisorCode = LoginSession.EmpNo,
+                EnabledTravelReqClaim = EClaimSession.EnabledTravelReqClaim, IsEnableStandIn = EClaimSession.EnabledStandIn, ExcludeSubMedicalTransNo = !string.IsNullOrEmpty(EClaimSession.RgsFlexiDeductionCode) } });
+            if (!(LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim))
+                && (dtListed == null || !dtListed.AsEnumerable().Any(r => r["TRANS_NO"].ToString().Trim() == sTransNo.Trim() && r["EMP_NO"].ToString().Trim() == sEmpNo.Trim())))
+            {
+                dbConn.CloseConnection();
+                return string.Empty;
+            }
+
             PopupManager oProvider = new PopupManager();
             oProvider.IsTravelRequest = false;
             oProvider.IsTravelRequestDetail = false;

@@ -108,6 +108,32 @@ namespace Lorrerex.Tests.eClaim
             conn.CloseConnection();
         }
 
+        bool pendingClaim;
+
+        // A list's pop-up as the signed-in employee gets it, over E001's claim T2 (shipped form GEN) waiting for E002.
+        string Popup(string empNo, Func<string> popup)
+        {
+            DbConnect conn = pendingClaim ? db.Open() : Seed();
+            Assert.True(pendingClaim || conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, SUBCODE, CURRENCY1, CLAIM_AMOUNT, APPLY_DATE, MEDICAL_DATE, STATUS, CURR_SUPERVISOR_CODE) values ('R2', 'T2', 'E001', 'GEN', 'HTL', 80, 80, date('now'), date('now'), '1', 'E002')"), conn.ErrMsg);
+            pendingClaim = true;
+            HttpContext.Current.Session["LoginToken"] = new LoginToken { EmpNo = empNo };
+            HttpContext.Current.Session["EClaimToken"] = new EClaimToken(ref conn, empNo);
+            conn.CloseConnection();
+            string root = Path.GetDirectoryName(typeof(ClaimTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(root, "host", "eSolution.sql"))) root = Path.GetDirectoryName(root);
+            HttpContext.Current = new HttpContext(new TravelTests.FormsRequest(Path.Combine(root, "005_LorrerexeSolutioneClaim", "src")));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            return popup();
+        }
+
+        [Fact]
+        public void ApproveClaimShowsAClaimsDetailOnlyToItsApprover()
+        {
+            Assert.Equal("", Popup("E001", () => ApproveGroup.GetPopupClaimCardDetail("T2", "GEN", "", "E001", "")));
+            Assert.NotEqual("", Popup("E002", () => ApproveGroup.GetPopupClaimCardDetail("T2", "GEN", "", "E001", "")));
+            Assert.NotEqual("", Popup("ADMIN", () => ApproveGroup.GetPopupClaimCardDetail("T2", "GEN", "", "E001", "")));
+        }
+
         [Fact]
         public void ClaimListShowsAClaimsDetailOnlyToItsEmployeeOrHisEntryOfficer()
         {

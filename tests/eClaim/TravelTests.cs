@@ -124,7 +124,7 @@ namespace Lorrerex.Tests.eClaim
         }
 
         // Maps the page's folder (eClaim.New) to 005's src, where the forms are.
-        class FormsRequest : ClaimTests.HostRequest
+        internal class FormsRequest : ClaimTests.HostRequest
         {
             public FormsRequest(string src) : base(src) { }
             public override string MapPath(string path) => base.MapPath(path.Replace("/eSolution/eClaim.New/", ""));
