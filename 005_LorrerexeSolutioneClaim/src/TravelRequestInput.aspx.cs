@@ -137,6 +137,18 @@ namespace Lorrerex.eSolution.eClaim
                 _sEmpNo = ((LoginToken)Session["LoginToken"]).EmpNo;
             }
 
+            // Another employee's request only for the approver or the administrator (the roles checked above) or his entry officer.
+            if (!_sEmpNo.EqualsIgnoreCase(LoginSession.EmpNo) && !(Request.Params["EO"] == null && (IsApprover || IsAdmin)))
+            {
+                OpenDB();
+                DataTable dtEntryEmp = GetEntryOfficerList(ref DbConn, LoginSession.EmpNo);
+                CloseDB();
+                if (dtEntryEmp == null || dtEntryEmp.Select("EMP_NO = '" + _sEmpNo.Replace("'", "''") + "'").Length == 0)
+                {
+                    _sEmpNo = LoginSession.EmpNo;
+                }
+            }
+
             if (Request.Params["edit"] != null)
             {
                 if (IsAdmin || IsApprover)

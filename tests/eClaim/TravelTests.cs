@@ -156,6 +156,35 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal("Save", SubmitButton("trans_no=T9&claim=TRQ&edit=E002&empno=E001&role=sup").Text);
         }
 
+        [Fact]
+        public void TravelRequestFormIsAnotherEmployeesOnlyForHisEntryOfficerOrApprover()
+        {
+            // E001 (no entry officer, no approver) names E002 on the form's link: the form stays his own.
+            Assert.Equal("E001", FormEmployee<TravelRequestInput>("trans_no=T9&claim=TRQ&EO=E002"));
+            Assert.Equal("E001", FormEmployee<TravelRequestInput>("trans_no=T9&claim=TRQ&edit=E001&empno=E002"));
+            // E002, E001's entry officer and approver, opens it for E001 (Travel Request List's Add, Approve Travel's Edit).
+            ((Lorrerex.WebUtil.LoginToken)db.Context.Session["LoginToken"]).EmpNo = "E002";
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E002");
+            conn.CloseConnection();
+            Assert.Equal("E001", FormEmployee<TravelRequestInput>("trans_no=T9&claim=TRQ&EO=E001"));
+            Assert.Equal("E001", FormEmployee<TravelRequestInput>("trans_no=T9&claim=TRQ&edit=E002&role=sup&empno=E001"));
+        }
+
+        // The employee a claim form (in Employee/Travel) takes for the query, as its InitializeControl reads it.
+        string FormEmployee<T>(string query) where T : System.Web.UI.Page, new()
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/eSolution/eClaim.New/Employee/Travel/" + typeof(T).Name + ".aspx", query), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            var page = db.Page<T>();
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = context;
+            typeof(T).GetMethod("InitializeControl", flags).Invoke(page, null);
+            return (string)typeof(T).GetField("_sEmpNo", flags).GetValue(page);
+        }
+
         // The request form's Submit button as the form lays it out for the query.
         Lorrerex.eSolution.Controls.TSButton SubmitButton(string query)
         {
