@@ -171,7 +171,23 @@ namespace Lorrerex.Tests.eClaim
             Assert.Equal("E001", FormEmployee<TravelRequestInput>("trans_no=T9&claim=TRQ&edit=E002&role=sup&empno=E001"));
         }
 
-        // The employee a claim form (in Employee/Travel) takes for the query, as its InitializeControl reads it.
+        [Fact]
+        public void ExpenseFormIsAnotherEmployeesOnlyForHisEntryOfficerOrApprover()
+        {
+            // E001 (no entry officer, no approver) names E002 on the form's link: the form stays his own.
+            Assert.Equal("E001", FormEmployee<TravelExpInput>("trans_no=X9&claim=TRX&EO=E002"));
+            Assert.Equal("E001", FormEmployee<TravelExpInput>("trans_no=X9&claim=TRX&edit=E001&empno=E002"));
+            // E002, E001's entry officer and approver, opens it for E001 (Travel Expenses' Add, Approve Travel Expenses' Edit).
+            ((Lorrerex.WebUtil.LoginToken)db.Context.Session["LoginToken"]).EmpNo = "E002";
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E002");
+            conn.CloseConnection();
+            Assert.Equal("E001", FormEmployee<TravelExpInput>("trans_no=X9&claim=TRX&EO=E001"));
+            Assert.Equal("E001", FormEmployee<TravelExpInput>("trans_no=X9&claim=TRX&edit=E002&role=sup&empno=E001"));
+        }
+
+        // The employee a claim form (in Employee/Travel) takes for the query, as its InitializeControl reads it (with
+        // the connection TravelExpInput's Page_Load opens before).
         string FormEmployee<T>(string query) where T : System.Web.UI.Page, new()
         {
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
@@ -181,7 +197,9 @@ namespace Lorrerex.Tests.eClaim
             foreach (object part in new object[] { context, context.Request, context.Response })
                 typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
             HttpContext.Current = context;
+            typeof(Lorrerex.eSolution.Class.BasePage).GetMethod("OpenDB", flags, null, Type.EmptyTypes, null).Invoke(page, null);
             typeof(T).GetMethod("InitializeControl", flags).Invoke(page, null);
+            typeof(Lorrerex.eSolution.Class.BasePage).GetMethod("CloseDB", flags).Invoke(page, null);
             return (string)typeof(T).GetField("_sEmpNo", flags).GetValue(page);
         }
 
