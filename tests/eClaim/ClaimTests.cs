@@ -147,6 +147,36 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ClaimFormIsAnotherEmployeesOnlyForHisEntryOfficerOrApprover()
+        {
+            // E001 (no entry officer, no approver) names E002 on the form's link: the form stays his own.
+            Assert.Equal("E001", FormEmployee("trans_no=T9&claim=GEN&EO=E002"));
+            Assert.Equal("E001", FormEmployee("trans_no=T9&claim=GEN&edit=E001&empno=E002"));
+            // E002, E001's entry officer and approver, opens it for E001 (New Claim's entry, Approve Claim's Edit).
+            HttpContext.Current.Session["LoginToken"] = new LoginToken { EmpNo = "E002" };
+            Assert.Equal("E001", FormEmployee("trans_no=T9&claim=GEN&EO=E001"));
+            Assert.Equal("E001", FormEmployee("trans_no=T9&claim=GEN&edit=E002&role=sup&empno=E001"));
+        }
+
+        // The employee the claim form takes for the query, as its InitializeControl reads it.
+        string FormEmployee(string query)
+        {
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, ((LoginToken)db.Context.Session["LoginToken"]).EmpNo);
+            conn.CloseConnection();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/eSolution/eClaim.New/Employee/ClaimInput.aspx", query), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            var page = db.Page<ClaimInput>();
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = context;
+            page.TokenLogin = (LoginToken)db.Context.Session["LoginToken"];
+            typeof(ClaimInput).GetMethod("InitializeControl", flags).Invoke(page, null);
+            return (string)typeof(ClaimInput).GetField("_sEmpNo", flags).GetValue(page);
+        }
+
+        [Fact]
         public void AgeCountsOnlyTheBirthdaysPassed()
         {
             // An age-banded entitlement (New Claim's list, the SLF_HLSC limit): born 30 years ago tomorrow is 29 today.
