@@ -411,16 +411,14 @@ namespace Lorrerex.eSolution.eClaim
             }
 
             // Another employee's claim only for an approver (role) or the eClaim administrator, or for his entry officer.
-            if (!_sEmpNo.EqualsIgnoreCase(TokenLogin.EmpNo) && !(Request.Params["EO"] == null && IsApprover && EClaimSession.IsApprover)
-                && !(TokenLogin.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser || new SecurityRole().IsAdministrator(TokenLogin.IsProfileAdminOfeClaim)))
+            if (!_sEmpNo.EqualsIgnoreCase(TokenLogin.EmpNo) && !(Request.Params["EO"] == null && IsApprover && EClaimSession.IsApprover))
             {
                 base.OpenDB();
-                System.Data.DataTable dtEntryEmp = new EntryofficerAdapter().GetEntryOfficer(ref DbConn, TokenLogin.EmpNo, Extensionz.ToDateTime(LoginSession.LoginDate), "TERMINATION_DATE");
-                base.CloseDB();
-                if (dtEntryEmp == null || dtEntryEmp.Select("EMP_NO = '" + _sEmpNo.Replace("'", "''") + "'").Length == 0)
+                if (!FrontEndBasePage.IsListedEmp(ref DbConn, _sEmpNo))
                 {
                     _sEmpNo = TokenLogin.EmpNo;
                 }
+                base.CloseDB();
             }
 
             if (Request.Params["edit"] != null && Request.Params["role"] != null && Request.Params["resubmit"] == null && Request.Params["editdraft"] == null)

@@ -143,13 +143,8 @@ namespace Lorrerex.eSolution.eClaim
                 _sEmpNo = ((LoginToken)Session["LoginToken"]).EmpNo;
 
             // Another employee's claim only for an approver (role) or the eClaim administrator, or for his entry officer.
-            if (!_sEmpNo.EqualsIgnoreCase(LoginSession.EmpNo) && !(Request.Params["EO"] == null && IsApprover && EClaimSession.IsApprover)
-                && !(LoginSession.EmpNo.EqualsIgnoreCase("ADMIN") || EClaimSession.IsAdminUser || new SecurityRole().IsAdministrator(LoginSession.IsProfileAdminOfeClaim)))
-            {
-                DataTable dtEntryEmp = GetEntryOfficerList(ref DbConn, LoginSession.EmpNo);
-                if (dtEntryEmp == null || dtEntryEmp.Select("EMP_NO = '" + _sEmpNo.Replace("'", "''") + "'").Length == 0)
-                    _sEmpNo = LoginSession.EmpNo;
-            }
+            if (!(Request.Params["EO"] == null && IsApprover && EClaimSession.IsApprover) && !IsListedEmp(ref DbConn, _sEmpNo))
+                _sEmpNo = LoginSession.EmpNo;
 
             if (Request.Params["reqtransno"] != null)
             {
