@@ -746,7 +746,7 @@ namespace Lorrerex.eSolution
                     if (dataReader1.Read() && !String.IsNullOrEmpty(LoginToken.WinId))
                         LoginToken.EmpNo =
                             dataReader1.GetValue(0).ToString().Trim();
-                    else if (!String.IsNullOrEmpty(Request["crosscompany"]) && !String.IsNullOrEmpty(Request["empid"]))
+                    else if (!String.IsNullOrEmpty(LoginToken.WinId) && !String.IsNullOrEmpty(Request["crosscompany"]) && !String.IsNullOrEmpty(Request["empid"]))
                         LoginToken.EmpNo = Request["empid"];
                     else
                     {
@@ -1224,6 +1224,7 @@ namespace Lorrerex.eSolution
                                 {
                                     TextBox1.Visible = true;
                                     TextBox1.Text = "Invalid Access. (" + LoginToken.WinId + " - " + sCrossUserWinID + ")";
+                                    Session.Clear();
                                     return;
                                 }
                             }
@@ -1277,6 +1278,8 @@ namespace Lorrerex.eSolution
                                         DateUtil.GetDateStr(dataReader2.GetValue(11).ToString().Trim());
                                     LoginToken.IsPayrollSup =
                                         dataReader2.GetValue(12).ToString().Trim();
+                                    sCrossUserWinID =
+                                        dataReader2.GetValue(13).ToString().Trim();
                                     LoginToken.EHRAccess =
                                         dataReader2.GetValue(16).ToString().Trim();
                                 }
@@ -1329,6 +1332,18 @@ namespace Lorrerex.eSolution
                                 if (sPwdEnterprise == "") LoginToken.NeedChangePwd = "4";
                             }
                             dataReader3.Close();
+
+                            if (ConfigurationManager.AppSettings["ADSignOn"] != null && ConfigurationManager.AppSettings["ADSignOn"].ToString() == "1" && SkipCheck && !String.IsNullOrEmpty(Request["crosscompany"]) && !String.IsNullOrEmpty(Request["empid"]))
+                            {
+                                if (LoginToken.WinId.ToUpper() != sCrossUserWinID.ToUpper())
+                                {
+                                    TextBox1.Visible = true;
+                                    TextBox1.Text = "Invalid Access. (" + LoginToken.WinId + " - " + sCrossUserWinID + ")";
+                                    Session.Clear();
+                                    DbConn.CloseConnection();
+                                    return;
+                                }
+                            }
 
                             if (LoginToken.PayrollLogin == "1")
                             {

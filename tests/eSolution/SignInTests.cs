@@ -120,6 +120,43 @@ namespace Lorrerex.Tests.eSolution
         }
 
         [Fact]
+        public void ADirectorySignOnTakesTheEmployeeNumberOfALinkOnlyForItsWindowsUser()
+        {
+            // ADSignOn: the Windows user signs in as the employee with his WIN_ID; Top's company switch links name the
+            // employee (crosscompany, empid). ConnectionType SQL for UPPER, which the stand-in has (Advantage's UCASE it lacks);
+            // the session's token, filled in beforehand, keeps the data file.
+            foreach (var setting in new[] { "StartEApplication=eLeave", "ConnectionType=SQL", "DefaultCompany=DEMO", "ADSignOn=1" })
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set(setting.Split('=')[0], setting.Split('=')[1]);
+            try
+            {
+                using (var web = new Lorrerex.Tests.eCrew.ESolutionDb(""))
+                {
+                    DbConnect db = web.Open();
+                    Assert.True(db.ExecuteNonQuery("update EMPLOYEE set WIN_ID = 'jtan' where EMP_NO = 'E001'"), db.ErrMsg);
+                    db.CloseConnection();
+                    string SignInAs(string winId)
+                    {
+                        web.Context.Session["LoginToken"] = new LoginToken();
+                        web.Context.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(winId), new string[0]);
+                        var page = web.Page<ApplicantRedirect>();
+                        typeof(System.Web.UI.Page).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                            .First(f => f.FieldType == typeof(System.Web.HttpRequest))
+                            .SetValue(page, new System.Web.HttpRequest("", "http://127.0.0.1/eSolution/Redirect.aspx", "company=DEMO&crosscompany=DEMO&empid=E002"));
+                        page.Open();
+                        return (web.Context.Session["LoginToken"] as LoginToken)?.EmpNo;
+                    }
+                    Assert.Equal("E001", SignInAs("jtan"));
+                    Assert.NotEqual("E002", SignInAs("mlee")); // a Windows user of no employee here
+                }
+            }
+            finally
+            {
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set("ConnectionType", "ADS");
+                Lorrerex.Tests.SolutionShared.SolutionSharedDb.Settings.Set("ADSignOn", "0");
+            }
+        }
+
+        [Fact]
         public void AMailLinkSignsTheApproverInOnlyWithHisPassword()
         {
             // eLeave's approval mail links Redirect.aspx with the approver's number and stored password (p);
