@@ -145,7 +145,7 @@ namespace Lorrerex.eSolution
                 if (sDecryptedPwd == "")
                     e.Row.Cells[5].Text = sEncryptedPwd;
                 else
-                    e.Row.Cells[5].Text = sDecryptedPwd;
+                    e.Row.Cells[5].Text = HttpUtility.HtmlEncode(sDecryptedPwd);
 
                 if (e.Row.Cells.Count > 6)
                 {
@@ -153,7 +153,7 @@ namespace Lorrerex.eSolution
                     sDecryptedPwd = "";
                     if (sEncryptedPwd.Length >= 20)
                         sDecryptedPwd = rij.Decrypting(sEncryptedPwd);
-                    e.Row.Cells[6].Text = (sDecryptedPwd == "") ? sEncryptedPwd : sDecryptedPwd;
+                    e.Row.Cells[6].Text = (sDecryptedPwd == "") ? sEncryptedPwd : HttpUtility.HtmlEncode(sDecryptedPwd);
                 }
             }
 
@@ -556,9 +556,9 @@ namespace Lorrerex.eSolution
             if ((sDecryptedPwd == "") && (sPwd != "<DEFAULT_PASSWORD_CIPHER>") && (sPwd != "<DEFAULT_PASSWORD_CIPHER_URL_ENCODED>"))
                 return HighlightPassword(sPwd);
             else if (sPwd.EndsWith("="))
-                return HighlightPassword(sDecryptedPwd);
+                return HighlightPassword(HttpUtility.HtmlEncode(sDecryptedPwd));
             else
-                return sDecryptedPwd;
+                return HttpUtility.HtmlEncode(sDecryptedPwd);
         }
         public string HighlightPassword(string sPwd)
         {

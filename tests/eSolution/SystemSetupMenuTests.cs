@@ -72,6 +72,33 @@ namespace Lorrerex.Tests.eSolution
             }
         }
 
+        /// <summary>A row of the Password List (emp no, name, company, old and new password) as its grid binds it.</summary>
+        class PasswordList : PView
+        {
+            public string Shown(string stored)
+            {
+                var row = new System.Web.UI.WebControls.GridViewRow(0, 0, System.Web.UI.WebControls.DataControlRowType.DataRow, System.Web.UI.WebControls.DataControlRowState.Normal);
+                for (int i = 0; i < 6; i++) row.Cells.Add(new System.Web.UI.WebControls.TableCell());
+                row.Cells[5].Text = stored;
+                GridView1_RowDataBound(null, new System.Web.UI.WebControls.GridViewRowEventArgs(row));
+                return row.Cells[5].Text;
+            }
+        }
+
+        [Fact]
+        public void ThePasswordListShowsADecryptedPasswordAsText()
+        {
+            using (var data = new Lorrerex.Tests.eCrew.ESolutionDb("ADMIN"))
+            {
+                var token = new LoginToken { EmpNo = "ADMIN", ViewPwd = "1", RijndaelPwdEncrypt = "1" }; // pwd_encrypt 1, as shipped
+                data.Context.Session["LoginToken"] = token;
+                Assert.Equal("Tom &amp; &lt;b&gt;Jerry", data.Page<PasswordList>().Shown(new RijndaelEncrypt().Encrypting("Tom & <b>Jerry")));
+                token.RijndaelPwdEncrypt = "2";
+                Assert.Equal("<span style='color:red;'>Tom &amp; &lt;b&gt;Jerry</span>",
+                    data.Page<PasswordList>().Shown(System.Web.HttpUtility.UrlDecode(Lorrerex.Misc.Utils.EncryptUtil.AesEncrypt("Tom & <b>Jerry"))));
+            }
+        }
+
         class PasswordMail : PView
         {
             public string Body() => CreateEmailBody("E001", "Pass1234", "Demo Employee");
