@@ -497,11 +497,12 @@ namespace Lorrerex.eSolution.ePaySlip
             List<string> listPassword = new List<string>();
             listPassword.Add(sPassword);
 
-            string encryptStringPass = EncryptUtil.AesEncrypt(sPassword);
+            // sPassword comes with its quotes doubled for the SQL; the stored ciphers are of the password itself
+            string encryptStringPass = EncryptUtil.AesEncrypt(sPassword.Replace("''", "'"));
             listPassword.Add(encryptStringPass);
 
             RijndaelEncrypt rEncrypt = new RijndaelEncrypt();
-            encryptStringPass = rEncrypt.Encrypting(sPassword);
+            encryptStringPass = rEncrypt.Encrypting(sPassword.Replace("''", "'"));
             listPassword.Add(encryptStringPass);
 
             string INStripString = "('" + string.Join("','",listPassword) + "')";

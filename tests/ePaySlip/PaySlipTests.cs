@@ -79,6 +79,17 @@ namespace Lorrerex.Tests.ePaySlip
         }
 
         [Fact]
+        public void APasswordWithAnApostropheSignsIn()
+        {
+            DbConnect conn = db.Open(); // kept encrypted, as the shipped pwd_encrypt 1 stores it
+            var args = new Dictionary<string, object> { { "PWD", new Lorrerex.WebUtil.RijndaelEncrypt().Encrypting("O'Neil12") } };
+            Assert.True(conn.ExecuteNonQuery("update INTPASS set PASSWORD = :PWD where ID = 'E001'", false, args), conn.ErrMsg);
+            conn.CloseConnection();
+            db.Page<Login>().SignIn("O'Neil12");
+            Assert.Equal("OK", ((EPaySlipToken)db.Context.Session["EPaySlipToken"]).Authenticated);
+        }
+
+        [Fact]
         public void ReportSwitchesToPayHistoryAndBackToPayslip()
         {
             var page = db.Page<Reports>().Open();
