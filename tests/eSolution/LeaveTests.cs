@@ -291,6 +291,56 @@ namespace Lorrerex.Tests.eSolution
             db.CloseConnection();
         }
 
+        [Fact]
+        public void TheCodesOfACompanyWhoseCodeHasAnApostropheAreListed()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO CODE (CATEGORY, CODE, COMPANY_CODE) VALUES ('ROP', 'Other', 'O''NEIL')"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+            DataTable dt = null;
+            Assert.True(leave.OpenTableCode(ref db, "ROP", "O'NEIL", "", ref dt, 4), leave.ErrMsg);
+            Assert.Equal("Other", dt.Rows.Cast<DataRow>().Single()["CODE"].ToString().Trim());
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheWorkDayOfAnEmployeeWhoseNumberHasAnApostropheIsRead()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMP_CLD ([DATE], WORKCODE, EMP_NO) VALUES ('2026-03-07', 'H', 'O''NEIL')"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+            DataTable dt = null;
+            Assert.True(leave.OpenTableEmpCld(ref db, "O'NEIL", "2026-03-07", ref dt, 1), leave.ErrMsg);
+            Assert.Equal("H", dt.Rows[0]["WORKCODE"].ToString().Trim());
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheLeaveOfAnEmployeeWhoseNumberHasAnApostropheIsFoundByNumberAndById()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLEAVE (AUTOINC, EMPCODE, LEAVE_CODE) VALUES (7, 'O''NEIL', 'ANNU')"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+            double id = 0, byId = 0;
+            Assert.True(leave.OpenTableEmpLeave(ref db, "O'NEIL", ref id, 6), leave.ErrMsg);
+            Assert.True(leave.OpenTableEmpLeave(ref db, "7", ref byId, 1), leave.ErrMsg);
+            Assert.Equal(7.0, id);
+            Assert.Equal(7.0, byId);
+            db.CloseConnection();
+        }
+
+        [Fact]
+        public void TheLeavesOfAnEmployeeWhoseNumberHasAnApostropheAreListedByTheCallersClauses()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO EMPLEAVE (AUTOINC, EMPCODE, LEAVE_CODE) VALUES (7, 'O''NEIL', 'ANNU')"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+            DataTable dt = null;
+            Assert.True(leave.OpenTableEmpLeave(ref db, "O'NEIL", " AND LEAVE_CODE = 'ANNU'", "AUTOINC", "", "AUTOINC, LEAVE_CODE", ref dt, 22), leave.ErrMsg);
+            Assert.Equal(7L, Convert.ToInt64(dt.Rows.Cast<DataRow>().Single()["AUTOINC"]));
+            db.CloseConnection();
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {

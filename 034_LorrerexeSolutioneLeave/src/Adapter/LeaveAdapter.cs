@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data ;
 using System.Configuration;
 using System.Web;
@@ -109,21 +110,23 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         #region CODE TABLE
         public bool OpenTableCode(ref DbConnect DbConn, string sCat, string sCompany, string sLvSchm, ref DataTable dtCode, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
+            Dictionary<string, object> dnParam = new Dictionary<string, object> { { p + "CAT", sCat } };
             if (iQueryNo == 1)
-                sSql = "select * from CODE where CATEGORY = '" + sCat + "' order by ID";
+                sSql = "select * from CODE where CATEGORY = " + p + "CAT order by ID";
             else if (iQueryNo == 2)
-                sSql = "select * from CODE where CATEGORY = '" + sCat + "' AND (LEAVE_SCHEME IS NULL OR LEAVE_SCHEME='') AND (COMPANY_CODE IS NULL OR COMPANY_CODE='') order by CODE";
+                sSql = "select * from CODE where CATEGORY = " + p + "CAT AND (LEAVE_SCHEME IS NULL OR LEAVE_SCHEME='') AND (COMPANY_CODE IS NULL OR COMPANY_CODE='') order by CODE";
             else if (iQueryNo == 3)
-                sSql = "select * from CODE where CATEGORY = '" + sCat + "' AND LEAVE_SCHEME='" + sLvSchm + "' AND COMPANY_CODE='" + sCompany + "' order by CODE";
+                sSql = "select * from CODE where CATEGORY = " + p + "CAT AND LEAVE_SCHEME=" + p + "SCHM AND COMPANY_CODE=" + p + "COMP order by CODE";
             else if (iQueryNo == 4)
-                sSql = "select * from CODE where CATEGORY = '" + sCat + "' AND (LEAVE_SCHEME IS NULL OR LEAVE_SCHEME='') AND COMPANY_CODE='" + sCompany + "' order by CODE";
+                sSql = "select * from CODE where CATEGORY = " + p + "CAT AND (LEAVE_SCHEME IS NULL OR LEAVE_SCHEME='') AND COMPANY_CODE=" + p + "COMP order by CODE";
             else if (iQueryNo == 5)
-                sSql = "select * from CODE where CATEGORY = '" + sCat + "' AND LEAVE_SCHEME='" + sLvSchm + "' AND (COMPANY_CODE IS NULL OR COMPANY_CODE='') order by CODE";
-
+                sSql = "select * from CODE where CATEGORY = " + p + "CAT AND LEAVE_SCHEME=" + p + "SCHM AND (COMPANY_CODE IS NULL OR COMPANY_CODE='') order by CODE";
+            if (iQueryNo == 3 || iQueryNo == 5) dnParam.Add(p + "SCHM", sLvSchm);
+            if (iQueryNo == 3 || iQueryNo == 4) dnParam.Add(p + "COMP", sCompany);
 
             dtCode = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dtCode);
+            bool bOpen = DbConn.OpenTable(sSql, ref dtCode, dnParam);
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -277,18 +280,18 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpCld(ref DbConnect DbConn, string sEmpNo, string sDate, ref DataTable dtEmpCld, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
             if (iQueryNo == 1)
-                sSql = "select WORKCODE,DATE from EMP_CLD where EMP_NO = '" + sEmpNo + "' and DATE = '" + sDate + "'";
+                sSql = "select WORKCODE,DATE from EMP_CLD where EMP_NO = " + p + "EMP and DATE = " + p + "DATE";
             else if (iQueryNo == 2)
-                sSql = "select WORKCODE from EMP_CLD where EMP_NO = '" + sEmpNo + "' and DATE = '" + sDate + "'";
+                sSql = "select WORKCODE from EMP_CLD where EMP_NO = " + p + "EMP and DATE = " + p + "DATE";
             else if (iQueryNo == 3)
-                sSql = "select [DATE] from EMP_CLD where EMP_NO = '" + sEmpNo.Trim() + "' and DATE = '" + sDate + "'";
+                sSql = "select [DATE] from EMP_CLD where EMP_NO = " + p + "EMP and DATE = " + p + "DATE";
             else if (iQueryNo == 4)
-                sSql = "select * from EMP_CLD where EMP_NO = '" + sEmpNo.Trim() + "' and DATE = '" + sDate + "'";
+                sSql = "select * from EMP_CLD where EMP_NO = " + p + "EMP and DATE = " + p + "DATE";
 
             dtEmpCld = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld);
+            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld, new Dictionary<string, object> { { p + "EMP", iQueryNo >= 3 ? sEmpNo.Trim() : sEmpNo }, { p + "DATE", sDate } });
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -305,12 +308,12 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpCld(ref DbConnect DbConn, string sEmpNo, string sDate1, string sDate2, ref DataTable dtEmpCld, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
             if (iQueryNo == 1)
-                sSql = "select WORKCODE,DATE from EMP_CLD where EMP_NO = '" + sEmpNo + "' and DATE >= '" + sDate1 + "' and DATE <= '" + sDate2 + "' order by [date]";
+                sSql = "select WORKCODE,DATE from EMP_CLD where EMP_NO = " + p + "EMP and DATE >= " + p + "DATE1 and DATE <= " + p + "DATE2 order by [date]";
 
             dtEmpCld = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld);
+            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld, new Dictionary<string, object> { { p + "EMP", sEmpNo }, { p + "DATE1", sDate1 }, { p + "DATE2", sDate2 } });
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -328,12 +331,12 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpCld2(ref DbConnect DbConn, string sDate, string sEmpNo, ref DataTable dtEmpCld2, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
             if (iQueryNo == 1)
-                sSql = "select WORKCODE from EMP_CLD2 where EMP_NO = '" + sEmpNo + "' and DATE = '" + sDate + "'";
+                sSql = "select WORKCODE from EMP_CLD2 where EMP_NO = " + p + "EMP and DATE = " + p + "DATE";
 
             dtEmpCld2 = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld2);
+            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCld2, new Dictionary<string, object> { { p + "EMP", sEmpNo }, { p + "DATE", sDate } });
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -351,12 +354,12 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpCldOtShift(ref DbConnect DbConn, string sDate, string sEmpNo, ref DataTable dtEmpCldOtSft, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
             if (iQueryNo == 1)
-                sSql = "select ot_shift.* , emp_cld.WORKCODE , emp_cld.SHIFT from ot_shift, emp_cld where ot_shift.code = emp_cld.group_code and ot_shift.scode = emp_cld.shift and emp_cld.emp_no = '" + sEmpNo + "' and [date] = '" + sDate + "'";
+                sSql = "select ot_shift.* , emp_cld.WORKCODE , emp_cld.SHIFT from ot_shift, emp_cld where ot_shift.code = emp_cld.group_code and ot_shift.scode = emp_cld.shift and emp_cld.emp_no = " + p + "EMP and [date] = " + p + "DATE";
 
             dtEmpCldOtSft = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCldOtSft);
+            bool bOpen = DbConn.OpenTable(sSql, ref dtEmpCldOtSft, new Dictionary<string, object> { { p + "EMP", sEmpNo }, { p + "DATE", sDate } });
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -401,13 +404,13 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpLeave(ref DbConnect DbConn, string sLeaveTrxId, ref double sId, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
             if (iQueryNo == 1)
-                sSql = "select AUTOINC from EMPLEAVE where AUTOINC = " + sLeaveTrxId + " or CANNUID = " + sLeaveTrxId;
+                sSql = "select AUTOINC from EMPLEAVE where AUTOINC = " + p + "ID or CANNUID = " + p + "ID";
             else if (iQueryNo == 6)
-                sSql = "select top 1 AUTOINC from EMPLEAVE where EMPCODE = '" + sLeaveTrxId.Trim() + "' order by AUTOINC desc";
+                sSql = "select top 1 AUTOINC from EMPLEAVE where EMPCODE = " + p + "ID order by AUTOINC desc";
 
-            bool bOpen = DbConn.ExecuteScalar(sSql, false, ref sId);
+            bool bOpen = DbConn.ExecuteScalar(sSql, false, ref sId, new Dictionary<string, object> { { p + "ID", sLeaveTrxId.Trim() } });
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
@@ -426,9 +429,10 @@ namespace Lorrerex.eSolution.eLeave.Adapter
         /// <returns>True is succeed or else False</returns>
         public bool OpenTableEmpLeave(ref DbConnect DbConn, string sEmpNo, string sLeaveCode, string sYear, string sChild, string sSubSQL, ref DataTable dt, int iQueryNo)
         {
-            string sSql = "";
+            string sSql = "", p = DbConn.ParamSyntax;
+            Dictionary<string, object> dnParam = null;
             if (iQueryNo == 1)
-                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + sLeaveCode.Trim() + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + sEmpNo.Trim() + "' and YEAR = '" + sYear + "' and MATE = '" + sChild.Trim() + "'";
+                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = " + p + "CODE and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = " + p + "EMP and YEAR = " + p + "YEAR and MATE = " + p + "CHILD";
             else if (iQueryNo == 2)
                 sSql = "select AUTOINC from EMPLEAVE where ID = " + sSubSQL + " or CANNUID = " + sSubSQL;
             else if (iQueryNo == 3)
@@ -463,9 +467,9 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             else if (iQueryNo == 16)
                 sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + sLeaveCode.Trim() + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + sEmpNo.Trim() + "' and YEAR < '" + sYear + "'";
             else if (iQueryNo == 17)
-                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + sLeaveCode.Trim() + "' and APRROVED = 'Y' and EMPCODE = '" + sEmpNo.Trim() + "' and PERIOD = '" + sYear + "'";
+                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = " + p + "CODE and APRROVED = 'Y' and EMPCODE = " + p + "EMP and PERIOD = " + p + "YEAR";
             else if (iQueryNo == 18)
-                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = '" + sLeaveCode.Trim() + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + sEmpNo.Trim() + "' and PERIOD < '" + sYear + "'";
+                sSql = "select " + sSubSQL + " as UNITS from EMPLEAVE where LEAVE_CODE = " + p + "CODE and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = " + p + "EMP and PERIOD < " + p + "YEAR";
 
             else if (iQueryNo == 19)
                 sSql = "select sum(DAY) as DAYS from EMPLEAVE where LEAVE_CODE = '" + ELeaveSession.ChildMaxDayLv + "' and (APRROVED = 'Y' or APRROVED = '' or APRROVED is null) and EMPCODE = '" + sEmpNo.Trim() + "' and YEAR = '" + sYear + "'";
@@ -474,10 +478,14 @@ namespace Lorrerex.eSolution.eLeave.Adapter
             else if (iQueryNo == 21)
                 sSql = "SELECT SUM(DAY) AS DAYS FROM EMPLEAVE WHERE LEAVE_CODE = '" + sLeaveCode + "' and EMPCODE = '" + sEmpNo.Trim() + "' and YEAR = '" + sYear + "' " + sSubSQL +   " " ;
             else if (iQueryNo == 22)
-                sSql = "SELECT " + sSubSQL + " FROM EMPLEAVE WHERE EMPCODE='" + sEmpNo + "' " + sLeaveCode + " ORDER BY " + sYear;
+                sSql = "SELECT " + sSubSQL + " FROM EMPLEAVE WHERE EMPCODE=" + p + "EMP " + sLeaveCode + " ORDER BY " + sYear;
+            if (iQueryNo == 1 || iQueryNo == 17 || iQueryNo == 18)
+                dnParam = new Dictionary<string, object> { { p + "CODE", sLeaveCode.Trim() }, { p + "EMP", sEmpNo.Trim() }, { p + "YEAR", sYear } };
+            if (iQueryNo == 1) dnParam.Add(p + "CHILD", sChild.Trim());
+            if (iQueryNo == 22) dnParam = new Dictionary<string, object> { { p + "EMP", sEmpNo } };
 
             dt = new DataTable();
-            bool bOpen = DbConn.OpenTable(sSql, ref dt);
+            bool bOpen = DbConn.OpenTable(sSql, ref dt, dnParam);
             if (!bOpen) ErrMsg = DbConn.ErrMsg;
             return bOpen;
         }
