@@ -341,6 +341,18 @@ namespace Lorrerex.Tests.eSolution
             db.CloseConnection();
         }
 
+        [Fact]
+        public void EntitlementRecordsSearchFindsAnEmployeeWhoseNameHasAnApostrophe()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("UPDATE EMPLOYEE SET EMP_NAME = 'Tan O''Neil' WHERE EMP_NO = 'E001'"), db.ErrMsg);
+            var leave = new LeaveAdapter();
+            DataTable dt = null;
+            Assert.True(leave.OpenTableEmployee(ref db, "Tan O'Neil", "", ref dt, 44), leave.ErrMsg); // the Employee Name box's search
+            Assert.Equal("E001", dt.Rows.Cast<DataRow>().Single()["EMP_NO"].ToString().Trim());
+            db.CloseConnection();
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Lorrerex.DbUtil;
 using Lorrerex.WebUtil;
@@ -350,7 +351,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                 sSQL = "select EMP_NO from EMPLOYEE where " + ELeaveSession.NoCcPromptSQL;
             else
             if (iQueryNo == 41)
-                sSQL = "select * from EMPLOYEE where EMP_NO = '" + sEmpNo + "' " + sDept ;
+                sSQL = "select * from EMPLOYEE where EMP_NO = " + DbConn.ParamSyntax + "EMP " + sDept ;
             else
             if (iQueryNo == 42)
                 sSQL = "select EMP_NO,EMP_NAME,LEAVE_SCHEME,CONFIRM_ON_DATE from EMPLOYEE where ( TERMINATION_DATE is null" +
@@ -363,7 +364,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
                  "ORDER BY EMP_NAME";
             else
             if (iQueryNo == 44)
-                sSQL = "select * from EMPLOYEE WHERE EMP_NAME = '" + sEmpNo + "'  ORDER BY EMP_NAME";
+                sSQL = "select * from EMPLOYEE WHERE EMP_NAME = " + DbConn.ParamSyntax + "EMP  ORDER BY EMP_NAME";
             else
             if (iQueryNo == 45)
                 sSQL = "select " + sDept + " from EMPLOYEE where EMP_NO = '" + sEmpNo + "' ";
@@ -386,7 +387,7 @@ namespace Lorrerex.eSolution.eLeave.Adapter
 
 
             dt = new DataTable();
-            f = DbConn.OpenTable(sSQL, ref dt);
+            f = DbConn.OpenTable(sSQL, ref dt, iQueryNo == 41 || iQueryNo == 44 ? new Dictionary<string, object> { { DbConn.ParamSyntax + "EMP", sEmpNo } } : null);
             if (!f)
                 ErrMsg = DbConn.ErrMsg;
             return f;
