@@ -740,18 +740,18 @@ namespace Lorrerex.eSolution.eLeave
                                             tmpEmpNo = "E9E6F2";
                                         else
                                             tmpEmpNo = "FFFFFF";
-                                        strChkPop = strChkPop + "<tr><td class='SmallFont' style='text-align:left;background-color=" + tmpEmpNo + ";'>&nbsp;" + strEmpName + "</td>";
+                                        strChkPop = strChkPop + "<tr><td class='SmallFont' style='text-align:left;background-color=" + tmpEmpNo + ";'>&nbsp;" + HttpUtility.HtmlEncode(strEmpName) + "</td>";
                                         strChkPop = strChkPop + "<td class='SmallFont' style='text-align:left;background-color=" + tmpEmpNo + ";'>&nbsp;" + strLvCode + "</td>";
                                     }
                                     if (oItem.Day > 0)
                                     {
-                                        strDay = strDay + "<tr><td" + strDayPH + " class='SmallFont' style='color:#524A4A;'>" + strEmpName + " - " + oItem.Day.ToString() + " Day " + strLvCode + strPm + "<br><br>";
+                                        strDay = strDay + "<tr><td" + strDayPH + " class='SmallFont' style='color:#524A4A;'>" + HttpUtility.HtmlEncode(strEmpName) + " - " + oItem.Day.ToString() + " Day " + strLvCode + strPm + "<br><br>";
                                         if (ELeaveSession.HidCalPopUp != "1" && strHidCal != "P" && strHidCal != "D")
                                             strChkPop = strChkPop + "<td class='SmallFont' style='text-align:left;background-color=" + tmpEmpNo + ";'>&nbsp;" + oItem.Day.ToString() + " Day " + strPm + "</td>";
                                     }
                                     else if (oItem.Hour > 0)
                                     {
-                                        strDay = strDay + "<tr><td" + strDayPH + " class='SmallFont' style='color:#524A4A;'>" + strEmpName + " - " + oItem.Hour.ToString() + " Hour " + oItem.LeaveCode + strPm + "<br><br>";
+                                        strDay = strDay + "<tr><td" + strDayPH + " class='SmallFont' style='color:#524A4A;'>" + HttpUtility.HtmlEncode(strEmpName) + " - " + oItem.Hour.ToString() + " Hour " + oItem.LeaveCode + strPm + "<br><br>";
                                         if (ELeaveSession.HidCalPopUp != "1" && strHidCal != "P" && strHidCal != "D")
                                             strChkPop = strChkPop + "<td class='SmallFont' style='text-align:left;background-color=" + tmpEmpNo + ";'>&nbsp;" + oItem.Hour.ToString() + " Hour " + strPm + "</td>";
                                     }
@@ -1005,7 +1005,7 @@ namespace Lorrerex.eSolution.eLeave
                                             drNew[i] = "<font color='#FF5C33'>";
                                         else
                                             drNew[i] = "<font color='#000000'>";
-                                        drNew[i] += Lorrerex.DataUtil.Extensions.ToStringTrim(rows[iNewRow[i]]["EMP_NAME"]) + " - ";
+                                        drNew[i] += HttpUtility.HtmlEncode(Lorrerex.DataUtil.Extensions.ToStringTrim(rows[iNewRow[i]]["EMP_NAME"])) + " - ";
                                         if (Lorrerex.DataUtil.Misc.IsDouble(rows[iNewRow[i]]["DAY"]) && rows[iNewRow[i]]["DAY"].ToDouble() > 0)
                                         {
                                             drNew[i] += " " + Lorrerex.DataUtil.Extensions.ToStringTrim(rows[iNewRow[i]]["DAY"]) + " day ";

@@ -353,6 +353,31 @@ namespace Lorrerex.Tests.eSolution
             db.CloseConnection();
         }
 
+        [Fact]
+        public void TheOlderCalendarShowsAnEmployeesNameAsText()
+        {
+            int year = DateTime.Now.Year;
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("UPDATE EMPLOYEE SET EMP_ALIAS = 'Tan & <b>Co</b>' WHERE EMP_NO = 'E001'"), db.ErrMsg);
+            Assert.True(new LeaveAdapter().AddLeave(db, "E001", "ANNU", new DateTime(year, 3, 2), new DateTime(year, 3, 2), "", "E002"));
+            var context = System.Web.HttpContext.Current;
+            context.Session["ELeaveToken"] = new ELeaveToken(ref db, "E002");
+            context.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", EmpNo = "E002", Year = year.ToString(), Month = "03", Period = year + "03", ELeaveAccess = "sup" };
+            db.CloseConnection();
+            System.Web.HttpContext.Current = null;
+            var page = new LeaveCalendar();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            foreach (var field in typeof(LeaveCalendar).GetFields(flags).Where(f => typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null))
+                field.SetValue(page, Activator.CreateInstance(field.FieldType));
+            ((System.Web.UI.WebControls.DropDownList)typeof(LeaveCalendar).GetField("ddlYear", flags).GetValue(page)).Items.Add(year.ToString());
+            ((System.Web.UI.WebControls.DropDownList)typeof(LeaveCalendar).GetField("ddlMonth", flags).GetValue(page)).Items.Add("3");
+            string days = typeof(LeaveCalendar).GetMethod("CreateCustomDays", flags).Invoke(page, null).ToString();
+            Assert.Contains(System.Web.HttpUtility.JavaScriptStringEncode("Tan &amp; &lt;b&gt;Co&lt;/b&gt; - 1 Day ANNU"), days);
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {
