@@ -1029,12 +1029,26 @@ namespace Lorrerex.eSolution.eClaim.Data
         /// <returns>bool</returns>
         public bool UpdateResubmitRecordByRecId(ref DbConnect dbConn, Parameter prmClaimCard)
         {
-            var sSql = @"UPDATE {0} SET STATUS = '" + prmClaimCard.Query.Status + @"',CLAIM_APPROVED = FALSE ";
+            var dicParam = new Dictionary<string, object>() { { "STATUS", prmClaimCard.Query.Status } };
+            // RecId is a comma list of ids, quoted or bare; each id is bound as its own parameter.
+            var lstRecParams = new List<string>();
+            var arrRecId = (prmClaimCard.Query.RecId ?? string.Empty).Split(',');
+            for (var i = 0; i < arrRecId.Length; i++)
+            {
+                var sId = arrRecId[i].Trim();
+                if (sId.Length >= 2 && sId.StartsWith("'") && sId.EndsWith("'"))
+                    sId = sId.Substring(1, sId.Length - 2).Replace("''", "'");
+                if (string.IsNullOrEmpty(sId))
+                    continue;
+                dicParam.Add("REC_ID" + i, sId);
+                lstRecParams.Add(dbConn.ParamSyntax + "REC_ID" + i);
+            }
+            var sSql = @"UPDATE {0} SET STATUS = " + dbConn.ParamSyntax + @"STATUS,CLAIM_APPROVED = FALSE ";
             sSql += "WHERE REC_ID IN ({1}) ";
             sSql = string.Format(sSql, prmClaimCard.Query.IsTravelRequest ? "CLM_TRAVEL_TRX" : "MEDICAL",
-                prmClaimCard.Query.RecId);
+                lstRecParams.Count > 0 ? string.Join(",", lstRecParams) : "''");
 
-            return dbConn.ExecuteNonQuery(sSql, false);
+            return dbConn.ExecuteNonQuery(sSql, false, dicParam);
 
         }
 

@@ -92,6 +92,22 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void ResubmitByRecIdResetsTheListedClaims()
+        {
+            // The claims' ids as GetClaimRecId gives them, joined with commas.
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into MEDICAL (REC_ID, TRANS_NO, EMPCODE, MEDICAL_CODE, STATUS, CLAIM_APPROVED) values ('R1', 'T1', 'E001', 'GEN', '2', 1), ('R2', 'T1', 'E001', 'GEN', '2', 1)"), conn.ErrMsg);
+            var prm = new ClaimCardAdapter.Parameter();
+            prm.Query.Status = "1";
+            prm.Query.RecId = "R1,R2";
+            Assert.True(new ClaimCardAdapter().UpdateResubmitRecordByRecId(ref conn, prm), conn.ErrMsg);
+            var dt = new DataTable();
+            Assert.True(conn.OpenTable("select REC_ID from MEDICAL where STATUS = '1' and CLAIM_APPROVED = 0", ref dt), conn.ErrMsg);
+            Assert.Equal(2, dt.Rows.Count);
+            conn.CloseConnection();
+        }
+
+        [Fact]
         public void ApproveClaimListsTheClaimsOfTheChosenClaimType()
         {
             // Approve Claim with a claim type picked: only that type's claims waiting for E002.
