@@ -91,17 +91,17 @@ namespace Lorrerex.eSolution.eClaim
                 {
                     OpenDB();
                     DataTable dtClaimData = GetClaimData(ref DbConn);
-                    DataTable dtEntitlement = GetEntitlement(ref DbConn, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
                     if (dtClaimData != null && dtClaimData.Rows.Count > 0)
                     {
+                        DataTable dtEntitlement = GetEntitlement(ref DbConn, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
                         dtClaimData.DefaultView.Sort = "DATE_SERIALNUM DESC";
                         dtClaimData = dtClaimData.DefaultView.ToTable();
                         double total = dtClaimData.Rows[0]["CURRENCY1"].ToDouble() - dtClaimData.Rows[0]["EMPLOYER_AMOUNT"].ToDouble();
                         lblOutstandingAmt.Text = string.Format("{0:0.00}", total);
+                        lblLdsBalance.Text = GetBalance(ref DbConn, dtEntitlement, LdsType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
+                        lblFlexiBalance.Text = GetBalance(ref DbConn, dtEntitlement, FlexiType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
+                        lblFlexiSpecialBalance.Text = GetBalance(ref DbConn, dtEntitlement, FlexiSpecialType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
                     }
-                    lblLdsBalance.Text = GetBalance(ref DbConn, dtEntitlement, LdsType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
-                    lblFlexiBalance.Text = GetBalance(ref DbConn, dtEntitlement, FlexiType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
-                    lblFlexiSpecialBalance.Text = GetBalance(ref DbConn, dtEntitlement, FlexiSpecialType, dtClaimData.Rows[0]["MEDICAL_DATE"].ToString().Trim());
                     CloseDB();
                 }
             }

@@ -193,6 +193,24 @@ namespace Lorrerex.Tests.eClaim
         }
 
         [Fact]
+        public void OffsetPageOpensForATransactionWithoutClaimLines()
+        {
+            // Claim Input's offset pop-up (RGS_OFFSET) for a transaction number that holds no claim line: nothing to offset.
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            DbConnect conn = db.Open();
+            db.Context.Session["EClaimToken"] = new EClaimToken(ref conn, "E001");
+            conn.CloseConnection();
+            var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/eSolution/eClaim.New/Modules/RGS/RGS_OFFSET.aspx", "trans_no=T0&empno=E001&type=LDS"), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, SessionStateUtility.GetHttpSessionStateFromContext(db.Context));
+            var page = db.Page<RGS_OFFSET>();
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            HttpContext.Current = context;
+            typeof(RGS_OFFSET).GetMethod("Page_Load", flags).Invoke(page, new object[] { page, EventArgs.Empty });
+            Assert.True(((System.Web.UI.Control)typeof(RGS_OFFSET).GetField("trOffsetNone", flags).GetValue(page)).Visible);
+        }
+
+        [Fact]
         public void AgeCountsOnlyTheBirthdaysPassed()
         {
             // An age-banded entitlement (New Claim's list, the SLF_HLSC limit): born 30 years ago tomorrow is 29 today.
