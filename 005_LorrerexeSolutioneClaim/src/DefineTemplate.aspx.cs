@@ -255,11 +255,11 @@ namespace Lorrerex.eSolution.eClaim
 
             this.gvClaimTemplate.EditIndex = -1;
             MsgBox.MsgPrompt(Page, "Record Updated Successfully.");
-            // Refreshes the snapshot only if one exists, so the next rename compares against the
-            // current codes.
-            StoreDataToViewState();
             CloseDB();
             BindData();
+            // Refreshes the snapshot from the table just bound (a postback's grid holds none before),
+            // only if one exists, so the next rename compares against the current codes.
+            StoreDataToViewState();
         }
 
         protected void gvClaimTemplate_RowDeleting(object sender, GridViewDeleteEventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Web.UI.WebControls;
 using Lorrerex.DbUtil;
 using Lorrerex.eSolution.eClaim;
 using Lorrerex.eSolution.eClaim.Business;
@@ -246,6 +247,50 @@ namespace Lorrerex.Tests.eClaim
         {
             // Process reads the range after Page_Load; a range outside this month must reach it as picked.
             Assert.Equal(new DateTime(2025, 1, 1), db.Page<TransferPage>().PostBack(new DateTime(2025, 1, 1)));
+        }
+
+        class TemplatePage : DefineTemplate
+        {
+            class EditRow : System.Web.UI.ITemplate
+            {
+                public void InstantiateIn(System.Web.UI.Control cell)
+                {
+                    foreach (var box in new System.Web.UI.Control[] { new TextBox { ID = "txtClaimCode" }, new DropDownList { ID = "ddlTemplateFile" },
+                        new TextBox { ID = "txtTemplateHeader" }, new TextBox { ID = "txtAllowanceCode" }, new CheckBox { ID = "chkIsTransportClaim" },
+                        new CheckBox { ID = "chkPendingAmt" }, new CheckBox { ID = "chkCappingException" }, new DropDownList { ID = "ddlDependency" },
+                        new System.Web.UI.HtmlControls.HtmlSelect { ID = "ddlCompanyCode" } })
+                        cell.Controls.Add(box);
+                }
+            }
+
+            // Claim Setup's grid (its markup's keys and eleven columns): the first template renamed, Edit and Update in
+            // postbacks of their own, where the grid no longer holds the table it was bound to.
+            public void Rename(params string[] codes)
+            {
+                gvClaimTemplate.DataKeyNames = new[] { "ID", "CODE" };
+                for (int i = 0; i < 11; i++) gvClaimTemplate.Columns.Add(i == 2 ? new TemplateField { EditItemTemplate = new EditRow() } : new TemplateField());
+                Controls.Add(gvClaimTemplate);
+                Page_Load(this, EventArgs.Empty);
+                foreach (string code in codes)
+                {
+                    gvClaimTemplate_RowEditing(this, new GridViewEditEventArgs(0));
+                    gvClaimTemplate.DataSource = null;
+                    ((TextBox)gvClaimTemplate.Rows[0].FindControl("txtClaimCode")).Text = code;
+                    gvClaimTemplate_RowUpdating(this, new GridViewUpdateEventArgs(0));
+                }
+            }
+        }
+
+        [Fact]
+        public void ClaimSetupCarriesEachRenameOfACodeIntoItsScheme()
+        {
+            // GEN renamed GENX and then back to GEN on the same screen: the benefit scheme's GEN row follows both times.
+            db.Page<TemplatePage>().Rename("GENX", "GEN");
+            DbConnect conn = db.Open();
+            var dt = new DataTable();
+            Assert.True(conn.OpenTable("select CLAIM_CODE from MEDSCH where CLAIM_CODE like 'GEN%'", ref dt), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal(new[] { "GEN" }, dt.Rows.Cast<DataRow>().Select(r => r[0].ToString().Trim()));
         }
 
         [Theory]
