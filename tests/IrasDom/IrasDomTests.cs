@@ -96,6 +96,15 @@ namespace Lorrerex.Tests.IrasDom
         }
 
         [Fact]
+        public void Companies_are_listed_by_the_employers_registration_number()
+        {
+            var companies = new Lorrerex.Enterprise.payroll.IRAS.Domain.Repository.CompanyRepository(db)
+                .GetsAsync(new Ir8aParameter { RegistrationNumber = "200012345A", IrasYear = 2024 });
+
+            Assert.Equal(new[] { "C1" }, companies.Select(c => c.CompanyCode.Trim()));
+        }
+
+        [Fact]
         public void Ex_gratia_and_compensation_are_filed_in_their_own_fields()
         {
             Assert.True(db.ExecuteNonQuery("UPDATE IR8AR SET GRATUITY2 = 300, GRATUITY4 = 400 WHERE EMPCODE = 'E001';"), db.ErrMsg);

@@ -41,7 +41,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
         }
 
         /// <summary>
-        /// The CompanyCode of the parameter is compared with CO_REG, not with the CODE column.
+        /// The RegistrationNumber of the parameter is compared with CO_REG.
         /// </summary>
         public IEnumerable<Company> GetsAsync<TModel>(TModel Param) where TModel : class
         {
@@ -58,7 +58,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
 
                     Dictionary<string, object> param = new Dictionary<string, object>
                     {
-                        {_DbConnect.ParamSyntax + "CODE", _Param.CompanyCode?.ToString()},
+                        {_DbConnect.ParamSyntax + "CODE", _Param.RegistrationNumber},
                     };
 
                     _DbConnect.FillTable(sql, false, ref temp, param);
@@ -87,7 +87,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
                 if (Param is Ir8aParameter _Param)
                 {
 
-                    // Filters on RegistrationNumber, unlike GetsAsync, which uses CompanyCode.
+                    // Filters on RegistrationNumber, as GetsAsync does.
                     sql = $"SELECT * FROM PAYPARA2 WHERE CO_REG=:CO_REG ";
                     Dictionary<string, object> param = new Dictionary<string, object>
                     {
