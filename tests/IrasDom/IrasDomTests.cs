@@ -105,6 +105,18 @@ namespace Lorrerex.Tests.IrasDom
         }
 
         [Fact]
+        public void An_added_submission_gets_its_own_record_id_when_another_user_adds_one_at_the_same_time()
+        {
+            // The other user's submission lands just after this one's insert.
+            Assert.True(db.ExecuteNonQuery("CREATE TEMP TRIGGER OTHER_USER AFTER INSERT ON IRASAPI WHEN NEW.USERID = 'ADMIN' "
+                + "BEGIN INSERT INTO IRASAPI (USERID, YEAR, BATCH) VALUES ('HR2', '2024', '1'); END;"), db.ErrMsg);
+            int id = new Lorrerex.Enterprise.payroll.IRAS.Domain.Repository.IRASAPIRepository(db)
+                .AddAsync(new Lorrerex.Enterprise.Payroll.IRAS.Entities.Model.IRASApi { UserId = "ADMIN", Year = "2024", Batch = "1", SubmissionType = "O" });
+
+            Assert.Equal("ADMIN", Scalar("SELECT USERID FROM IRASAPI WHERE RECORDID = " + id).Trim());
+        }
+
+        [Fact]
         public void Ex_gratia_and_compensation_are_filed_in_their_own_fields()
         {
             Assert.True(db.ExecuteNonQuery("UPDATE IR8AR SET GRATUITY2 = 300, GRATUITY4 = 400 WHERE EMPCODE = 'E001';"), db.ErrMsg);

@@ -66,7 +66,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             
         }
         /// <summary>
-        /// Inserts one submission record and returns the id reported by GetLastRecord. RECORDID is
+        /// Inserts one submission record and returns the id the database gave that row. RECORDID is
         /// not in the column list, so the database supplies it.
         /// </summary>
         public int AddAsync(IRASApi entity)
@@ -81,6 +81,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             " (:COMPANY_CODE,:YEAR,:BATCH,:DOCUMENT_IND,:DOCUMENTID,:DOCUMENTDATA,:SUB_STATUS, ";
             strInsert += ":IRAS_STATUSCODE,:IRAS_MESSAGE,:USERID,:SUB_DATE,:TOTAL,:REVISION,:RCB_NO,:SUBMISSIONID, ";
             strInsert += ":APPENDIX8A,:APPENDIX8B,:ACKNOWLEDGEMENT_CODE,:IR8ATYPE ) ";
+            strInsert += _Context.DbSource == DBSource.MSSQL ? "; SELECT SCOPE_IDENTITY() " : "; SELECT LASTAUTOINC(STATEMENT) FROM system.iota ";
 
              // Any "@" marker in the text is rewritten to the connection's parameter prefix. The
              // parameter keys below are built with the same prefix, so the text and the dictionary
@@ -111,12 +112,12 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
                 { _Context.ParamSyntax + "IR8ATYPE", entity.Ir8aType }
 
             };
-            int elid;
+            int elid = 0;
             try
             {
                 // The connection reports failure through ErrMsg, so a non-blank message after the
                 // call is raised as an exception.
-                _Context.ExecuteNonQuery(strInsert, false, dicPara);
+                _Context.ExecuteScalar(strInsert, false, ref elid, dicPara);
                 if (!string.IsNullOrEmpty(_Context.ErrMsg.Trim()))
                 {
                     throw new Exception(_Context.ErrMsg.Trim());
@@ -125,9 +126,6 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
             catch (Exception ex) { throw ex; }
             finally { }
 
-            // Reads the new id only after the insert has been checked. An exception from the
-            // insert skips this step.
-            elid = GetLastRecord();
             return elid;
         }
         /// <summary>
@@ -202,8 +200,7 @@ namespace Lorrerex.Enterprise.payroll.IRAS.Domain.Repository
         }
        
         /// <summary>
-        /// Returns the largest RECORDID in the table, which is stored in _ID and returned as the id
-        /// of the latest insert.
+        /// Returns the largest RECORDID in the table, which is stored in _ID.
         /// </summary>
         public int GetLastRecord()
         {
