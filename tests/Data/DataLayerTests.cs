@@ -60,6 +60,18 @@ namespace Lorrerex.Tests.Data
             dbConn.CloseConnection();
         }
 
+        [Fact]
+        public void DbAdapterSetsUpTheAzureSourceAsASqlServerAdapter()
+        {
+            IDbDataAdapter ad = null;
+            IDbConnection con = new System.Data.SqlClient.SqlConnection();
+            IDbCommand cmdInsert = null, cmdUpdate = null, cmdDelete = null;
+
+            Assert.True(DbAdapter.SetAdapter(ref ad, ref con, DBSource.Azure, ref cmdInsert, ref cmdUpdate, ref cmdDelete), DbAdapter.errMsg);
+            Assert.IsType<System.Data.SqlClient.SqlDataAdapter>(ad);
+            Assert.Same(con, ad.InsertCommand.Connection);
+        }
+
         IDbHelper Helper()
         {
             IDbHelper helper = DbHelperFactory.Instance(new DbConnToken("TEST") { DbSource = (int)DbSourceType.Advantage, Database = file, Server = "LOCAL" });

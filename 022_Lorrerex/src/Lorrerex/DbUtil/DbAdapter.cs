@@ -60,12 +60,13 @@ namespace Lorrerex.DbUtil
             bool bo = false;
             try
             {
-                // Only MSSQL, Oracle and Advantage are handled. Azure (4) or any other value
+                // MSSQL and Azure (a SQL Server), Oracle and Advantage are handled. Any other value
                 // leaves ad and the commands as passed in, so the wiring below works only if the
                 // caller already supplied them.
                 switch (dbSource)
                 {
                     case DBSource.MSSQL:
+                    case DBSource.Azure:
                         ad = new SqlDataAdapter();
                         cmdInsert = new SqlCommand();
                         cmdUpdate = new SqlCommand();
