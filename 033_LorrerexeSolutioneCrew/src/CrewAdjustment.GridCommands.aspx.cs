@@ -369,7 +369,7 @@ namespace Lorrerex.eSolution.eCrew
 
                         if (hidIsOriginalInfo.Value.Equals("1") && bSaveSuccess != false)
                         {
-                            if (!sRigCode.Equals(sOriRigCode))
+                            if (!sRigCode.Equals(sOriRigCode) || !sShiftCode.Equals(sOriShiftcode) || !sCrewGroupCode.Equals(sOriCrewGroupCode))
                             {
                                 String sApprover2List = "";
                                 bSaveSuccess = ECrewUtil.GetApprovers(ref DbConn, sRigCode, ref sApprover2List, ref sTrfApproverCode1, ref sTrfApproverCode2, ref sTrfApproverCode3);

@@ -342,7 +342,7 @@ namespace Lorrerex.eSolution.eCrew
                         else
                         {
                             strApproverErrMsg = "";
-                            bStatus = ECrewUtil.GetApprovers(ref DbConn, (!strRigCode.Equals(strOriRigCode) ? strRigCode : hidTrfRigCode.Value.Trim()), ref strApproverErrMsg, ref strTransferApprover1, ref strTransferApprover2, ref strTransferApprover3);
+                            bStatus = ECrewUtil.GetApprovers(ref DbConn, (!strRigCode.Equals(strOriRigCode) || string.IsNullOrEmpty(hidTrfRigCode.Value.Trim()) ? strRigCode : hidTrfRigCode.Value.Trim()), ref strApproverErrMsg, ref strTransferApprover1, ref strTransferApprover2, ref strTransferApprover3);
                             if (!bStatus)
                             {
                                 MsgBox.ErrPrompt(this, strApproverErrMsg);
@@ -350,7 +350,7 @@ namespace Lorrerex.eSolution.eCrew
                             }
                         }
 
-                        if (!(hidIsOriginalInfo.Value.Equals("1") && bStatus) || string.Equals(strRigCode, strOriRigCode))
+                        if (!(hidIsOriginalInfo.Value.Equals("1") && bStatus) || (string.Equals(strRigCode, strOriRigCode) && string.Equals(strShiftCode, strOriShiftCode) && string.Equals(strCrewGroupCode, strOriCrewGroupCode)))
                         {
                             //No action, Do...nothing
                         }
@@ -405,7 +405,7 @@ namespace Lorrerex.eSolution.eCrew
                                     dRowTransfer["APPROVER_1"] = strTransferApprover1;
                                     dRowTransfer["APPROVER_2"] = strTransferApprover2;
                                     dRowTransfer["APPROVER_3"] = strTransferApprover3;
-                                    dRowTransfer["RIG_CODE"] = (!strRigCode.Equals(strOriRigCode) ? strRigCode : hidTrfRigCode.Value.Trim());
+                                    dRowTransfer["RIG_CODE"] = (!strRigCode.Equals(strOriRigCode) || string.IsNullOrEmpty(hidTrfRigCode.Value.Trim()) ? strRigCode : hidTrfRigCode.Value.Trim());
 
                                     dtTransferEmailInfo.Rows.Add(dRowTransfer);
                                 }

@@ -130,6 +130,77 @@ namespace Lorrerex.Tests.eCrew
             Assert.Equal("Invalid value on No Of Week.", setup.GenerateCalendar());
         }
 
+        /// <summary>Crew Adjustment with one row of the crew calendar on the grid (all of the row's fields in its first cell).</summary>
+        class Adjustment : Lorrerex.eSolution.eCrew.CrewAdjustment
+        {
+            class Row : System.Web.UI.ITemplate
+            {
+                public System.Collections.Generic.Dictionary<string, string> Values;
+                public void InstantiateIn(System.Web.UI.Control row)
+                {
+                    foreach (string id in new[] { "lblCrewNo", "lblCrewName", "lblDate" })
+                        row.Controls.Add(new System.Web.UI.WebControls.Label { ID = id, Text = Values.ContainsKey(id) ? Values[id] : "" });
+                    foreach (string id in ("txtPlanStatus txtActualStatusSubCode txtActualStatusSubDesc txtOriActualStatusSubCode txtTrfActualStatusDesc txtDetailStatusSubCode txtDetailStatusSubDesc "
+                        + "txtOriDetailStatusSubCode txtTrfDetailStatusDesc txtIsOTUTSubDesc txtTrfIsOTUT txtReplacedCrewNo txtRemark txtTrfRemark txtRigDesc txtShiftDesc txtCrewGroupDesc").Split(' '))
+                        row.Controls.Add(new System.Web.UI.WebControls.TextBox { ID = id, Text = Values.ContainsKey(id) ? Values[id] : "" });
+                    foreach (string id in ("hidTrfOriActualStatusCode hidTrfActualStatusCode hidTrfDetailStatusCode hidIsOTUTSubCode hidOriIsOTUTSubCode hidTrfIsOTUT hidReplacedForCrewNo hidOriRefEmpNo "
+                        + "hidOriRigCode hidRigCode hidTransferredRigCode hidOriTrfRigCode hidOriShiftCode hidShiftCode hidOriCrewGroupCode hidCrewGroupCode hidIsOriginalInfo hidYear hidStartDate hidEndDate "
+                        + "hidIsRef hidSup1 hidSup2 hidSup3 hidIsApproved hidTranSup1 hidTranSup2 hidTranSup3 hidWeekStartDate hidWeekEndDate hidDayOfWeek").Split(' '))
+                        row.Controls.Add(new System.Web.UI.WebControls.HiddenField { ID = id, Value = Values.ContainsKey(id) ? Values[id] : "" });
+                    row.Controls.Add(Crew("elReplaceCrew"));
+                }
+            }
+
+            static Lorrerex.eSolution.eCrew.UserControl.CrewList Crew(string id)
+            {
+                var crew = new Lorrerex.eSolution.eCrew.UserControl.CrewList { ID = id };
+                typeof(Lorrerex.eSolution.eCrew.UserControl.CrewList).GetField("txtCode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(crew, new System.Web.UI.WebControls.TextBox());
+                return crew;
+            }
+
+            /// <summary>The row's Save in External Adjustment mode.</summary>
+            public void Save(System.Collections.Generic.Dictionary<string, string> values)
+            {
+                typeof(Lorrerex.eSolution.eCrew.CrewAdjustment).GetField("elCrew", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(this, Crew("elCrew"));
+                hidOriStartDate.Value = values["lblDate"];
+                hidOriEndDate.Value = values["lblDate"];
+                rbtnlTransferOptions.Items.Add(new System.Web.UI.WebControls.ListItem("Internal Adjustment", "1"));
+                rbtnlTransferOptions.Items.Add(new System.Web.UI.WebControls.ListItem("External Adjustment", "0"));
+                rbtnlTransferOptions.SelectedValue = "0";
+                gvCrewAdj.AutoGenerateColumns = false;
+                gvCrewAdj.Columns.Add(new System.Web.UI.WebControls.TemplateField { ItemTemplate = new Row { Values = values } });
+                for (int i = 1; i < 17; i++) gvCrewAdj.Columns.Add(new System.Web.UI.WebControls.TemplateField());
+                gvCrewAdj.DataSource = new[] { values["lblCrewNo"] };
+                gvCrewAdj.DataBind();
+                gvCrewAdj_RowCommand(gvCrewAdj, new System.Web.UI.WebControls.GridViewCommandEventArgs(null, new System.Web.UI.WebControls.CommandEventArgs("Save", "0,EDIT")));
+            }
+        }
+
+        [Fact]
+        public void MovingACrewMemberToAnotherShiftOnTheSameRigIsSaved()
+        {
+            DbConnect conn = db.Open();
+            Assert.True(conn.ExecuteNonQuery("insert into CREW_GRP_HDR select 'NGT', [YEAR], START_DATE, END_DATE, DAY_OF_WEEK, WEEK_TOTAL, WEEK_NO, MON, TUE, WED, THU, FRI, SAT, SUN from CREW_GRP_HDR where SHIFT_CODE = 'DAY'"), conn.ErrMsg);
+            Assert.True(conn.ExecuteNonQuery("insert into CREW_GRP_DAY select 'NGT', [YEAR], [DATE], WORK_CODE, START_DATE, END_DATE, WEEK_START_DATE, WEEK_END_DATE, WEEK_NO from CREW_GRP_DAY where SHIFT_CODE = 'DAY'"), conn.ErrMsg);
+            object first = null;
+            Assert.True(conn.ExecuteScalar("select min([DATE]) from CREW_EMP_CLD where EMP_NO = 'E001'", false, ref first), conn.ErrMsg);
+            conn.CloseConnection();
+            string date = Convert.ToDateTime(first).ToString("yyyy-MM-dd");
+
+            db.Page<Adjustment>().Save(new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "lblCrewNo", "E001" }, { "lblCrewName", "Demo Employee" }, { "lblDate", date }, { "txtPlanStatus", "O" }, { "txtOriActualStatusSubCode", "O" },
+                { "hidOriRigCode", "RIG1" }, { "hidOriShiftCode", "DAY" }, { "hidOriCrewGroupCode", "A" },
+                { "hidShiftCode", "NGT" }, { "txtShiftDesc", "Night Shift" }, { "hidIsOriginalInfo", "1" }, { "hidYear", date.Substring(0, 4) }, { "hidIsApproved", "0" }
+            });
+
+            conn = db.Open();
+            int rows = -1;
+            Assert.True(conn.ExecuteScalar("select count(*) from CREW_EMP_CLD where EMP_NO = 'E001' and [DATE] = '" + date + "' and IS_ORIGINAL_INFO = 0 and RIG_CODE = 'RIG1' and SHIFT_CODE = 'NGT'", false, ref rows), conn.ErrMsg);
+            conn.CloseConnection();
+            Assert.Equal(1, rows);
+        }
+
         [Fact]
         public void CalendarDayRefusedForItsYearLeavesTheConnectionUsable()
         {
