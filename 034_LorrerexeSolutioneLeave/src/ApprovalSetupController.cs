@@ -22,28 +22,16 @@ namespace Lorrerex.eSolution.eLeave
                 {
                     trLeaveCode.Visible = true;
                 }
-                else
-                {
-                    trLeaveCode.Visible = false;
-                }
                 
                 System.Web.UI.WebControls.Label lblOrderBy = (System.Web.UI.WebControls.Label)currentPage.FindControl("lblOrderBy");
                 if (lblOrderBy != null)
                 {
                     lblOrderBy.Visible = true;
                 }
-                else
-                {
-                    lblOrderBy.Visible = false;
-                }
                 DropDownList ddlOrderBy = (DropDownList)currentPage.FindControl("ddlOrderBy");
                 if (ddlOrderBy != null )
                 {
                     ddlOrderBy.Visible = true;
-                }
-                else
-                {
-                    ddlOrderBy.Visible = false;
                 }
             }
         }

@@ -378,6 +378,17 @@ namespace Lorrerex.Tests.eSolution
             Assert.Contains(System.Web.HttpUtility.JavaScriptStringEncode("Tan &amp; &lt;b&gt;Co&lt;/b&gt; - 1 Day ANNU"), days);
         }
 
+        [Fact]
+        public void TheApprovalSetupOfAPageWithoutItsLeaveCodeRowStarts()
+        {
+            var context = System.Web.HttpContext.Current;
+            System.Web.HttpContext.Current = null;
+            var controller = new ApprovalSetupController();
+            var page = new System.Web.UI.Page();
+            System.Web.HttpContext.Current = context;
+            controller.InitialControl(page);
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {
