@@ -364,7 +364,7 @@ namespace Lorrerex.eSolution.eLeave
                 else if (iDataReader.GetValue(0).ToString().Trim() == "lv_rmd_msg")
                     this.LvRmdMsg = iDataReader.GetValue(2).ToString().Trim();
                 else if (iDataReader.GetValue(0).ToString().Trim() == "link_eroster")
-                    this.LvRmdMsg = iDataReader.GetValue(1).ToString().Trim();
+                    this.LinkERoster = iDataReader.GetValue(1).ToString().Trim();
                 else if (iDataReader.GetValue(0).ToString().Trim() == "clear_lv_meth")
                     this.ClearLvMeth = iDataReader.GetValue(1).ToString().Trim();
                 else if (iDataReader.GetValue(0).ToString().Trim() == "comp_category")

@@ -379,6 +379,17 @@ namespace Lorrerex.Tests.eSolution
         }
 
         [Fact]
+        public void TheLinkToERosterSettingIsReadWithoutTakingTheReminderMessage()
+        {
+            DbConnect db = data.Open();
+            Assert.True(db.ExecuteNonQuery("INSERT INTO E_SETUP0 (CATEGORY, PARAM, VALUE, MEMO) VALUES ('eLeave', 'link_eroster', '1', '')"), db.ErrMsg);
+            var token = new ELeaveToken(ref db, "E001");
+            db.CloseConnection();
+            Assert.Equal("1", token.LinkERoster);
+            Assert.StartsWith("Dear <#EMP_ALIAS>", token.LvRmdMsg);
+        }
+
+        [Fact]
         public void TheApprovalSetupOfAPageWithoutItsLeaveCodeRowStarts()
         {
             var context = System.Web.HttpContext.Current;
