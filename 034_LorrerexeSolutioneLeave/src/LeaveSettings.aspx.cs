@@ -1828,11 +1828,6 @@ namespace Lorrerex.eSolution.eLeave
 					else
 						sSetData += ",MAXBF=" + SqlNumber(((TextBox)DataGrid1.Items[i].Cells[this._iMaxBf].FindControl("txtMaxBf")).Text.Trim());
 
-					if (((TextBox)DataGrid1.Items[i].Cells[this._iEffDays].FindControl("txtEffDays")).Text.Trim() == "")
-						sSetData += ",PERIOD_APPLY=null";
-					else
-						sSetData += ",PERIOD_APPLY=" + SqlNumber(((TextBox)DataGrid1.Items[i].Cells[this._iEffDays].FindControl("txtEffDays")).Text.Trim());
-	
 					if (((TextBox)DataGrid1.Items[i].Cells[this._iMaxSatHalfDays].FindControl("txtMaxSatHalfDays")).Text.Trim() == "")
 						sSetData += ",SATNUM=null";
 					else

@@ -400,6 +400,56 @@ namespace Lorrerex.Tests.eSolution
             controller.InitialControl(page);
         }
 
+        /// <summary>The editors of a leave code's row on the settings' profile grid, all in one cell.</summary>
+        class ProfileEditors : System.Web.UI.ITemplate
+        {
+            public void InstantiateIn(System.Web.UI.Control container)
+            {
+                foreach (string id in ("txtAdvOn txtAdvancedLeave txtApyMsg txtBlockLvl txtCategoryCode txtCcEmp txtCcEmp2 txtChildMaxNo txtChildNationality txtChildYear txtConfirmApply "
+                    + "txtConsumeEnt txtDesc txtEffDays txtEntDays txtFullHalf txtHrApp txtJobNo txtJobSite txtLvMethod txtMaritalStatus txtMaxBf txtMaxSatHalfDays txtNationality txtPeriodApply "
+                    + "txtPreventApply txtUrgentDY").Split(' '))
+                    container.Controls.Add(new System.Web.UI.WebControls.TextBox { ID = id });
+                foreach (string id in ("chkAllowCode chkAutoAppr chkBlockLvlFixed chkCDOOn chkCcRequired chkChildLeave chkChildSelect chkConfirmDateApply chkElvFlag chkHRAlert chkHRAppr "
+                    + "chkHideAmPm chkJobSync chkN3Claim chkNoAlert chkProEnt chkReasonFlag chkRefFlag chkSuppDoc chkSupportDoc").Split(' '))
+                    container.Controls.Add(new System.Web.UI.WebControls.CheckBox { ID = id });
+                foreach (string id in "cboBfMethod cboCildAgeMeth cboGender cboLvGrp cboLvSchm cboMethod cboSatFull".Split(' '))
+                    container.Controls.Add(new System.Web.UI.WebControls.DropDownList { ID = id });
+            }
+        }
+
+        [Fact]
+        public void TheApplyWithinDaysOfALeaveCodeAreSavedOnTheSettingsProfileGrid()
+        {
+            DbConnect db = data.Open();
+            var context = System.Web.HttpContext.Current;
+            context.Session["ELeaveToken"] = new ELeaveToken(ref db, "E002");
+            context.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", EmpNo = "E002", Year = DateTime.Now.Year.ToString(), Month = "03", ELeaveAccess = "admin" };
+            db.CloseConnection();
+            System.Web.HttpContext.Current = null;
+            var page = new LeaveSettings();
+            System.Web.HttpContext.Current = context;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            foreach (object part in new object[] { context, context.Request, context.Response })
+                typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(page, part);
+            foreach (var field in typeof(LeaveSettings).GetFields(flags).Where(f => (typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType) || typeof(DataSet).IsAssignableFrom(f.FieldType)) && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null))
+                field.SetValue(page, Activator.CreateInstance(field.FieldType));
+            var grid = (System.Web.UI.WebControls.DataGrid)typeof(LeaveSettings).GetField("DataGrid1", flags).GetValue(page);
+            grid.AutoGenerateColumns = false;
+            for (int column = 0; column < 56; column++)
+                grid.Columns.Add(new System.Web.UI.WebControls.TemplateColumn { ItemTemplate = column == 0 ? new ProfileEditors() : null });
+            grid.DataSource = new[] { "ANNU" };
+            grid.DataBind();
+            grid.Items[0].Cells[1].Text = "ANNU";
+            ((System.Web.UI.WebControls.TextBox)grid.Items[0].FindControl("txtDesc")).Text = "Annual Leave";
+            ((System.Web.UI.WebControls.TextBox)grid.Items[0].FindControl("txtPeriodApply")).Text = "5";
+            typeof(LeaveSettings).GetMethod("btnSave1_Click", flags).Invoke(page, new object[] { null, EventArgs.Empty });
+
+            Assert.Equal("The setting has been saved.", typeof(LeaveSettings).GetField("sErrMsg", flags).GetValue(page));
+            db = data.Open();
+            Assert.Equal("5", Convert.ToString(Scalar(db, "SELECT PERIOD_APPLY FROM CODE WHERE CATEGORY = 'LEA' AND CODE = 'ANNU'")).Trim());
+            db.CloseConnection();
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {
