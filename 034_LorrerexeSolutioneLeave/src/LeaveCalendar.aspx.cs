@@ -39,9 +39,9 @@ namespace Lorrerex.eSolution.eLeave
         LeaveAdapter adpLeave = new LeaveAdapter();
         CodeAdapter adpCode = new CodeAdapter();
 
-        static bool bLoadDDLDepartment = false;
-        static bool bLoadDDLSection = false;
-        static bool bLoadDDLEmployee = false;
+        bool bLoadDDLDepartment = false;
+        bool bLoadDDLSection = false;
+        bool bLoadDDLEmployee = false;
 
         #region Web Form Designer generated code
         override protected void OnInit(EventArgs e)

@@ -450,6 +450,43 @@ namespace Lorrerex.Tests.eSolution
             db.CloseConnection();
         }
 
+        [Fact]
+        public void ACalendarPostedBackKeepsItsPickedEmployeeWhileAnotherCalendarOpens()
+        {
+            string picked = PickedEmployeeWhileAnotherCalendarOpens<LeaveCalendar>(data);
+            Assert.Equal("E001", picked);
+        }
+
+        /// <summary>Another calendar opens (Page_Load, first load) while one posts back with E001 picked: the employee then picked on it.</summary>
+        static string PickedEmployeeWhileAnotherCalendarOpens<T>(ESolutionDb data) where T : System.Web.UI.Page, new()
+        {
+            DbConnect db = data.Open();
+            var context = System.Web.HttpContext.Current;
+            context.Session["ELeaveToken"] = new ELeaveToken(ref db, "E002");
+            context.Session["LoginToken"] = new Lorrerex.WebUtil.LoginToken { Company = "DEMO", EmpNo = "E002", Year = DateTime.Now.Year.ToString(), Month = "03", Period = DateTime.Now.Year + "03", ELeaveAccess = "sup" };
+            db.CloseConnection();
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            var pages = new T[2];
+            for (int i = 0; i < 2; i++)
+            {
+                System.Web.HttpContext.Current = null;
+                pages[i] = new T();
+                System.Web.HttpContext.Current = context;
+                foreach (object part in new object[] { context, context.Request, context.Response })
+                    typeof(System.Web.UI.Page).GetFields(flags).First(f => f.FieldType == part.GetType()).SetValue(pages[i], part);
+                foreach (var field in typeof(T).GetFields(flags).Where(f => typeof(System.Web.UI.Control).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null))
+                    field.SetValue(pages[i], Activator.CreateInstance(field.FieldType));
+            }
+            typeof(System.Web.UI.Page).GetField("isPostBack", flags).SetValue(pages[1], true);
+            var ddlEmployee = (System.Web.UI.WebControls.DropDownList)typeof(T).GetField("ddlEmployee", flags).GetValue(pages[1]);
+            ddlEmployee.Items.Add("");
+            ddlEmployee.Items.Add("E001");
+            ddlEmployee.SelectedValue = "E001";
+            typeof(T).GetMethod("Page_Load", flags).Invoke(pages[0], new object[] { null, EventArgs.Empty });
+            typeof(T).GetMethod("Page_Load", flags).Invoke(pages[1], new object[] { null, EventArgs.Empty });
+            return ddlEmployee.SelectedValue;
+        }
+
         /// <summary>The tick box of a grid row (the colSelect cell), ticked.</summary>
         class Ticked : System.Web.UI.ITemplate
         {
