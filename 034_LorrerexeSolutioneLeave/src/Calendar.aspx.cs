@@ -85,9 +85,9 @@ namespace Lorrerex.eSolution.eLeave
         }
 
         //--- Page Load
-        static bool bLoadDDLEmployee = false;
-        static bool bLoadDDLDepartment = false;
-        static bool bLoadDDLSection = false;
+        bool bLoadDDLEmployee = false;
+        bool bLoadDDLDepartment = false;
+        bool bLoadDDLSection = false;
         protected void Page_Load(Object sender, EventArgs e)
         {
             if (System.Configuration.ConfigurationManager.AppSettings["CalendarWithoutLogin"] != null && System.Configuration.ConfigurationManager.AppSettings["CalendarWithoutLogin"].ToString() != "")

@@ -457,6 +457,13 @@ namespace Lorrerex.Tests.eSolution
             Assert.Equal("E001", picked);
         }
 
+        [Fact]
+        public void TheOlderCalendarPostedBackKeepsItsPickedEmployeeWhileAnotherCalendarOpens()
+        {
+            string picked = PickedEmployeeWhileAnotherCalendarOpens<Calendar>(data);
+            Assert.Equal("E001", picked);
+        }
+
         /// <summary>Another calendar opens (Page_Load, first load) while one posts back with E001 picked: the employee then picked on it.</summary>
         static string PickedEmployeeWhileAnotherCalendarOpens<T>(ESolutionDb data) where T : System.Web.UI.Page, new()
         {
