@@ -99,7 +99,8 @@ namespace Lorrerex.eSolution.Language
         {
             if (!IsLanguageExist()) return null;
 
-            return new LanguageFactory().Manager.LoadLanguage(language);
+            // A manager of its own: the cached one serves the cookie language to every user.
+            return new LanguageManager().LoadLanguage(language);
         }
 
         public static DataSet GetDSLanguage(string language)

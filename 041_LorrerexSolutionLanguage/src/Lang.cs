@@ -91,7 +91,8 @@ namespace Lorrerex.Solution.Language
             // Checks that the current language's file exists, not the file for the language passed
             // in.
             if (!IsLanguageExist()) return null;
-            return new LanguageFactory().Manager.LoadLanguage2(language);
+            // A manager of its own: the cached one serves the cookie language to every user.
+            return new LanguageManager().LoadLanguage2(language);
         }
         /// <summary>
         /// LoadLanguage LanguageRes DataSet

@@ -148,5 +148,36 @@ namespace Lorrerex.Tests.Foundation
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void LoadingAnotherLanguageLeavesTheTextsOfTheCookieLanguage()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder + @"\Language");
+            string file = "<Resources><Resource><ID>lblName</ID><Project>HR</Project><Page>Employee</Page><Control>lblName</Control><Value>{0}</Value><RowID>1</RowID></Resource></Resources>";
+            File.WriteAllText(folder + @"\Language\En.xml", string.Format(file, "Name"));
+            File.WriteAllText(folder + @"\Language\Ms.xml", string.Format(file, "Nama"));
+            var context = System.Web.HttpContext.Current;
+            if (AppDomain.CurrentDomain.GetData(".appVPath") == null)
+            {
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            }
+            System.Web.HttpContext.Current = new System.Web.HttpContext(new Lorrerex.Tests.eClaim.ClaimTests.HostRequest(folder));
+            Lorrerex.eSolution.Language.Resources.ServerPath = folder;
+            try
+            {
+                Assert.Equal("Name", Lorrerex.eSolution.Language.LanguageDictionary.LoadString("lblName")); // En, no cookie
+                Lorrerex.eSolution.Language.LanguageDictionary.LoadLanguage("Ms");
+                Assert.Equal("Name", Lorrerex.eSolution.Language.LanguageDictionary.LoadString("lblName"));
+            }
+            finally
+            {
+                System.Web.HttpRuntime.Cache.Remove("En");
+                System.Web.HttpContext.Current = context;
+                Lorrerex.eSolution.Language.Resources.ServerPath = null;
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -81,7 +81,8 @@ namespace Lorrerex.Solution.Language.Utils
             // language is asked for; otherwise it returns null.
             if (!IsLanguageExist()) { return null; }
 
-            return new LanguageFactory().Manager.LoadLanguage2(language);
+            // A manager of its own: the cached one serves the cookie language to every user.
+            return new LanguageManager().LoadLanguage2(language);
         }
 
         public static DataSet GetDSLanguage(string language)
