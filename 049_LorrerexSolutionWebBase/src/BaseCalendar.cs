@@ -71,10 +71,9 @@ namespace Lorrerex.Solution.Web.Base
 
         public delegate DataTable GetDropDownData(CredentialToken credential, string Category);
         /// <summary>
-        /// Holds the result of the last "ReturnView" call; being static, it is shared by every
-        /// request and user, and row binding reads it rather than the page's own result.
+        /// Holds the result of the page's last "ReturnView" call, which row binding reads.
         /// </summary>
-        private static CalendarItem itm = new CalendarItem();
+        private CalendarItem itm = new CalendarItem();
        
         private const string CalendarPartialName = ".Calendar.Calendar";
        
