@@ -43,6 +43,19 @@ namespace Lorrerex.Tests.SolutionShared
         }
 
         [Fact]
+        public void ARoleQueryOfHisDepartmentAndAListOfCompaniesKeepsToHisDepartment()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("INSERT INTO EMPLOYEE (EMP_NO, EMP_NAME, HIRED_DATE, COMPANY_CODE, DEPARTMENT_CODE) VALUES ('E003', 'Other Department', '2020-01-01', 'DEMO', 'IT')");
+
+                var dt = new EmpHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "E001", EmpNo = "E001", Module = "TimeSheet" }).GetByRole("hr", "$DEPARTMENT,$COMPANY:X|DEMO", new EmpParam());
+
+                Assert.Equal(new[] { "E001", "E002" }, dt.Rows.Cast<System.Data.DataRow>().Select(r => r["EMP_NO"].ToString().Trim()).OrderBy(e => e));
+            }
+        }
+
+        [Fact]
         public void AFieldOfAnEmployeeNumberWithNoRowIsEmpty()
         {
             using (var db = SolutionSharedDb.Shipped())

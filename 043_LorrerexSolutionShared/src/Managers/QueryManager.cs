@@ -62,8 +62,8 @@ namespace Lorrerex.Solution.Shared.Managers
                         continue;
                     }
                     // "$DEPT:A|B" gives "([DEPT_CODE] = 'A' or [DEPT_CODE] = 'B')"; a "$" value stands
-                    // for the user's own code. Earlier clauses end up inside the same parentheses,
-                    // so order matters.
+                    // for the user's own code. The alternatives are joined to the earlier clauses
+                    // with "and", as a plain field is.
                     if (str.Contains(":"))
                     {
                         //All Or
@@ -71,16 +71,19 @@ namespace Lorrerex.Solution.Shared.Managers
                         var arr = queryFieldTmp.Split(':');
                         queryFieldTmp = $"{arr[0]}_CODE";
                         var arrValue = arr[1].Split('|');
+                        var alternatives = string.Empty;
                         foreach (var strValue in arrValue)
                         {
                             var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryFieldTmp}" : $"[{queryFieldTmp}]")} = '{EscapeLiteral(strValue == "$" ? CredentialToken.EmpField[queryFieldTmp] : strValue)}'";
-                            if (!string.IsNullOrEmpty(result))
-                                result = $"{result} or {exp}";
+                            if (!string.IsNullOrEmpty(alternatives))
+                                alternatives = $"{alternatives} or {exp}";
                             else
-                                result = $"{exp}";
+                                alternatives = $"{exp}";
                         }
                         if (!string.IsNullOrEmpty(result))
-                            result = $"({result})";
+                            result = $"{result} and ({alternatives})";
+                        else
+                            result = $"({alternatives})";
                     }
                     else
                     {
@@ -140,16 +143,19 @@ namespace Lorrerex.Solution.Shared.Managers
                     var arr = queryFieldTmp.Split(':');
                     queryFieldTmp = arr[0];
                     var arrValue = arr[1].Split('|');
+                    var alternatives = string.Empty;
                     foreach (var strValue in arrValue)
                     {
                         var exp = $"{(!string.IsNullOrEmpty(alias) ? $"{alias}.{queryFieldTmp}" : queryFieldTmp)} = '{EscapeLiteral(strValue)}'";
-                        if (!string.IsNullOrEmpty(result))
-                            result = $"{result} or {exp}";
+                        if (!string.IsNullOrEmpty(alternatives))
+                            alternatives = $"{alternatives} or {exp}";
                         else
-                            result = $"{exp}";
+                            alternatives = $"{exp}";
                     }
                     if (!string.IsNullOrEmpty(result))
-                        result = $"({result})";
+                        result = $"{result} and ({alternatives})";
+                    else
+                        result = $"({alternatives})";
                 }
                 else
                 {
