@@ -56,6 +56,21 @@ namespace Lorrerex.Tests.SolutionShared
         }
 
         [Fact]
+        public void AnAdHocListThatCannotBeSavedKeepsTheListBefore()
+        {
+            using (var db = new SolutionSharedDb(
+                "CREATE TABLE EMPS_ADHOC (ID INTEGER PRIMARY KEY, COM_ID TEXT, USER_ID TEXT, EMP_ID TEXT, UNIQUE (COM_ID, USER_ID, EMP_ID))",
+                "INSERT INTO EMPS_ADHOC (COM_ID, USER_ID, EMP_ID) VALUES ('ACME', 'ADMIN', 'E001')"))
+            {
+                var handler = new Lorrerex.Solution.Shared2.Handlers.AdhocHandler(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN" });
+
+                Assert.Equal(-1, handler.DeleteInsert(new List<string> { "E002", "E002" }));
+
+                Assert.Equal("E001", db.Scalar("SELECT GROUP_CONCAT(EMP_ID) FROM EMPS_ADHOC").ToString());
+            }
+        }
+
+        [Fact]
         public void AFieldOfAnEmployeeNumberWithNoRowIsEmpty()
         {
             using (var db = SolutionSharedDb.Shipped())

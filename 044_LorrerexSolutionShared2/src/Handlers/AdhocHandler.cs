@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Lorrerex.Shared.Items;
 using Lorrerex.Solution.Shared2.Entities;
+using Lorrerex.Data.Helpers;
 using Lorrerex.Misc;
 using Lorrerex.Solution.Shared.Managers;
 using Lorrerex.Solution.Shared.Tokens;
@@ -108,6 +109,7 @@ namespace Lorrerex.Solution.Shared2.Handlers
         public int DeleteInsert(List<string> empIds, bool audit = false)
         {
             var adapter = new AdhocAdapter(DbPointer);
+            var helper = DbHelperFactory.Instance(adapter.DbConnToken);
             int currResult = -1;
             try
             {
@@ -125,8 +127,10 @@ namespace Lorrerex.Solution.Shared2.Handlers
                     actMgr.Insert("DeleteInsert", insertValue);
                 }
 
-                // No transaction is shown here. If an insert fails after this delete, the method
-                // returns -1 and the old rows are already gone.
+                // The delete and the inserts run in one transaction, so if an insert fails the
+                // method returns -1 and the old rows are kept.
+                helper.OpenConnection();
+                var trans = helper.BeginTransaction();
                 currResult = adapter.Delete(new AdhocEntity()
                 {
                     Conditions = new ConditionItem[]
@@ -134,22 +138,26 @@ namespace Lorrerex.Solution.Shared2.Handlers
                         new ConditionItem(){ Name = "ComId", Value = CredentialToken.Company },
                         new ConditionItem(){ Name = "UserId", Value = CredentialToken.UserId }
                     }
-                });
+                }, false, trans);
 
                 // With an empty list only the delete runs, and the delete's result is returned.
                 foreach (var empId in empIds)
                 {
                     // currResult is overwritten on each pass, so only the last insert's result is
                     // returned.
-                    currResult = adapter.Insert(new AdhocEntity() { ComId = CredentialToken.Company, UserId = CredentialToken.UserId, EmpId = empId });
+                    currResult = adapter.Insert(new AdhocEntity() { ComId = CredentialToken.Company, UserId = CredentialToken.UserId, EmpId = empId }, false, trans);
                 }
+                helper.CommitTransaction();
             }
             catch (Exception ex)
             {
+                helper.RollbackTransaction();
+                helper.CloseConnection();
                 // Any failure, including an insert failure, is recorded as DbDeleteIssue.
                 CustomException = new CustomException() { Exception = ex, ExceptionType = ExceptionType.DbDeleteIssue };
                 return -1;
             }
+            helper.CloseConnection();
             return currResult;
         }
     }
