@@ -26,5 +26,19 @@ namespace Lorrerex.Tests.TimeSheet
                 Assert.Equal("Normal|12:00:00|13:00:00", db.Scalar("SELECT CATEGORY || '|' || TIMEIN || '|' || TIMEOUT FROM BRIRENEX_SHIFT_BREAK WHERE WORKGROUP = 'WG2' AND SHIFT = 'N' AND WDAY = 'Mon'").ToString());
             }
         }
+
+        [Fact]
+        public void AShiftIsLoadedWithTheOvertimeRoundingOfItsRoundProfile()
+        {
+            using (var db = SolutionSharedDb.Shipped())
+            {
+                db.Run("UPDATE BRIRENEX_SHIFT SET RND_PROFILE = 'P1' WHERE WORKGROUP = 'WG1' AND SHIFT = 'D'",
+                    "INSERT INTO BRIRENEX_SHIFT_RND (PROFILE, CATEGORY, [FROM], [TO], RND_HRS, SORT_NO) VALUES ('P1', 'OT', 0, 1, 0.5, 1)");
+
+                var shift = new Lorrerex.Solution.TimeSheet.Managers.ShiftManager(new CredentialToken { Company = SolutionSharedDb.Company, LoginId = "ADMIN" }).GetEntity("WG1", "D", "");
+
+                Assert.Equal(0.5, Assert.Single(shift.OtRounds).RoundHrs);
+            }
+        }
     }
 }

@@ -482,7 +482,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
             if (loadProfile && !string.IsNullOrEmpty(entity.RoundProfile.ToTrim()))
             {
                 DataTable dtOtRoundProfile = new DataTable();
-                DataRow[] drOTRoundProfileRecords = dtRatio.Select("PROFILE='" + entity.RoundProfile + "' AND CATEGORY='OT' AND GENRE=''");
+                DataRow[] drOTRoundProfileRecords = dtRound.Select("PROFILE='" + entity.RoundProfile + "' AND CATEGORY='OT'");
                 if (drOTRoundProfileRecords.Any())
                 {
                     dtOtRoundProfile = drOTRoundProfileRecords.CopyToDataTable();
@@ -491,7 +491,7 @@ namespace Lorrerex.Solution.TimeSheet.Managers
                 entity.OtRounds = entity.OtRounds.Concat(otRoundProfileEnumerable);
 
                 DataTable dtOtTiRoundProfile = new DataTable();
-                DataRow[] drOTTIRoundProfileRecords = dtRatio.Select("PROFILE='" + entity.RoundProfile + "' AND CATEGORY='OT' AND GENRE='TI'");
+                DataRow[] drOTTIRoundProfileRecords = dtRound.Select("PROFILE='" + entity.RoundProfile + "' AND CATEGORY='OTTI'");
                 if (drOTTIRoundProfileRecords.Any())
                 {
                     dtOtTiRoundProfile = drOTTIRoundProfileRecords.CopyToDataTable();
