@@ -115,8 +115,8 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Approval
         }
 
         /// <summary>
-        /// Always returns true, even when SaveData fails; the outcome is reported only through
-        /// "SaveSuccessMsg" or "ErrorMsg".
+        /// An empty or null view returns true; a failed SaveData puts its message in "ErrorMsg"
+        /// and returns false.
         /// </summary>
         public bool Save(CredentialToken credential, DataView dvData)
         {
@@ -127,13 +127,16 @@ namespace Lorrerex.Solution.CasualLabour.Web.Base.Approval
                 if (oApprovalView.SaveData(credential, dvData))
                     ApprovalContext.Current["SaveSuccessMsg"] = "The setting has been saved.";
                 else
+                {
                     ApprovalContext.Current["ErrorMsg"] = oApprovalView.ErrMsg;
+                    return false;
+                }
             }
             return true;
         }
 
         /// <summary>
-        /// Like Save, it returns true whatever the outcome; failure shows only as "ErrorMsg".
+        /// It returns true whatever the outcome; failure shows only as "ErrorMsg".
         /// </summary>
         public bool SaveGroup(CredentialToken credential, DataView dvData)
         {

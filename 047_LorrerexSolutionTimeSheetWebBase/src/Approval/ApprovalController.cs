@@ -127,8 +127,8 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Approval
        }
 
        /// <summary>
-       /// Always returns true, even when SaveData fails and ErrorMsg is set, so callers must read
-       /// ErrorMsg to find out.
+       /// An empty or null view returns true; a failed SaveData puts its message in ErrorMsg and
+       /// returns false.
        /// </summary>
        public bool Save(Lorrerex.Solution.Shared.Tokens.CredentialToken credential,
            System.Data.DataView dvData)
@@ -143,6 +143,7 @@ namespace Lorrerex.Solution.TimeSheet.Web.Base.Approval
                else
                {
                    ApprovalContext.Current["ErrorMsg"] = view.ErrMsg;
+                   return false;
                }
            }
 
