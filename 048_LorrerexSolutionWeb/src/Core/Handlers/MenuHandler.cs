@@ -28,7 +28,7 @@ namespace Lorrerex.Solution.Web.Core.Handlers
 	/// </summary>
 	public class MenuHandler : BaseHandler
 	{
-		public IEnumerable<ModuleEntity> Modules { get; set; }
+		public new IEnumerable<ModuleEntity> Modules { get => base.Modules; set => base.Modules = value; }
 		public MenuHandler(CredentialToken credentialToken)
 			: base(credentialToken)
 		{
