@@ -75,8 +75,11 @@ namespace Lorrerex.Solution.Web.Base {
 
                             MaintainHandler maintainHandler = new MaintainHandler(credentialToken);
                             object o = maintainHandler.ExecuteNonQuery(cmd);
+                            errorMsg = maintainHandler.ErrMsg;
 
                             LogFile(moduleName + ".zip[" + commandFileName + "]", item.Value.Trim(), ref errorMsg);
+                            if (!string.IsNullOrEmpty(errorMsg))
+                                dvErr.InnerText = errorMsg;
                         }
                     }
                 }
@@ -149,6 +152,7 @@ namespace Lorrerex.Solution.Web.Base {
                                 foreach (FileEntity file in files) {
                                     string cmd = System.Text.Encoding.UTF8.GetString(file.Content);
                                     o = maintainHandler.ExecuteNonQuery(cmd);
+                                    errorMsg = maintainHandler.ErrMsg;
 
                                     LogFile(fileName + "[" + file.FileName + "]", company, ref errorMsg);
                                 }
@@ -159,6 +163,7 @@ namespace Lorrerex.Solution.Web.Base {
                                 string cmd = sr.ReadToEnd();
                                 o = maintainHandler.ExecuteNonQuery(cmd);
                             }
+                            errorMsg = maintainHandler.ErrMsg;
                             LogFile(fileName, company, ref errorMsg);
                         }
 
