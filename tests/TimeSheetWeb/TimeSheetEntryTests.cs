@@ -251,11 +251,13 @@ namespace Lorrerex.Tests.TimeSheetWeb
                     new System.Web.SessionState.SessionStateItemCollection(), new System.Web.HttpStaticObjectsCollection(), 10, true, System.Web.HttpCookieMode.UseCookies,
                     System.Web.SessionState.SessionStateMode.InProc, false));
                 ctx.Session["SignInToken"] = new Lorrerex.Solution.Shared.Tokens.SignInToken { Company = SolutionSharedDb.Company, LoginId = "E001", EmpNo = "E001", Period = "202405" };
+                System.Web.HttpContext.Current = null; // mono reads the serializer's web configuration only outside a request
+                var serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
                 System.Web.HttpContext.Current = ctx;
                 try
                 {
                     var json = new Lorrerex.Solution.TimeSheet.Web.Base.WebService.TimeSheetService().GetJobNoList();
-                    var options = (object[])new System.Web.Script.Serialization.JavaScriptSerializer().DeserializeObject(json);
+                    var options = (object[])serializer.DeserializeObject(json);
 
                     Assert.Contains(options, o => (string)((Dictionary<string, object>)((Dictionary<string, object>)o)["option"])["text"] == "Pipe 12\" fitting");
                 }
